@@ -1,0 +1,6 @@
+public class BG_MonsterPropEnvironmentFactor : BG_PropEnvironmentFactor
+{
+    public BG_MonsterPropEnvironmentFactor()
+    {
+    }
+}

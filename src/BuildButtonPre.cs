@@ -1,0 +1,20 @@
+using UnityEngine;
+using Common;
+
+
+/// <summary>
+/// 操作按钮P 
+/// </summary>
+public class BuildButtonPre:MonoBehaviour
+{
+	/// <summary>
+	/// mState holds a byte value for this button.
+	/// </summary>
+	public GameObject mSprite;
+	public GameObject mButton;
+	public byte       mState;
+
+	public void Show()
+	{
+	}
+}

@@ -1,0 +1,41 @@
+using LITJson;
+
+public class CGActivityAward : Message
+{
+	uint mActivityID;
+	uint mTime;
+	
+	public CGActivityAward()	 : base(118)
+	{
+	}
+	
+	public override void	ToBuffer(Session s)
+	{
+		s.PushSendBuffer(mActivityID);
+		s.PushSendBuffer(mTime);
+	}
+	
+	public uint ClientTime
+	{
+		get
+		{
+			return mTime;
+		}
+		set
+		{
+			mTime = value;
+		}
+	}
+	
+	public uint ActivityID
+	{
+		get
+		{
+			return mActivityID;
+		}
+		set
+		{
+			mActivityID = value;
+		}
+	}
+}

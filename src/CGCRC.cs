@@ -1,0 +1,33 @@
+using LITJson;
+
+public class CGCRC : Message
+{
+	ushort 		muGameID;
+	uint		muCRCValue;
+	
+	public CGCRC()	 : base(96)
+	{
+	}
+	
+	public override void	ToBuffer(Session s)
+	{
+		s.PushSendBuffer(muGameID);
+		s.PushSendBuffer(muCRCValue);
+	}
+	
+	public ushort GameID
+	{
+		set
+		{
+			muGameID = value;
+		}
+	}
+	
+	public uint CRCValue
+	{
+		set
+		{
+			muCRCValue = value;
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using LITJson;
+using UnityEngine;
+
+public class CGChat : Message
+{
+	byte	mbyChannelType;
+	string	mstrContent = string.Empty;
+	
+	public CGChat() : base(58)
+	{
+	}
+	
+	public override void ToBuffer(Session s)
+	{
+		s.PushSendBuffer(mbyChannelType);
+		s.PushSendBufferUTF8_Len(mstrContent);
+	}
+	
+	public byte ChannelType
+	{
+		set
+		{
+			mbyChannelType = value;
+		}
+	}
+	
+	public string Content
+	{
+		set
+		{
+			mstrContent = value;
+		}
+	}
+}

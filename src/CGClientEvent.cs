@@ -1,0 +1,32 @@
+using System;
+using LITJson;
+
+public class CGClientEvent : Message
+{
+	public enum CGClientEventType
+	{
+		CG_EVENT_ACCOUNT			= 1,		//账号相关
+	}
+
+	byte	mType;
+	
+	public CGClientEvent()	 : base(68)
+	{
+	}
+	
+	public override void	ToBuffer(Session s)
+	{
+		s.PushSendBuffer(mType);
+		if (mType == (byte)CGClientEventType.CG_EVENT_ACCOUNT)
+		{
+		}
+	}
+	
+	public byte Type
+	{
+		set
+		{
+			mType = value;
+		}
+	}
+}

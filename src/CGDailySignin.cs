@@ -1,0 +1,12 @@
+using LITJson;
+
+public class CGDailySignin : Message
+{	
+	public CGDailySignin()	 : base(91)
+	{
+	}
+	
+	public override void	ToBuffer(Session s)
+	{
+	}
+}

@@ -1,0 +1,23 @@
+using LITJson;
+
+public class CGDayEnergy : Message
+{
+	uint mClientTime;
+	
+	public CGDayEnergy()	 : base(166)
+	{
+	}
+	
+	public override void	ToBuffer(Session s)
+	{
+		s.PushSendBuffer(mClientTime);
+	}
+	
+    public uint ClientTime
+	{
+		set
+		{
+			mClientTime = value;
+		}
+	}
+}

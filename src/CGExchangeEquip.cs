@@ -1,0 +1,19 @@
+/// <summary>
+/// Client request 90 carrying a single equipment table ID.
+/// </summary>
+public class CGExchangeEquip : Message
+{
+	private uint mEquipTabID;
+	
+	public CGExchangeEquip() : base((ushort)90)	{}
+	
+	public override void ToBuffer(Session s)
+	{
+		s.PushSendBuffer( mEquipTabID );
+	}
+	
+	public uint EquipTabID
+	{
+		set{ mEquipTabID=value; }
+	}
+};

@@ -1,0 +1,21 @@
+/// <summary>
+/// Client request 139 sending the level as one byte, so levels above 255 cannot be sent.
+/// </summary>
+public class CGLvUpAward : Message
+{
+    private byte mLevel;
+
+    public CGLvUpAward() : base(139)
+	{
+	}
+
+    public override void ToBuffer(Session s)
+	{
+        s.PushSendBuffer(mLevel);
+	}
+
+    public byte Level
+    {
+        set { mLevel = value; }
+    }
+};

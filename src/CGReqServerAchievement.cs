@@ -1,0 +1,22 @@
+/// <summary>
+/// Client request 153 sending the page as one byte.
+/// </summary>
+public class CGReqServerAchievement : Message
+{
+    private byte mPage = 0;
+
+    public CGReqServerAchievement()
+        : base(153)
+	{
+	}
+
+    public override void ToBuffer(Session s)
+	{
+        s.PushSendBuffer(mPage);
+	}
+
+     public byte Page
+    {
+        set { mPage = value; }
+    }
+};

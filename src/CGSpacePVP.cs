@@ -1,0 +1,25 @@
+public class CGSpacePVP:Message
+{
+    
+    private CGSpacePVPMsgBody mData = new CGSpacePVPMsgBody();
+
+    public CGSpacePVPMsgBody MsgBody
+    {
+        get { return mData; }
+        set { mData = value; }
+    }
+
+    public CGSpacePVP()
+        : base(MessageID.MSGID_CG_REQUEST_SPACE_PVP)
+	{}
+	
+	/// <summary>
+	/// The body writes its own fields, so the wire layout is whatever CGSpacePVPMsgBody.Write
+	/// produces.
+	/// </summary>
+	public override void ToBuffer (Session s)
+	{
+        mData.Write(s);
+	}
+
+}

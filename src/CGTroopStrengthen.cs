@@ -1,0 +1,34 @@
+public class CGTroopStrengthen : Message 
+{
+    private uint mTroopType;
+    private byte mStrengthenIdx;
+
+	public CGTroopStrengthen()
+        : base(MessageID.MSGID_CG_REQUEST_TROOP_STRENGTHEN)
+		{}
+	
+    public uint TroopType
+    {
+        set
+        {
+            mTroopType = value;
+        }
+    }
+    public byte StrengthenIdx
+    {
+        set
+        {
+            mStrengthenIdx = value;
+        }
+    }
+	/// <summary>
+	/// Troop type goes out as a uint, then the strengthen index as a byte.
+	/// </summary>
+	public override void ToBuffer (Session s)
+	{
+        s.PushSendBuffer(mTroopType);
+        s.PushSendBuffer(mStrengthenIdx);
+	}
+
+
+}

@@ -1,0 +1,26 @@
+public class CGUpdateSate:Message
+{
+    
+    private byte mState;
+
+    public CGUpdateSate()
+        : base(MessageID.MSGID_CG_UPDATESTATE)
+    {
+    }
+
+    public byte State
+    {
+        set
+        {
+            mState = value;
+        }
+    }
+
+    /// <summary>
+    /// The whole body is one state byte.
+    /// </summary>
+    public override void ToBuffer(Session s)
+    {
+        s.PushSendBuffer(mState);
+    }
+}

@@ -1,0 +1,19 @@
+public class CSReqGuidance:Message
+{
+    private ushort mGuidanceID;
+	public CSReqGuidance():base(MessageID.MSGID_CS_REQUEST_TO_FINISH_GUIDANCE)
+		{}
+
+    public ushort GuidanceID
+    {
+        set { mGuidanceID = value; }
+    }
+
+	/// <summary>
+	/// The body is one ushort guidance ID.
+	/// </summary>
+	public override void ToBuffer (Session s)
+	{
+        s.PushSendBuffer(mGuidanceID);
+	}
+}

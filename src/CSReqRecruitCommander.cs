@@ -1,0 +1,26 @@
+using System;
+public class CSReqRecruitCommander : Message
+{
+    private byte mIndex;
+
+
+	public CSReqRecruitCommander()
+        :base(MessageID.MSGID_CS_REQUEST_RECRUIT_COMMANDER)
+		{}
+
+    public byte Index
+    {
+        set
+        {
+            mIndex = value;
+        }
+    }
+
+	/// <summary>
+	/// The body is one byte recruit slot index.
+	/// </summary>
+	public override void ToBuffer (Session s)
+	{
+        s.PushSendBuffer(mIndex);
+	}
+}

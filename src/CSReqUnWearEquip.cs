@@ -1,0 +1,37 @@
+/// <summary>
+/// 卸下装备
+/// </summary>
+public class CSReqUnWearEquip:Message
+{
+    private long mEquipGUID;
+    private long mShipGUID;
+
+	public CSReqUnWearEquip()
+        : base(MessageID.MSGID_CS_REQUEST_UNWEAR_EQUIP)
+		{}
+
+    public long EquipGUID
+    {
+        set
+        {
+            mEquipGUID = value;
+        }
+    }
+
+    public long ShipGUID
+    {
+        set
+        {
+            mShipGUID = value;
+        }
+    }
+
+	/// <summary>
+	/// Equip GUID goes before ship GUID.
+	/// </summary>
+	public override void ToBuffer (Session s)
+	{
+        s.PushSendBuffer(mEquipGUID);
+        s.PushSendBuffer(mShipGUID);
+	}
+}

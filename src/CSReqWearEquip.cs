@@ -1,0 +1,35 @@
+public class CSReqWearEquip : Message
+{
+
+	public CSReqWearEquip()
+        :base(MessageID.MSGID_CS_REQUEST_WEAR_EQUIP)
+		{}
+
+    private long mEquipGUID;
+    private long mShipGUID;
+
+    public long EquipGUID
+    {
+        set
+        {
+            mEquipGUID = value;
+        }
+    }
+
+    public long ShipGUID
+    {
+        set
+        {
+            mShipGUID = value;
+        }
+    }
+
+	/// <summary>
+	/// Equip GUID goes before ship GUID, the same as the unwear message.
+	/// </summary>
+	public override void ToBuffer (Session s)
+	{
+        s.PushSendBuffer(mEquipGUID);
+        s.PushSendBuffer(mShipGUID);
+	}
+}

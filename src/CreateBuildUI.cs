@@ -1,0 +1,27 @@
+using UnityEngine;
+using GameUI;
+using Module.Log;
+using ProtoBuf;
+using StatusCode;
+using ResoureManager;
+
+/// <summary>
+/// Home UI wrapper whose active state is the GameObject's own active state.
+/// </summary>
+public class CreateBuildUI : HomeUIBase
+{
+    public override HomeUIType GetUIType()
+    {
+        return HomeUIType.CreateBuildUI;
+    }
+
+    public override bool Active()
+    {
+        return gameObject.activeSelf;
+    }
+
+    public override void SetActive(bool active)
+    {
+        gameObject.SetActive(active);
+    }
+}

@@ -1,0 +1,17 @@
+/// <summary>
+/// Message id 134; the body is neither read nor handled.
+/// </summary>
+public class GCGrowUpFund : Message
+{
+    public GCGrowUpFund() : base(134) { }
+
+    public override Message CreateMessage() { return new GCGrowUpFund(); }
+
+    public override void FromBuffer(Session s) { }
+
+    private byte mType;
+
+    public override void ProcessMessage(Session s)
+    {
+    }
+};

@@ -1,0 +1,21 @@
+using UnityEngine;
+using Module.Log;
+using GameData;
+
+/// <summary>
+/// Confirms travel by the sailing route that matches the current scene type.
+/// </summary>
+public class GoForwardBtnScript : MonoBehaviour 
+{
+    void OnClick()
+    {
+        if (SpaceFlight.IsSpaceScene)
+        {
+            SpaceFlight.SailConfirm();
+        }
+        else
+        {
+            NavigateMap.SailConfirm();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component.
+/// </summary>
+public class HelpMenuList : MonoBehaviour {
+}

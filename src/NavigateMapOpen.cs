@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Opens the big map only from the required level up and never inside an instance.
+/// </summary>
+public class NavigateMapOpen : MonoBehaviour
+{
+	public int PlayerLevel = 3;
+
+
+	private void OnClick()
+	{
+		if (Player.PlayerBase.muLevel < this.PlayerLevel)
+		{
+			string text = Table<StrDicField>.GetField(268).mStrContent;
+			text = string.Format(text, this.PlayerLevel);
+			CommonTip.PushMsg(text);
+			return;
+		}
+		if (FubenMgr.IsPlayerInFuben())
+		{
+			string msg = Table<StrDicField>.GetField(294).mStrContent;
+			CommonTip.PushMsg(msg);
+			return;
+		}
+		UIMgr.GetInstence().ShowUI(PathConfig.SuperBigMapDir);
+	}
+}

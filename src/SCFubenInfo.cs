@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Registered for its opcode, but it reads nothing and does nothing.
+/// </summary>
+public class SCFubenInfo : Message
+{
+    public SCFubenInfo()
+        : base((ushort)MessageDefine.SCFubenInfo)
+    {
+          
+    }
+
+    public override Message CreateMessage()
+    {
+        return new SCFubenInfo();
+    }
+
+    public override void FromBuffer(Session s)
+    {
+       
+    }
+
+    public override void ProcessMessage(Session s)
+    {
+        
+    }
+
+}

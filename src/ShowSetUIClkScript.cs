@@ -1,0 +1,8 @@
+using Player;
+public class ShowSetUIClkScript : UnityEngine.MonoBehaviour
+{
+    private void OnClick()
+    {
+        UIMgr.GetInstence().ShowUI(PathConfig.SetUI);
+    }
+}

@@ -1,0 +1,249 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// One calendar cell. Day indices start at 0, while the stored day count is the number of days
+/// already claimed.
+/// </summary>
+public class SigninSlot : MonoBehaviour
+{
+    public SigninMain MainUI;
+
+    public GameObject BackGround;
+
+    public GameObject CurDayBG;
+
+    public UISprite Icon;
+
+    public UILabel NumText;
+
+    public GameObject mSuccObj;
+
+    public UISprite mVipSp;
+
+    public UILabel DayText;
+
+    private int mDayCount;
+
+    public void Init(int nDay)
+    {
+        this.mDayCount = nDay;
+        MDInfo mD_SIGNIN_DAY = GameMD.MD_SIGNIN_DAY;
+        int playerParam = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DAY);
+        MDInfo mD_SIGNIN_DATE = GameMD.MD_SIGNIN_DATE;
+        int playerParam2 = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DATE);
+        int dayCount = GameTool.GetDayCount(Player.GetCurServerTime());
+        // Highlights today's cell: after signing in today that is the last claimed day (count-1);
+        // before signing in it is the next unclaimed day (count).
+        if (playerParam2 == dayCount && this.mDayCount == playerParam - 1)
+        {
+            this.CurDayBG.SetActive(true);
+        }
+        else if (this.mDayCount == playerParam && playerParam2 != dayCount)
+        {
+            this.CurDayBG.SetActive(true);
+        }
+        else
+        {
+            this.BackGround.SetActive(true);
+        }
+        MDInfo mD_VIP_REWARD = GameMD.MD_VIP_REWARD;
+        int playerParam3 = Player.PlayerBase.GetPlayerParam(mD_VIP_REWARD);
+        // When a premium claim is still pending, the last claimed day is shown as not done yet, so
+        // it can be tapped again.
+        if (playerParam - 1 == nDay && playerParam3 == 1)
+        {
+            this.mSuccObj.SetActive(false);
+        }
+        else if (playerParam > nDay)
+        {
+            this.mSuccObj.SetActive(true);
+        }
+        else
+        {
+            this.mSuccObj.SetActive(false);
+        }
+        // The table row is keyed by the 0-based day index; the label adds 1 for display.
+        DailySignField field = Table<DailySignField>.GetField(this.mDayCount);
+        if (field.mVipLv > 0)
+        {
+            this.mVipSp.gameObject.SetActive(true);
+            UIResHelper.SetSpriteImg(this.mVipSp, field.mVipAtlas, field.mVipImageName);
+        }
+        else
+        {
+            this.mVipSp.gameObject.SetActive(false);
+        }
+        UIResHelper.SetSpriteImg(this.Icon, field.mAtlasName, field.mImageName);
+        this.NumText.text = field.mValue.ToString();
+        string str = StrDicField.GetStr(STRDIC_TYPE.SigninDayCount);
+        this.DayText.text = string.Format(str, nDay + 1);
+    }
+
+    /// <summary>
+    /// Claims one day's reward, or shows that day's tooltip when this cell is not the one that can
+    /// be claimed now.
+    /// </summary>
+    private void OnClick()
+    {
+        int dayCount = GameTool.GetDayCount(Player.GetCurServerTime());
+        MDInfo mD_SIGNIN_DATE = GameMD.MD_SIGNIN_DATE;
+        int playerParam = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DATE.mIndex, mD_SIGNIN_DATE.mStart, mD_SIGNIN_DATE.mLen);
+        MDInfo mD_SIGNIN_DAY = GameMD.MD_SIGNIN_DAY;
+        int num = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DAY.mIndex, mD_SIGNIN_DAY.mStart, mD_SIGNIN_DAY.mLen);
+        MDInfo mD_VIP_REWARD = GameMD.MD_VIP_REWARD;
+        int playerParam2 = Player.PlayerBase.GetPlayerParam(mD_VIP_REWARD);
+        CostAndGetTipDataList costAndGetTipDataList = new CostAndGetTipDataList();
+        costAndGetTipDataList.Clear();
+        // With a premium claim pending, the target moves back to the day already taken today so
+        // its bonus can be paid.
+        if (playerParam2 == 1)
+        {
+            num--;
+        }
+        if (playerParam2 == 1)
+        {
+            if (this.mDayCount != num)
+            {
+                this.ShowTips();
+                return;
+            }
+        }
+        else if (playerParam >= dayCount || this.mDayCount != num)
+        {
+            if (playerParam2 != 1)
+            {
+                this.ShowTips();
+                return;
+            }
+        }
+        DailySignField field = Table<DailySignField>.GetField(num);
+        if (field.mRewardType == 0)
+        {
+            uint num2 = (uint)field.mValue;
+            // Doubles when the player's premium level meets the row's level and this is a first
+            // claim, for example 50 becomes 100. The pending-claim path pays the plain value.
+            if ((int)Player.GetVIPLevel() >= field.mVipLv && playerParam2 != 1 && field.mVipLv > 0)
+            {
+                num2 *= 2u;
+            }
+            Player.PlayerBase.AddCurrency((CurrencyType)field.mType, num2);
+            costAndGetTipDataList.AddMoney((CurrencyType)field.mType, num2);
+            PublicReward.AddBegin();
+            PublicReward.AddItem(TopUpAwardType.eMoney, field.mType, (int)num2);
+            PublicReward.AddEnd();
+            PublicReward.SetText(StrDicField.GetStr(STRDIC_TYPE.SignRewardTip));
+            PublicReward.Show();
+        }
+        else if (field.mRewardType == 1 || field.mRewardType == 3 || field.mRewardType == 4)
+        {
+            int nItemID = field.mType;
+            int num3 = field.mValue;
+            if ((int)Player.GetVIPLevel() >= field.mVipLv && playerParam2 != 1 && field.mVipLv > 0)
+            {
+                num3 *= 2;
+            }
+            // Reward types 1, 3 and 4 each check the bag for that type (1, 2 or 3) and need one
+            // free slot; a full bag aborts before anything is saved.
+            if (field.mRewardType == 1)
+            {
+                if (ItemOperate.GetPackageSpace(1) <= 0)
+                {
+                    CommonTip.PushMsg(STRDIC_TYPE.BagSpaceLess, new object[0]);
+                    return;
+                }
+            }
+            else if (field.mRewardType == 3)
+            {
+                if (ItemOperate.GetPackageSpace(2) <= 0)
+                {
+                    CommonTip.PushMsg(STRDIC_TYPE.BagSpaceLess, new object[0]);
+                    return;
+                }
+            }
+            else if (field.mRewardType == 4 && ItemOperate.GetPackageSpace(3) <= 0)
+            {
+                CommonTip.PushMsg(STRDIC_TYPE.BagSpaceLess, new object[0]);
+                return;
+            }
+            ItemOperate.AddNewItem((uint)nItemID, (uint)num3);
+            costAndGetTipDataList.AddItem(nItemID, (uint)num3);
+            ItemField field2 = Table<ItemField>.GetField(field.mType);
+            CommonTip.PushMsg(STRDIC_TYPE.SignRewardTipForItem, new object[]
+            {
+                field2.mItemName,
+                num3
+            });
+        }
+        else if (field.mRewardType == 2)
+        {
+            int nItemID2 = field.mType;
+            int num4 = field.mValue;
+            if ((int)Player.GetVIPLevel() >= field.mVipLv && playerParam2 != 1 && field.mVipLv > 0)
+            {
+                num4 *= 2;
+            }
+            // Each piece of gear takes its own slot, so all copies must fit; for example 2 pieces
+            // need 2 free slots.
+            if (ItemOperate.GetPackageSpace(0) < num4)
+            {
+                CommonTip.PushMsg(STRDIC_TYPE.BagSpaceLess, new object[0]);
+                return;
+            }
+            // Adds one piece at a time, so a zero count adds nothing and records no entry.
+            for (int i = 0; i < num4; i++)
+            {
+                ItemOperate.AddNewEquip((uint)nItemID2);
+            }
+            if (num4 > 0)
+            {
+                costAndGetTipDataList.AddEquip(nItemID2, (uint)num4);
+            }
+            EquipField field3 = Table<EquipField>.GetField(field.mType);
+            CommonTip.PushMsg(STRDIC_TYPE.SignRewardTipForItem, new object[]
+            {
+                field3.mEquipName,
+                num4
+            });
+        }
+        CostAndGetTipLogic.PushCommonTip(CostAndGetTipCommonType.eGet_Signin, costAndGetTipDataList);
+        // Stores today's day, the new claimed count and the month. The month is what lets SigninUI
+        // reset the count when a new month begins.
+        num++;
+        Player.PlayerBase.SetPlayerParam(mD_SIGNIN_DATE.mIndex, mD_SIGNIN_DATE.mStart, mD_SIGNIN_DATE.mLen, (uint)dayCount);
+        Player.PlayerBase.SetPlayerParam(mD_SIGNIN_DAY.mIndex, mD_SIGNIN_DAY.mStart, mD_SIGNIN_DAY.mLen, (uint)num);
+        DateTime dateTime = GameTool.ConvertTime(Player.GetCurServerTime(), Player.GetCurServerTimeZone());
+        MDInfo mD_SIGNIN_MONTH = GameMD.MD_SIGNIN_MONTH;
+        Player.PlayerBase.SetPlayerParam(mD_SIGNIN_MONTH.mIndex, mD_SIGNIN_MONTH.mStart, mD_SIGNIN_MONTH.mLen, (uint)dateTime.Month);
+        CGDailySignin cMsg = new CGDailySignin();
+        Player.SendMessage(cMsg, Player.GameSession);
+        CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_DAILYSIGN);
+        // Clears the premium flag after the bonus is paid, so the same day cannot be claimed a
+        // third time.
+        if (playerParam2 == 1)
+        {
+            Player.PlayerBase.SetPlayerParam(mD_VIP_REWARD, 0u);
+        }
+        this.mSuccObj.SetActive(true);
+        this.MainUI.FlushInfo();
+        PlayNormalSound.sui_AudioSource.clip = PlayNormalSound.sany_Reward;
+        PlayNormalSound.sui_AudioSource.audio.Play();
+    }
+
+    private void ShowTips()
+    {
+        DailySignField field = Table<DailySignField>.GetField(this.mDayCount);
+        if (field.mRewardType == 0)
+        {
+            ItemToolTip.ShowCurrencyTip(field.mType, field.mValue);
+        }
+        else if (field.mRewardType == 1 || field.mRewardType == 3 || field.mRewardType == 4)
+        {
+            ItemToolTip.ShowToolTip(field.mType);
+        }
+        else if (field.mRewardType == 2)
+        {
+            EquipToolTip.ShowToolTip(field.mType);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Positional values; append new kinds at the end.
+/// </summary>
+public enum StuffOperType
+{
+    CommanderUpgrade,
+    ShipUpgrade,
+    common,
+}

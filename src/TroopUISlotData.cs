@@ -1,0 +1,16 @@
+using UnityEngine;
+using Games.Item;
+using Games.LevelSeal;
+
+public class TroopUISlotData : MonoBehaviour
+{
+	public GameObject CurrentChild;
+    /// <summary>
+    /// Records the child and reparents it under this slot.
+    /// </summary>
+    public void SetCurrentChild(GameObject tarChild)
+	{
+		CurrentChild = tarChild;
+		tarChild.transform.parent = this.transform;
+	}
+}

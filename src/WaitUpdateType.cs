@@ -1,0 +1,8 @@
+/// <summary>
+/// Positional values; append new kinds at the end.
+/// </summary>
+public enum WaitUpdateType
+{
+    Normal,
+    State,
+}
