@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Player;
 
 public class AccountModifyUI : UnityEngine.MonoBehaviour 
 {
@@ -73,7 +72,7 @@ public class AccountModifyUI : UnityEngine.MonoBehaviour
         msg.OldPassword = MD5Password.Generate(UnityEngine.PlayerPrefs.GetString("Password"));
         msg.Email = EmailInput.text;   
      
-        Player.Player.SendMessage(msg, Player.Player.BillingSession);
+        Player.SendMessage(msg, Player.BillingSession);
 
         PlatformUtil.TrackEventWithLabel("Account", "GameBind");
     }

@@ -1,4 +1,3 @@
-using ClientStore;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -488,7 +487,7 @@ public class ActivityMgr : MonoBehaviour
     {
         if (!Activity_IsInOpenTime(ltab))
         {
-            CommonTip.PushMsg(ClientStore.STRDIC_TYPE.ActivityNotOpen);
+            CommonTip.PushMsg(STRDIC_TYPE.ActivityNotOpen);
             return false;
         }
         return Singleton<LeadLogic>.Instance().ProcessLead(ltab.mLeadInfo);
@@ -1103,7 +1102,7 @@ public class ActivityMgr : MonoBehaviour
         bool bIsPhy = false;
         foreach (int itype in pField.mCurrencyTypes)
         {
-            if (itype == ((int)CurrencyType.Physic))
+            if (itype == ((int)CurrencyType.PHYSICAL))
                 bIsPhy = true;
         }
         if (bIsPhy)
@@ -1230,7 +1229,7 @@ public class ActivityMgr : MonoBehaviour
             && (!ItemOperate.CanAddItem(listItemArchive)))
         {
             //背包空间不够
-            CommonTip.PushMsg(ClientStore.STRDIC_TYPE.BagSpaceLess);
+            CommonTip.PushMsg(STRDIC_TYPE.BagSpaceLess);
             return false;
         }
         int addEquipCount = ItemOperate.GetCanAddEquipCount();
@@ -1245,7 +1244,7 @@ public class ActivityMgr : MonoBehaviour
         if (getEquipCount > 0 && addEquipCount < getEquipCount)
         {
 			//背包空间不够
-            CommonTip.PushMsg(ClientStore.STRDIC_TYPE.BagSpaceLess);
+            CommonTip.PushMsg(STRDIC_TYPE.BagSpaceLess);
             return false;
         }
         //发送物品
@@ -1293,7 +1292,7 @@ public class ActivityMgr : MonoBehaviour
     {
         // Stamina goes through PhysicalInterface, and every other currency goes straight to the
         // player's balance.
-        if(mCurrencyType == (int)CurrencyType.Physic)
+        if(mCurrencyType == (int)CurrencyType.PHYSICAL)
         {
             PhysicalInterface.AddPhy(mCurrencyNum);
         }

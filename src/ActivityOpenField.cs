@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// One activity schedule row; month, weekday and day-of-month rules are kept as bit flags, and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameData;
 
 /// <summary>
 /// Opening-time helpers. Table times are minutes of the day, and the week flag uses bits 0–6 with

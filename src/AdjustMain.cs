@@ -1,9 +1,5 @@
 using UnityEngine;
-using Module.Log;
-using GCGame.Table;
-using Protocol;
 using System;
-using Data.PurchaseDataManager;
 
 /// <summary>
 /// Quantity picker for buying, selling or using an item. The chosen count always stays within

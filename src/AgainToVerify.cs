@@ -1,7 +1,4 @@
 using UnityEngine;
-using Protocol;
-using GCGame.Table;
-using Module.Log;
 
 /// <summary>
 /// Confirmation dialog shared through a static instance. A non-NONE PlayFlag shows a "don't ask
@@ -60,7 +57,7 @@ public class AgainToVerify : MonoBehaviour {
 		if(TipText != string.Empty && ProcFunc != null)
 		{
 			UIEventListener.Get(mInstance.OKButton).onClick = ProcFunc;
-            if (mType == SettingMgr.PlayFlag.NONE)
+            if (mType == SettingMgr.PlayFlag.Play_None)
             {
                 VerifyInfoTextEx.text = TipText;
                 VerifyInfoText.text = string.Empty;
@@ -79,7 +76,7 @@ public class AgainToVerify : MonoBehaviour {
 	}
 	
 									
-	public static void ShowVerifyInfo( string strText, UIEventListener.VoidDelegate func,SettingMgr.PlayFlag Type)
+	public static void ShowVerifyInfo( string strText, UIEventListener.VoidDelegate func,SettingMgr.PlayFlag Type = SettingMgr.PlayFlag.Play_None)
 	{
         // When the flag was remembered earlier, the action runs right away with null and no dialog
         // appears.
@@ -100,7 +97,7 @@ public class AgainToVerify : MonoBehaviour {
 		}
 		else
 		{
-            if (mType == SettingMgr.PlayFlag.NONE)
+            if (mType == SettingMgr.PlayFlag.Play_None)
             {
                 mInstance.VerifyInfoTextEx.text = strText;
                 mInstance.VerifyInfoText.text = string.Empty;
@@ -159,7 +156,7 @@ public class AgainToVerify : MonoBehaviour {
     /// </summary>
     void OnActivate(bool state)
     {
-        if (mType == SettingMgr.PlayFlag.NONE)
+        if (mType == SettingMgr.PlayFlag.Play_None)
         {
             return;
         }

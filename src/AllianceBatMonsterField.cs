@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// Alliance battle monster row; the atlas path is prefixed with the current language folder.

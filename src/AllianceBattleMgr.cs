@@ -278,7 +278,7 @@ public class AllianceBattleMgr
     public void RequestAllTeamData()
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLCAPTAINCRC_DATA;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLCAPTAINC_CRC;
         msg.MsgBody.m_AllianceBatCRCMsg.m_uCRC = GetAllBaseInfoCRC();
 
         Player.SendMessage(msg);
@@ -290,7 +290,7 @@ public class AllianceBattleMgr
     public void RequestTeamData(uint guid)
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_GETALLCAPTAIN_TEAMDATA;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLTEAM_CRC;
         msg.MsgBody.m_AlnBatTeamMsg.m_uTeamGUID = guid;
 
 		//老数据CRC
@@ -306,7 +306,7 @@ public class AllianceBattleMgr
     public void UploadTeamData()
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_BAT_UPDATEALNTEAM;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLTEM_CHANGEPOS;
         AllianceBattleDataBase.Instance.TeamGUIDs.CopyTo(msg.MsgBody.m_AlnBatShipPosMsg.m_uGUID, 0);
 
         Player.SendMessage(msg);
@@ -318,7 +318,7 @@ public class AllianceBattleMgr
     public void JoinTeam(uint guid)
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_JOIN_BATTLE_TEAM;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLTEAM_ADD;
         msg.MsgBody.m_uGUID = guid;
 
         Player.SendMessage(msg);
@@ -330,7 +330,7 @@ public class AllianceBattleMgr
     public void LeaveTeam()
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ASK_BAT_LEAVETEAM;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLTEAM_EXIT;
 
         Player.SendMessage(msg);
     }
@@ -341,7 +341,7 @@ public class AllianceBattleMgr
     public void KickOff(uint guid)
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_TEAMLEADERKICKBAT;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLTEAM_KICK;
         msg.MsgBody.m_uGUID = guid;
 
         Player.SendMessage(msg);
@@ -400,7 +400,7 @@ public class AllianceBattleMgr
     {
         mTempStarID = starID;
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_BAT_SELECTATTSTAR;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLSELECT_STAR;
         msg.MsgBody.m_uAttStarID = starID;
 
         Player.SendMessage(msg);
@@ -418,14 +418,14 @@ public class AllianceBattleMgr
     public void RequestNewEnemy(int starID)
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_BAT_GETEMTEAMDATA;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLTEAM_ATTTEAM;
         msg.MsgBody.m_AlnBatEnemyTeamCRCMsg.m_nAttStarID = starID;
         msg.MsgBody.m_AlnBatEnemyTeamCRCMsg.m_uCRC = GetEnemyTeamCRC();
 
         // The message is built before the star is checked, but a star that is not an
         // alliance-battle deployment returns before anything is sent.
         MapDeployField tempField = Table<MapDeployField>.GetField(starID);
-        if (tempField.DeployType != (int) DepolyType.DP_ALN_BATTLE)
+        if (tempField.DeployType != (int) DEPLOY_TYPE.AllianceStar)
         {
             Debug.LogError("错误的星球ID " + starID);
             return;
@@ -462,11 +462,11 @@ public class AllianceBattleMgr
     public void RequestTargetStarInfo(int nStarID)
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_BAT_GET_STARINFO;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALL_ALNBASEDATA;
         msg.MsgBody.m_uAttStarID = nStarID;
 
         MapDeployField tempField = Table<MapDeployField>.GetField(nStarID);
-        if (tempField.DeployType != (int)DepolyType.DP_ALN_BATTLE)
+        if (tempField.DeployType != (int)DEPLOY_TYPE.AllianceStar)
         {
             Debug.LogError("错误的星球ID " + nStarID);
             return;
@@ -481,7 +481,7 @@ public class AllianceBattleMgr
     public static void RequestBatPveDataMsg()
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_BAT_GETPVEDATA;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALL_PVEDATA;
         msg.MsgBody.m_AllianceBatCRCMsg.m_uCRC = AllianceManager.GetAllianceData().mSelfMember.GetCRC();
         Player.SendMessage(msg);
     }
@@ -500,7 +500,7 @@ public class AllianceBattleMgr
         mTempStarID = nStarID;
         //开启星球情报界面
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte) AllianceBattleMsgType.CG_BAT_SELECTSTAR;
+        msg.MsgBody.m_Type = (byte) AllianceBattleMsgType.CG_ALL_ALNBASEDATAEX;
         msg.MsgBody.m_uAttStarID = nStarID;
 
         Player.SendMessage(msg);
@@ -545,7 +545,7 @@ public class AllianceBattleMgr
         // counts as stale.
         AllianceBattleDataBase.Instance.IsMyTeamReady = false;
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_GETALLCAPTAIN_TEAMDATA;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLTEAM_CRC;
         msg.MsgBody.m_AlnBatTeamMsg.m_uTeamGUID = muGUID;
 
         Player.SendMessage(msg);
@@ -583,7 +583,7 @@ public class AllianceBattleMgr
         }
 
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_BAT_ASKBASEVIDEO;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALL_BASEVIDEO;
         msg.MsgBody.m_AlnBatAskBaseVideoMsg.m_uAttOrDef = attType;
         // The page number is cast to a byte, so pages above 255 wrap around.
         msg.MsgBody.m_AlnBatAskBaseVideoMsg.m_uIndex = (byte)nPage;
@@ -731,7 +731,7 @@ public class AllianceBattleMgr
         WaitUpdate.ShowWaitUpdate(str);
 
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_BAT_ASKBASEINFO;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALL_RANKING;
 
         Player.SendMessage(msg);
     }
@@ -739,7 +739,7 @@ public class AllianceBattleMgr
     public void RequeseAlnPvePoint(byte uCount)
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte) AllianceBattleMsgType.CG_BAT_ASKMYPVEPOINT;
+        msg.MsgBody.m_Type = (byte) AllianceBattleMsgType.CG_ALL_PVESORT;
         msg.MsgBody.m_PveSortIndex = uCount;
 
         Player.SendMessage(msg);
@@ -1013,7 +1013,7 @@ public class AllianceBattleMgr
         }
 
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_BAT_ALLRESULT;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALL_BATBASERES;
 
         Player.SendMessage(msg);
     }
@@ -1191,7 +1191,7 @@ public class AllianceBattleMgr
 
 
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_BAT_ASKAWARD;
+        msg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALL_RANKREWARD;
 
         Player.SendMessage(msg);
 
@@ -1264,7 +1264,7 @@ public class AllianceBattleMgr
 
 
         CGAllianceBattle cgUpdateShipMsg = new CGAllianceBattle();
-        cgUpdateShipMsg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALLUPDATESHIP;
+        cgUpdateShipMsg.MsgBody.m_Type = (byte)AllianceBattleMsgType.CG_ALL_UPDATESHIP;
 
         Player.SendMessage(cgUpdateShipMsg);
     }
@@ -1519,7 +1519,7 @@ public class AllianceBattleMgr
 
 
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte) AllianceBattleMsgType.CG_ASK_MYALLIANCE_POINTRANK;
+        msg.MsgBody.m_Type = (byte) AllianceBattleMsgType.CG_ALL_BATPOINT;
 
         Player.SendMessage(msg);
     }
@@ -1531,7 +1531,7 @@ public class AllianceBattleMgr
 
 
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte) AllianceBattleMsgType.CG_ASK_ALLIANCE_POINTRANK;
+        msg.MsgBody.m_Type = (byte) AllianceBattleMsgType.CG_ALL_POINTRANK;
 
         Player.SendMessage(msg);
     }
@@ -1561,7 +1561,7 @@ public class AllianceBattleMgr
     public void ReqMyAlliancePoint()
     {
         CGAllianceBattle msg = new CGAllianceBattle();
-        msg.MsgBody.m_Type = (byte) AllianceBattleMsgType.CG_ASK_MYALLIANCE_POINTRANK;
+        msg.MsgBody.m_Type = (byte) AllianceBattleMsgType.CG_ALL_BATPOINT;
 
         Player.SendMessage(msg);
     }

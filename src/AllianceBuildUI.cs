@@ -108,7 +108,7 @@ public class AllianceBuildUI : MonoBehaviour
 
         
         AllianceBuildLv.gameObject.SetActive(true);
-        AllianceBuildLv.text = HomeData.GetBuildHighestLvByType((byte)BUILD_TYPE.BUILD_ALLIANCE).ToString();
+        AllianceBuildLv.text = HomeData.GetBuildHighestLvByType((byte)BuildType.BUILD_ALLIANCE).ToString();
 
         AllianceMemberBaseData memberInfo = AllianceManager.GetAllianceData().GetAllianceByPlayer(Player.PlayerBase.muGUID);
         // The own-point label stays in its previous state when the player has no member record.

@@ -193,7 +193,7 @@ public class AllianceFubenMgr : Singleton<AllianceFubenMgr>
 			return false;
         MapConfigField mapField = Table<MapConfigField>.GetField((int)Player.MapID);
         int deployType = mapField.DeployType;
-        if (deployType == (int)DeployType.ALLIANCEFUBEN)
+        if (deployType == (int)Logic.MAP_DEPLOY_TYPE.PvpAllianceFuben)
             return true;
 		return false;
 	}
@@ -244,7 +244,7 @@ public class AllianceFubenMgr : Singleton<AllianceFubenMgr>
 
 	public void RqGetBoxAward()
 	{
-        if (!ActivityOpenLogic.IsOpen((int)ActivityDefine.ACTIVITY_ID.ACTIVITY_ALLIANCEFUBEN))
+        if (!ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_AllianceFuben))
         {
             CommonTip.PushMsg(STRDIC_TYPE.AllianceFubenNotOpen);
             return;
@@ -382,7 +382,7 @@ public class AllianceFubenMgr : Singleton<AllianceFubenMgr>
 
 	public bool CheckCanEnter()
 	{
-        if (!ActivityOpenLogic.IsOpen((int)ActivityDefine.ACTIVITY_ID.ACTIVITY_ALLIANCEFUBEN))
+        if (!ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_AllianceFuben))
         {
             CommonTip.PushMsg(STRDIC_TYPE.AllianceFubenNotOpen);
             return false;

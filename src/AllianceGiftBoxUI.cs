@@ -113,7 +113,7 @@ public class AllianceGiftBoxUI : MonoBehaviour
     }
     void SetLabel()
     {
-        int nBuildLv = HomeData.GetBuildHighestLvByType((byte)BUILD_TYPE.BUILD_ALLIANCE);
+        int nBuildLv = HomeData.GetBuildHighestLvByType((byte)BuildType.BUILD_ALLIANCE);
         AllianceGiftBoxField tab = Table<AllianceGiftBoxField>.GetField(nTabIndex);
         this.mNeedBuildLvLa.text = tab.m_uBuildLv.ToString();
         this.mNeedPointLabel.text = tab.m_nAlliancePoint.ToString();

@@ -1,7 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
-using Module.Log;
-using Protocol;
 
     /// <summary>
     /// Alliance member record read from the network. Its CRC sums the fields so changes can be

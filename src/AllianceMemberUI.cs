@@ -77,15 +77,15 @@ public class AllianceMemberUI : MonoBehaviour
         nSelfDonType = rData.m_uDonType;
         if (nSelfDonType == (int)AllianceDonType.PERSON)
         {
-            strDonType = Table<StrDicField>.GetField((int)AllianceStrType.PERSON_DONTYPE).mStrContent;
+            strDonType = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllDonItem).mStrContent;
         }
         else if(nSelfDonType == (int)AllianceDonType.SENIOR)
         {
-            strDonType = Table<StrDicField>.GetField((int)AllianceStrType.SELF_DONTYPE).mStrContent;
+            strDonType = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllDonToken).mStrContent;
         }
         else if (nSelfDonType == (int)AllianceDonType.BAGPAY)
         {
-            strDonType = Table<StrDicField>.GetField((int)AllianceStrType.SENIOR_DONTYPE).mStrContent;
+            strDonType = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllDonMoney).mStrContent;
         }
         mDonateLabel.gameObject.SetActive(strDonType == string.Empty ? false : true);
         mDonateLabel.text = strDonType;
@@ -115,18 +115,18 @@ public class AllianceMemberUI : MonoBehaviour
         string szMember = string.Empty;
         if (nType == 0)
         {
-            szMember = Table<StrDicField>.GetField((int)AllianceStrType.LEADER).mStrContent;
+            szMember = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeader).mStrContent;
         }
         else if (nType ==1)
         {
-            szMember = Table<StrDicField>.GetField((int)AllianceStrType.MANAGER).mStrContent;
+            szMember = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderF).mStrContent;
             // Only the red channel is set to 0; green, blue and alpha are kept.
             mMemberSprite.color = new Color(0.0f, mMemberSprite.color.g, mMemberSprite.color.b, mMemberSprite.color.a);
             mMemberSprite.gameObject.SetActive(true);
         }
         else if (nType == 2)
         {
-            szMember = Table<StrDicField>.GetField((int)AllianceStrType.NORMAL).mStrContent;
+            szMember = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceMember).mStrContent;
             // Type 0 leaves the sprite as it was, and other values give an empty rank text.
             mMemberSprite.gameObject.SetActive(false);
         }

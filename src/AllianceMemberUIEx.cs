@@ -99,15 +99,15 @@ public class AllianceMemberUIEx : MonoBehaviour
         // label.
         if (nType == 0)
         {
-            szMember = Table<StrDicField>.GetField((int)AllianceStrType.LEADER).mStrContent;
+            szMember = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeader).mStrContent;
         }
         else if (nType == 1)
         {
-            szMember = Table<StrDicField>.GetField((int)AllianceStrType.MANAGER).mStrContent;
+            szMember = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderF).mStrContent;
         }
         else if (nType == 2)
         {
-            szMember = Table<StrDicField>.GetField((int)AllianceStrType.NORMAL).mStrContent;
+            szMember = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceMember).mStrContent;
         }
         mPostLabel.text = szMember;
     }

@@ -108,7 +108,7 @@ public class AllianceMsg
         string szTips = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_CREATE, AllName = szName });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Create, AllName = szName });
     }
 
     /// <summary>
@@ -154,7 +154,7 @@ public class AllianceMsg
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_APPLY, AllID = uAllID });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Apply, AllID = uAllID });
     }
 
 
@@ -185,7 +185,7 @@ public class AllianceMsg
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_CHAT_APPLY, GUID = uGUID });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_ApplyByChat, GUID = uGUID });
     }
 
     /// <summary>
@@ -209,7 +209,7 @@ public class AllianceMsg
             return;
         }
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_CANCEL_APPLY, AllID = uAllID });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Cancel_Apply, AllID = uAllID });
     }
 
 
@@ -259,7 +259,7 @@ public class AllianceMsg
         string szTips = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_ADD_MEMBER, GUID = uGUID });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_AddMem, GUID = uGUID });
         // The target GUID is remembered only after the request is sent.
         muPlayerGUID = uGUID;
     }
@@ -275,7 +275,7 @@ public class AllianceMsg
         {
             return false;
         }
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_MAIL, GroupMail = strContent });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_GroupMail, GroupMail = strContent });
         return true;
     }
 
@@ -304,7 +304,7 @@ public class AllianceMsg
         string szTips = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_DEL_MEMBER, GUID = uGUID });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_DelMem, GUID = uGUID });
         muPlayerGUID = uGUID;
 
         return true;
@@ -337,7 +337,7 @@ public class AllianceMsg
         string szTips = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_APPOINT, GUID = uGUID });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Appoint, GUID = uGUID });
         muPlayerGUID = uGUID;
     }
 
@@ -366,7 +366,7 @@ public class AllianceMsg
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
         muPlayerGUID = uGUID;
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_ABDICATE, GUID = uGUID });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_AllianceAbdicate, GUID = uGUID });
     }
 
 
@@ -396,7 +396,7 @@ public class AllianceMsg
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
         muPlayerGUID = uGUID;
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_RECALL, GUID = uGUID });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Recall, GUID = uGUID });
     }
 
     /// <summary>
@@ -424,7 +424,7 @@ public class AllianceMsg
         string szTips = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_EXIT });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Exit });
     }
 
 
@@ -463,7 +463,7 @@ public class AllianceMsg
         string szTips = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_DEL });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Del });
     }
 
 
@@ -494,7 +494,7 @@ public class AllianceMsg
         string szTips = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_CRC_FAIL, GUID = uGUID });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Reject_Add, GUID = uGUID });
     }
 
 
@@ -536,7 +536,7 @@ public class AllianceMsg
 
        
         // The server time used for the day check is sent with the request.
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_DONATION, DonationType = uType, Time = uTime });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Donation, DonationType = uType, Time = uTime });
         return true;
     }
 
@@ -601,7 +601,7 @@ public class AllianceMsg
         string szTips = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_UPGRADE });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_LevelUp });
     }
 
 
@@ -662,7 +662,7 @@ public class AllianceMsg
         string szTip = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTip, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_TIPS, AllTips = szTips });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Tips, AllTips = szTips });
         return true;
     }
 
@@ -716,7 +716,7 @@ public class AllianceMsg
         string szTips = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_GETBOX, TabIndex = (byte)tab.mIndex });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_GiftBox, TabIndex = (byte)tab.mIndex });
         return true;
     }
     
@@ -740,7 +740,7 @@ public class AllianceMsg
         string szTips = Table<StrDicField>.GetField(319).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
-        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceOperateType.ALLIANCE_SEARCH, AllName = szName });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliacne_Search, AllName = szName });
     }
 
 
@@ -885,7 +885,7 @@ public class AllianceMsg
 
         Player.SendMessage(new CGAlliance()
         {
-            Type = (byte)AllianceOperateType.ALLIANCE_CRC_GETALLDATA,
+            Type = (byte)AllianceMsgType.CG_Alliance_CRC,
             TrendsCRC = nTrendsCRC,
             ApplyCount = bApplyCount,
             BaseCRC = nBaseCRC,
@@ -967,7 +967,7 @@ public class AllianceMsg
 
         Player.SendMessage(new CGAlliance()
         {
-            Type = (byte)AllianceOperateType.ALLIANCE_CRC_GETBASEDATA,
+            Type = (byte)AllianceMsgType.CG_Alliance_Base_CRC,
             BaseCRC = nBaseCRC,
             muNum = uNum
         });

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using ProtoBuf;
-using Data;
-using Prepoc;
-using StaticMgr;
 
 /// <summary>
 /// Client-side state for guild research (attack, defence, HP). It caches the last pool snapshot
@@ -53,7 +50,7 @@ public class AlliancePropManager : Singleton<AlliancePropManager>
             BuildingArchive build = Player.Buildings[i];
             uint buildType = build.m_uBuildType;
             BulidField field = Table<BulidField>.GetField(buildType);
-            if (field.mType == (uint)BUILD_TYPE.BUILD_ALLIANCE)
+            if (field.mType == (uint)BuildType.BUILD_ALLIANCE)
             {
                 // Returns on the first guild building that meets the configured level. With no
                 // guild building, the result is false.
@@ -124,7 +121,7 @@ public class AlliancePropManager : Singleton<AlliancePropManager>
             int mCost = Field.mMoneyCount[i];
             if(mCost <= 0){continue;}
             int mMoneyType = Field.mMoneyType[i];
-            if(mMoneyType == (int)CurrencyType.CURRENCY_ALLIANCE)
+            if(mMoneyType == (int)CurrencyType.MONEY)
             {
                 curMoneyCount = mCost;
                 break;
@@ -324,7 +321,7 @@ public class AlliancePropManager : Singleton<AlliancePropManager>
 
     public void RequestAddExp(byte mType)
     {
-        Player.SendMessage(new CGAlliance() { Type = EAlliance.PROP_ADD_EXP, AlliancePropType = mType });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_AddPropExp, AlliancePropType = mType });
     }
 
     public uint GetExpPoolMax()
@@ -342,7 +339,7 @@ public class AlliancePropManager : Singleton<AlliancePropManager>
     public void RequestPropData()
     {
         WaitUpdate.ShowWaitUpdate(StrDicField.GetStr(STRDIC_TYPE.LoadAllianceData), 0f, false, WaitUpdateType.Normal);
-        Player.SendMessage(new CGAlliance() { Type = EAlliance.PROP_INIT });
+        Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_ReqPropData });
     }
 
     public uint GetExpPoolCeiling()

@@ -32,6 +32,7 @@ public enum AllianceMsgType
     CG_Alliance_ReqPropData,//请求联盟科技
     CG_Alliance_GroupMail,//联盟邮件
     CG_Alliance_DailyGift,//领取联盟每日礼包
+    CG_Alliance_ApplyHigh,
 
     /// <summary>
     /// Replies start at 100, so requests must stay below 100.
@@ -114,6 +115,33 @@ public enum AllianceMsgType
     GC_Alliance_Create_Fail_Count,             //联盟名字重复
     GC_Alliance_DailyGift_S,                   //领取联盟每日礼包成功
     GC_Alliance_DailyGift_F,                   //领取联盟每日礼包失败
+    GC_Alliance_World_Notice,
+    GC_Alliance_AllListSucess,
+    GC_Alliance_ApplyHighSucess,
+    GC_Alliance_ApplyHighFail,
+    GC_Alliance_RecAllList,
+    GC_Alliance_SelfSearchSucess,
+    GC_AllianceGift_RefreshSucess,
+    GC_Alliance_NoMoreAllList,
+    GC_Alliance_SearchSucess,
+    GC_Event_CancelAppoint,
+    GC_Event_AlliancePointNotEnoughForAppoint,
+    GC_Event_AllianceToHighGrade,
+    GC_Event_CancelAppointLower,
+    GC_Event_AdvancedTimesLimit,
+    GC_Event_CancelAppointLower_Server,
+    GC_Event_CancelAppointUppper,
+    GC_Event_Recall_Server,
+    GC_Event_Appoint_Server,
+    GC_Event_ReplaceLeaderErrForLevel,
+    GC_Event_ReplaceLeaderErrForVip,
+    GC_Event_ReplaceLeaderErr,
+    GC_Event_ReplaceLeaderFail,
+    GC_Event_SendMailSucess,
+    GC_Event_SelfApplyRefuse,
+    GC_Event_SelfApplyReject,
+    GC_Alliance_SelfSearchFail,
+    GC_Alliance_SelfSearchFailForNull,
 }
 
 public enum AlliancePropType
@@ -261,6 +289,16 @@ public enum BasePropertyType
     /// </summary>
     ePROYERTY_DEEP_HURT,   //无视护甲穿透,穿透比例，0-10000 表示百分比
     ePROYERIY_HOLY_DAMAGE, //神圣伤害，无视护盾，吸血护盾按全额计算
+    ePROYERTY_CRIT,
+    ePROYERTY_EVADE,
+    ePROYERTY_MULT_ATK,
+    ePROYERTY_SKILL_RECOVER,
+    ePROYERTY_SKILL_VAMPIRE,
+    ePROYERTY_SKILL_HARM_INCREASE,
+    ePROYERTY_SKILL_HARM_REDUCE,
+    BASE_PROP_TYPE_DEFENCE_PARRY_HURT,
+    BASE_PROP_TYPE_CRITICAL_HURT_REDUCE,
+    BASE_PROP_TYPE_RELIVE_ATTR_PERCENT,
     /// <summary>
     /// Count of property kinds. It must stay last, because it equals the number of entries before
     /// it.
@@ -280,22 +318,6 @@ public enum BattleBodyState
     /// Number of states. It must stay last.
     /// </summary>
     eBTBODYST_MAX_INDEX,		//最大状态
-};
-
-
-//战斗事件
-public enum BattleEventType
-{
-    /// <summary>
-    /// -1 marks no event, so the first real event, prepare, is 0.
-    /// </summary>
-    BTEVENT_INVALID = -1,		//无效
-    BTEVENT_PREPARE,			//准备
-    BTEVENT_RELEASE,			//释放
-    BTEVENT_FIRE,				//开火
-    BTEVENT_EFFECT,				//效果
-    BTEVENT_AREA_EFFECT,		//区域技能效果
-    BTEVENT_END,				//结束
 };
 
 
@@ -453,6 +475,7 @@ public enum BuildState
     BUILD_SPC = 10,			//特效状态
     BUILD_BUILDINGTIMEOUT = 100,   //建造超时客户端发的状态将其放置挑中座位
     BUILD_BUILD_LEVELUPINGIMEOUT = 101,//建筑升级超时
+    BS_RESCOL,
 };
 
 
@@ -498,6 +521,12 @@ public enum BuildType
     Build_Gem,      //宝石科技
     Build_PvpWorldCup,  // PVPWorldCup
     SeniorOreFactory,   // 高级矿厂
+    TurretFactory,
+    BUILD_CENTER,
+    BUILD_BARRAGE,
+    BUILD_WARSTORE,
+    BUILD_TRADING,
+    BUILD_ORGANIZATION,
     /// <summary>
     /// Number of building types. It must stay last.
     /// </summary>

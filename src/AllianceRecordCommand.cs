@@ -20,7 +20,7 @@ public class AllianceRecordCommand : BattleCommond
         CGAllianceBattle Msg = new CGAllianceBattle()
         {
 			MsgBody = {
-				m_Type = (byte)ALLIANCE_BATTLE_TYPE.ALLIANCE_BATTLE_TYPE_BACK,
+				m_Type = (byte)AllianceBattleMsgType.CG_ALL_VIDEODATA,
 				m_AlnBatAskVideoData = { 
 					m_uAttOrDef = uAttOrDef, 
 					m_uCount = (byte)nCount

@@ -383,7 +383,7 @@ public class AllianceUI : MonoBehaviour {
         }
     }
     //更新界面
-    public void RefreshUI(ALLIANCE_CHILD_TYPE type,byte uNum)
+    public void RefreshUI(ALLIANCE_CHILD_TYPE type,byte uNum = 0)
     {
         // Gift and trends lists are always rebuilt from scratch rather than paged.
         if(type == ALLIANCE_CHILD_TYPE.ALLIANCE_GIFT || type == ALLIANCE_CHILD_TYPE.ALLIANCE_TRENDS)
@@ -738,7 +738,7 @@ public class AllianceUI : MonoBehaviour {
             return;
         }
 
-        int iBuildLv = HomeData.GetBuildHighestLvByType((byte)BuildingType.BUILDING_TYPE_ALLIANCE_COMMAND);
+        int iBuildLv = HomeData.GetBuildHighestLvByType((byte)BuildType.BUILD_ALLIANCE);
 
         int nLen = 0;
         foreach (AllianceGiftBoxField data in Table<AllianceGiftBoxField>.GetElemAt())
@@ -782,7 +782,7 @@ public class AllianceUI : MonoBehaviour {
     //刷新礼物UI
     public void UpdateGiftUI()
     {
-        int iBuildLv = HomeData.GetBuildHighestLvByType((byte)BuildingType.BUILDING_TYPE_ALLIANCE_COMMAND);
+        int iBuildLv = HomeData.GetBuildHighestLvByType((byte)BuildType.BUILD_ALLIANCE);
         AllianceMemberBaseData selfData = AllianceManager.GetAllianceData().GetAllianceByPlayer(Player.PlayerBase.muGUID);
         mGiftBuildLvLabel.text = iBuildLv.ToString();
         mGiftPointLabel.text = selfData.m_uPoint.ToString();
@@ -857,7 +857,7 @@ public class AllianceUI : MonoBehaviour {
                 int iState = Player.PlayerBase.GetPlayerParam(GameMD.MD_ALLIANCE_GIFTBOX_BEGIN.mIndex, (int)field.m_uMDbyte, 1);
                 if (iState == 0)
                 {
-                    int iBuildLv = HomeData.GetBuildHighestLvByType((byte)BuildingType.BUILDING_TYPE_ALLIANCE_COMMAND);
+                    int iBuildLv = HomeData.GetBuildHighestLvByType((byte)BuildType.BUILD_ALLIANCE);
                     if (Player.PlayerBase.GetPlayerParam(GameMD.MD_ALLIANCE_GIFTBOX_BEGIN.mIndex, (int)field.m_uMDbyte, 1) == 1)
                     {
                         continue;

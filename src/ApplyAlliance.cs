@@ -1,4 +1,3 @@
-using Module.Log;
 
 /// <summary>
 /// Alliance join applicant record. Clear resets only id, time, name and commander fields.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// Three win rewards, then three loss rewards, each a currency then an amount.

@@ -46,7 +46,7 @@ public class ArenaCountCurrencyCmd : CurrencyCommand
         int arenaNum = Player.PlayerBase.GetPlayerParam(GameMD.MD_ARENA_COUNT.mIndex,
             GameMD.MD_ARENA_COUNT.mStart, GameMD.MD_ARENA_COUNT.mLen);
 
-        int level = HomeData.GetBuildHighestLvByType((uint)BUILD_TYPE.BUILD_ARENA);
+        int level = HomeData.GetBuildHighestLvByType((int)BuildType.Sports);
 
         // The purchase cap depends on the highest arena building level.
         ArenaBuildField tabArenaField = Table<ArenaBuildField>.GetField(level);

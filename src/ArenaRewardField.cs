@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// A reward band from mMin to mMax, with three currencies and three items.

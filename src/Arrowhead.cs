@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.Struct;
 
 /// <summary>
 /// Tutorial pointer, set from the current guidance row.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// Each row maps an atlas name to a Resources path. The static tables are shared by all rows.

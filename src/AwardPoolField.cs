@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// An award id and its draw weight.

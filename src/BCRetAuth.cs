@@ -1,5 +1,4 @@
 using System;
-using LITJson;
 using UnityEngine;
 
 public class BCRetAuth : Message

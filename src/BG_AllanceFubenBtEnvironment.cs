@@ -99,7 +99,7 @@ public class BG_AllanceFubenBtEnvironment : BG_BtEnvironment
             monsterInit.Clean();
             ShipMemory pMonsterMem = new ShipMemory();
             monsterInit.m_Pos = (int)unBodyPos;
-            monsterInit.m_TeamRespon = BG_CharacterTeamType.eBODY_PPos;
+            monsterInit.m_TeamRespon = (int)TeamRespon.TEAMRS_TROOPS;
             monsterInit.mBuffCache = pBattleCache.GetBuffCache();
             pMonsterMem.Clear();
             pMonsterMem.m_Type = unMonsterID;

@@ -1,5 +1,4 @@
 using System;
-using BattleEvents;
 
 /// <summary>
 /// Battle environment for alliance fights. It builds friendly and enemy bodies from alliance ship

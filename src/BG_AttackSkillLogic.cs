@@ -56,7 +56,7 @@ public class BG_AttackSkillLogic : BG_SkillLogic
 
         if (!CheckSufferValid(spellField, desc))
         {
-            res.AddResult(DamageResult.NON_VALID);
+            res.AddResult((ushort)EffectResultType.EFFRES_NOTARGET);
             res.m_SelfIndex = (byte)desc.m_pTarget.GetBodyID();
             res.m_Damage = 0;
             return true;
@@ -174,7 +174,7 @@ public class BG_AttackSkillLogic : BG_SkillLogic
         if (!isHit)
         {
             res.m_Damage = 0;
-            res.AddResult(DamageResult.MISS);
+            res.AddResult((ushort)EffectResultType.EFFRES_MISS);
             res.m_SelfIndex = (byte)desc.m_pTarget.GetBodyID();
             return true;
         }
@@ -304,7 +304,7 @@ public class BG_AttackSkillLogic : BG_SkillLogic
                     temp = temp * criticalTimes / 100;
                     damage = (int)temp;
                 }
-                res.AddResult(DamageResult.CRITICAL);
+                res.AddResult((ushort)EffectResultType.EFFRES_CRITICAL);
             }
         }
 
@@ -391,7 +391,7 @@ public class BG_AttackSkillLogic : BG_SkillLogic
                     damage = (int)temp;
                     // CRITICAL may already have been added in the first pass, so it can be added
                     // twice.
-                    res.AddResult(DamageResult.CRITICAL);
+                    res.AddResult((ushort)EffectResultType.EFFRES_CRITICAL);
                 }
             }
 
@@ -470,7 +470,7 @@ public class BG_AttackSkillLogic : BG_SkillLogic
             bool absorb = formula.IsAbsorb(desc.m_pAttacker, desc.m_pTarget);
             if (absorb)
             {
-                res.AddResult(DamageResult.ABSORB);
+                res.AddResult((ushort)EffectResultType.EFFRES_ABSORB);
                 //吸收的不受吸收加成影响
                 damage = -damage;
 
@@ -501,7 +501,7 @@ public class BG_AttackSkillLogic : BG_SkillLogic
                     {
                         BG_EffectResult reboundResult = resList[2];
                         reboundResult.Clean();
-                        reboundResult.AddResult(DamageResult.relect);
+                        reboundResult.AddResult((ushort)EffectResultType.EFFRES_REBOUND);
                         // Reflected damage is taken from the target's share and dealt to the
                         // attacker.
                         damage -= reboundDamage;
@@ -514,7 +514,7 @@ public class BG_AttackSkillLogic : BG_SkillLogic
         }
         else
         {
-            res.AddResult(DamageResult.DAMAGE_NULL);
+            res.AddResult((ushort)EffectResultType.EFFRES_SHIELD_PROTECT);
             // With no damage left, the shield amount is reported as the damage shown.
             res.m_Damage = shield;
             res.m_SelfIndex = (byte)desc.m_pTarget.GetBodyID();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TableData;
 
 /// <summary>
 /// 战斗模块播放

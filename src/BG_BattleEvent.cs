@@ -1,4 +1,3 @@
-using Carriage;
 
 
 //类型ID保留0～100

@@ -594,7 +594,7 @@ public class BG_BattleManager
 					}
 					// A kill ends the simulation right away, but only if it left the target's
 					// whole team dead.
-					if ( pResult.HaveResult((ushort)(BG_EFFECT_RESULT.BG_EFFECT_RESULT_DIE)) )
+					if ( pResult.HaveResult((ushort)(EffectResultType.EFFRES_DIE)) )
 					{
 						BG_CharacterBody pTarget = pEffectEvent.GetTarget();
 						if ( pTarget == null )
@@ -659,7 +659,7 @@ public class BG_BattleManager
 					{
 						continue;
 					}
-					if ( pResult.HaveResult((ushort)(BG_EFFECT_RESULT.BG_EFFECT_RESULT_DIE)) )
+					if ( pResult.HaveResult((ushort)(EffectResultType.EFFRES_DIE)) )
 					{
 						BG_CharacterBody pTarget = pEffectEvent.GetTarget();
 						if ( pTarget == null )
@@ -1390,7 +1390,7 @@ public class BG_BattleManager
 		if ( !bSuccess )
 			return true;
 		pSkillLogic.AfterEventActive(mDescSkill, rgExports);
-		ISkillSubjoinLogic pSubjoin = m_pSkillManager.GetSkillSubjoinLogic();
+		BG_SkillSubjoinLogic pSubjoin = m_pSkillManager.GetSkillSubjoinLogic();
 		pSubjoin.OnEventActive(mDescSkill, rgExports);
 
 		// 记录事件内容
@@ -2174,7 +2174,7 @@ public class BG_BattleManager
 
 			if ( skillArchive.m_uSkillID <= 0 )
 				continue;
-			if ( skillArchive.m_uSkillType == (byte)EPlayerSkillType.ADPTIVE_SKILL ) {
+			if ( skillArchive.m_uSkillType == (byte)CommanderSkillType.SKILL_TYPE_COMMANDER ) {
 
 				CommanderSkillField pActiveSkillInfo = Table<CommanderSkillField>.GetField((int)skillArchive.m_uSkillID);
 				Validatable.Assert(pActiveSkillInfo != null);

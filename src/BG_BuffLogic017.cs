@@ -1,5 +1,4 @@
 using UnityEngine;
-using Engine.Utility;
 
 /// <summary>
 /// One-shot skill attribute modifier. The layout and param slots are the same as the time-based

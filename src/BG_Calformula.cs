@@ -518,12 +518,12 @@ public partial class BG_Calformula
     {
         BG_BuffProp pSkillBuff = GetSkillBuff();
 
-        // A positive eHumPro_Hurt value on the skill buff replaces the attacker's deep hurt
+        // A positive deep hurt value on the skill buff replaces the attacker's deep hurt
         // property instead of adding to it.
         int nPercent = 0;
         if (pSkillBuff != null)
         {
-            int nCurPercent = pSkillBuff.GetPropertyValue((uint)BuffModifierType.eHumPro_Hurt);
+            int nCurPercent = pSkillBuff.GetPropertyValue((uint)BasePropertyType.ePROYERTY_DEEP_HURT);
             if (nCurPercent > 0)
             {
                 nPercent = nCurPercent;
@@ -558,7 +558,7 @@ public partial class BG_Calformula
         // Buff对神圣伤害的影响
         if (pSkillBuff != null)
         {
-            int nCurPercent = pSkillBuff.GetPropertyValue((uint)BuffModifierType.eHumPro_HolyHurt);
+            int nCurPercent = pSkillBuff.GetPropertyValue((uint)BasePropertyType.ePROYERIY_HOLY_DAMAGE);
             if (nCurPercent > 0)
             {
                 nPercent = nCurPercent;
@@ -593,6 +593,14 @@ public partial class BG_Calformula
     public virtual int GetAttackMinHit()
     {
         return -9999999;
+    }
+
+    /// <summary>
+    /// 获取公式类型 (SkillFormulaType), -1 for the base formula
+    /// </summary>
+    public virtual int GetFormulaType()
+    {
+        return -1;
     }
 
     /// <summary>
@@ -680,7 +688,7 @@ public partial class BG_Calformula
         if (pSkillBuff != null)
         {
             // 命中
-            int nSkillHit = pSkillBuff.GetPropertyValue((uint)BuffModifierType.eHumPro_AtkRate);
+            int nSkillHit = pSkillBuff.GetPropertyValue((uint)BasePropertyType.ePROYERTY_HIT);
             // A positive skill value replaces the base hit, and a positive percent then scales it.
             // For example, a skill value of 800 with a percent of 150 gives 1200.
             if (nSkillHit > 0)
@@ -688,18 +696,18 @@ public partial class BG_Calformula
                 nHit = nSkillHit;
             }
 
-            int nPercent = pSkillBuff.GetPropertyPercent((uint)BuffModifierType.eHumPro_AtkRate);
+            int nPercent = pSkillBuff.GetPropertyPercent((uint)BasePropertyType.ePROYERTY_HIT);
             if(nPercent > 0)
                 nHit = (nHit * nPercent) / 100;
 
             // 穿透
-            int nSkillIgnore = pSkillBuff.GetPropertyValue((uint)BuffModifierType.eHumPro_IgnoreMissRate);
+            int nSkillIgnore = pSkillBuff.GetPropertyValue((uint)BasePropertyType.ePROYERTY_IGNORE_MISS);
             if (nSkillIgnore > 0)
             {
                 nIgnoreMiss = nSkillIgnore;
             }
 
-            nPercent = pSkillBuff.GetPropertyPercent((uint)BuffModifierType.eHumPro_IgnoreMissRate);
+            nPercent = pSkillBuff.GetPropertyPercent((uint)BasePropertyType.ePROYERTY_IGNORE_MISS);
             if (nPercent > 0)
                 nIgnoreMiss = (nIgnoreMiss * nPercent) / 100;
         }
@@ -780,13 +788,13 @@ public partial class BG_Calformula
         BG_BuffProp pSkillBuff = GetSkillBuff();
         if (pSkillBuff != null)
         {
-            int nSkillCritical = pSkillBuff.GetPropertyValue((uint)BuffModifierType.eHumPro_CriticalRate);
+            int nSkillCritical = pSkillBuff.GetPropertyValue((uint)BasePropertyType.ePROYERTY_CRITICAL);
             if (nSkillCritical > 0)
             {
                 nCritical = nSkillCritical;
             }
 
-            int nPercent = pSkillBuff.GetPropertyPercent((uint)BuffModifierType.eHumPro_CriticalRate);
+            int nPercent = pSkillBuff.GetPropertyPercent((uint)BasePropertyType.ePROYERTY_CRITICAL);
             if (nPercent > 0)
                 nCritical = (nCritical * nPercent) / 100;
         }

@@ -10,7 +10,7 @@ public class BG_PveCalformulaMP : BG_Calformula
 {
     public override int GetFormulaType()
     {
-        return (int)BG_CalFormulaType.PVE_MP;
+        return (int)SkillFormulaType.eCALFORMULA_PVE_MP;
     }
 
     public override int GetTargetMaxMiss()
@@ -34,7 +34,7 @@ public class BG_PveCalformulaPM : BG_Calformula
 {
     public override int GetFormulaType()
     {
-        return (int)BG_CalFormulaType.PVE_PM;
+        return (int)SkillFormulaType.eCALFORMULA_PVE_PM;
     }
 
     public override int GetTargetMaxMiss()

@@ -550,7 +550,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetPropertyBeCure()
 	{
-		return GetPropertyByType( (uint)BasePropertyType.ePROYERTY_BECURE );
+		return GetPropertyByType( (uint)BasePropertyType.ePROYERTY_BE_CURE );
 	}
 
 	public virtual int GetPropertyHit()
@@ -580,7 +580,7 @@ public class BG_CharacterBody : BG_GameBody
 	/// </summary>
 	public virtual int GetPropertyBeFuckRate()
 	{
-		int nBeFuckRate = GetPropertyByType( (uint)BasePropertyType.ePROYERTY_BEHIT );
+		int nBeFuckRate = GetPropertyByType( (uint)BasePropertyType.ePROYERTY_BEFUCK_RATE );
         if (nBeFuckRate <= 0)
             nBeFuckRate = 1;
 
@@ -607,7 +607,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetPropertyIgnoreMiss()
 	{
-		int nIgnoreMiss = GetPropertyByType( (uint)BasePropertyType.ePROYERTY_IGNOREMISS );
+		int nIgnoreMiss = GetPropertyByType( (uint)BasePropertyType.ePROYERTY_IGNORE_MISS );
 		if( nIgnoreMiss < 0 )
 			nIgnoreMiss = 0;
 
@@ -625,7 +625,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetPropertyDecDamge()
 	{
-		int nDecDamge = GetPropertyByType( (uint)BasePropertyType.ePROYERTY_DECDAMGE );
+		int nDecDamge = GetPropertyByType( (uint)BasePropertyType.ePROYERTY_DESCDAMAGE );
 		if( nDecDamge < 0 )
 			nDecDamge = 0;
 
@@ -644,12 +644,12 @@ public class BG_CharacterBody : BG_GameBody
 
 	public int GetPropertyDeepHurt()
 	{
-		return GetPropertyByType( (uint)BasePropertyType.ePROYERTY_DEEPHURT );
+		return GetPropertyByType( (uint)BasePropertyType.ePROYERTY_DEEP_HURT );
 	}
 
 	public int GetPropertyHolyDamage()
 	{
-		return GetPropertyByType( (uint)BasePropertyType.ePROYERTY_HOLYDAMAGE );
+		return GetPropertyByType( (uint)BasePropertyType.ePROYERIY_HOLY_DAMAGE );
 	}
 
 	/// <summary>
@@ -660,7 +660,7 @@ public class BG_CharacterBody : BG_GameBody
 	{
 		int CDTime = GetSkillCDTime( uSkillID );
 
-		int nFixed = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_CD_VALUE, uSkillID, uEventKey );
+		int nFixed = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_CD, uSkillID, uEventKey );
 		int nRate = GetRefixSkillCDRate( uSkillID, uEventKey );
 
 		CDTime = CDTime - CDTime * nRate / 100 - nFixed;
@@ -690,7 +690,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillDamage( ushort uSkillID, uint uEventKey )
 	{
-		int nDamage = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_DAMAGE_VALUE, uSkillID, uEventKey );
+		int nDamage = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_DAMAGE, uSkillID, uEventKey );
 
 		if( nDamage < 0 )
 			nDamage = 0;
@@ -700,7 +700,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillCure( ushort uSkillID, uint uEventKey )
 	{
-		int nCure = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_CURE_VALUE, uSkillID, uEventKey );
+		int nCure = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_CURE, uSkillID, uEventKey );
 		if( nCure < 0 )
 			nCure = 0;
 
@@ -709,7 +709,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillCount( ushort uSkillID, uint uEventKey )
 	{
-		int nCount = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_COUNT, uSkillID, uEventKey );
+		int nCount = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_COUNT, uSkillID, uEventKey );
 		if( nCount < 0 )
 			nCount = 0;
 
@@ -718,7 +718,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillShield( ushort uSkillID, uint uEventKey )
 	{
-		int nShield = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_SHIELD_VALUE, uSkillID, uEventKey );
+		int nShield = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_SHIELD, uSkillID, uEventKey );
 		if( nShield < 0 )
 			nShield = 0;
 
@@ -727,7 +727,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillDamageRate( ushort uSkillID, uint uEventKey )
 	{
-		int nDamageRate = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_DAMAGE_RATE, uSkillID, uEventKey );
+		int nDamageRate = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_DAMAGE_RATE, uSkillID, uEventKey );
 		if( nDamageRate < 0 )
 			nDamageRate = 0;
 
@@ -736,7 +736,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillDamageRateEx( ushort uSkillID, uint uEventKey )
 	{
-		int nDamageRateEx = GetSkillRefix( 	(uint)eBattleSkillRefixType.eSKILL_FIXEX_DAMAGE_RATE_EX, 
+		int nDamageRateEx = GetSkillRefix( 	(uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_DAMAGE_RATEEX, 
 											uSkillID, uEventKey );
 		if( nDamageRateEx < 0 )
 			nDamageRateEx = 0;
@@ -746,7 +746,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillCureRate( ushort uSkillID, uint uEventKey )
 	{
-		int nCureRate = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_CURE_RATE, uSkillID, uEventKey );
+		int nCureRate = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_CURE_RATE, uSkillID, uEventKey );
 		if( nCureRate < 0 )
 			nCureRate = 0;
 
@@ -755,7 +755,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillCureRateEx( ushort uSkillID, uint uEventKey )
 	{
-		int nCureRateEx = GetSkillRefix(	(uint)eBattleSkillRefixType.eSKILL_FIXEX_CURE_RATE_EX, 
+		int nCureRateEx = GetSkillRefix(	(uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_CURE_RATEEX, 
 											uSkillID, uEventKey );
 		if( nCureRateEx < 0 )
 			nCureRateEx = 0;
@@ -765,7 +765,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillShieldRate( ushort uSkillID, uint uEventKey )
 	{
-		int nShieldRate = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_SHIELD_RATE, uSkillID, uEventKey );
+		int nShieldRate = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_SHIELD_RATE, uSkillID, uEventKey );
 		if( nShieldRate < 0 )
 			nShieldRate = 0;
 
@@ -774,7 +774,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillShieldRateEx( ushort uSkillID, uint uEventKey )
 	{
-		int nShieldRateEx = GetSkillRefix(	(uint)eBattleSkillRefixType.eSKILL_FIXEX_SHIELD_RATE_EX, 
+		int nShieldRateEx = GetSkillRefix(	(uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_SHIELD_RATEEX, 
 											uSkillID, uEventKey );
 		if( nShieldRateEx < 0 )
 			nShieldRateEx = 0;
@@ -784,7 +784,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillAbsHp( ushort uSkillID, uint uEventKey )
 	{
-		int nAbsHp = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_ABSOBTHP, uSkillID, uEventKey );
+		int nAbsHp = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_ABSHP, uSkillID, uEventKey );
 		if( nAbsHp < 0 )
 			nAbsHp = 0;
 
@@ -841,7 +841,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillCDRate( ushort uSkillID, uint uEventKey )
 	{
-		int nCDRate = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_CD_RATE, uSkillID, uEventKey );
+		int nCDRate = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_CD_RATE, uSkillID, uEventKey );
 		if( nCDRate < 0 )
 			nCDRate = 0;
 
@@ -850,7 +850,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillAutoBlast( ushort uSkillID, uint uEventKey )
 	{
-		int nAutoBlast = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_AUTO_BLAST, uSkillID, uEventKey );
+		int nAutoBlast = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_AUTO_BLAST, uSkillID, uEventKey );
 		if( nAutoBlast < 0 )
 			nAutoBlast = 0;
 
@@ -859,7 +859,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixBuffContinueTime( ushort uSkillID, uint uEventKey )
 	{
-		int nTime = GetSkillRefix( (uint)eBattleSkillRefixType.eSKILL_FIXEX_BUFI_CONTINUE_TIME, uSkillID, uEventKey );
+		int nTime = GetSkillRefix( (uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_TIME, uSkillID, uEventKey );
 		
 		if( nTime < 0 )
 			nTime = 0;
@@ -869,7 +869,7 @@ public class BG_CharacterBody : BG_GameBody
 
 	public virtual int GetRefixSkillTargetDef( ushort uSkillID, uint uEventKey )
 	{
-		int nTargetDef = GetSkillRefixTarget(	(uint)eBattleSkillRefixType.eSKILL_FIXEX_TARGET_DEF, 
+		int nTargetDef = GetSkillRefixTarget(	(uint)SKillPropertyRfixType.ePROYERTY_RFIX_SKILL_DEF, 
 												uSkillID, uEventKey );
 
 		if( nTargetDef < 0 )
@@ -1156,7 +1156,7 @@ public class BG_CharacterBody : BG_GameBody
 			int nCurValue = pTarget.GetPropertyByType((uint)nPropType);
 			if( nPropType == (int)BasePropertyType.ePROYERTY_MAX_HP )
 			{
-				if( pTarget.GetBodyType() == BodyType.BODYTYPE_MONSTER )
+				if( pTarget.GetBodyType() == BG_BodyType.eBODY_MONSTER )
 				{
 					MonsterField pMonsterField = Table<MonsterField>.GetField(pTarget.GetDataID());
 					if( pMonsterField != null && pMonsterField.muType == (uint)MonsterType.MonsterType_Boss)

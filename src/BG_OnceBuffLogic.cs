@@ -2,6 +2,13 @@ using UnityEngine;
 
 public class BG_OnceBuffLogic : BG_BuffLogic
 {
+    protected enum ParamIndex
+    {
+        eINDEX_REFIX_TYPE = 0,
+        eINDEX_N_TARGET = 0,
+        eINDEX_REFIX_VALUE = 1,
+    }
+
     public BG_OnceBuffLogic()
     {
     }

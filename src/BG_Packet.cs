@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Carriage;
 
 public class BG_PveBattleBody
 {
@@ -54,7 +53,7 @@ public class BG_PvpBattleBody
     public uint GetBattleForce()
     {
         // This sets a static flag on ShipOperate and leaves it set for later callers.
-        Carriage.ShipOperate.mIsCalcEffect = true;
+        ShipOperate.mIsCalcEffect = true;
         uint[] tShp = new uint[8];
         for (int i = 0; i < 8; ++i)
             tShp[i] = m_EnemyDataID[i] / 100;

@@ -1,5 +1,4 @@
 using System;
-using BattleEvents;
 
 public class BG_PveBattleScene : BG_BattleScene
 {

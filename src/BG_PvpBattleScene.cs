@@ -1,4 +1,3 @@
-using BattleEvents;
 
 public class BG_PvpBattleScene : BG_BattleScene
 {

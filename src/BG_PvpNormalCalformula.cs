@@ -7,7 +7,7 @@ public class BG_PvpNormalCalformula : BG_Calformula
 {
     public override int GetFormulaType()
     {
-        return (int)BG_CalFormulaType.PVP;
+        return (int)SkillFormulaType.eCALFORMULA_NORMAL_PVP;
     }
 
     public override int GetTargetMaxMiss()

@@ -11,7 +11,7 @@ public class BG_ShipPropFactorData
     /// <summary>
     /// Slots are filled by reference; Clear sets them to null rather than clearing the archives.
     /// </summary>
-    public EquipArchive[] m_uEquip = new EquipArchive[EquipArchive.Equip_Max];
+    public EquipArchive[] m_uEquip = new EquipArchive[(int)EQUIP_POINT.EQUIP_POINT_MAX];
 
     public BG_ShipPropFactorData()
     {
@@ -20,7 +20,7 @@ public class BG_ShipPropFactorData
 
     public void Clear()
     {
-        for (int i = 0; i < EquipArchive.Equip_Max; ++i)
+        for (int i = 0; i < (int)EQUIP_POINT.EQUIP_POINT_MAX; ++i)
         {
             m_uEquip[i] = null;
         }
@@ -50,7 +50,7 @@ public class BG_ShipPropFactor : BG_PlayerPropFactor
     /// </summary>
     protected override void CalcEquip(BG_BodyDynamicProperty rProperty)
     {
-        for (int i = 0; i < EquipArchive.Equip_Max; ++i)
+        for (int i = 0; i < (int)EQUIP_POINT.EQUIP_POINT_MAX; ++i)
         {
             EquipArchive pEquipArchive = m_pPropData.m_uEquip[i];
             // Unlike the memory version, slots are not null-checked, so every slot must hold an
@@ -166,7 +166,7 @@ public class BG_ShipPropFactor : BG_PlayerPropFactor
         BG_SkillLogicManager pSkillLogicManager = pBattleManage.GetSkillLogicManager();
         Validatable.Assert(pSkillLogicManager != null);
         // 技能效果
-        for (int i = 0; i < CommanderArchive.CommanderSkillNum; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)
         {
             CommanderSkill pSkill = m_pPropData.m_Comander.mSkillList[i];
             if (pSkill == null)

@@ -6,7 +6,7 @@ public class BG_ShipPropFactorMemData
     /// <summary>
     /// Empty equipment slots are allowed as null and skipped during calculation.
     /// </summary>
-    public EquipArchive[] m_pEquip = new EquipArchive[EquipArchive.Equip_Max];
+    public EquipArchive[] m_pEquip = new EquipArchive[(int)EQUIP_POINT.EQUIP_POINT_MAX];
 
     /// <summary>
     /// 军官队表信息
@@ -25,7 +25,7 @@ public class BG_ShipPropFactorMemData
 
     public void Clear()
     {
-        for (int i = 0; i < EquipArchive.Equip_Max; ++i)
+        for (int i = 0; i < (int)EQUIP_POINT.EQUIP_POINT_MAX; ++i)
         {
             m_pEquip[i] = null;
         }
@@ -66,7 +66,7 @@ class BG_ShipPropMemFactor : BG_PlayerPropFactor
             return;
         }
 
-        for (int i = 0; i < EquipArchive.Equip_Max; ++i)
+        for (int i = 0; i < (int)EQUIP_POINT.EQUIP_POINT_MAX; ++i)
         {
             EquipArchive pEquipArchive = m_pPropData.m_pEquip[i];
             if (pEquipArchive == null)
@@ -200,7 +200,7 @@ class BG_ShipPropMemFactor : BG_PlayerPropFactor
         BG_SkillLogicManager pSkillLogicManager = pBattleManage.GetSkillLogicManager();
         Validatable.Assert(pSkillLogicManager != null);
         // 技能效果
-        for (int i = 0; i < CommanderArchive.CommanderSkillNum; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)
         {
             CommanderSkill pSkill = pCommander.mSkillList[i];
             // Skill IDs of 0 or less and inactive skills are skipped.

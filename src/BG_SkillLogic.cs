@@ -36,8 +36,8 @@ public class BG_SkillLogic
         Validatable.Assert(m_pCalformula[(int)SkillFormulaType.eCALFORMULA_PVE_MP] != null);
         m_pCalformula[(int)SkillFormulaType.eCALFORMULA_PVE_PM] = new BG_PveCalformulaPM();
         Validatable.Assert(m_pCalformula[(int)SkillFormulaType.eCALFORMULA_PVE_PM] != null);
-        m_pCalformula[(int)SkillFormulaType.eCALFORMULA_PVP_NORMAL] = new BG_PvpNormalCalformula();
-        Validatable.Assert(m_pCalformula[(int)SkillFormulaType.eCALFORMULA_PVP_NORMAL] != null);
+        m_pCalformula[(int)SkillFormulaType.eCALFORMULA_NORMAL_PVP] = new BG_PvpNormalCalformula();
+        Validatable.Assert(m_pCalformula[(int)SkillFormulaType.eCALFORMULA_NORMAL_PVP] != null);
     }
 
     // 纯虚函数~ begin ///////////////////////////////////////////////////////////////////

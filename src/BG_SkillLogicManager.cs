@@ -130,7 +130,7 @@ public class BG_SkillLogicManager
             return null;
         }
 
-        if (id >= (int)AreaMode.AREA_END)
+        if (id >= (int)AreaEffctDamageType.AOE_LOGIC_NUM)
         {
             UnityEngine.Debug.LogError("SkillLogicManager::GetAoeByID Bad ID, id=" + id);
             return null;
@@ -202,7 +202,7 @@ public class BG_SkillLogicManager
         }
 
         int id = (int)pLogic.GetLogicType();
-        Validatable.Assert(id < (int)AreaMode.AREA_END);
+        Validatable.Assert(id < (int)AreaEffctDamageType.AOE_LOGIC_NUM);
         m_pAoes[id] = pLogic;
     }
 
@@ -230,7 +230,7 @@ public class BG_SkillLogicManager
     // 一条目标BUFF
     private BG_BuffLogic[] m_pBuffs = new BG_BuffLogic[(int)BuffLogicType.eBUFFLGC_END];
     // AOE逻辑列表
-    private BG_AreaEffectLogic[] m_pAoes = new BG_AreaEffectLogic[(int)AreaMode.AREA_END];
+    private BG_AreaEffectLogic[] m_pAoes = new BG_AreaEffectLogic[(int)AreaEffctDamageType.AOE_LOGIC_NUM];
     // 技能因果相逻辑
     private BG_SkillSubjoinLogic m_pSkillSubjoinLogic = new BG_SkillSubjoinLogic();
 }

@@ -1,4 +1,3 @@
-using Games.Item;
 using UnityEngine;
 /// <summary>
 /// Result screen for a finished battle: picks the victory or defeat panel, toggles between it and

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// Costs are unsigned; a negative value fails the row.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// The mAtlas path gets the language folder prefix; the other strings are kept raw.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GuideSystemEnum;
-using Battle;
 
 /// <summary>
 /// Defeat screen for a battle. It shows a tip that depends on the battle type, a rotating list of

@@ -23,7 +23,7 @@ public class BattleLostList : MonoBehaviour
 		bShowAtOnce = showAtOnce;
         mCallback = callback;
         // The callback and flag must be set before ShowUIEx, because Start reads them.
-        UIMgr.GetInstence().ShowUIEx(PathConfig.BattleLostList, parent);
+        UIMgr.GetInstence().ShowUIEx(PathConfig.BattleLostList, parent, null);
     }
 
     /// <summary>

@@ -9,6 +9,14 @@ public class BattleManager
 {
     public const int toPlayerLevel = 7;
 
+    // BattleBalance.mBattleType (0 is plain PVE)
+    public enum BATTLE_TYPE
+    {
+        ATTRACK = 1,        // 星球争夺, enemy kind from mEnemyType
+        TRUE_BATTLE = 2,    // 竞技PVP
+        JUST_DEMO = 3,      // 联盟战
+    }
+
     static private BattleBalance mBalance = new BattleBalance();
     static private BattleAward mAward = new BattleAward();
     static private uint mMaxTime = 0;

@@ -91,7 +91,7 @@ public class BattleMsgOperator
 
                 case AwardInfoField.AwardType.eEquip:
                     uint equipID = (uint)award.miType;
-                    EquipInterface equip = ItemOperate.AddNewEquip(equipID);
+                    EquipArchive equip = ItemOperate.AddNewEquip(equipID);
 
                     // Only an equip that was actually created is listed in the tip, and an equip
                     // always counts as one.

@@ -57,7 +57,7 @@ public class BattlePhCurrencyCmd : CurrencyCommand
 
         // The purchase counter is lowered only after the message is sent, and CurrencyCostPhysical
         // reads that counter when pricing the next stamina purchase.
-        PhysicalInterface.ReduceBuyPhyCount();
+        PhysicalInterface.ReduceBuyPhyCount(1);
 
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_PHYSICAL_BUY);
     }

@@ -1198,7 +1198,7 @@ public class BattlePlayer : MonoBehaviour
 				int result = se.mEffResult;
 				// A hit that was also shielded does no damage animation; the shield branch below
 				// shows it instead.
-				if ((result & BattleTypeDef.BATTLE_RESULT_HIT) > 0 && (result & BattleTypeDef.BATTLE_RESULT_SHIELD)<=0)
+				if ((result & (int)EffectResultType.EFFRES_NORMAL) > 0 && (result & (int)EffectResultType.EFFRES_SHIELD_PROTECT)<=0)
 				{
 					if (mShipList[se.mSelfIndex] != null && mShipAIList[se.mSelfIndex] != null)
 					{
@@ -1206,20 +1206,20 @@ public class BattlePlayer : MonoBehaviour
 						BattleUI.Hit(se, mShipList[se.mSelfIndex].transform);
 					}
 				}
-				if ((result & BattleTypeDef.BATTLE_RESULT_MISS) > 0 && mShipList[se.mSelfIndex] != null && mShipAIList[se.mSelfIndex] != null)
+				if ((result & (int)EffectResultType.EFFRES_MISS) > 0 && mShipList[se.mSelfIndex] != null && mShipAIList[se.mSelfIndex] != null)
 				{
 					mShipAIList[se.mSelfIndex].DoMiss();
 					BattleUI.Hit(se, mShipList[se.mSelfIndex].transform);
 				}
-				if ((result & BattleTypeDef.BATTLE_RESULT_SHIELD) > 0 && mShipList[se.mSelfIndex] != null && mShipAIList[se.mSelfIndex] != null)
+				if ((result & (int)EffectResultType.EFFRES_SHIELD_PROTECT) > 0 && mShipList[se.mSelfIndex] != null && mShipAIList[se.mSelfIndex] != null)
 				{
 					BattleUI.Hit(se, mShipList[se.mSelfIndex].transform);
 				}
-				if ((result & BattleTypeDef.BATTLE_RESULT_CRIT) > 0 && mShipList[se.mSelfIndex] != null && mShipAIList[se.mSelfIndex] != null)
+				if ((result & (int)EffectResultType.EFFRES_CRITICAL) > 0 && mShipList[se.mSelfIndex] != null && mShipAIList[se.mSelfIndex] != null)
 				{
 					BattleUI.Hit(se, mShipList[se.mSelfIndex].transform);
 				}
-				if ((result & BattleTypeDef.BATTLE_RESULT_DEAD) > 0 && mShipAIList[se.mSelfIndex] != null)
+				if ((result & (int)EffectResultType.EFFRES_DIE) > 0 && mShipAIList[se.mSelfIndex] != null)
 				{
 					mShipAIList[se.mSelfIndex].DoExplosion();
 					if (se.mSelfIndex >= BattleBody.MAX_PLAYER_FIGHTING_NUM)

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Carriage;
-using TableData;
 
 public class BG_BattleLossList : List<BG_BattleLoss>
 {

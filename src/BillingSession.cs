@@ -1,4 +1,3 @@
-using Att;
 using UnityEngine;
 
 public class BillingSession : Session

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// Need and get types and counts are parallel lists; their lengths are not checked against each

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Package;
 
 /// <summary>
 /// One shop slot; mnIndex is the slot position in the list and the bit index in the bought flags,

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Common;
-using Package;
 
 //非战斗类建筑
 public class BuildModelList : MonoBehaviour
@@ -134,7 +132,7 @@ public class BuildModelList : MonoBehaviour
 				LoadFinishModel(gameObj, BuildState.BUILD_LEVELUPING, build);
 			}
 		}
-		else if( build.m_nBuildState == (int)BuildState.BUILD_FUNCTION )
+		else if( build.m_nBuildState == (int)BuildState.BUILD_FINISH )
 		{
 			EventArgEx eventargex = new EventArgEx();
 			eventargex.Add(build.m_uBuildGUID);
@@ -198,7 +196,7 @@ public class BuildModelList : MonoBehaviour
 		if(!mbInit)return;
 		
 		//建筑物模型
-		if(build.m_nBuildState == (int)BuildState.BUILD_BUILD || build.m_nBuildState == (int)BuildState.BUILD_BUILDING)
+		if(build.m_nBuildState == (int)BuildState.BUILD_BUILDINGTIMEOUT || build.m_nBuildState == (int)BuildState.BUILD_BUILDING)
 		{
 			if(mBuildingModel)
 			{
@@ -207,7 +205,7 @@ public class BuildModelList : MonoBehaviour
 			}
 		}
 		//升级中模型
-		else if(build.m_nBuildState == (int)BuildState.BUILD_LEVELUP || build.m_nBuildState == (int)BuildState.BUILD_LEVELUPING)
+		else if(build.m_nBuildState == (int)BuildState.BUILD_BUILD_LEVELUPINGIMEOUT || build.m_nBuildState == (int)BuildState.BUILD_LEVELUPING)
 		{
 			if(mLevelingModel)
 			{

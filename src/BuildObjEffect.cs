@@ -94,7 +94,7 @@ public class BuildObjEffect : MonoBehaviour
 		
 		UInt32 curTime = Player.GetCurServerTime();
 		
-		if(arc.m_nBuildState == (int)BuildState.BUILD_FUNCTION)
+		if(arc.m_nBuildState == (int)BuildState.BUILD_FINISH)
 		{
 			//////金矿 聚魂阁
 			if(field.mType == (int)FunctionBuildType.Building_ABILITY ||	//聚魂阁

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// Sits on a building's child object; the building itself is transform.parent, which is what gets

@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
-using GameUI;
-using StatusCode;
-using SDK;
-using Module.Log;
 using ProtoBuf;
-using ResoureManager;
 
 /// <summary>
 /// Store panel listing level-1 buildings of one category at a time. Category buttons are ignored

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameUI;
 
 /// <summary>
 /// Text cell holding a label and a sprite; only the label is ever set.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameUI;
 
 /// <summary>
 /// One store entry: name, info, four resource costs, an availability tip and the new-item marker.

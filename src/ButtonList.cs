@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Data;
 
 /// <summary>
 /// Reports MoveUI as its type even though it is a button list; lookups by HomeUIType find it under

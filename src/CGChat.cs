@@ -1,4 +1,3 @@
-using LITJson;
 using UnityEngine;
 
 public class CGChat : Message

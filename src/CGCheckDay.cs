@@ -1,5 +1,4 @@
 using System;
-using LITJson;
 
 public class CGCheckDay : Message
 {

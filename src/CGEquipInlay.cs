@@ -1,4 +1,3 @@
-using LITJson;
 
 public class CGEquipInlay : Message
 {

@@ -111,7 +111,7 @@ public class CGHomeMsg : Message
             s.PushSendBuffer(muHomeType);
             s.PushSendBuffer(muTime);
             // The extra parameter is sent only for a select click.
-            if (mClickEventType == (byte)SceneEventClickType.E_SceneEvent_Clicket_Select)
+            if (mClickEventType == (byte)CLICKEVENT_TYPE.LONGTRECHEST)
             {
                 s.PushSendBuffer(mPram);
             }

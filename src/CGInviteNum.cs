@@ -1,5 +1,4 @@
 using System;
-using Games.GlobeDefine;
 /// <summary>
 /// Client request 84; an invite sends a GUID, and every other type sends the tips string.
 /// </summary>

@@ -1,5 +1,4 @@
 using System;
-using Games.GlobeDefine;
 
 /// <summary>
 /// Client request 126; always sends the lottery type byte and the client time.

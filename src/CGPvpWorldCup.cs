@@ -1,25 +1,4 @@
 using System;
-public enum PvpWorldCupMsgType
-{
-    CG_WORLDCUP_DATA                  = 0,//世界杯网络消息
-    CG_WORLDCUP_SELECTTROOP           = 1,//世界杯网络消息 -报名队伍
-    CG_WORLDCUP_REFRESHTROPP          = 2,//世界杯网络消息 -刷新对价数据
-    CG_WORLDCUP_ALLENEMY_DATA         = 3,//世界杯网络消息 -请求对价数据  所有数据
-
-    CG_WORLDCUP32ENEMY_DATA           = 4,//世界杯网络消息 -请求32进16的队伍数据  32-16
-    CG_WORLDCUP_GETAWARD              = 5,//世界杯网络消息 -领取奖励
-    CG_WORLDCUP_DAMAGERANK            = 6,//世界杯网络消息 -请求伤害排行信息
-    CG_WORLDCUP32ENEMY_UPDATEA        = 7,//世界杯网络消息 -请求数据更新
-    CG_WORLDCUP32ENEMYONT_DATA        = 8,//世界杯网络消息 -请求1个队伍数据  组对战胜利方
-    CG_WORLDCUPBAT_READY              = 9,//世界杯网络消息 -进入战斗准备
-    CG_WORLDCUPBAT_CANCELREADY        = 10,//世界杯网络消息 -退出战斗准备
-    CG_WORLDCUPBAT_ENEMYREADY         = 11,//世界杯网络消息 -敌人是否开始战斗
-    CG_WORLDCUPBAT_VIDEO              = 12,//世界杯网络消息 -查看录像
-    CG_WORLDCUPTARGET_DATA            = 13,//世界杯网络消息 -查看目标信息
-    CG_WORLDCUPALLENEMY_DATA          = 14,//世界杯网络消息 -请求数据状态
-    CG_WORLDCUP_BUYBATCOUN            = 15,//世界杯网络消息 -开始一场战斗
-    CG_WORLDCUP_SIGNUP                = 16,//世界杯网络消息 -报名
-}
 /// <summary>
 /// Troop selection body; the wire order is seed, troop ID, index, which differs from field order.
 /// </summary>
@@ -82,7 +61,7 @@ public class CGPvpWorldCup : Message
     public override void ToBuffer(Session s)
     {
         s.PushSendBuffer(mType);
-        // Types with no case here, such as 3, 6 and 14, send only the type byte.
+        // Types with no case here, such as CG_WORLDCUP_AWARADINFO, send only the type byte.
         switch ((PvpWorldCupMsgType)mType)
         {
             case PvpWorldCupMsgType.CG_WORLDCUP_GETAWARD:

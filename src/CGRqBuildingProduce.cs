@@ -1,20 +1,3 @@
-public enum BuildFunCtrlEnum : byte
-{
-    UnKnow = 0,		//未知
-    Confirm = 1,	//确认
-    Cancel = 2,		//取消
-    SpeedUp = 3,	//加速
-    TechLvUp = 4,		//升级建筑科技
-    TechOpen = 5,		//开启建筑科技
-    TroopMake = 7,		//建造士兵
-    ShipMake = 9,		//建造战舰
-    GatherRes = 11,      //采集资源
-    GatherTroops = 13,   //采集士兵
-    GatherShip = 15,     //采集战舰
-    ShipChange = 17,     //置换战舰
-    ShipUpgrade = 19,     //战舰更新
-};
-
 /***********************************************************
 *	基地界面建筑产兵建船修改及取消消息，结构体定义
 **********************************************************/
@@ -41,7 +24,7 @@ public class CGRqBuildingProduce:Message
 	//战舰更新
 	private MsgStructShipUpgrade mShipUpgrade = new MsgStructShipUpgrade();
 
-	public CGRqBuildingProduce ():base(MessageID.MSGID_CG_REQUEST_BUILDING_OPERATE)
+	public CGRqBuildingProduce ():base((short)MsgDef.CSRqBuildingProduce)
 		{}
 
 	public ulong GUID

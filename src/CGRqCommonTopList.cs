@@ -7,7 +7,7 @@ public class CGRqCommonTopList:Message
     private uint mCRC;
     private byte mPage;
 	
-	public CGRqCommonTopList ():base(MessageID.MSGID_CG_RQ_COMMONTOPLIST)
+	public CGRqCommonTopList ():base((short)MsgDef.CGRqCommonTopList)
 		{}
 
     /// <summary>

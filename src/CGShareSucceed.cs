@@ -4,7 +4,7 @@ public class CGShareSucceed : Message
 {
 
     public CGShareSucceed()
-        : base(MessageID.MSGID_CG_PHOTOLOG)   
+        : base((short)MsgDef.CGShareSucceed)   
 	{}
 	
 	/// <summary>

@@ -13,7 +13,7 @@ public class CGShipSkill:Message
     private int mSkillID = -1;
     private long mShipGUID  = -1;
 
-    public CGShipSkill():base(MessageID.MSGID_CG_REQUEST_SHIP_SKILL)
+    public CGShipSkill():base((short)MsgDef.CGShipSkill)
 	{
         
 	}

@@ -10,7 +10,7 @@ public class CGSpacePVP:Message
     }
 
     public CGSpacePVP()
-        : base(MessageID.MSGID_CG_REQUEST_SPACE_PVP)
+        : base((short)MsgDef.CGSpacePVP)
 	{}
 	
 	/// <summary>

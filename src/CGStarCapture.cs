@@ -8,7 +8,7 @@ public class CGStarCapture:Message
     public uint mGatherCount;
     public int mStarID;
     public ushort mSectionIndex;
-	public CGStarCapture():base(MessageID.MSGID_CG_REQUEST_STARCAPTURE)
+	public CGStarCapture():base((short)MsgDef.CGStarCapture)
 	{
 
 	}

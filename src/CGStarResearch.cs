@@ -16,7 +16,7 @@ public class CGStarResearch : Message
     /// </summary>
     private uint mStarID = 0xFFFFFFFF;
 
-    public CGStarResearch():base(MessageID.MSGID_CG_REQUEST_STAR_RESEARCH)
+    public CGStarResearch():base((short)MsgDef.CSStarResearch)
     {   
     }
 

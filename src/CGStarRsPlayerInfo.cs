@@ -3,7 +3,7 @@
 /// </summary>
 public class CGStarRsPlayerInfo : Message
 {
-	public CGStarRsPlayerInfo():base(MessageID.MSGID_CG_REQUEST_STARREATCHPALYER_INFO)
+	public CGStarRsPlayerInfo():base((short)MsgDef.CGStarRsPlayerInfo)
 	{
 
 	}

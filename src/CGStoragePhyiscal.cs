@@ -39,7 +39,7 @@ public class CGStoragePhyiscal : Message
         }
     }
 
-	public CGStoragePhyiscal():base(MessageID.MSGID_CG_REQUEST_STORAGEPHYISCAL)
+	public CGStoragePhyiscal():base((short)MsgDef.CGStoragePhysical)
 	{
 	}
 

@@ -5,7 +5,7 @@ public class CGTalentLvDown:Message
 {
     private ushort mTalentID;
 
-	public CGTalentLvDown():base(MessageID.MSGID_CG_REQUEST_TALENT_LVDOWN)
+	public CGTalentLvDown():base((short)MsgDef.CGTalentLvDown)
 	{
 
    }

@@ -25,7 +25,7 @@ public class CGTalentLvUp:Message
     /// </summary>
     private TalentArchive mTalent = new TalentArchive();
 
-	public CGTalentLvUp():base(MessageID.MSGID_CG_REQUEST_TALENT_LVUP)
+	public CGTalentLvUp():base((short)MsgDef.CGTalentLvUp)
 		{}
     /// <summary>
     /// 技能存档

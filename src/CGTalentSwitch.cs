@@ -20,7 +20,7 @@ public class CGTalentSwitch:Message
     /// </summary>
     private TalentArchive mTalentChange = new TalentArchive();
 
-	public CGTalentSwitch():base(MessageID.MSGID_CG_REQUEST_SWITCH_TALENT)
+	public CGTalentSwitch():base((short)MsgDef.CGTalentSwith)
 		{}
 
     public TalentArchive TalentChangeArchive

@@ -13,7 +13,7 @@ public class CGTeamData : Message
         OP_WorldCup=3,          //世界杯
     };
 
-    public CGTeamData() : base(MessageID.MSGID_CG_REQUEST_TEAM_DATA)
+    public CGTeamData() : base((short)MsgDef.CGTeamData)
     {
     }
 

@@ -7,7 +7,7 @@ public class CGTechQuikLvUp : Message
     private int miTechid;
     private int miLvNum;
 
-    public CGTechQuikLvUp() : base(MessageID.MSGID_CG_REQUEST_TECH_QUIKLVUP)
+    public CGTechQuikLvUp() : base((short)MsgDef.CGTechQuikLvUp)
     {
 
     }

@@ -1,8 +1,3 @@
-public enum CGTimeShopMsgType
-{
-    TSMT_REQ_INFO = 0,
-    TSMT_REQ_BUY  = 1,
-}
 public class CGTimeShop : Message 
 {
     private byte mReqType;
@@ -10,7 +5,7 @@ public class CGTimeShop : Message
     private uint mBuyCount;
     private uint mCurTime;
 
-	public CGTimeShop():base(MessageID.MSGID_CG_REQUEST_TIMESHOP)
+	public CGTimeShop():base((short)MsgDef.CGTimeShop)
 		{}
     /// <summary>
     /// Stores the enum as one byte, as it is sent.

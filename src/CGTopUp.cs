@@ -10,7 +10,7 @@ public class CGTopUp:Message
     }
 
     public CGTopUp()
-        : base(MessageID.MSGID_CG_REQUEST_PERSONNAL_TOPUP)
+        : base((short)MsgDef.CGTopUp)
 	{}
 	
 	/// <summary>

@@ -4,7 +4,7 @@ public class CGTroopStrengthen : Message
     private byte mStrengthenIdx;
 
 	public CGTroopStrengthen()
-        : base(MessageID.MSGID_CG_REQUEST_TROOP_STRENGTHEN)
+        : base((short)MsgDef.CGTroopStrengthen)
 		{}
 	
     public uint TroopType

@@ -4,7 +4,7 @@ public class CGUpdateSate:Message
     private byte mState;
 
     public CGUpdateSate()
-        : base(MessageID.MSGID_CG_UPDATESTATE)
+        : base((short)MsgDef.CGUpdateState)
     {
     }
 

@@ -7,7 +7,7 @@ public class CGVipDayAward:Message
         set { muSendTime = value; }
     }	
 
-    public CGVipDayAward():base(MessageID.MSGID_CG_REQUEST_GET_VIPDAYAWARD)
+    public CGVipDayAward():base((short)MsgDef.CGVipDayAward)
 		{}
 	
 	/// <summary>

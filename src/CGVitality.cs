@@ -3,7 +3,7 @@ public class CGVitality : Message
     private byte miAwardID;
 
     public CGVitality()
-        : base(MessageID.MSGID_CG_REQUEST_GET_VITALITY_AWARD)
+        : base((short)MsgDef.CGVitality)
     {
     }
 

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public class CGVolumeDelEquip : Message
 {
 	public CGVolumeDelEquip()
-        :base(MessageID.MSGID_CG_EQUIP_DEL_VOLUME)
+        :base((short)MsgDef.CGReqVolumeDelEquip)
 	{}
 
     private byte mCount;

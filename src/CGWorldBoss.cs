@@ -20,7 +20,7 @@ public class CGWorldBoss:Message
         set { mSendTime = value; }
     }	
 
-    public CGWorldBoss():base(MessageID.MSGID_CG_REQUEST_HISTORY_REPORT)
+    public CGWorldBoss():base((short)MsgDef.CGWorldBoss)
 		{}
 	
 	public override void ToBuffer (Session s)

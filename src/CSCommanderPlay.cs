@@ -30,7 +30,7 @@ public class CSCommanderPlay:Message
     }
     
 
-	public CSCommanderPlay():base(MessageID.MSGID_CS_COMMANDERPLAY)
+	public CSCommanderPlay():base((short)MsgDef.CSReqCommanderPlay)
 		{}
 
 	/// <summary>

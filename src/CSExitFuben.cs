@@ -1,6 +1,6 @@
 public class CSExitFuben:Message
 {
-	public CSExitFuben():base(MessageID.MSGID_CS_EXIT_FUBEN)
+	public CSExitFuben():base((short)MsgDef.CSExitFuben)
 	{
 	}
 

@@ -21,7 +21,7 @@ public class CSFubenRqOperate:Message
     private uint muSendTime;
     
 
-	public CSFubenRqOperate():base(MessageID.MSGID_CS_FUBENRQ_OPERATE)
+	public CSFubenRqOperate():base((short)MsgDef.CSFunbenRqOperate)
 		{}
 
     public byte OpType

@@ -1,6 +1,6 @@
 public class CSNotifyEnterMapOK:Message
 {
-	public CSNotifyEnterMapOK():base(MessageID.MSGID_CS_NOTIFY_ENTERMAP_OK)
+	public CSNotifyEnterMapOK():base((short)MsgDef.CSNotifyEnterMapOK)
 	{}
 
 	/// <summary>

@@ -1,7 +1,7 @@
 public class CSReqArenaReward : Message
 {
     public CSReqArenaReward()
-        : base(MessageID.MSGID_CS_REQUEST_ARENA_REWARD)
+        : base((short)MsgDef.CSAskArenaReward)
 	{}
 	
 	/// <summary>

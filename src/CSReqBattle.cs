@@ -18,7 +18,7 @@ public class ArenaBattle
 public class CSReqBattle : Message
 {
 
-    public CSReqBattle() : base(MessageID.MSGID_CS_REQUEST_BATTLE) {}
+    public CSReqBattle() : base((short)MsgDef.ReqBattle) {}
 
     private BattleLogicType     mLogicType;
     private uint                mDeployID;

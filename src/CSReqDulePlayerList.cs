@@ -1,7 +1,7 @@
 public class CSReqDulePlayerList : Message 
 {
     public CSReqDulePlayerList()
-        : base(MessageID.MSGID_CS_REQUEST_DULEPLAYERLIST)
+        : base((short)MsgDef.CSAskDuelPlayerList)
 		{}
 
     public override void ToBuffer(Session s)

@@ -12,7 +12,7 @@ public class CSReqEnter:Message
     private UInt32 mBillingKey;
 
 
-    public CSReqEnter() : base(MessageID.MSGID_CS_ENTER)
+    public CSReqEnter() : base((short)MsgDef.ReqEnter)
     {
         // The device model is captured once, when the message is built.
         mDeviceName = Game.DeviceModel;

@@ -1,7 +1,7 @@
 public class CSReqGuidance:Message
 {
     private ushort mGuidanceID;
-	public CSReqGuidance():base(MessageID.MSGID_CS_REQUEST_TO_FINISH_GUIDANCE)
+	public CSReqGuidance():base((short)MsgDef.CSReqGuidance)
 		{}
 
     public ushort GuidanceID

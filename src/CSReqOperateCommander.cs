@@ -15,7 +15,7 @@ public class CSReqOperateCommander : Message
     private long mCommnaderGUID;
 
 	public CSReqOperateCommander()
-        :base(MessageID.MSGID_CS_REQUEST_OPERATE_COMMANDER)
+        :base((short)MsgDef.CSReqOperateCommander)
 	{}
 
     public long CommnaderGUID

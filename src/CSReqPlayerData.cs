@@ -4,7 +4,7 @@ public class CSReqPlayerData:Message
     /// <summary>
     /// 玩家的数据的请求
     /// </summary>
-	public CSReqPlayerData():base(MessageID.MSGID_CS_REQUEST_PLAYER_DATA)
+	public CSReqPlayerData():base((short)MsgDef.CGReqPlayerData)
 		{}
 
     public uint Flag

@@ -5,7 +5,7 @@ public class CSReqRecruitCommander : Message
 
 
 	public CSReqRecruitCommander()
-        :base(MessageID.MSGID_CS_REQUEST_RECRUIT_COMMANDER)
+        :base((short)MsgDef.CSReqRecruitCommander)
 		{}
 
     public byte Index

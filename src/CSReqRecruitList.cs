@@ -8,7 +8,7 @@ public class CSReqRecruitList:Message
     private uint mReqTime;
 
 	public CSReqRecruitList()
-        : base(MessageID.MSGID_CS_REQUEST_RECRUIT_LIST)
+        : base((short)MsgDef.CSReqRecuruitList)
 		{}
 
     public ulong BuildGUID

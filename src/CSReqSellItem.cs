@@ -13,7 +13,7 @@ public class CSReqSellItem:Message
     private long mItemID;
     private int  mItemNum;
 
-    public CSReqSellItem():base(MessageID.MSGID_CS_REQUEST_SELL_ITEM)
+    public CSReqSellItem():base((short)MsgDef.CSRqSellItem)
 	{
         
 	}

@@ -7,7 +7,7 @@ public class CSReqTopList : Message
     private byte mPage;
 
     public CSReqTopList()
-        : base(MessageID.MSGID_CS_REQUEST_TOPLIST)
+        : base((short)MsgDef.CSAskTopList)
     {}
 
     public uint CRC

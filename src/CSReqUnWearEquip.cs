@@ -7,7 +7,7 @@ public class CSReqUnWearEquip:Message
     private long mShipGUID;
 
 	public CSReqUnWearEquip()
-        : base(MessageID.MSGID_CS_REQUEST_UNWEAR_EQUIP)
+        : base((short)MsgDef.CSRqUnWearEquip)
 		{}
 
     public long EquipGUID

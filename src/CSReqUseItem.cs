@@ -8,7 +8,7 @@ public class CSReqUseItem:Message
     private ushort muCount;
     private string mStrParam = "";
 	
-	public CSReqUseItem():base(MessageID.MSGID_CS_REQUEST_USE_ITEM)
+	public CSReqUseItem():base((short)MsgDef.CSRqUseItem)
 	{
         
 

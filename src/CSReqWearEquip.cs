@@ -2,7 +2,7 @@ public class CSReqWearEquip : Message
 {
 
 	public CSReqWearEquip()
-        :base(MessageID.MSGID_CS_REQUEST_WEAR_EQUIP)
+        :base((short)MsgDef.CSRqWearEquip)
 		{}
 
     private long mEquipGUID;

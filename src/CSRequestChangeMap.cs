@@ -13,7 +13,7 @@ public class CSRequestChangeMap:Message
     private short mMapID = -1;
     private short mTransferID = -1;
 
-	public CSRequestChangeMap():base(MessageID.MSGID_CS_REQUEST_CHANGEMAP)
+	public CSRequestChangeMap():base((short)MsgDef.CSRequestChangeMap)
 	{
 
    }

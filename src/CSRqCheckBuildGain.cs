@@ -23,7 +23,7 @@ public class CSRqCheckBuildGain : Message 	                        //请求基�
     private uint mMsgSendTime;
     public List<CheckData> mList;
 
-	public CSRqCheckBuildGain():base(MessageID.MSGID_CS_CHECK_BUILDNG_GAIN)
+	public CSRqCheckBuildGain():base((short)MsgDef.CSRqCheckBuildGain)
 		{
             mList = new List<CheckData>();
 		}

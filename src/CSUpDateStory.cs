@@ -2,7 +2,7 @@ public class CSUpDateStory:Message
 {
     private ushort mStoryID;
 	
-	public CSUpDateStory():base(MessageID.MSGID_CS_NOTIFY_FINISH_STORY_NODE)
+	public CSUpDateStory():base((short)MsgDef.CSUpDateStoryID)
 		{}
 
     public ushort StoryID

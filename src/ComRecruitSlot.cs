@@ -266,7 +266,7 @@ public class ComRecruitSlot : MonoBehaviour
 
         // Checked before deletion, so a full bag stops the dismissal before anything changes
         // locally or on the server.
-        if (ItemOperate.GetPackageSpace((int)PACKAGE_TYPE.SHIP) < lShipType)
+        if (ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_CommonItem) < lShipType)
         {
             CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.BagFull));
             return;
@@ -276,7 +276,7 @@ public class ComRecruitSlot : MonoBehaviour
         if (CommanderOpeater.DelCommander(CommanderGUID))
         {
             //发送辞退指挥官;
-            Player.SendMessage(new CSReqOperateCommander() { OpType = RecruitCommanderOpType.Release, CommnaderGUID = CommanderGUID }, Player.GameSession);
+            Player.SendMessage(new CSReqOperateCommander() { OpType = (byte)CSReqOperateCommander.OP_COMMANDER.OP_DelCommander, CommnaderGUID = CommanderGUID }, Player.GameSession);
             // 发送删除指挥官经验信息;
             CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_COMMANDEREEXP);
             ComRecruitMainUI.FlushDelCommander(CommanderGUID);

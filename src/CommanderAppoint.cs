@@ -78,7 +78,7 @@ public class CommanderAppoint : MonoBehaviour
         // The local state is set before the request is sent, so the UI changes without waiting for
         // the server.
         Player.CurCommanderGUID = uGUID;
-        Player.SendMessage(new CSReqOperateCommander() { OpType = RecruitCommanderOpType.Appoint, CommnaderGUID = uGUID }, Player.GameSession);
+        Player.SendMessage(new CSReqOperateCommander() { OpType = (byte)CSReqOperateCommander.OP_COMMANDER.OP_DeployCommander, CommnaderGUID = uGUID }, Player.GameSession);
         
         
         if(Type == OpType.Recruit_Appoint)

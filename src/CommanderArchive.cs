@@ -92,12 +92,12 @@ public class CommanderArchive
     public uint mCommand = 0u;
     public byte mCommandGrowth = 0;
     public ushort mParam = 0;
-    public AttrValue[] mBattleEyeAttr = new AttrValue[(int)BattleEyeAttrInfo.MAX];
-    public CommanderSkill[] mSkillList = new CommanderSkill[CommanderInfoMgr.MAX_SKILL_ON_COMMANDER];
+    public AttrValue[] mBattleEyeAttr = new AttrValue[GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT];
+    public CommanderSkill[] mSkillList = new CommanderSkill[GameDefine.MAX_COMMANDER_SKILL_COUNT];
     public int mIndex = 0;
     public byte mEyeLock = 0;
     public byte mUpGradeLv = 0;
-    public ushort[] mCostItem = new ushort[CommanderInfoMgr.MAX_BATTLEEYE_SCHEME];
+    public ushort[] mCostItem = new ushort[GameDefine.MAX_COM_COST_ITEM];
     public uint mCostMoney = 0;
 	public ushort mGrowFullItemID = 0;
 	public ushort mGrowFUllItemCnt = 0;
@@ -108,12 +108,12 @@ public class CommanderArchive
     /// </summary>
     public CommanderArchive()
     {
-        for (int i = 0; i < (int)BattleEyeAttrInfo.MAX; i++)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; i++)
         {
             mBattleEyeAttr[i] = new AttrValue();
         }
 
-        for (int i = 0; i < CommanderInfoMgr.MAX_SKILL_ON_COMMANDER; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)
         {
             mSkillList[i] = new CommanderSkill();
         }
@@ -144,12 +144,12 @@ public class CommanderArchive
         ca.mParam = mParam;
         ca.mIndex = mIndex;
 
-        for (int i = 0; i < (int)BattleEyeAttrInfo.MAX; i++)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; i++)
         {
             mBattleEyeAttr[i].CopyTo(ca.mBattleEyeAttr[i]);
         }
 
-        for (int i = 0; i < CommanderInfoMgr.MAX_SKILL_ON_COMMANDER; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)
         {
             mSkillList[i].CopyTo(ca.mSkillList[i]);
         }
@@ -167,7 +167,7 @@ public class CommanderArchive
     /// </summary>
     public AttrValue GetBattleEyeAttr(int nIdx)
     {
-        if (nIdx >= (int)BattleEyeAttrInfo.MAX)
+        if (nIdx >= GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT)
         {
             return null;
         }
@@ -176,7 +176,7 @@ public class CommanderArchive
 
     public bool IsHaveSkill(ushort uSkillID)
     {
-        for (int i = 0; i < CommanderInfoMgr.MAX_SKILL_ON_COMMANDER; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)
         {
             if (mSkillList[i].m_uSkillID == uSkillID)
             {
@@ -209,7 +209,7 @@ public class CommanderArchive
     public int GetLockNum()
     {
         int iCount = 0;
-        for (int i = 0; i < (int)BattleEyeAttrInfo.MAX; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; ++i)
         {
             if (GetIsLock(i))
             {
@@ -224,7 +224,7 @@ public class CommanderArchive
     /// </summary>
     public void ClearBattleEye()
     {
-        for (int i = 0; i < (int)BattleEyeAttrInfo.MAX; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; ++i)
         {
             if (!GetIsLock(i))
             {
@@ -263,13 +263,13 @@ public class CommanderArchive
 
         mIndex = 0;
 
-        for (int i = 0; i < (int)BattleEyeAttrInfo.MAX; i++)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; i++)
         {
             mBattleEyeAttr[i].mAttrID = 0;
             mBattleEyeAttr[i].mValue = 0;
         }
 
-        for (int i = 0; i < CommanderInfoMgr.MAX_SKILL_ON_COMMANDER; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)
         {
             mSkillList[i].Clean();
         }
@@ -283,7 +283,7 @@ public class CommanderArchive
 
     public void ClearSkill()
     {
-        for (int i = 0; i < CommanderInfoMgr.MAX_SKILL_ON_COMMANDER; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)
         {
             mSkillList[i].Clean();
         }
@@ -307,12 +307,12 @@ public class CommanderArchive
         strLog += "\nParam=" + mParam;
 
         strLog += "\n[BattleEyeAttr]";
-        for (int i = 0; i < (int)BattleEyeAttrInfo.MAX; i++)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; i++)
         {
             strLog += "\n[Eye:" + i + "]:" + mBattleEyeAttr[i].mAttrID + ":" + mBattleEyeAttr[i].mValue;
         }
 
-        for (int i = 0; i < CommanderInfoMgr.MAX_SKILL_ON_COMMANDER; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)
         {
             strLog += "\n[Skill " + i + " Active:" + mSkillList[i].IsActive;
             strLog += " SkillID:" + mSkillList[i].m_uSkillID;
@@ -340,7 +340,7 @@ public class CommanderArchive
         CoreRead(s);
 
         s.PopRecvBuffer(out mEyeLock);
-        for (int i = 0; i < CommanderInfoMgr.MAX_BATTLEEYE_SCHEME; ++i)
+        for (int i = 0; i < GameDefine.MAX_COM_COST_ITEM; ++i)
         {
             s.PopRecvBuffer(out mCostItem[i]);
         }
@@ -368,12 +368,12 @@ public class CommanderArchive
         s.PopRecvBuffer(out mCommandGrowth);
         s.PopRecvBuffer(out mParam);
         s.PopRecvBuffer(out mUpGradeLv);
-        for (int i = 0; i < (int)BattleEyeAttrInfo.MAX; i++)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; i++)
         {
             mBattleEyeAttr[i].Read(s);
         }
 
-        for (int i = 0; i < CommanderInfoMgr.MAX_SKILL_ON_COMMANDER; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)
         {
             mSkillList[i].Read(s);
         }
@@ -400,13 +400,13 @@ public class CommanderArchive
         uCrc += mCommandGrowth;
         uCrc += mParam;
         uCrc += mUpGradeLv;
-        for (int i = 0; i < (int)BattleEyeAttrInfo.MAX; i++)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; i++)
         {
             uCrc += mBattleEyeAttr[i].mAttrID;
             uCrc += mBattleEyeAttr[i].mValue;
         }
 
-        for (int i = 0; i < CommanderInfoMgr.MAX_SKILL_ON_COMMANDER; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)
         {
             uCrc += mSkillList[i].m_uSkillType;
             uCrc += mSkillList[i].m_uSkillID;

@@ -51,7 +51,7 @@ public class CommanderDelUI : MonoBehaviour
         // plus 200 gives 700; integer division truncates.
         exp = exp * (int)GameConfigField.GetValue(GameConfigKeys.CommanderReturnExp) / 100;
         exp += field.mExp;
-		CommanderExp.GetComponent<RewardCurrency>().Init((uint)exp , (int)CurrencyType.EXP);
+		CommanderExp.GetComponent<RewardCurrency>().Init((uint)exp , (int)CurrencyType.CMDEXP);
         // Flat currency plus a percentage of money spent on the commander.
         uint monkey = (uint)field.mCurrencyNum + cmd.mCostMoney * GameConfigField.GetValue(GameConfigKeys.CMD_Del_Return_Res) / 100;
         Money.GetComponent<RewardCurrency>().Init(monkey , field.mCurrencyID);

@@ -55,16 +55,16 @@ public class CommanderEye : MonoBehaviour
             BattleEyeText[nIndex].color = PlayerInterface.GetAttrColorByID((BasePropertyType)att.mAttrID);
             // Ids below the base maximum are shown as plain values except the listed percent ones;
             // ids at or above it always get a percent sign.
-            if (att.mAttrID < (int)BasePropertyType.BASE_PROP_TYPE_MAX)
+            if (att.mAttrID < (int)BasePropertyType.ePROYERTY_NUMBER)
             {
                 //百分比属性
-                if (att.mAttrID == (int)BasePropertyType.BASE_PROP_TYPE_CIRTICAL)
+                if (att.mAttrID == (int)BasePropertyType.ePROYERTY_CRITICAL)
                 {
                     // Critical values are stored in tenths of a percent, so 155 shows as 15%.
                     BattleEyeText[nIndex].text = PlayerInterface.GetAttrNameByID((BasePropertyType)att.mAttrID) + ":" + (att.mValue / 10).ToString() + "%";
                 }
 				//百分a
-			    else if(att.mAttrID == (int)BasePropertyType.BASE_PROP_TYPE_CRITICALHURT)
+			    else if(att.mAttrID == (int)BasePropertyType.ePROYERTY_CRITDAMAGE)
 				{
 					BattleEyeText[nIndex].text = PlayerInterface.GetAttrNameByID((BasePropertyType)att.mAttrID) + ":" + (att.mValue/10).ToString() + "%";
 				}

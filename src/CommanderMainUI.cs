@@ -348,7 +348,7 @@ public class CommanderMainUI : MonoBehaviour
             // the page.
             if(EyeOpenLevel  > Player.PlayerBase.muLevel )
             {
-                CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField((int)StrDicEnum.StrDic_268).mStrContent, EyeOpenLevel));
+                CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelOpenFunction).mStrContent, EyeOpenLevel));
                 return;
             }
             BaseAttrPage.SetActive(false);
@@ -364,7 +364,7 @@ public class CommanderMainUI : MonoBehaviour
             // the same tip text. Only the level number passed into the format differs.
             if (UpGrageOpenLv > Player.PlayerBase.muLevel)
             {
-                CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField((int)StrDicEnum.StrDic_268).mStrContent, UpGrageOpenLv));
+                CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelOpenFunction).mStrContent, UpGrageOpenLv));
                 return;
             }
             // Opening the speciality tab stops the blink on its button, which marks the hint as

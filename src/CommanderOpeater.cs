@@ -547,7 +547,7 @@ public class CommanderOpeater
         // i advances only when a slot gets a trait or is locked, while m caps the total tries at
         // 50. If a roll falls past every rate, the slot is retried, and it can stay unfilled once
         // m runs out.
-        for (int i = 0, m = 0; m < 50 && i < Defines.COMMANDER_EYE_MAX; m++ )
+        for (int i = 0, m = 0; m < 50 && i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; m++ )
         {
             if(pCommander.GetIsLock(i))
             {
@@ -806,7 +806,7 @@ public class CommanderOpeater
         CommanderArchive pkCommander = GetCommanderByGUID(GUID);
         SkillActiveField kSkillActive = Table<SkillActiveField>.GetField(nSkillID);
         bool bIsActive = true;//是否激活
-        for (int i = 0; i < Defines.COMMANDER_EYE_MAX; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; ++i)
         {
             if (kSkillActive.EyeParamList[i].mAttrID == -1)
             {
@@ -816,7 +816,7 @@ public class CommanderOpeater
             {
                 int nReqNum = 0;    //激活需要的战指数量
 
-                for (int j = 0; j < Defines.COMMANDER_EYE_MAX; j++)
+                for (int j = 0; j < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; j++)
                 {
                     if (kSkillActive.EyeParamList[i].mAttrID == pkCommander.GetBattleEyeAttr(j).mAttrID ||
                         kSkillActive.EyeParamList[i].mAttrID + 100 == pkCommander.GetBattleEyeAttr(j).mAttrID)
@@ -896,13 +896,13 @@ public class CommanderOpeater
         pstCommanderArchive.mCommandGrowth = pNewCommander.mCommandGrowth;
         pstCommanderArchive.muLevel = pNewCommander.muLevel;
         pstCommanderArchive.muExp = pNewCommander.muExp;
-        for (int i = 0; i < Defines.COMMANDER_EYE_MAX; ++i)              //战指属性
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; ++i)              //战指属性
         {
             pNewCommander.mBattleEyeAttr[i].CopyTo(pstCommanderArchive.mBattleEyeAttr[i]);
         }
 
         //专属技能信息
-        for (int i = 0; i < Defines.COMMANDER_SKILL_MAX; ++i)               //技能
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++i)               //技能
         {
             pNewCommander.mSkillList[i].CopyTo(pstCommanderArchive.mSkillList[i]);
         }
@@ -927,14 +927,14 @@ public class CommanderOpeater
         {
             return;
         }
-        for (int index = 0; index < Defines.MAX_COMMAND_SKILL_NUMBER; ++index)
+        for (int index = 0; index < GameDefine.MAX_COMMANDER_SKILL_COUNT; ++index)
         {
             CommanderSkill pkTargetSkill = m_CommanderArchive.mSkillList[index];
             if (null == pkTargetSkill)
             {
                 continue;
             }
-            if (pkTargetSkill.m_uSkillType == (byte)CommanderArchive.Skill_Type.eSkillType_Active)
+            if (pkTargetSkill.m_uSkillType == (byte)CommanderSkillType.SKILL_TYPE_ACTIVE)
             {
                 pkTargetSkill.m_IsActive = AlnBatSkillActiveByEye(pkTargetSkill.m_uSkillID, m_CommanderArchive);
             }
@@ -959,7 +959,7 @@ public class CommanderOpeater
         }
 
         byte nIsActive = 0;//是否激活
-        for (int i = 0; i < Defines.COMMANDER_EYE_MAX; ++i)
+        for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; ++i)
         {
             if (kSkillActive.EyeParamList[i].mAttrID == -1)
             {
@@ -969,7 +969,7 @@ public class CommanderOpeater
             {
                 int nReqNum = 0;    //激活需要的战指数量
 
-                for (int j = 0; j < Defines.COMMANDER_EYE_MAX; j++)
+                for (int j = 0; j < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; j++)
                 {
                     AttrValue kAttrValue = pCommanderArchive.GetBattleEyeAttr(j);
                     if (null == kAttrValue)
@@ -978,7 +978,7 @@ public class CommanderOpeater
                     }
 
                     if (kSkillActive.EyeParamList[i].mAttrID == kAttrValue.mAttrID ||
-                        kSkillActive.EyeParamList[i].mAttrID + Defines.INCREASE_EYETRAIT_BASE_ID == kAttrValue.mAttrID)
+                        kSkillActive.EyeParamList[i].mAttrID + GameDefine.PROPERTY_TYPE_SPLIT_LINE == kAttrValue.mAttrID)
                     {
                         ++nReqNum;
                     }

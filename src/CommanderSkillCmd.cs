@@ -25,7 +25,7 @@ public class CommanderSkillCmd : CurrencyCommand
     {
         // The reset is sent to the server first, then the local skills are cleared and rebuilt so
         // the UI matches without waiting for a reply.
-        Player.SendMessage(new CSCommanderPlay { OpType = (byte)CommanderOPType.CMDOP_RESETSKILL, GUID = mGUID, Param = 0 }, Player.GameSession);
+        Player.SendMessage(new CSCommanderPlay { OpType = (byte)CSCommanderPlay.PlayType.Play_ResetSkill, GUID = mGUID, Param = 0 }, Player.GameSession);
 
         CommanderArchive _tCmaRch = CommanderOpeater.GetCommanderByGUID(mGUID);
         _tCmaRch.ClearSkill();

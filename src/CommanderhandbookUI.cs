@@ -259,28 +259,28 @@ public class CommanderhandbookUI : MonoBehaviour
         foreach (EyeAttr ea in pEyeTab.mEyeAttr)
         {
             // Percent attributes for attack, defence and shield are matched by their id plus
-            // BATTLE_DOUBLE_ATTR_DELAT.
-            if (ea.mAttrID == (byte)EPlayerAttribute.PA_ATTACK_PERCENT + (byte)EPlayerAttribute.BATTLE_DOUBLE_ATTR_DELAT)
+            // PROPERTY_TYPE_SPLIT_LINE.
+            if (ea.mAttrID == (byte)ProType.ATTACK + GameDefine.PROPERTY_TYPE_SPLIT_LINE)
             {
                 mEyeAttLabel.text = ea.mValue[(short)LevelClass.LevelLow].mMin + "% - " + ea.mMax60 + "%";
             }
-            else if (ea.mAttrID == (byte)EPlayerAttribute.PA_DEFENCE_PERCENT + (byte)EPlayerAttribute.BATTLE_DOUBLE_ATTR_DELAT)
+            else if (ea.mAttrID == (byte)ProType.DEFENCE + GameDefine.PROPERTY_TYPE_SPLIT_LINE)
             {
                 mEyeDefLabel.text = ea.mValue[(short)LevelClass.LevelLow].mMin + "% - " + ea.mMax60 + "%";
-            }else if (ea.mAttrID == (byte)EPlayerAttribute.PA_HIT)
+            }else if (ea.mAttrID == (byte)ProType.HIT)
             {
                 // Hit and miss are stored at ten times scale and truncated, so 125 displays as
                 // 12%.
                 mEyeHitLabel.text = ea.mValue[(short)LevelClass.LevelLow].mMin/10 + "% - " + ea.mMax60/10 + "%";
             }
-            else if (ea.mAttrID == (byte)EPlayerAttribute.PA_MISS)
+            else if (ea.mAttrID == (byte)ProType.MISS)
             {
                 mEyeMissLabel.text = ea.mValue[(short)LevelClass.LevelLow].mMin / 10 + "% - " + ea.mMax60 / 10 + "%";
             }
-            else if (ea.mAttrID == (byte)EPlayerAttribute.PA_CRITIAL)
+            else if (ea.mAttrID == (byte)ProType.CRIT)
             {
                 mEyeBjLabel.text = ea.mValue[(short)LevelClass.LevelLow].mMin + "% - " + ea.mMax60 + "%";
-            }else if (ea.mAttrID == (byte)EPlayerAttribute.PA_SHIELD_PERCENT + (byte)EPlayerAttribute.BATTLE_DOUBLE_ATTR_DELAT)
+            }else if (ea.mAttrID == (byte)ProType.SHIELD + GameDefine.PROPERTY_TYPE_SPLIT_LINE)
             {
                 mEyeShieldLabel.text = ea.mValue[(short)LevelClass.LevelLow].mMin + "% - " + ea.mMax60 + "%";
             }

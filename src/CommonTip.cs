@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Module.Log;
 
 /// <summary>
 /// Shows short fading tip messages. Each new message speeds the fade of the previous one.

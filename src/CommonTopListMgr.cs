@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games.RankItem;
 using System.Collections.Generic;
 
 /// <summary>

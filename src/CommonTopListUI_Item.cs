@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Games.RankItem;
 
 /// <summary>
 /// One ranking row; also used for the player's own entry.

@@ -25,7 +25,7 @@ public class ConfigInterface
     }
 
     // 检查包裹空间
-    public static bool CheckItemPacket(int nAddCount, bool bTip)
+    public static bool CheckItemPacket(int nAddCount, bool bTip = true)
     {
         // Free slots are capacity 48 minus items held; an add of 0 always fits while the bag is
         // not over capacity.
@@ -44,7 +44,7 @@ public class ConfigInterface
     }
 
     // 检查道具包裹空间
-    public static bool CheckEquipPacket(int nAddCount, bool bTip)
+    public static bool CheckEquipPacket(int nAddCount, bool bTip = true)
     {
         if (nAddCount > GameDefine.MAX_PACKAGE_COUNT - Player.Equips.Count)
         {
@@ -59,10 +59,10 @@ public class ConfigInterface
         return true;
     }
 
-    public static bool CheckMaterialPackage(int nAddCount, bool bTip)
+    public static bool CheckMaterialPackage(int nAddCount, bool bTip = true)
     {
         // Material and gem checks use the space per pack type instead of the shared 48 cap.
-        if (nAddCount > ItemOperate.GetPackageSpace((byte)PACK_TYPE.MATERIAL))
+        if (nAddCount > ItemOperate.GetPackageSpace((byte)UISlotPanel.BagType.Bag_MaterialItem))
         {
             if (bTip)
             {
@@ -75,9 +75,9 @@ public class ConfigInterface
         return true;
     }
 
-    public static bool CheckGemPackage(int nAddCount, bool bTip)
+    public static bool CheckGemPackage(int nAddCount, bool bTip = true)
     {
-        if (nAddCount > ItemOperate.GetPackageSpace((byte)(PACK_TYPE.GEM)))
+        if (nAddCount > ItemOperate.GetPackageSpace((byte)(UISlotPanel.BagType.Bag_GemItem)))
         {
             if (bTip)
             {

@@ -1,9 +1,5 @@
 using UnityEngine;
-using GameUI;
-using Module.Log;
 using ProtoBuf;
-using StatusCode;
-using ResoureManager;
 
 /// <summary>
 /// Home UI wrapper whose active state is the GameObject's own active state.

@@ -1,4 +1,3 @@
-using Att;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -105,7 +104,7 @@ public class CurrencyMain : MonoBehaviour
 			this.mTipsInfoex.SetActive(true);
 			string text = string.Empty;
 			BattlePhCurrencyCmd battlePhCurrencyCmd = (BattlePhCurrencyCmd)cmd.mCurrencyUse;
-			if (battlePhCurrencyCmd.mPassType == PassType.CommonPass)
+			if (battlePhCurrencyCmd.mPassType == BattlePhCurrencyCmd.PassType.Alive)
 			{
 				text = string.Format(Table<StrDicField>.GetField(78).mStrContent, cmd.mCurrencyUse.GetAllToken());
 			}
@@ -380,7 +379,7 @@ public class CurrencyMain : MonoBehaviour
 	/// </summary>
 	public void SendExChange(bool bSend)
 	{
-		UIMgr.GetInstence().HideUI(PathConfig.CurrencyExPrefab, false, null, null);
+		UIMgr.GetInstence().HideUI(PathConfig.CurrencyExPrefab);
 		if (bSend)
 		{
 			uint curServerTime = Player.GetCurServerTime();

@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameUI;
-using Module.Log;
 using ProtoBuf;
 
 /// <summary>

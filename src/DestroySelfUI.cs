@@ -16,6 +16,6 @@ public class DestroySelfUI : MonoBehaviour
 
 	private void DelayDestroy()
 	{
-		UIMgr.GetInstence().HideUI(this.uiPath, false, null, null);
+		UIMgr.GetInstence().HideUI(this.uiPath);
 	}
 }

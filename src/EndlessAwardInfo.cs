@@ -40,15 +40,15 @@ public class EndlessAwardInfo : MonoBehaviour
 		AwardInfoField aInfo =null;
 
 		aInfo = Table<AwardInfoField>.GetField((int)miAwardID);
-		if( aInfo.miAwardType == (int)AwardType.AWARD_Currency)
+		if( aInfo.miAwardType == (int)AwardInfoField.AwardType.eMoney)
 		{
 			SetAwardMoney(aInfo.miType, aInfo.miNum);
 		}
-		else if( aInfo.miAwardType == (int)AwardType.AWARD_Equip)
+		else if( aInfo.miAwardType == (int)AwardInfoField.AwardType.eEquip)
 		{
 			SetAwardEquip(aInfo.miType, aInfo.miNum);
 		}
-		else if( aInfo.miAwardType == (int)AwardType.AWARD_Item)
+		else if( aInfo.miAwardType == (int)AwardInfoField.AwardType.eItem)
 		{
 			SetAwardItem(aInfo.miType, aInfo.miNum);
 		}

@@ -72,7 +72,7 @@ public class EndlessEndUI : MonoBehaviour
 
         // Only currency slots with a valid type and a positive amount fill cells, packed from
         // index 0 with no gaps.
-        for (int i = 0; i < (int)FubenRange.ResultMoneyMaxNum; ++i)
+        for (int i = 0; i < FubenMgr.FubenResult.moneycount; ++i)
         {
             if (result.marrMoneyType[i] >= 0 && result.marrMoneyNum[i] > 0)
             {

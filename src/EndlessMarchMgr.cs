@@ -37,7 +37,7 @@ public class EndlessMarchMgr : Singleton<EndlessMarchMgr>
     {
         if (true == win)
         {
-            Player.PlayerEvent(PLAYER_EVENT.EVENT_ENDLESS_COUNT,(uint)PLAYER_EVENT_PARAM.PEP_ENDLESS,1,1);
+            Player.PlayerEvent(PLAYER_EVENT.EVENT_ENDLESS_COUNT,(int)PLAYER_EVENT.EVENT_ENDLESS_COUNT,1,1);
 
             // 会改变LittleStep
             EventMgr.FireEvent(EventEnum.OnEndlessMarchMonster_Del, (uint)LittleStep / 2);

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Linq;
-using enruntime;
-using JaldeLio.Table;
 /// <summary>
 /// Screen for the endless challenge mode: one enter button per big step, each greyed, lit or
 /// flagged from EndlessMarchMgr state, plus currency, step count, remaining entries, shop, info and

@@ -1,7 +1,4 @@
 using UnityEngine;
-using enruntime;
-using JaldeLio.Table;
-using Player;
 
 /// <summary>
 /// One equipment slot on the grade screen: shows a stored item's stats, or a built preview of the

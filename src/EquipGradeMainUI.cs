@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameCmd;
 
 public class EquipGradeMainUI : MonoBehaviour
 {
@@ -878,7 +877,7 @@ public class EquipGradeMainUI : MonoBehaviour
         if (ItemOperate.EquipGrade(mEquipGUID, mIsPackage))
         {
             CGReqEquipPlay msg = new CGReqEquipPlay();
-            msg.PlayType = (byte)EquipPlayType.EQUIP_PLAY_TYPE_UPGRADE;
+            msg.PlayType = (byte)CGReqEquipPlay.EquipPlayType.UpGrade;
             msg.EquipGuid = mEquipGUID;
             Player.SendMessage(msg, Player.GameSession);
 
@@ -1094,7 +1093,7 @@ public class EquipGradeMainUI : MonoBehaviour
 
 		// 发送协议
 		CGReqEquipPlay	msg			= new CGReqEquipPlay();
-		msg.PlayType				= (byte)EquipPlayType.EQUIP_PLAY_TYPE_SKILL_FRESH;
+		msg.PlayType				= (byte)CGReqEquipPlay.EquipPlayType.FreshSkill;
 		// ClientTime is the click-time timestamp, which is the same value the cooldown above was
 		// computed from.
 		msg.ClientTime				= nOldSkillTime;
@@ -1142,7 +1141,7 @@ public class EquipGradeMainUI : MonoBehaviour
 		InitEquipSkillChangeState(mSkillChangeEquip);
 		// 发送协议
 		CGReqEquipPlay	msg					= new CGReqEquipPlay();
-		msg.PlayType						= (byte)EquipPlayType.EQUIP_PLAY_TYPE_SKILL_CHANGE;
+		msg.PlayType						= (byte)CGReqEquipPlay.EquipPlayType.ChangeSkill;
 		msg.EquipGuid						= mSkillChangeEquip.mEquipGUID.Value;
 		msg.ClientTime						= Player.GetCurServerTime();
 
@@ -1300,7 +1299,7 @@ public class EquipGradeMainUI : MonoBehaviour
 
 		// 发送协议
 		CGReqEquipPlay		msg					= new CGReqEquipPlay();
-		msg.PlayType							= (byte)EquipPlayType.EQUIP_PLAY_TYPE_SKILL_COPY;
+		msg.PlayType							= (byte)CGReqEquipPlay.EquipPlayType.InheritSkill;
 		// EquipGuid is the source and InheritEquipGuid is the target.
 		msg.EquipGuid							= mSkillCopyOldEquip.mEquipGUID.Value;
 		msg.InheritEquipGuid					= mSkillCopyNewEquip.mEquipGUID.Value;

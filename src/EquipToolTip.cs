@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Games.GlobeDefine;
-using GameData;
-using GameConfig;
-using GameMsg;
 
 public class EquipToolTip: ToolTip
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using Fighting;
 
 /// <summary>
 /// 错误报告系统

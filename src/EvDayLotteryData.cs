@@ -252,7 +252,7 @@ public class EDLMananger
         WaitUpdate.ShowWaitUpdate(szContent, 0.0f, false, WaitUpdateType.Normal);
         Player.SendMessage(new CGEveryDayLottery
         {
-            Type = (byte)LTOperationType.LTO_RankSize,
+            Type = (byte)CGEveryDayLottery.CGType.CG_EDL_RANK_DATA,
             CRC = GetEDLRankCRC(),
             Times = Player.GetCurServerTime(),
         });

@@ -55,7 +55,7 @@ public class EveryDayLotteryMainUI : MonoBehaviour
         byte nType = arg.Get<byte>(0);
 
         // Only rank data arrival or reward completion refreshes the tabs.
-        if (nType == (byte)LTOperationType.LTO_ReciveRankSize || nType == (byte)LTOperationType.LTO_FinishReward)
+        if (nType == (byte)CGEveryDayLottery.CGType.GC_EDL_RANK_DATA_SUCC || nType == (byte)CGEveryDayLottery.CGType.GC_EDL_RANK_REWARD_SUCC)
         {
             SetGameObjState();
         }

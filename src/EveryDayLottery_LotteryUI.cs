@@ -386,7 +386,7 @@ public class EveryDayLottery_LotteryUI : MonoBehaviour
 
     void UpdateTime()
     {
-        uint worldID = Player.PlayerBase.muWorldId;
+        int worldID = Player.PlayerBase.muWorldId;
         FunOpenDateField FunCore1st = FunOpenDateField.Get(worldID, FunOpenDateField.FunType.eEDLottery);
 
         int beginHour  = 0;

@@ -49,7 +49,7 @@ public class EyeLvUpField : Field {
         UInt16 nLv = nAttrValue;
         // The two percent attributes are stored in steps of ten, so the value is floored to a
         // multiple of ten, e.g. 37 becomes 30.
-        if (nAttrID == (UInt16)EyeAttrTypeEnum.TroopLvUpPercent || nAttrID == (UInt16)EyeAttrTypeEnum.TroopBreakPercent)
+        if (nAttrID == (UInt16)BasePropertyType.ePROYERTY_HIT || nAttrID == (UInt16)BasePropertyType.ePROYERTY_MISS)
         {
             nLv = (UInt16)(nAttrValue / 10 * 10);
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameMessage; 
 
 public class FightShareMainUI : MonoBehaviour {
     public GameObject WeiXinRoot;

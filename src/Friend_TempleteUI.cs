@@ -1,7 +1,4 @@
 using UnityEngine;
-using GCGame.Table;
-using GCGame;
-using GCGame.TableData;
 
 /// <summary>
 /// One row of the friends list. Image loading is throttled through FriendUI: a row starts a new

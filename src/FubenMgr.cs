@@ -1346,7 +1346,7 @@ public class FubenMgr
                     continue;
                 }
                 _info.mEquipGuid.Add(ea.mEquipGUID.Value);
-                getList.AddEquip((uint)entry.itemID, 1);
+                getList.AddEquip((int)entry.itemID, 1);
             }
             else if (entry.dropType == DropListField.DropItem.eType.Item)
             {
@@ -1368,7 +1368,7 @@ public class FubenMgr
                 else
                 {
                     ItemOperate.AddNewItem((uint)entry.itemID, (uint)entry.num);
-                    getList.AddItem((uint)entry.itemID, (uint)entry.num);
+                    getList.AddItem((int)entry.itemID, (uint)entry.num);
                 }
             }
         }
@@ -1415,7 +1415,7 @@ public class FubenMgr
 
 
         Player.PlayerEvent(PLAYER_EVENT.EVENT_FB, aiMapID, 1, 1);
-        Player.PlayerEvent(PLAYER_EVENT.EVENT_FB_COUNT, (int)FB_COUNT_TYPE.QUICK_PASS, 1, 1);
+        Player.PlayerEvent(PLAYER_EVENT.EVENT_FB_COUNT, (int)PLAYER_EVENT.EVENT_FB_COUNT, 1, 1);
         foreach (uint monsterid in _info.mMonsters)
         {
             Player.PlayerEvent(PLAYER_EVENT.EVENT_KILLMONSTER, (int)KILLMONSTER_COUNT_TYPE.ALL, (int)monsterid, 1);

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Global;
-using Engine.Utility;
-using ProtoTable;
-using GCGame.Table;
-using GCGame;
 
 /// <summary>
 /// Decodes one server alliance reply. FromBuffer reads only the fields that belong to mType, and
@@ -38,7 +33,7 @@ public class GCAlliance : Message
     private Dictionary<uint, AllianceBaseData> mSurplusBaseData = new Dictionary<uint, AllianceBaseData>();
     private Dictionary<uint, AllianceMemberBaseData> mSurpluLeader = new Dictionary<uint,AllianceMemberBaseData>();
     private AlliancePropMsgData mAlliancePropData = new AlliancePropMsgData();
-    public GCAlliance():base((ushort)MessageID.MSG_GC_ALLIANCE)
+    public GCAlliance():base((ushort)MsgDef.GCAlliance)
     {
 
     }
@@ -58,7 +53,7 @@ public class GCAlliance : Message
         s.PopRecvBuffer(out mType);       
         // Create and world notice carry the full alliance record: base data, then members, then
         // applications, then trends.
-        if (mType == (Byte)AllianceMsgType.GC_Alliance_Create_Sucess || mType == (Byte)AllianceMsgType.GC_Alliance_World_Notice)
+        if (mType == (Byte)AllianceMsgType.GC_Alliance_Create_Succ || mType == (Byte)AllianceMsgType.GC_Alliance_World_Notice)
         {
             s.PopRecvBuffer(out mData.m_AllianceBaseData.m_AllianceID);
             s.PopRecvBuffer(out mData.m_AllianceBaseData.m_uAllianceCount);
@@ -144,17 +139,17 @@ public class GCAlliance : Message
             }
             s.PopRecvBuffer(out mAllianceCount);
         }
-        else if(mType==(Byte)AllianceMsgType.GC_Alliance_KickoutSucess)
+        else if(mType==(Byte)AllianceMsgType.GC_Alliance_AddMem_Succ)
         {
             mMember.Read(s);
         }
-        else if (mType == (Byte)AllianceMsgType.GC_Alliance_Kickout ||
-            mType == (Byte)AllianceMsgType.GC_Alliance_ApplyHighSucess||mType==(Byte)AllianceMsgType.GC_Alliance_BReject)
+        else if (mType == (Byte)AllianceMsgType.GC_Alliance_DelMem_Succ ||
+            mType == (Byte)AllianceMsgType.GC_Alliance_ApplyHighSucess||mType==(Byte)AllianceMsgType.GC_Alliance_Reject_Add_Succ)
         {
             s.PopRecvBuffer(out muGUID);
         }
-        else if (mType == (Byte)AllianceMsgType.GC_Event_Apply || mType == (Byte)AllianceMsgType.GC_Event_AllApplyReject ||
-            mType == (Byte)AllianceMsgType.GC_Event_ReplaceLeader)
+        else if (mType == (Byte)AllianceMsgType.GC_Event_Apply || mType == (Byte)AllianceMsgType.GC_Event_AddFail ||
+            mType == (Byte)AllianceMsgType.GC_Event_Abdicate)
         {
             s.PopRecvBuffer(out mApp.m_uType);
             s.PopRecvBuffer(out mApp.m_GUID);
@@ -167,8 +162,8 @@ public class GCAlliance : Message
             s.PopRecvBuffer(out mApp.m_uLevel);
             s.PopRecvBuffer(out mApp.m_szName);
         }
-        else if (mType == (Byte)AllianceMsgType.GC_Alliance_CanelApplyRefresh || mType==(Byte)AllianceMsgType.GC_Alliance_ApplyHighFail||
-            mType==(Byte)AllianceMsgType.GC_Alliance_ApplySucess)
+        else if (mType == (Byte)AllianceMsgType.GC_Alliance_Cancel_Apply_Succ || mType==(Byte)AllianceMsgType.GC_Alliance_ApplyHighFail||
+            mType==(Byte)AllianceMsgType.GC_Alliance_Apply_Succ)
         {
             s.PopRecvBuffer(out muAllianceID);
         }
@@ -268,21 +263,21 @@ public class GCAlliance : Message
             }
             s.PopRecvBuffer(out mAllianceCount);
         }
-        else if(mType == (Byte)AllianceMsgType.GC_Alliance_DonationFail|| mType==(Byte)AllianceMsgType.GC_Alliance_DonationErr)
+        else if(mType == (Byte)AllianceMsgType.GC_Alliance_Donation_Fail|| mType==(Byte)AllianceMsgType.GC_Alliance_Donation_Succ)
         {
             // Both donation replies carry the currency kind and a time. The time is turned into a
             // day count when the donation is applied.
             s.PopRecvBuffer(out muMonType);
             s.PopRecvBuffer(out muTime);
         }
-        else if (mType == (Byte)AllianceMsgType.GC_AllianceGift_OpenSucess)
+        else if (mType == (Byte)AllianceMsgType.GC_Alliance_GiftBox_Succ)
         {
             s.PopRecvBuffer(out mnIndex);
         }
-        else if (mType == (Byte)AllianceMsgType.GC_Alliance_SearchResult)
+        else if (mType == (Byte)AllianceMsgType.GC_Alliacne_Search_Succ)
         {
             // The search result is one alliance plus one member record, both handed to
-            // GCAlliacneSearch. SearchNull reads nothing, so the same call gets default objects.
+            // GCAlliacneSearch. Search_Fail reads nothing, so the same call gets default objects.
             s.PopRecvBuffer(out mBaseData.m_AllianceID);
             s.PopRecvBuffer(out mBaseData.m_uAllianceCount);
             s.PopRecvBuffer(out mBaseData.m_uAllianceLevel);
@@ -358,12 +353,12 @@ public class GCAlliance : Message
             }
             s.PopRecvBuffer(out mAllianceCount);
         }
-        else if (mType == (byte)AllianceMsgType.GC_AllianceAllPropRequset_Sucess || mType == (byte)AllianceMsgType.GC_Alliance_AddPropExpSucess || 
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_PropData || mType == (byte)AllianceMsgType.GC_Alliance_AddPropExpSucess || 
             mType == (byte)AllianceMsgType.GC_Alliance_AddPropExpFailed)
         {
             mAlliancePropData.Read(s);
         }
-        else if (mType == (byte)AllianceMsgType.GC_AllianceDailylGift_BuySucess)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_DailyGift_S)
         {
             s.PopRecvBuffer(out mDailyGiftValue);
         }
@@ -380,14 +375,14 @@ public class GCAlliance : Message
         // handles.
         WaitUpdate.CloseWaitUpdate();
         String tips = String.Empty;
-        if (mType == (Byte)AllianceMsgType.GC_Alliance_Create_Sucess || mType == (Byte)AllianceMsgType.GC_Alliance_World_Notice||
+        if (mType == (Byte)AllianceMsgType.GC_Alliance_Create_Succ || mType == (Byte)AllianceMsgType.GC_Alliance_World_Notice||
             mType==(byte)AllianceMsgType.GC_Alliance_SelfSearchSucess)
         {
             // Pending applications are cleared before the full alliance replaces the local copy.
             // This stops entries from a previous state surviving into the new one.
             AllianceManager.GetApplyAlliance().Clear();
             AllianceManager.SetAlliance(mData);
-            if(mType==(Byte)AllianceMsgType.GC_Alliance_Create_Sucess)
+            if(mType==(Byte)AllianceMsgType.GC_Alliance_Create_Succ)
             {
                 // On create, the player is the new alliance's leader, so the leader record becomes
                 // the self member.
@@ -439,7 +434,7 @@ public class GCAlliance : Message
             AllianceManager.SetAllianceBaseData(mAllianceBaseData, mAllianceLeader, mApplyAll, false, uNum);
             AllianceManager.SetAllianceData(mBaseData, mAllianceMember, mTrendsList, mApplyMap, muIsApply, uNum);
         }
-        else if (mType == (Byte)AllianceMsgType.GC_Alliance_CRCFail)
+        else if (mType == (Byte)AllianceMsgType.GC_Alliance_CRC_Fail)
         {
             AllianceMsg.GCAllianceCRCFail();
         }
@@ -463,28 +458,28 @@ public class GCAlliance : Message
             // SetSurplusData empty.
             AllianceManager.SetSurplusData(mSurplusBaseData, mSurpluLeader);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_CreateFail)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_Create_Fail)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(328).mStrContent);
             // Create failed, so the reserved currency is released.
             AllianceManager.CancelUseCurrency();
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_ApplySucess)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_Apply_Succ)
         {
             AllianceManager.AddApplyMap(muAllianceID);
             CommonTip.PushMsg(Table<StrDicField>.GetField(329).mStrContent);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_ApplyFail)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_Apply_Fail)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(333).mStrContent);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_Kickout)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_DelMem_Succ)
         {
             // This local mData hides the field of the same name within this block.
             AllianceData mData = AllianceManager.GetAllianceData();
             mData.DelPlayerAlliance(muGUID);
         }
-		else if (mType == (byte)AllianceMsgType.GC_Alliance_ApplyHighSucess || mType == (byte)AllianceMsgType.GC_Alliance_BReject)
+		else if (mType == (byte)AllianceMsgType.GC_Alliance_ApplyHighSucess || mType == (byte)AllianceMsgType.GC_Alliance_Reject_Add_Succ)
 		{
 			AllianceData mData = AllianceManager.GetAllianceData();
 			mData.DelPlayerApply(muGUID);
@@ -510,7 +505,7 @@ public class GCAlliance : Message
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(752).mStrContent);
         }
-        else if(mType==(byte)AllianceMsgType.GC_Event_QuitAlliance)
+        else if(mType==(byte)AllianceMsgType.GC_Alliance_Exit_Succ)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(336).mStrContent);
             AllianceManager.ClearAllianceData();
@@ -521,7 +516,7 @@ public class GCAlliance : Message
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(420).mStrContent);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Event_Dismissal)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_Del_Succ)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(370).mStrContent);
             AllianceManager.ClearAllianceData();
@@ -532,7 +527,7 @@ public class GCAlliance : Message
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(371).mStrContent);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_KickoutSucess)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_AddMem_Succ)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(372).mStrContent);
             AllianceData mData = AllianceManager.GetAllianceData();
@@ -557,7 +552,7 @@ public class GCAlliance : Message
                 mUIObjs.GetComponent<AllianceUI>().RefreshUI(AllianceUI.ALLIANCE_CHILD_TYPE.ALLIANCE_TRENDS);
             }
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_KickoutFail)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_AddMem_Fail)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(373).mStrContent);
         }
@@ -574,18 +569,18 @@ public class GCAlliance : Message
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(425).mStrContent);
         }
-        else if (mType == (byte)AllianceMsgType.GC_AllianceGift_OpenSucess)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_GiftBox_Succ)
         {
             AllianceMsg.GCAlliacneGiftBox(true, mnIndex);
         }
-        else if (mType == (byte)AllianceMsgType.GC_AllianceGift_OpenFail)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_GiftBox_Fail)
         {
             AllianceMsg.GCAlliacneGiftBox(false, -1);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_DonationErr)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_Donation_Succ)
         {
-            // DonationErr is handled here as a completed donation. Points, the item count, player
-            // params and a trend are all applied locally.
+            // A completed donation: points, the item count, player params and a trend are all
+            // applied locally.
             HomeUIBase.Update(HomeUIType.ERROR);
             AllianceTrendsType trendsType = AllianceTrendsType.ALLIANCE_DONATION_ERROR;
             // muTime is stored as a day count in the donation-time player param. It is presumably
@@ -652,7 +647,7 @@ public class GCAlliance : Message
             CommonTip.PushMsg(Table<StrDicField>.GetField(394).mStrContent);
             CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_DONATION_ALLIANCE);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_DonationFail)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_Donation_Fail)
         {
             // A failed item donation has no currency to release. Only token and money donations
             // undo the reserved spend.
@@ -673,12 +668,12 @@ public class GCAlliance : Message
             AllianceManager.ClearApplyMap(muAllianceID);
             CommonTip.PushMsg(Table<StrDicField>.GetField(334).mStrContent);
         }
-        else if(mType==(byte)AllianceMsgType.GC_Alliance_CanelApplyRefresh)
+        else if(mType==(byte)AllianceMsgType.GC_Alliance_Cancel_Apply_Succ)
         {
             AllianceManager.ClearApplyMap(muAllianceID);
             CommonTip.PushMsg(Table<StrDicField>.GetField(330).mStrContent);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Event_UpGrade)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_LevelUp_Succ)
         {
             AllianceBaseData mBaseData = AllianceManager.GetAllianceData().m_AllianceBaseData;
             // The upgrade cost is read from the row of the current level. The point deduction
@@ -696,23 +691,23 @@ public class GCAlliance : Message
                 mUIObjs.GetComponent<AllianceUI>().mAllianceUI.GetComponent<AllianceSelfUI>().Set(mBaseData);
             }
         }
-        else if (mType == (byte)AllianceMsgType.GC_Event_UpGradeErr)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_LevelUp_Fail)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(364).mStrContent);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_ModifyTipSuccess)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_Tips_Succ)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(388).mStrContent);
             // The new text is the one kept in AllianceMsg when the request was sent. On failure
             // below, that pending text is cleared.
             AllianceManager.SetAllianceTips(AllianceMsg.mszTips);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_ModifyTipFail)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_Tips_Fail)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(389).mStrContent);
             AllianceMsg.mszTips = string.Empty;
         }
-        else if (mType == (byte)AllianceMsgType.GC_Alliance_SearchResult || mType == (byte)AllianceMsgType.GC_Alliance_SearchNull)
+        else if (mType == (byte)AllianceMsgType.GC_Alliacne_Search_Succ || mType == (byte)AllianceMsgType.GC_Alliacne_Search_Fail)
         {
             AllianceMsg.GCAlliacneSearch(mBaseData, mMember);
         }
@@ -728,7 +723,7 @@ public class GCAlliance : Message
             AllianceData data = AllianceManager.GetAllianceData();
             data.AddApplyAlliance(mApp);
         }
-        else if(mType==(byte)AllianceMsgType.GC_Event_AllApplyReject)
+        else if(mType==(byte)AllianceMsgType.GC_Event_AddFail)
         {
             AllianceManager.ClearApplyMap(mApp.m_uAllID);
             // mApp.m_szName fills the {0} slot of the table string.
@@ -741,7 +736,7 @@ public class GCAlliance : Message
             CommonTip.PushMsg(Table<StrDicField>.GetField(366).mStrContent);
             EventMgr.FireEvent(EventEnum.OnAlliance_GC_Event_Appoint);
         }
-        else if (mType == (byte)AllianceMsgType.GC_Event_QuitAlliance_Server)
+        else if (mType == (byte)AllianceMsgType.GC_Event_DelMember)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(336).mStrContent);
             AllianceManager.ClearAllianceData();
@@ -749,7 +744,7 @@ public class GCAlliance : Message
             EventMgr.FireEvent(EventEnum.OnAllianceImportantEvent);
             HomeData.muInAllianceMemberHome = 0;
         }
-        else if (mType == (byte)AllianceMsgType.GC_Event_Dismissal_Server)
+        else if (mType == (byte)AllianceMsgType.GC_Event_DelAlliance)
         {
             AllianceManager.ClearAllianceData();
             CommonTip.PushMsg(Table<StrDicField>.GetField(367).mStrContent);
@@ -757,7 +752,7 @@ public class GCAlliance : Message
             EventMgr.FireEvent(EventEnum.OnAllianceImportantEvent);
             HomeData.muInAllianceMemberHome = 0;
         }
-        else if(mType==(byte)AllianceMsgType.GC_Event_ReplaceLeader)
+        else if(mType==(byte)AllianceMsgType.GC_Event_Abdicate)
         {
             tips =string.Format(Table<StrDicField>.GetField(705).mStrContent,mApp.GetName());
             // The player hands over leadership and becomes a member. The old leader entry drops to
@@ -804,7 +799,7 @@ public class GCAlliance : Message
         {
             tips = Table<StrDicField>.GetField(558).mStrContent;
         }
-        else if (mType == (byte)AllianceMsgType.GC_Event_JoinSuccess)
+        else if (mType == (byte)AllianceMsgType.GC_Event_AddSucc)
         {
             // The join tip depends on which request was last sent, as recorded in
             // CGAlliance.muStaricTypeMsg.
@@ -818,7 +813,7 @@ public class GCAlliance : Message
                 tips = Table<StrDicField>.GetField(323).mStrContent;
             }   
         }
-        else if (mType == (byte)AllianceMsgType.GC_Event_ReplaceLeaderSuccess)
+        else if (mType == (byte)AllianceMsgType.GC_AllianceAbdicate_Succ)
         {
             tips = Table<StrDicField>.GetField(701).mStrContent;
             // The player becomes MEMBER_SUP and the member chosen in the request
@@ -864,7 +859,7 @@ public class GCAlliance : Message
             Log.Info("" + AllianceMsgType.GC_Alliance_AddPropExpFailed + "  " + mAlliancePropData.m_uProp);
             Singleton<AlliancePropManager>.Ins.AddPropFaild(mAlliancePropData);
         }
-        else if (mType == (byte)AllianceMsgType.GC_AllianceAllPropRequset_Sucess)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_PropData)
         {
             Singleton<AlliancePropManager>.Ins.PropDataReady(mAlliancePropData);
         }
@@ -883,15 +878,15 @@ public class GCAlliance : Message
             alliancedata.DelPlayerApply(AllianceMsg.muPlayerGUID);
             AllianceMsg.muPlayerGUID = 0;
         }
-        else if (mType == (byte)AllianceMsgType.GC_AllianceGroupMail_SendSucess)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_GroupMailSucess)
         {
             CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.AllianceGroupMailSendOK));
         }
-        else if (mType == (byte)AllianceMsgType.GC_AllianceDailylGift_BuySucess)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_DailyGift_S)
         {
             AllianceManager.DailyGiftSucess(mDailyGiftValue);
         }
-        else if (mType == (byte)AllianceMsgType.GC_AllianceDailylGift_Fail)
+        else if (mType == (byte)AllianceMsgType.GC_Alliance_DailyGift_F)
         {
             AllianceManager.DailyGiftFailed();
         }

@@ -14,7 +14,7 @@ public class GCHomeMsg : Message
     private byte mBuildQueueCount;
 
     public GCHomeMsg()
-        : base((byte)MESSAGE_ID.ID_GC_HOME)
+        : base((byte)MsgDef.RetHome)
     {
     }
 

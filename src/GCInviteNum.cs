@@ -1,4 +1,3 @@
-using Engine.Utility;
 using UnityEngine;
 
 /// <summary>
@@ -13,7 +12,7 @@ public class GCInviteNum : Message
 	}
 	private byte muType;
 	private uint muGUID;
-	public GCInviteNum():base((byte)MESSAGE_ID.ID_GC_INVITE_NUM){}
+	public GCInviteNum():base((byte)MsgDef.GCInviteNum){}
 	
 	public override Message CreateMessage()
 	{

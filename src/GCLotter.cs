@@ -6,7 +6,7 @@ using UnityEngine;
 public class GCLotter : Message
 {
     public GCLotter()
-        : base((byte)MESSAGE_ID.ID_GC_LOTTER)
+        : base((byte)MsgDef.GCLotter)
     {
     }
 

@@ -7,7 +7,7 @@ public class GCLvUpPhysical : Message
 {
     private Byte mResult;
     public GCLvUpPhysical()
-        : base((byte)MESSAGE_ID.ID_GC_LVUPPHYSICAL_PRO)
+        : base((byte)MsgDef.GCLvUpPhysical)
     { 
     }
 

@@ -20,7 +20,7 @@ public class GCMail : Message
 
     private MailArchive mMail = new MailArchive();
 
-    public GCMail() : base((byte)MESSAGE_ID.ID_GC_MAIL)
+    public GCMail() : base((byte)MsgDef.GCMail)
     {
 
     }

@@ -5,7 +5,7 @@ public class GCMission : Message
 {
     private byte mType;
 
-    public GCMission() : base((byte)MESSAGE_ID.ID_GC_MISSION)
+    public GCMission() : base((byte)MsgDef.GCMisson)
     { 
     
     }

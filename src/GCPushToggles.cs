@@ -3,7 +3,7 @@
 /// </summary>
 public class GCPushToggles : Message
 {
-	public GCPushToggles():base((byte)MESSAGE_ID.ID_GC_RET_PUSH)
+	public GCPushToggles():base((byte)MsgDef.GCPushToggles)
 	{
 		
 	}

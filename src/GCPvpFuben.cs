@@ -1,4 +1,3 @@
-using Engine.Utility;
 using System;
 using UnityEngine;
 
@@ -18,7 +17,7 @@ public class GCPvpFuben : Message
     private PvpFubenArchive mInfo = new PvpFubenArchive();
     private PvpFubenDefendRankInfo mRankInfo = new PvpFubenDefendRankInfo();
     private PvpFubenDefendRankInfo mCurRankInfo = new PvpFubenDefendRankInfo();
-	public GCPvpFuben() : base((byte)MESSAGE_ID.ID_GC_PVP_FUBEN) 
+	public GCPvpFuben() : base((byte)MsgDef.GCPvpFuben) 
     {
 	
     }

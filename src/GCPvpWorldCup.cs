@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Engine.Utility;
 using UnityEngine;
 
 /// <summary>
@@ -26,7 +25,7 @@ public class GCPvpWorldCup : Message
     private PvpWorldCupBuyBatCount mBuyBatCount = new PvpWorldCupBuyBatCount();
     private PvpWorldCupAwardInfo mAwardInfo = new PvpWorldCupAwardInfo();
 
-    public GCPvpWorldCup() : base((byte)MESSAGE_ID.ID_GC_WORLDCUP) 
+    public GCPvpWorldCup() : base((byte)MsgDef.GCPvpWorldCup) 
     { 
     
     }

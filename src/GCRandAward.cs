@@ -7,7 +7,7 @@ public class GCRandAward : Message
     private uint miPoolID;
     private uint miAwardID;
     public GCRandAward()
-        : base((byte)MESSAGE_ID.ID_GC_RANDAWARD)
+        : base((byte)MsgDef.GCRandAward)
 	{
 	
 	}

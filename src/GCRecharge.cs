@@ -1,4 +1,3 @@
-using LuaInterface;
 using UnityEngine;
 /// <summary>
 /// Only RechargeSucc carries a body, the MoneyShop table ID.
@@ -13,7 +12,7 @@ public class GCRecharge : Message
     public byte muType;
     public int mTabID;
     public GCRecharge()
-        : base((byte)MESSAGE_ID.ID_GC_RET_RECHARGE)
+        : base((byte)MsgDef.GCRecharge)
     {
 
     }

@@ -22,7 +22,7 @@ public class GCRelation : Message
     FriendUpdateInfo mFriendUpdateInfo = new FriendUpdateInfo();
 
     public GCRelation()
-        : base((ushort)GameProtocol.GCRelation)
+        : base((ushort)MsgDef.GCRelation)
     {
         
     }

@@ -9,7 +9,7 @@ public class GCRetBtRecord : Message
     /// <summary>
     /// The list is created once per instance and only appended to in FromBuffer.
     /// </summary>
-    public GCRetBtRecord() : base((ushort)GameProtocol.GCRetBtRecord) { mArchiveList=new List<BTRecordArchive>();}
+    public GCRetBtRecord() : base((ushort)MsgDef.GCRetBtRecord) { mArchiveList=new List<BTRecordArchive>();}
     public override Message CreateMessage()
     {
         return new GCRetBtRecord();

@@ -9,7 +9,7 @@ public class GCRetBuildingProduce : Message
     byte mRetCode;
     BuildingProduceArchive mData = new BuildingProduceArchive();
     public GCRetBuildingProduce()
-        : base((ushort)GameProtocol.GCRetBuildingProduce)
+        : base((ushort)MsgDef.SCRetBuildingProduce)
     {
 
     }

@@ -10,7 +10,7 @@ public class GCRetCommonTopList : Message
     CommonTopListItem mSelfData;
     CommonTopListItem[] mTopList;
 
-    public GCRetCommonTopList() : base((ushort)GameProtocol.GCRetCommonTopList) { }
+    public GCRetCommonTopList() : base((ushort)MsgDef.GCRetCommonTopList) { }
     public override Message CreateMessage()
     {
         return new GCRetCommonTopList();

@@ -7,7 +7,7 @@ public class GCRetCreateRole : Message
     byte mRetType;
     byte[] mUID;
     byte mPlatform = 3;
-    public GCRetCreateRole() : base((ushort)GameProtocol.GCRetCreateRole) { }
+    public GCRetCreateRole() : base((ushort)MsgDef.GCRetCreateRole) { }
 
 	public override Message CreateMessage() {
 		return new GCRetCreateRole();

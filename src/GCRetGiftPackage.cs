@@ -15,7 +15,7 @@ public class GCRetGiftPackage : Message
     byte mType;
     uint mItemID;
 
-    public GCRetGiftPackage() : base((ushort)GameProtocol.GCRetChestsCdkey) { }
+    public GCRetGiftPackage() : base((ushort)MsgDef.GCRetGiftPackage) { }
     
     public override Message CreateMessage()
     {

@@ -6,7 +6,7 @@ using UnityEngine;
 public class GCRetHeartbeat : Message
 {
     public GCRetHeartbeat()
-        : base((ushort)GameProtocol.GCRetHeartbeat)
+        : base((ushort)MsgDef.GCRetHeartbeat)
     {
 
     }

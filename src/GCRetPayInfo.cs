@@ -6,7 +6,7 @@ public class GCRetPayInfo : Message
     uint mProductID;                    //充值点ID
     byte[] mData;                       //Sign信息
 
-    public GCRetPayInfo() : base((ushort)GameProtocol.GCRetPayInfo) { }
+    public GCRetPayInfo() : base((ushort)MsgDef.GCRetPayInfo) { }
 
     public override Message CreateMessage()
     {

@@ -5,7 +5,7 @@ public class GCRetResetName : Message
     public byte m_nOpearRet;
 
     public GCRetResetName()
-        : base((ushort)GameProtocol.GCRetResetName)
+        : base((ushort)MsgDef.GCRetResetName)
     {
     }
 

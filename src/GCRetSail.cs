@@ -4,7 +4,7 @@ public class GCRetSail : Message
     byte mResult;             // 返回码
 
     public GCRetSail()
-        : base((ushort)GameProtocol.GCRetSail)
+        : base((ushort)MsgDef.GCRetSail)
     {
     }
 

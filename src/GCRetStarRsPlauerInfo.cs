@@ -4,7 +4,7 @@ using UnityEngine;
 public class GCRetStarRsPlauerInfo : Message
 {
     SimpleArenaStruct mPlayerInfo = new SimpleArenaStruct();
-    public GCRetStarRsPlauerInfo() : base((ushort)GameProtocol.GCRetStarResPlayerInfo) { }
+    public GCRetStarRsPlauerInfo() : base((ushort)MsgDef.GCRetStarRsPlauerInfo) { }
 
     public override Message CreateMessage()
     {

@@ -41,7 +41,7 @@ public class GCWorldBoss : Message
     WorldBossSelfRank mSelfRank = new WorldBossSelfRank();
 
     public GCWorldBoss()
-        : base((ushort)MessageDefine.OP_GC_WORLDBOSS)
+        : base((ushort)MsgDef.GCWorldBoss)
     {
 
     }

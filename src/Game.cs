@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.IO;
-using Engine;
-using Engine.Utility;
-using LuaInterface;
 
 public class Game : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System;
 using Object = UnityEngine.Object;
 using UnityEngine;
-using Engine.Utility;
 
 
 public class GameConfig

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using LuaInterface;
 
 /// <summary>
 /// Shared client limits, colours and sizes; every member is a compile-time const, so changing one
@@ -440,7 +439,7 @@ public class GameSession : Session
         PushSendBuffer(msgLength - MESSAGE_HEAD_LENGTH);
 
         // 如果消息类型为Register和Login，gamesession为0
-        if (msg.GetMsgType() == (short)MsgType.Register || msg.GetMsgType() == (short)MsgType.Login)
+        if (msg.GetMsgType() == (short)MsgDef.CGRequestCreateRole || msg.GetMsgType() == (short)MsgDef.ReqEnter)
         {
             PushSendBuffer((uint)0);
             PushSendBuffer((uint)0);

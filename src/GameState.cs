@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Fighting;
 
 /// <summary>
 /// 游戏状态组件

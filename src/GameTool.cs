@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
-using Game;
 using System.Globalization;
 
 public class GameTool : MonoBehaviour
@@ -15,7 +14,7 @@ public class GameTool : MonoBehaviour
     /// 得到屏幕坐标中的 NGUI x 坐标
     /// </summary>
     /// <returns></returns>
-    public static Vector3 GetUI2DPosByWorld3DPos(Vector3 Pos, int offX, int offY)
+    public static Vector3 GetUI2DPosByWorld3DPos(Vector3 Pos, int offX = 0, int offY = 0)
     {
         Vector3 v;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Common.Struct;
 
 /// <summary>
 /// Screen that trades a set of same-level gems for one new gem at a currency cost; the bag lists
@@ -363,8 +362,8 @@ public class GemRandomComp : MonoBehaviour
             }
         }
 
-        // The new gem needs one free main bag space.
-        if (ItemOperate.GetPackageSpace(EPackageType.EPackageType_Main) < 1)
+        // The new gem needs one free gem bag space.
+        if (ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_GemItem) < 1)
         {
             CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.BagFull));
             return;

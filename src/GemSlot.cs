@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.Struct;
 
 /// <summary>
 /// One gem entry in the compose list; selection is shown by the Select object and asked of

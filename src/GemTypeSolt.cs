@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.Struct;
 
 /// <summary>
 /// A gem type tab; the new flag shows when some gem of GemType can be composed.

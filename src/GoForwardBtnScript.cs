@@ -1,6 +1,4 @@
 using UnityEngine;
-using Module.Log;
-using GameData;
 
 /// <summary>
 /// Confirms travel by the sailing route that matches the current scene type.

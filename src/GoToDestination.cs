@@ -1,6 +1,4 @@
 using UnityEngine;
-using Common.Struct;
-using UnitDefines;
 
 /// <summary>
 /// Jumps the player by a row of the goto table.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.Struct;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Common;
-using Common.Struct;
 
 /// <summary>
 /// this class will instantiate UI at runtime

@@ -48,9 +48,9 @@ public class HarvestBaseUI : HomeUIBase
 			BuildingArchive arch = HomeData.GetBuild(GUID,-1);
 			BulidField buildTab = HomeTabLogic.GetBuildTab((int)arch.m_uBuildType);
 			// Building types map to the label icon index; buildings not listed keep -1.
-			if (buildTab.mType == (int)BuildType.BUILD_ENERGY_ORE)	Type = 2;
-			else if (buildTab.mType == (int)BuildType.BUILD_ORE)	Type = 1;
-			else if (buildTab.mType == (int)BuildType.BUILD_RESIDENTIAL)   Type = 3;
+			if (buildTab.mType == (int)BuildType.OreFactory)	Type = 2;
+			else if (buildTab.mType == (int)BuildType.ResFactory)	Type = 1;
+			else if (buildTab.mType == (int)BuildType.SeniorOreFactory)   Type = 3;
 			else if (buildTab.mType == (int)BuildType.BUILD_CENTER || 
 				buildTab.mType == (int)BuildType.BUILD_BARRAGE || 
 				buildTab.mType == (int)BuildType.BUILD_WARSTORE || 

@@ -32,7 +32,7 @@ public class HomeData : HomeDataSource
 	/// Looks up by GUID first. The position is a fallback only when nPos &gt;= 0, so callers pass
 	/// -1 to match by GUID alone.
 	/// </summary>
-	public static BuildingArchive GetBuild( ulong GUID, short nPos)
+	public static BuildingArchive GetBuild( ulong GUID, short nPos = -1)
 	{
 		BuildingArchive pBuild = GetBuildByGUID(GUID);
 		if( pBuild == null && nPos >= 0)
@@ -89,13 +89,13 @@ public class HomeData : HomeDataSource
 	{
 		foreach(BuildingArchive ctrl in BuildDataList)
 		{
-			if(ctrl.m_nBuildState == (byte)BuildStateType.DataLogic_BuildStopState)
+			if(ctrl.m_nBuildState == (byte)BuildState.BUILD_BUILDINGTIMEOUT)
 			{
-				ctrl.m_nBuildState = (byte)BuildStateType.LogicBuildState;
+				ctrl.m_nBuildState = (byte)BuildState.BUILD_BUILDING;
 			}
-			else if(ctrl.m_nBuildState == (byte)BuildStateType.DataLogic_BuildStopDoState)
+			else if(ctrl.m_nBuildState == (byte)BuildState.BUILD_BUILD_LEVELUPINGIMEOUT)
 			{
-				ctrl.m_nBuildState = (byte)BuildStateType.LogicBuildDoState;
+				ctrl.m_nBuildState = (byte)BuildState.BUILD_LEVELUPING;
 			}
 		}
 	}
@@ -167,9 +167,9 @@ public class HomeData : HomeDataSource
 		List<BuildingArchive> lhBuildList = new List<BuildingArchive>();
 		for(int i = 0 ; i < BuildDataList.Count ; i++)
 		{
-			if(BuildDataList[i].m_nBuildState != (byte)BuildStateType.DataLogic_BuildNoneState
-			   && BuildDataList[i].m_nBuildState != (byte)BuildStateType.DataLogic_BuildStopState
-			   && BuildDataList[i].m_nBuildState != (byte)BuildStateType.DataLogic_BuildStopDoState)
+			if(BuildDataList[i].m_nBuildState != (byte)BuildState.BUILD_FINISH
+			   && BuildDataList[i].m_nBuildState != (byte)BuildState.BUILD_BUILDINGTIMEOUT
+			   && BuildDataList[i].m_nBuildState != (byte)BuildState.BUILD_BUILD_LEVELUPINGIMEOUT)
 			{
 				lhBuildList.Add(BuildDataList[i]);
 			}
@@ -318,14 +318,14 @@ public class HomeData : HomeDataSource
 		build.m_nBuildPos = nPos;
 		build.m_uBuildGUID = GUID;
 		build.m_uBuildType = (uint) nTabID;
-		build.m_nBuildState = (byte) BuildStateType.LogicBuildState;
+		build.m_nBuildState = (byte) BuildState.BUILD_BUILDING;
 		build.m_uWorldId = uWorldID;
 		build.m_bClient = bClient;
 		build.m_uFinishTime = (uint) ((uint)sTab.mTime + Player.GetCurServerTime());
 		if(sTab.mTime <= 0)
 		{
 			build.m_uFinishTime= 0;
-			build.m_nBuildState = (byte)BuildStateType.DataLogic_BuildNoneState;
+			build.m_nBuildState = (byte)BuildState.BUILD_FINISH;
 		}
 		HomeData.Add(build);
 	}
@@ -373,7 +373,7 @@ public class HomeData : HomeDataSource
 			// Gathering is allowed only when the mine's own state is idle. Anything the store
 			// cannot take stays in the mine.
 			case BuildFunCtrlEnum.GatherRes:
-				if(build.m_nBuildState != (byte)BuildStateType.DataLogic_BuildNoneState)
+				if(build.m_nBuildState != (byte)BuildState.BUILD_FINISH)
 					return;
 				uint uMaxCount = GetResStorageMaxCount(GUID);
 				uint uCurCount = GetCurrencyCountByBuildGUID(GUID);
@@ -430,15 +430,15 @@ public class HomeData : HomeDataSource
 
 				BulidField bulidField = Table<BulidField>.GetField((int)build.m_uBuildType);
 				int eventGatherType = -1;
-				if(bulidField.mType == (int)BuildType.GOLDMINE)
+				if(bulidField.mType == (int)BuildType.ResFactory)
 				{
 					eventGatherType = 1;
 				}
-				else if(bulidField.mType == (int)BuildType.GOLEMINE)
+				else if(bulidField.mType == (int)BuildType.OreFactory)
 				{
 					eventGatherType = 2;
 				}
-				else if(bulidField.mType == (int)BuildType.TOPGOLEMINE)
+				else if(bulidField.mType == (int)BuildType.SeniorOreFactory)
 				{
 					eventGatherType = 3;
 				}
@@ -456,7 +456,7 @@ public class HomeData : HomeDataSource
 
 			case BuildFunCtrlEnum.ClientOpenTechCenterUI:
 				{
-					HomeUIBase.BuildGUID = GetBuildGuidByType( (int)BuildType.TECHCENTER);
+					HomeUIBase.BuildGUID = GetBuildGuidByType( (int)BuildType.TechCenter);
 					UIMgr.GetInstence().ShowUI(PathConfig.TechnologyUI);
 					BlinkTipCollect.ToggleTechCenter = false;
 				}
@@ -486,7 +486,7 @@ public class HomeData : HomeDataSource
 				{
 					if(IsBuildFunBusy(GUID, uCurTime))
 					{
-						if((BuildFunCtrlEnum)type == BuildFunCtrlEnum.ForceBaby)
+						if((BuildFunCtrlEnum)type == BuildFunCtrlEnum.Confirm)
 						{
 							BuildingProduceArchive pProduce = HomeData.GetProduceByBuildGUID(GUID);
 							if(pProduce.GetCtrlType() == BuildFunCtrlEnum.TechLvUp ||
@@ -623,9 +623,9 @@ public class HomeData : HomeDataSource
 		if(tabField == null)
 			return;
 
-		if(tabField.mType == (int)BuildType.GOLDMINE ||
-			tabField.mType == (int)BuildType.GOLEMINE ||
-			tabField.mType == (int)BuildType.TOPGOLEMINE)
+		if(tabField.mType == (int)BuildType.ResFactory ||
+			tabField.mType == (int)BuildType.OreFactory ||
+			tabField.mType == (int)BuildType.SeniorOreFactory)
 		{
 			BuildingProduceArchive pProduce = GetProduceByBuildGUID(GUID);
 			if(pProduce == null)
@@ -645,10 +645,10 @@ public class HomeData : HomeDataSource
 			}
 
 			// 如果b建筑还没有建立完毕
-			if(build.m_nBuildState == (byte) BuildStateType.LogicBuildState
-			   || build.m_nBuildState == (byte) BuildStateType.DataLogic_BuildStopState
-			   || build.m_nBuildState == (byte) BuildStateType.LogicBuildDoState
-			   || build.m_nBuildState == (byte) BuildStateType.DataLogic_BuildStopDoState)
+			if(build.m_nBuildState == (byte) BuildState.BUILD_BUILDING
+			   || build.m_nBuildState == (byte) BuildState.BUILD_BUILDINGTIMEOUT
+			   || build.m_nBuildState == (byte) BuildState.BUILD_LEVELUPING
+			   || build.m_nBuildState == (byte) BuildState.BUILD_BUILD_LEVELUPINGIMEOUT)
 			{
 				// If construction already ended before now, counting starts from the end of
 				// construction. The time the mine stood finished but unrefreshed still yields
@@ -679,9 +679,9 @@ public class HomeData : HomeDataSource
 		if(tabField == null)
 			return;
 		
-		if(tabField.mType == (int)BuildType.GOLDMINE ||
-			tabField.mType == (int)BuildType.GOLEMINE ||
-			tabField.mType == (int)BuildType.TOPGOLEMINE)
+		if(tabField.mType == (int)BuildType.ResFactory ||
+			tabField.mType == (int)BuildType.OreFactory ||
+			tabField.mType == (int)BuildType.SeniorOreFactory)
 		{
 			BuildingProduceArchive pProduce = GetProduceByBuildGUID(GUID);
 			if(pProduce == null)
@@ -713,9 +713,9 @@ public class HomeData : HomeDataSource
 			return;
 		ResMineField pField = HomeTabLogic.GetResMineTabByBuild(tabField.mIndex);
 
-		if(tabField.mType == (int)BuildType.GOLDMINE ||
-			tabField.mType == (int)BuildType.GOLEMINE ||
-			tabField.mType == (int)BuildType.TOPGOLEMINE)
+		if(tabField.mType == (int)BuildType.ResFactory ||
+			tabField.mType == (int)BuildType.OreFactory ||
+			tabField.mType == (int)BuildType.SeniorOreFactory)
 		{
 			BuildingProduceArchive pProduce = GetProduceByBuildGUID(GUID);
 			if(pProduce == null)
@@ -757,9 +757,9 @@ public class HomeData : HomeDataSource
 		BulidField tabField = HomeTabLogic.GetBuildTab((int)build.m_uBuildType);
 		if(tabField == null)
 			return 0;
-		if(tabField.mType == (int)BuildType.GOLDMINE ||
-			tabField.mType == (int)BuildType.GOLEMINE ||
-			tabField.mType == (int)BuildType.TOPGOLEMINE)
+		if(tabField.mType == (int)BuildType.ResFactory ||
+			tabField.mType == (int)BuildType.OreFactory ||
+			tabField.mType == (int)BuildType.SeniorOreFactory)
 		{
 			BuildingProduceArchive pProduce = GetProduceByBuildGUID(GUID);
 			if(pProduce == null)
@@ -802,7 +802,7 @@ public class HomeData : HomeDataSource
 		{
 			BulidField tabField = Table<BulidField>.GetField(build.m_uBuildType);
 			// 如果是物理仓库类建筑
-			if(tabField.mType == (int)BuildType.STORAGEPHYSICAL)
+			if(tabField.mType == (int)BuildType.StoragePhyiscal)
 			{
 				StoragePhysicalField phyTab = Table<StoragePhysicalField>.GetField(build.m_uBuildType);
 				nMaxCount += phyTab.muCount;
@@ -820,15 +820,15 @@ public class HomeData : HomeDataSource
 		if(tabField == null)
 			return 0;
 		CurrencyType moneyType = CurrencyType.MONEY;
-		if(tabField.mType == (int)BuildType.GOLDMINE)
+		if(tabField.mType == (int)BuildType.ResFactory)
 		{
 			moneyType = CurrencyType.MONEY;
 		}
-		else if(tabField.mType == (int)BuildType.GOLEMINE)
+		else if(tabField.mType == (int)BuildType.OreFactory)
 		{
 			moneyType = CurrencyType.ORE;
 		}
-		else if(tabField.mType == (int)BuildType.TOPGOLEMINE)
+		else if(tabField.mType == (int)BuildType.SeniorOreFactory)
 		{
 			moneyType = CurrencyType.SENIORORE;
 		}
@@ -848,19 +848,19 @@ public class HomeData : HomeDataSource
 		AudioSource pAudio = null;
 		if(Home.BuildMap.ContainsKey(build.m_uBuildGUID))
 			pAudio = Home.BuildMap[build.m_uBuildGUID].GetComponent<BuildModelList>().audio;
-		if(tabField.mType == (int)BuildType.GOLDMINE)
+		if(tabField.mType == (int)BuildType.ResFactory)
 		{
 			moneyType = CurrencyType.MONEY;
 			pAudio.clip = PlayNormalSound.sbuilding_GainRes1;
 			VitalityMgr.IncCountByVitalityType(VITALITY_TYPE.eType_ProduceMoney);
 		}
-		else if(tabField.mType == (int)BuildType.GOLEMINE)
+		else if(tabField.mType == (int)BuildType.OreFactory)
 		{
 			moneyType = CurrencyType.ORE;
 			pAudio.clip = PlayNormalSound.sbuilding_GainRes2;
 			VitalityMgr.IncCountByVitalityType(VITALITY_TYPE.eType_ProduceOre);
 		}
-		else if(tabField.mType == (int)BuildType.TOPGOLEMINE)
+		else if(tabField.mType == (int)BuildType.SeniorOreFactory)
 		{
 			moneyType = CurrencyType.SENIORORE;
 			pAudio.clip = PlayNormalSound.sbuilding_GainRes3;
@@ -900,9 +900,9 @@ public class HomeData : HomeDataSource
 			return;
 		}
 		BuildingProduceArchive pProduct = GetProduceByBuildGUID(build.m_uBuildGUID);
-		if(tabField.mType == (int)BuildType.GOLDMINE ||
-			tabField.mType == (int)BuildType.GOLEMINE ||
-			tabField.mType == (int)BuildType.TOPGOLEMINE)
+		if(tabField.mType == (int)BuildType.ResFactory ||
+			tabField.mType == (int)BuildType.OreFactory ||
+			tabField.mType == (int)BuildType.SeniorOreFactory)
 		{
 			pProduct.mFinishTime = uCurTime;
 			pProduct.mResFactory.m_nResCount = (uint)(nCount<0?0:nCount);
@@ -963,9 +963,9 @@ public class HomeData : HomeDataSource
 						continue;
 					}
 					int liNewRes = -1;
-					if(tabField.mType == (int)BuildType.GOLDMINE
-						|| tabField.mType == (int)BuildType.GOLEMINE
-						|| tabField.mType == (int)BuildType.TOPGOLEMINE
+					if(tabField.mType == (int)BuildType.ResFactory
+						|| tabField.mType == (int)BuildType.OreFactory
+						|| tabField.mType == (int)BuildType.SeniorOreFactory
 						)
 					{
 						liNewRes = GetResCount(ltBuildAch[i].m_uBuildGUID,uCurTime);
@@ -1131,7 +1131,7 @@ public class HomeData : HomeDataSource
 			return false;
 		}
 
-		if(pProduce.GetCtrlType() == BuildFunCtrlEnum.BUILDING_NONE
+		if(pProduce.GetCtrlType() == BuildFunCtrlEnum.UnKnow
 			|| pProduce.GetCtrlType() == BuildFunCtrlEnum.GatherRes)
 		{
 			return false;
@@ -1147,7 +1147,7 @@ public class HomeData : HomeDataSource
 			return false;
 		}
 		
-		if(pProduce.GetCtrlType() == BuildFunCtrlEnum.BUILDING_NONE
+		if(pProduce.GetCtrlType() == BuildFunCtrlEnum.UnKnow
 		   || pProduce.GetCtrlType() == BuildFunCtrlEnum.GatherRes)
 		{
 			return false;
@@ -1209,7 +1209,7 @@ public class HomeData : HomeDataSource
 		BuildingArchive lBuild = GetBuild(auBuildGuid,-1);
 		if(lBuild == null)
 			return false;
-		if(lBuild.m_nBuildState == (byte)BuildStateType.DataLogic_BuildNoneState)
+		if(lBuild.m_nBuildState == (byte)BuildState.BUILD_FINISH)
 		{
 			return false;
 		}
@@ -1220,7 +1220,7 @@ public class HomeData : HomeDataSource
 	{
 		if(lBuild == null)
 			return false;
-		if(lBuild.m_nBuildState == (byte)BuildStateType.DataLogic_BuildNoneState)
+		if(lBuild.m_nBuildState == (byte)BuildState.BUILD_FINISH)
 		{
 			return false;
 		}
@@ -1236,8 +1236,8 @@ public class HomeData : HomeDataSource
 		if(IsBuildBusy(auBuildGuid, uTime))
 		{
 			BuildingArchive lBuild = HomeData.GetBuildByGUID(auBuildGuid);
-			if(lBuild.m_nBuildState == (byte)BuildStateType.LogicBuildDoState
-				|| lBuild.m_nBuildState == (byte)BuildStateType.LogicBuildState
+			if(lBuild.m_nBuildState == (byte)BuildState.BUILD_LEVELUPING
+				|| lBuild.m_nBuildState == (byte)BuildState.BUILD_BUILDING
 				)
 			{
 				long lremainTime = (long)lBuild.m_uFinishTime - uTime;
@@ -1255,8 +1255,8 @@ public class HomeData : HomeDataSource
 	{
 		if(IsBuildBusy(lBuild, uTime))
 		{
-			if(lBuild.m_nBuildState == (byte)BuildStateType.LogicBuildDoState
-			   || lBuild.m_nBuildState == (byte)BuildStateType.LogicBuildState
+			if(lBuild.m_nBuildState == (byte)BuildState.BUILD_LEVELUPING
+			   || lBuild.m_nBuildState == (byte)BuildState.BUILD_BUILDING
 			)
 			{
 				long lremainTime = (long)lBuild.m_uFinishTime - uTime;

@@ -143,7 +143,7 @@ public class HomeLogic : MonoBehaviour {
                 else
                 {
                     BulidField objBuild = Table<BulidField>.GetField(build.m_uBuildType);
-                    if (objBuild.mType == (int) BuildType.TroopFactory0 ||
+                    if (objBuild.mType == (int) BuildType.TroopFactory ||
                         objBuild.mType == (int)BuildType.TroopFactory1 ||
                         objBuild.mType == (int)BuildType.TroopFactory2 ||
                         objBuild.mType == (int)BuildType.TroopFactory3)
@@ -160,31 +160,31 @@ public class HomeLogic : MonoBehaviour {
                     BulidField objBuild = Table<BulidField>.GetField(build.m_uBuildType);
                     BuildType type = (BuildType)objBuild.mType;
 
-                    if (type == BuildType.TroopFactory0 || type == BuildType.TroopFactory1 ||
+                    if (type == BuildType.TroopFactory || type == BuildType.TroopFactory1 ||
                         type == BuildType.TroopFactory2 || type == BuildType.TroopFactory3)
                     {
                         if (!GuidanceManager.IsInTroopGuidance())
                         {
-                            string strError2 = Table<StrDicField>.GetField(Str.eStrId.Str_265_BuildUpCantUse).mStrContent;
+                            string strError2 = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotSpeed).mStrContent;
                             CommonTip.PushMsg(strError2);
                             return false;
                         }
                     }
                     else
                     {
-                        string strError2 = Table<StrDicField>.GetField(Str.eStrId.Str_265_BuildUpCantUse).mStrContent;
+                        string strError2 = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotSpeed).mStrContent;
                         CommonTip.PushMsg(strError2);
                         return false;
                     }
                 }
 
 				//需要的钻石数量
-				int nNeedTokenCount = CurrencyExProxy.GetCurrencyExCount((int)ItemType.TOKEN, (uint)costTime);
+				int nNeedTokenCount = CurrencyExProxy.GetCurrencyExCount((int)CurrencyType.TIME, (uint)costTime);
 
 				// The player is sent to the token shop with the shortfall amount already known.
 				if (Player.PlayerBase.muToken < nNeedTokenCount) 
 				{
-					string strError = Table<StrDicField>.GetField(Str.eStrId.Str_89_NotEnoughToken).mStrContent;
+					string strError = Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenShortage).mStrContent;
 					CommonTip.PushMsg(strError);
                     UIMgr.GetInstence().ShowUI(PathConfig.MoneyShopTSUI, nNeedTokenCount);
 					return false;
@@ -343,12 +343,12 @@ public class HomeLogic : MonoBehaviour {
                 }
 						
                 // 如果是指挥官，检查光点符
-                if (buildTab.mType == (int) BuildType.CommandCenter) {
+                if (buildTab.mType == (int) BuildType.Commond) {
                     CommanderOpeater.CheckCurCmdBlink();
                 }
 
                 //军队部队升级触发闪烁
-                if(buildTab.mType == (int)BuildType.MilltaryPort)
+                if(buildTab.mType == (int)BuildType.ShipFactory)
                 {
                     if (ShipInterface.CheckIsLevelUp(Player.MainShipGuid) ||
                         ShipInterface.CheckIsUpGrade(Player.MainShipTabID))
@@ -358,7 +358,7 @@ public class HomeLogic : MonoBehaviour {
                 }
 
                 //兵工厂升级触发闪烁
-                if (buildTab.mType == (int)BuildType.TroopFactory0)
+                if (buildTab.mType == (int)BuildType.TroopFactory)
                 {
 	                if (TechCenterDelegate.GetCanUpTechCount() > 0)
 		                BlinkTipCollect.ToggleTroop = true;
@@ -538,12 +538,12 @@ public class HomeLogic : MonoBehaviour {
 			}
 						
 			// 如果是指挥官，检查光点符
-			if (tabData.mType == (int)BuildType.CommandCenter) 
+			if (tabData.mType == (int)BuildType.Commond) 
 			{
 				CommanderOpeater.CheckCurCmdBlink ();
 			}
             //军队部队升级触发闪烁
-            if (tabData.mType == (int)BuildType.MilltaryPort)
+            if (tabData.mType == (int)BuildType.ShipFactory)
             {
                 if (ShipInterface.CheckIsLevelUp(Player.MainShipGuid) ||
                     ShipInterface.CheckIsUpGrade(Player.MainShipTabID)) {
@@ -551,7 +551,7 @@ public class HomeLogic : MonoBehaviour {
                 }
             }
 			//兵工厂升级触发闪烁
-			if (tabData.mType == (int)BuildType.TroopFactory0)
+			if (tabData.mType == (int)BuildType.TroopFactory)
 			{
 				if (TechCenterDelegate.GetCanUpTechCount() > 0)
 					BlinkTipCollect.ToggleTroop = true;
@@ -820,11 +820,11 @@ public class HomeLogic : MonoBehaviour {
 		{
 			TroopsStorageField objStoreage = Table<TroopsStorageField>.GetField((int)build.m_uBuildType);
 			nValues = objStoreage.mMaxCount;
-            tipMsg = Table<StrDicField>.GetField(Str.eStrId.Str_392_LvUpFangYu).mStrContent;
+            tipMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.AddPromote).mStrContent;
 			tipMsg = string.Format(tipMsg, objBuild.mName, nValues);
 		}
-		else if (objBuild.mType == (int)BuildType.PowerFactory || objBuild.mType == (int)BuildType.AluminumFactory
-			      || objBuild.mType == (int)BuildType.MineFactory)	//资源每小时产量
+		else if (objBuild.mType == (int)BuildType.ResFactory || objBuild.mType == (int)BuildType.OreFactory
+			      || objBuild.mType == (int)BuildType.SeniorOreFactory)	//资源每小时产量
 		{
 			BuildingProduceArchive objProduce1 = HomeData.GetProduceByBuildGUID(build.m_uBuildGUID);
 			if(objProduce1 == null)
@@ -835,10 +835,10 @@ public class HomeLogic : MonoBehaviour {
 			// 250 then gives 4*250/100 = 10 per hour.
 			int nFactory2 = Mathf.FloorToInt (3600 / objMine.mTime);
 			int nPerhour = Mathf.FloorToInt (nFactory2 * objProduce1.mResFactory.m_uAddValue / 100);
-            tipMsg = Table<StrDicField>.GetField(Str.eStrId.Str_393_LvUpChanChu).mStrContent;
+            tipMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.AddPromoteRes).mStrContent;
 			tipMsg = string.Format(tipMsg, objBuild.mName, nPerhour);
 		}
-		else if (objBuild.mType == (int)BuildType.TroopFactory0)		//解锁战机
+		else if (objBuild.mType == (int)BuildType.TroopFactory)		//解锁战机
 		{
 			// Only the first tech row matching this level is used; the loop breaks after it.
 			foreach(TechOpenUpField techOpenObj in Table<TechOpenUpField>.GetElemAt())
@@ -850,7 +850,7 @@ public class HomeLogic : MonoBehaviour {
 					ChildShipField shipField = Table<ChildShipField>.GetField((int)troopTabID);
 					if( shipField != null )
 					{
-                        tipMsg = Table<StrDicField>.GetField(Str.eStrId.Str_458_BuildUnlockShip).mStrContent;
+                        tipMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildLvOpenTroop).mStrContent;
 						tipMsg = string.Format(tipMsg, shipField.mName);
 					}
 					break;

@@ -84,31 +84,31 @@ public class HomeTabLogic : MonoBehaviour
         {
             if (tabBuild.mBigType == tab.mBuildBigType && tabBuild.mType == tab.mBuildType)
             {
-                // BS_INCREASE shares the BS_FIN icon and BS_INCREASESING shares the BS_IN icon, so
-                // upgrading buildings reuse those rows.
-                if (build.m_nBuildState == (sbyte)BuildState.BS_FIN || build.m_nBuildState == (sbyte)BuildState.BS_INCREASE)
+                // A level-up shares the icon row of the matching build state (timed out or in
+                // progress), so upgrading buildings reuse those rows.
+                if (build.m_nBuildState == (sbyte)BuildState.BUILD_BUILDINGTIMEOUT || build.m_nBuildState == (sbyte)BuildState.BUILD_BUILD_LEVELUPINGIMEOUT)
                 {
-                    if (tab.mBuildState == (byte)BuildState.BS_FIN)
+                    if (tab.mBuildState == (byte)BuildState.BUILD_BUILDINGTIMEOUT)
                     {
                         return tab;
                     }
                 }
-                else if (build.m_nBuildState == (sbyte)BuildState.BS_IN || build.m_nBuildState == (sbyte)BuildState.BS_INCREASESING)
+                else if (build.m_nBuildState == (sbyte)BuildState.BUILD_BUILDING || build.m_nBuildState == (sbyte)BuildState.BUILD_LEVELUPING)
                 {
-                    if (tab.mBuildState == (byte)BuildState.BS_IN)
+                    if (tab.mBuildState == (byte)BuildState.BUILD_BUILDING)
                     {
                         return tab;
                     }
                 }
-                else if(build.m_nBuildState == (sbyte)BuildState.BS_PLACE)
+                else if(build.m_nBuildState == (sbyte)BuildState.BUILD_FINISH)
                 {
                     // Only resource collectors pick an icon by busy state: busy ones show
-                    // BS_PLACE, idle ones show BS_RESCOL.
-                    if (tabBuild.mType == (byte)BuildType.ResCollect)
+                    // BUILD_FINISH, idle ones show BS_RESCOL.
+                    if (tabBuild.mType == (byte)BuildType.ResFactory)
                     {
                         if (HomeData.IsBuildBusy(build.m_uBuildGUID, Player.GetCurServerTime()))
                         {
-                            if (tab.mBuildState == (byte)BuildState.BS_PLACE)
+                            if (tab.mBuildState == (byte)BuildState.BUILD_FINISH)
                             {
                                 return tab;
                             }
@@ -123,7 +123,7 @@ public class HomeTabLogic : MonoBehaviour
                     }
                     else
                     {
-                        if (tab.mBuildState == (byte)BuildState.BS_PLACE)
+                        if (tab.mBuildState == (byte)BuildState.BUILD_FINISH)
                         {
                             return tab;
                         }

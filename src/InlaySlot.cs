@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.Struct;
 
 /// <summary>
 /// One socket slot showing an equipment icon and its potential badge.

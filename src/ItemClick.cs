@@ -1,5 +1,4 @@
 using UnityEngine;
-using CustomData;
 
 /// <summary>
 /// A story list entry that opens the info view with the summary for its story ID.

@@ -470,9 +470,9 @@ public class ItemOperate
         // 判断背包是否已满
         int nEquipNum = Equips.Count;
         
-        // Capacity check counts distinct equip entries; at PackageMaxGrid or more a "pack full"
+        // Capacity check counts distinct equip entries; at MAX_PACKAGE_COUNT or more a "pack full"
         // tip is shown and null is returned, so callers must handle null.
-        if( nEquipNum >= (int)GameConstDefine.PackageMaxGrid )
+        if( nEquipNum >= GameDefine.MAX_PACKAGE_COUNT )
         {
             
             CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.PackFullSendMail));
@@ -536,9 +536,9 @@ public class ItemOperate
                 nPackNum = GemItems.Count;
             }
 
-            // Each bag type has its own PackageMaxGrid limit. When full the items are not added
+            // Each bag type has its own MAX_PACKAGE_COUNT limit. When full the items are not added
             // and false is returned after the tip.
-            if (nPackNum >= (int)GameConstDefine.PackageMaxGrid)
+            if (nPackNum >= GameDefine.MAX_PACKAGE_COUNT)
             {
                 CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.PackFullSendMail));
                 return false;
@@ -717,7 +717,7 @@ public class ItemOperate
         // Weighted pick: weights add up in slot order and the first slot whose running total
         // reaches the roll wins. Example: weights 30, 0, 70 and a roll of 50 skip the zero slot
         // and pick slot 2, since 30 < 50 ≤ 100. Zero and negative weights are never chosen.
-        for (int i = 0; i < (int)GameConstDefine.RandEquipSpellItem; ++i)
+        for (int i = 0; i < GameDefine.MAX_RANDEQUIPSPELL_COUNT; ++i)
         {
             if (pRandFile.mRandList[i] <= 0)
             {
@@ -784,19 +784,19 @@ public class ItemOperate
         // result can go negative if a bag is already over the limit.
         if (nType == 0)
         {
-            nSpace = (int)GameConstDefine.PackageMaxGrid - Equips.Count;
+            nSpace = GameDefine.MAX_PACKAGE_COUNT - Equips.Count;
         }
         else if (nType == 1)
         {
-            nSpace = (int)GameConstDefine.PackageMaxGrid - ItemList.Count;
+            nSpace = GameDefine.MAX_PACKAGE_COUNT - ItemList.Count;
         }
         else if (nType == 2)
         {
-            nSpace = (int)GameConstDefine.PackageMaxGrid - MaterialItems.Count;
+            nSpace = GameDefine.MAX_PACKAGE_COUNT - MaterialItems.Count;
         }
         else if (nType == 3)
         {
-            nSpace = (int)GameConstDefine.PackageMaxGrid - GemItems.Count;
+            nSpace = GameDefine.MAX_PACKAGE_COUNT - GemItems.Count;
         }
 
         return nSpace;
@@ -834,7 +834,7 @@ public class ItemOperate
                     nPackNum = GemItems.Count;
                 }
 
-                if (nPackNum >= (int)GameConstDefine.PackageMaxGrid)
+                if (nPackNum >= GameDefine.MAX_PACKAGE_COUNT)
                 {
                     return false;
                 }
@@ -907,7 +907,7 @@ public class ItemOperate
         // 判断背包是否已满
         int nEquipNum = Equips.Count;
 
-        if( nEquipNum >= (int)GameConstDefine.PackageMaxGrid )
+        if( nEquipNum >= GameDefine.MAX_PACKAGE_COUNT )
         {
             return false;
         }
@@ -922,7 +922,7 @@ public class ItemOperate
     {
         int nEquipNum = Equips.Count;
 
-        return (int)GameConstDefine.PackageMaxGrid - nEquipNum;
+        return GameDefine.MAX_PACKAGE_COUNT - nEquipNum;
     }
 
     public static void CheckIsCanUseEquip(bool bEnter)
@@ -999,7 +999,7 @@ public class ItemOperate
         strTip = string.Format(strTip, eaField.mColor + eaField.mEquipName);
 
         //返还货币
-        int[] monyreturn = new int[(int)CurrencyType.MAX];
+        int[] monyreturn = new int[(int)CurrencyType.TYPENUM];
         //返回竞技场币
         if (eaField.mArentpoint > 0)
         {
@@ -1027,7 +1027,7 @@ public class ItemOperate
         // one; it is empty when the equip was never upgraded.
         GetEqupLvUpCost(ea.mEquipOldTabID, ea.mEquipTabID, out currencynum);
 
-        for (int i = 0; i < (int)CurrencyType.MAX; ++i)
+        for (int i = 0; i < (int)CurrencyType.TYPENUM; ++i)
         {
             // Money is skipped here because the table's mMoney value above already covers it.
             if (i == (int)CurrencyType.WAFER)
@@ -1443,7 +1443,7 @@ public class ItemOperate
     //计算某装备当前强化等级所需货币类型与数量
     public static void GetEqupLvUpCost(uint nOldTabID,uint nCurTabID,out int[] costMoney)
     {
-        costMoney = new int[(int)CurrencyType.MAX];
+        costMoney = new int[(int)CurrencyType.TYPENUM];
         // Origin 0 or origin equal to current means no upgrades were made, so all costs stay at
         // zero.
         if (nOldTabID <= 0 || nOldTabID == nCurTabID)
@@ -2056,7 +2056,7 @@ public class ItemOperate
             int[] currencynum;
             GetEqupLvUpCost(ea.mEquipOldTabID, ea.mEquipTabID, out currencynum);
 
-            for (int i = 0; i < (int)CurrencyType.MAX; ++i)
+            for (int i = 0; i < (int)CurrencyType.TYPENUM; ++i)
             {
                 if (i == (int)CurrencyType.WAFER)
                 {
@@ -2128,7 +2128,7 @@ public class ItemOperate
 	//获得批量分解装备的退换物品
 	public static void GetVolumeDelAllReturn(List<long> EquipGUIDList,out int[] AllCurrency,out Dictionary<uint,uint> AllGem)
 	{
-		AllCurrency = new int[(int)CurrencyType.MAX];
+		AllCurrency = new int[(int)CurrencyType.TYPENUM];
 		AllGem = new Dictionary<uint, uint>();
 
         foreach (long EquipGUID in EquipGUIDList)
@@ -2146,7 +2146,7 @@ public class ItemOperate
             int[] currencynum;
             GetEqupLvUpCost(ea.mEquipOldTabID, ea.mEquipTabID, out currencynum);
 
-            for (int i = 0; i < (int)CurrencyType.MAX; ++i)
+            for (int i = 0; i < (int)CurrencyType.TYPENUM; ++i)
             {
                 if (i == (int)CurrencyType.WAFER)
                 {

@@ -131,7 +131,7 @@ public class ItemSlot: MonoBehaviour
 	}
 
 	//物品ID，数量，类型
-	public void ShowItem(int ItemTabID,int nNum,ItemShowType etype)
+	public void ShowItem(int ItemTabID,int nNum,ItemShowType etype = ItemShowType.Type_Item)
 	{
 		mItemTabID = ItemTabID;
 		optype = etype;
@@ -181,7 +181,7 @@ public class ItemSlot: MonoBehaviour
 	/// <param name="ItemTabID">Item索引ID</param>
 	/// <param name="nNum">物品数量</param>
 	/// <param name="etype">物品显示类型</param>
-	public void ShowItem(int ItemTabID,int nNum, bool bGray, ItemShowType etype)
+	public void ShowItem(int ItemTabID,int nNum, bool bGray, ItemShowType etype = ItemShowType.Type_Item)
 	{
 		mItemTabID = ItemTabID;
 		optype = etype;

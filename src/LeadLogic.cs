@@ -1,4 +1,3 @@
-using U3D_Render;
 using UnityEngine;
 /// <summary>
 /// Keeps the last lead so that Clear can release what it registered. The lead is stored even when

@@ -1,5 +1,3 @@
-using U3D_Render;
-using U3D_Render.Common;
 using UnityEngine;
 /// <summary>
 /// Sends the player to a deploy point on a map after level, activity and dungeon-access checks.

@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using Fighting;
 
 /// <summary>
 /// 日志系统

@@ -45,12 +45,12 @@ public class LotterDrawUIItemBox: MonoBehaviour {
             return;
         }
 
-        if (awd.miAwardType == (int)LISTTYPE.LTYPE_ITEM)
+        if (awd.miAwardType == (int)AwardInfoField.AwardType.eItem)
         {
             mLtType = LtType.Item;
             mItemID = awd.miType;
         }
-        else if (awd.miAwardType ==(int) LISTTYPE.LTYPE_EQUIP)
+        else if (awd.miAwardType ==(int)AwardInfoField.AwardType.eEquip)
         {
             mEquipID = awd.miType;
             mLtType = LtType.Equip;

@@ -1,4 +1,3 @@
-using Games.GlobeDefine;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -314,8 +313,8 @@ public class LotteryDrawUIOpenPoorUgly : MonoBehaviour
     void CheckOpenOnce()
     {
         // 检查包裹空格子
-        if (ItemOperate.GetPackageSpace((int)PackageType.PT_Main) <= 0
-            || ItemOperate.GetPackageSpace((int)PackageType.PT_Pet) <= 0)
+        if (ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_CommonItem) <= 0
+            || ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_Equip) <= 0)
         {
             //  判断奖励
             if (Player.Mail.mSysPlayerMail.Count >= 50)
@@ -365,8 +364,8 @@ public class LotteryDrawUIOpenPoorUgly : MonoBehaviour
 
     void CheckOpenMuti()
     {
-        if (ItemOperate.GetPackageSpace((int)PackageType.PT_Main) <= 0
-            || ItemOperate.GetPackageSpace((int)PackageType.PT_Pet) <= 0)
+        if (ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_CommonItem) <= 0
+            || ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_Equip) <= 0)
         {
             // 判断邮件奖励
             if (Player.Mail.mSysPlayerMail.Count >= 50)
@@ -589,17 +588,17 @@ public class LotteryDrawUIOpenPoorUgly : MonoBehaviour
         {
             box.SetField(awardInfo);
         }
-        if (awardInfo.miAwardType == (int)LotterAwardType.AWARD_NONE)
+        if (awardInfo.miAwardType == (int)AwardInfoField.AwardType.eMoney)
         {
         }
-        else if (awardInfo.miAwardType == (int)LotterAwardType.AWARD_EQUIP)
+        else if (awardInfo.miAwardType == (int)AwardInfoField.AwardType.eEquip)
         {
             EquipField equip = Table<EquipField>.GetField(awardInfo.miType);
             UIResHelper.SetSpriteImg(icon, equip.mEquipAltasName, equip.mImageName);
             uiName.text = equip.mEquipName;
             uiNum.text = string.Empty;
         }
-        else if (awardInfo.miAwardType == (int)LotterAwardType.AWARD_ITEM)
+        else if (awardInfo.miAwardType == (int)AwardInfoField.AwardType.eItem)
         {
             bool bSpecAward = false;
             ItemField item = Table<ItemField>.GetField(awardInfo.miType);
@@ -646,14 +645,14 @@ public class LotteryDrawUIOpenPoorUgly : MonoBehaviour
     void ShowAward(UISprite icon, UILabel uiNum, AddAwardResult awdRet)
     {
         AwardInfoField awardInfo = awdRet.mAwdField;
-        if (awardInfo.miAwardType == (int)LotterAwardType.AWARD_NONE)
+        if (awardInfo.miAwardType == (int)AwardInfoField.AwardType.eMoney)
         {
         }
-        else if (awardInfo.miAwardType == (int)LotterAwardType.AWARD_EQUIP)
+        else if (awardInfo.miAwardType == (int)AwardInfoField.AwardType.eEquip)
         {        
          
         }
-        else if (awardInfo.miAwardType == (int)LotterAwardType.AWARD_ITEM)
+        else if (awardInfo.miAwardType == (int)AwardInfoField.AwardType.eItem)
         {          
             if (awdRet.mbCommander == true)
             {

@@ -205,7 +205,7 @@ public class LotteryDrawUIOpenRichHandsome : MonoBehaviour
             }
             else
             {
-                nPoolID = mLotterCfgField.GetAwardRandomPool(Golden_drawals_type.eComeFromRichOne);
+                nPoolID = mLotterCfgField.GetAwardRandomPool((uint)RandomSeedType.eRST_TOKEN_LOTTER_ONCE);
                 if (nPoolID == 0 || nPoolID == uint.MaxValue)
                 {
                     Debug.LogError("OnOpenOnce Get Random AwardPool Error");
@@ -221,7 +221,7 @@ public class LotteryDrawUIOpenRichHandsome : MonoBehaviour
 
         CostAndGetTipDataList mAwardList = new CostAndGetTipDataList();
         mAwardList.Clear();
-        mMutiAwardList = PlayerInterface.AddAwardPool(vRandomPoolList, 1, Golden_drawals_type.eComeFromRichOne, mAwardList, false);
+        mMutiAwardList = PlayerInterface.AddAwardPool(vRandomPoolList, 1, (uint)RandomSeedType.eRST_TOKEN_LOTTER_ONCE, mAwardList, false);
         CostAndGetTipLogic.PushCommonTip(CostAndGetTipCommonType.eGet_LottlerRich, mAwardList); 
 
         if (mMutiAwardList.Count <= 0)
@@ -357,8 +357,8 @@ public class LotteryDrawUIOpenRichHandsome : MonoBehaviour
     private void CheckOpenOnce()
     {
         //检测包裹是否够大 用加宽的包裹来检查
-		if (ItemOperate.GetPackageSpace(eBagType.ExtendBag) <= 0
-			|| ItemOperate.GetPackageSpace(eBagType.ItemBag) <= 0)
+		if (ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_Equip) <= 0
+			|| ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_CommonItem) <= 0)
         {
             //邮箱也满了
             if (Player.Mail.mSysPlayerMail.Count >= 50)
@@ -415,8 +415,8 @@ public class LotteryDrawUIOpenRichHandsome : MonoBehaviour
     private void CheckOpenMuti()
     {
         //检测包裹是否够大,用拓宽的包裹来检查包裹是否够
-		if (ItemOperate.GetPackageSpace(eBagType.ExtendBag) <= 0
-			|| ItemOperate.GetPackageSpace(eBagType.ItemBag) <= 0)
+		if (ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_Equip) <= 0
+			|| ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_CommonItem) <= 0)
         {
             //邮箱也满了
             if (Player.Mail.mSysPlayerMail.Count >= 50)
@@ -547,13 +547,13 @@ public class LotteryDrawUIOpenRichHandsome : MonoBehaviour
 
         for (int i = nIndex; i < mLotterCfgField.mMutiNum; ++i)
         {
-            uint nPoolID = mLotterCfgField.GetAwardRandomPool(Golden_drawals_type.eComeFromRichMulti);
+            uint nPoolID = mLotterCfgField.GetAwardRandomPool((uint)RandomSeedType.eRST_TOKEN_LOTTER_MUTI);
             vRandomPoolList.Add(nPoolID);
         }
 
         CostAndGetTipDataList mAwardList = new CostAndGetTipDataList();
         mAwardList.Clear();
-        mMutiAwardList = PlayerInterface.AddAwardPool(vRandomPoolList, mLotterCfgField.mMaxCommanderNum, Golden_drawals_type.eComeFromRichMulti, mAwardList, false);
+        mMutiAwardList = PlayerInterface.AddAwardPool(vRandomPoolList, mLotterCfgField.mMaxCommanderNum, (uint)RandomSeedType.eRST_TOKEN_LOTTER_MUTI, mAwardList, false);
         CostAndGetTipLogic.PushCommonTip(CostAndGetTipCommonType.eGet_LottlerRich10, mAwardList); 
 
         for (int i = 0; i < mMutiAwardList.Count; ++i)
@@ -652,18 +652,18 @@ public class LotteryDrawUIOpenRichHandsome : MonoBehaviour
             box.SetField(itemAward);
         }
 
-        if (itemAward.miAwardType == ItemAwardType.ItemAward_Null)
+        if (itemAward.miAwardType == (int)AwardInfoField.AwardType.eMoney)
         {
 
         }
-        else if (itemAward.miAwardType == ItemAwardType.ItemAward_EquipTable)
+        else if (itemAward.miAwardType == (int)AwardInfoField.AwardType.eEquip)
         {
             EquipField fieldEquip = Table<EquipField>.GetField(itemAward.miType);
             UIResHelper.SetSpriteImg(icon, fieldEquip.mEquipAltasName, fieldEquip.mImageName);
             uiName.text = fieldEquip.mEquipName;
             uiNum.text = string.Empty;
         }
-        else if (itemAward.miAwardType == ItemAwardType.ItemAward_ItemTable)
+        else if (itemAward.miAwardType == (int)AwardInfoField.AwardType.eItem)
         {
             bool bCommander = false;
             ItemField fieldItem = Table<ItemField>.GetField(itemAward.miType);
@@ -713,15 +713,15 @@ public class LotteryDrawUIOpenRichHandsome : MonoBehaviour
     {
         AwardInfoField itemAward = awdRet.mAwdField;
 
-        if (itemAward.miAwardType == ItemAwardType.ItemAward_Null)
+        if (itemAward.miAwardType == (int)AwardInfoField.AwardType.eMoney)
         {
 
         }
-        else if (itemAward.miAwardType == ItemAwardType.ItemAward_EquipTable)
+        else if (itemAward.miAwardType == (int)AwardInfoField.AwardType.eEquip)
         {
             
         }
-        else if (itemAward.miAwardType == ItemAwardType.ItemAward_ItemTable)
+        else if (itemAward.miAwardType == (int)AwardInfoField.AwardType.eItem)
         {
             if (awdRet.mbCommander)
             {

@@ -20,17 +20,17 @@ public class LvUpAwardBar : MonoBehaviour {
             if (info == null)
                 continue;
 
-            if (info.m_uType == (uint)ELvUpAwardType.CURRENCY_TYPE)
+            if (info.m_uType == (uint)LvUpAwardInfo.AwardType.AWARD_MONEY)
             {  // 货币
                 awardSlots[slotIdx].SetAwardMoney((int)info.m_uItemType, (int)info.m_uItemCount);
             }
-            else if (info.m_uType == (uint)ELvUpAwardType.ITEM_TABLE_TYPE
-                || info.m_uType == (uint)ELvUpAwardType.ITEM_PACKAGE_TYPE
-                || info.m_uType == (uint)ELvUpAwardType.SOUL_PACKAGE_TYPE)
+            else if (info.m_uType == (uint)LvUpAwardInfo.AwardType.AWARD_ITEM
+                || info.m_uType == (uint)LvUpAwardInfo.AwardType.AWARD_MATERIAL
+                || info.m_uType == (uint)LvUpAwardInfo.AwardType.AWARD_GEM)
             {  // 道具部分
                 awardSlots[slotIdx].SetAwardItem((int)info.m_uItemType, (int)info.m_uItemCount);
             }
-            else if (info.m_uType == (uint)ELvUpAwardType.EQUIP_TABLE_TYPE)
+            else if (info.m_uType == (uint)LvUpAwardInfo.AwardType.AWARD_EQUIP)
             {  // 装备部分
                 awardSlots[slotIdx].SetAwardEquip((int)info.m_uItemType, (int)info.m_uItemCount);
             }

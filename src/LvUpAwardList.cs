@@ -1,5 +1,4 @@
 using UnityEngine;
-using LvUp;
 
 public class LvUpAwardList : MonoBehaviour
 {

@@ -1,5 +1,3 @@
-using LvUp;
-using Common;
 
 /// <summary>
 /// 逻辑层的升级奖励操作

@@ -1,6 +1,4 @@
-using LvUp;
 using UnityEngine;
-using Common;
 
 public class LvUpAwardUI : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using Package;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -786,7 +786,7 @@ public class MailListUI : MonoBehaviour
         if (mMailOperList.Count > 0)
         {
             CGMail sendMsg = new CGMail();
-            sendMsg.mSendType = (byte)eMailSendTo.Self;
+            sendMsg.mSendType = (byte)MsgMailSendType.Update;
             // Each copy is added to the message before its type is changed. Because the message
             // holds the same object, a later change to Del is what the server receives.
             foreach (MailStateDesc mailOp in mMailOperList)
@@ -992,7 +992,7 @@ public class MailListUI : MonoBehaviour
         // result means "nothing to take" or "bag full".
         bool bMaybe = true;
         CGMail sendMsg = new CGMail();
-        sendMsg.mSendType = (byte)eMailSendTo.Self;
+        sendMsg.mSendType = (byte)MsgMailSendType.Update;
         foreach (PlayerSystemMail script in Player.Mail.mSysPlayerMail.Values)
         {
             if (false == script.HaveAttach()

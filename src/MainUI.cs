@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Games.GlobeDefine;
-using GameDefine;
-using ProtoObject;
 /// <summary>
 /// Shortcut bar of the city screen. A button shows once the player level reaches its building's
 /// table level, and a button shown for the first time this session is queued for the unlock
@@ -88,7 +85,7 @@ public class MainUI : MonoBehaviour
     /// <param name="obj"></param>
     private void OnClickAllianceBtn(GameObject obj)
     {
-        BuildingArchive build = HomeData.GetBuildByType(ProtoObject.BuildType.BUILD_ALLIANCE);
+        BuildingArchive build = HomeData.GetBuildByType(BuildType.BUILD_ALLIANCE);
         if (build != null)
         {
             AllianceMsg.UpdateAllianceMse(0);
@@ -97,7 +94,7 @@ public class MainUI : MonoBehaviour
         }
         else
         {
-            OnClikcBuildBtnTips(obj, ProtoObject.BuildType.BUILD_ALLIANCE);
+            OnClikcBuildBtnTips(obj, BuildType.BUILD_ALLIANCE);
         }
     }
 
@@ -107,14 +104,14 @@ public class MainUI : MonoBehaviour
     /// <param name="obj"></param>
     void OnClickTalentBtn(GameObject obj)
     {
-        if (OnClikcBuildBtnTips(obj, ProtoObject.BuildType.Build_Talent)) 
+        if (OnClikcBuildBtnTips(obj, BuildType.Build_Talent)) 
             return;
         UIMgr.GetInstence().ShowUI(PathConfig.TalentUIPath);
     }
 
     void OnClickCommanderBtn(GameObject obj)
     {
-        if (OnClikcBuildBtnTips(obj, ProtoObject.BuildType.Commond))
+        if (OnClikcBuildBtnTips(obj, BuildType.Commond))
             return;
             // The argument 1 is passed through unchanged to the recruit screen.
             UIMgr.GetInstence().ShowUI(PathConfig.CommanderRecruitUI, new object[] { (int)1 });
@@ -127,10 +124,10 @@ public class MainUI : MonoBehaviour
     /// <param name="obj"></param>
     void OnClickShipBtn(GameObject obj)
     {
-        BuildingArchive build = HomeData.GetBuildByType(ProtoObject.BuildType.ShipFactory);
+        BuildingArchive build = HomeData.GetBuildByType(BuildType.ShipFactory);
         if (build == null)
         {
-            BulidField filed = HomeTabLogic.GetBuildTabByType(ProtoObject.BuildType.ShipFactory);
+            BulidField filed = HomeTabLogic.GetBuildTabByType(BuildType.ShipFactory);
 
             string strText = string.Empty;
             // A player below the table level gets the text formatted with both the name and the
@@ -167,10 +164,10 @@ public class MainUI : MonoBehaviour
     /// <param name="obj"></param>
     void OnClickGemBtn(GameObject obj)
     {
-        BuildingArchive build = HomeData.GetBuildByType(ProtoObject.BuildType.Build_Gem);
+        BuildingArchive build = HomeData.GetBuildByType(BuildType.Build_Gem);
         if (build == null)
         {
-            BulidField filed = HomeTabLogic.GetBuildTabByType(ProtoObject.BuildType.Build_Gem);
+            BulidField filed = HomeTabLogic.GetBuildTabByType(BuildType.Build_Gem);
 
             string strText = string.Empty;
             if (Player.PlayerBase.muLevel < filed.mPlayerLevel)
@@ -203,10 +200,10 @@ public class MainUI : MonoBehaviour
     /// <param name="obj"></param>
     void OnClickTroopLvUpBtn(GameObject obj)
     {
-        BuildingArchive build = HomeData.GetBuildByType(ProtoObject.BuildType.TechCenter);
+        BuildingArchive build = HomeData.GetBuildByType(BuildType.TechCenter);
         if (build == null)
         {
-            BulidField filed = HomeTabLogic.GetBuildTabByType(ProtoObject.BuildType.TechCenter);
+            BulidField filed = HomeTabLogic.GetBuildTabByType(BuildType.TechCenter);
 
             string strText = string.Empty;
             if (Player.PlayerBase.muLevel < filed.mPlayerLevel)
@@ -236,7 +233,7 @@ public class MainUI : MonoBehaviour
     /// <param name="obj"></param>
     void OnClickEquipTowerBtn(GameObject obj)
     {
-        if (OnClikcBuildBtnTips(obj, ProtoObject.BuildType.BUILD_Equip))
+        if (OnClikcBuildBtnTips(obj, BuildType.BUILD_Equip))
             return;
         UIMgr.GetInstence().ShowUI(PathConfig.EquipGradeUI);
     }

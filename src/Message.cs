@@ -20,6 +20,7 @@ public class Message
     { 
         mMsgType = type;
     }
+    public Message(ushort type) : this((short)type) { }
 
 	public static int RecvHeadSize
 	{

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CitType;
 using UnityEngine;
-using CustomData;
-using Newbie;
 
 public class MissionData
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CGMission;
+using static CGMission;
 
 /// <summary>
 /// Popup for claiming a milestone reward. It shows the tier after the stage stored in the player

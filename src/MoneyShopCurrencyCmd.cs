@@ -40,7 +40,7 @@ public class MoneyShopCurrencyCmd : CurrencyCommand
 
         // Cash payments finish asynchronously, so a wait overlay is shown until the platform
         // result arrives.
-        if (mCostMoneyType == CurrencyLogicType.CULOGIC_CASH)
+        if (mCostMoneyType == (CurrencyLogicType)CurrencyType.CASH)
         {
             WaitUpdate.ShowWaitUpdate(StrDicField.GetStr(STRDIC_TYPE.MoneyShopPaying), 0.0f, false);
         }
@@ -239,7 +239,7 @@ public class MoneyShopCurrencyCmd : CurrencyCommand
     public static void AddCashTradingLock(int tradeID)
     {
         MoneyShopField tabMoneyShopField = Table<MoneyShopField>.GetField(tradeID);
-        if (tabMoneyShopField.ConsumeMoneyType == (int)CurrencyLogicType.CULOGIC_CASH && tabMoneyShopField.LongPayDays > 0)
+        if (tabMoneyShopField.ConsumeMoneyType == (int)CurrencyType.CASH && tabMoneyShopField.LongPayDays > 0)
         {
             // The key is the player GUID followed by the trade ID, e.g. GUID 77 and trade 5 give
             // the key "775", and the value is the server time of the attempt.
@@ -251,7 +251,7 @@ public class MoneyShopCurrencyCmd : CurrencyCommand
     public static bool CheckCashTradingLock(int tradeID)
     {
         MoneyShopField tabMoneyShopField = Table<MoneyShopField>.GetField(tradeID);
-        if (tabMoneyShopField.ConsumeMoneyType == (int)CurrencyLogicType.CULOGIC_CASH && tabMoneyShopField.LongPayDays > 0)
+        if (tabMoneyShopField.ConsumeMoneyType == (int)CurrencyType.CASH && tabMoneyShopField.LongPayDays > 0)
         {
             int tryTime = UnityEngine.PlayerPrefs.GetInt(Player.PlayerBase.muGUID.ToString() + tradeID, 0);
             // A missing key, read as 0, or a lock older than CashPayOutOfTime seconds counts as
@@ -380,7 +380,7 @@ public class MassiveSpeedUpCurrencyCmd : CurrencyCommand
                 {
                     foreach (var buildingArchive in Player.Buildings)
                     {
-                        if (buildingArchive.m_nBuildState != (int)BuildingState.BUILDSTATE_READY)
+                        if (buildingArchive.m_nBuildState != (int)BuildState.BUILD_FINISH)
                         {
                             // The subtraction is done in uint and then cast, so a finish time
                             // already passed wraps to a negative value and that entry is skipped.

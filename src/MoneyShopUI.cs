@@ -176,7 +176,7 @@ public class MoneyShopUI : MonoBehaviour
                 UIMgr.GetInstence().ShowUI(PathConfig.AdjustUIPatch, LoadOkCallBack, (uint)goodID, maxCount, 0);
             }
         }
-        else if (msf.ConsumeMoneyType == (int)CurrencyLogicType.CASH)
+        else if (msf.ConsumeMoneyType == (int)CurrencyType.CASH)
         {
             MoneyShopCurrencyCmd cmd = new MoneyShopCurrencyCmd();
             cmd.mGoodID = mGoodID;
@@ -223,7 +223,7 @@ public class MoneyShopUI : MonoBehaviour
             Debug.Log("Error TimeShop mItemInfo == null");
             return;
         }
-        if (mItemInfo.m_ItemLogicType != (byte)TimeShopLogicType.Item_Bag)
+        if (mItemInfo.m_ItemLogicType != (byte)ItemObjectType.ITEM_OBJECT_TYPE_ITEM_DATA)
         {
             Debug.Log("Error this shop can not Support Other Selection but items");
             return;
@@ -411,9 +411,9 @@ public class MoneyShopUI : MonoBehaviour
         {
             return;
         }
-        // YINGDOU cost is compared against the TOKEN balance. When it falls short, it opens the
+        // A TOKEN cost is compared against the TOKEN balance. When it falls short, it opens the
         // shop instead of buying.
-        if (msf.ConsumeMoneyType == (byte)CurrencyLogicType.YINGDOU && msf.ConsumeMoneyNum > (long)Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN))
+        if (msf.ConsumeMoneyType == (byte)CurrencyType.TOKEN && msf.ConsumeMoneyNum > (long)Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN))
         {
             Singleton<TimeShopMgr>.Ins.TryShopMoneyShopUI();
             CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.TokenShortage));
@@ -424,7 +424,7 @@ public class MoneyShopUI : MonoBehaviour
         cmd.mCostMoneyType = (CurrencyLogicType)msf.ConsumeMoneyType;
         cmd.mCostMoneyCount = (int)msf.ConsumeMoneyNum;
         cmd.AddCost((CurrencyType)msf.ConsumeMoneyType, (uint)msf.ConsumeMoneyNum);
-        if (msf.ConsumeMoneyType == (int)CurrencyLogicType.CASH)
+        if (msf.ConsumeMoneyType == (int)CurrencyType.CASH)
         {
             cmd.mbNormalShow = false;
         }

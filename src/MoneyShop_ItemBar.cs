@@ -50,7 +50,7 @@ public class MoneyShop_ItemBar : MonoBehaviour {
             ItemIcon.GetComponent<BoxCollider>().enabled = true;
         }
         // Cash goods use a separate layout with prices in hundredths, and skip everything below.
-        if (msf.ConsumeMoneyType == (int)CurrencyLogicType.CASH)
+        if (msf.ConsumeMoneyType == (int)CurrencyType.CASH)
         {
             SetUpCashBar(goodID);
             return;
@@ -382,7 +382,7 @@ public class MoneyShop_ItemBar : MonoBehaviour {
     private bool CheckAddCASH()
     {
         MoneyShopField msf = Table<MoneyShopField>.GetField(goodID);
-        if (msf.ConsumeMoneyType == (int)CurrencyLogicType.CASH)
+        if (msf.ConsumeMoneyType == (int)CurrencyType.CASH)
         {
             // Only cash goods depend on the server's cash switch. Every other good passes.
             return ServerActOpen.IsOpen(ServerActOpenType.SERVER_ACTOPEN_CASH);

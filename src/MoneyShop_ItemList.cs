@@ -141,7 +141,7 @@ public class MoneyShop_ItemList : MonoBehaviour
 		CurrencyType type = (CurrencyType)msf.LongPayType;
 		switch(type)
 		{
-		case CurrencyType.Money:
+		case CurrencyType.MONEY:
 			break;
 		}
 		return true;

@@ -6,7 +6,7 @@ public class GCRetArenaRank : Message
 
     byte mbySpeFlag;
 
-    public GCRetArenaRank() : base((ushort)GameProtocol.GCRetArenaRank) { }
+    public GCRetArenaRank() : base((ushort)MsgDef.GCRetArenaOldRank) { }
 
     public override Message CreateMessage()
     {
@@ -82,7 +82,7 @@ public class GCRetArenaReward : Message
     private ushort mUpRank;
     private byte mCurrencyType;
     private int mCurrency;
-    public GCRetArenaReward() : base((ushort)GameProtocol.GCRetArenaReward) { }
+    public GCRetArenaReward() : base((ushort)MsgDef.GCRetArenaReward) { }
 
     public override Message CreateMessage()
     {

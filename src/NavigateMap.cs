@@ -1,4 +1,3 @@
-using Engine;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,3 @@
-using Common.ServerConfig;
-using Global;
 using UnityEngine;
 
 /// <summary>

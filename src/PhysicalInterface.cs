@@ -19,7 +19,7 @@ public class PhysicalInterface
             // silent.
             if (Player.PlayerBase.muPhysical > value)
             {
-                Player.PlayerEvent(PLAYER_EVENT.EVENT_CONSUME_PHY, (int)TaskObjectiveType.NormalConsume, (int)(Player.PlayerBase.muPhysical - value), 0);
+                Player.PlayerEvent(PLAYER_EVENT.EVENT_CONSUME_PHY, (int)PLAYER_EVENT.EVENT_CONSUME_PHY, (int)(Player.PlayerBase.muPhysical - value), 0);
             }
             Player.PlayerBase.muPhysical = value;
         }
@@ -283,7 +283,7 @@ public class PhysicalInterface
             uint nPreValue = Player.PlayerBase.muPhysical;
             Player.PlayerBase.muPhysical = Player.PlayerBase.muPhysical - (uint)count;
 
-            Player.PlayerEvent(PLAYER_EVENT.EVENT_CONSUME_PHY, (int)TaskObjectiveType.NormalConsume, count, 0);
+            Player.PlayerEvent(PLAYER_EVENT.EVENT_CONSUME_PHY, (int)PLAYER_EVENT.EVENT_CONSUME_PHY, count, 0);
 
             // The timer restarts only when the spend moves stamina from full to below full.
             if (Player.PlayerBase.muPhysical < Player.PlayerBase.muPhysicalMax && nPreValue >= Player.PlayerBase.muPhysicalMax)

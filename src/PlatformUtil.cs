@@ -182,7 +182,7 @@ public class PlatformUtil : MonoBehaviour
         }
         else
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField((int)StrDicEnum.ShareFailed).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ShareFaile).mStrContent);
         }
     }
 	

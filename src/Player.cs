@@ -794,7 +794,7 @@ public class Player
         GuidanceManager.FuBenGuidance(type,nParam0,nParam1,nParam2);         //关于副本的引导
     }
 
-    public static void AchievementsEvent(ACHIEVEMENT_EVENT type, uint nParam0, long nParam1)
+    public static void AchievementsEvent(ACHIEVEMENT_EVENT type, uint nParam0 = 0, long nParam1 = 0)
     {
         AchievementMgr.TryFinishAchievements(type, nParam0, nParam1);
     }

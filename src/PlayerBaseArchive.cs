@@ -179,7 +179,7 @@ public class PlayerBaseArchive
     /// The array lengths are fixed by enum and manager constants; CopyTo assumes source and target
     /// have the same sizes.
     /// </summary>
-    public uint[] mRandSeeds = new uint[(int)PlayerRandomSeed.MAX];
+    public uint[] mRandSeeds = new uint[(int)RandomSeedType.eRST_MAX_RANDOM_SEED_NUM];
     public ushort mGuidanceID = 0;
     public byte mTransmitCount;
     public uint mTransmitTime;
@@ -188,7 +188,7 @@ public class PlayerBaseArchive
     /// </summary>
     public short mRank = -2;
     public short mOldRank = -2;
-    public int[] mMD = new int[ActivityMDManager.MAX_MD_SIZE];
+    public int[] mMD = new int[GameDefine.MAX_PLAYER_MD_COUNT];
     public byte mbyFriendMaxNum;
     public uint muGUIDSerial;
     public int[]	mStarID = new int[MiningStarMgr.MAX_STAR_SIZE];						//联盟据点星球
@@ -196,7 +196,7 @@ public class PlayerBaseArchive
     public uint muAllianceID;
     public uint muRechargeToken;
     public TalentArchive mTalentArchive = new TalentArchive();
-    public ushort[] mTopLv = new ushort[(int)PlayerRecordTopLv.MAX]; // 玩家等级排名历史最高
+    public ushort[] mTopLv = new ushort[(int)TopLevelTypeEnum.eTopLevel_NUM]; // 玩家等级排名历史最高
     public byte[] m_CommanderHandBook = new byte[PlayerHandBookData.maxHandBookLength];//完成目标
     public byte[] m_EquipHandBook = new byte[PlayerHandBookData.maxEquipLength];//完成目标
     public uint muRMB;
@@ -287,7 +287,7 @@ public class PlayerBaseArchive
         pba.mRank = mRank;
         pba.muGUIDSerial = muGUIDSerial;
         pba.muAllianceID = muAllianceID;
-        for( uint i = 0; i < (uint)PlayerRandomSeed.MAX; i++ )
+        for( uint i = 0; i < (uint)RandomSeedType.eRST_MAX_RANDOM_SEED_NUM; i++ )
             pba.mRandSeeds[i] = mRandSeeds[i];
 
         // Array.CopyTo throws if the target array is shorter than the source.

@@ -1,7 +1,3 @@
-using Common.Arena;
-using Common.Base;
-using Common.ClientConfig;
-using Global;
 using UnityEngine;
 
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using SNet;
-using UI;
 
 /// <summary>
 /// Result screen shown after a battle; on each enable it rebuilds its contents from BattleManager
@@ -438,7 +436,7 @@ public class PlayerFightEndUIMain : MonoBehaviour
         arg.Add(BattleManager.Deploy);
         EventMgr.FireEvent(EventEnum.OnBattleEnd, arg);	
 
-        UI.UIMgr.GetInstence().HideUI(PathConfig.PlayerFightEndUI);
+        UIMgr.GetInstence().HideUI(PathConfig.PlayerFightEndUI);
     }
 
     private void ClearUI()

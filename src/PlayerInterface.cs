@@ -43,7 +43,7 @@ public class PlayerInterface
                 Debug.LogError("PlayerInterface::IsPlayerHome Get StarError");
                 return false;
             }
-            if (tab.DeployType != (int)EStarState.HomeStar)
+            if (tab.DeployType != (int)DEPLOY_TYPE.HOME)
             {
                 return false;
             }
@@ -102,7 +102,7 @@ public class PlayerInterface
     public static bool IsStarResearch(uint deployID)
     {
         MapDeployField filed = Table<MapDeployField>.GetField(deployID);
-        if (filed.DeployType == (int)EStarState.ResearchStar)
+        if (filed.DeployType == (int)DEPLOY_TYPE.STAR)
             return true;
         return false;
     }
@@ -394,7 +394,7 @@ public class PlayerInterface
     /// pool yields no award are skipped, so the result can be shorter than the input. The caller's
     /// list is reordered in place.
     /// </summary>
-    public static AddAwardResultList AddAwardPool(List<uint> awardPoolList, int nMaxCmderNum, uint uRandType, CostAndGetTipDataList aTipList, bool bCheckBag)
+    public static AddAwardResultList AddAwardPool(List<uint> awardPoolList, int nMaxCmderNum, uint uRandType, CostAndGetTipDataList aTipList, bool bCheckBag = false)
     {
         // 用来避免一个奖池里的拔头筹的人性化处理
         AddAwardResultList awardResultList = new AddAwardResultList();
@@ -432,7 +432,7 @@ public class PlayerInterface
 
             // Currency goes straight to the player and into the tip list; it never counts toward
             // the commander cap.
-            if (awardInfoList.miAwardType == (int)MoneyType.MONEY_TYPE) // 资源
+            if (awardInfoList.miAwardType == (int)AwardInfoField.AwardType.eMoney) // 资源
             {
                 Player.PlayerBase.AddCurrency((CurrencyType)awardInfoList.miType, (uint)awardInfoList.miNum);
                 aTipList.AddMoney((CurrencyType)awardInfoList.miType, (uint)awardInfoList.miNum);                
@@ -474,13 +474,13 @@ public class PlayerInterface
                             uint uAwardPoolIDSearch = awardPoolList[i];
                             AwardInfoField awardInfoSearch = GetAwardField(uAwardPoolIDSearch, uRandType);
                             if (awardInfoSearch == null) continue;
-                            if (awardInfoSearch.miAwardType == (int)MoneyType.MONEY_TYPE) // 资源
+                            if (awardInfoSearch.miAwardType == (int)AwardInfoField.AwardType.eMoney) // 资源
                             {
                             }
                             else if (awardInfoSearch.miAwardType == 1)// 装备
                             {
                                 EquipField mEquipField = Table<EquipField>.GetField(awardInfoSearch.miType);
-                                if (mEquipField.mColorType >= (int)EColorType.Orange) { }
+                                if (mEquipField.mColorType >= EquipColorLevel.Orange) { }
                                 else
                                 {
                                     aRes.mAwdField = awardInfoSearch;
@@ -512,13 +512,13 @@ public class PlayerInterface
                                 uint uAwardPoolIDSearch = awardPoolList[i];
                                 AwardInfoField awardInfoSearch = GetAwardField(uAwardPoolIDSearch, uRandType);
                                 if (awardInfoSearch == null) continue;
-                                if (awardInfoSearch.miAwardType == (int)MoneyType.MONEY_TYPE)
+                                if (awardInfoSearch.miAwardType == (int)AwardInfoField.AwardType.eMoney)
                                 {
                                 }
                                 else if (awardInfoSearch.miAwardType == 1)
                                 {
                                     EquipField mEquipField = Table<EquipField>.GetField(awardInfoSearch.miType);
-                                    if (mEquipField.mColorType >= (int)EColorType.Orange) { }
+                                    if (mEquipField.mColorType >= EquipColorLevel.Orange) { }
                                     else
                                     {
                                         bFindCmdCfdNum = true;

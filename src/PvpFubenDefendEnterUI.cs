@@ -1,5 +1,4 @@
 using UnityEngine;
-using Module.Log;
 
 /// <summary>
 /// Entry screen for the daily defence challenge. It shows the previous day's record holder, the

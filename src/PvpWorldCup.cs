@@ -140,7 +140,7 @@ public class PvpWorldCupMsg
         WaitUpdate.ShowWaitUpdate(StrDicField.GetStr(STRDIC_TYPE.PvpWorldCupWaitData));
         CGPvpWorldCup GetVod = new CGPvpWorldCup();
 
-        GetVod.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUPFIGHER_VIDEO;
+        GetVod.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUPBAT_VIDEO;
         GetVod.Gamesate = (byte)state;
         // The group is narrowed to a byte, so values above 255 wrap; 256 is sent as 0.
         GetVod.Group = (byte)uGroup;
@@ -159,11 +159,11 @@ public class PvpWorldCupMsg
         CGPvpWorldCup send = new CGPvpWorldCup();
         if (bReady)
         {
-            send.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUP32ENEMY_READY;
+            send.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUPBAT_READY;
         }
         else
         {
-            send.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUP32ENEMY_CANCLE;
+            send.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUPBAT_CANCELREADY;
         }
 
         send.Gamesate = (byte)state;
@@ -182,7 +182,7 @@ public class PvpWorldCupMsg
         PvpWorldCupEnemyDataMsg info = PvpWorldCupManager.GetWorldCupData(state, nGroup, uEnemyGUID);
 
         CGPvpWorldCup send = new CGPvpWorldCup();
-        send.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUP32ENEMY_VIEW;
+        send.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUPBAT_ENEMYREADY;
         send.Gamesate = (byte)state;
         send.GUID = uEnemyGUID;
 
@@ -209,7 +209,7 @@ public class PvpWorldCupMsg
         PvpWorldCupEnemyDataMsg info = PvpWorldCupManager.GetWorldCupData(state, nGroup, uEnemyGUID);
 
         CGPvpWorldCup send = new CGPvpWorldCup();
-        send.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUP32ENEMY_PLAYERDATA;
+        send.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUP32ENEMYONT_DATA;
         send.Gamesate = (byte)state;
         send.GUID = uEnemyGUID;
         send.Group = (byte)nGroup;
@@ -226,7 +226,7 @@ public class PvpWorldCupMsg
         WaitUpdate.ShowWaitUpdate(StrDicField.GetStr(STRDIC_TYPE.PvpWorldCupWaitData));
 
         CGPvpWorldCup send = new CGPvpWorldCup();
-        send.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUPBUYBATTOTAL_COUNT;
+        send.Type = (byte)PvpWorldCupMsgType.CG_WORLDCUP_BUYBATCOUN;
         send.GUID = uEnemyGUID;
 
         Player.SendMessage(send, Player.GameSession);

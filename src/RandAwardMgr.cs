@@ -33,19 +33,19 @@ public class RandAwardMgr
         CostAndGetTipDataList data = new CostAndGetTipDataList();
         data.Clear();
         AwardInfoField tab = Table<AwardInfoField>.GetField(aiAwardID);
-        if( tab.miAwardType == (int)AwardTableType.eMoney )
+        if( tab.miAwardType == (int)AwardInfoField.AwardType.eMoney )
         {
 			Player.PlayerBase.AddCurrency((CurrencyType)tab.miType, (uint)tab.miNum);
 			data.AddMoney( (CurrencyType)tab.miType, (uint)tab.miNum );
         }
-        else if (tab.miAwardType == (int)AwardTableType.eEquip)
+        else if (tab.miAwardType == (int)AwardInfoField.AwardType.eEquip)
         {
             if (ItemOperate.AddNewEquip((uint)tab.miType) != null)
             {
                 data.AddEquip(tab.miType);
             }
 		}
-        else if (tab.miAwardType == (int)AwardTableType.eItem)
+        else if (tab.miAwardType == (int)AwardInfoField.AwardType.eItem)
         {
             if( ItemOperate.AddNewItem((uint)tab.miType, (uint)tab.miNum) )
             {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameMessage;
 using ProtoBuf;
 using UnityEngine;
 
@@ -256,25 +255,25 @@ public class RechargeUI :MonoBehaviour
         if (tableItem.mnMoney > 0)
         {
             Player.PlayerBase.AddCurrency(CurrencyType.MONEY, (uint)tableItem.mnMoney);
-            PublicReward.AddItem(TopUpAwardType.eMoney, (int)CostAndGetMoneyType.CashMoney, tableItem.mnMoney);
+            PublicReward.AddItem(TopUpAwardType.eMoney, (int)CurrencyType.MONEY, tableItem.mnMoney);
         }
 
         if (tableItem.mnOre > 0)
         {
             Player.PlayerBase.AddCurrency(CurrencyType.ORE, (uint)tableItem.mnOre);
-            PublicReward.AddItem(TopUpAwardType.eMoney, (int)CostAndGetMoneyType.Ore, tableItem.mnOre);
+            PublicReward.AddItem(TopUpAwardType.eMoney, (int)CurrencyType.ORE, tableItem.mnOre);
         }
 
         if (tableItem.mnSenOre > 0)
         {
             Player.PlayerBase.AddCurrency(CurrencyType.SENIORORE, (uint)tableItem.mnSenOre);
-            PublicReward.AddItem(TopUpAwardType.eMoney, (int)CostAndGetMoneyType.GodOre, tableItem.mnSenOre);
+            PublicReward.AddItem(TopUpAwardType.eMoney, (int)CurrencyType.SENIORORE, tableItem.mnSenOre);
         }
 
         if (tableItem.mnToken > 0)
         {
             Player.PlayerBase.AddCurrency(CurrencyType.TOKEN, (uint)tableItem.mnToken);
-            PublicReward.AddItem(TopUpAwardType.eMoney, (int)CostAndGetMoneyType.Token, tableItem.mnToken);
+            PublicReward.AddItem(TopUpAwardType.eMoney, (int)CurrencyType.TOKEN, tableItem.mnToken);
         }
 
         // All four currencies go into the tip data, including ones worth zero.

@@ -130,7 +130,7 @@ public class RecruitComInfo : MonoBehaviour
 
             // Spell and passive skills share the SkillName and SkillTip rows; active skills have
             // their own row with names only.
-            if (skill.m_uSkillType == (int)COMMANDER_SKILL_TYPE.SPELL)
+            if (skill.m_uSkillType == (int)CommanderSkillType.SKILL_TYPE_BATTLE)
             {
                 SpellField spellField = Table<SpellField>.GetField((int)skill.m_uSkillID);
                 SkillName[idx].text = spellField.mSpellName;
@@ -138,7 +138,7 @@ public class RecruitComInfo : MonoBehaviour
 
                 ++idx;
             }
-			else if(skill.m_uSkillType == (int)COMMANDER_SKILL_TYPE.ACTIVE)
+			else if(skill.m_uSkillType == (int)CommanderSkillType.SKILL_TYPE_ACTIVE)
 			{		
                 SpellField spellField = Table<SpellField>.GetField((int)skill.m_uSkillID);
                 ActiveSkillName[idx2].text = spellField.mSpellName;
@@ -216,7 +216,7 @@ public class RecruitComInfo : MonoBehaviour
                 continue;
             }
 
-            if (skill.m_uSkillType == (int)COMMANDER_SKILL_TYPE.ACTIVE)
+            if (skill.m_uSkillType == (int)CommanderSkillType.SKILL_TYPE_ACTIVE)
             {
                 SpellField spellField = Table<SpellField>.GetField((int)skill.m_uSkillID);
                 SkillNewName[idx].text = spellField.mSpellName;

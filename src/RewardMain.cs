@@ -167,7 +167,7 @@ public class RewardMain : MonoBehaviour
         {
             uint num = pReward.mNum1;
 
-            if(pReward.mCurrency1 == (uint)CurrencyType.eCoins)
+            if(pReward.mCurrency1 == (uint)CurrencyType.MONEY)
             {
                 // Unsigned multiply: a large base times VIP wraps silently instead of failing.
                 num *= VIP;
@@ -181,7 +181,7 @@ public class RewardMain : MonoBehaviour
         if (pReward.mCurrency2 != -1)
         {
             uint num = pReward.mNum2;
-            if (pReward.mCurrency2 == (uint)CurrencyType.eCoins)
+            if (pReward.mCurrency2 == (uint)CurrencyType.MONEY)
             {
                 num *= VIP;
             }
@@ -193,7 +193,7 @@ public class RewardMain : MonoBehaviour
         if (pReward.mCurrency3 != -1)
         {
             uint num = pReward.mNum3;
-            if (pReward.mCurrency3 == (uint)CurrencyType.eCoins)
+            if (pReward.mCurrency3 == (uint)CurrencyType.MONEY)
             {
                 num *= VIP;
             }
@@ -279,7 +279,7 @@ public class RewardMain : MonoBehaviour
             uint num = pFile.mNum1;
            
 
-            if (pFile.mCurrency1 == (uint)CurrencyType.eCoins)
+            if (pFile.mCurrency1 == (uint)CurrencyType.MONEY)
             {
                 num *= VIP;
             }
@@ -290,7 +290,7 @@ public class RewardMain : MonoBehaviour
         if (pFile.mCurrency2 != -1)
         {
             uint num = pFile.mNum2;
-            if (pFile.mCurrency2 == (uint)CurrencyType.eCoins)
+            if (pFile.mCurrency2 == (uint)CurrencyType.MONEY)
             {
                 num *= VIP;
             }
@@ -300,7 +300,7 @@ public class RewardMain : MonoBehaviour
         if (pFile.mCurrency3 != -1)
         {
             uint num = pFile.mNum3;
-            if (pFile.mCurrency3 == (uint)CurrencyType.eCoins)
+            if (pFile.mCurrency3 == (uint)CurrencyType.MONEY)
             {
                 num *= VIP;
             }

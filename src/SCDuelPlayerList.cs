@@ -18,7 +18,7 @@ public class SCDuelPlayerList : Message
 
 
 	#region method define
-	public SCDuelPlayerList() : base( (ushort)MessageDefine.SCDuelPlayerList )
+	public SCDuelPlayerList() : base( (ushort)MsgDef.SCRetDuelPlayerList )
 	{
 		mDuelPlayerList1.Clear();
 		mDuelPlayerList2.Clear();

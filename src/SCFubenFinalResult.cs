@@ -9,7 +9,7 @@ public class SCFubenFinalResult : Message
     FubenMgr.FubenResult mData = new FubenMgr.FubenResult();
 
     public SCFubenFinalResult()
-        : base((ushort)MessageDefine.SCFubenFinalResult)
+        : base((ushort)MsgDef.SCFubenFinalResult)
     {
 
     }

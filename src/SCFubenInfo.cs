@@ -6,7 +6,7 @@ using UnityEngine;
 public class SCFubenInfo : Message
 {
     public SCFubenInfo()
-        : base((ushort)MessageDefine.SCFubenInfo)
+        : base((ushort)MsgDef.SCFubenInfo)
     {
           
     }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class SCNpcInfo : Message
 {
-    public SCNpcInfo():base((ushort)MessageDefine.SCServerCtrlFuben)
+    public SCNpcInfo():base((ushort)MsgDef.SCNPCInfo)
     { 
           
     }

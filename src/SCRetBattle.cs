@@ -22,7 +22,7 @@ public class SCRetBattle : Message
     BattleMsgOperator mOperator = new BattleMsgOperator();
 
     public SCRetBattle()
-        : base((ushort)MessageDefine.SCRetBattle)
+        : base((ushort)MsgDef.RetBattle)
     {
         
     }

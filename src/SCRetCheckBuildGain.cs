@@ -7,7 +7,7 @@ using UnityEngine;
 public class SCRetCheckBuildGain : Message
 {
     public SCRetCheckBuildGain()
-        : base((ushort)MessageDefine.SCRetCheckBuildGain)
+        : base((ushort)MsgDef.SCRetCheckBuildGain)
     {
         
     }

@@ -43,7 +43,7 @@ public class SCRetEnter : Message
     AchievementArchive mAchievements = new AchievementArchive();
 
     public SCRetEnter()
-		: base((ushort)MessageDefine.SCRetEnter)
+		: base((ushort)MsgDef.RetEnter)
 	{
 	}
 
@@ -300,8 +300,8 @@ public class SCRetEnter : Message
                 s.PopRecvBuffer(out temp.muDefence);
                 s.PopRecvBuffer(out temp.muShield);
                 s.PopRecvBuffer(out temp.muSpeed);
-                // Reads one skill for each slot, up to SKILL_CHARACTER_SLOT_NUM.
-                for (int j = 0; j < (int)BuildingShipData.SKILL_CHARACTER.SKILL_CHARACTER_SLOT_NUM; ++j)
+                // Reads one skill for each slot, up to MAX_SHIPSKILL_COUNT.
+                for (int j = 0; j < GameDefine.MAX_SHIPSKILL_COUNT; ++j)
                 {
                     s.PopRecvBuffer(out temp.mnSkill[j]);
                 }
@@ -339,8 +339,8 @@ public class SCRetEnter : Message
                 s.PopRecvBuffer(out temp.mFinishTime);
                 // The payload after the finish time depends on the control type. A type not listed
                 // here has no extra fields and only its GUID, type and time are read.
-                if ((BuildFunCtrlEnum)type == BuildFunCtrlEnum.ResourceHouse ||
-                    (BuildFunCtrlEnum)type == BuildFunCtrlEnum.TransportDock)
+                if ((BuildFunCtrlEnum)type == BuildFunCtrlEnum.TechLvUp ||
+                    (BuildFunCtrlEnum)type == BuildFunCtrlEnum.TechOpen)
                 {
                     s.PopRecvBuffer(out temp.mCommonData.mDataType);
                     s.PopRecvBuffer(out temp.mCommonData.mData);
@@ -376,7 +376,7 @@ public class SCRetEnter : Message
                     s.PopRecvBuffer(out temp.mShipData.mMakeType);
                     s.PopRecvBuffer(out temp.mShipData.mBalanceTime);
                 }
-                else if ((BuildFunCtrlEnum)type == BuildFunCtrlEnum.ResFactory)
+                else if ((BuildFunCtrlEnum)type == BuildFunCtrlEnum.GatherRes)
                 {
                     s.PopRecvBuffer(out temp.mResFactory.m_nResCount);
                     s.PopRecvBuffer(out temp.mResFactory.m_uAddValue);
@@ -413,8 +413,8 @@ public class SCRetEnter : Message
                 s.PopRecvBuffer(out temp.mbyDayCount);
                 mFubenArchive.mLimitData.Add(temp);
             }
-            // One PvP entry is read for each type below FUBEN_PVP_MAX.
-            for (int i = 0; i < (int)EFubenType.FUBEN_PVP_MAX; ++i)
+            // One PvP entry is read for each type below ePvpFuben_WanFa_Max.
+            for (int i = 0; i < (int)PVP_FUBEN_WANFA_TYPE.ePvpFuben_WanFa_Max; ++i)
             {
                 PvpFubenArchive temp = new PvpFubenArchive();
                 temp.Clear();
@@ -506,7 +506,7 @@ public class SCRetEnter : Message
         if (index != 0)
         {
             CGPaySucceed SucceedMessage = new CGPaySucceed();
-            SucceedMessage.Type = (byte)PaySucceedType.AckPay;
+            SucceedMessage.Type = (byte)CGPaySucceed.CGMissionType.CG_PAY_REDONE;
             Player.SendMessage(SucceedMessage);
         }
         PlatformUtil.SetAliasAndTags(mPlayerBaseArchive.muGUID.ToString(), SettingMgr.GetJPushTagString());

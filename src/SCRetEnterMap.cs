@@ -36,7 +36,7 @@ public class SCRetEnterMap : Message
     uint mTargetID;         // 目标玩家ID
     short lOldmap;
 
-    public SCRetEnterMap():base((ushort)MessageDefine.SCRetEnterMap)
+    public SCRetEnterMap():base((ushort)MsgDef.SCRetEnterMap)
     {
     }
 
@@ -139,7 +139,7 @@ public class SCRetEnterMap : Message
                             // endless-march map with a go-home or friend-home flag set clears that
                             // flag and returns without firing the event.
                             MapConfigField field = Table<MapConfigField>.GetField((int)lOldmap);
-                            if (field.DeployType == (int)MapContext.MapDeployType.DEPLOY_ENDLESSMARCH)
+                            if (field.DeployType == (int)MapType.MT_ENDLESS)
                             {
                                 if (Singleton<EndlessMarchMgr>.Instance().IsGoHomeFlagSet())
                                 {

@@ -19,7 +19,7 @@ public class SCRetItemList : Message
     List<EquipArchive> mEquipList = new List<EquipArchive>();
 
 	public SCRetItemList()
-        : base((ushort)MessageDefine.SCRetItemList)
+        : base((ushort)MsgDef.SCRetAddItemList)
     {
 		mItemLIst.Clear();
 		mEquipList.Clear();

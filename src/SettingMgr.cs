@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Player;
+using static Player;
 
 public class SettingMgr
 {    
@@ -127,7 +127,7 @@ public class SettingMgr
         {
             Message req = new CGUpdateSate();
             (req as CGUpdateSate).State = (byte)PlayerBase.GetPlayerParam(mdInfo.mIndex, mdInfo.mStart, mdInfo.mLen);
-            Player.Player.SendMessage(req);
+            Player.SendMessage(req);
         }
     }
     public static string GetGameInitState()
@@ -196,7 +196,7 @@ public class SettingMgr
             int miSvrSetting = PlayerBase.GetPlayerParam(mdInfo.mIndex, mdInfo.mStart, mdInfo.mLen);
             Message req = new CGPushToggles();
             (req as CGPushToggles).Toggles = (ushort)miSvrSetting;
-            Player.Player.SendMessage(req);
+            Player.SendMessage(req);
             miNeedUpdateSvrToggles = false;
             PlatformUtil.TrackEventWithLabel("PushSet", "Count");
         }

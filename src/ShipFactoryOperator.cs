@@ -173,7 +173,7 @@ public class ShipFactoryOperator : MonoBehaviour
 	private static void SendMsgGatherShip(GUID buildGUID, UInt32 nCurServerTime)
 	{
 		CGRqBuildingProduce data = new CGRqBuildingProduce();
-		data.CtrlType = (Byte)BuildFunCtrlEnum.ShipGather;
+		data.CtrlType = (Byte)BuildFunCtrlEnum.GatherShip;
 		data.GUID = buildGUID.Value;
 		data.ServerTime = nCurServerTime;
 		Player.SendMessage(data, Player.GameSession);
@@ -239,7 +239,7 @@ public class ShipFactoryOperator : MonoBehaviour
 	private static void SendSpeedUpMake(GUID buildGUID, UInt32 uTime)
 	{
 		CGRqBuildingProduce data = new CGRqBuildingProduce();
-		data.CtrlType = (Byte)BuildFunCtrlEnum.ShipMakeSkip;
+		data.CtrlType = (Byte)BuildFunCtrlEnum.SpeedUpShipMake;
 		data.ServerTime = uTime;
 		data.GUID = buildGUID.Value;
 		Player.SendMessage(data, Player.GameSession);
@@ -279,7 +279,7 @@ public class ShipFactoryOperator : MonoBehaviour
 				int cnt = ItemOperate.GetItemNumByItemId((uint)tabShipType.mStageLvItemID[i]);
 				if (tabShipType.mStageLvItemCount[i] > cnt)
 				{
-					string strTip = Table<StrDicField>.GetField(StrDic.SHIP_LVUP_ITEM_NOT_ENOUGH).mStrContent;
+					string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.ItemLack).mStrContent;
 					CommonTip.PushMsg(strTip);
 					return;
 				}
@@ -480,7 +480,7 @@ public class ShipFactoryOperator : MonoBehaviour
 	private static void SendMsgCancelShipMake(GUID buildGUID)
 	{
 		CGRqBuildingProduce data = new CGRqBuildingProduce();
-		data.CtrlType = (Byte)BuildFunCtrlEnum.ShipMakeCancel;
+		data.CtrlType = (Byte)BuildFunCtrlEnum.CancelShipMake;
 		data.GUID = buildGUID.Value;
 		data.ServerTime = Player.GetCurServerTime();
 		Player.SendMessage(data, Player.GameSession);

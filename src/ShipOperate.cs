@@ -167,7 +167,7 @@ public class ShipOperate
         }
 
         InitFromPlayer(calcEffectList, iMainPos, true);
-        for (int i = 0; i < (int)GameConstant.MAX_PLAYER_FIGHTING_NUM; i++)
+        for (int i = 0; i < GameDefine.MAX_PLAYER_FIGHTING_NUM; i++)
         {
             if (i == iMainPos)
             {
@@ -224,7 +224,7 @@ public class ShipOperate
         }
         mBattleEffect = 0;
         InitFromPlayer(list, iMainPos);
-        for (int i = 0; i < (int)GameConstant.MAX_PLAYER_FIGHTING_NUM; i++)
+        for (int i = 0; i < GameDefine.MAX_PLAYER_FIGHTING_NUM; i++)
         {
             if (i == iMainPos)
             {
@@ -354,7 +354,7 @@ public class ShipOperate
                 mShipData.mShipMemory.m_Skill[nSkillNum++] = nTempSkillId;
             }
             nTest = 385;
-            for(int nEquipPos = 0;nEquipPos<(int)GameConstant.EQUIP_MAX_SHIP_NUM;++nEquipPos)//前5个装备（装备自带技能）
+            for(int nEquipPos = 0;nEquipPos<(int)EquipPoint.EquipPointMax;++nEquipPos)//前5个装备（装备自带技能）
             {
                 long Equipid = tShipMemory.mEquipGUID[nEquipPos].Value;
                 EquipArchive Equip = ItemOperate.GetShipEquipArchiveByGUID(Equipid);
@@ -750,7 +750,7 @@ public class ShipOperate
             int nBuffID = skillField.m_EffectParam.GetParam(0);
             BuffField buffField = Table<BuffField>.GetField(nBuffID);
             BG_BuffLogic BuffLog = skillLogMgr.GetBuffLogicByID(buffField.mBuffLogic);
-            if((int)BuffLog.GetBaseType() != (int)EFF_SIGN.EFF_SIGN_INC)
+            if((int)BuffLog.GetBaseType() != (int)BuffBaseType.BUFF_PROPERTY)
             {
                 continue;
             }
@@ -788,7 +788,7 @@ public class ShipOperate
         // Commander, eye, map buff, formation, star, equipment, gem and commander-stat bonuses
         // only count when the eye position is a valid fighting slot; a position outside that range
         // gets only rank, alliance, talent and strengthen bonuses.
-        if (nEyepos >= 0 && nEyepos < (int)GameConstant.MAX_PLAYER_FIGHTING_NUM)
+        if (nEyepos >= 0 && nEyepos < GameDefine.MAX_PLAYER_FIGHTING_NUM)
         {
             AttrValue Attr = pFactor.mCommander.GetBattleEyeAttr(nEyepos);
             nBasePropertyValue = GetSkillRefix(pFactor.mCommander.mSkillList, (ushort)nAttrID)
@@ -1043,7 +1043,7 @@ public class ShipOperate
             return 0;
         }
         int nValue = 0;
-        for (int i = 0; i < (int)GameConstant.MAX_DEPLOY_ATT_NUM; i++)
+        for (int i = 0; i < Info.m_LinePair[nPos].m_AttPair.Length; i++)
         {
             int iType = Info.m_LinePair[nPos].m_AttPair[i].m_PropType;
             if (iType == 0)
@@ -1083,7 +1083,7 @@ public class ShipOperate
             }
             tShipMemory.m_Skill[nSkillNum++] = nTempSkillId;
         }
-        for (int nEquipPos = 0; nEquipPos < (int)GameConstant.EQUIP_MAX_SHIP_NUM; ++nEquipPos)//前5个装备（装备自带技能）
+        for (int nEquipPos = 0; nEquipPos < (int)EquipPoint.EquipPointMax; ++nEquipPos)//前5个装备（装备自带技能）
         {
             long Equipid = mainShipArchive.mEquipGUID[nEquipPos].Value;
             EquipArchive Equip = ItemOperate.GetShipEquipArchiveByGUID(Equipid);
@@ -1187,7 +1187,7 @@ public class ShipOperate
     private static ShipMemory AddMemToOld(ShipMemory tMem, ShipMemory targetMem)
     {
         ShipMemory tNewMem = tMem.Clone() as ShipMemory;
-        for (int nNum = 0; nNum < (int)ePlayerPropertyType.ePLAYR_PROPERTY_COUNT; ++nNum)
+        for (int nNum = 0; nNum < (int)BasePropertyType.ePROYERTY_NUMBER; ++nNum)
         {
             tNewMem.m_Prop.m_Attrs[nNum] += targetMem.m_Prop.m_Attrs[nNum];
         }

@@ -28,7 +28,7 @@ public class ShipSpeelCurUI : MonoBehaviour
     /// </summary>
     void OnClearSpell(GameObject obj)
     {
-        for(int i = 0 ; i < (int)ShipSkill.SKILL_COUNT ; ++i)
+        for(int i = 0 ; i < (int)BuildingShipData.SKILL_CHARACTER.SKILL_CHARACTER_SLOT_NUM ; ++i)
         {
             if(mShip.mnSkill[i] == nSpellID)
             {
@@ -43,7 +43,7 @@ public class ShipSpeelCurUI : MonoBehaviour
                 eventData.Add(this.nSpellID);
                 EventMgr.FireEvent(EventEnum.OnUpdateShipSpellChildUI, eventData);
                 Clear(i,true);
-                CommonTip.PushMsg(Table<StrDicField>.GetField(StrDic.shipspell_unload).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ClearShipSpellSucc).mStrContent);
                 return;
             }
         }
@@ -89,13 +89,13 @@ public class ShipSpeelCurUI : MonoBehaviour
         nSpellID = 0;
         if (nIndex != 0 && bHave)
         {
-            GameConfigField gameConfig = Table<GameConfigField>.GetField((uint)eGAME_CONFIG.common_skill_1_open_lv);
+            GameConfigField gameConfig = Table<GameConfigField>.GetField((uint)GameConfigKeys.eGameCONFIG_ShipSpellNeedLv);
             if (gameConfig.mValue > Player.PlayerBase.muLevel)
             {
                 mBackSprite.color = new Color(0f, mBackSprite.color.g, mBackSprite.color.b, mBackSprite.color.a);
                 mNeedLvLabel.gameObject.SetActive(true);
                 mLabel.gameObject.SetActive(false);
-                mNeedLvLabel.text = string.Format(Table<StrDicField>.GetField(StrDic.shipspell_need_lv).mStrContent, gameConfig.mValue);
+                mNeedLvLabel.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.NeedPlayerLv).mStrContent, gameConfig.mValue);
                 mNeedLvLabel.color = GameTool.StringToColor("FF4C4C");
             }
         }

@@ -72,14 +72,14 @@ public class ShipSpellChildUI : MonoBehaviour
 		if((uint)mTab.mShipID > mShip.muShipType)
 			return;
         //是否开启技能条
-		for(int i=0;i<(int)ShipSkill.SKILL_COUNT;i++)
+		for(int i=0;i<(int)BuildingShipData.SKILL_CHARACTER.SKILL_CHARACTER_SLOT_NUM;i++)
 		{
 			if(mShip.mnSkill[i] > 0)
 			{
-                GameConfigField gameConfig = Table<GameConfigField>.GetField((uint)eGAME_CONFIG.common_skill_1_open_lv);
+                GameConfigField gameConfig = Table<GameConfigField>.GetField((uint)GameConfigKeys.eGameCONFIG_ShipSpellNeedLv);
                 if (gameConfig.mValue > Player.PlayerBase.muLevel)
                 {
-                    CommonTip.PushMsg(Table<StrDicField>.GetField(StrDic.shipspell_open_lv).mStrContent);
+                    CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.OpenByLv).mStrContent);
                     return;
                 }
                 break;
@@ -87,7 +87,7 @@ public class ShipSpellChildUI : MonoBehaviour
 		}
 		// The skill goes into the first free slot, meaning a value of 0 or less. When no slot is
 		// free, the level tip is shown.
-		for(int i=0;i<(int)ShipSkill.SKILL_COUNT;i++)
+		for(int i=0;i<(int)BuildingShipData.SKILL_CHARACTER.SKILL_CHARACTER_SLOT_NUM;i++)
 		{
 			if(mShip.mnSkill[i] <= 0)
 			{
@@ -104,11 +104,11 @@ public class ShipSpellChildUI : MonoBehaviour
 				mLabel.color = GameTool.StringToColor("00FF00");
         		mLabel.text = Table<StrDicField>.GetField(StrDic.shipspell_used).mStrContent;
 
-				CommonTip.PushMsg(Table<StrDicField>.GetField(StrDic.shipspell_set_used).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AddShipSpellSuc).mStrContent);
 				return;
 			}
 		}
-		CommonTip.PushMsg(Table<StrDicField>.GetField(StrDic.shipspell_open_lv).mStrContent);
+		CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.OpenByLv).mStrContent);
     }
 
 	public void Init(ShipArchive rShip,ShipSpellField rTab , uint shipType , ShipSpellUI rUI)
@@ -136,12 +136,12 @@ public class ShipSpellChildUI : MonoBehaviour
                 mLabel.gameObject.SetActive(true);
                 LeadShipField fd = Table<LeadShipField>.GetField(rTab.mShipID);
                 mLabel.color = GameTool.StringToColor("FF4C4C");
-                mLabel.text = string.Format(Table<StrDicField>.GetField(StrDic.shipspell_need_aircraft).mStrContent, fd.mShipLevel);
+                mLabel.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipOpenByLv).mStrContent, fd.mShipLevel);
 				bIsHave = false;
             }
             else
             {
-                for (int i = 0; i < (int)ShipSkill.SKILL_COUNT; ++i)
+                for (int i = 0; i < (int)BuildingShipData.SKILL_CHARACTER.SKILL_CHARACTER_SLOT_NUM; ++i)
                 {
                     if (rShip.mnSkill[i] == rTab.mIndex)
                     {
@@ -164,7 +164,7 @@ public class ShipSpellChildUI : MonoBehaviour
                 mLabel.gameObject.SetActive(true);
                 LeadShipField fd = Table<LeadShipField>.GetField(rTab.mShipID);
                 mLabel.color = GameTool.StringToColor("FF4C4C");
-                mLabel.text = string.Format(Table<StrDicField>.GetField(StrDic.shipspell_need_aircraft).mStrContent, fd.mShipLevel);
+                mLabel.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipOpenByLv).mStrContent, fd.mShipLevel);
 				bIsHave = false;
             }
         }

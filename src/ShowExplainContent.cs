@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameMessage;
 
 public class ShowExplainContent : MonoBehaviour {
     public UITable table;

@@ -1,4 +1,3 @@
-using Player;
 public class ShowSetUIClkScript : UnityEngine.MonoBehaviour
 {
     private void OnClick()

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SPACE;
 
 //飞行准备：在原导航重构的基础上，重构出航行的状态，可进行航行初始化，过程中可以穿插入其他初始化步骤
 public class SpaceFlight : MonoBehaviour

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using NetProto;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// Flight-screen overlay. Start wires the buttons and events and fills the first values; UnLoad

@@ -84,27 +84,27 @@ public class SpaceFlightUI : MonoBehaviour
 		if(!ServerActOpen.ActCloseTips(mdf)) return;		
 		if (!TargetInfoOpenCheck (mdf))	return;
 		
-		if (mdf.DeployType == MD_TYPE.MD_TYPE_MONSTER) {
+		if (mdf.DeployType == (byte)DEPLOY_TYPE.STATIC_MONSTER) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_MonsterDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_UPRESOURCE) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.STAR) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_BaseDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_DOWORSITE) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.HOME) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_BaseDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_FUBEN) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.ENTRANCE) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_StageDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_ENT_MINING) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.MINING) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_EntMiningDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_WORLDBOSS) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.WORLDBOSS) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.WorldBossBeginUI);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_ENDLESS) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.EndlessMarch) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_StageDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_ALLIANCE_STAR) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.AllianceStar) {
 			AllianceBattleMgr.Instance.RequestTargetStarInfoEx ((int)targetID);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_SPACE_PVP) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.SPACE_PVP) {
 			SpacePVPMgr.Instance.RequestDetailData ((uint)targetID);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_PVP_FUBEN) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.PvpFuben) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_StageDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_ALLIANCE_FUBEN && Singleton<AllianceFubenMgr>.Instance().CheckCanOpenEnterUI()) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.AllianceFuben && Singleton<AllianceFubenMgr>.Instance().CheckCanOpenEnterUI()) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_StageDlg);
 		}
 	}
@@ -126,13 +126,13 @@ public class SpaceFlightUI : MonoBehaviour
 		
 		if(!ServerActOpen.ActCloseTips(mdf)) return;
 		
-		if (mdf.DeployType == MD_TYPE.MD_TYPE_MONSTER) {
+		if (mdf.DeployType == (byte)DEPLOY_TYPE.STATIC_MONSTER) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_MonArriveDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_UPRESOURCE) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.STAR) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_ResArriveDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_DOWORSITE) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.HOME) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_ResArriveDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_FUBEN) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.ENTRANCE) {
 			// For fuben targets, mParam2 holds the fuben type that picks the stage screen.
 			FubenType type = (FubenType)(int)mdf.mParam2;
 			
@@ -155,27 +155,27 @@ public class SpaceFlightUI : MonoBehaviour
 			} else if (type == FubenType.FB_SEAL) {
 				UIMgr.GetInstence ().ShowUI (PathConfig.SealStageUI, (int)targetID);
 			} 
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_ENT_MINING) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.MINING) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.SpaceFlight_ArriveMiningDlg);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_WORLDBOSS) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.WORLDBOSS) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.WorldBossUI);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_ENDLESS) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.EndlessMarch) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.EndlessStageUI);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_ALLIANCE_STAR) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.AllianceStar) {
 			// A star already under attack shows the fight info instead of the star details.
 			if (AllianceBattleMgr.Instance.IsAttackingStar ((int)targetID)) {
 				AllianceBattleMgr.Instance.RequestAllianceFightInfo ();
 			} else {				        
 				AllianceBattleMgr.Instance.RequestTargetStarInfoEx ((int)targetID);
 			}
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_SPACE_PVP) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.SPACE_PVP) {
 			UIMgr.GetInstence ().ShowUI (PathConfig.ArrivePlayerDialog);
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_PVP_FUBEN) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.PvpFuben) {
 			PVP_FUBEN_WANFA_TYPE type = (PVP_FUBEN_WANFA_TYPE)(int)mdf.mParam2;
 			if (type == PVP_FUBEN_WANFA_TYPE.PVP_FUBEN_WANFA_TYPE_HUANJING) {
 				UIMgr.GetInstence ().ShowUI (PathConfig.TimeStageUI);
 			}
-		} else if (mdf.DeployType == MD_TYPE.MD_TYPE_ALLIANCE_FUBEN) {
+		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.AllianceFuben) {
 			Singleton<AllianceFubenMgr>.Instance().OpenEnterUI();
 		}
 	}

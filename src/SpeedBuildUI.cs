@@ -86,7 +86,7 @@ public class SpeedBuildUI : MonoBehaviour
                 remainTime = (uint)Mathf.CeilToInt(remainTime * vipField.miTroopFactorySpeedCostRate * 1.0f / 100);
             }
 
-            int nCostNum = CurrencyExProxy.GetCurrencyExCount((uint)CG_MONEY_TYPE.CG_DIAMOND, remainTime);
+            int nCostNum = CurrencyExProxy.GetCurrencyExCount((uint)CurrencyType.TIME, remainTime);
             if (null != mBulidfield)
             {
                 // mBulidfield is checked for null only here, after its mType has already been read

@@ -453,7 +453,7 @@ public class StarCaptureMainUI : MonoBehaviour
             BattleRecordOperator.ReadMiningBTRFormFile();
         }
 
-        UIMgr.GetInstence().ShowUI(PathConfig.BattleRecordUI, (int)BATTLE_RECORD_TYPE.Mining);
+        UIMgr.GetInstence().ShowUI(PathConfig.BattleRecordUI, (int)CGReqBtRecord.ReqBtRecordType.OP_TYPE_MINING);
         // String 299 is the text shown while waiting for the server.
         WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent);
     }

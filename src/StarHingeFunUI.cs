@@ -87,7 +87,7 @@ public class StarHingeFunUI : MonoBehaviour
         foreach (var element in Table<WarShipFactoryField>.GetElemAt())
         {
             BulidField warShipBult = Table<BulidField>.GetField(element.mID);
-            if (warShipBult.mType == (int)BulidEnum.EQUIPS_BUILDING)
+            if (warShipBult.mType == (int)BuildType.BUILD_Equip)
             {
                 continue;
             }

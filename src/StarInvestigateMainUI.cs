@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using StageNameSpcae;
-using SNet;
-using UI;
 
 /// <summary>
 /// Star list screen: systems that can be explored or surveyed come first, then the rest, with a

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using SNet;
-using UI;
 
 public class StarRsConditionUIClose : MonoBehaviour
 {

@@ -555,19 +555,19 @@ public class StarRsIngUIMain : MonoBehaviour
             case CurrencyType.TOKEN:
                 // The currency name comes from the string table; a type not listed leaves the name
                 // empty.
-                strName = Table<StrDicField>.GetField((uint)Str_DicEnum.Description_482).mStrContent;
+                strName = Table<StrDicField>.GetField((uint)STRDIC_TYPE.Token).mStrContent;
                 break;
             case CurrencyType.MONEY:
-                strName = Table<StrDicField>.GetField((uint)Str_DicEnum.Description_445).mStrContent;
+                strName = Table<StrDicField>.GetField((uint)STRDIC_TYPE.Money).mStrContent;
                 break;
             case CurrencyType.ORE:
-                strName = Table<StrDicField>.GetField((uint)Str_DicEnum.Description_446).mStrContent;
+                strName = Table<StrDicField>.GetField((uint)STRDIC_TYPE.Ore).mStrContent;
                 break;
             case CurrencyType.SENIORORE:
-                strName = Table<StrDicField>.GetField((uint)Str_DicEnum.Description_447).mStrContent;
+                strName = Table<StrDicField>.GetField((uint)STRDIC_TYPE.SenOre).mStrContent;
                 break;
         }
-        string strFormat = Table<StrDicField>.GetField((uint)Str_DicEnum.Str_Award).mStrContent;
+        string strFormat = Table<StrDicField>.GetField((uint)STRDIC_TYPE.StarRsIngGetAward).mStrContent;
         // The award format takes the name as {0} and the count as {1}.
         string strShow = string.Format(strFormat, strName, nCount);
         uiAward.text = strShow;
@@ -575,24 +575,24 @@ public class StarRsIngUIMain : MonoBehaviour
     public void ShowAwardTool(ItemField itemField, uint nCount)
     {
         string strName = itemField.mItemName;
-        string strFormat = Table<StrDicField>.GetField((uint)Str_DicEnum.Str_Award).mStrContent;
+        string strFormat = Table<StrDicField>.GetField((uint)STRDIC_TYPE.StarRsIngGetAward).mStrContent;
         string strShow = string.Format(strFormat, strName, nCount);
         uiAward.text = strShow;
     }
     void ShowAwardMonster()
     {
-        string strMonster = Table<StrDicField>.GetField((uint)Str_DicEnum.Str_FightAppear).mStrContent;
+        string strMonster = Table<StrDicField>.GetField((uint)STRDIC_TYPE.StarRsIngMonster).mStrContent;
         uiAward.text = strMonster;
     }
     void ShowAwardPlayer()
     {
-        string strMonster = Table<StrDicField>.GetField((uint)Str_DicEnum.Str_FightAppear).mStrContent;
+        string strMonster = Table<StrDicField>.GetField((uint)STRDIC_TYPE.StarRsIngMonster).mStrContent;
         uiAward.text = strMonster;
     }
     void ShowAwardEquip(EquipField field)
     {
         string strName = field.mEquipName;
-        string strFormat = Table<StrDicField>.GetField((uint)Str_DicEnum.Str_Award).mStrContent;
+        string strFormat = Table<StrDicField>.GetField((uint)STRDIC_TYPE.StarRsIngGetAward).mStrContent;
         // Equipment always counts as one.
         string strShow = string.Format(strFormat, strName, 1);
         uiAward.text = strShow;

@@ -24,11 +24,11 @@ public class StarRsMonsterDlgMain : MonoBehaviour
         mID = nID;
         if (type == StarRsEnemyType.Monster)
         {
-            uiTip.text = Table<StrDicField>.GetField((uint)Str_DicEnum.Str_EnermyAppeared).mStrContent;
+            uiTip.text = Table<StrDicField>.GetField((uint)STRDIC_TYPE.StarRsMeetMonster).mStrContent;
         }
         else if(type == StarRsEnemyType.Player)
         {
-            uiTip.text = Table<StrDicField>.GetField((uint)Str_DicEnum.Str_PlayerAppeared).mStrContent;
+            uiTip.text = Table<StrDicField>.GetField((uint)STRDIC_TYPE.StarRsMeetPlayer).mStrContent;
         }
 
         this.gameObject.SetActive(true);
@@ -44,7 +44,7 @@ public class StarRsMonsterDlgMain : MonoBehaviour
 		BattleEffect.text = mTargetPlayer.mBattleValue.ToString();
 		TargetName.text = mTargetPlayer.mszName;
 
-        uiTip.text = Table<StrDicField>.GetField((uint)Str_DicEnum.Str_PlayerAppeared).mStrContent;
+        uiTip.text = Table<StrDicField>.GetField((uint)STRDIC_TYPE.StarRsMeetPlayer).mStrContent;
         this.gameObject.SetActive(true);
     }
     public void HitEnsure()

@@ -203,7 +203,7 @@ public class StateInfoBar : MonoBehaviour
         StateInfoLabel.Reset();
     }
 
-    public void ShowStateInfo(SimpleCallBack callBack)
+    public void ShowStateInfo(SimpleCallBack callBack = null)
     {
         if (!testSwitch)
         {

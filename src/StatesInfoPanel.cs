@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using XTable;
 using UnityEngine;
 using BitFlagType = System.Int32;
 

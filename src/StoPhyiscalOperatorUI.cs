@@ -1,7 +1,5 @@
 using System;
-using XTable;
 using UnityEngine;
-using PlayerData;
 
 /// <summary>
 /// Picker for how much stamina to deposit into or withdraw from storage; the count stays between 1

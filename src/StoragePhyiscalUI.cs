@@ -1,6 +1,4 @@
 using System;
-using PlayerData;
-using XTable;
 using UnityEngine;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using FogSystem;
-using DataTable;
 
 public class StoryBattle : MonoBehaviour
 {

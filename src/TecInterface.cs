@@ -3,7 +3,7 @@ using System.Collections.Generic;
 public class TecInterface
 {
     // 根据科技ID获取科技存档，bNewFlag = true 时没有记录会新加一个
-    public static TechnologyArchive GetTechnologyArchive(int iTechID, bool bNewFlag)
+    public static TechnologyArchive GetTechnologyArchive(int iTechID, bool bNewFlag = false)
     {
         Dictionary<int, TechnologyArchive> techDic = Player.Technologys;
 

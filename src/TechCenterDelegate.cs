@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Carriage;
-using Common.ERROR_CODE;
 using System;
 
 
@@ -57,7 +55,7 @@ public class TechCenterDelegate
             return;
         }
 
-        if (buildtype != (int)BuildType.CommandCenter)
+        if (buildtype != (int)BuildType.Commond)
         {
             return;;
         }
@@ -153,9 +151,9 @@ public class TechCenterDelegate
         OnBuildChg_CheckLvUp(buildtype, lv);
 
         Dictionary<int, int> dicbuildlv = new Dictionary<int, int>();
-        int highestIndxLv = HomeData.GetBuildHighestLvByType((int)BuildType.CommandCenter);
+        int highestIndxLv = HomeData.GetBuildHighestLvByType((int)BuildType.Commond);
 
-        dicbuildlv.Add((int)BuildType.CommandCenter, highestIndxLv);
+        dicbuildlv.Add((int)BuildType.Commond, highestIndxLv);
 
         //  检测所有可开启的科技，如果满足开启条件自动开启
         foreach (var tab in Table<TechOpenUpField>.GetElemAt())
@@ -196,7 +194,7 @@ public class TechCenterDelegate
             // 检测自动到1是否能自动升级
             TechnologyArchive archive = HomeData.GetTechnologyArchive(techid, true);
             archive.muTechnologyLevel = (uint)CheckTechAutolvUp(highestIndxLv, techid, 1);
-            Player.PlayerEvent(Carriage.PLAYER_EVENT.EVENT_TECH_LVUP, techid, (int)archive.muTechnologyLevel, 1);
+            Player.PlayerEvent(PLAYER_EVENT.EVENT_TECH_LVUP, techid, (int)archive.muTechnologyLevel, 1);
             OnTecChange(techid, 1);
         }
 
@@ -267,7 +265,7 @@ public class TechCenterDelegate
         }
 
         TechnologyArchive archive = HomeData.GetTechnologyArchive(iTechID);
-        int indxBuild = HomeData.GetBuildHighestLvByType((int)BuildType.CommandCenter);
+        int indxBuild = HomeData.GetBuildHighestLvByType((int)BuildType.Commond);
 
         // 科技快速升级
         archive.muTechnologyLevel = (uint)CheckTechAutolvUp(indxBuild, iTechID, (int)archive.muTechnologyLevel + iNum);
@@ -289,7 +287,7 @@ public class TechCenterDelegate
         // 发送服务器升级到指定等级
         SendTechQuickUpMsg(ulBuildGuid, iTechID, iNum);
 
-        Common.Utility.PlatformUtil.TrackEventWithLabel("TechQuickLvup", "LvUP");
+        PlatformUtil.TrackEventWithLabel("TechQuickLvup", "LvUP");
     }
 
     public static void DealTechOpen(ulong ulBuildGuid, int iTechID)
@@ -728,7 +726,7 @@ public class TechCenterDelegate
     public static List<TechLevelUpField> GetTechCanLevelUpTabs(int liTechId)
     {
         List<TechLevelUpField> levelUpList = new List<TechLevelUpField>();
-        int indxLv = HomeData.GetBuildHighestLvByType((int)BuildType.CommandCenter, true);
+        int indxLv = HomeData.GetBuildHighestLvByType((int)BuildType.Commond, true);
         int curLv = 0;
         TechnologyArchive tech = HomeData.GetTechnologyArchive(liTechId);
         if (tech != null)
@@ -800,8 +798,8 @@ public class TechCenterDelegate
             ret.AddMoney((int)CurrencyType.SENIORORE, canLvUpTabs[i].Money3);
             // The research time of each level is turned into a diamond price and added as extra
             // money cost.
-            int num = CurrencyExProxy.GetCurrencyExCount((uint)ExCurrencyType.TIME, (uint)canLvUpTabs[i].NeedTime);
-            ret.AddMoney((int)CurrencyType.DIAMOND, num);
+            int num = CurrencyExProxy.GetCurrencyExCount((uint)CurrencyType.TIME, (uint)canLvUpTabs[i].NeedTime);
+            ret.AddMoney((int)CurrencyType.TOKEN, num);
         }
         return ret;
     }
@@ -886,10 +884,10 @@ public class TechCenterDelegate
             // The job type is cleared before the level is raised, so the building no longer reads
             // as busy with this tech.
             build.SetCtrlType(BuildFunCtrlEnum.UnKnow);
-            int indxBuild = HomeData.GetBuildHighestLvByType((int)BuildType.CommandCenter);
+            int indxBuild = HomeData.GetBuildHighestLvByType((int)BuildType.Commond);
             tech.muTechnologyLevel = (uint)CheckTechAutolvUp(indxBuild, iTechID, (int)build.mCommonData.mData);
 
-            Player.PlayerEvent(Carriage.PLAYER_EVENT.EVENT_TECH_LVUP, iTechID, (int)tech.muTechnologyLevel, 1);
+            Player.PlayerEvent(PLAYER_EVENT.EVENT_TECH_LVUP, iTechID, (int)tech.muTechnologyLevel, 1);
 			ChildShipField childShip = GetTroopsByTech((int)tech.muTechnologyId, (int)tech.muTechnologyLevel);
 
             if (childShip == null)
@@ -914,10 +912,10 @@ public class TechCenterDelegate
 				return false;
 			}
             build.SetCtrlType(BuildFunCtrlEnum.UnKnow);
-            int indxBuild = HomeData.GetBuildHighestLvByType((int)BuildType.CommandCenter);
+            int indxBuild = HomeData.GetBuildHighestLvByType((int)BuildType.Commond);
             tech.muTechnologyLevel = (uint)CheckTechAutolvUp(indxBuild, iTechID, (int)build.mCommonData.mData);
 
-            Player.PlayerEvent(Carriage.PLAYER_EVENT.EVENT_TECH_LVUP, iTechID, (int)tech.muTechnologyLevel, 1);
+            Player.PlayerEvent(PLAYER_EVENT.EVENT_TECH_LVUP, iTechID, (int)tech.muTechnologyLevel, 1);
             OnTecChange(iTechID, 1);
 
 			ChildShipField childShip = GetTroopsByTech((int)tech.muTechnologyId, (int)tech.muTechnologyLevel);
@@ -952,7 +950,7 @@ public class TechCenterDelegate
         {
             curTechLv = (int)Player.Technologys[liTechId].muTechnologyLevel;
         }
-        int indxLv = HomeData.GetBuildHighestLvByType((int)BuildType.CommandCenter);
+        int indxLv = HomeData.GetBuildHighestLvByType((int)BuildType.Commond);
 
         // 条件 需要等级是否满足
         if (curTechLv > 0)
@@ -1064,7 +1062,7 @@ public class TechCenterDelegate
     }
     static void CheckAutoOnBuildLvChg(int aiBuildType, int ailv)
     {
-        if (aiBuildType != (int)BuildType.CommandCenter)
+        if (aiBuildType != (int)BuildType.Commond)
         {
             return;;
         }
@@ -1075,7 +1073,7 @@ public class TechCenterDelegate
             {
                 int lv = (int)Player.Technologys[field.TechID].muTechnologyLevel;
                 Player.Technologys[field.TechID].muTechnologyLevel = (uint)CheckTechAutolvUp(ailv, field.TechID, lv);
-                Player.PlayerEvent(Carriage.PLAYER_EVENT.EVENT_TECH_LVUP, field.TechID, (int)Player.Technologys[field.TechID].muTechnologyLevel, 1);
+                Player.PlayerEvent(PLAYER_EVENT.EVENT_TECH_LVUP, field.TechID, (int)Player.Technologys[field.TechID].muTechnologyLevel, 1);
             }
         }
     }

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using UpdaterEngine;
 using UnityEngine;
-using ResData;
-using Player;
+using static Player;
 /// <summary>
 /// 科技中心主界面
 /// </summary>
@@ -315,7 +313,7 @@ public class TechCenterMain : TechUIEventDispatch
 
     int GetBuildLvByGuid()
     {
-        return HomeData.GetBuildHighestLvByType((int)eBuildType.Ship_Tech); //2
+        return HomeData.GetBuildHighestLvByType((int)BuildType.TechCenter); //2
     }
 
     void CreateLvUpContent()

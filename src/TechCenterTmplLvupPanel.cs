@@ -1,6 +1,4 @@
-using UpdaterEngine;
-using ResData;
-using Player;
+using static Player;
 using UnityEngine;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Games.RankItem;
 using System.Collections.Generic;
 
 /// <summary>

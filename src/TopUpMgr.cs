@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
-using Module.LogSystem;
-using Module.Log;
 public class TopUpMgr : Singleton<TopUpMgr>
 {
     public const int addOn_ID_Head = 101;
@@ -369,9 +367,9 @@ public class TopUpMgr : Singleton<TopUpMgr>
                 awardCountMat++;        
         }
 
-        int espace = ItemOperate.GetPackageSpace(TF_PACKAGE_TYPE.TF_PACKAGE_EQUIP);
-        int ispace = ItemOperate.GetPackageSpace(TF_PACKAGE_TYPE.TF_PACKAGE_ITEM);
-        int mspace = ItemOperate.GetPackageSpace(TF_PACKAGE_TYPE.TF_PACKAGE_MAT);
+        int espace = ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_Equip);
+        int ispace = ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_CommonItem);
+        int mspace = ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_MaterialItem);
         if (espace < awardCountEquip ||
             ispace < awardCountItem ||
             mspace < awardCountMat)
@@ -453,9 +451,9 @@ public class TopUpMgr : Singleton<TopUpMgr>
 
         // Free space is cast to uint, so a negative value from GetPackageSpace would become very
         // large and pass the check.
-        uint nespace = (uint)ItemOperate.GetPackageSpace((TF_PACKAGE_TYPE)PackageType.Equip);
-        uint nispace = (uint)ItemOperate.GetPackageSpace((TF_PACKAGE_TYPE)PackageType.Item);
-        uint nmspace = (uint)ItemOperate.GetPackageSpace((TF_PACKAGE_TYPE)PackageType.Mat);
+        uint nespace = (uint)ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_Equip);
+        uint nispace = (uint)ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_CommonItem);
+        uint nmspace = (uint)ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_MaterialItem);
         if (nAwardCountEquip > nespace ||
             nAwardCountItem > nispace ||
             nAwardCountMat > nmspace)
@@ -688,7 +686,7 @@ public class TopUpMsgCS
     /// Field order and sizes are the wire format: byte type, byte logic type, uint index, uint
     /// client time.
     /// </summary>
-    public void Write(Module.ThreadNetSession.Session s)
+    public void Write(Session s)
     {
         s.PushSendBuffer(mReqType);
         s.PushSendBuffer(mLogicType);
@@ -757,7 +755,7 @@ public class TopUpMsgSC
     public TopUpDataMsgBody mDataBody = new TopUpDataMsgBody();
     public TopUpRetAward mAwardArray = new TopUpRetAward();
 
-    public void Read(Module.ThreadNetSession.Session s)
+    public void Read(Session s)
     {
         s.PopRecvBuffer(out mReqType);
 
@@ -802,7 +800,7 @@ public class TopUpOpenStateMsgBody
     public uint[] mDaily_TimeLimit = new uint[2];
     public byte[] mVersions = new byte[TOPUP_VERSION_PARAM_COUNT];        // 版本号
 
-    public void Read(Module.ThreadNetSession.Session s)
+    public void Read(Session s)
     {
         byte flag = 0;
         s.PopRecvBuffer(out flag);
@@ -831,7 +829,7 @@ public class TopUpDataMsgBody
     public byte mListCount;
     public List<TopUpAwardArray> mAwardPage = new List<TopUpAwardArray>();
 
-    public void Read(Module.ThreadNetSession.Session s)
+    public void Read(Session s)
     {
         s.PopRecvBuffer(out mListCount);
         // mAwardPage is never cleared, so reading twice into the same object adds to the old
@@ -850,7 +848,7 @@ public class TopUpRetAward
     public byte mOpResult;
     public TopUpAwardArray mAwardArray = new TopUpAwardArray();
 
-    public void Read(Module.ThreadNetSession.Session s)
+    public void Read(Session s)
     {
         s.PopRecvBuffer(out mOpResult);
         // The award list is on the wire only when the result is positive; on failure the list
@@ -869,7 +867,7 @@ public class TopUpAwardArray
     public uint mTabID;
     public List<TopUpOpenAward> mAwardList = new List<TopUpOpenAward>();
 
-    public void Read(Module.ThreadNetSession.Session s)
+    public void Read(Session s)
     {
         s.PopRecvBuffer(out mAwardCount);
         s.PopRecvBuffer(out mNeedCost);
@@ -889,7 +887,7 @@ public class TopUpOpenAward
     public uint mItemType;
     public uint mItemNum;
 
-    public void Read(Module.ThreadNetSession.Session s)
+    public void Read(Session s)
     {
         s.PopRecvBuffer(out mAwardType);
         s.PopRecvBuffer(out mItemType);

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ProtoBuf;
-using Games.Item;
-using msg;
 
 
 

@@ -1,8 +1,5 @@
 using UnityEngine;
 using ProtoBuf;
-using msg;
-using Games.Item;
-using Games.Fashion;
 
 /// <summary>
 /// One one-time recharge reward row; tracks claims left and claims done for its tab id.

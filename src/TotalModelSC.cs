@@ -19,7 +19,7 @@ public class SCRetItemOpResult : Message
     UInt32 mRandSeed;
 
     public SCRetItemOpResult()
-        : base((int)eMsgOperateType.SC_RET_ITEM_OP)
+        : base((int)MsgDef.SCRetItemOpResult)
     { }
 
     public override Message CreateMessage()
@@ -53,24 +53,24 @@ public class SCRetItemOpResult : Message
                 ChangeNameUI.ChangeNameSucess();
             }
         }
-        else if (mRetsult == (int)ItemOperateResult.SELL_ITEM_SUCCESS)
+        else if (mRetsult == (int)ItemOperateResult.RESULT_SELL_ITEM_SUCCEED)
         {
             Debug.Log("Sell Item OK!");
         }
-        else if (mRetsult == (int)ItemOperateResult.SELL_EQUIP_SUCCESS)
+        else if (mRetsult == (int)ItemOperateResult.RESULT_SELL_EQUIP_SUCCEED)
         {
             Debug.Log("Sell Equip OK!");
         }
-        else if (mRetsult == (int)ItemOperateResult.WEAR_EQUIP_SUCCESS)
+        else if (mRetsult == (int)ItemOperateResult.RESULT_WEAR_EQUIP_SUCCEED)
         {
             Debug.Log("Wear Equip OK!");
         }
-        else if (mRetsult == (int)ItemOperateResult.UNWEAR_EQUIP_SUCCESS)
+        else if (mRetsult == (int)ItemOperateResult.RESULT_UNWEAR_EQUIP_SUCCEED)
         {
             Debug.Log("UnWear Equip OK!");		  
         }
-        else if ((mRetsult == (int)ItemOperateResult.MAGIC_PREVIEW_SUCCESS)
-            || (mRetsult == (int)ItemOperateResult.MAGIC_APPLY_SUCCESS))
+        else if ((mRetsult == (int)ItemOperateResult.RESULT_EQUIPMAGICADD_SUCCEED)
+            || (mRetsult == (int)ItemOperateResult.RESULT_MAGICADDLVUP_SUCCEED))
         {
             Debug.Log("MagicAdd Operate OK! " + (ItemOperateResult)mRetsult);
         }
@@ -81,11 +81,11 @@ public class SCRetItemOpResult : Message
             ItemOperate.SetUseing((uint)mItemID, 0);
             CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EquipOnshipApplyMailSucess).mStrContent);
         }
-        else if (mRetsult == (int)ItemOperateResult.EQUIP_GRADE_SUCCESS)
+        else if (mRetsult == (int)ItemOperateResult.RESULT_EQUIP_GRADE_SUCCEED)
         {
             Log.Info("Equip Grade Succeed");
         }
-        else if (mRetsult == (int)ItemOperateResult.DESTORY_EQUIP_SUCCESS)
+        else if (mRetsult == (int)ItemOperateResult.RESULT_VOLUME_DEL_EQUIP_SUCCEED)
         {
             Log.Info("Volume Destory Equip Succeed");
         }
@@ -186,7 +186,7 @@ public class SCRetOperate : Message
     UInt32 mParam = 0;
 
     public SCRetOperate()
-        : base((int)eMsgOperateType.SC_RET_OPERATEITEM)
+        : base((int)MsgDef.SCOpeateRet)
     { }
 
     public override Message CreateMessage()
@@ -221,14 +221,14 @@ public class SCRetOperate : Message
         }
         else if ((byte)OpearteType.GAME_TIMEOUT == mOptType)
         {
-            UIMgr.GetInstence().ShowUI(PathConfig.GameTimeOutUI, new object[] { (uint)GameTimeoutType.GameTimeout });
+            UIMgr.GetInstence().ShowUI(PathConfig.GameTimeOutUI, new object[] { (uint)GameTimeOutUI.TipType.TIMEOUT });
             // After a timeout the heartbeat type is set to "Null", and the same is done after a
             // session error below.
             CSHeartBeatMgr.SetType("Null");
         }
         else if ((byte)OpearteType.SESSION_ERROR == mOptType)
         {
-            UIMgr.GetInstence().ShowUI(PathConfig.GameTimeOutUI, new object[] { (uint)GameTimeoutType.SessionError });
+            UIMgr.GetInstence().ShowUI(PathConfig.GameTimeOutUI, new object[] { (uint)GameTimeOutUI.TipType.SESSIONERROR });
             CSHeartBeatMgr.SetType("Null");
         }
         else if ((byte)OpearteType.OP_GUIDANCE == mOptType)
@@ -299,7 +299,7 @@ public class SCRetOperate : Message
                 // errors do not stack several copies of it.
                 if (null == UIMgr.GetInstence().GetUIObject(PathConfig.GameTimeOutUI))
                 {
-                    UIMgr.GetInstence().ShowUI(PathConfig.GameTimeOutUI, new object[] { (uint)GameTimeoutType.DataError });
+                    UIMgr.GetInstence().ShowUI(PathConfig.GameTimeOutUI, new object[] { (uint)GameTimeOutUI.TipType.DATAERROR });
                 }
             }
         }
@@ -354,7 +354,7 @@ public class SCRetOperate : Message
         else if ((byte)OpearteType.OP_DATA_ERROR == mOptType)
         {
             //相关数据取值错误,玩家作弊，或者取值错误
-            UIMgr.GetInstence().ShowUI(PathConfig.GameTimeOutUI, new object[] { (uint)GameTimeoutType.DataError });
+            UIMgr.GetInstence().ShowUI(PathConfig.GameTimeOutUI, new object[] { (uint)GameTimeOutUI.TipType.DATAERROR });
             // On a data error the client shows the data-error timeout screen and then writes the
             // player data to a file.
             Player.LogDataFile();
@@ -420,7 +420,7 @@ public class SCRetPlayerData : Message
     Dictionary<uint, TroopStrengthenArchive> mStrengthenData = new Dictionary<uint, TroopStrengthenArchive>();
 
     public SCRetPlayerData()
-        : base((int)eMsgOperateType.SC_RET_PLAYERDATA)
+        : base((int)MsgDef.GCRetPlayerData)
     { }
 
     public override Message CreateMessage()
@@ -875,7 +875,7 @@ public class SCRetTopList : Message
     List<SimpleArenaStruct> mTopList = new List<SimpleArenaStruct>();
 
     public SCRetTopList()
-        : base((int)eMsgOperateType.SC_SendTopList)
+        : base((int)MsgDef.SCRetTopList)
     {
         // The list was just created, so this Clear leaves it as it is.
         mTopList.Clear();

@@ -1,4 +1,3 @@
-using ConfigTable;
 using UnityEngine;
 
 public class TowerStageUI : MonoBehaviour

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Module.Log;
-using GameData;
 
 /// <summary>
 /// Teleport button: free uses are spent first, and after that the token price comes from exchange

@@ -1,5 +1,4 @@
 #region 使用空间
-using com.game.vo;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using ConfigTable;
 using UnityEngine;
 
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
+using static Player;
 using UnityEngine;
-using Player;
 
 #region 兵种制造左侧主界面
 public partial class TroopFactoryMain : MonoBehaviour

@@ -422,7 +422,7 @@ public class TroopFactoryOperator : MonoBehaviour
         uint nCurTime)
     {
         CGRqBuildingProduce msgProduce = new CGRqBuildingProduce();
-        msgProduce.CtrlType = (byte)BuildFunCtrlEnum.TroopGather;
+        msgProduce.CtrlType = (byte)BuildFunCtrlEnum.GatherTroops;
         msgProduce.ServerTime = nCurTime;
         msgProduce.GUID = (ulong)guid.Value;
         foreach (var subGather in gatherMake)
@@ -777,7 +777,7 @@ public class TroopFactoryOperator : MonoBehaviour
     static public void SendMsgSpeedUpTroopMake(GUID buildGUID, uint uTime)
     {
         CGRqBuildingProduce msg = new CGRqBuildingProduce();
-        msg.CtrlType = (byte)BuildFunCtrlEnum.TroopSpeedUp;
+        msg.CtrlType = (byte)BuildFunCtrlEnum.SpeedUpTroopMake;
         msg.ServerTime = uTime;
         msg.GUID = (ulong)buildGUID.Value;
         // Unlike the other requests, this one is sent without Player.GameSession.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Games.Item;
-using Games.LevelSeal;
 
 public class TroopUISlotData : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using CLT_Package;
 
 /// <summary>
 /// A drop target that equips a dragged bag equip onto the current ship.

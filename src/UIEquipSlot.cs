@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using CLT_Package;
 
 /// <summary>
 /// Bag slot for one equip. It is a drag source towards the ship and a drop target for equips coming

@@ -1,9 +1,7 @@
-using Games;
 using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Games.GlobeDefine;
 /// <summary>
 /// Loads, shows, hides and tracks screens. State screens live under the current state root and are
 /// destroyed on state change; global screens are children of this object and live for the whole
@@ -466,7 +464,7 @@ public class UIMgr : MonoBehaviour
     /// Loads under the given parent when one is passed, even if the state root is unavailable; a
     /// null argument leaves any earlier stored data in place.
     /// </summary>
-    public void ShowUIEx(string str, GameObject parentobj, object arg1)
+    public void ShowUIEx(string str, GameObject parentobj, object arg1 = null)
     {
         ShowFullCollideUI();
         string lstrName = GetNameByPath(str);
@@ -555,7 +553,7 @@ public class UIMgr : MonoBehaviour
             mGlobalUIMap.Remove(str);
         }
     }
-    public T GetUIArg<T>(string str, int idx)
+    public T GetUIArg<T>(string str, int idx = 0)
     {
         str = GetNameByPath(str);
         if (!mUserDataMap.ContainsKey(str))

@@ -321,7 +321,7 @@ public class UseItemOpearte
                     if (MagicAddLogic.IsTrigerMagicAddTech(uItemID))
                     {
                         //判断是否有可升级的魔法阵
-                        int iMaxLv = HomeData.GetBuildHighestLvByType(BuildType.e_Build_MagicAdder, true);
+                        int iMaxLv = HomeData.GetBuildHighestLvByType(BuildType.ChangeFactory, true);
                         if (iMaxLv <= 0)
                         {
                             CommonTip.PushMsg(STRDIC_TYPE.PlayerCurNoBuild,StrDicField.GetStr(STRDIC_TYPE.BuildTypeName10));
@@ -579,7 +579,7 @@ public class UseItemOpearte
     {
         int playerVipLv = Player.GetVIPLevel();
         bool HaveitemUse = false;
-        if (Item.mLogicType == (int)ItemLogicType.eOpenBox1)
+        if (Item.mLogicType == (int)ItemLogicType.eBox1)
         {  
             if (playerVipLv >= Item.mVipLevel)
                 HaveitemUse = true;
@@ -592,7 +592,7 @@ public class UseItemOpearte
                 return ChestUseRet.OpenChestVipAndItemErr;
             } 
         }
-        else if (Item.mLogicType == (int)ItemLogicType.eOpenBox2)
+        else if (Item.mLogicType == (int)ItemLogicType.eBox2)
         {
             if (playerVipLv >= Item.mVipLevel)
             {
@@ -662,7 +662,7 @@ public class UseItemOpearte
     {
         int playerVipLv = Player.GetVIPLevel();
         bool HaveitemUse = false;
-        if (Item.mLogicType == (int)ItemLogicType.eKeyLock1)
+        if (Item.mLogicType == (int)ItemLogicType.eKey1)
         {
             if (ItemOperate.CheckItemNum((uint)Item.mNeedItemID, (uint)Item.mNeedItemCount) == false)
             {
@@ -671,7 +671,7 @@ public class UseItemOpearte
             }
             HaveitemUse = true;
         }
-        else if (Item.mLogicType == (int)ItemLogicType.eKeyLock2)
+        else if (Item.mLogicType == (int)ItemLogicType.eKey2)
         {   
             if (playerVipLv >= Item.mVipLevel)
             { 

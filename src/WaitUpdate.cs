@@ -34,7 +34,7 @@ public class WaitUpdate
         }
     }
 
-    public static void ShowWaitUpdate(string p_text, float p_waittime, bool p_showtip, WaitUpdateType waitType = WaitUpdateType.Normal)
+    public static void ShowWaitUpdate(string p_text, float p_waittime = 0f, bool p_showtip = false, WaitUpdateType waitType = WaitUpdateType.Normal)
     {
         // Throws if no overlay of this type has registered yet, which happens in each overlay's
         // Awake.

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Module.Log;
-using GameData;
 
 /// <summary>
 /// Growth fund screen: one purchase unlocks a list of level-gated token claims, one child row per

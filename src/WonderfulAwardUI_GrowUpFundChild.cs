@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameData;
 
 /// <summary>
 /// One claimable fund tier: pays mnToken tokens once the player reaches muNeedLv, provided the fund

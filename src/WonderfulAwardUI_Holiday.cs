@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameData;
 
 /// <summary>
 /// Holiday login screen: one row per activity id; the title shows the range of dates the activities

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameData;
 
 /// <summary>
 /// One holiday reward row: it shows the rewards and a claim button that is live only during the

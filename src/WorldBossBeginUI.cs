@@ -1,6 +1,4 @@
 using UnityEngine;
-using Module.Log;
-using GameData;
 
 /// <summary>
 /// World boss start popup: every button only closes the popup.

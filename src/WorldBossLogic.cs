@@ -36,7 +36,7 @@ public class WorldBossLogic : MonoBehaviour
 			MapDeployField res = Table<MapDeployField>.GetField(id);
 			// Only world-boss maps reopen the event screen and bump the vitality count; other
 			// battle ends are ignored.
-			if (res.DeployType == (int)EDeploy.WorldBoss) //关闭战斗界面
+			if (res.DeployType == (int)DEPLOY_TYPE.WORLDBOSS) //关闭战斗界面
 			{
 				UIMgr.GetInstence().ShowUI(PathConfig.WorldBossUI);
 
@@ -118,7 +118,7 @@ public class WorldBossLogic : MonoBehaviour
 
 	public static int GetMaxCount()
 	{
-		return ActivityOpenLogic.GetMaxCount((int)EInternalActivityId.WorldBoss);
+		return ActivityOpenLogic.GetMaxCount(GameDefine.ACTIVITY_WORLD_BOSS_ID);
 	}
 
 	public static bool IsScoreOverTime()

@@ -27,7 +27,7 @@ public class WorldBossUI : MonoBehaviour
 	long miTime;
 	ulong mulTickCout;
 	bool mbIsOpen;
-	int miID = (int)EInternalActivityId.WorldBoss;
+	int miID = GameDefine.ACTIVITY_WORLD_BOSS_ID;
 
 	void Awake()
 	{

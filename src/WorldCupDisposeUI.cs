@@ -693,7 +693,7 @@ public class WorldCupDisposeUI : MonoBehaviour
         if(PvpWorldCupManager.GetActivityTime() == true)
         {
             // 判断活动是否开启
-            if(ActivityOpenLogic.IsOpen((int)uTaskAndActiveType.RANDEVOUS_WAR_FINAL) == false)
+            if(ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_WORLDCUPPRIMARY) == false)
             {
                 CommonTip.PushMsg(Table<StrDicField>.GetField(930).mStrContent);
                 return;
@@ -847,7 +847,7 @@ public class WorldCupDisposeUI : MonoBehaviour
         {
             // Maps the stage onto its activity type by offset. TOP_4 is skRendezvousWarTop4, and
             // each later stage is the next type.
-            int type = (int)uTaskAndActiveType.skRendezvousWarTop4 + (int)mState - (int)WordlCupGameState.WORLDCUP_TOP_4;
+            int type = (int)ActivityType.ACTIVITY_WORLDCUP4E2 + (int)mState - (int)WordlCupGameState.WORLDCUP_TOP_4;
             if (ActivityOpenLogic.IsOpen(type) == true)
             {
                 uint uiActiveSecs = ActivityOpenLogic.GetRecentlyEndTime(type);

@@ -29,5 +29,6 @@ namespace DataLogicDefine
         /// 12 follows directly after eKey2 at 11, so no value is skipped.
         /// </summary>
         eTransmitCount = 12,//增加星际传输次数
+        eRan = 13,
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SGDefine;
 namespace DataLogicDefine
 {
     /// <summary>
@@ -33,5 +32,7 @@ namespace DataLogicDefine
         RESULT_CAPTURE_ROB_COUNT_SUCCEED = 10,    // 成功增加采集次数道具
 
         RESULT_VOLUME_DEL_EQUIP_SUCCEED = 11, // 批量分解装备成功
+
+        ADD_TO_SHIP_SUCCESS = 12,
     }
 }

@@ -1,7 +1,4 @@
 using UnityEngine;
-using GamePhsics;
-using SGDefine;
-using IxriRio;
 
 namespace Logic
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SGDefine;
 
 namespace Logic
 {

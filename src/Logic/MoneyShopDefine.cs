@@ -1,4 +1,3 @@
-using SGDefine;
 
 namespace Logic
 {

@@ -1,0 +1,31 @@
+// Part of the plain stand-in for the Unity engine: Android Java bridge classes (no Java here: calls answer defaults).
+namespace UnityEngine
+{
+    using System;
+
+    public class AndroidJavaObject : IDisposable
+    {
+        protected readonly string className;
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public void CallStatic(string methodName, params object[] args) { }
+        /// <summary>Answers default(T); android.os.SystemClock.elapsedRealtime answers the engine clock (Time.time) in milliseconds.</summary>
+        public T CallStatic<T>(string methodName, params object[] args)
+        {
+            if (className == "android.os.SystemClock" && (methodName == "elapsedRealtime" || methodName == "uptimeMillis") && typeof(T) == typeof(long))
+                return (T)(object)(long)(Time.time * 1000.0);
+            return default(T);
+        }
+        public T Get<T>(string fieldName) { return default(T); }
+        public void Set<T>(string fieldName, T value) { }
+        public T GetStatic<T>(string fieldName) { return default(T); }
+        public void SetStatic<T>(string fieldName, T value) { }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}
