@@ -1030,7 +1030,7 @@ public class ActivityMgr : MonoBehaviour
         ActivityOpenField pField = Table<ActivityOpenField>.GetField(nActivityID);
         ActivityOpenField.ActivityType actType = (ActivityOpenField.ActivityType)pField.mActivityType;
 
-        if (actType == ActivityOpenField.ActivityType.ACT_NONE)
+        if (actType == ActivityOpenField.ActivityType.ACT_DAY)
         {
         }
         else if (actType == ActivityOpenField.ActivityType.ACT_WEEK)
@@ -1325,7 +1325,7 @@ public class ActivityMgr : MonoBehaviour
         ActivityOpenField pField = Table<ActivityOpenField>.GetField(nActivityID);
         ActivityOpenField.ActivityType actType = (ActivityOpenField.ActivityType)pField.mActivityType;
 
-        if (actType == ActivityOpenField.ActivityType.ACT_NONE)
+        if (actType == ActivityOpenField.ActivityType.ACT_DAY)
         {
         }
         else if (actType == ActivityOpenField.ActivityType.ACT_WEEK)

@@ -49,7 +49,7 @@ public class ActivityUI_AwardsItem : MonoBehaviour
 		foreach (ActivityUI_AwardsLogic.AwardItem current in awardInfo.GetItemList())
 		{
 			// Only non-empty entries take a slot, so slots stay contiguous.
-			if (current.mTypeEnum != ActivityUI_AwardsLogic.AwardItem.ItemTypeEnum.eNone)
+			if (current.mTypeEnum != ActivityUI_AwardsLogic.AwardItem.ItemTypeEnum.eNull)
 			{
 				switch (current.mTypeEnum)
 				{

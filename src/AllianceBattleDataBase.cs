@@ -743,7 +743,7 @@ public class AllianceBattleDataBase
     /// <summary>
     /// 出战次数增加 i
     /// </summary>
-    public void AddUpFightCount(byte i)
+    public void AddUpFightCount(byte i = 1)
     {
         ALNTeamMateData mateData = GetMyTeamMateData();
 

@@ -10,7 +10,7 @@ public class AllianceLoadingDataUI : MonoBehaviour
 
     void OnClick()
     {
-        if (mnType == AllianceUI.ALLIANCE_CHILD_TYPE.ALLIANCE_MISSION)
+        if (mnType == AllianceUI.ALLIANCE_CHILD_TYPE.ALLIANCE_BASE)
         {
             // The byte cast wraps, so when muNum is 255 the request is for page 0.
             AllianceMsg.AllianceBaseDataCRC((byte)(AllianceMsg.muNum + 1));

@@ -207,7 +207,7 @@ public class AllianceMemberGLUI : MonoBehaviour
             bShowBG2 = false;
             bShowBG3 = true;
         }
-        else if (nSelfType == AllianceMemberType.ALLIANCE_DEPUTY_LEADER_M)
+        else if (nSelfType == AllianceMemberType.ALLIANCE_LEADER)
         {
             if (nAppoint == AllianceMemberType.ALLIANCE_LEADER_F)
             {
@@ -227,9 +227,9 @@ public class AllianceMemberGLUI : MonoBehaviour
         {
             mClearBtnObj.SetActive(false);
         }
-        // Targets of type ALLIANCE_DEPUTY_LEADER_M can never be appointed, recalled or kicked,
+        // Targets of type ALLIANCE_LEADER can never be appointed, recalled or kicked,
         // whatever the viewer's rank.
-        if (nAppoint == AllianceMemberType.ALLIANCE_DEPUTY_LEADER_M)
+        if (nAppoint == AllianceMemberType.ALLIANCE_LEADER)
         {
             mAppointBtnObj.SetActive(false);
             mRecallBtnObj.SetActive(false);

@@ -148,7 +148,8 @@ public enum AlliancePropType
 {
     Attack = 0,
     Defence = 1,
-    HP = 2
+    HP = 2,
+    Max = 3
 }
 
 /// <summary>
@@ -192,6 +193,8 @@ public enum AlnResType
 {
     TYPE_ATTSUCC = 0,		//攻星成功
     TYPE_ATTREWARD,			//攻星联盟奖励
+    TYPE_FIGHTREWARD,
+    TYPE_DEFREWARD,
 
 };
 

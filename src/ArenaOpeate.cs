@@ -239,7 +239,7 @@ public class ArenaOpeate
     {
         // Building type 12 is the arena building; finishing it sets the full attempt count and
         // marks today as already reset.
-        if (type == PLAYER_EVENT.EVENT_BUILDFINISH && nParam0 == 12)
+        if (type == PLAYER_EVENT.EVENT_BUILDINT && nParam0 == 12)
         {
             int nLv = HomeData.GetBuildHighestLvByType(12);
             ArenaBuildField build = Table<ArenaBuildField>.GetField(nLv);

@@ -57,7 +57,7 @@ public class AwardPoolField : Field
             {
                 // Only "must" pools reject mismatched list lengths. Other pools throw once there
                 // are fewer weights than ids.
-                if (mAwardPoolType == AwardPoolType.APT_MUST && awardIDs.Length != awardRand.Length)
+                if (mAwardPoolType == AwardPoolType.AwardStatic && awardIDs.Length != awardRand.Length)
                 {
                     Debug.LogError("Read AwardPoolField Error, with Length No Equal.");
                         return false;

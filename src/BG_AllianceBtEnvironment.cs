@@ -9,7 +9,7 @@ public class BG_AllianceBtEnvironment : BG_BtEnvironment
 
     public override byte GetBattleType()
     {
-        return (byte)BattleLogicType.BT_PVP_HEGE;
+        return (byte)BattleLogicType.BT_ALLIANCE;
     }
    
     /*  阵型表  */
@@ -71,7 +71,7 @@ public class BG_AllianceBtEnvironment : BG_BtEnvironment
     /// </summary>
     public override bool InitEnemyBodys(BattleEnemyResult rBtResult, BG_BattleCache pBattleCache, BG_BodyTeam pTeam)
     {
-        if (rBtResult.m_BattleType == (byte)BattleLogicType.BT_PVP_HEGE)
+        if (rBtResult.m_BattleType == (byte)BattleLogicType.BT_ALLIANCE)
         {
             return InitAllinceBodys(rBtResult.m_AllianceEnemyData, pBattleCache, pTeam, CampType.Enemy);
         }

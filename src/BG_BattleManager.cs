@@ -1169,9 +1169,9 @@ public class BG_BattleManager
 		else
 		{
 			SpellField spell = pCurReady.GetSkillInfo();
-			// Skills with fire-type cooldown count as used when the sing starts. Release-type
+			// Skills with sing-type cooldown count as used when the sing starts. Release-type
 			// skills are counted in Balance once the fire succeeds.
-			if ( spell != null && spell.mCDType == SkillCDType.eCDTYPE_FIRE )
+			if ( spell != null && spell.mCDType == SkillCDType.eCDTYPE_SING )
 				pBody.GetSkillList().SkillUsed(pCurReady.GetSkillID());
 		}
 		return true;
@@ -1606,12 +1606,12 @@ public class BG_BattleManager
 	protected uint GetFormula(BG_CharacterBody pAttacker, BG_CharacterBody pTarget)
 	{
 		uint nFormula = 0;
-		if ( pAttacker.GetBodyType() == BG_BodyType.eBODY_PlAYER && pTarget.GetBodyType() == BG_BodyType.eBODY_ENEMY ||
-			pAttacker.GetBodyType() == BG_BodyType.eBODY_TROOP && pTarget.GetBodyType() == BG_BodyType.eBODY_ENEMY ) {
+		if ( pAttacker.GetBodyType() == BG_BodyType.eBODY_PlAYER && pTarget.GetBodyType() == BG_BodyType.eBODY_MONSTER ||
+			pAttacker.GetBodyType() == BG_BodyType.eBODY_TROOP && pTarget.GetBodyType() == BG_BodyType.eBODY_MONSTER ) {
 			nFormula = 1;
-		} else if ( pAttacker.GetBodyType() == BG_BodyType.eBODY_ENEMY &&
+		} else if ( pAttacker.GetBodyType() == BG_BodyType.eBODY_MONSTER &&
 		            pTarget.GetBodyType() == BG_BodyType.eBODY_PlAYER ||
-		            pAttacker.GetBodyType() == BG_BodyType.eBODY_ENEMY &&
+		            pAttacker.GetBodyType() == BG_BodyType.eBODY_MONSTER &&
 		            pTarget.GetBodyType() == BG_BodyType.eBODY_TROOP ) {
 			nFormula = 0;
 		} else {
@@ -2033,14 +2033,14 @@ public class BG_BattleManager
 			// 胜利的时候才加入背包
 			if ( valuate.mbFriendWin )
 			{
-                if (uDropType == (byte)DROP_TYPE.DT_ITEM)
+                if (uDropType == (byte)DROP_TYPE.DROP_ITEM)
                 {
                     if (ItemOperate.AddNewItem((uint)pRandItem.itemID, uNumber))
                     {
                         currentCostAndGetList.AddItem(pRandItem.itemID, uNumber);
                     }
                 }
-                else if (uDropType == (byte)DROP_TYPE.DT_EQUIP)
+                else if (uDropType == (byte)DROP_TYPE.DROP_EQUIP)
                 {
                     pArchive = ItemOperate.AddNewEquip((uint)pRandItem.itemID);
                     if (pArchive != null)
@@ -2305,7 +2305,7 @@ public class BG_BattleManager
 				return winList;
 			}
 
-			if ( pRandItem.dropType == (byte)DROP_TYPE.DT_ITEM || pRandItem.dropType == (byte)DROP_TYPE.DT_EQUIP ) {
+			if ( pRandItem.dropType == (byte)DROP_TYPE.DROP_ITEM || pRandItem.dropType == (byte)DROP_TYPE.DROP_EQUIP ) {
 				winList.Add(pRandItem);
 			}
 		}

@@ -105,7 +105,7 @@ public class BG_CharacterBody : BG_GameBody
 			if( pResult.HaveResult( 2 ) )
 			{
 				byte bTeamRespons = (byte)GetTeamRespons();
-				if( bTeamRespons == (byte)TeamRespon.TEAMRS_SHIP )
+				if( bTeamRespons == (byte)TeamRespon.TEAMRS_MAINSHIP )
 					pBattleStat.m_lossList.AddLossShip( (ulong)m_GUID );
 				else if( bTeamRespons == (byte)TeamRespon.TEAMRS_TROOPS )
 				{
@@ -1159,7 +1159,7 @@ public class BG_CharacterBody : BG_GameBody
 				if( pTarget.GetBodyType() == BG_BodyType.eBODY_MONSTER )
 				{
 					MonsterField pMonsterField = Table<MonsterField>.GetField(pTarget.GetDataID());
-					if( pMonsterField != null && pMonsterField.muType == (uint)MonsterType.MonsterType_Boss)
+					if( pMonsterField != null && pMonsterField.muType == (uint)MonsterType.Boss)
 						continue;
 				}
 

@@ -88,7 +88,7 @@ public class BG_SkillLogicManager
             return null;
         }
 
-        if (id >= (uint)SkillLogicType.LGID_END)
+        if (id >= (uint)SkillLogicType.LGID_MAXNUMBER)
         {
             UnityEngine.Debug.LogError("SkillLogicManager::GetLogicByID Bad ID, id=" + id);
             return null;
@@ -113,7 +113,7 @@ public class BG_SkillLogicManager
             return null;
         }
 
-        if (id >= (uint)SkillTargetMode.SP_TARGET_SELECT_END)
+        if (id >= (uint)SkillTargetMode.SP_TARGET_SELECT_MAXNUMBER)
         {
             UnityEngine.Debug.LogError("SkillLogicManager::GetSelectorByID Bad ID, id=" + id);
             return null;
@@ -148,7 +148,7 @@ public class BG_SkillLogicManager
             return null;
         }
 
-        if (id >= (int)BuffLogicType.eBUFFLGC_END)
+        if (id >= (int)BuffLogicType.eBUFFLGC_MAX_INDEX)
         {
             UnityEngine.Debug.LogError("SkillLogicManager::GetBuffLogicByID Bad ID, id=" + id);
             return null;
@@ -178,7 +178,7 @@ public class BG_SkillLogicManager
         // The slot comes from the logic's own reported id. Only the upper bound is asserted, so
         // each registered class must report a unique, non-negative id.
         int id = (int)pLogic.GetLogicID();
-        Validatable.Assert(id < (int)SkillLogicType.LGID_END);
+        Validatable.Assert(id < (int)SkillLogicType.LGID_MAXNUMBER);
         m_pLogics[id] = pLogic;
     }
     // 注册目标选择器
@@ -190,7 +190,7 @@ public class BG_SkillLogicManager
         }
 
         int id = (int)pSelector.GetSelectMode();
-        Validatable.Assert(id < (int)SkillTargetMode.SP_TARGET_SELECT_END);
+        Validatable.Assert(id < (int)SkillTargetMode.SP_TARGET_SELECT_MAXNUMBER);
         m_pSelectors[id] = pSelector;
     }
 
@@ -214,7 +214,7 @@ public class BG_SkillLogicManager
         }
 
         int id = (int)pBuff.GetLogicID();
-        Validatable.Assert(id < (int)BuffLogicType.eBUFFLGC_END);
+        Validatable.Assert(id < (int)BuffLogicType.eBUFFLGC_MAX_INDEX);
         m_pBuffs[id] = pBuff;
     }
 
@@ -224,11 +224,11 @@ public class BG_SkillLogicManager
     }
 
     // 技能逻辑列表
-    private BG_SkillLogic[] m_pLogics = new BG_SkillLogic[(int)SkillLogicType.LGID_END];
+    private BG_SkillLogic[] m_pLogics = new BG_SkillLogic[(int)SkillLogicType.LGID_MAXNUMBER];
     // 目标选择器列表
-    private BG_TargetSelector[] m_pSelectors = new BG_TargetSelector[(int)SkillTargetMode.SP_TARGET_SELECT_END];
+    private BG_TargetSelector[] m_pSelectors = new BG_TargetSelector[(int)SkillTargetMode.SP_TARGET_SELECT_MAXNUMBER];
     // 一条目标BUFF
-    private BG_BuffLogic[] m_pBuffs = new BG_BuffLogic[(int)BuffLogicType.eBUFFLGC_END];
+    private BG_BuffLogic[] m_pBuffs = new BG_BuffLogic[(int)BuffLogicType.eBUFFLGC_MAX_INDEX];
     // AOE逻辑列表
     private BG_AreaEffectLogic[] m_pAoes = new BG_AreaEffectLogic[(int)AreaEffctDamageType.AOE_LOGIC_NUM];
     // 技能因果相逻辑

@@ -104,7 +104,7 @@ public class BG_SkillSubjoinLogic
             BuffField buff = Table<BuffField>.GetField(nBuffId);
             // Equip-spell buffs are not added here. GetRefixProperty rolls and counts them
             // instead.
-            if (buff.mBuffLogic == (int)BuffLogicType.eBUFFLGC_EQUIPSPELL)
+            if (buff.mBuffLogic == (int)BuffLogicType.eBUFFLGC_ONCE_TARGET)
             {
                 continue;
             }
@@ -143,7 +143,7 @@ public class BG_SkillSubjoinLogic
             }
             BuffField buff = Table<BuffField>.GetField(nBuffId);
 
-            if (buff.mBuffLogic != (int)BuffLogicType.eBUFFLGC_EQUIPSPELL)
+            if (buff.mBuffLogic != (int)BuffLogicType.eBUFFLGC_ONCE_TARGET)
             {
                 continue;
             }

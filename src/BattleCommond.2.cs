@@ -81,10 +81,10 @@ public class WorldCupVideoBattle : BattleCommond
         {
             //打完单人赛，如果是小组赛显示小组赛界面，如果是决赛显示后边的，如果是筹备期显示租赁界面
             WorldCupRentUI.TabType tab = WorldCupRentUI.TabType.eRent;
-            // This relies on the enum order: states from TOP32 up to, but not including,
-            // TOP32_PARTEN_GAME map to the final tab. Anything else except PRIMARY falls back to
+            // This relies on the enum order: states from WORLDCUP_16 up to, but not including,
+            // WORLDCUP_GAMEEND map to the final tab. Anything else except PRIMARY falls back to
             // the rent tab.
-            if (mState >= WordlCupGameState.WORLDCUP_TOP32 && mState < WordlCupGameState.WORLDCUP_TOP32_PARTEN_GAME)
+            if (mState >= WordlCupGameState.WORLDCUP_16 && mState < WordlCupGameState.WORLDCUP_GAMEEND)
             {
                 tab = WorldCupRentUI.TabType.eFinal;
             }

@@ -110,7 +110,7 @@ public class CGHomeMsg : Message
             s.PushSendBuffer(mByetIndex);
             s.PushSendBuffer(muHomeType);
             s.PushSendBuffer(muTime);
-            // The extra parameter is sent only for a select click.
+            // The extra parameter (the chosen item) is sent only for a timed-chest click.
             if (mClickEventType == (byte)CLICKEVENT_TYPE.LONGTRECHEST)
             {
                 s.PushSendBuffer(mPram);

@@ -48,7 +48,7 @@ public class CSHeartBeatMgr : MonoBehaviour
         {
             return;
         }
-        if (Player.GameSession.State != SessionState.STATE_CONNECTED)
+        if (Player.GameSession.State != SessionState.Idle)
         {
             return;
         }

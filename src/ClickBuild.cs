@@ -39,7 +39,7 @@ public class ClickBuild : MonoBehaviour
 			    || HomeCamera.Type == HomeCameraType.HomeCamera_Rotate_Beging
 			    || HomeCamera.Type == HomeCameraType.HomeCamera_Normal
 			    || HomeCamera.Type == HomeCameraType.HomeCamera_Normaling
-			    || HomeCamera.Type == HomeCameraType.HomeCamera_NormaleIng)
+			    || HomeCamera.Type == HomeCameraType.HomeCamera_Normaling)
 			{
 				HomeCamera.Type = HomeCameraType.HomeCamera_Overlook;
 				

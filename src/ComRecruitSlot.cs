@@ -252,7 +252,7 @@ public class ComRecruitSlot : MonoBehaviour
             return;
         }
 
-        // Dismissal returns items to the ship bag: one stack for each cost entry above zero plus
+        // Dismissal returns items to the item bag: one stack for each cost entry above zero plus
         // the table's extra count. With cost {5,0,2} and mCount 1, three free slots are needed.
         int lShipType = 0;
         for (int i = 0; i < commander.mCostItem.Length; ++i)

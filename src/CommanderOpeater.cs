@@ -1273,22 +1273,22 @@ public class CommanderOpeater
         string strAttrName = string.Empty;
         switch (nAttrID)
         {
-            case (int)CommanderArchive.Base_Attr.eBaseAttr_Attack:
+            case (int)CommanderAttrID.ATTRID_ATTACK:
                 nItemID = kCmdGrowLvUpField.mItemID1;
                 nItemNum = kCmdGrowLvUpField.mItemNum1;
                 strAttrName = StrDicField.GetStr(STRDIC_TYPE.CommanderAttack);
                 break;
-            case (int)CommanderArchive.Base_Attr.eBaseAttr_Defence:
+            case (int)CommanderAttrID.ATTRID_DEFENCE:
                 nItemID = kCmdGrowLvUpField.mItemID2;
                 nItemNum = kCmdGrowLvUpField.mItemNum2;
                 strAttrName = StrDicField.GetStr(STRDIC_TYPE.CommanderDefence);
                 break;
-            case (int)CommanderArchive.Base_Attr.eBaseAttr_Shield:
+            case (int)CommanderAttrID.ATTRID_SHIELD:
                 nItemID = kCmdGrowLvUpField.mItemID3;
                 nItemNum = kCmdGrowLvUpField.mItemNum3;
                 strAttrName = StrDicField.GetStr(STRDIC_TYPE.CommanderShield);
                 break;
-            case (int)CommanderArchive.Base_Attr.eBaseAttr_Command:
+            case (int)CommanderAttrID.ATTRID_COMMAND:
                 nItemID = kCmdGrowLvUpField.mItemID4;
                 nItemNum = kCmdGrowLvUpField.mItemNum4;
                 strAttrName = StrDicField.GetStr(STRDIC_TYPE.CommanderCommand);
@@ -1318,7 +1318,7 @@ public class CommanderOpeater
         int nLv = pkCommander.muLevel - 1;
         switch (nAttrID)
         {
-            case (int)CommanderArchive.Base_Attr.eBaseAttr_Attack:
+            case (int)CommanderAttrID.ATTRID_ATTACK:
                 nCoefficient = GameConfigField.GetValue(GameConfigKeys.AttackCoefficient);
                 nFixValue = GameConfigField.GetValue(GameConfigKeys.AttackfixupValue);
                 pkCommander.mAttackGrowth = (byte)kCommanderField.mMaxAttactGrowth;
@@ -1331,7 +1331,7 @@ public class CommanderOpeater
                     pkCommander.mAttack += (uint)pkComUpGradeField.mUpGradeDataList[i].mAttack;
                 }
                 break;
-            case (int)CommanderArchive.Base_Attr.eBaseAttr_Defence:
+            case (int)CommanderAttrID.ATTRID_DEFENCE:
                 nCoefficient = GameConfigField.GetValue(GameConfigKeys.DefenceCoefficient);
                 nFixValue = GameConfigField.GetValue(GameConfigKeys.DefencefixupValue);
                 pkCommander.mDefGrowth = (byte)kCommanderField.mMaxDefenceGrowth;
@@ -1341,7 +1341,7 @@ public class CommanderOpeater
                     pkCommander.mDefence += (uint)pkComUpGradeField.mUpGradeDataList[i].mDefence;
                 }
                 break;
-            case (int)CommanderArchive.Base_Attr.eBaseAttr_Shield:
+            case (int)CommanderAttrID.ATTRID_SHIELD:
                 nCoefficient = GameConfigField.GetValue(GameConfigKeys.ShieldCoefficient);
                 nFixValue = GameConfigField.GetValue(GameConfigKeys.ShieldfixupValue);
                 pkCommander.mShieldGrowth = (byte)kCommanderField.mMaxShieldGrowth;
@@ -1351,7 +1351,7 @@ public class CommanderOpeater
                     pkCommander.mShield += (uint)pkComUpGradeField.mUpGradeDataList[i].mShield;
                 }
                 break;
-            case (int)CommanderArchive.Base_Attr.eBaseAttr_Command:
+            case (int)CommanderAttrID.ATTRID_COMMAND:
                 nCoefficient = GameConfigField.GetValue(GameConfigKeys.CommandCoefficient);
                 nFixValue = GameConfigField.GetValue(GameConfigKeys.CommandfixupValue);
                 pkCommander.mCommandGrowth = (byte)kCommanderField.mMaxCommandGrowth;

@@ -912,7 +912,7 @@ public class DeployField : Field
                     // property n.
                     if (iProp < DeployField.PROPERTY_TYPE_SPLIT_LINE)
                     {
-                        if (!(iProp < BasePropertyType.ePROYERTY_NUMBER && iProp >= 0))
+                        if (!(iProp < (int)BasePropertyType.ePROYERTY_NUMBER && iProp >= 0))
                         {
                             Debug.LogError("{DeployField.Parse}解析失败 !(iProp < BasePropertyType.ePROYERTY_NUMBER && iProp >= 0) ");
                             // One bad property rejects the whole row. Slots already filled in this
@@ -922,7 +922,7 @@ public class DeployField : Field
                     }
                     else
                     {
-                        if (!(iProp < DeployField.PROPERTY_TYPE_SPLIT_LINE + BasePropertyType.ePROYERTY_NUMBER))
+                        if (!(iProp < DeployField.PROPERTY_TYPE_SPLIT_LINE + (int)BasePropertyType.ePROYERTY_NUMBER))
                         {
                             Debug.LogError("{DeployField.Parse}解析失败 !(iProp < PROPERTY_TYPE_SPLIT_LINE + BasePropertyType.ePROYERTY_NUMBER) ");
                             return false;

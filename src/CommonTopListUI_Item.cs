@@ -95,7 +95,7 @@ public class CommonTopListUI_Item : MonoBehaviour
 
         switch (tmpType)
         {
-            case TopListField.TopListType.HighResistance:
+            case TopListField.TopListType.eHightestBattleValue:
                 tmpRetValue = this.GetHightestBattleStringValue(auValue);
                 break;
             case TopListField.TopListType.PlayerLv:

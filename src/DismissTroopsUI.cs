@@ -190,7 +190,7 @@ public class DismissTroopsUI : MonoBehaviour {
 		// Guards against the owned count having dropped below the chosen count while the popup was
 		// open.
 		if (null != tarch && nCurCount <= tarch.muTroopsNum) {
-			Player.SendMessage (new CGHomeMsg () { Type = (byte)CGHomeMsgType.Troops_Rob, TroopsType = tarch.muTroopsType, TroopsCount = (ushort)nCurCount });
+			Player.SendMessage (new CGHomeMsg () { Type = (byte)CGHomeType.CG_DismissTroops, TroopsType = tarch.muTroopsType, TroopsCount = (ushort)nCurCount });
 			
 			CommonTip.PushMsg (Table<StrDicField>.GetField (464).mStrContent);
 			

@@ -296,7 +296,7 @@ public class DynamicShopUISellTemplete : MonoBehaviour
         // The slot index is sent as a byte, so slots above 255 wrap.
         operData.SetBuyIndex((byte)mShowIndex);
         operData.ShopType = (byte)mShopType;
-        operData.SetOperType((int)CGEndlessShop.OperType.Buy);
+        operData.SetOperType((int)CGEndlessShop.EndlessShopMsgType.Bye);
         Player.SendMessage(operData);
 
         // Marking the slot bought locally keeps later clicks out before the server answers.

@@ -285,7 +285,7 @@ public class EveryDayLottery_LotteryUI : MonoBehaviour
     {
         mPoint = 0;
         GenRand gRand = new GenRand();
-        gRand.SRand(Player.PlayerBase.mRandSeeds[(uint)RandomPro.RAND_TYPE.SGIN]);
+        gRand.SRand(Player.PlayerBase.mRandSeeds[(uint)RandomSeedType.eRST_EVERYDAYLOTTERY]);
         // Weighted pick. For example, with weights 300, 500 and 200, a roll of 650 falls into the
         // second row because the sums run 300, 800. If the weights add up to under 1000, a high
         // roll can match no row and mTabID keeps its old value.
@@ -305,7 +305,7 @@ public class EveryDayLottery_LotteryUI : MonoBehaviour
         // is not disturbed.
         List<int> tabIDList = new List<int>();
         int nErrorCount = 0;
-        gRand.SRand(Player.PlayerBase.mRandSeeds[(uint)RandomPro.RAND_TYPE.SGIN]+111);
+        gRand.SRand(Player.PlayerBase.mRandSeeds[(uint)RandomSeedType.eRST_EVERYDAYLOTTERY]+111);
         while(true)
         {
             nRand = gRand.GetRand(1, 1000);
@@ -573,8 +573,8 @@ public class EveryDayLottery_LotteryUI : MonoBehaviour
 
         // These draws consume the shared SGIN stream just as RandReward did, so the next
         // RandReward gets a new seed.
-        RandomPro.GetRand((uint)RandomPro.RAND_TYPE.SGIN, 1, 1000);
-        RandomPro.GetRand((uint)RandomPro.RAND_TYPE.SGIN, field.m_nMinPoint, field.m_nMaxPoint);
+        RandomPro.GetRand((uint)RandomSeedType.eRST_EVERYDAYLOTTERY, 1, 1000);
+        RandomPro.GetRand((uint)RandomSeedType.eRST_EVERYDAYLOTTERY, field.m_nMinPoint, field.m_nMaxPoint);
 
         evDayLocalData.mTime = curTime;
         EDLMananger.mEvDayLotteryLocalData.AddData(evDayLocalData);

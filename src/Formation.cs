@@ -815,7 +815,7 @@ public class Formation : MonoBehaviour
                 }
                 else
                 {
-                    uint chk = GameConfigField.GetValue(GameConfigKeys.KEY_FORMATION_0 + slot.mIndex);
+                    uint chk = GameConfigField.GetValue(GameConfigKeys.DisposeLv_1 + slot.mIndex);
                     if (curLevel < chk)
                     {
                         shipUnlockCount++;
@@ -824,7 +824,7 @@ public class Formation : MonoBehaviour
             }
             else
             {
-                uint chk = GameConfigField.GetValue(GameConfigKeys.KEY_FORMATION_0 + slot.mIndex);
+                uint chk = GameConfigField.GetValue(GameConfigKeys.DisposeLv_1 + slot.mIndex);
                 if (curLevel < chk)
                 {
                     shipUnlockCount++;
@@ -955,7 +955,7 @@ public class Formation : MonoBehaviour
         //优先完成未锁的阵位
         for (int i = 0; i < mSlots.Count; i++)
         {
-            uint iij = GameConfigField.GetValue(GameConfigKeys.KEY_FORMATION_0+i);
+            uint iij = GameConfigField.GetValue(GameConfigKeys.DisposeLv_1+i);
             if (curLevel < iij)
                 continue;
             if (mSlots[i].Ship == null)
@@ -1164,7 +1164,7 @@ public class Formation : MonoBehaviour
         for (int i = 0; i < teamList.Length; i++)
         {
             //检测是否解锁
-            int chk = (int)GameConfigField.GetValue(GameConfigKeys.KEY_FORMATION_0 + i);
+            int chk = (int)GameConfigField.GetValue(GameConfigKeys.DisposeLv_1 + i);
             int value = PlayerPrefs.GetInt("BattleTroops" + i + guid.ToString());
 
             if (value >= 0 && curLevel >= chk)
@@ -1174,14 +1174,14 @@ public class Formation : MonoBehaviour
         }
 
         //默认前方阵位解锁
-        int mainChk = (int)GameConfigField.GetValue(GameConfigKeys.KEY_FORMATION_0 + mainShipPos);
+        int mainChk = (int)GameConfigField.GetValue(GameConfigKeys.DisposeLv_1 + mainShipPos);
         // If the saved main position is still locked, the main ship moves to the first slot that
         // is unlocked.
         if (curLevel < mainChk)
         { 
             for (int i = 0; i < teamList.Length; i++)
             {
-                int curValue = (int) GameConfigField.GetValue(GameConfigKeys.KEY_FORMATION_0 + i);
+                int curValue = (int) GameConfigField.GetValue(GameConfigKeys.DisposeLv_1 + i);
                 if (curLevel >= curValue)
                 {
                     mainShipPos = i;
@@ -1610,7 +1610,7 @@ public class Formation : MonoBehaviour
         int maxLivel = 0;
         for (int i = 0; i < 8; i++)
         {
-            int chkLevel = (int)GameConfigField.GetValue((GameConfigKeys)(GameConfigKeys.KEY_FORMATION_0 + i));
+            int chkLevel = (int)GameConfigField.GetValue((GameConfigKeys)(GameConfigKeys.DisposeLv_1 + i));
             if (chkLevel > maxLivel)
             {
                 maxLivel = chkLevel;
@@ -1627,7 +1627,7 @@ public class Formation : MonoBehaviour
         flags.SetBitValue(0, 31, key);
         for (int i = 0; i < 8; i++)
         {
-            int chkLevel = (int)GameConfigField.GetValue((GameConfigKeys)(GameConfigKeys.KEY_FORMATION_0 + i));
+            int chkLevel = (int)GameConfigField.GetValue((GameConfigKeys)(GameConfigKeys.DisposeLv_1 + i));
             if (chkLevel<=0)
             {
                 continue;

@@ -132,7 +132,7 @@ public class FriendHomeMainUI : TechUIEventDispatch
         labelName.text = OtherPlayer.Name;
         labelLv.text = StrDicField.GetStr(STRDIC_TYPE.LVStringEx) + ":" + OtherPlayer.Lv;
         labelInviteNum.text = "" + OtherPlayer.PlayerGuid;
-        int nLv = HomeData.GetBuildHighestLvByType((int)BuildType.e_Build_MagicAdder);
+        int nLv = HomeData.GetBuildHighestLvByType((int)BuildType.ChangeFactory);
         // A highest level of 0 means the visited home has no building of this kind.
         if (nLv == 0)
         {

@@ -201,7 +201,7 @@ public class FubenMgr
         CostAndGetTipLogic.PushCommonTip(CostAndGetTipCommonType.eGet_FubenStar, c);
 
 
-        Player.SendMessage(new CSFubenRqOperate { OpType = CSFubenRqOperate.OperateType.GETFUBENSTARAWARD, FubenID = aiFubenID });
+        Player.SendMessage(new CSFubenRqOperate { OpType = (byte)CSFubenRqOperate.FubenOpType.eGetAward, FubenID = aiFubenID });
         SetFubenStarFullAwardFlag(aiFubenID, true);
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_FUBEN_STARFULL_AWARD);
 
@@ -579,7 +579,7 @@ public class FubenMgr
     public static void CallBackBuyDie(CommonCurrencyCmd aCmd)
     {
         Player.FubenData.miDieFlag = 0;
-        Player.SendMessage(new CSFubenRqOperate { OpType = CSFubenRqOperate.OperateType.BUYDIECOUNT });
+        Player.SendMessage(new CSFubenRqOperate { OpType = (byte)CSFubenRqOperate.FubenOpType.eBuyDieCount });
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_ACTIVITY_AWARD);
     }
 
@@ -1077,7 +1077,7 @@ public class FubenMgr
         if (Player.FubenData.miTowerRefreshCount < GetTowerResetMaxCount())
         {
             Player.FubenData.miTowerRefreshCount++;
-            Player.SendMessage(new CSFubenRqOperate { OpType = CSFubenRqOperate.OperateType.RESETTOWER });
+            Player.SendMessage(new CSFubenRqOperate { OpType = (byte)CSFubenRqOperate.FubenOpType.eResetTower });
             CalcNextTowerFubenMapID(0);
             EventMgr.FireEvent(EventEnum.OnTowerResetCountChg);
         }
@@ -1112,7 +1112,7 @@ public class FubenMgr
     public static void ResetTrailStep(int aiMapID)
     {
         SetBattleFlag(aiMapID, false);
-        Player.SendMessage(new CSFubenRqOperate { OpType = CSFubenRqOperate.OperateType.RESETTRIAL, FubenMapID = aiMapID });
+        Player.SendMessage(new CSFubenRqOperate { OpType = (byte)CSFubenRqOperate.FubenOpType.eResetFubenStep, FubenMapID = aiMapID });
     }
 
     /// <summary>
@@ -1331,7 +1331,7 @@ public class FubenMgr
         getList.Clear();
         foreach (var entry in _info.mDropItems)
         {
-            if (entry.dropType == DropListField.DropItem.eType.Equip)
+            if (entry.dropType == (byte)DROP_TYPE.DROP_EQUIP)
             {
                 EquipArchive ea = ItemOperate.AddNewEquip((uint)entry.itemID);
                 // When the pack is full, that equipment is skipped and the full-pack tip is shown
@@ -1348,7 +1348,7 @@ public class FubenMgr
                 _info.mEquipGuid.Add(ea.mEquipGUID.Value);
                 getList.AddEquip((int)entry.itemID, 1);
             }
-            else if (entry.dropType == DropListField.DropItem.eType.Item)
+            else if (entry.dropType == (byte)DROP_TYPE.DROP_ITEM)
             {
                 List<ItemArchive> lstItemArc = new List<ItemArchive>();
                 ItemArchive oIA = new ItemArchive();
@@ -1424,15 +1424,15 @@ public class FubenMgr
         int eventtype = 0;
         if (fubenPlayType == FubenType.FB_STORY)
         {
-            eventtype = (int)PLAYER_EVENT.EVENT_FB_PASS_QUICK_COUNT_1;
+            eventtype = (int)PLAYER_EVENT.EVENT_FB_STORY_COUNT;
         }
         else if (fubenPlayType == FubenType.FB_TOWER)
         {
-            eventtype = (int)PLAYER_EVENT.EVENT_FB_TOWER_PASS_QUICK_COUNT;
+            eventtype = (int)PLAYER_EVENT.EVENT_FB_TOWER_COUNT;
         }
         else if (fubenPlayType == FubenType.FB_BOSS)
         {
-            eventtype = (int)PLAYER_EVENT.EVENT_FB_BOSS_PASS_QUICK_COUNT;
+            eventtype = (int)PLAYER_EVENT.EVENT_FB_BOSS_COUNT;
         }
         else
         {
@@ -1699,21 +1699,21 @@ public class FubenMgr
     //MapID表示地图ID
     private static void SendFubenWipeMsg(int aiMapID, uint auSendTime)
     {
-        Player.SendMessage(new CSFubenRqOperate { OpType = CSFubenRqOperate.OperateType.FLY, FubenMapID = aiMapID, SendTime = auSendTime });
+        Player.SendMessage(new CSFubenRqOperate { OpType = (byte)CSFubenRqOperate.FubenOpType.eWipeFuben, FubenMapID = aiMapID, SendTime = auSendTime });
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_FUBENWIPE_START);
     }
 
     //MapID表示地图ID
     private static void SendClearFubenWipeCoolMsg(int aiMapID, uint auSendTime)
     {
-        Player.SendMessage(new CSFubenRqOperate { OpType = CSFubenRqOperate.OperateType.CLEARCOOLDOWN, FubenMapID = aiMapID , SendTime = auSendTime });
+        Player.SendMessage(new CSFubenRqOperate { OpType = (byte)CSFubenRqOperate.FubenOpType.eClearWipeCool, FubenMapID = aiMapID , SendTime = auSendTime });
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_FUBENWIPE_CLEARCOOL);
     }
 
     //MapID表示地图ID
     private static void SendFubenWipeResetMsg(int aiMapID, uint auSendTime)
     {
-        Player.SendMessage(new CSFubenRqOperate { OpType = CSFubenRqOperate.OperateType.RESET, FubenMapID = aiMapID , SendTime = auSendTime });
+        Player.SendMessage(new CSFubenRqOperate { OpType = (byte)CSFubenRqOperate.FubenOpType.eResetWipeCount, FubenMapID = aiMapID , SendTime = auSendTime });
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_FUBENWIPERESET);
     }
 

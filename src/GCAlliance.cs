@@ -589,7 +589,7 @@ public class GCAlliance : Message
             uint nPoint = 0;
             // Points depend on the currency kind. An unknown kind adds 0 points and keeps the
             // DONATION_ERROR trend type.
-            if (muMonType == (UInt32)SupttleDepotType.ITEM)
+            if (muMonType == (UInt32)AllianceDonType.PERSON)
             {
                 nPoint = GameConfigField.GetValue(GameConfigKeys.AlliancePointItemGet);
                 trendsType = AllianceTrendsType.ALLIANCE_DONATION_ITEM;
@@ -598,12 +598,12 @@ public class GCAlliance : Message
                 // Item donations also change the count of the configured item through ItemOperate.
                 ItemOperate.ModifyItemNum(itemnum, num);
             }
-            else if (muMonType == (UInt32)SupttleDepotType.TOKEN)
+            else if (muMonType == (UInt32)AllianceDonType.SENIOR)
             {
                 nPoint = GameConfigField.GetValue(GameConfigKeys.AlliancePointTokenGet);
                 trendsType = AllianceTrendsType.ALLIANCE_DONATION_TOKEN;
             }
-            else if (muMonType == (UInt32)SupttleDepotType.MONEY)
+            else if (muMonType == (UInt32)AllianceDonType.BAGPAY)
             {
                 nPoint = GameConfigField.GetValue(GameConfigKeys.AlliancePointMoneyGet);
                 trendsType = AllianceTrendsType.ALLIANCE_DONATION_MONEY;
@@ -651,11 +651,11 @@ public class GCAlliance : Message
         {
             // A failed item donation has no currency to release. Only token and money donations
             // undo the reserved spend.
-            if (muMonType == (UInt32)SupttleDepotType.ITEM)
+            if (muMonType == (UInt32)AllianceDonType.PERSON)
             {
             }
-            else if (muMonType == (UInt32)SupttleDepotType.TOKEN ||
-                muMonType == (UInt32)SupttleDepotType.MONEY)
+            else if (muMonType == (UInt32)AllianceDonType.SENIOR ||
+                muMonType == (UInt32)AllianceDonType.BAGPAY)
             {
                 CurrencyExProxy.CancelUseCurrency();
                 HomeUIBase.Update(HomeUIType.ERROR);
@@ -756,12 +756,12 @@ public class GCAlliance : Message
         {
             tips =string.Format(Table<StrDicField>.GetField(705).mStrContent,mApp.GetName());
             // The player hands over leadership and becomes a member. The old leader entry drops to
-            // MEMBER_SUP.
+            // ALLIANCE_LEADER_F.
             AllianceManager.GetAllianceData().mSelfMember.m_uType = (byte)AllianceMemberType.ALLIANCE_MEMBER;
             AllianceMemberBaseData mdata = AllianceManager.GetAllianceData().GetAllianceLeader();
             if(mdata!=null)
             {
-                mdata.m_uType = (byte)AllianceMemberType.ALLIANCE_MEMBER_SUP;
+                mdata.m_uType = (byte)AllianceMemberType.ALLIANCE_LEADER_F;
             }
             // GetAllianceByPlayerEx is used here while ReplaceLeaderSuccess uses
             // GetAllianceByPlayer. Both results are null-checked.
@@ -780,7 +780,7 @@ public class GCAlliance : Message
 
             EventArgEx need1 = new EventArgEx();
             need1.Add(mApp.m_DelGUID);
-            need1.Add((byte)AllianceMemberType.ALLIANCE_MEMBER_SUP);
+            need1.Add((byte)AllianceMemberType.ALLIANCE_LEADER_F);
             EventMgr.FireEvent(EventEnum.OnChengAllMemberType, need1);
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_ReplaceLeaderErrForLevel)
@@ -816,14 +816,14 @@ public class GCAlliance : Message
         else if (mType == (byte)AllianceMsgType.GC_AllianceAbdicate_Succ)
         {
             tips = Table<StrDicField>.GetField(701).mStrContent;
-            // The player becomes MEMBER_SUP and the member chosen in the request
+            // The player becomes ALLIANCE_LEADER_F and the member chosen in the request
             // (AllianceMsg.muPlayerGUID) becomes MEMBER. That GUID is reset to 0 afterwards, so a
             // repeat reply would target GUID 0.
-            AllianceManager.GetAllianceData().mSelfMember.m_uType = (byte)AllianceMemberType.ALLIANCE_MEMBER_SUP;
+            AllianceManager.GetAllianceData().mSelfMember.m_uType = (byte)AllianceMemberType.ALLIANCE_LEADER_F;
             AllianceMemberBaseData mdata = AllianceManager.GetAllianceData().GetAllianceLeader();
             if (mdata != null)
             {
-                mdata.m_uType = (byte)AllianceMemberType.ALLIANCE_MEMBER_SUP;
+                mdata.m_uType = (byte)AllianceMemberType.ALLIANCE_LEADER_F;
             }
             mdata = AllianceManager.GetAllianceData().GetAllianceByPlayer(AllianceMsg.muPlayerGUID);
             if (mdata != null)
@@ -832,7 +832,7 @@ public class GCAlliance : Message
             }
             EventArgEx need = new EventArgEx();
             need.Add(Player.PlayerBase.muGUID);
-            need.Add((byte)AllianceMemberType.ALLIANCE_MEMBER_SUP);
+            need.Add((byte)AllianceMemberType.ALLIANCE_LEADER_F);
             EventMgr.FireEvent(EventEnum.OnChengAllMemberType, need);
 
             EventArgEx need1 = new EventArgEx();

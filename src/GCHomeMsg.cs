@@ -26,9 +26,9 @@ public class GCHomeMsg : Message
     public override void FromBuffer(Session s)
     {
         s.PopRecvBuffer(out mType);
-        // HOME_RET carries tab, position, GUID and world, in that order, and they are mirrored
+        // GC_BuildSuccess carries tab, position, GUID and world, in that order, and they are mirrored
         // into Home statics before ProcessMessage runs.
-        if (mType == (byte)HomeRetType.HOME_RET)
+        if (mType == (byte)HomeRetType.GC_BuildSuccess)
         {//   #define HOME_RET            10
             s.PopRecvBuffer(out mTabID);
             s.PopRecvBuffer(out mPos);
@@ -42,7 +42,7 @@ public class GCHomeMsg : Message
         else if (mType == (byte)HomeRetType.HOME_START_RET)
         {
         }
-        else if (mType == (byte)HomeRetType.HOME_FINISH_RET)
+        else if (mType == (byte)HomeRetType.GC_BuildFinish)
         {
             s.PopRecvBuffer(out mTabID);
             s.PopRecvBuffer(out mGUID);
@@ -65,7 +65,7 @@ public class GCHomeMsg : Message
         {
             //empty 不做处理
         }
-        else if (mType == (byte) HomeRetType.HOME_BUILDQUEUE_RET || mType == (byte)HomeRetType.HOME_QUICKFINISH_AFFIRM_RET)
+        else if (mType == (byte) HomeRetType.GC_AddQueueCountSuc || mType == (byte)HomeRetType.HOME_QUICKFINISH_AFFIRM_RET)
         {
             s.PopRecvBuffer(out mBuildQueueCount);
         }
@@ -103,7 +103,7 @@ public class GCHomeMsg : Message
     {
         // The client-side building is looked up by GUID and position; if none matches, the reply
         // is dropped and RetMsgType is not updated either.
-        if (mType == (byte)HomeRetType.HOME_RET)
+        if (mType == (byte)HomeRetType.GC_BuildSuccess)
         {//   #define HOME_RET            10
             BuildingArchive ba = HomeData.GetBuild(mGUID, mPos);
             if (null == ba)
@@ -116,7 +116,7 @@ public class GCHomeMsg : Message
             // Clearing m_bClient marks the building as confirmed by the server.
             ba.m_bClient = false;
         }
-        else if (mType == (byte)HomeRetType.HOME_FINISH_RET
+        else if (mType == (byte)HomeRetType.GC_BuildFinish
             || mType == (byte)HomeRetType.HOME_SELL_RET
             || mType == (byte)HomeRetType.HOME_QUICKUP_RET)
         {
@@ -129,7 +129,7 @@ public class GCHomeMsg : Message
             || mType == (byte)HomeRetType.HOME_REPLACEMENU_RET)
         {
         }
-        else if (mType == (byte)HomeRetType.HOME_BUILDQUEUE_RET || mType == (byte)HomeRetType.HOME_QUICKFINISH_AFFIRM_RET)
+        else if (mType == (byte)HomeRetType.GC_AddQueueCountSuc || mType == (byte)HomeRetType.HOME_QUICKFINISH_AFFIRM_RET)
         {
             Player.PlayerBase.SetBuildQueueCount(mBuildQueueCount);
         }

@@ -1,3 +1,4 @@
+using UnityEngine;
 /// <summary>
 /// Mail list reply: a type byte, a ushort count, then that many records in the layout for that
 /// type.

@@ -634,7 +634,7 @@ public class GuidanceManager
 	{
 		foreach (GuidanceField data in Table<GuidanceField>.GetElemAt())
 		{
-			if (data.mTouchType != (int)GuidanceField.TouchType.Level)
+			if (data.mTouchType != (int)TouchType.Level)
 			{
 				continue;
 			}
@@ -690,7 +690,7 @@ public class GuidanceManager
 	{
 		foreach (GuidanceField data in Table<GuidanceField>.GetElemAt())
 		{
-			if (data.mTouchType != (int)GuidanceField.TouchType.Ship)
+			if (data.mTouchType != (int)TouchType.MainShipLv)
 			{
 				continue;
 			}
@@ -723,7 +723,7 @@ public class GuidanceManager
 	{
 		foreach (GuidanceField data in Table<GuidanceField>.GetElemAt())
 		{
-			if (data.mTouchType != (int)GuidanceField.TouchType.CommanderLv)
+			if (data.mTouchType != (int)TouchType.CommanderLv)
 			{
 				continue;
 			}
@@ -756,7 +756,7 @@ public class GuidanceManager
 		}
 		foreach (GuidanceField data in Table<GuidanceField>.GetElemAt())
 		{
-			if (data.mTouchType != (int)GuidanceField.TouchType.Fuben)
+			if (data.mTouchType != (int)TouchType.FuBen)
 			{
 				continue;
 			}
@@ -786,7 +786,7 @@ public class GuidanceManager
 	{
 		foreach (GuidanceField data in Table<GuidanceField>.GetElemAt())
 		{
-			if (data.mTouchType == (int)GuidanceField.TouchType.Level && data.mLevel == Player.PlayerBase.muLevel)
+			if (data.mTouchType == (int)TouchType.Level && data.mLevel == Player.PlayerBase.muLevel)
 			{
 				if (data.ID >= Player.PlayerBase.mGuidanceID)
 				{
@@ -798,7 +798,7 @@ public class GuidanceManager
 				}
 
 			}
-			else if (data.mTouchType == (int)GuidanceField.TouchType.Fuben && data.mLevel == Player.PlayerBase.muLevel)
+			else if (data.mTouchType == (int)TouchType.FuBen && data.mLevel == Player.PlayerBase.muLevel)
 			{
 				if (data.mFubenMapID != -1)
 				{

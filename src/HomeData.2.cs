@@ -538,7 +538,7 @@ public class HomeData : HomeDataSource
 	/// With bNewFlag the missing record is created and added to the shared list. Without it, null
 	/// is returned.
 	/// </summary>
-	public static BuildingProduceArchive GetBuildProduce(ulong ulBuildGuid, bool bNewFlag)
+	public static BuildingProduceArchive GetBuildProduce(ulong ulBuildGuid, bool bNewFlag = false)
 	{
 		List<BuildingProduceArchive> BuildProduce = HomeDataSource.BuildProduce;
 		foreach(BuildingProduceArchive produceArchive in BuildProduce)

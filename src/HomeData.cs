@@ -43,7 +43,7 @@ public class HomeDataSource : MonoBehaviour
 
         if (RelationMgr.IsFriend(auPlayerID))
         {
-            Player.PlayerEvent(PLAYER_EVENT.EVENT_ENTER_FRIHOME, 7, 1);
+            Player.PlayerEvent(PLAYER_EVENT.EVENT_ENTER_FRIHOME, 7, 1, 1);
         }
 
         WaitUpdate.ShowWaitUpdate(StrDicField.GetStr(STRDIC_TYPE.WaitForHomeData));

@@ -2005,7 +2005,7 @@ public class ItemOperate
             }
         }
 
-        int nRand = RandomPro.GetRand((uint)RandomSeedType.eRST_GEM, 0, randomField.mAllRate);
+        int nRand = RandomPro.GetRand((uint)RandomSeedType.eRST_GEM_PLAY, 0, randomField.mAllRate);
         int nRate = 0;
         uint nAssignGemID = 0;
         for (int i = 0; i < randomField.mRate.Length; ++i)

@@ -59,7 +59,7 @@ public class Lead_GoTarget : LeadInfo
 				}
 				else
 				{
-					if (fubenTypeByMapID == FubenType.FB_NORMAL)
+					if (fubenTypeByMapID == FubenType.FB_STORY)
 					{
 						if (!FubenMgr.IsOpen(field2.miFubenID, field2.miFubenStageID) || !FubenMgr.CheckCanEnterFuben(field2.miFubenID, false))
 						{

@@ -104,7 +104,7 @@ public class MagicAddContentLvUp: TechUIEventDispatch
 		bool bCanLvUp = (mf.miLvUp1Rate == 0);
 		if (bCanLvUp)
 		{
-			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.LvUpNoNext).mStrContent);
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MagicAddTechLvMax).mStrContent);
 			return;
 		}
 		
@@ -311,18 +311,18 @@ public class MagicAddContentLvUp: TechUIEventDispatch
 		{
 			case 0:
 				displayValue = Mathf.CeilToInt(displayValue / 10f);
-				attrStrDicType = STRDIC_TYPE.BASIC_TYPE_HIT + attrIdx;
+				attrStrDicType = STRDIC_TYPE.Hit + attrIdx;
 				break;
 			
 			case 1:
 				displayValue = Mathf.CeilToInt(displayValue / 10f);
-				attrStrDicType = STRDIC_TYPE.BASIC_TYPE_HIT + attrIdx;
+				attrStrDicType = STRDIC_TYPE.Hit + attrIdx;
 				break;
 				
 			case 2:
 			case 3:
 			case 4:
-				attrStrDicType = STRDIC_TYPE.BASIC_TYPE_HIT + attrIdx;
+				attrStrDicType = STRDIC_TYPE.Hit + attrIdx;
 				break;
 			
 			case 5:
@@ -407,7 +407,7 @@ public class MagicAddContentLvUp: TechUIEventDispatch
 		}
 		++enumIdx;
 		
-		string strPos = Table<StrDicField>.GetField((int)((int)STRDIC_TYPE.LinkHead + mf.miEquipPos)).mStrContent;
+		string strPos = Table<StrDicField>.GetField((int)((int)STRDIC_TYPE.EquipPos1 + mf.miEquipPos)).mStrContent;
 		labelEquipPos.text = strPos;
 		
 		labelUpDifficulty.text = mf.mstrLvupDes;

@@ -15,7 +15,7 @@ public class MagicAddLogic
 	public static bool IsCanUseMagicAddFun()
 	{
 		// 1. 星魂法术通过建筑开放
-		int d = HomeData.GetBuildHighestLvByType((int)BuildType.e_Build_MagicAdder);
+		int d = HomeData.GetBuildHighestLvByType((int)BuildType.ChangeFactory);
 		return d > 0;
 	}
 	
@@ -25,7 +25,7 @@ public class MagicAddLogic
 	public static void CheckMagicAddTechOpen_Build()
 	{
 		// 法术科技的开启
-		int d = HomeData.GetBuildHighestLvByType((int)BuildType.e_Build_MagicAdder);
+		int d = HomeData.GetBuildHighestLvByType((int)BuildType.ChangeFactory);
 		
 		foreach(MagicAddOpenField kvp in Table<MagicAddOpenField>.GetElemAt())
 		{

@@ -66,7 +66,7 @@ public class MagicAddTAddEquip : MonoBehaviour
 		UIResHelper.SetSpriteImg(potential.GetComponent<UISprite>(), outSpriteName, lowLevelName);
 		
 		// 等级
-		labelName.text = Table<StrDicField>.GetField((int)(STRDIC_TYPE.LinkHead + equipField.mEquipType)).mStrContent;
+		labelName.text = Table<StrDicField>.GetField((int)(STRDIC_TYPE.EquipPos1 + equipField.mEquipType)).mStrContent;
 		labelLv.text = string.Format(StrDicField.GetStr(STRDIC_TYPE.LvString), equipField.mUseLevel);
 		objLock.SetActive( (equipField.mUseLevel > Player.PlayerBase.muLevel) );
 		

@@ -111,10 +111,7 @@ public class MagicAddTemplateLvUp : MonoBehaviour
     /// </summary>
     private void OnMagicAddTechUp(EventArgEx arg)
     {
-        int num = arg.Get<int>(new object[]
-		{
-			0
-		});
+        int num = arg.Get<int>(0);
         if (this.miTechID == num)
         {
             this.RefreshUI();

@@ -14,6 +14,7 @@ public enum eMailState
     UnRead,
     Readed,
     Takeed,
+    New,
 }
 
 public enum eMailUpdateType

@@ -155,9 +155,9 @@ public class MailCommon
         for(int i = 0; i < nCount; ++i)
         {
             PlayerMail playerMail = new PlayerMail();
-            // Invalid marks a loaded copy; the full save does not write a state key, so state is
+            // New marks a loaded copy; the full save does not write a state key, so state is
             // never read back.
-            playerMail.SetMailState((byte)eMailState.Invalid);
+            playerMail.SetMailState((byte)eMailState.New);
             keyString = Player.PlayerBase.muGUID.ToString() + "PlayerMailIndex" + i.ToString() + "mMailTime";
             if (!PlayerPrefs.HasKey(keyString))
             {
@@ -429,7 +429,7 @@ public class MailCommon
         for (int i = 0; i < nCount; ++i)
         {
             SystemCommonMail commMail = new SystemCommonMail();
-            commMail.SetMailState((byte)eMailState.Invalid);
+            commMail.SetMailState((byte)eMailState.New);
             keyString = Player.PlayerBase.muGUID.ToString() + "SysCommMailIndex" + i.ToString() + "mMailTime";
             if (!PlayerPrefs.HasKey(keyString))
             {

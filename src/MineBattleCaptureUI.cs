@@ -41,11 +41,11 @@ public class MineBattleCaptureUI : MonoBehaviour
 
         if (bWin)
         {
-            string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.StarCaptureWinGetTip).mStrContent;           
+            string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.MiningCaptureWin).mStrContent;           
             uiWinTip.text = string.Format(strTip, pData.GetName());
 
             uiProtectTip.gameObject.SetActive(true);
-            strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.StarCaptureProtectTip).mStrContent;
+            strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.MiningCaptureProtect).mStrContent;
 
             // The configured protection time is inserted into the localised tip as it is, with no
             // unit conversion.
@@ -55,7 +55,7 @@ public class MineBattleCaptureUI : MonoBehaviour
         }
         else
         {
-            string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.StarCaptureFaileGetTip).mStrContent;
+            string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.MiningCaptureFail).mStrContent;
             uiWinTip.text = string.Format(strTip, strCaptureName);
 
             uiProtectTip.gameObject.SetActive(false);

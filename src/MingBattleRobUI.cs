@@ -38,14 +38,14 @@ public class MingBattleRobUI : MonoBehaviour
 
         if (bWin)
         {
-            string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.MineBattleWinRob).mStrContent;
+            string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.MiningRobWin).mStrContent;
             uiWinTip.text = string.Format(strTip, pData.GetOwnerName());
 
             uiRobRes.text = string.Empty + nRobCount;
         }
         else
         {
-            string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.MineBattleFaileRob).mStrContent;
+            string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.MiningRobFail).mStrContent;
             uiWinTip.text = string.Format(strTip, pData.GetOwnerName());
 
             // A lost raid always shows 0 taken, whatever nRobCount holds.

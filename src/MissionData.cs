@@ -256,7 +256,7 @@ public class MissionData
         {
             GetHaveMissionList(true, true);
         }
-        else if (evet == PLAYER_EVENT.EVENT_BUILD)
+        else if (evet == PLAYER_EVENT.EVENT_BUILDINT)
         {
             if (param0 == (int)BuildType.InfoCenter)
             {
@@ -1037,7 +1037,7 @@ public class MissionData
             PlayNormalSound.sui_AudioSource.audio.Play();
             UIMgr.GetInstence().ShowUI(PathConfig.QuestcompleteUI);
         }
-        else if (type == CGMission.CGMissionType.CG_MISSION_GET_POINT)
+        else if (type == CGMission.CGMissionType.CG_MISSION_POINT)
         {
             MissionPoinField misTab = Table<MissionPoinField>.GetField(nParam);
             if (misTab.mType == 0)

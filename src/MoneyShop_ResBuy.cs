@@ -228,7 +228,7 @@ public class MoneyShop_ResBuy : MonoBehaviour
 		uint curShopNum = (uint)Mathf.CeilToInt((msf.ConsumeMoneyNum * cutOff) / 100f);
 		if(curShopNum > curOreCount )
 		{
-			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShopResU).mStrContent);
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyNoEnoughToBuy).mStrContent);
 			return false;
 		}
 		Player.PlayerBase.ReduceCurrency(moneyType,curShopNum);

@@ -367,6 +367,7 @@ public enum PLAYER_EVENT
     EVENT_GEMCOMPOSE,   //合成宝石
     EVENT_TROOPS_ENHANCE,// 舰队强化
     EVENT_PLAYER_ENHANCE,// 舰长强化
+    EVENT_ITEM,
 };
 
 

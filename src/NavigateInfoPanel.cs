@@ -420,7 +420,7 @@ public class NavigateInfoPanel : MonoBehaviour
     public void AddSpaceObjWidget(int deployID, Transform trans)
     {
         MapDeployField mdf = Table<MapDeployField>.GetField(deployID);
-        if (mdf.DeployType == (int)DEPLOY_TYPE.BATTLE || mdf.DeployType == (int)DEPLOY_TYPE.SPACE_PVP || mdf.DeployType == (int)DEPLOY_TYPE.FUBEN)
+        if (mdf.DeployType == (int)DEPLOY_TYPE.STATIC_MONSTER || mdf.DeployType == (int)DEPLOY_TYPE.SPACE_PVP || mdf.DeployType == (int)DEPLOY_TYPE.EndlessMarch)
         {
             AddMonsterInfo(mdf, trans);
         }
@@ -589,7 +589,7 @@ public class NavigateInfoPanel : MonoBehaviour
         mInfoTrans.localPosition = Vector3.zero;
         mInfoTrans.localRotation = Quaternion.Euler(0, 0, 0);
 
-        if (mdf.DeployType == (int)DEPLOY_TYPE.FUBEN)
+        if (mdf.DeployType == (int)DEPLOY_TYPE.EndlessMarch)
         { //无尽深渊
             // An instance deploy is labelled from whichever mode is active. If neither mode is
             // active, the label text and battle force are left as the prefab set them.

@@ -205,7 +205,7 @@ public class PlayerBaseArchive
 	public uint	mWafer = 0u;
 
     public uint mTalentPoint = 0;
-    public uint[] m_AlliancePropExp = new uint[(int)AlliancePropType.MAXTYPE]; // 联盟属性Exp
+    public uint[] m_AlliancePropExp = new uint[(int)AlliancePropType.Max]; // 联盟属性Exp
 
     public EverydayLotteryArchive m_EverydayLotteryArchive = new EverydayLotteryArchive();
 

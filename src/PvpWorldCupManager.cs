@@ -3,6 +3,14 @@ using UnityEngine;
 
 public class PvpWorldCupManager
 {
+    /// <summary>
+    /// Values of m_uBatFlag; 1 marks an enemy already fought, as WorldCupFnalsUI reads it.
+    /// </summary>
+    public enum WorldCupBatFlag
+    {
+        WORLDCUP_BATTLE_COUNT = 1,
+    }
+
     // 基础数据
     private static WorldCupInfo mData = new WorldCupInfo();
     public static WorldCupInfo Data

@@ -229,7 +229,7 @@ public class RechargeUI :MonoBehaviour
 
         // Each equipment reward needs its own free bag slot; two equips with one free slot are
         // refused.
-        if(nEquipCount > ItemOperate.GetPackageSpace())
+        if(nEquipCount > ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_Equip))
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(281).mStrContent);
             return;

@@ -609,7 +609,7 @@ public class RelationMgr
         CommonTip.PushMsg(STRDIC_TYPE.SendEnergyOkTip, liPhysical);
 
         CGRelation lRelation = new CGRelation();
-        lRelation.Type = (byte)CGRelation.EnumType.eSetPhysical;
+        lRelation.Type = (byte)CGRelation.EnumType.eRqGivePhysical;
         lRelation.PlayerID = auPlayerID;
         lRelation.SendTime = muCalcTime;	     
         Player.SendMessage(lRelation);
@@ -1198,7 +1198,7 @@ public class RelationMgr
         if (ltArchives.Count > 0)
         {
             CGRelation lRelation = new CGRelation();
-            lRelation.Type = (byte)CGRelation.EnumType.eRqUpdateFriendsDetail;
+            lRelation.Type = (byte)CGRelation.EnumType.eRqUpdateFruendsDetail;
             for (int i = 0; i < ltArchives.Count; ++i)
             {
                 if (i >= 20)

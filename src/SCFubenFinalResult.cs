@@ -117,12 +117,12 @@ public class SCFubenFinalResult : Message
         // Only normal, tower and boss dungeons raise an extra count event. Other types return here
         // after the generic dungeon events.
         int e_type = 0;
-        if (curFubenType == FubenType.FB_NORMAL)
-            e_type = (int)PLAYER_EVENT.EVENT_FB_NOMAL_COUNT;
+        if (curFubenType == FubenType.FB_STORY)
+            e_type = (int)PLAYER_EVENT.EVENT_FB_STORY_COUNT;
         else if (curFubenType == FubenType.FB_TOWER)
-            e_type = (int)PLAYER_EVENT.EVENT_MUST_COUNT;
+            e_type = (int)PLAYER_EVENT.EVENT_FB_TOWER_COUNT;
         else if (curFubenType == FubenType.FB_BOSS)
-            e_type = (int)PLAYER_EVENT.EVENT_FUBENBOSS_COUNT;
+            e_type = (int)PLAYER_EVENT.EVENT_FB_BOSS_COUNT;
         else
             return;
         Player.PlayerEvent((PLAYER_EVENT)e_type, e_type, 1, 1);

@@ -385,7 +385,7 @@ public class SCRetBattle : Message
                     CostAndGetTipLogic.PushCommonTip(CostAndGetTipCommonType.eGet_Arena, awardList);
                 }
 
-                Player.PlayerEvent(PLAYER_EVENT.EVENT_CHALLENGE_RES, (int)PLAYER_EVENT.EVENT_ARENA_COUNT, nArenaBtTimes, 1);
+                Player.PlayerEvent(PLAYER_EVENT.EVENT_CHALLENGE_RES, (int)PLAYER_EVENT.EVENT_CHALLENGE_RES, nArenaBtTimes, 1);
 
                 break;
             case BattleLogicType.BT_WORLDBOSS:   //世界boss
@@ -480,7 +480,7 @@ public class SCRetBattle : Message
 
     private void BattleMsgDelegate_PvpDefend(bool[] enemyDieFlag, int CostTime)
     {
-        Player.PlayerEvent(PLAYER_EVENT.EVENT_PVP_TIMEFB, (int)PLAYER_EVENT.EVENT_PVE_TIME_COUNT, 1, 1);
+        Player.PlayerEvent(PLAYER_EVENT.EVENT_PVP_TIMEFB, (int)PLAYER_EVENT.EVENT_PVP_TIMEFB, 1, 1);
         PvpFubenMgr.Instance().OnPvpFubenBattleEnd(BattleManager.BattleWin, enemyDieFlag, CostTime);
     }
 
@@ -497,9 +497,9 @@ public class SCRetBattle : Message
         {
             AllianceBattleMgr.Instance.AddAttackAward();
             AllianceBattleMgr.Instance.BeatPlayer();
-            Player.PlayerEvent(PLAYER_EVENT.EVENT_ALNBATWIN_COUNT, (int)PLAYER_EVENT.EVENT_ALLIANCEBATWIN_COUNT, 1, 1);
+            Player.PlayerEvent(PLAYER_EVENT.EVENT_ALNBATWIN_COUNT, (int)PLAYER_EVENT.EVENT_ALNBATWIN_COUNT, 1, 1);
         }
-        Player.PlayerEvent(PLAYER_EVENT.EVENT_ALNBAT_COUNT,(int) PLAYER_EVENT.EVENT_ALLIANCEBAT_COUNT, 1, 1);
+        Player.PlayerEvent(PLAYER_EVENT.EVENT_ALNBAT_COUNT,(int) PLAYER_EVENT.EVENT_ALNBAT_COUNT, 1, 1);
 
         //通知服务器添加联盟战打的次数
         AllianceBattleDataBase.Instance.AddUpFightCount();
@@ -522,7 +522,7 @@ public class SCRetBattle : Message
         {
             SpacePVPMgr.Instance.DefeatPlayer((uint)BattleManager.Deploy);
         }
-        Player.PlayerEvent(PLAYER_EVENT.EVENT_OUTDOOR_ATTPLAYER, (int)PLAYER_EVENT.EVENT_UTDOOR_ATTPLAYER_COUNT, 1, 1);
+        Player.PlayerEvent(PLAYER_EVENT.EVENT_OUTDOOR_ATTPLAYER, (int)PLAYER_EVENT.EVENT_OUTDOOR_ATTPLAYER, 1, 1);
     }
 
 

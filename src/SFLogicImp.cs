@@ -317,7 +317,7 @@ public class SFLogicImp
                     UpdateSailData();
 
                     CGReqSail msg = new CGReqSail();
-                    msg.SailType = (byte)CGReqSail.enSailType.normal;
+                    msg.SailType = (byte)CGReqSail.SailState.MOVE;
                     msg.CurrentTime = Player.GetCurServerTime();
                     // The target ID is narrowed to ushort, so deploy IDs must fit in 16 bits.
                     msg.TargetID = (ushort)Player.TargetID;

@@ -28,7 +28,7 @@ public class ShipSpeelCurUI : MonoBehaviour
     /// </summary>
     void OnClearSpell(GameObject obj)
     {
-        for(int i = 0 ; i < (int)BuildingShipData.SKILL_CHARACTER.SKILL_CHARACTER_SLOT_NUM ; ++i)
+        for(int i = 0 ; i < GameDefine.MAX_SHIPSKILL_COUNT ; ++i)
         {
             if(mShip.mnSkill[i] == nSpellID)
             {

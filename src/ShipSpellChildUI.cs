@@ -72,7 +72,7 @@ public class ShipSpellChildUI : MonoBehaviour
 		if((uint)mTab.mShipID > mShip.muShipType)
 			return;
         //是否开启技能条
-		for(int i=0;i<(int)BuildingShipData.SKILL_CHARACTER.SKILL_CHARACTER_SLOT_NUM;i++)
+		for(int i=0;i<GameDefine.MAX_SHIPSKILL_COUNT;i++)
 		{
 			if(mShip.mnSkill[i] > 0)
 			{
@@ -87,7 +87,7 @@ public class ShipSpellChildUI : MonoBehaviour
 		}
 		// The skill goes into the first free slot, meaning a value of 0 or less. When no slot is
 		// free, the level tip is shown.
-		for(int i=0;i<(int)BuildingShipData.SKILL_CHARACTER.SKILL_CHARACTER_SLOT_NUM;i++)
+		for(int i=0;i<GameDefine.MAX_SHIPSKILL_COUNT;i++)
 		{
 			if(mShip.mnSkill[i] <= 0)
 			{
@@ -102,7 +102,7 @@ public class ShipSpellChildUI : MonoBehaviour
 				mBtn.SetActive(false);
 				mLabel.gameObject.SetActive(true);
 				mLabel.color = GameTool.StringToColor("00FF00");
-        		mLabel.text = Table<StrDicField>.GetField(StrDic.shipspell_used).mStrContent;
+        		mLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipSpellUsed).mStrContent;
 
 				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AddShipSpellSuc).mStrContent);
 				return;
@@ -141,14 +141,14 @@ public class ShipSpellChildUI : MonoBehaviour
             }
             else
             {
-                for (int i = 0; i < (int)BuildingShipData.SKILL_CHARACTER.SKILL_CHARACTER_SLOT_NUM; ++i)
+                for (int i = 0; i < GameDefine.MAX_SHIPSKILL_COUNT; ++i)
                 {
                     if (rShip.mnSkill[i] == rTab.mIndex)
                     {
                         mBtn.SetActive(false);
                         mLabel.gameObject.SetActive(true);
                         mLabel.color = GameTool.StringToColor("00FF00");
-                        mLabel.text = Table<StrDicField>.GetField(StrDic.shipspell_used).mStrContent;
+                        mLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipSpellUsed).mStrContent;
                     }
                 }
 					

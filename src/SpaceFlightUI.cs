@@ -172,7 +172,7 @@ public class SpaceFlightUI : MonoBehaviour
 			UIMgr.GetInstence ().ShowUI (PathConfig.ArrivePlayerDialog);
 		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.PvpFuben) {
 			PVP_FUBEN_WANFA_TYPE type = (PVP_FUBEN_WANFA_TYPE)(int)mdf.mParam2;
-			if (type == PVP_FUBEN_WANFA_TYPE.PVP_FUBEN_WANFA_TYPE_HUANJING) {
+			if (type == PVP_FUBEN_WANFA_TYPE.ePvpFuben_WanFa_Defend) {
 				UIMgr.GetInstence ().ShowUI (PathConfig.TimeStageUI);
 			}
 		} else if (mdf.DeployType == (byte)DEPLOY_TYPE.AllianceFuben) {

@@ -76,7 +76,7 @@ public class StageSweepUI : MonoBehaviour {
         foreach (DropListField.DropItem dropItem in mWipeInfo.mDropItems) {
             if (index >= objItems.Length)
                 break;
-            if (dropItem.dropType == (int)DropListField.EDropType.Equip) {
+            if (dropItem.dropType == (int)DROP_TYPE.DROP_EQUIP) {
                 EquipField item = Table<EquipField>.GetField(dropItem.itemID);
                 UIResHelper.SetSpriteImg(objItems[index], item.mEquipAltasName, item.mImageName,true,false);
                 // Equipment drops use the stored guids in order; once they run out the table id is
@@ -91,7 +91,7 @@ public class StageSweepUI : MonoBehaviour {
                 }
                 index++;
             }
-            else if (dropItem.dropType == (int)DropListField.EDropType.Item) {
+            else if (dropItem.dropType == (int)DROP_TYPE.DROP_ITEM) {
                 ItemField item = Table<ItemField>.GetField(dropItem.itemID);
                 UIResHelper.SetSpriteImg(objItems[index], item.mItemAltasName, item.mImageName,true,false);
                 ShowTipScript.Get(objItems[index].gameObject).SetItemInfo(dropItem.itemID);

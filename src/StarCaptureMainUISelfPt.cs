@@ -33,7 +33,7 @@ public class StarCaptureMainUISelfPt : MonoBehaviour
 
         }
         CGStarCapture cgStarCapture = new CGStarCapture();
-        cgStarCapture.mSendType = (byte)CGStarCapture.eSendType.GOTO_SELFPOINT;
+        cgStarCapture.mSendType = (byte)CGStarCapture.MsgSendType.ReqPoint;
         cgStarCapture.mMiningPointID = mMiningPointID;
         Player.SendMessage(cgStarCapture, Player.GameSession);
         WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent);

@@ -54,13 +54,13 @@ public class StuffUIMain : MonoBehaviour
             mTabID = UIMgr.GetInstence().GetUIArg<uint>(PathConfig.StuffUIPath, 1);
         }
 
-        if (mStuffType == StuffOperType.commander)
+        if (mStuffType == StuffOperType.CommanderUpgrade)
         {
             mCommanderLv = UIMgr.GetInstence().GetUIArg<int>(PathConfig.StuffUIPath, 2);
         }
 
 
-        if (mStuffType == StuffOperType.commander)
+        if (mStuffType == StuffOperType.CommanderUpgrade)
         {
             ShowCommander();
         }
@@ -83,7 +83,7 @@ public class StuffUIMain : MonoBehaviour
     /// Closing plays the open tween in reverse. The panel is hidden only when the tween finishes,
     /// in OnTweenEnd.
     /// </summary>
-    public void CloseUI(GameObject go)
+    public void CloseUI(GameObject go = null)
     {
         TweenPosition tween = GetComponent<TweenPosition>();
         tween.Play(false);

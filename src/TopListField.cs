@@ -15,6 +15,7 @@ public class TopListField : Field
     public enum TopListType
     {
         eHightestBattleValue = 0,//战斗力
+        PlayerLv,
     }
 	// Key
 	public override int GetKey()

@@ -10,6 +10,7 @@ public enum TopUpAwardType
 	eEquip,
 	eGem,
 	eCommander,
+	eMat,
 }
 
 //充值个数

@@ -215,7 +215,7 @@ public class TopUpUI : MonoBehaviour
         ClearLeftList();
         // Tabs are rebuilt in enum order and only for open functions, so a tab's list position can
         // differ from its TopUpType value.
-        for (int i=0; i<(int)TopUpType.eMax; ++i)
+        for (int i=0; i<(int)TopUpType.eTopUpNum; ++i)
         {
             if (Singleton<TopUpMgr>.Ins.CheckFunOpen(i))
             {

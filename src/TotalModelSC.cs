@@ -48,7 +48,7 @@ public class SCRetItemOpResult : Message
         if (mRetsult == 0)
         {
             // The configured rename item ID is read as UInt32 and compared as int.
-            if (mItemID == (int)GameConfigField.GetValue<UInt32>(GameConfigKeys.ChangeNameItemID))
+            if (mItemID == (int)GameConfigField.GetValue(GameConfigKeys.ChangeNameItemID))
             {
                 ChangeNameUI.ChangeNameSucess();
             }
@@ -89,7 +89,7 @@ public class SCRetItemOpResult : Message
         {
             Log.Info("Volume Destory Equip Succeed");
         }
-        else if (mItemID == (int)GameConfigField.GetValue<UInt32>(GameConfigKeys.ChangeNameItemID))
+        else if (mItemID == (int)GameConfigField.GetValue(GameConfigKeys.ChangeNameItemID))
         {
             ChangeNameUI.ChangeNameFailed();
         }
@@ -691,8 +691,8 @@ public class SCRetPlayerData : Message
                 s.PopRecvBuffer(out mission.m_uMissionID);
                 s.PopRecvBuffer(out mission.m_Finish);
 
-				// Every mission always carries exactly MissionField.MaxValue parameters.
-				for(int n = 0; n < MissionField.MaxValue; n++)
+				// Every mission always carries exactly MissionArchive.MISSION_PRAM_NUM parameters.
+				for(int n = 0; n < MissionArchive.MISSION_PRAM_NUM; n++)
 				{
                 	s.PopRecvBuffer(out mission.m_Pram[n]);
 				}
@@ -748,7 +748,7 @@ public class SCRetPlayerData : Message
             Player.Equips = mEquiptArchiveMap;            
             // Usability of equipment is checked again only after both the ship and the bag
             // collections have been replaced.
-            ItemOperate.CheckIsCanUseEquip();
+            ItemOperate.CheckIsCanUseEquip(true);
         }
 
         flag = (uint)PlayerArchType.ARCH_TROOPS;
@@ -777,7 +777,7 @@ public class SCRetPlayerData : Message
             Player.ItemList = mItemArchiveMap;
             Player.MaterialItems = mMaterialItemMap;
             Player.GemItems = mGemItemMap;
-			ItemOperate.CheckIsCanUseItem();
+			ItemOperate.CheckIsCanUseItem(true);
         }
 
         flag = (uint)PlayerArchType.elArchRelation;

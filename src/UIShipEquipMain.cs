@@ -69,7 +69,7 @@ public class UIShipEquipMain : MonoBehaviour
     /// <returns></returns>
     public static Int64 GetCurEquip(EquipPoint nPoint)
     {
-        if (nPoint == EquipPoint.Defense)
+        if (nPoint == EquipPoint.Weapon)
         {
             return mInstance.ShipEquipSoltFire.EquipGUID;
         }

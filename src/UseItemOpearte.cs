@@ -321,7 +321,7 @@ public class UseItemOpearte
                     if (MagicAddLogic.IsTrigerMagicAddTech(uItemID))
                     {
                         //判断是否有可升级的魔法阵
-                        int iMaxLv = HomeData.GetBuildHighestLvByType(BuildType.ChangeFactory, true);
+                        int iMaxLv = HomeData.GetBuildHighestLvByType((int)BuildType.ChangeFactory, true);
                         if (iMaxLv <= 0)
                         {
                             CommonTip.PushMsg(STRDIC_TYPE.PlayerCurNoBuild,StrDicField.GetStr(STRDIC_TYPE.BuildTypeName10));

@@ -63,8 +63,8 @@ public class WonderfulAwardUI_GrowUpFundChild : MonoBehaviour {
         mTabID = tab.mIndex;
 
         mTokenSprite.gameObject.AddComponent<SpriteLoader>();
-        mTokenSprite.gameObject.GetComponent<SpriteLoader>().atlasPath = CurrencyField.GetMoneyIconAssetPath(false);
-        mTokenSprite.gameObject.GetComponent<SpriteLoader>().spriteName = CurrencyField.GetMoneyIconImgName(false);
+        mTokenSprite.gameObject.GetComponent<SpriteLoader>().atlasPath = CurrencyField.GetMoneyIconAssetPath(false, (int)CurrencyType.TOKEN);
+        mTokenSprite.gameObject.GetComponent<SpriteLoader>().spriteName = CurrencyField.GetMoneyIconImgName(false, (int)CurrencyType.TOKEN);
         mTokenSprite.gameObject.GetComponent<SpriteLoader>().makePixel = true;
         mTokenSprite.gameObject.SetActive(true);
 

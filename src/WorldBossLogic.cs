@@ -212,7 +212,7 @@ public class WorldBossLogic : MonoBehaviour
 	{
 		CGWorldBoss Rqs = new CGWorldBoss();
 		Rqs.RqType = (byte)aiType;
-		if(aiType == CGWorldBoss.eRqType.eRefreshTime)
+		if(aiType == CGWorldBoss.eRqType.eGetAward)
 			Rqs.SendTime = Player.GetCurServerTime();
 		Player.SendMessage(Rqs);
 	}

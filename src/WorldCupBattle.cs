@@ -61,9 +61,9 @@ public class WorldCupBattle : BattleCommond
 
         UIMgr.GetInstence().SetUIRootActive(true);
         WorldCupRentUI.TabType eType = WorldCupRentUI.TabType.eRent;
-        // Knockout rounds from ROUND_16 up to, but not including, ROUND_NULL reopen the final tab,
+        // Knockout rounds from WORLDCUP_16 up to, but not including, WORLDCUP_GAMEEND reopen the final tab,
         // and the primary round reopens the group tab. Any other state falls back to the rent tab.
-        if (mState >= WordlCupGameState.WORLDCUP_ROUND_16 && mState < WordlCupGameState.WORLDCUP_ROUND_NULL)
+        if (mState >= WordlCupGameState.WORLDCUP_16 && mState < WordlCupGameState.WORLDCUP_GAMEEND)
         {
             eType = WorldCupRentUI.TabType.eFinal;
         }

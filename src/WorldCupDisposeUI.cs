@@ -173,8 +173,8 @@ public class WorldCupDisposeUI : MonoBehaviour
                 objGroupBatBtn.SetActive(true);
             }
 
-            // Only knockout stages, from TOP_4 to FINAL, show the time left in the round.
-            if(mState >= WordlCupGameState.WORLDCUP_TOP_4 && mState <= WordlCupGameState.WORLDCUP_FINAL)
+            // Only knockout stages, from WORLDCUP_4 to WORLDCUP_FINALS, show the time left in the round.
+            if(mState >= WordlCupGameState.WORLDCUP_4 && mState <= WordlCupGameState.WORLDCUP_FINALS)
             {
                 mOverTimeLabel.gameObject.SetActive(true);
             }
@@ -277,9 +277,9 @@ public class WorldCupDisposeUI : MonoBehaviour
             if (iSpecsec <= 0)
             {
                 bUpdatBat = false;
-                // Here the stage check accepts states up to WORLDCUP_MAXNUM. The idle branch below
-                // only accepts states up to WORLDCUP_FINAL.
-                if((PvpWorldCupManager.GetGameStateByActivity() != mState) && (mState >= WordlCupGameState.WORLDCUP_TOP_4 && mState < WordlCupGameState.WORLDCUP_MAXNUM))
+                // Here the stage check accepts states below WORLDCUP_GAMEEND. The idle branch below
+                // only accepts states up to WORLDCUP_FINALS.
+                if((PvpWorldCupManager.GetGameStateByActivity() != mState) && (mState >= WordlCupGameState.WORLDCUP_4 && mState < WordlCupGameState.WORLDCUP_GAMEEND))
                 {
                     UIMgr.GetInstence().HideUI(PathConfig.WorldCupRentUI);
                     UIMgr.GetInstence().HideUI(PathConfig.WorldCupDisposeUI);
@@ -309,7 +309,7 @@ public class WorldCupDisposeUI : MonoBehaviour
         {
             // With no fight countdown running, the knockout screen closes itself as soon as the
             // activity state differs from the stage it was opened for.
-            if ((PvpWorldCupManager.GetGameStateByActivity() != mState) && (mState >= WordlCupGameState.WORLDCUP_TOP_4 && mState <= WordlCupGameState.WORLDCUP_FINAL))
+            if ((PvpWorldCupManager.GetGameStateByActivity() != mState) && (mState >= WordlCupGameState.WORLDCUP_4 && mState <= WordlCupGameState.WORLDCUP_FINALS))
             {
                 UIMgr.GetInstence().HideUI(PathConfig.WorldCupRentUI);
                 UIMgr.GetInstence().HideUI(PathConfig.WorldCupDisposeUI);
@@ -478,14 +478,14 @@ public class WorldCupDisposeUI : MonoBehaviour
             return;
         }
         //判斷現在是否為淘汰賽
-        if (mState >= WordlCupGameState.WORLDCUP_TOP_4 && mState <= WordlCupGameState.WORLDCUP_FINAL)
+        if (mState >= WordlCupGameState.WORLDCUP_4 && mState <= WordlCupGameState.WORLDCUP_FINALS)
         {
             objSave.SetActive(false);//隱藏按鈕
             objSimulateBattle.SetActive(false);
  
-            // Ready flags are indexed from the first knockout stage, so TOP_4 uses index 0 and
+            // Ready flags are indexed from the first knockout stage, so WORLDCUP_4 uses index 0 and
             // each later stage uses the next index.
-            int nIndex = (int)mState - (int)WordlCupGameState.WORLDCUP_TOP_4;
+            int nIndex = (int)mState - (int)WordlCupGameState.WORLDCUP_4;
             if (PvpWorldCupManager.Data.m_nReady[nIndex] == 1)
             {
                 objCancelReadyBtn.SetActive(true);
@@ -843,11 +843,11 @@ public class WorldCupDisposeUI : MonoBehaviour
     void ShowBatCountDown()
     {
         // 让倒计时
-        if (mState >= WordlCupGameState.WORLDCUP_TOP_4 && mState < WordlCupGameState.WORLDCUP_MAXNUM)
+        if (mState >= WordlCupGameState.WORLDCUP_4 && mState < WordlCupGameState.WORLDCUP_GAMEEND)
         {
-            // Maps the stage onto its activity type by offset. TOP_4 is skRendezvousWarTop4, and
+            // Maps the stage onto its activity type by offset. WORLDCUP_4 is ACTIVITY_WORLDCUP4E2, and
             // each later stage is the next type.
-            int type = (int)ActivityType.ACTIVITY_WORLDCUP4E2 + (int)mState - (int)WordlCupGameState.WORLDCUP_TOP_4;
+            int type = (int)ActivityType.ACTIVITY_WORLDCUP4E2 + (int)mState - (int)WordlCupGameState.WORLDCUP_4;
             if (ActivityOpenLogic.IsOpen(type) == true)
             {
                 uint uiActiveSecs = ActivityOpenLogic.GetRecentlyEndTime(type);

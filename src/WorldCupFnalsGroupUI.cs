@@ -30,7 +30,7 @@ public class WorldCupFnalsGroupUI : MonoBehaviour {
     public uint mGUID = 0;
     public uint mTargetGUID = 0;
 
-    public WordlCupGameState mState = WordlCupGameState.WORLDCUP_NONE;
+    public WordlCupGameState mState = WordlCupGameState.WORLDCUP_UNKNOWN;
 	public int mnGroup = 0;
 	
 	private List<string> mSpriteName = new List<string>();

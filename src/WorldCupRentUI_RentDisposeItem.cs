@@ -50,7 +50,7 @@ public class WorldCupRentUI_RentDisposeItem : MonoBehaviour
 				return;
 			}
 
-			if (slotScript.GetSlotType() != WorldCupDisposeUI_Slot.SlotType.eMain)
+			if (slotScript.GetSlotType() != WorldCupDisposeUI_Slot.SlotType.eWorldCupMySlot)
 			{
 				return;
 			}

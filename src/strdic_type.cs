@@ -1,6 +1,6 @@
 /// <summary>
 /// Each member takes its position as its value, starting at 0 with no gaps, so CommonLimitTime is 0
-/// and PlayerCanSendChatLv, the last, is 1146. Inserting, removing or reordering a member shifts
+/// and PlayerCanSendChatLv is 1146. Inserting, removing or reordering a member shifts
 /// the value of every member after it. Anything that stores or sends these keys as integers, or
 /// lines them up with a table by index, would then point at the wrong message, so new keys belong
 /// at the end.
@@ -1221,8 +1221,11 @@ public enum STRDIC_TYPE
 	TopList_OverRank,
 	TimeLimitActNeedLv,
 	/// <summary>
-	/// This is the highest value (1146), so the enum has 1147 members. A lookup array indexed by
-	/// key needs that length, and a new key appended after this line raises it by one.
+	/// Value 1146. A lookup array indexed by key needs the member count, and each new key appended
+	/// after this line raises it by one.
 	/// </summary>
 	PlayerCanSendChatLv,
+	StroyIntroduction,
+	EquipOnshipApplyMailSucess,
+	ShipSpellUsed,
 }

@@ -14,5 +14,6 @@ namespace Logic
         Dialog,
         UIBuild,
         MainUI,
+        GT_ARROW_CLICK_NFUNCTION,
     }
 }

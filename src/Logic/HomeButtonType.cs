@@ -24,6 +24,7 @@ namespace Logic
         Home_HideFunList = 16,   //在建筑状态下或者how phase状态下移动摄像机时隐藏功能列表按钮
         Home_BuildMsg = 17,   //建筑详细信息按钮
         Home_CloseBuilsMsgUI = 18,  //关闭建筑信息按钮
+        Home_GoShopping = 19,
     };
 
   public enum HomeCameraType

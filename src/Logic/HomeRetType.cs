@@ -69,5 +69,24 @@ namespace Logic
         GC_ClickTreasureChesFail = 103,//联盟宝箱点击失败
         
         #endregion
+
+        HOME_START_RET = 104,
+        HOME_SELL_RET,
+        HOME_QUICKUP_RET,
+        HOME_MERGE_RET,
+        HOME_LOCK_RET,
+        HOME_RESFINISH_RET,
+        HOME_REPLACEMENU_RET,
+        HOME_HANDLETIP_RET,
+        HOME_QUICKFINISH_AFFIRM_RET,
+        HOME_DATA,
+        HOME_UP_RET,
+        HOME_MOVE_MAP,
+        HOME_MOVE_POS,
+        HOME_UPDATE_POS,
+        HOME_COMPOSEBUILDGROUP_RET,
+        HOME_EXPANDAREA,
+        HOME_OPTIMIZE_TIP,
+        HOME_QUICKFINISH_RET,
     }
 }

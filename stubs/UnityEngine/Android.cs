@@ -20,7 +20,6 @@ namespace UnityEngine
         public T Get<T>(string fieldName) { return default(T); }
         public void Set<T>(string fieldName, T value) { }
         public T GetStatic<T>(string fieldName) { return default(T); }
-        public void SetStatic<T>(string fieldName, T value) { }
         public void Dispose() { }
     }
 

@@ -1,4 +1,4 @@
-// Part of the plain stand-in for the Unity engine: Application, Screen, QualitySettings, SystemInfo and their enums.
+// Part of the plain stand-in for the Unity engine: Application, Screen, QualitySettings and their enums.
 namespace UnityEngine
 {
     using System;
@@ -30,10 +30,8 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string temporaryCachePath { get { string p = Path.Combine(persistentDataPath, "Cache"); Directory.CreateDirectory(p); return p; } }
         /// <summary>The Assets folder beside the binaries.</summary>
         public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Assets"); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
         /// <summary>Unity reports the platform it runs on; here a desktop player by default. A host may set it.</summary>
         public static RuntimePlatform platform { get; set; } =
@@ -41,18 +39,14 @@ namespace UnityEngine
         /// <summary>False: this is a player, not the editor. A host may set it.</summary>
         public static bool isEditor { get; set; }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string unityVersion { get { return "4.6.0f3"; } }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
         /// <summary>Ends the frame loop: Frame.Step() returns false from now on.</summary>
         public static void Quit() { Frame.QuitRequested = true; }
 
-        public static void RegisterLogCallback(LogCallback handler) { lock (logCallbacks) { logCallbacks.Clear(); if (handler != null) logCallbacks.Add(handler); } }
-        public static void RegisterLogCallbackThreaded(LogCallback handler) { RegisterLogCallback(handler); }
+        public static void RegisterLogCallbackThreaded(LogCallback handler) { lock (logCallbacks) { logCallbacks.Clear(); if (handler != null) logCallbacks.Add(handler); } }
 
         internal static void Report(string text, string stack, LogType type)
         {
@@ -68,31 +62,15 @@ namespace UnityEngine
 
     public static class Screen
     {
-        /// <summary>Fixed size, 1280 x 720 unless the host calls SetResolution.</summary>
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
-        public static float dpi { get { return 160f; } }
-        public static bool fullScreen { get; set; }
-        public static int sleepTimeout { get; set; }
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
+        /// <summary>A fixed size: 1280 x 720.</summary>
+        public static int width { get { return 1280; } }
+        public static int height { get { return 720; } }
     }
 
     public static class QualitySettings
     {
         static int level = 3;
-        public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
         public static int GetQualityLevel() { return level; }
         public static void SetQualityLevel(int index) { level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
-    }
-
-    public static class SystemInfo
-    {
-        public static string deviceUniqueIdentifier { get { return "00000000"; } }
-        public static string deviceModel { get { return "PC"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static int systemMemorySize { get { return 4096; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
     }
 }

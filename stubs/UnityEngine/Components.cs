@@ -7,9 +7,6 @@ namespace UnityEngine
 
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
     public class Camera : Behaviour
     {
@@ -26,12 +23,10 @@ namespace UnityEngine
             }
         }
         public static Camera mainCamera { get { return main; } }
-        public static Camera current { get { return main; } }
         public static Camera[] allCameras
         {
             get { cameras.RemoveAll(c => c.destroyed); return cameras.FindAll(c => c.go != null && !c.go.isAsset && c.enabled && c.go.activeInHierarchy).ToArray(); }
         }
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
@@ -39,18 +34,12 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
-        public float aspect { get { return (float)Screen.width / Screen.height; } set { } }
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); } }
-        public float pixelWidth { get { return pixelRect.width; } }
-        public float pixelHeight { get { return pixelRect.height; } }
-        public RenderTexture targetTexture { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
-        public void Render() { }
+        public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
 
         // Viewport space: (0,0) bottom left, (1,1) top right; z is the distance along the view.
         Vector3 ViewToCamera(Vector3 v)
@@ -60,7 +49,7 @@ namespace UnityEngine
                 float h = orthographicSize, w = h * aspect;
                 return new Vector3((v.x * 2f - 1f) * w, (v.y * 2f - 1f) * h, v.z);
             }
-            float th = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * v.z;
+            float th = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * v.z;
             return new Vector3((v.x * 2f - 1f) * th * aspect, (v.y * 2f - 1f) * th, v.z);
         }
         Vector3 CameraToView(Vector3 c)
@@ -70,7 +59,7 @@ namespace UnityEngine
                 float h = orthographicSize, w = h * aspect;
                 return new Vector3((c.x / w + 1f) * 0.5f, (c.y / h + 1f) * 0.5f, c.z);
             }
-            float th = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * c.z;
+            float th = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * c.z;
             if (Math.Abs(th) < 1e-6f) th = 1e-6f;
             return new Vector3((c.x / (th * aspect) + 1f) * 0.5f, (c.y / th + 1f) * 0.5f, c.z);
         }
@@ -79,10 +68,8 @@ namespace UnityEngine
 
         public Vector3 WorldToViewportPoint(Vector3 p) { return CameraToView(ToCamera(p)); }
         public Vector3 ViewportToWorldPoint(Vector3 p) { return FromCamera(ViewToCamera(p)); }
-        public Vector3 ViewportToScreenPoint(Vector3 p) { Rect r = pixelRect; return new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z); }
         public Vector3 ScreenToViewportPoint(Vector3 p) { Rect r = pixelRect; return new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z); }
-        public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
+        public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
         public Ray ViewportPointToRay(Vector3 p)
         {
             Vector3 near = ViewportToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
@@ -92,43 +79,24 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
     }
 
-    public class RenderTexture : Texture { }
-
     public class Renderer : Component
     {
         Material[] mMaterials = { new Material((Shader)null) };
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && go != null && go.activeInHierarchy; } }
         public Material material { get { return mMaterials.Length > 0 ? mMaterials[0] : null; } set { mMaterials = new[] { value }; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] materials { get { return mMaterials; } set { mMaterials = value ?? new Material[0]; } }
-        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
-        public bool castShadows { get; set; }
-        public bool receiveShadows { get; set; }
-        public int sortingOrder { get; set; }
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class ParticleRenderer : Renderer { }
-    public class TrailRenderer : Renderer { public float time { get; set; } }
     public class LineRenderer : Renderer
     {
         readonly List<Vector3> points = new List<Vector3>();
-        public bool useWorldSpace { get; set; } = true;
-        public void SetVertexCount(int count) { while (points.Count < count) points.Add(Vector3.zero); if (points.Count > count) points.RemoveRange(count, points.Count - count); }
-        public void SetPosition(int index, Vector3 position) { if (index >= points.Count) SetVertexCount(index + 1); points[index] = position; }
-        public void SetWidth(float start, float end) { }
-        public void SetColors(Color start, Color end) { }
+        public void SetPosition(int index, Vector3 position) { while (points.Count <= index) points.Add(Vector3.zero); points[index] = position; }
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-        public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
     }
     public class BoxCollider : Collider
     {
@@ -141,38 +109,17 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
     }
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-    }
-    public class MeshCollider : Collider { }
 
-    public class Rigidbody : Component
-    {
-        public Vector3 velocity { get; set; }
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
-    }
-
-    public enum LightType { Spot = 0, Directional = 1, Point = 2 }
     public class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
     }
 
     public class AudioClip : Object
     {
         public float length { get { return 0f; } }
-        public int samples { get { return 0; } }
-        public int channels { get { return 1; } }
-        public int frequency { get { return 44100; } }
     }
 
     /// <summary>Plays nothing; a clip that is "playing" stops at once, so isPlaying is true only between Play and the next frame.</summary>
@@ -181,35 +128,17 @@ namespace UnityEngine
         int playFrame = -1;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool mute { get; set; }
-        public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public bool ignoreListenerVolume { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool isPlaying { get { return clip != null && (loop ? playFrame >= 0 : playFrame >= 0 && playFrame >= Time.frameCount); } }
+        public bool isPlaying { get { return clip != null && playFrame >= 0 && playFrame >= Time.frameCount; } }
         public void Play() { playFrame = Time.frameCount; time = 0f; }
-        public void Play(ulong delay) { Play(); }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
         public void Stop() { playFrame = -1; }
-        public void Pause() { playFrame = -1; }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { }
-    }
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public class AnimationClip : Object
     {
         public float length { get; set; }
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
     }
 
@@ -219,19 +148,15 @@ namespace UnityEngine
         public string name { get; set; }
         public AnimationClip clip { get; private set; }
         public bool enabled { get; set; }
-        public float weight { get; set; }
         public WrapMode wrapMode { get; set; }
         public float time { get; set; }
-        public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
         public float speed { get; set; } = 1f;
-        public float normalizedSpeed { get; set; } = 1f;
         public float length { get { return clip != null ? clip.length : 0f; } }
         public int layer { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
         public static implicit operator bool(AnimationState s) { return s != null; }
     }
 
-    /// <summary>Keeps its clips and states; playing moves nothing, and a clip counts as playing until its length has passed.</summary>
+    /// <summary>Keeps its clips and states; playing moves nothing, and a clip counts as playing until its length has passed (looping ones until stopped).</summary>
     public class Animation : Behaviour, IEnumerable
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
@@ -239,24 +164,19 @@ namespace UnityEngine
         float playStart;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
-        public int GetClipCount() { return states.Count; }
 
+        /// <summary>The state of that clip. Views carry no clips, so a name not met before gets a blank clip (length 0) of that name.</summary>
         public AnimationState this[string name]
         {
             get
             {
                 if (name == null) return null;
-                if (!states.TryGetValue(name, out AnimationState s) && clip != null && clip.name == name) states[name] = s = new AnimationState(name, clip);
+                if (!states.TryGetValue(name, out AnimationState s))
+                    states[name] = s = new AnimationState(name, clip != null && clip.name == name ? clip : new AnimationClip { name = name });
                 return s;
             }
         }
-        public void AddClip(AnimationClip c, string newName) { if (c != null) states[newName] = new AnimationState(newName, c); }
-        public void RemoveClip(string name) { states.Remove(name); }
-        public void RemoveClip(AnimationClip c) { foreach (KeyValuePair<string, AnimationState> kv in new List<KeyValuePair<string, AnimationState>>(states)) if (kv.Value.clip == c) states.Remove(kv.Key); }
-        public AnimationClip GetClip(string name) { return this[name]?.clip; }
 
         public bool isPlaying { get { return playing != null && IsPlaying(playing); } }
         public bool IsPlaying(string name)
@@ -267,9 +187,7 @@ namespace UnityEngine
             return true;
         }
         public bool Play() { return clip != null && Play(clip.name); }
-        public bool Play(PlayMode mode) { return Play(); }
-        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-        public bool Play(string animation, PlayMode mode)
+        public bool Play(string animation)
         {
             AnimationState s = this[animation];
             if (s == null) return false;
@@ -278,28 +196,11 @@ namespace UnityEngine
         }
         public void CrossFade(string animation) { Play(animation); }
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation); }
-        public AnimationState PlayQueued(string animation) { Play(animation); return this[animation]; }
-        public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation); }
-        public void Blend(string animation) { }
-        public void Blend(string animation, float targetWeight) { }
-        public void Blend(string animation, float targetWeight, float fadeLength) { }
         public void Stop() { playing = null; foreach (AnimationState s in states.Values) s.enabled = false; }
         public void Stop(string name) { if (playing == name) playing = null; AnimationState s = this[name]; if (s != null) s.enabled = false; }
         public void Rewind() { foreach (AnimationState s in states.Values) s.time = 0f; playStart = Time.time; }
         public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; if (playing == name) playStart = Time.time; }
-        public void Sample() { }
-        public IEnumerator GetEnumerator() { if (clip != null) { AnimationState s = this[clip.name]; } return new List<AnimationState>(states.Values).GetEnumerator(); }
-    }
-
-    public class Animator : Behaviour
-    {
-        public float speed { get; set; } = 1f;
-        public void Play(string stateName) { }
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
-        public void SetFloat(string name, float value) { }
-        public void SetInteger(string name, int value) { }
+        public IEnumerator GetEnumerator() { return new List<AnimationState>(states.Values).GetEnumerator(); }
     }
 
     public struct Keyframe
@@ -309,23 +210,13 @@ namespace UnityEngine
         public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
-    /// <summary>A curve through its keys (Hermite between neighbouring keys, clamped at the ends).</summary>
+    /// <summary>A curve through its keys (Hermite between neighbouring keys, clamped at the ends); its keys come from the inspector values a host sets.</summary>
     [Serializable]
     public class AnimationCurve
     {
         public Keyframe[] keys;
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
         public AnimationCurve() : this(new Keyframe[0]) { }
-        public int length { get { return keys.Length; } }
-        public Keyframe this[int index] { get { return keys[index]; } }
-        public WrapMode preWrapMode { get; set; }
-        public WrapMode postWrapMode { get; set; }
-        public int AddKey(float time, float value)
-        {
-            List<Keyframe> l = new List<Keyframe>(keys) { new Keyframe(time, value) };
-            l.Sort((a, b) => a.time.CompareTo(b.time)); keys = l.ToArray();
-            return l.FindIndex(k => k.time == time);
-        }
         public float Evaluate(float t)
         {
             if (keys.Length == 0) return 0f;
@@ -343,15 +234,6 @@ namespace UnityEngine
             }
             return last.value;
         }
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float tan = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, tan), new Keyframe(timeEnd, valueEnd, tan, 0));
-        }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
     }
 
     /// <summary>Emits nothing; keeps its settings and whether it plays.</summary>
@@ -359,21 +241,11 @@ namespace UnityEngine
     {
         bool mPlaying, mPaused;
         public bool isPlaying { get { return mPlaying && !mPaused; } }
-        public bool isPaused { get { return mPaused; } }
-        public bool isStopped { get { return !mPlaying; } }
         public bool playOnAwake { get; set; } = true;
         public bool loop { get; set; } = true;
         public float duration { get; set; } = 5f;
         public float time { get; set; }
         public float startSize { get; set; } = 1f;
-        public float startSpeed { get; set; } = 5f;
-        public float startLifetime { get; set; } = 5f;
-        public float startDelay { get; set; }
-        public Color startColor { get; set; } = Color.white;
-        public float playbackSpeed { get; set; } = 1f;
-        public float emissionRate { get; set; } = 10f;
-        public bool enableEmission { get; set; } = true;
-        public int particleCount { get { return 0; } }
         public void Play() { Play(true); }
         public void Play(bool withChildren) { mPlaying = true; mPaused = false; if (withChildren) foreach (ParticleSystem p in Children()) { p.mPlaying = true; p.mPaused = false; } }
         public void Stop() { Stop(true); }
@@ -382,27 +254,11 @@ namespace UnityEngine
         public void Pause(bool withChildren) { mPaused = true; if (withChildren) foreach (ParticleSystem p in Children()) p.mPaused = true; }
         public void Clear() { Clear(true); }
         public void Clear(bool withChildren) { time = 0f; }
-        public void Simulate(float t) { time = t; }
-        public void Emit(int count) { }
-        public bool IsAlive() { return mPlaying; }
-        public bool IsAlive(bool withChildren) { return mPlaying; }
         ParticleSystem[] Children() { return go == null ? new ParticleSystem[0] : go.GetComponentsInChildren<ParticleSystem>(true); }
     }
 
     public class ParticleEmitter : Component
     {
         public bool enabled { get; set; } = true;
-        public bool emit { get; set; } = true;
-        public float minSize { get; set; }
-        public float maxSize { get; set; }
-        public float minEnergy { get; set; }
-        public float maxEnergy { get; set; }
-        public float minEmission { get; set; }
-        public float maxEmission { get; set; }
-        public int particleCount { get { return 0; } }
-        public void Emit() { }
-        public void Emit(int count) { }
-        public void ClearParticles() { }
     }
-    public class ParticleAnimator : Component { public bool autodestruct { get; set; } }
 }

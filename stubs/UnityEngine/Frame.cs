@@ -107,15 +107,8 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = 1f / 30f;
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float fixedTime { get { return time; } }
-        public static float fixedDeltaTime { get { return Frame.DeltaTime; } set { } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get { return Frame.DeltaTime; } }
         public static int frameCount { get; internal set; }
-        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-        /// <summary>Real seconds since start (the only clock here that follows the wall clock).</summary>
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
     }
 }

@@ -16,14 +16,13 @@ namespace UnityEngine
         readonly Transform mTransform;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             mTransform = new Transform();
             mTransform.go = this;
             this.components.Add(mTransform);
             all.Add(this);
-            if (components != null) foreach (Type t in components) AddComponent(t);
         }
 
         internal static List<GameObject> SceneObjects()
@@ -36,8 +35,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
-        public bool CompareTag(string t) { return tag == t; }
 
         // ---- active state ----
         public bool activeSelf { get { return mActiveSelf; } }
@@ -84,8 +81,7 @@ namespace UnityEngine
         {
             if (componentType == typeof(Transform)) return null;
             foreach (RequireComponent rc in (RequireComponent[])Attribute.GetCustomAttributes(componentType, typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.go = this;
             components.Add(c);
@@ -114,32 +110,15 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { List<T> r = new List<T>(); Collect(r, false, true, false); return r.ToArray(); }
-        public Component[] GetComponents(Type type) { return Typed(type, false, true); }
 
         public T GetComponentInChildren<T>() { T[] a = GetComponentsInChildren<T>(false); return a.Length > 0 ? a[0] : default(T); }
-        public T GetComponentInChildren<T>(bool includeInactive) { T[] a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default(T); }
-        public Component GetComponentInChildren(Type type) { Component[] a = Typed(type, true, false); return a.Length > 0 ? a[0] : null; }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> r = new List<T>(); Collect(r, true, includeInactive, false); return r.ToArray(); }
-        public Component[] GetComponentsInChildren(Type type) { return Typed(type, true, false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Typed(type, true, includeInactive); }
         public T GetComponentInParent<T>()
         {
             for (Transform t = mTransform; t != null; t = t.parent)
                 if (t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null && !(c is Object o && o == null)) return c; }
             return default(T);
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> r = new List<T>();
-            for (Transform t = mTransform; t != null; t = t.parent) t.gameObject.Collect(r, false, includeInactive, false);
-            return r.ToArray();
-        }
-
-        Component[] Typed(Type type, bool children, bool includeInactive)
-        {
-            List<Component> r = new List<Component>(); Collect(r, children, includeInactive, false);
-            return r.FindAll(type.IsInstanceOfType).ToArray();
         }
         internal void Collect<T>(List<T> r, bool children, bool includeInactive, bool nested)
         {
@@ -151,22 +130,13 @@ namespace UnityEngine
         // ---- messages ----
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!Deliver(methodName, value, true) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (Transform t = mTransform; t != null; t = t.parent) any |= t.gameObject.Deliver(methodName, value, true);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
         public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
@@ -209,9 +179,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return SceneObjects().FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 
         // ---- Unity 4 shortcut properties ----
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -219,10 +186,6 @@ namespace UnityEngine
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public Light light { get { return GetComponent<Light>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
         internal override void DestroyNow()
         {
