@@ -119,7 +119,7 @@ public class AchievementMgr
                     if (val <= 0)
                         continue;
                     // 先读取星级数
-                    uint uStar =  FubenMgr.GetStarByFubenMapID(val);
+                    int uStar =  FubenMgr.GetStarByFubenMapID(val);
                     if (uStar < pField.mCondition2)
                     {
                         pRet = false;

@@ -45,7 +45,7 @@ public class AlliancePropManager : Singleton<AlliancePropManager>
 
     public bool AllianceBuildingLvCheck()
     {
-        for (int i = 0; i < Player.Buildings.Length; i++)
+        for (int i = 0; i < Player.Buildings.Count; i++)
         {
             BuildingArchive build = Player.Buildings[i];
             uint buildType = build.m_uBuildType;

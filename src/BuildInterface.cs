@@ -9,7 +9,7 @@ public class  BuildInterface : MonoBehaviour
         // Linear search; the first building with a matching GUID wins.
         foreach (var buildData in Player.Buildings)
         {
-            if (buildData.m_uBuildGUID == guid.Value)
+            if (buildData.m_uBuildGUID == (ulong)guid.Value)
             {
                 return buildData;
             }

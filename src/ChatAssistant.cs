@@ -405,7 +405,7 @@ public class ChatUI : MonoBehaviour
         ClearDymObj();
         SetUIImageButtonHot();
 
-        List<ChatRecord> aDataList = ChatMgr.GetChatConentByChannelType(mCurType);
+        var aDataList = ChatMgr.GetChatConentByChannelType(mCurType);
         foreach (ChatRecord aData in aDataList)
         {
             AddNewDymObj(aData);

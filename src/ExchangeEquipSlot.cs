@@ -159,7 +159,7 @@ public class ExchangeEquipSlot : MonoBehaviour
     {
         if (mEquipTabID > 0)
         {
-            Equipment equip = ItemOperate.AddNewEquip(mEquipTabID);
+            EquipArchive equip = ItemOperate.AddNewEquip(mEquipTabID);
             if (equip != null)
             {
                 CGExchangeEquip tmpMsg = new CGExchangeEquip();

@@ -704,9 +704,9 @@ public class FormationFightUI : MonoBehaviour {
             mPvpBtn.SetActive(false);
         }
 
-        foreach (var info in mMonster)
+        foreach (var item in mMonster)
         {
-            info.Clear();
+            item.Clear();
         }
 
         // Rounds the player level down to a multiple of ten to match monster rows, e.g. 47 gives

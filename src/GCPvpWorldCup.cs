@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// World Cup replies; mType is a WorldCupError code that picks both the body layout and the
+/// World Cup replies; mType is a PvpWorldCupMsgType reply code that picks both the body layout and the
 /// reaction.
 /// </summary>
 public class GCPvpWorldCup : Message
@@ -42,30 +42,30 @@ public class GCPvpWorldCup : Message
     public override void FromBuffer(Session s)
     {
         s.PopRecvBuffer(out mType);
-        if ((WorldCupError)mType == WorldCupError.WorldCupError_GetWorldCupDataSucc)//102
+        if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_DATA_SUCC)//102
         {
             mData.Clear();
             mData.Read(s);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_GetWorldCupAward)
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_AWARDINFO)
         {
             mAwardInfo.Clear();
             mAwardInfo.Read(s);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_GetTargetDataSucc)//103
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_DATA_CRCSUCC)//103
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_GetTargetSucc)//104
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPTARGET_DATA_SUCC)//104
         {
             mTargetData.Clear();
             mTargetData.Read(s);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_32EnemyData)//105
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPTARGET_DATA_CRCSUCC)//105
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_32AllEnemyData)//106
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPALLENEMY_DATA_SUCC)//106
         {
             // Always exactly 30 enemy records are read; a GUID of 0 marks an unused slot, still
             // consumed so the reads stay aligned.
@@ -82,12 +82,12 @@ public class GCPvpWorldCup : Message
                 mEnemyData.Add(data.m_uPlayerGUID, data);
             }
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_AllGetEnemyData)
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPALLENEMY_DATA_CRCSUCC)
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateAllEnemyData
-            || (WorldCupError)mType == WorldCupError.WorldCupError_32AllEnemyData_2)//110 123
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP32ENEMY_DATA_SUCC
+            || (PvpWorldCupMsgType)mType == PvpWorldCupMsgType.CG_WORLDCUP32ENEMY_UPDATEA_SUCC)//110 123
         {
             // Both codes carry exactly 16 records; entries are reused, so earlier readers of this
             // array see the overwrite.
@@ -101,58 +101,58 @@ public class GCPvpWorldCup : Message
                 m32EnemyList[i].Read(s);
             }
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateEnemySucc)//111
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP32ENEMY_DATA_CRCSUCC)//111
         {
             
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_RefreshEnemyData)//112
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP32ENEMYONT_DATA_SUCC)//112
         {
             mPvpWorldCupEnemyDataMsg.Read(s);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateEnemyData)//113
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP32ENEMYONT_DATA_CRCSUCC)//113
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateMyDataOver)//200
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_NOTOPEN)//200
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_ReadySucc)//116
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_READY_SUCC)//116
         {
             // Time first, then game state; ProcessMessage uses them as countdown and stage.
             s.PopRecvBuffer(out mTime);
             s.PopRecvBuffer(out mGameState);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_ReadyIntervalTooShort)//201
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_NOTREADYTIME)//201
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateEnemyForUnready)//118
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_ENEMYREADY_FAILE)//118
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateMyDataForReady)//117
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_ENEMYREADY_SUCC)//117
         {
             mPvpWorldCupEnemyDataMsg.Read(s);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_CancelReadSucc)
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_CANCELREADY_SUCC)
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_ReadyForceCancel)//120
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_CANCELREADY_FAIL)//120
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdataEnemyDataError)//202
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_BATCANCEL)//202
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_QuaifyFull)//203
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_VIDEO_FAIL)//203
         {
 
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateVideoDataFightSucc 
-            || (WorldCupError)mType == WorldCupError.WorldCupError_UpdateVideoDataReplaySucc)//121 122
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_BATVIDEO 
+            || (PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_VIDEO_SUCC)//121 122
         {
             // Both fight and replay carry two player records in order; the first is passed as the
             // first side to PlayVideo.
@@ -161,7 +161,7 @@ public class GCPvpWorldCup : Message
             mVideoData1.Read(s);
             mVideoData2.Read(s);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_BuyBatCountSucc)
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_BUYBATCOUN_SUCC)
         {
             mBuyBatCount.Read(s);
         }
@@ -171,7 +171,7 @@ public class GCPvpWorldCup : Message
     {
         // The wait indicator is closed for every code, including unhandled ones.
         WaitUpdate.CloseWaitUpdate();
-        if ((WorldCupError)mType == WorldCupError.WorldCupError_GetWorldCupDataSucc)//102
+        if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_DATA_SUCC)//102
         {
             // The parsed object itself is handed over, not a copy.
             PvpWorldCupManager.Data = mData;
@@ -180,46 +180,46 @@ public class GCPvpWorldCup : Message
             UIMgr.GetInstence().ShowUI(PathConfig.WorldCupRentUI);
             PvpWorldCupManager.SaveLocalRank();
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_GetWorldCupAward)//128
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_AWARDINFO)//128
         {
             PvpWorldCupManager.OnRecvAwardInfo(mAwardInfo);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_GetTargetDataSucc)//103
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_DATA_CRCSUCC)//103
         {
             WaitUpdate.CloseWaitUpdate();
             UIMgr.GetInstence().ShowUI(PathConfig.WorldCupRentUI);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_GetTargetSucc)//104
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPTARGET_DATA_SUCC)//104
         {
             
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_32EnemyData)//105
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPTARGET_DATA_CRCSUCC)//105
         {
             
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_32AllEnemyData)//106
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPALLENEMY_DATA_SUCC)//106
         {
             // The dictionary is handed over, not copied.
             PvpWorldCupManager.EnemyData = mEnemyData;
             EventArgEx aData = new EventArgEx();
             EventMgr.FireEvent(EventEnum.OnAllWorldCupEnemyData, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_AllGetEnemyData)//107
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPALLENEMY_DATA_CRCSUCC)//107
         {
             EventArgEx aData = new EventArgEx();
             EventMgr.FireEvent(EventEnum.OnAllWorldCupEnemyData, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_PlayerFull)//108
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_OPENUI_PLAYERFULL)//108
         {
             WaitUpdate.CloseWaitUpdate();
             CommonTip.PushMsg(STRDIC_TYPE.PvpWorldCupPlayerFull);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_CurStateTimeOut)//109
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPSELECTTROOP_CLOSE)//109
         {
             UIMgr.GetInstence().HideUI(PathConfig.WorldCupRentUI);
             CommonTip.PushMsg(STRDIC_TYPE.PvpWorldCupClose);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateAllEnemyData)//110
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP32ENEMY_DATA_SUCC)//110
         {
             // Only code 110 publishes the 16 slots; code 123 reads the same layout but only fires
             // an event.
@@ -227,12 +227,12 @@ public class GCPvpWorldCup : Message
             EventArgEx aData = new EventArgEx();
             EventMgr.FireEvent(EventEnum.OnAllWorldCupEnemyData, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateEnemySucc)//111
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP32ENEMY_DATA_CRCSUCC)//111
         {
             EventArgEx aData = new EventArgEx();
             EventMgr.FireEvent(EventEnum.OnAllWorldCupEnemyData, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_RefreshEnemyData)//112
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP32ENEMYONT_DATA_SUCC)//112
         {
             // Stage, enemy GUID and group come from the static PvpWorldCupMsg, so they must
             // already hold the request this reply answers.
@@ -240,17 +240,17 @@ public class GCPvpWorldCup : Message
             UIMgr.GetInstence().ShowUI(PathConfig.WorldCupDisposeUI, WorldCupDisposeUI.ShowType.ePvp, PvpWorldCupMsg.mState,
                                         PvpWorldCupMsg.mGroup, PvpWorldCupMsg.muEnemyGUID);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateEnemyData)//113
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP32ENEMYONT_DATA_CRCSUCC)//113
         {
             UIMgr.GetInstence().ShowUI(PathConfig.WorldCupDisposeUI, WorldCupDisposeUI.ShowType.ePvp, PvpWorldCupMsg.mState,
                                         PvpWorldCupMsg.mGroup, PvpWorldCupMsg.muEnemyGUID);
             
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateMyDataOver)//200
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_NOTOPEN)//200
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(900).mStrContent);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_ReadySucc)//116
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_READY_SUCC)//116
         {
             PvpWorldCupManager.SetSlef32PlayerData((WordlCupGameState)mGameState);
             PvpWorldCupManager.SetBatReady((WordlCupGameState)mGameState, 1);
@@ -258,11 +258,11 @@ public class GCPvpWorldCup : Message
             EventArgEx aData = new EventArgEx();
             EventMgr.FireEvent(EventEnum.OnWorldCupReadySucc, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_ReadyIntervalTooShort)//201
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_NOTREADYTIME)//201
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(901).mStrContent);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateMyDataForReady)//117
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_ENEMYREADY_SUCC)//117
         {
             PvpWorldCupManager.Set32PlayerData(PvpWorldCupMsg.mState, PvpWorldCupMsg.muEnemyGUID, mPvpWorldCupEnemyDataMsg);
             PvpWorldCupManager.Data.m_uBatCountDown = mPvpWorldCupEnemyDataMsg.m_uBatCountDown;
@@ -272,7 +272,7 @@ public class GCPvpWorldCup : Message
             aData.Add((byte)1);
             EventMgr.FireEvent(EventEnum.OnWorldCupEnemyReadyState, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateEnemyForReady)//126
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_ENEMYREADY_CRCSUCC)//126
         {
             // The result is used without a null check, so the stage, group and GUID must name an
             // existing entry.
@@ -282,7 +282,7 @@ public class GCPvpWorldCup : Message
             aData.Add((byte)2);
             EventMgr.FireEvent(EventEnum.OnWorldCupEnemyReadyState, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateEnemyForUnready)//118
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_ENEMYREADY_FAILE)//118
         {
             PvpWorldCupEnemyDataMsg aEnemyData = PvpWorldCupManager.GetWorldCupData(PvpWorldCupMsg.mState, PvpWorldCupMsg.mGroup, PvpWorldCupMsg.muEnemyGUID);
             aEnemyData.m_nReady = (int)WordlCupPlayerState.WordlCupPlayerState_UnReady;
@@ -290,19 +290,19 @@ public class GCPvpWorldCup : Message
             aData.Add((byte)0);
             EventMgr.FireEvent(EventEnum.OnWorldCupEnemyReadyState, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_CancelReadSucc)//119
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_CANCELREADY_SUCC)//119
         {
             PvpWorldCupManager.SetBatReady(PvpWorldCupMsg.mState, 0);
             PvpWorldCupManager.Data.m_uBatCountDown = 0;
             EventArgEx aData = new EventArgEx();
             EventMgr.FireEvent(EventEnum.OnWorldCupCancelReadSucc, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_ReadyForceCancel)//120
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_CANCELREADY_FAIL)//120
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(902).mStrContent);
             UIMgr.GetInstence().HideUI(PathConfig.AgaigVerifyUIDir);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdataEnemyDataError)//202
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_BATCANCEL)//202
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(929).mStrContent);
             if (Curtain.IsShow)
@@ -311,7 +311,7 @@ public class GCPvpWorldCup : Message
             }
             BattleDelegate.OnBattleEnd();
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCup_Callback)//209
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_GAMETIMEOUT_FAUL)//209
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(928).mStrContent);
             if (Curtain.IsShow)
@@ -320,7 +320,7 @@ public class GCPvpWorldCup : Message
             }
             BattleDelegate.OnBattleEnd();
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateVideoDataFightSucc)//121
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_BATVIDEO)//121
         {
             PvpWorldCupManager.Set32PlayerData(PvpWorldCupMsg.mState, mVideoData1.m_uPlayerGUID, mVideoData1);
             PvpWorldCupManager.Set32PlayerData(PvpWorldCupMsg.mState, mVideoData2.m_uPlayerGUID, mVideoData2);
@@ -354,61 +354,61 @@ public class GCPvpWorldCup : Message
             // Fight videos play as World Cup logic; replays use BT_REPLAY and set no flag.
             PvpWorldCupManager.PlayVideo(BattleLogicType.BT_LOGCI_WORLDCUP, mVideoData1, mVideoData2);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_UpdateVideoDataReplaySucc)//122
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_VIDEO_SUCC)//122
         {
             PvpWorldCupManager.Set32PlayerData(PvpWorldCupMsg.mState, mVideoData1.m_uPlayerGUID, mVideoData1);
             PvpWorldCupManager.Set32PlayerData(PvpWorldCupMsg.mState, mVideoData2.m_uPlayerGUID, mVideoData2);
             PvpWorldCupManager.PlayVideo(BattleLogicType.BT_REPLAY, mVideoData1, mVideoData2);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_QuaifyFull)//203
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_VIDEO_FAIL)//203
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(912).mStrContent);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_ReplayDataEmpty)
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPALLENEMY_DATA_NULL)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(915).mStrContent);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_32AllEnemyData_2)//123
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.CG_WORLDCUP32ENEMY_UPDATEA_SUCC)//123
         {
             EventArgEx aData = new EventArgEx();
             EventMgr.FireEvent(EventEnum.OnWorldCup32DataUpdateSucc, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_SigupSucc)//124
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GG_WORLDCUP_SIGNUP_SUCC)//124
         {
             PvpWorldCupManager.Data.m_uFlag = 1;
             EventArgEx aData = new EventArgEx();
             EventMgr.FireEvent(EventEnum.OnWorldCupSignUp, aData);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_NoQuaify)//125
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_GETAWARD_SUCC)//125
         {
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_TargetBatTimeOut)//205
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GG_WORLDCUP_ACTOPEN)//205
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(916).mStrContent);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_InStateTimeTip)//206
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GG_WORLDCUP_NOTJOIN_GROUP)//206
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(922).mStrContent);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_MybatTimeOut)//207
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_CANCELREADYBAT_FAIL)//207
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(926).mStrContent);
             UIMgr.GetInstence().HideUI(PathConfig.AgaigVerifyUIDir);
             UIMgr.GetInstence().HideUI(PathConfig.WorldCupRentUI);
             UIMgr.GetInstence().HideUI(PathConfig.WorldCupDisposeUI);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_TargetUpdateDataFail)//208
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_READYBAT_FAIL)//208
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField(935).mStrContent);
             UIMgr.GetInstence().HideUI(PathConfig.AgaigVerifyUIDir);
             UIMgr.GetInstence().HideUI(PathConfig.WorldCupRentUI);
             UIMgr.GetInstence().HideUI(PathConfig.WorldCupDisposeUI);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_WorldCupClose)//210
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_CLOSE)//210
         {
             CommonTip.PushMsg(STRDIC_TYPE.WorldCupClose);
         }
-        else if ((WorldCupError)mType == WorldCupError.WorldCupError_BuyBatCountSucc)
+        else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_BUYBATCOUN_SUCC)
         {
             // The cost rises by one rate step every WorldCupBuyCount purchases, using integer
             // division: with base 10, step 5 and rate 2, buy count 7 costs 10 + (7/5)*2 = 12.

@@ -33,7 +33,7 @@ public class MingBattleRobUI : MonoBehaviour
         uiResIconLeft.gameObject.GetComponent<SpriteLoader>().spriteName = res.mStrSpriteName;
 
         uiLeftRes.text = string.Empty + pData.mStock;
-        int itimes = Player.PlayerBase.mCapture.GetRobLeaveTimesToday();
+        uint itimes = Player.PlayerBase.mCapture.GetRobLeaveTimesToday();
         uiTodayRobTimes.text = string.Empty + itimes;
 
         if (bWin)

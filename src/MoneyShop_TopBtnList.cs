@@ -18,7 +18,7 @@ public class MoneyShop_TopBtnList : MonoBehaviour
 
 		if(!Singleton<TimeShopMgr>.Ins.FirstOpenTimeShop)
 		{
-			for(int i=0; i<MoneyShopField.Legents.Length; i++)
+			for(int i=0; i<MoneyShopField.Legents.Count; i++)
 			{
 				int curBtnID = MoneyShopField.Legents[i];
 				// Page IDs start at 1, so page n uses buttons[n - 1].

@@ -12,7 +12,7 @@ public class PlayerInterface
 
     public static uint GetCurrency(uint nType)
     {
-        BasePlayer mPlayer = Player.PlayerBase;
+        PlayerBaseArchive mPlayer = Player.PlayerBase;
         return mPlayer.GetCurrencyCount((CurrencyType)nType);
     }
 
@@ -80,7 +80,7 @@ public class PlayerInterface
     {
         MapDeployField tab = Table<MapDeployField>.GetField(nDeployID);
         int idx = tab.mFirstFlag;
-        BasePlayer mPlayer = Player.PlayerBase;
+        PlayerBaseArchive mPlayer = Player.PlayerBase;
         mPlayer.mStarResearch.SetFlagOpen(idx);
     }
 

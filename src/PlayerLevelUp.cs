@@ -61,7 +61,7 @@ public class PlayerLevelUp : MonoBehaviour
 		NewFuncOpenField field = Table<NewFuncOpenField>.GetField(muLevel);
 		int num = 0;
 		int num2 = 0;
-		NewFuncOpenField.FuncData[] mNewFuncList = field.mNewFuncList;
+		var mNewFuncList = field.mNewFuncList;
 		foreach (NewFuncOpenField.FuncData funcData in mNewFuncList)
 		{
 			GameObject gameObject = NGUITools.AddChild(UIParentObj, TempLate);

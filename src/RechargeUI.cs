@@ -542,7 +542,7 @@ public class RechargeUI :MonoBehaviour
         }
 
         VipShow(rechargeDataTabTemp.mIndex);
-        PanelLoader Loader1 = UIMgr.GetInstence().GetUIObject(PathConfig.TopUpUI).GetComponent<TopUpUI>().AddPanelLoader();
+        UIMgr.GetInstence().GetUIObject(PathConfig.TopUpUI).GetComponent<TopUpUI>().AddPanelLoader();
     }
 
     public void SetPanelLoader(PanelLoader Loader1)

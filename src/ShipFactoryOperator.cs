@@ -174,7 +174,7 @@ public class ShipFactoryOperator : MonoBehaviour
 	{
 		CGRqBuildingProduce data = new CGRqBuildingProduce();
 		data.CtrlType = (Byte)BuildFunCtrlEnum.GatherShip;
-		data.GUID = buildGUID.Value;
+		data.GUID = (ulong)buildGUID.Value;
 		data.ServerTime = nCurServerTime;
 		Player.SendMessage(data, Player.GameSession);
 	}
@@ -183,7 +183,7 @@ public class ShipFactoryOperator : MonoBehaviour
 	{
 		CGRqBuildingProduce data = new CGRqBuildingProduce();
 		data.CtrlType = (Byte)BuildFunCtrlEnum.ShipMake;
-		data.GUID = buildGUID.Value;
+		data.GUID = (ulong)buildGUID.Value;
 		data.ServerTime = nCurServerTime;
 		data.ShipMake.mType = nMakeType;
 		Player.SendMessage(data, Player.GameSession);
@@ -241,7 +241,7 @@ public class ShipFactoryOperator : MonoBehaviour
 		CGRqBuildingProduce data = new CGRqBuildingProduce();
 		data.CtrlType = (Byte)BuildFunCtrlEnum.SpeedUpShipMake;
 		data.ServerTime = uTime;
-		data.GUID = buildGUID.Value;
+		data.GUID = (ulong)buildGUID.Value;
 		Player.SendMessage(data, Player.GameSession);
 
 		// 点击音效
@@ -408,7 +408,7 @@ public class ShipFactoryOperator : MonoBehaviour
 	{
 		CGRqBuildingProduce data = new CGRqBuildingProduce();
 		data.CtrlType = (Byte)BuildFunCtrlEnum.ShipUpgrade;
-		data.GUID = buildGUID.Value;
+		data.GUID = (ulong)buildGUID.Value;
 		data.ServerTime = nCurTime;
 		data.ShipUpgrade.mUpgradeGUID = shipGUID.Value;
 		Player.SendMessage(data, Player.GameSession);
@@ -430,7 +430,7 @@ public class ShipFactoryOperator : MonoBehaviour
 	{
 		CGRqBuildingProduce data = new CGRqBuildingProduce();
 		data.CtrlType = (Byte)BuildFunCtrlEnum.ShipChange;
-		data.GUID = buildGUID.Value;
+		data.GUID = (ulong)buildGUID.Value;
 		data.ServerTime = Player.GetCurServerTime();
 		data.ShipChange.mChangeGUID = shipGUID.Value;
 		Player.SendMessage(data, Player.GameSession);
@@ -481,7 +481,7 @@ public class ShipFactoryOperator : MonoBehaviour
 	{
 		CGRqBuildingProduce data = new CGRqBuildingProduce();
 		data.CtrlType = (Byte)BuildFunCtrlEnum.CancelShipMake;
-		data.GUID = buildGUID.Value;
+		data.GUID = (ulong)buildGUID.Value;
 		data.ServerTime = Player.GetCurServerTime();
 		Player.SendMessage(data, Player.GameSession);
 	}

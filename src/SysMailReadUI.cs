@@ -299,7 +299,7 @@ public class SysMailReadUI : MonoBehaviour {
             mailSend = new CGMail();
             mailSend.mSendType = 1;
             MailStateDesc desc = new MailStateDesc();
-            desc.mMailIndex = (int)mSysCommonMail.mMailMark;
+            desc.mMailIndex = mSysCommonMail.mMailMark;
             desc.mMailType = eMailType.SysCommon;
             desc.mMailUpdateType = eMailUpdateType.Take;
             mailSend.mMailDesc.Add(desc);

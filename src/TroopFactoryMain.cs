@@ -95,7 +95,7 @@ public partial class TroopFactoryMain : MonoBehaviour
 
         gameObject.transform.localPosition = mPos;
 
-        mFacBuildGUID.Value = HomeUIBase.BuildGUID;
+        mFacBuildGUID.Value = (long)HomeUIBase.BuildGUID;
     }
 
     void Awake()
@@ -108,7 +108,7 @@ public partial class TroopFactoryMain : MonoBehaviour
     {
         // The building ID is read again on each enable, because the same panel instance is reused
         // for different factories.
-        mFacBuildGUID.Value = HomeUIBase.BuildGUID;
+        mFacBuildGUID.Value = (long)HomeUIBase.BuildGUID;
 
         // Order matters: MakeGlobal fills the unlocked lists that CheckShowNewTag and ShowMake
         // read, so it must run before them.
@@ -825,7 +825,7 @@ public partial class TroopFactoryMain : MonoBehaviour
         foreach (MakeProduce make in produceList)
         {
             // 获取子舰船
-            int nChildTabID = TroopInterface.GetTabIDByTroopType(make.mType);
+            uint nChildTabID = TroopInterface.GetTabIDByTroopType(make.mType);
             ChildShipField tChild = Table<ChildShipField>.GetField(nChildTabID);
             if (null == tChild)
             {

@@ -30,7 +30,7 @@ public class UpdateGameState : GameState
     {
         if (UpdateUI)
         {
-            DestroyObject(UpdateUI);
+            GameObject.DestroyObject(UpdateUI);
             UpdateUI = null;
         }
 

@@ -276,8 +276,9 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { mCenter = center; mExtents = size * 0.5f; }
         public Vector3 center { get { return mCenter; } set { mCenter = value; } }
         public Vector3 size { get { return mExtents * 2f; } set { mExtents = value * 0.5f; } }
-        public Vector3 min { get { return mCenter - mExtents; } }
-        public Vector3 max { get { return mCenter + mExtents; } }
+        public Vector3 min { get { return mCenter - mExtents; } set { SetMinMax(value, max); } }
+        public Vector3 max { get { return mCenter + mExtents; } set { SetMinMax(min, value); } }
+        void SetMinMax(Vector3 a, Vector3 b) { mExtents = (b - a) * 0.5f; mCenter = a + mExtents; }
         public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z; }
         public override string ToString() { return string.Format("Center: {0}, Extents: {1}", mCenter, mExtents); }
     }

@@ -1,0 +1,43 @@
+// Part of the plain stand-in for the game's servers: a new player, built from the table data.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace StandInServer
+{
+    static class NewPlayer
+    {
+        /// <summary>
+        /// Level 1, story 0 (the client then plays the opening story), on the first plain map of MapConfig
+        /// (DeployType 0) and with the first level-1 ship of Ship as its main ship. Tables that are missing
+        /// leave those parts out.
+        /// </summary>
+        public static PlayerRecord Make(string resources, ulong accountId, uint guid, string name, byte head)
+        {
+            var p = new PlayerRecord { AccountId = accountId, Guid = guid, Name = name, HeadId = head, CreateTime = Servers.Now() };
+            foreach (string[] row in Rows(resources, "MapConfig"))
+                if (row.Length > 1 && row[1] == "0") { p.MapId = short.Parse(row[0]); break; }
+            foreach (string[] row in Rows(resources, "Ship"))
+                if (int.Parse(row[0]) % 100 == 1)
+                {
+                    p.MainShip = ((long)guid << 32) | ++p.GuidSerial;
+                    p.Ships.Add(new ShipRecord { Guid = p.MainShip, Type = uint.Parse(row[0]) });
+                    break;
+                }
+            return p;
+        }
+
+        /// <summary>Rows of English/Table/Share/NAME.txt (tab-separated, CRLF, first line skipped), by id.</summary>
+        static IEnumerable<string[]> Rows(string resources, string name)
+        {
+            string path = Path.Combine(resources, "English", "Table", "Share", name + ".txt");
+            if (!File.Exists(path)) return new string[0][];
+            var rows = new List<string[]>();
+            string[] lines = File.ReadAllText(path).Split(new[] { "\r\n" }, StringSplitOptions.None);
+            for (int i = 1; i < lines.Length; i++)
+                if (lines[i].Length > 0 && !lines[i].StartsWith("#")) rows.Add(lines[i].Split('\t'));
+            rows.Sort((a, b) => int.Parse(a[0]).CompareTo(int.Parse(b[0])));
+            return rows;
+        }
+    }
+}

@@ -1,0 +1,318 @@
+// Part of the plain stand-in for the game's servers: the player replies, written field for field as the client reads them.
+using System;
+using System.Collections.Generic;
+
+namespace StandInServer
+{
+    /// <summary>
+    /// SCRetEnter and SCRetPlayerData only read on the client, so their writers are here, mirroring
+    /// SCRetEnter.FromBuffer and SCRetPlayerData.FromBuffer step by step. The values go through the game's
+    /// own archive classes, so each field is pushed with the type the client pops.
+    /// </summary>
+    static class PlayerWriter
+    {
+        static PlayerBaseArchive Base(PlayerRecord p)
+        {
+            var a = new PlayerBaseArchive();
+            a.muGameSessionID = p.SessionId;
+            a.muGUID = p.Guid;
+            a.muWorldId = 1;
+            a.mszName = p.Name;
+            a.mszInfoTips = string.Empty;
+            a.mHeadID = p.HeadId;
+            a.muLevel = p.Level;
+            a.muExp = p.Exp;
+            a.muPhysical = p.Physical;
+            a.muPhysicalMax = p.PhysicalMax;
+            a.TeamData.mMainShipGUID.Value = p.MainShip;
+            a.miMapID = p.MapId;
+            a.muToken = p.Token;
+            a.muMoney = p.Money;
+            a.muOre = p.Ore;
+            a.muSeniorOre = p.SeniorOre;
+            a.mCreateTime = p.CreateTime;
+            p.MD.CopyTo(a.mMD, 0);
+            a.muGUIDSerial = p.GuidSerial;
+            a.m_bResetName = p.ResetName;
+            a.mnStoryID = p.StoryId;
+            a.mGuidanceID = p.GuidanceId;
+            return a;
+        }
+
+        /// <summary>SCRetEnter with RET_OK and the whole saved player.</summary>
+        public static void Enter(Wire s, PlayerRecord p, uint openTime)
+        {
+            PlayerBaseArchive a = Base(p);
+            s.Msg(MsgDef.RetEnter);
+            s.PushSendBuffer((byte)SCRetEnter.RetType.RET_OK);
+            s.PushSendBuffer((byte)0);                  // session message number
+            s.PushSendBuffer(Servers.Now());
+            s.PushSendBuffer((sbyte)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
+            s.PushSendBuffer(openTime);
+            s.PushSendBuffer((int)0);                   // server activity open flags
+
+            s.PushSendBuffer(a.muGameSessionID);
+            s.PushSendBuffer(a.muGUID);
+            s.PushSendBuffer(a.muWorldId);
+            s.PushSendBuffer(a.mszName);
+            s.PushSendBuffer(a.mszInfoTips);
+            s.PushSendBuffer(a.mHeadID);
+            s.PushSendBuffer(a.muLevel);
+            s.PushSendBuffer(a.muExp);
+            s.PushSendBuffer(a.muPhysical);
+            s.PushSendBuffer(a.muPhysicalMax);
+            s.PushSendBuffer(a.TeamData.mMainShipIndex);
+            s.PushSendBuffer(a.TeamData.mMainShipGUID.Value);
+            for (int i = 0; i < PlayerTeamData.MAX_PLAYER_FIGHTING_NUM; ++i)
+                s.PushSendBuffer(a.TeamData.Troop[i]);
+            s.PushSendBuffer(a.miMapID);
+            s.PushSendBuffer(a.mPos.x);
+            s.PushSendBuffer(a.mPos.y);
+            s.PushSendBuffer(a.mPos.z);
+            s.PushSendBuffer(a.muToken);
+            s.PushSendBuffer(a.muMoney);
+            s.PushSendBuffer(a.muOre);
+            s.PushSendBuffer(a.muSeniorOre);
+            s.PushSendBuffer(a.muEndlessMoney);
+            s.PushSendBuffer(a.mCommanderExp);
+            s.PushSendBuffer(a.muFriendMoney);
+            s.PushSendBuffer(a.muGamblingMoeny1);
+            s.PushSendBuffer(a.muGamblingMoney2);
+            for (int i = 0; i < 11; ++i)
+                s.PushSendBuffer(a.mRandSeeds[i]);
+            s.PushSendBuffer(a.mCreateTime);
+            for (int i = 0; i < 150; ++i)
+                s.PushSendBuffer(a.mMD[i]);
+            s.PushSendBuffer(a.muGUIDSerial);
+            s.PushSendBuffer(a.mArenaScore);
+            s.PushSendBuffer(a.mWafer);
+            s.PushSendBuffer(a.muAllianceID);
+            s.PushSendBuffer(a.muRechargeToken);
+            s.PushSendBuffer(a.muRMB);
+            for (int i = 0; i < 3; ++i)
+                s.PushSendBuffer(a.mTopLv[i]);
+            s.PushSendBuffer(a.m_bResetName);
+            s.PushSendBuffer(a.mnStoryID);
+            s.PushSendBuffer((byte)1);                  // build queue count
+            s.PushSendBuffer(a.muStoragePhysicalCount);
+            s.PushSendBuffer(a.mSailStartTime);
+            s.PushSendBuffer(a.mSailTargetID);
+            s.PushSendBuffer(a.muFubenBuffID);
+            for (int i = 0; i < 4; ++i)
+                s.PushSendBuffer((int)0);               // star research first-flag sections
+            s.PushSendBuffer(a.mStarResearch.mTodayIndex);
+            s.PushSendBuffer(a.mStarResearch.mResearchDay);
+            for (int i = 0; i < 24; ++i)
+            {
+                s.PushSendBuffer(UInt32.MaxValue);      // research times: key, value (none)
+                s.PushSendBuffer((int)0);
+            }
+            s.PushSendBuffer(a.mCapture.mCaptureMining);
+            s.PushSendBuffer(a.mBuyPhysicalTime);
+            s.PushSendBuffer(a.mBuyPhysicalCount);
+            s.PushSendBuffer(a.mLastChangePhysicalTime);
+            s.PushSendBuffer(a.mRecruitTime);
+            s.PushSendBuffer(a.mGuidanceID);
+            s.PushSendBuffer(a.mTransmitCount);
+            s.PushSendBuffer(a.mTransmitTime);
+            s.PushSendBuffer(a.mbyFriendMaxNum);
+
+            for (int i = 0; i < 3; ++i)                 // recruit slots, empty
+            {
+                var r = new CommanderArchive();
+                s.PushSendBuffer(r.muCommanderType);
+                s.PushSendBuffer(r.muLevel);
+                s.PushSendBuffer(r.muExp);
+                s.PushSendBuffer(r.mAttack);
+                s.PushSendBuffer(r.mAttackGrowth);
+                s.PushSendBuffer(r.mDefence);
+                s.PushSendBuffer(r.mDefGrowth);
+                s.PushSendBuffer(r.mShield);
+                s.PushSendBuffer(r.mShieldGrowth);
+                s.PushSendBuffer(r.mCommand);
+                s.PushSendBuffer(r.mCommandGrowth);
+                s.PushSendBuffer(r.mParam);
+                s.PushSendBuffer(r.mUpGradeLv);
+                for (int j = 0; j < 8; ++j)
+                {
+                    s.PushSendBuffer(r.mBattleEyeAttr[j].mAttrID);
+                    s.PushSendBuffer(r.mBattleEyeAttr[j].mValue);
+                }
+                for (int j = 0; j < 10; ++j)
+                {
+                    s.PushSendBuffer(r.mSkillList[j].m_uSkillID);
+                    s.PushSendBuffer(r.mSkillList[j].m_uSkillType);
+                    s.PushSendBuffer(r.mSkillList[j].m_IsActive);
+                }
+            }
+
+            var give = new FriendPhysicalGiveArchive();  // FriendPhysicalGiveArchive.PopRecvBuffer
+            s.PushSendBuffer(give.miRecordTime);
+            s.PushSendBuffer(give.muGetedDataNum);
+            s.PushSendBuffer((byte)0);
+            s.PushSendBuffer((byte)0);
+
+            var refresh = new HomeRefresh();
+            s.PushSendBuffer(refresh.muGUID);
+            for (int i = 0; i < 3; ++i)                  // unused, treasure chest and gift box click events
+            {
+                s.PushSendBuffer(refresh.mTreChesClickEvent.muEventIndex);
+                s.PushSendBuffer(refresh.mTreChesClickEvent.muEventByte);
+            }
+
+            s.PushSendBuffer(a.mStarID[0]);
+            s.PushSendBuffer(a.mTalentPoint);
+            for (int i = 0; i < 80; i++)                 // TalentArchive.Read
+                s.PushSendBuffer(a.mTalentArchive.mSkillID[i]);
+            for (int i = 0; i < 3; ++i)
+                s.PushSendBuffer(a.m_AlliancePropExp[i]);
+            var achievements = new AchievementArchive();  // AchievementArchive.Read
+            for (int i = 0; i < AchievementArchive.ARCHIVE_NUM; i++)
+                s.PushSendBuffer(achievements.mAchievement[i]);
+            for (int i = 0; i < AchievementArchive.ARCHIVE_NUM; i++)
+                s.PushSendBuffer(achievements.mAchievementAward[i]);
+            for (int i = 0; i < 100; ++i)
+                s.PushSendBuffer(a.m_CommanderHandBook[i]);
+            for (int i = 0; i < 500; ++i)
+                s.PushSendBuffer(a.m_EquipHandBook[i]);
+            EverydayLotteryArchive lottery = a.m_EverydayLotteryArchive;  // EverydayLotteryArchive.Read
+            s.PushSendBuffer(lottery.GetTime());
+            s.PushSendBuffer(lottery.GetCount());
+            s.PushSendBuffer(lottery.GetCurPoint());
+            s.PushSendBuffer(lottery.GetAllPoint());
+            s.PushSendBuffer(lottery.GetCostToken());
+            s.PushSendBuffer(lottery.GetPointReward());
+
+            s.PushSendBuffer((ushort)p.Ships.Count);
+            foreach (ShipRecord r in p.Ships)
+            {
+                var t = new ShipArchive();
+                t.muShipGUID.Value = r.Guid;
+                t.muShipType = r.Type;
+                t.muWorld = a.muWorldId;
+                s.PushSendBuffer(t.muWorld);
+                s.PushSendBuffer(t.muShipGUID.Value);
+                s.PushSendBuffer(t.muShipType);
+                for (int j = 0; j < 5; j++)
+                    s.PushSendBuffer(t.mEquipGUID[j].Value);
+                s.PushSendBuffer(t.muShoot);
+                s.PushSendBuffer(t.muMiss);
+                s.PushSendBuffer(t.muAttack);
+                s.PushSendBuffer(t.muDefence);
+                s.PushSendBuffer(t.muShield);
+                s.PushSendBuffer(t.muSpeed);
+                for (int j = 0; j < GameDefine.MAX_SHIPSKILL_COUNT; ++j)
+                    s.PushSendBuffer(t.mnSkill[j]);
+            }
+
+            s.PushSendBuffer((ushort)p.Buildings.Count);
+            foreach (BuildingRecord r in p.Buildings)
+            {
+                var t = new BuildingArchive { m_uWorldId = a.muWorldId, m_uBuildGUID = r.Guid, m_uBuildType = r.Type,
+                    m_nBuildState = r.State, m_uFinishTime = r.FinishTime, m_nBuildPos = r.Pos };
+                s.PushSendBuffer(t.m_uWorldId);
+                s.PushSendBuffer(t.m_uBuildGUID);
+                s.PushSendBuffer(t.m_uBuildType);
+                s.PushSendBuffer(t.m_nBuildState);
+                s.PushSendBuffer(t.m_uFinishTime);
+                s.PushSendBuffer(t.m_nBuildPos);
+                s.PushSendBuffer(t.m_nBuildResGain);
+                s.PushSendBuffer(t.m_nBuildGain);
+                s.PushSendBuffer(t.m_nBuildProduceGain);
+            }
+            s.PushSendBuffer((ushort)0);                 // building produce entries
+
+            var fuben = new FubenArchive();
+            s.PushSendBuffer(fuben.miFubenMapId);
+            s.PushSendBuffer(fuben.miTowerMapId);
+            s.PushSendBuffer(fuben.miTowerRefreshCount);
+            s.PushSendBuffer(fuben.miTowerRefreshTime);
+            s.PushSendBuffer(fuben.miDieFlag);
+            s.PushSendBuffer(fuben.miDieCount);
+            var sub = new FubenSubData();
+            for (int i = 0; i < 300; i++)
+            {
+                s.PushSendBuffer(sub.mbyData);
+                s.PushSendBuffer(sub.mbyStar);
+                s.PushSendBuffer(sub.muWipeCoolTime);
+                s.PushSendBuffer(sub.mbyWipeCount);
+                s.PushSendBuffer(sub.muWipeDay);
+            }
+            var limit = new FubenLimitData();
+            for (int i = 0; i < 20; ++i)
+            {
+                s.PushSendBuffer(limit.muOverTime);
+                s.PushSendBuffer(limit.muWeek);
+                s.PushSendBuffer(limit.mbyDay);
+                s.PushSendBuffer(limit.mbyWeekCount);
+                s.PushSendBuffer(limit.mbyDayCount);
+            }
+            var pvp = new PvpFubenCommonArgStruct();
+            for (int i = 0; i < (int)PVP_FUBEN_WANFA_TYPE.ePvpFuben_WanFa_Max; ++i)
+                for (int j = 0; j < PvpFubenCommonArgStruct.PVPFUBEN_COMMONARG_MAXNUM; j++)
+                    s.PushSendBuffer(pvp.miParams[j]);
+        }
+
+        /// <summary>
+        /// SCRetPlayerData: the flag, then each PlayerArchType section whose bit is set, in bit order.
+        /// Commanders, equipment, relations, mail and troop strengthening are sent empty for now.
+        /// </summary>
+        public static void Sections(Wire s, PlayerRecord p, uint flag)
+        {
+            s.Msg(MsgDef.GCRetPlayerData);
+            s.PushSendBuffer(flag);
+            Func<PlayerArchType, bool> has = t => (flag & (uint)t) != 0;
+            if (has(PlayerArchType.ARCH_COMMANDER)) s.PushSendBuffer((ushort)0);
+            if (has(PlayerArchType.ARCH_EQUIP)) s.PushSendBuffer((ushort)0);
+            if (has(PlayerArchType.ARCH_TROOPS))
+            {
+                s.PushSendBuffer((ushort)p.Troops.Count);
+                foreach (CountRecord r in p.Troops)
+                {
+                    var t = new TroopsArchive { muTroopsType = r.Id, muTroopsNum = r.Num };
+                    s.PushSendBuffer(t.muTroopsType);
+                    s.PushSendBuffer(t.muTroopsNum);
+                }
+            }
+            if (has(PlayerArchType.ARCH_TECHNOLOGY))
+            {
+                s.PushSendBuffer((ushort)p.Technologies.Count);
+                foreach (CountRecord r in p.Technologies)
+                {
+                    var t = new TechnologyArchive { muTechnologyId = r.Id, muTechnologyLevel = r.Num };
+                    s.PushSendBuffer(t.muTechnologyId);
+                    s.PushSendBuffer(t.muTechnologyLevel);
+                }
+            }
+            if (has(PlayerArchType.ARCH_ITEM))
+            {
+                s.PushSendBuffer((ushort)p.Items.Count);
+                foreach (CountRecord r in p.Items)
+                {
+                    var t = new ItemArchive { mItemId = r.Id, mItemNum = r.Num };
+                    s.PushSendBuffer(t.mItemId);
+                    s.PushSendBuffer(t.mItemNum);
+                }
+            }
+            if (has(PlayerArchType.elArchRelation)) s.PushSendBuffer((ushort)0);
+            if (has(PlayerArchType.ARCH_MAIL))
+            {
+                s.PushSendBuffer((ushort)0);             // player mail
+                s.PushSendBuffer((ushort)0);             // system mail
+            }
+            if (has(PlayerArchType.ARCH_MISSION_LIST))
+            {
+                s.PushSendBuffer((ushort)p.Missions.Count);
+                foreach (MissionRecord r in p.Missions)
+                {
+                    var t = new MissionArchive { m_uMissionID = r.Id, m_Finish = r.Finish };
+                    s.PushSendBuffer(t.m_uMissionID);
+                    s.PushSendBuffer(t.m_Finish);
+                    for (int n = 0; n < MissionArchive.MISSION_PRAM_NUM; n++)
+                        s.PushSendBuffer(r.Params[n]);
+                }
+            }
+            if (has(PlayerArchType.elArchTroopStrengthen)) s.PushSendBuffer((ushort)0);
+        }
+    }
+}

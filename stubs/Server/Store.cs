@@ -1,0 +1,91 @@
+// Part of the plain stand-in for the game's servers: accounts and players, kept in memory and in the data folder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace StandInServer
+{
+    public class Account
+    {
+        public ulong Id;
+        public string Name;
+        /// <summary>MD5Password.Generate of the password, as text; null for a platform account.</summary>
+        public string Password;
+        public string Email;
+        /// <summary>Set for an anonymous (guest) account: the device it belongs to.</summary>
+        public string GuestDevice;
+        /// <summary>The billing key handed out at the last sign-in; CSReqEnter must bring it back.</summary>
+        public uint Key;
+    }
+
+    public class ShipRecord { public long Guid; public uint Type; }
+    public class BuildingRecord { public ulong Guid; public uint Type; public byte State; public uint FinishTime; public short Pos; }
+    public class CountRecord { public uint Id; public uint Num; }
+    public class MissionRecord { public ushort Id; public sbyte Finish; public uint[] Params = new uint[MissionArchive.MISSION_PRAM_NUM]; }
+
+    /// <summary>What the server keeps of a player; the replies are built from it (PlayerWriter).</summary>
+    public class PlayerRecord
+    {
+        public ulong AccountId;
+        public uint Guid;
+        public string Name;
+        public byte HeadId;
+        public ushort Level = 1;
+        public uint Exp, Physical, PhysicalMax, Token, Money, Ore, SeniorOre;
+        public ushort StoryId, GuidanceId;
+        public short MapId;
+        public uint CreateTime, GuidSerial;
+        public byte ResetName;
+        public long MainShip;
+        public int[] MD = new int[GameDefine.MAX_PLAYER_MD_COUNT];
+        /// <summary>Day number (local time) of the last day check; GCCheckDay is sent when it changes.</summary>
+        public int CheckDay;
+        public List<ShipRecord> Ships = new List<ShipRecord>();
+        public List<BuildingRecord> Buildings = new List<BuildingRecord>();
+        public List<CountRecord> Items = new List<CountRecord>();
+        public List<CountRecord> Troops = new List<CountRecord>();
+        public List<CountRecord> Technologies = new List<CountRecord>();
+        public List<MissionRecord> Missions = new List<MissionRecord>();
+
+        /// <summary>Not kept: the game session id of the last enter, which later requests carry.</summary>
+        [System.Text.Json.Serialization.JsonIgnore] public uint SessionId;
+    }
+
+    /// <summary>Everything the servers remember; saved as JSON in the data folder after each change.</summary>
+    public class Store
+    {
+        public List<Account> Accounts = new List<Account>();
+        public List<PlayerRecord> Players = new List<PlayerRecord>();
+        public ulong NextAccountId = 10001;
+        public uint NextPlayerGuid = 1001;
+        public uint OpenTime;
+
+        string mPath;
+        static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+
+        public static Store Load(string dataPath)
+        {
+            Store s = null;
+            string path = dataPath == null ? null : Path.Combine(dataPath, "server.json");
+            if (path != null && File.Exists(path))
+                s = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), Json);
+            s = s ?? new Store { OpenTime = Servers.Now() };
+            s.mPath = path;
+            return s;
+        }
+
+        public void Save()
+        {
+            if (mPath == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(mPath));
+            File.WriteAllText(mPath + ".tmp", JsonSerializer.Serialize(this, Json));
+            File.Move(mPath + ".tmp", mPath, true);
+        }
+
+        public Account AccountByName(string name) { return Accounts.Find(a => a.Name == name); }
+        public Account AccountById(ulong id) { return Accounts.Find(a => a.Id == id); }
+        public PlayerRecord PlayerOf(ulong accountId) { return Players.Find(p => p.AccountId == accountId); }
+        public PlayerRecord PlayerByGuid(uint guid) { return Players.Find(p => p.Guid == guid); }
+    }
+}
