@@ -292,21 +292,21 @@ public enum BasePropertyType
     /// </summary>
     ePROYERTY_DEEP_HURT,   //无视护甲穿透,穿透比例，0-10000 表示百分比
     ePROYERIY_HOLY_DAMAGE, //神圣伤害，无视护盾，吸血护盾按全额计算
-    ePROYERTY_CRIT,
-    ePROYERTY_EVADE,
-    ePROYERTY_MULT_ATK,
-    ePROYERTY_SKILL_RECOVER,
+    /// <summary>
+    /// Count of property kinds: it equals the number of entries before it (the length of
+    /// BodyProperty). The names after it are other names of kinds above, or kinds no body holds.
+    /// </summary>
+    ePROYERTY_NUMBER,
+    ePROYERTY_CRIT = ePROYERTY_CRITICAL,
+    ePROYERTY_EVADE = ePROYERTY_MISS,
+    ePROYERTY_MULT_ATK = ePROYERTY_SPEED,
+    ePROYERTY_SKILL_RECOVER = ePROYERTY_NUMBER + 1,
     ePROYERTY_SKILL_VAMPIRE,
     ePROYERTY_SKILL_HARM_INCREASE,
     ePROYERTY_SKILL_HARM_REDUCE,
     BASE_PROP_TYPE_DEFENCE_PARRY_HURT,
     BASE_PROP_TYPE_CRITICAL_HURT_REDUCE,
     BASE_PROP_TYPE_RELIVE_ATTR_PERCENT,
-    /// <summary>
-    /// Count of property kinds. It must stay last, because it equals the number of entries before
-    /// it.
-    /// </summary>
-    ePROYERTY_NUMBER,
 };
 
 //状态
