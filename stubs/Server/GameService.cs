@@ -10,7 +10,7 @@ namespace StandInServer
     /// ToBuffer), updates the player it belongs to and writes the reply message(s) the client processes.
     /// A request without a handler is answered with GCEmptyMsg, so the client's network queue moves on.
     /// </summary>
-    class GameService
+    partial class GameService
     {
         public delegate void Handler(Wire w, PlayerRecord p);
 
@@ -28,6 +28,16 @@ namespace StandInServer
             mHandlers[MsgDef.CGUpdateState] = UpdateState;
             mHandlers[MsgDef.CGHeartbeat] = Heartbeat;
             mHandlers[MsgDef.CGCheckDay] = (w, p) => { };
+            mHandlers[MsgDef.CGAlliance] = Alliance;
+            RegisterSpace();
+            RegisterBag();
+            mHandlers[MsgDef.CGTimeShop] = TimeShop;
+            mHandlers[MsgDef.CGCurrency] = Currency;
+            mHandlers[MsgDef.CGCRC] = Crc;
+            mHandlers[MsgDef.CGStoragePhysical] = StoragePhysical;
+            mHandlers[MsgDef.CGTeamData] = TeamData;
+            mHandlers[MsgDef.CGTalentLvUp] = TalentLvUp;
+            mHandlers[MsgDef.CGTalentSwith] = TalentSwitch;
         }
 
         public byte[] Handle(Wire w)

@@ -24,6 +24,7 @@ namespace StandInServer
                     p.Ships.Add(new ShipRecord { Guid = p.MainShip, Type = uint.Parse(row[0]) });
                     break;
                 }
+            GameService.StartBag(resources, p);
             return p;
         }
 

@@ -26,16 +26,25 @@ namespace StandInServer
             a.muPhysicalMax = p.PhysicalMax;
             a.TeamData.mMainShipGUID.Value = p.MainShip;
             a.miMapID = p.MapId;
+            a.mSailTargetID = p.SailTargetId;
+            a.mSailStartTime = p.SailStartTime;
             a.muToken = p.Token;
             a.muMoney = p.Money;
             a.muOre = p.Ore;
             a.muSeniorOre = p.SeniorOre;
+            a.mWafer = p.Wafer;
             a.mCreateTime = p.CreateTime;
             p.MD.CopyTo(a.mMD, 0);
             a.muGUIDSerial = p.GuidSerial;
             a.m_bResetName = p.ResetName;
             a.mnStoryID = p.StoryId;
             a.mGuidanceID = p.GuidanceId;
+            a.muAllianceID = p.AllianceId;
+            a.muStoragePhysicalCount = p.StoragePhysical;
+            a.TeamData.mMainShipIndex = p.MainShipIndex;
+            p.Team.CopyTo(a.TeamData.Troop, 0);
+            a.mTalentPoint = p.TalentPoint;
+            p.Talents.CopyTo(a.mTalentArchive.mSkillID, 0);
             return a;
         }
 
@@ -190,6 +199,7 @@ namespace StandInServer
                 t.muShipGUID.Value = r.Guid;
                 t.muShipType = r.Type;
                 t.muWorld = a.muWorldId;
+                GameService.ShipEquips(p, t);
                 s.PushSendBuffer(t.muWorld);
                 s.PushSendBuffer(t.muShipGUID.Value);
                 s.PushSendBuffer(t.muShipType);
@@ -255,7 +265,7 @@ namespace StandInServer
 
         /// <summary>
         /// SCRetPlayerData: the flag, then each PlayerArchType section whose bit is set, in bit order.
-        /// Commanders, equipment, relations, mail and troop strengthening are sent empty for now.
+        /// Commanders, relations, mail and troop strengthening are sent empty for now.
         /// </summary>
         public static void Sections(Wire s, PlayerRecord p, uint flag)
         {
@@ -263,7 +273,7 @@ namespace StandInServer
             s.PushSendBuffer(flag);
             Func<PlayerArchType, bool> has = t => (flag & (uint)t) != 0;
             if (has(PlayerArchType.ARCH_COMMANDER)) s.PushSendBuffer((ushort)0);
-            if (has(PlayerArchType.ARCH_EQUIP)) s.PushSendBuffer((ushort)0);
+            if (has(PlayerArchType.ARCH_EQUIP)) GameService.WriteEquips(s, p);
             if (has(PlayerArchType.ARCH_TROOPS))
             {
                 s.PushSendBuffer((ushort)p.Troops.Count);

@@ -35,6 +35,9 @@ namespace StandInServer
         public uint Exp, Physical, PhysicalMax, Token, Money, Ore, SeniorOre;
         public ushort StoryId, GuidanceId;
         public short MapId;
+        /// <summary>The voyage under way (CGReqSail): target deploy id (0 none) and start time.</summary>
+        public ushort SailTargetId;
+        public uint SailStartTime;
         public uint CreateTime, GuidSerial;
         public byte ResetName;
         public long MainShip;
@@ -47,6 +50,14 @@ namespace StandInServer
         public List<CountRecord> Troops = new List<CountRecord>();
         public List<CountRecord> Technologies = new List<CountRecord>();
         public List<MissionRecord> Missions = new List<MissionRecord>();
+        public uint AllianceId;
+        public List<EquipRecord> Equips = new List<EquipRecord>();
+        public uint Wafer;
+        public ushort StoragePhysical;
+        public byte MainShipIndex;
+        public uint[] Team = new uint[PlayerTeamData.MAX_PLAYER_FIGHTING_NUM];
+        public uint TalentPoint;
+        public ushort[] Talents = new ushort[80];
 
         /// <summary>Not kept: the game session id of the last enter, which later requests carry.</summary>
         [System.Text.Json.Serialization.JsonIgnore] public uint SessionId;
@@ -60,6 +71,8 @@ namespace StandInServer
         public ulong NextAccountId = 10001;
         public uint NextPlayerGuid = 1001;
         public uint OpenTime;
+        public List<AllianceRecord> Alliances = new List<AllianceRecord>();
+        public uint NextAllianceId = 1;
 
         string mPath;
         static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };

@@ -10,11 +10,16 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) { return default(T); }
         public void CallStatic(string methodName, params object[] args) { }
-        /// <summary>Answers default(T); android.os.SystemClock.elapsedRealtime answers the engine clock (Time.time) in milliseconds.</summary>
+        /// <summary>
+        /// Answers default(T); android.os.SystemClock.elapsedRealtime answers the engine clock (Time.time) in milliseconds,
+        /// and the game's own plug-in com.torrilin.unity.UnityUtil a device model ("StandIn") and an empty device id.
+        /// </summary>
         public T CallStatic<T>(string methodName, params object[] args)
         {
             if (className == "android.os.SystemClock" && (methodName == "elapsedRealtime" || methodName == "uptimeMillis") && typeof(T) == typeof(long))
                 return (T)(object)(long)(Time.time * 1000.0);
+            if (className == "com.torrilin.unity.UnityUtil" && typeof(T) == typeof(string))
+                return (T)(object)(methodName == "GetModel" ? "StandIn" : "");
             return default(T);
         }
         public T Get<T>(string fieldName) { return default(T); }

@@ -109,6 +109,9 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 Component n = go.AddComponent(c.GetType());
                 map[c] = n;
+                // A behaviour or collider saved disabled stays disabled in the copy, as in Unity.
+                if (c is Behaviour b) ((Behaviour)n).enabled = b.enabled;
+                if (c is Collider col) ((Collider)n).enabled = col.enabled;
             }
             for (int i = 0; i < src.transform.childCount; i++) CloneTree(src.transform.GetChild(i).gameObject, t, map);
             return go;

@@ -1,0 +1,208 @@
+// Part of the plain stand-in for the game's servers: the bag (items, equipment) requests and their records.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using DataLogicDefine;
+
+namespace StandInServer
+{
+    /// <summary>One piece of equipment, in the order EquipArchive.Read pops it; Ship 0 = in the bag.</summary>
+    public class EquipRecord
+    {
+        public long Guid, Ship;
+        public uint OldTabId, TabId;
+        /// <summary>The equip point (Equip table EquipType): the ship slot it is worn in.</summary>
+        public int Slot;
+        public ushort Shoot, Miss, Attack, Defence, Shield, Speed;
+        public uint MagicAdd;
+        public ushort Crit, CritDamage, Vampire;
+        public int SkillId = -1;
+        public uint[] Gems = new uint[5];
+    }
+
+    partial class GameService
+    {
+        /// <summary>What a new player starts with in the bag: item id and count, then equipment ids (Equip table).</summary>
+        static readonly uint[,] StartItems = { { 1001, 3 }, { 1002, 5 }, { 2001, 10 } };
+        static readonly uint[] StartEquips = { 50001, 50002, 50003, 50101 };
+
+        void RegisterBag()
+        {
+            mHandlers[MsgDef.CSRqWearEquip] = WearEquip;
+            mHandlers[MsgDef.CSRqUnWearEquip] = UnWearEquip;
+            mHandlers[MsgDef.CSRqSellItem] = SellItem;
+            mHandlers[MsgDef.CGReqVolumeDelEquip] = VolumeDelEquip;
+        }
+
+        /// <summary>The starting bag of a new player (NewPlayer.Make): items and equipment with their table values.</summary>
+        public static void StartBag(string resources, PlayerRecord p)
+        {
+            for (int i = 0; i < StartItems.GetLength(0); i++)
+                p.Items.Add(new CountRecord { Id = StartItems[i, 0], Num = StartItems[i, 1] });
+            foreach (uint id in StartEquips)
+            {
+                string[] row = EquipRow(resources, id);
+                if (row == null) continue;
+                p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 32) | ++p.GuidSerial, TabId = id, OldTabId = id, Slot = int.Parse(row[1]) });
+            }
+        }
+
+        /// <summary>The row of the Equip table with this id (columns as EquipField.Parse reads them), or null.</summary>
+        static string[] EquipRow(string resources, uint id)
+        {
+            string path = Path.Combine(resources, "English", "Table", "Share", "Equip.txt");
+            if (!File.Exists(path)) return null;
+            string[] lines = File.ReadAllText(path).Split(new[] { "\r\n" }, StringSplitOptions.None);
+            for (int i = 1; i < lines.Length; i++)
+            {
+                string[] row = lines[i].Split('\t');
+                if (row.Length > 1 && row[0] == id.ToString()) return row;
+            }
+            return null;
+        }
+
+        /// <summary>The ARCH_EQUIP section of SCRetPlayerData: every piece, worn or not, as EquipArchive.Read pops it.</summary>
+        public static void WriteEquips(Wire s, PlayerRecord p)
+        {
+            s.PushSendBuffer((ushort)p.Equips.Count);
+            foreach (EquipRecord e in p.Equips)
+            {
+                s.PushSendBuffer((ushort)1);            // world
+                s.PushSendBuffer(e.Guid);
+                s.PushSendBuffer(e.Ship);
+                s.PushSendBuffer(e.OldTabId);
+                s.PushSendBuffer(e.TabId);
+                s.PushSendBuffer(e.Shoot);
+                s.PushSendBuffer(e.Miss);
+                s.PushSendBuffer(e.Attack);
+                s.PushSendBuffer(e.Defence);
+                s.PushSendBuffer(e.Shield);
+                s.PushSendBuffer(e.Speed);
+                s.PushSendBuffer(e.MagicAdd);
+                s.PushSendBuffer(e.Crit);
+                s.PushSendBuffer(e.CritDamage);
+                s.PushSendBuffer(e.Vampire);
+                s.PushSendBuffer(e.SkillId);
+                for (int i = 0; i < 5; i++)
+                    s.PushSendBuffer(e.Gems[i]);
+            }
+        }
+
+        /// <summary>The equipment slots of a ship (ShipArchive.mEquipGUID, by equip point) from the worn pieces.</summary>
+        public static void ShipEquips(PlayerRecord p, ShipArchive ship)
+        {
+            foreach (EquipRecord e in p.Equips)
+                if (e.Ship == ship.muShipGUID.Value && e.Slot >= 0 && e.Slot < ship.mEquipGUID.Length)
+                    ship.mEquipGUID[e.Slot].Value = e.Guid;
+        }
+
+        static long BagLong(Wire w) { long v; w.PopRecvBuffer(out v); return v; }
+
+        static void ItemResult(Wire w, ItemOperateResult result, int itemId)
+        {
+            w.Msg(MsgDef.SCRetItemOpResult);
+            w.PushSendBuffer((byte)result);
+            w.PushSendBuffer(itemId);
+        }
+
+        /// <summary>CSReqWearEquip: equipment guid, ship guid. A piece worn in that slot before goes back to the bag.</summary>
+        void WearEquip(Wire w, PlayerRecord p)
+        {
+            long guid = BagLong(w), ship = BagLong(w);
+            EquipRecord e = p.Equips.Find(x => x.Guid == guid);
+            if (e == null || !p.Ships.Exists(x => x.Guid == ship)) { ItemResult(w, ItemOperateResult.RESULT_FAILE, 0); return; }
+            foreach (EquipRecord old in p.Equips)
+                if (old.Ship == ship && old.Slot == e.Slot) old.Ship = 0;
+            e.Ship = ship;
+            Store.Save();
+            ItemResult(w, ItemOperateResult.RESULT_WEAR_EQUIP_SUCCEED, 0);
+        }
+
+        /// <summary>CSReqUnWearEquip: equipment guid, ship guid; the piece goes back to the bag.</summary>
+        void UnWearEquip(Wire w, PlayerRecord p)
+        {
+            long guid = BagLong(w), ship = BagLong(w);
+            EquipRecord e = p.Equips.Find(x => x.Guid == guid && x.Ship == ship);
+            if (e == null) { ItemResult(w, ItemOperateResult.RESULT_FAILE, 0); return; }
+            e.Ship = 0;
+            Store.Save();
+            ItemResult(w, ItemOperateResult.RESULT_UNWEAR_EQUIP_SUCCEED, 0);
+        }
+
+        /// <summary>
+        /// CSReqSellItem: op type (0 item, 1 equipment), item id or equipment guid, count. The client has already
+        /// taken the item off and added its price (Item SellPrice in CurrencyType; equipment: Equip Money as wafers).
+        /// </summary>
+        void SellItem(Wire w, PlayerRecord p)
+        {
+            byte op = w.PopByte();
+            long id = BagLong(w);
+            int num; w.PopRecvBuffer(out num);
+            if (op == (byte)CSReqSellItem.SellItemType.SELL_ITEM)
+            {
+                CountRecord r = p.Items.Find(x => x.Id == (uint)id);
+                string[] row = ItemRow(mServers.Settings.ResourcesPath, (uint)id);
+                if (r == null || num <= 0 || r.Num < num || row == null) { ItemResult(w, ItemOperateResult.RESULT_FAILE, (int)id); return; }
+                r.Num -= (uint)num;
+                if (r.Num == 0) p.Items.Remove(r);
+                AddCurrency(p, (CurrencyType)int.Parse(row[8]), (uint)(int.Parse(row[9]) * num));
+                Store.Save();
+                ItemResult(w, ItemOperateResult.RESULT_SELL_ITEM_SUCCEED, (int)id);
+            }
+            else
+            {
+                EquipRecord e = p.Equips.Find(x => x.Guid == id && x.Ship == 0);
+                if (e == null) { ItemResult(w, ItemOperateResult.RESULT_FAILE, 0); return; }
+                SellOrDestroy(p, e);
+                Store.Save();
+                ItemResult(w, ItemOperateResult.RESULT_SELL_EQUIP_SUCCEED, 0);
+            }
+        }
+
+        /// <summary>CGVolumeDelEquip: count, then each equipment guid; each is taken off as a sale.</summary>
+        void VolumeDelEquip(Wire w, PlayerRecord p)
+        {
+            byte count = w.PopByte();
+            for (int i = 0; i < count; i++)
+            {
+                long guid = BagLong(w);
+                EquipRecord e = p.Equips.Find(x => x.Guid == guid && x.Ship == 0);
+                if (e != null) SellOrDestroy(p, e);
+            }
+            Store.Save();
+            ItemResult(w, ItemOperateResult.RESULT_VOLUME_DEL_EQUIP_SUCCEED, 0);
+        }
+
+        /// <summary>The piece leaves the bag and its Equip table Money comes back as wafers, as ItemOperate.SellEquip counts it.</summary>
+        void SellOrDestroy(PlayerRecord p, EquipRecord e)
+        {
+            string[] row = EquipRow(mServers.Settings.ResourcesPath, e.TabId);
+            if (row != null) p.Wafer += uint.Parse(row[42]);
+            p.Equips.Remove(e);
+        }
+
+        static string[] ItemRow(string resources, uint id)
+        {
+            string path = Path.Combine(resources, "English", "Table", "Share", "Item.txt");
+            if (!File.Exists(path)) return null;
+            foreach (string line in File.ReadAllText(path).Split(new[] { "\r\n" }, StringSplitOptions.None))
+            {
+                string[] row = line.Split('\t');
+                if (row.Length > 9 && row[0] == id.ToString()) return row;
+            }
+            return null;
+        }
+
+        static void AddCurrency(PlayerRecord p, CurrencyType type, uint n)
+        {
+            switch (type)
+            {
+                case CurrencyType.TOKEN: p.Token += n; break;
+                case CurrencyType.MONEY: p.Money += n; break;
+                case CurrencyType.ORE: p.Ore += n; break;
+                case CurrencyType.SENIORORE: p.SeniorOre += n; break;
+                case CurrencyType.WAFER: p.Wafer += n; break;
+            }
+        }
+    }
+}
