@@ -27,5 +27,23 @@ public class BCRetAccountReg : Message
 	
 	public override void ProcessMessage(Session s)
 	{
+		LoginEnterUI enterUI = LoginGameState.LoginEnterUI.GetComponent<LoginEnterUI>();
+		if (mRetType == (byte)RetType.RET_SUCCESS)
+		{
+			// The new account signs in at once with what was registered.
+			Player.SendMessage(new CBReqAuth()
+			{
+				LoginType = CBReqAuth.ReqType.USER_AUTH_LOGIN,
+				Account = enterUI.RegisterAccountInput.text,
+				Password = MD5Password.Generate(enterUI.RegisterPasswordInput.text),
+				Entry = 1,
+				DeviceID = System.Text.Encoding.UTF8.GetBytes(Game.DeviceID)
+			}, Player.BillingSession);
+		}
+		else
+		{
+			CommonTip.PushMsg(Table<StrDicField>.GetField(mRetType == (byte)RetType.RET_DUPLICATE ? 155 : 378).mStrContent);
+			enterUI.RegisterOkBtn.collider.enabled = true;
+		}
 	}	
 }

@@ -64,6 +64,10 @@ public class BCRetAuth : Message
 		else if (mRetType == (byte)RetType.USER_AUTH_SUCCESS)
 		{
 			PlayerPrefs.SetString("AccountID", mAccountID.ToString());
+			if (LoginGameState.LoginEnterUI != null && LoginGameState.LoginEnterUI.activeSelf)
+			{
+				LoginGameState.LoginEnterUI.GetComponent<LoginEnterUI>().SaveAccount();
+			}
 
 			Player.SendMessage(
 				new CSReqEnter {Version = 10001, 
@@ -97,6 +101,12 @@ public class BCRetAuth : Message
 			LoginMainUI loginUI = LoginGameState.LoginMainUI.GetComponent<LoginMainUI>();
 			loginUI.StartGameBtn.collider.enabled = true;
 			loginUI.stateLabel.text = string.Empty;
+			if (LoginGameState.LoginEnterUI != null)
+			{
+				LoginEnterUI enterUI = LoginGameState.LoginEnterUI.GetComponent<LoginEnterUI>();
+				enterUI.EnterOkBtn.collider.enabled = true;
+				enterUI.RegisterOkBtn.collider.enabled = true;
+			}
 
 		}
 	}	

@@ -531,6 +531,7 @@ public class Game : MonoBehaviour
         GameState.Register(new NavigateGameState());
         GameState.Register(new StoryGameState());
         GameState.Register(new MiningGameState());
+        GameState.Register(new BattleGameState());
     }
 
     void OnApplicationPause(bool pause)

@@ -110,6 +110,15 @@ public class LoginEnterUI : MonoBehaviour
         }, Player.BillingSession);
     }
 
+    /// <summary>Keeps the account that has just signed in (from the sign-in or the register panel).</summary>
+    public void SaveAccount()
+    {
+        bool register = RegisterUI.activeSelf;
+        PlayerPrefs.SetString("Account", register ? RegisterAccountInput.text : EnterAccountInput.text);
+        PlayerPrefs.SetString("Password", register ? RegisterPasswordInput.text : EnterPasswordInput.text);
+        PlayerPrefs.SetInt("Visitor", 0);
+    }
+
     void OnEnterCloseBtn(GameObject obj)
     {
         gameObject.SetActive(false);

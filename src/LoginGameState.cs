@@ -33,6 +33,7 @@ public class LoginGameState : GameState
 	public static GameObject LoginUI = null;
 	public static GameObject LoginMainUI = null;
 	public static GameObject ServerListUI = null;
+	public static GameObject LoginEnterUI = null;
 	public static GameObject LoginScene = null;
 	public static bool isRefreshServer = false;
 	public static Dictionary<int, ServerInfo> ServerInfos = new Dictionary<int, ServerInfo>();

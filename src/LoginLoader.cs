@@ -25,6 +25,12 @@ public class LoginLoader : MonoBehaviour
             LoginGameState.ServerListUI = NGUITools.AddChild(LoginGameState.LoginUI, assetLoader.obj as GameObject);
         }
 
+        yield return StartCoroutine(assetLoader.Load(mLoginEnterUIPath));
+        if (assetLoader.obj != null)
+        {
+            LoginGameState.LoginEnterUI = NGUITools.AddChild(LoginGameState.LoginUI, assetLoader.obj as GameObject);
+        }
+
         yield return StartCoroutine(assetLoader.Load(mLoginStageScenePath));
         if (assetLoader.obj != null)
         {

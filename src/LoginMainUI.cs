@@ -37,7 +37,7 @@ public class LoginMainUI : MonoBehaviour
         }
         if (ClearAccountBtn != null)
         {
-            ClearAccountBtn.SetActive(false);
+            UIEventListener.Get(ClearAccountBtn).onClick = OnClearAccount;
         }
         if (SwitchAccountBtn != null)
         {
@@ -77,6 +77,22 @@ public class LoginMainUI : MonoBehaviour
 
     public void RefreshAccount()
     {
+        // A saved account shows its name and its role on the chosen server; else the account button shows.
+        bool hasAccount = PlayerPrefs.HasKey("Account");
+        if (UserInfoUI != null)
+        {
+            UserInfoUI.SetActive(hasAccount);
+        }
+        if (AccountEnterBtn != null)
+        {
+            AccountEnterBtn.SetActive(!hasAccount);
+        }
+        if (hasAccount)
+        {
+            string account = PlayerPrefs.GetString("Account");
+            AccountLabel.text = account;
+            RoleLabel.text = PlayerPrefs.HasKey(account + mServerID) ? WWW.UnEscapeURL(PlayerPrefs.GetString(account + mServerID)) : string.Empty;
+        }
     }
 
     void RefreshServer(Dictionary<int, ServerInfo> serverInfos)
@@ -152,6 +168,8 @@ public class LoginMainUI : MonoBehaviour
     
     void OnAccountEnter(GameObject obj)
     {
+        gameObject.SetActive(false);
+        LoginGameState.LoginEnterUI.SetActive(true);
     }
 
     void OnClearAccount(GameObject obj)
@@ -195,5 +213,6 @@ public class LoginMainUI : MonoBehaviour
     
     void OnSwitchAccount(GameObject obj)
     {
+        OnAccountEnter(obj);
     }
 }

@@ -23,7 +23,7 @@ namespace StandInServer
     partial class GameService
     {
         /// <summary>What a new player starts with in the bag: item id and count, then equipment ids (Equip table).</summary>
-        static readonly uint[,] StartItems = { { 1001, 3 }, { 1002, 5 }, { 2001, 10 } };
+        static readonly uint[,] StartItems = { { 1001, 3 }, { 1002, 5 }, { 1003, 1 }, { 2001, 10 } };
         static readonly uint[] StartEquips = { 50001, 50002, 50003, 50101 };
 
         void RegisterBag()
@@ -32,6 +32,7 @@ namespace StandInServer
             mHandlers[MsgDef.CSRqUnWearEquip] = UnWearEquip;
             mHandlers[MsgDef.CSRqSellItem] = SellItem;
             mHandlers[MsgDef.CGReqVolumeDelEquip] = VolumeDelEquip;
+            mHandlers[MsgDef.CSRqUseItem] = UseItem;
         }
 
         /// <summary>The starting bag of a new player (NewPlayer.Make): items and equipment with their table values.</summary>
@@ -159,6 +160,38 @@ namespace StandInServer
             }
         }
 
+        /// <summary>
+        /// CSReqUseItem: item id, time, count, text. The client has already applied the item's fixed contents (UseItem
+        /// table: currencies by CurrencyType, items and their counts); the record follows. Items drawn from award pools
+        /// or equipment in the contents are not kept here.
+        /// </summary>
+        void UseItem(Wire w, PlayerRecord p)
+        {
+            uint id = w.PopUInt();
+            w.PopUInt();
+            uint count = w.PopUShort();
+            w.PopString();
+            CountRecord r = p.Items.Find(x => x.Id == id);
+            string[] row = TableRow(mServers.Settings.ResourcesPath, "UseItem", id);
+            if (r == null || count == 0 || r.Num < count || row == null) { ItemResult(w, ItemOperateResult.RESULT_FAILE, (int)id); return; }
+            r.Num -= count;
+            if (r.Num == 0) p.Items.Remove(r);
+            string[] money = row[2].Split('|');
+            for (int i = 0; i < money.Length; i++)
+                AddCurrency(p, (CurrencyType)i, uint.Parse(money[i]) * count);
+            string[] items = row[4].Split('|'), counts = row[5].Split('|');
+            for (int i = 0; i < items.Length && i < counts.Length; i++)
+            {
+                uint item = uint.Parse(items[i]), n = uint.Parse(counts[i]) * count;
+                if (item == 0 || n == 0) continue;
+                CountRecord have = p.Items.Find(x => x.Id == item);
+                if (have != null) have.Num += n;
+                else p.Items.Add(new CountRecord { Id = item, Num = n });
+            }
+            Store.Save();
+            ItemResult(w, ItemOperateResult.RESULT_USE_ITEM_SUCCEED, (int)id);
+        }
+
         /// <summary>CGVolumeDelEquip: count, then each equipment guid; each is taken off as a sale.</summary>
         void VolumeDelEquip(Wire w, PlayerRecord p)
         {
@@ -181,14 +214,17 @@ namespace StandInServer
             p.Equips.Remove(e);
         }
 
-        static string[] ItemRow(string resources, uint id)
+        static string[] ItemRow(string resources, uint id) { return TableRow(resources, "Item", id); }
+
+        /// <summary>The row of English/Table/Share/NAME.txt with this id, or null.</summary>
+        static string[] TableRow(string resources, string name, uint id)
         {
-            string path = Path.Combine(resources, "English", "Table", "Share", "Item.txt");
+            string path = Path.Combine(resources, "English", "Table", "Share", name + ".txt");
             if (!File.Exists(path)) return null;
             foreach (string line in File.ReadAllText(path).Split(new[] { "\r\n" }, StringSplitOptions.None))
             {
                 string[] row = line.Split('\t');
-                if (row.Length > 9 && row[0] == id.ToString()) return row;
+                if (row.Length > 1 && row[0] == id.ToString()) return row;
             }
             return null;
         }

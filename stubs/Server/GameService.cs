@@ -31,13 +31,17 @@ namespace StandInServer
             mHandlers[MsgDef.CGAlliance] = Alliance;
             RegisterSpace();
             RegisterBag();
+            RegisterAccount();
             mHandlers[MsgDef.CGTimeShop] = TimeShop;
             mHandlers[MsgDef.CGCurrency] = Currency;
             mHandlers[MsgDef.CGCRC] = Crc;
+            mHandlers[MsgDef.CSRqBuildingProduce] = BuildingProduce;
             mHandlers[MsgDef.CGStoragePhysical] = StoragePhysical;
             mHandlers[MsgDef.CGTeamData] = TeamData;
             mHandlers[MsgDef.CGTalentLvUp] = TalentLvUp;
             mHandlers[MsgDef.CGTalentSwith] = TalentSwitch;
+            mHandlers[MsgDef.ReqHome] = HomeMsg;
+            mHandlers[MsgDef.ReqBattle] = Battle;
         }
 
         public byte[] Handle(Wire w)
@@ -105,6 +109,8 @@ namespace StandInServer
             if (p.CheckDay == 0) p.CheckDay = Today();
             Store.Save();
             PlayerWriter.Enter(w, p, Store.OpenTime);
+            // The sections the client never asks for (its bag), sent with the enter as a server pushes them.
+            PlayerWriter.Sections(w, p, (uint)(PlayerArchType.ARCH_EQUIP | PlayerArchType.ARCH_ITEM));
         }
 
         /// <summary>CGRequestCreateRole.ToBuffer: platform, account id, role name, head id.</summary>

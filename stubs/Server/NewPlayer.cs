@@ -9,8 +9,8 @@ namespace StandInServer
     {
         /// <summary>
         /// Level 1, story 0 (the client then plays the opening story), on the first plain map of MapConfig
-        /// (DeployType 0) and with the first level-1 ship of Ship as its main ship. Tables that are missing
-        /// leave those parts out.
+        /// (DeployType 0) and with the first level-1 ship of Ship as its main ship, a small purse and a base with
+        /// its main buildings (GameService.StartBase). Tables that are missing leave those parts out.
         /// </summary>
         public static PlayerRecord Make(string resources, ulong accountId, uint guid, string name, byte head)
         {
@@ -25,11 +25,13 @@ namespace StandInServer
                     break;
                 }
             GameService.StartBag(resources, p);
+            p.Money = 2000; p.Ore = 1000; p.Token = 100;
+            GameService.StartBase(resources, p);
             return p;
         }
 
         /// <summary>Rows of English/Table/Share/NAME.txt (tab-separated, CRLF, first line skipped), by id.</summary>
-        static IEnumerable<string[]> Rows(string resources, string name)
+        internal static IEnumerable<string[]> Rows(string resources, string name)
         {
             string path = Path.Combine(resources, "English", "Table", "Share", name + ".txt");
             if (!File.Exists(path)) return new string[0][];

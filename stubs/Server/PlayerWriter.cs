@@ -230,7 +230,7 @@ namespace StandInServer
                 s.PushSendBuffer(t.m_nBuildGain);
                 s.PushSendBuffer(t.m_nBuildProduceGain);
             }
-            s.PushSendBuffer((ushort)0);                 // building produce entries
+            GameService.WriteProduce(s, p);             // building produce entries
 
             var fuben = new FubenArchive();
             s.PushSendBuffer(fuben.miFubenMapId);

@@ -50,6 +50,8 @@ namespace StandInServer
         public List<CountRecord> Troops = new List<CountRecord>();
         public List<CountRecord> Technologies = new List<CountRecord>();
         public List<MissionRecord> Missions = new List<MissionRecord>();
+        /// <summary>What the buildings produce (troops, the flagship, research): GameService.Factory.</summary>
+        public List<ProduceRecord> Produce = new List<ProduceRecord>();
         public uint AllianceId;
         public List<EquipRecord> Equips = new List<EquipRecord>();
         public uint Wafer;

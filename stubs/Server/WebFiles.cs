@@ -26,11 +26,12 @@ namespace StandInServer
 
         /// <summary>
         /// LoginGameState.GetServerInfo: one line per server, "id state name gameHost gamePort billingHost
-        /// billingPort serverid"; state 1 is Idle.
+        /// billingPort serverid"; state 1 is Idle. Two servers (both this one), so that there is a choice.
         /// </summary>
         string ServerList()
         {
-            return "1 1 Local " + Servers.Host + " " + mServers.GamePort + " " + Servers.Host + " " + mServers.BillingPort + " 1\r\n";
+            return "1 1 Local " + Servers.Host + " " + mServers.GamePort + " " + Servers.Host + " " + mServers.BillingPort + " 1\r\n"
+                + "2 1 Local2 " + Servers.Host + " " + mServers.GamePort + " " + Servers.Host + " " + mServers.BillingPort + " 1\r\n";
         }
 
         /// <summary>

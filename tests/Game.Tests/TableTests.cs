@@ -7,7 +7,7 @@ public class TableTests
     {
         Table<FemaleNameField>.Load("English/Table/Client/FemaleName");
 
-        Assert.Equal(2, Table<FemaleNameField>.GetCount());
+        Assert.Equal(3, Table<FemaleNameField>.GetCount());
         Assert.Equal("Mira", Table<FemaleNameField>.GetField(2).mFirstname);
         Assert.Equal("Nova", Table<FemaleNameField>.GetField(2).mSecondname);
         Assert.Null(Table<FemaleNameField>.GetField(3));

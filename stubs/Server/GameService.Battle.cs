@@ -1,0 +1,193 @@
+// Part of the plain stand-in for the game's servers: the game server's battles (CSReqBattle -> SCRetBattle).
+using System;
+
+namespace StandInServer
+{
+    partial class GameService
+    {
+        static readonly object sBattleLock = new object();
+
+        /// <summary>
+        /// CSReqBattle.ToBuffer: logic type, deploy id, client time, team flag (then main ship GUID, its index and
+        /// the 8 team slots), then a tail by type. BT_BAT_UPDATE_PHY only tells the server the client has charged
+        /// stamina: no reply. A fight is answered with SCRetBattle: the teams and a seed (BattleDataPacket, as
+        /// EmulatorInfo.GeneratePlayerData builds one for a PvE fight), who died (the game's own BG_* code runs the
+        /// fight here, as the client will run it again) and the damage sum the client compares.
+        /// </summary>
+        void Battle(Wire w, PlayerRecord p)
+        {
+            var type = (BattleLogicType)w.PopByte();
+            uint deploy = w.PopUInt();
+            uint clientTime = w.PopUInt();
+            byte dirty = w.PopByte();
+            uint[] team = (uint[])p.Team.Clone();
+            byte mainIndex = p.MainShipIndex;
+            if (dirty != 0)
+            {
+                w.PopULong();
+                mainIndex = w.PopByte();
+                for (int i = 0; i < team.Length; i++) team[i] = w.PopUInt();
+                p.MainShipIndex = mainIndex;
+                team.CopyTo(p.Team, 0);
+            }
+            if (type == BattleLogicType.BT_BAT_UPDATE_PHY) return;
+
+            BattleDataPacket packet = PvePacket(p, type, deploy, mainIndex, team);
+            uint crc = 0;
+            lock (sBattleLock)
+            {
+                LoadBattleTables();
+                // The game keeps its battle manager in an internal singleton (BG_GameLogicModuleManager).
+                System.Type modules = typeof(BG_BattleManager).Assembly.GetType("BG_GameLogicModuleManager");
+                object instance = modules.GetMethod("GetInstance").Invoke(null, null);
+                var manager = (BG_BattleManager)modules.GetMethod("GetBattleManager").Invoke(instance, null);
+                manager.Clean();
+                BG_BattleBalance balance = BG_BattleGenerator.GenerateBalance(packet);
+                foreach (BG_SkillEffect e in balance.m_Record.Effects)
+                    for (int i = 0; i < e.m_ResultCount; i++)
+                        if (e.m_Result[i] != null && e.m_Result[i].HaveResult((ushort)EffectResultType.EFFRES_DIE))
+                            packet.m_DieFlag.SetBit(e.m_Result[i].m_SelfIndex, true);
+                foreach (BG_BattleStat stat in manager.Valuate.mStat)
+                    crc += stat.m_AllDamage;
+                manager.Clean();
+            }
+            // A troop ship (not the main ship) that died in the fight is lost.
+            for (int i = 0; i < 8; i++)
+                if (i != mainIndex && packet.m_DieFlag.IsSetBit(i)) packet.m_LostFlag.SetBit(i, true);
+            Store.Save();
+
+            w.Msg(MsgDef.RetBattle);
+            w.PushSendBuffer((byte)0);                  // no debug effect list
+            WritePacket(w, packet);
+            w.PushSendBuffer(crc);
+            w.PushSendBuffer(clientTime);
+            w.PushSendBuffer((ushort)100);              // system param rate
+            w.PushSendBuffer((byte)0);                  // win byte, read only for the world cup simulation
+        }
+
+        /// <summary>
+        /// The player's side: the main ship of the Ship row with its base values and skills, the team as sent; the
+        /// enemy is the deploy's monster team (BATTLE_TYPE_CLIENT.PVE, the client reads it from its tables).
+        /// </summary>
+        BattleDataPacket PvePacket(PlayerRecord p, BattleLogicType type, uint deploy, byte mainIndex, uint[] team)
+        {
+            var packet = new BattleDataPacket { LogicType = type, m_DeployID = deploy, mRandSeed = (uint)mRandom.Next(1, 100000) };
+            packet.m_SelfData.m_BattleType = (byte)BattleSelfResult.BattleType.BTTYPE_PVE_PVP;
+            packet.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVE;
+            BattlePlayerData self = packet.m_SelfData.m_PlayerData;
+            self.mTeamData.mMainShipIndex = mainIndex;
+            self.mTeamData.Troop = team;
+            ShipRecord main = p.Ships.Find(s => s.Guid == p.MainShip);
+            LoadBattleTables();
+            LeadShipField ship = main == null ? null : Table<LeadShipField>.GetField((int)main.Type);
+            if (ship != null)
+            {
+                ShipMemory m = self.mShipMemory;
+                m.m_Type = main.Type;
+                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_ATTACK, ship.mAttack);
+                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_DEFENCE, ship.mDefence);
+                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_HIT, ship.mHit);
+                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_MISS, ship.mMiss);
+                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_MAX_HP, ship.mHP);
+                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_SPEED, ship.mSpeed);
+                int n = 0;
+                foreach (uint skill in ship.mSkill)
+                    if (skill != 0 && skill != uint.MaxValue && n < m.m_Skill.Length) m.m_Skill[n++] = skill;
+            }
+            return packet;
+        }
+
+        static void LoadBattleTables()
+        {
+            if (Table<SpellField>.IsHaveField(9001)) return;
+            Table<SpellField>.Load("English/Table/Share/Spell");
+            Table<SkillEffectLogicField>.Load("English/Table/Share/SkillEffectLogic");
+            Table<SkillAreaEffectField>.Load("English/Table/Share/SkillAreaEffect");
+            Table<LeadShipField>.Load("English/Table/Share/Ship");
+            Table<MonsterField>.Load("English/Table/Share/Monster");
+            Table<MonsterTeamField>.Load("English/Table/Share/MonsterTeam");
+            Table<MapDeployField>.Load("English/Table/Share/MapDeploy");
+            Table<DeployField>.Load("English/Table/Share/Lineup");
+            Table<SkillScaleField>.Load("English/Table/Share/SkillScale");
+            Table<GameConfigField>.Load("English/Table/Share/GameConfigInfo");
+        }
+
+        /// <summary>BattleDataPacket.Read, step by step.</summary>
+        static void WritePacket(Wire w, BattleDataPacket p)
+        {
+            w.PushSendBuffer(p.m_LogicType);
+            w.PushSendBuffer(p.m_DeployID);
+            ushort die = 0;
+            for (int i = 0; i < 16; i++) if (p.m_DieFlag.IsSetBit(i)) die |= (ushort)(1 << i);
+            byte lost = 0;
+            for (int i = 0; i < 8; i++) if (p.m_LostFlag.IsSetBit(i)) lost |= (byte)(1 << i);
+            w.PushSendBuffer(die);
+            w.PushSendBuffer(lost);
+            w.PushSendBuffer(p.m_SelfData.m_BattleType);  // BattleSelfResult.Read: PVE_PVP carries the player
+            WritePlayer(w, p.m_SelfData.m_PlayerData);
+            w.PushSendBuffer(p.m_EnemyData.m_BattleType); // BattleEnemyResult.Read: PVE carries nothing more
+            w.PushSendBuffer(p.mRandSeed);
+        }
+
+        /// <summary>BattlePlayerData.Read: team, ship memory, troop factor, talents, troop strengthening.</summary>
+        static void WritePlayer(Wire w, BattlePlayerData d)
+        {
+            w.PushSendBuffer(d.mTeamData.mMainShipIndex);
+            foreach (uint t in d.mTeamData.Troop) w.PushSendBuffer(t);
+            ShipMemory m = d.mShipMemory;
+            w.PushSendBuffer(m.m_Type);
+            foreach (int a in m.m_Prop.m_Attrs) w.PushSendBuffer(a);
+            foreach (uint s in m.m_Skill) w.PushSendBuffer(s);
+            foreach (int s in m.m_EquipSkill) w.PushSendBuffer(s);
+            TroopPropFactorData f = d.mTroopFactor;
+            CommanderArchive c = f.mCommander;
+            w.PushSendBuffer(c.muCommanderType);
+            w.PushSendBuffer(c.muLevel);
+            w.PushSendBuffer(c.muExp);
+            w.PushSendBuffer(c.mAttack);
+            w.PushSendBuffer(c.mAttackGrowth);
+            w.PushSendBuffer(c.mDefence);
+            w.PushSendBuffer(c.mDefGrowth);
+            w.PushSendBuffer(c.mShield);
+            w.PushSendBuffer(c.mShieldGrowth);
+            w.PushSendBuffer(c.mCommand);
+            w.PushSendBuffer(c.mCommandGrowth);
+            w.PushSendBuffer(c.mParam);
+            w.PushSendBuffer(c.mUpGradeLv);
+            for (int i = 0; i < 8; i++)
+            {
+                w.PushSendBuffer(c.mBattleEyeAttr[i].mAttrID);
+                w.PushSendBuffer(c.mBattleEyeAttr[i].mValue);
+            }
+            for (int i = 0; i < 10; i++)
+            {
+                w.PushSendBuffer(c.mSkillList[i].m_uSkillID);
+                w.PushSendBuffer(c.mSkillList[i].m_uSkillType);
+                w.PushSendBuffer(c.mSkillList[i].m_IsActive);
+            }
+            w.PushSendBuffer(f.m_FubenBuff);
+            w.PushSendBuffer(f.m_nStarID[0]);
+            foreach (EquipArchive e in f.mEquipList)
+            {
+                w.PushSendBuffer(e.mEquipTabID);
+                w.PushSendBuffer(e.mShoot);
+                w.PushSendBuffer(e.mMiss);
+                w.PushSendBuffer(e.mAttack);
+                w.PushSendBuffer(e.mDefence);
+                w.PushSendBuffer(e.mShield);
+                w.PushSendBuffer(e.mSpeed);
+                w.PushSendBuffer(e.mMagicAdd);
+                w.PushSendBuffer(e.mCrit);
+                w.PushSendBuffer(e.mCritDamage);
+                w.PushSendBuffer(e.mVampire);
+                w.PushSendBuffer(e.mSkillID);
+                for (int i = 0; i < 5; i++) w.PushSendBuffer(e.mGemID[i]);
+            }
+            foreach (uint x in f.m_ExpList) w.PushSendBuffer(x);
+            foreach (ushort x in f.m_TopLvList) w.PushSendBuffer(x);
+            foreach (ushort t in d.mTalentData.mSkillID) w.PushSendBuffer(t);
+            foreach (TroopStrengthenDataEx s in d.mTroopTopLvDta.mStrengthenData)
+                foreach (ushort lv in s.m_uStrengthenLv) w.PushSendBuffer(lv);
+        }
+    }
+}

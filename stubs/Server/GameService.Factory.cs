@@ -1,0 +1,214 @@
+// Part of the plain stand-in for the game's servers: the game server's handlers for the troop and ship factories and technology.
+using System;
+using System.Collections.Generic;
+
+namespace StandInServer
+{
+    /// <summary>What a building is producing (BuildingProduceArchive as SCRetEnter reads it): kept so a later enter brings it back.</summary>
+    public class ProduceRecord
+    {
+        public ulong BuildGuid;
+        public ushort Type;
+        public uint FinishTime, Time;
+        /// <summary>Technology id and level (TechLvUp, TechOpen); the ship type (ShipMake).</summary>
+        public uint DataType, Data;
+        public List<CountRecord> Produce = new List<CountRecord>();
+        public List<CountRecord> Gain = new List<CountRecord>();
+    }
+
+    /// <summary>
+    /// The client applies production itself (queue, timers, troops gathered, technologies learnt) and tells the
+    /// server; these handlers keep the player's record in step and answer with the reply code its request has.
+    /// </summary>
+    partial class GameService
+    {
+        /// <summary>
+        /// CGRqBuildingProduce.ToBuffer: building guid, control type, server time, then the tail of the type.
+        /// Answered by GCRetBuildingProduce with no building block (the client keeps its own archive).
+        /// </summary>
+        void BuildingProduce(Wire w, PlayerRecord p)
+        {
+            ulong guid = w.PopULong();
+            var ctrl = (BuildFunCtrlEnum)w.PopByte();
+            uint time = w.PopUInt();
+            ProduceRecord r = p.Produce.Find(x => x.BuildGuid == guid);
+            var ret = GCRetBuildingProduce.RetType.Ok;
+            switch (ctrl)
+            {
+                case BuildFunCtrlEnum.TechLvUp:
+                case BuildFunCtrlEnum.TechOpen:
+                    {
+                        int tech;
+                        w.PopRecvBuffer(out tech);
+                        CountRecord t = p.Technologies.Find(x => x.Id == (uint)tech);
+                        r = Produce(p, guid, ctrl, time);
+                        r.DataType = (uint)tech;
+                        r.Data = t == null ? 1 : t.Num + 1;
+                        break;
+                    }
+                case BuildFunCtrlEnum.TroopMake:
+                    {
+                        int num;
+                        w.PopRecvBuffer(out num);
+                        r = Produce(p, guid, ctrl, time);
+                        for (int i = 0; i < num; i++)
+                        {
+                            uint type = w.PopUInt();
+                            ushort count = w.PopUShort();
+                            r.Produce.Add(new CountRecord { Id = type, Num = count });
+                        }
+                        ret = GCRetBuildingProduce.RetType.MakeTroopOk;
+                        break;
+                    }
+                case BuildFunCtrlEnum.ShipMake:
+                    r = Produce(p, guid, ctrl, time);
+                    r.DataType = w.PopUInt();
+                    ret = GCRetBuildingProduce.RetType.MakeShipOk;
+                    break;
+                case BuildFunCtrlEnum.GatherRes:
+                    w.PopUInt();
+                    w.PopUInt();
+                    break;
+                case BuildFunCtrlEnum.GatherTroops:
+                    {
+                        ushort num = w.PopUShort();
+                        for (int i = 0; i < num; i++)
+                        {
+                            uint type = w.PopUInt(), count = w.PopUInt();
+                            AddCount(p.Troops, type, (int)count);
+                            if (r != null && !Take(r.Gain, type, count))
+                                Take(r.Produce, type, count);
+                        }
+                        if (r != null && r.Produce.Count == 0 && r.Gain.Count == 0)
+                            p.Produce.Remove(r);
+                        ret = GCRetBuildingProduce.RetType.GatherTroopOk;
+                        break;
+                    }
+                case BuildFunCtrlEnum.Confirm:
+                case BuildFunCtrlEnum.SpeedUp:
+                    // The research is done: the technology has its new level.
+                    if (r != null && (r.Type == (ushort)BuildFunCtrlEnum.TechLvUp || r.Type == (ushort)BuildFunCtrlEnum.TechOpen))
+                    {
+                        CountRecord t = p.Technologies.Find(x => x.Id == r.DataType);
+                        if (t == null) p.Technologies.Add(new CountRecord { Id = r.DataType, Num = r.Data });
+                        else t.Num = r.Data;
+                        p.Produce.Remove(r);
+                    }
+                    break;
+                case BuildFunCtrlEnum.Cancel:
+                case BuildFunCtrlEnum.CancelTroopMake:
+                case BuildFunCtrlEnum.CancelShipMake:
+                    if (r != null) p.Produce.Remove(r);
+                    ret = ctrl == BuildFunCtrlEnum.CancelTroopMake ? GCRetBuildingProduce.RetType.CancelTroopOK
+                        : ctrl == BuildFunCtrlEnum.CancelShipMake ? GCRetBuildingProduce.RetType.CancelShipOK : ret;
+                    break;
+                case BuildFunCtrlEnum.SpeedUpTroopMake:
+                    // Everything queued is trained at once and waits to be gathered.
+                    if (r != null)
+                    {
+                        foreach (CountRecord c in r.Produce) AddCount(r.Gain, c.Id, (int)c.Num);
+                        r.Produce.Clear();
+                        r.FinishTime = time;
+                    }
+                    ret = GCRetBuildingProduce.RetType.SpeedTroopOK;
+                    break;
+                case BuildFunCtrlEnum.SpeedUpShipMake:
+                    if (r != null) r.FinishTime = time;
+                    ret = GCRetBuildingProduce.RetType.SpeedShipOK;
+                    break;
+                case BuildFunCtrlEnum.GatherShip:
+                    if (r != null && r.Type == (ushort)BuildFunCtrlEnum.ShipMake)
+                    {
+                        p.MainShip = ((long)p.Guid << 32) | ++p.GuidSerial;
+                        p.Ships.Add(new ShipRecord { Guid = p.MainShip, Type = r.DataType });
+                        p.Produce.Remove(r);
+                    }
+                    ret = GCRetBuildingProduce.RetType.GatherShipOk;
+                    break;
+                case BuildFunCtrlEnum.ShipChange:
+                    p.MainShip = (long)w.PopULong();
+                    ret = GCRetBuildingProduce.RetType.ChangeShipOK;
+                    break;
+                case BuildFunCtrlEnum.ShipUpgrade:
+                    {
+                        long ship = (long)w.PopULong();
+                        ShipRecord s = p.Ships.Find(x => x.Guid == ship);
+                        if (s != null) s.Type++;
+                        ret = GCRetBuildingProduce.RetType.UpGradeShipOK;
+                        break;
+                    }
+            }
+            Store.Save();
+            w.Msg(MsgDef.SCRetBuildingProduce);
+            w.PushSendBuffer((byte)ret);
+            w.PushSendBuffer((byte)0);
+        }
+
+        /// <summary>A new produce record of the building, replacing the one it had.</summary>
+        static ProduceRecord Produce(PlayerRecord p, ulong guid, BuildFunCtrlEnum ctrl, uint time)
+        {
+            p.Produce.RemoveAll(x => x.BuildGuid == guid);
+            var r = new ProduceRecord { BuildGuid = guid, Type = (ushort)ctrl, Time = time, FinishTime = time };
+            p.Produce.Add(r);
+            return r;
+        }
+
+        static void AddCount(List<CountRecord> list, uint id, int num)
+        {
+            CountRecord c = list.Find(x => x.Id == id);
+            if (c == null) list.Add(c = new CountRecord { Id = id });
+            c.Num = (uint)Math.Max(0, (int)c.Num + num);
+            if (c.Num == 0) list.Remove(c);
+        }
+
+        /// <summary>Takes count of type from the list; false where the list has none of it.</summary>
+        static bool Take(List<CountRecord> list, uint id, uint count)
+        {
+            if (list.Find(x => x.Id == id) == null) return false;
+            AddCount(list, id, -(int)count);
+            return true;
+        }
+
+        /// <summary>The building produce entries of SCRetEnter, as SCRetEnter.FromBuffer reads them.</summary>
+        internal static void WriteProduce(Wire s, PlayerRecord p)
+        {
+            s.PushSendBuffer((ushort)p.Produce.Count);
+            foreach (ProduceRecord r in p.Produce)
+            {
+                s.PushSendBuffer(r.BuildGuid);
+                s.PushSendBuffer(r.Type);
+                s.PushSendBuffer(r.FinishTime);
+                var ctrl = (BuildFunCtrlEnum)r.Type;
+                if (ctrl == BuildFunCtrlEnum.TechLvUp || ctrl == BuildFunCtrlEnum.TechOpen)
+                {
+                    s.PushSendBuffer(r.DataType);
+                    s.PushSendBuffer(r.Data);
+                }
+                else if (ctrl == BuildFunCtrlEnum.TroopMake)
+                {
+                    s.PushSendBuffer(r.Time);
+                    foreach (List<CountRecord> list in new[] { r.Produce, r.Gain })
+                    {
+                        s.PushSendBuffer((byte)list.Count);
+                        foreach (CountRecord c in list)
+                        {
+                            s.PushSendBuffer(c.Id);
+                            s.PushSendBuffer(c.Num);
+                        }
+                    }
+                }
+                else if (ctrl == BuildFunCtrlEnum.ShipMake)
+                {
+                    s.PushSendBuffer(r.Time);
+                    s.PushSendBuffer(r.DataType);
+                    s.PushSendBuffer(r.Time);
+                }
+                else if (ctrl == BuildFunCtrlEnum.GatherRes)
+                {
+                    s.PushSendBuffer((uint)0);
+                    s.PushSendBuffer((ushort)0);
+                }
+            }
+        }
+    }
+}

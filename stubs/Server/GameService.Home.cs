@@ -1,0 +1,182 @@
+// Part of the plain stand-in for the game's servers: the game server's handlers for the home base and its buildings.
+using System;
+using System.Collections.Generic;
+using Logic;
+
+namespace StandInServer
+{
+    partial class GameService
+    {
+        /// <summary>
+        /// The Build rows (Index = type * 100 + level) a new base starts with, finished at level 1: the factories,
+        /// technology center and star hinge, the mines and depots, and one building of each function the Home
+        /// screen opens (exchange, missions, arena, command post, black market, alliance, equipment, energy,
+        /// talents, gems, world cup).
+        /// </summary>
+        static readonly uint[] StartBuildings = { 1, 101, 201, 301, 401, 501, 601, 701, 1001, 1101, 1201, 1301, 1401, 3201, 3301, 3401, 3501, 3601, 3701 };
+
+        /// <summary>
+        /// CGHomeMsg.ToBuffer: the type (CGHomeType) and the building's guid, then the fields of that type. The client
+        /// applies each change itself (costs, states, timers) and tells the server; the record is kept in step with
+        /// the same Build rows, and the reply is the GCHomeMsg result the client's Home.RetMsg handles.
+        /// </summary>
+        void HomeMsg(Wire w, PlayerRecord p)
+        {
+            var type = (CGHomeType)w.PopByte();
+            ulong guid = w.PopULong();
+            BuildingRecord b = p.Buildings.Find(x => x.Guid == guid);
+            HomeRetType ret = HomeRetType.GC_ERROR;
+            switch (type)
+            {
+                case CGHomeType.CG_Build:
+                    {
+                        int tab; short pos;
+                        w.PopRecvBuffer(out tab);
+                        uint time = w.PopUInt();
+                        w.PopRecvBuffer(out pos);
+                        string[] row = BuildRow(tab);
+                        if (row == null || b != null)
+                        {
+                            ret = HomeRetType.GC_BuildFail;
+                            break;
+                        }
+                        p.Buildings.Add(new BuildingRecord { Guid = guid, Type = (uint)tab, State = 2, FinishTime = time + uint.Parse(row[5]), Pos = pos });
+                        p.GuidSerial = Math.Max(p.GuidSerial, (uint)guid);
+                        Pay(p, row, -1);
+                        Store.Save();
+                        w.Msg(MsgDef.RetHome);
+                        w.PushSendBuffer((byte)HomeRetType.GC_BuildSuccess);
+                        w.PushSendBuffer(tab);
+                        w.PushSendBuffer(pos);
+                        w.PushSendBuffer(guid);
+                        w.PushSendBuffer((ushort)1);
+                        return;
+                    }
+                case CGHomeType.CG_BuildFinish:
+                    if (b == null || b.State != 2) { ret = HomeRetType.GC_BuildFinishFail; break; }
+                    b.State = 0; b.FinishTime = 0;
+                    Store.Save();
+                    w.Msg(MsgDef.RetHome);
+                    w.PushSendBuffer((byte)HomeRetType.GC_BuildFinish);
+                    w.PushSendBuffer((int)b.Type);
+                    w.PushSendBuffer(b.Guid);
+                    return;
+                case CGHomeType.CG_LevelUpFinish:
+                    {
+                        w.PopUInt();
+                        string[] row = b == null ? null : BuildRow((int)b.Type);
+                        if (row == null || b.State != 1 || int.Parse(row[16]) <= 0) { ret = HomeRetType.GC_LevelUpFinishFail; break; }
+                        b.Type = uint.Parse(row[16]); b.State = 0; b.FinishTime = 0;
+                        ret = HomeRetType.GC_LevelUpFinish;
+                        break;
+                    }
+                case CGHomeType.CG_LevelUp:
+                    {
+                        uint time = w.PopUInt();
+                        string[] row = b == null ? null : BuildRow((int)b.Type);
+                        string[] next = row == null ? null : BuildRow(int.Parse(row[16]));
+                        if (next == null || b.State != 0) { ret = HomeRetType.GC_LevelUpFail; break; }
+                        b.State = 1; b.FinishTime = time + uint.Parse(next[5]);
+                        Pay(p, next, -1);
+                        ret = HomeRetType.GC_LevelUpSuccess;
+                        break;
+                    }
+                case CGHomeType.CG_Speed:
+                    {
+                        uint time = w.PopUInt();
+                        if (b == null || (b.State != 1 && b.State != 2)) { ret = HomeRetType.GC_SpeedFail; break; }
+                        b.FinishTime = time;
+                        ret = HomeRetType.GC_SpeedSuccess;
+                        break;
+                    }
+                case CGHomeType.CG_CancelLevelUp:
+                    {
+                        w.PopUInt();
+                        string[] row = b == null ? null : BuildRow((int)b.Type);
+                        if (row == null || (b.State != 1 && b.State != 2)) { ret = HomeRetType.GC_CancelLevelUpFail; break; }
+                        // The client refunds the cost of what was under way: the building itself, or its next level.
+                        Pay(p, b.State == 1 ? BuildRow(int.Parse(row[16])) : row, 1);
+                        if (b.State == 2) p.Buildings.Remove(b);
+                        else { b.State = 0; b.FinishTime = 0; }
+                        ret = HomeRetType.GC_CancelLevelUpSuc;
+                        break;
+                    }
+                case CGHomeType.CG_Destroy:
+                    {
+                        w.PopUInt();
+                        string[] row = b == null ? null : BuildRow((int)b.Type);
+                        if (row == null || row[13] == "0") { ret = HomeRetType.GC_DestroyFail; break; }
+                        // DesBuildReturnRes: every level's cost back, and the next level's when an upgrade was under way.
+                        if (b.State == 1) Pay(p, BuildRow(int.Parse(row[16])), 1);
+                        for (string[] r = row; r != null; r = int.Parse(r[17]) > 0 ? BuildRow(int.Parse(r[17])) : null)
+                            Pay(p, r, 1);
+                        p.Buildings.Remove(b);
+                        ret = HomeRetType.GC_DestroySuccess;
+                        break;
+                    }
+                case CGHomeType.CG_Move:
+                    {
+                        byte count = w.PopByte();
+                        for (int i = 0; i < count; i++)
+                        {
+                            ulong g = w.PopULong();
+                            short pos, cur;
+                            w.PopRecvBuffer(out pos);
+                            w.PopRecvBuffer(out cur);
+                            BuildingRecord m = p.Buildings.Find(x => x.Guid == g);
+                            if (m != null) m.Pos = pos;
+                        }
+                        ret = HomeRetType.GC_MoveSuccess;
+                        break;
+                    }
+                case CGHomeType.CG_DismissTroops:
+                    {
+                        uint troop = w.PopUInt();
+                        ushort count = w.PopUShort();
+                        AddCount(p.Troops, troop, -count);
+                        ret = HomeRetType.GC_DismissTroopsSucc;
+                        break;
+                    }
+            }
+            Store.Save();
+            w.Msg(MsgDef.RetHome);
+            w.PushSendBuffer((byte)ret);
+        }
+
+        /// <summary>The Build row (columns as BulidField.Parse reads them) of this index, or null.</summary>
+        string[] BuildRow(int index)
+        {
+            foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "Build"))
+                if (row[0] == index.ToString()) return row;
+            return null;
+        }
+
+        /// <summary>Adds (sign 1) or takes (sign -1) the costs of a Build row: money, ore, senior ore, token.</summary>
+        static void Pay(PlayerRecord p, string[] row, int sign)
+        {
+            if (row == null) return;
+            AddCurrency(p, CurrencyType.MONEY, sign * int.Parse(row[6]));
+            AddCurrency(p, CurrencyType.ORE, sign * int.Parse(row[7]));
+            AddCurrency(p, CurrencyType.SENIORORE, sign * int.Parse(row[8]));
+            AddCurrency(p, CurrencyType.TOKEN, sign * int.Parse(row[9]));
+        }
+
+        /// <summary>
+        /// Gives a new player the starting buildings that have a Build row, each 2x2 on its own cell of the 20x20
+        /// home map (a building's position is its top-left cell, row * 20 + column), three cells apart.
+        /// </summary>
+        public static void StartBase(string resources, PlayerRecord p)
+        {
+            var rows = new HashSet<string>();
+            foreach (string[] row in NewPlayer.Rows(resources, "Build")) rows.Add(row[0]);
+            int slot = 0;
+            foreach (uint index in StartBuildings)
+            {
+                if (!rows.Contains(index.ToString())) continue;
+                short pos = (short)(slot / 6 * 3 * 20 + slot % 6 * 3);
+                slot++;
+                p.Buildings.Add(new BuildingRecord { Guid = ((ulong)p.Guid << 32) | ++p.GuidSerial, Type = index, Pos = pos });
+            }
+        }
+    }
+}
