@@ -25,6 +25,8 @@ public static class Host
   wait <path> [n]            run frames until an active object matches path (at most n frames, default 900), then
                              one frame more (so that what came up has started)
   waitgone <path> [n]        run frames until no active object matches path, then one frame more
+  waittext <path> <text> [n] run frames until the label of an object at path shows text (quote it if it has
+                             spaces), then one frame more
   waitstate <name> [n]       run frames until the game state is <name> (Update, Login, Story, Home, ...), then one
                              frame more
   show [path|all]            the active UI tree (or the tree under path, or every scene object) with label texts,
@@ -80,7 +82,9 @@ that name. Only objects active in the hierarchy are found.";
         }
         else
         {
+            // The state changes once the curtain is down, some frames on; until then the old screens stay.
             GameState.ChangeState("Update");
+            for (int i = 0; i < 300 && StateName() != "Update" && Step(); i++) { }
         }
         Step();
     }
@@ -155,6 +159,23 @@ that name. Only objects active in the hierarchy are found.";
                             break;
                         }
                         if (i >= max) { o.AppendLine(cmd + " " + words[1] + ": not so after " + max + " frames"); break; }
+                        if (!Step()) break;
+                    }
+                    break;
+                }
+            case "waittext":
+                {
+                    if (words.Count < 3) { o.AppendLine("waittext <path> <text> [frames]"); break; }
+                    int max = words.Count > 3 && int.TryParse(words[3], out n) ? n : 900;
+                    for (int i = 0; ; i++)
+                    {
+                        if (Find(words[1]).Exists(g => g.GetComponent<UILabel>() != null && g.GetComponent<UILabel>().text.Contains(words[2])))
+                        {
+                            Step();
+                            o.AppendLine("waittext " + words[1] + ": after " + i + " frames");
+                            break;
+                        }
+                        if (i >= max) { o.AppendLine("waittext " + words[1] + ": not so after " + max + " frames"); break; }
                         if (!Step()) break;
                     }
                     break;

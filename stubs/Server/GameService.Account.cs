@@ -9,6 +9,24 @@ namespace StandInServer
         void RegisterAccount()
         {
             mHandlers[MsgDef.CGReqResetName] = ResetName;
+            mHandlers[MsgDef.CGCheckDay] = CheckDay;
+        }
+
+        /// <summary>
+        /// CGCheckDay: the client has taken the new day (GCCheckDay) and reset its daily counters; the record's
+        /// player MD gets the same resets (GCCheckDay.ProcessMessage), so the next enter agrees. No reply.
+        /// </summary>
+        void CheckDay(Wire w, PlayerRecord p)
+        {
+            w.PopByte();
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            a.SetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT, 0);
+            a.SetPlayerMD(GameMD.MD_CAPTURE_ROBTIME, 0);
+            a.SetPlayerMD(GameMD.MD_ALN_DAILY_GIFT, 0);
+            a.SetPlayerMD(GameMD.MD_TIMESHOP_DAY_OPEN, 0);
+            a.mMD.CopyTo(p.MD, 0);
+            Store.Save();
         }
 
         /// <summary>CGReqResetName: the new name; GCRetResetName 1 when no other player has it, else 0.</summary>

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DataLogicDefine;
+using Logic;
 
 namespace StandInServer
 {
@@ -23,7 +24,7 @@ namespace StandInServer
     partial class GameService
     {
         /// <summary>What a new player starts with in the bag: item id and count, then equipment ids (Equip table).</summary>
-        static readonly uint[,] StartItems = { { 1001, 3 }, { 1002, 5 }, { 1003, 1 }, { 2001, 10 } };
+        static readonly uint[,] StartItems = { { 1001, 3 }, { 1002, 5 }, { 1003, 1 }, { 1004, 1 }, { 2001, 10 } };
         static readonly uint[] StartEquips = { 50001, 50002, 50003, 50101 };
 
         void RegisterBag()
@@ -170,8 +171,16 @@ namespace StandInServer
             uint id = w.PopUInt();
             w.PopUInt();
             uint count = w.PopUShort();
-            w.PopString();
+            string text = w.PopString();
             CountRecord r = p.Items.Find(x => x.Id == id);
+            string[] rename = TableRow(mServers.Settings.ResourcesPath, "GameConfigInfo", (uint)GameConfigKeys.ChangeNameItemID);
+            if (r != null && rename != null && rename[1] == id.ToString())
+            {
+                // The rename card (GameConfigInfo ChangeNameItemID): the new name, unless another player has it.
+                if (text.Length == 0 || Store.Players.Exists(x => x != p && x.Name == text)) { ItemResult(w, ItemOperateResult.RESULT_FAILE, (int)id); return; }
+                p.Name = text;
+                count = 1;
+            }
             string[] row = TableRow(mServers.Settings.ResourcesPath, "UseItem", id);
             if (r == null || count == 0 || r.Num < count || row == null) { ItemResult(w, ItemOperateResult.RESULT_FAILE, (int)id); return; }
             r.Num -= count;

@@ -144,6 +144,17 @@ namespace StandInServer
             w.PushSendBuffer((byte)0);
         }
 
+        /// <summary>
+        /// The technologies a new player knows (NewPlayer.Make): those whose TechOpen row costs nothing and takes no
+        /// time (the first troops), at level 1.
+        /// </summary>
+        internal static void StartTechnology(string resources, PlayerRecord p)
+        {
+            foreach (string[] row in NewPlayer.Rows(resources, "TechOpen"))
+                if (row.Length > 11 && row[1] == "0" && row[2] == "0" && row[3] == "0" && row[4] == "0" && row[6] == "0" && row[11] == "0")
+                    p.Technologies.Add(new CountRecord { Id = uint.Parse(row[0]), Num = 1 });
+        }
+
         /// <summary>A new produce record of the building, replacing the one it had.</summary>
         static ProduceRecord Produce(PlayerRecord p, ulong guid, BuildFunCtrlEnum ctrl, uint time)
         {

@@ -1,4 +1,4 @@
-// Part of the plain stand-in for the game's servers: the game server's shop requests (time shop, currency use, CRC checks).
+// Part of the plain stand-in for the game's servers: the game server's shop requests (time shop, currency use, CRC checks, pay, top up).
 using System;
 using System.IO;
 using Logic;
@@ -42,6 +42,11 @@ namespace StandInServer
             int param = (int)w.PopUInt();
             w.PopUInt();
             uint param2 = w.PopUInt();
+            if (type == CurrencyType.CASH)
+            {
+                PayInfo(w, p, param);
+                return;
+            }
             bool paid = count >= 0 && type != CurrencyType.CASH && CurrencyOf(p, type) >= (uint)count;
             w.Msg(MsgDef.GCCurrency);
             w.PushSendBuffer((byte)(paid ? GCCurrency.RetType.TYPE_OK : GCCurrency.RetType.TYPE_NOENOUGH));
@@ -51,6 +56,27 @@ namespace StandInServer
                 MoneyShopGood(p, param, param2);
             w.PushSendBuffer(CurrencyOf(p, type));
             Store.Save();
+        }
+
+        /// <summary>
+        /// A cash price (MoneyShop id): GCRetPayInfo, product id and the order text the platform's pay call takes
+        /// (PlatformUtil.Pay). The platform stand-in answers unpaid, so CGPaySucceed comes back undone.
+        /// </summary>
+        void PayInfo(Wire w, PlayerRecord p, int id)
+        {
+            w.Msg(MsgDef.GCRetPayInfo);
+            w.PushSendBuffer((uint)id);
+            w.PushSendBuffer(System.Text.Encoding.UTF8.GetBytes("order " + p.Guid + "-" + id));
+        }
+
+        /// <summary>
+        /// CGPaySucceed.ToBuffer: result type (CG_PAY_*), then for CG_PAY_DONE the platform's receipt. No payment is
+        /// ever made here and no receipt can be checked, so nothing is granted and no GCRecharge comes: the client's
+        /// own unpaid path (OnCashPaySucess false) has already run.
+        /// </summary>
+        void PaySucceed(Wire w, PlayerRecord p)
+        {
+            Console.Error.WriteLine("game: pay result " + w.PopByte() + " for player " + p.Guid + ": unpaid, nothing granted");
         }
 
         /// <summary>What MoneyShopCurrencyCmd.MoneyShopTradeLogic grants for a good, and its bought count (SetMD).</summary>

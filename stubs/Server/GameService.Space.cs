@@ -1,5 +1,6 @@
 // Part of the plain stand-in for the game's servers: the game server's space travel, stage and endless march requests.
 using System;
+using UnityEngine;
 
 namespace StandInServer
 {
@@ -9,6 +10,7 @@ namespace StandInServer
         {
             mHandlers[MsgDef.CGSpacePVP] = SpacePvp;
             mHandlers[MsgDef.CGReqSail] = Sail;
+            mHandlers[MsgDef.CSRequestChangeMap] = ChangeMap;
         }
 
         /// <summary>
@@ -42,6 +44,51 @@ namespace StandInServer
             Store.Save();
             w.Msg(MsgDef.GCRetSail);
             w.PushSendBuffer((byte)0);
+        }
+    
+
+        /// <summary>
+        /// CSRequestChangeMap.ToBuffer: map, transfer id, difficulty, target deploy, time. A transfer of MapTransfer
+        /// leads to its destination map and position (no target there); without one the ship jumps to the target
+        /// on the given map. SCRetEnterMap OK with the map, the position and the target, or IDInvalid for a map
+        /// or transfer that the tables don't hold.
+        /// </summary>
+        void ChangeMap(Wire w, PlayerRecord p)
+        {
+            short map, transfer;
+            w.PopRecvBuffer(out map);
+            w.PopRecvBuffer(out transfer);
+            w.PopByte();
+            uint target = w.PopUInt();
+            w.PopUInt();
+            LoadSpaceTables();
+            MapTransferField tf = transfer > 0 ? Table<MapTransferField>.GetField(transfer) : null;
+            MapDeployField df = Table<MapDeployField>.GetField((int)target);
+            w.Msg(MsgDef.SCRetEnterMap);
+            if (tf != null) { map = (short)tf.DstMapID; target = 0; }
+            if (Table<MapConfigField>.GetField(map) == null || (tf == null && transfer > 0))
+            {
+                w.PushSendBuffer((byte)SCRetEnterMap.RetType.IDInvalid);
+                return;
+            }
+            Vector3 pos = tf != null ? tf.DstPos : df != null ? df.pos : Vector3.zero;
+            p.MapId = map;
+            p.SailTargetId = (ushort)target;
+            Store.Save();
+            w.PushSendBuffer((byte)SCRetEnterMap.RetType.OK);
+            w.PushSendBuffer(map);
+            w.PushSendBuffer((int)pos.x);
+            w.PushSendBuffer((int)pos.y);
+            w.PushSendBuffer((int)pos.z);
+            w.PushSendBuffer(target);
+        }
+
+        static void LoadSpaceTables()
+        {
+            if (Table<MapTransferField>.IsHaveField(1)) return;
+            Table<MapConfigField>.Load("English/Table/Share/MapConfig");
+            Table<MapDeployField>.Load("English/Table/Share/MapDeploy");
+            Table<MapTransferField>.Load("English/Table/Share/MapTransfer");
         }
     }
 }

@@ -27,7 +27,6 @@ namespace StandInServer
             mHandlers[MsgDef.CSUpDateStoryID] = UpdateStory;
             mHandlers[MsgDef.CGUpdateState] = UpdateState;
             mHandlers[MsgDef.CGHeartbeat] = Heartbeat;
-            mHandlers[MsgDef.CGCheckDay] = (w, p) => { };
             mHandlers[MsgDef.CGAlliance] = Alliance;
             RegisterSpace();
             RegisterBag();
@@ -35,11 +34,14 @@ namespace StandInServer
             mHandlers[MsgDef.CGTimeShop] = TimeShop;
             mHandlers[MsgDef.CGCurrency] = Currency;
             mHandlers[MsgDef.CGCRC] = Crc;
+            mHandlers[MsgDef.CGPaySucceed] = PaySucceed;
             mHandlers[MsgDef.CSRqBuildingProduce] = BuildingProduce;
             mHandlers[MsgDef.CGStoragePhysical] = StoragePhysical;
             mHandlers[MsgDef.CGTeamData] = TeamData;
             mHandlers[MsgDef.CGTalentLvUp] = TalentLvUp;
             mHandlers[MsgDef.CGTalentSwith] = TalentSwitch;
+            mHandlers[MsgDef.CSReqOperateCommander] = OperateCommander;
+            mHandlers[MsgDef.CSReqRecruitCommander] = mHandlers[MsgDef.CSReqRecuruitList] = mHandlers[MsgDef.CSReqCommanderPlay] = ClientKept;
             mHandlers[MsgDef.ReqHome] = HomeMsg;
             mHandlers[MsgDef.ReqBattle] = Battle;
         }
@@ -110,7 +112,7 @@ namespace StandInServer
             Store.Save();
             PlayerWriter.Enter(w, p, Store.OpenTime);
             // The sections the client never asks for (its bag), sent with the enter as a server pushes them.
-            PlayerWriter.Sections(w, p, (uint)(PlayerArchType.ARCH_EQUIP | PlayerArchType.ARCH_ITEM));
+            PlayerWriter.Sections(w, p, (uint)(PlayerArchType.ARCH_EQUIP | PlayerArchType.ARCH_ITEM | PlayerArchType.ARCH_COMMANDER));
         }
 
         /// <summary>CGRequestCreateRole.ToBuffer: platform, account id, role name, head id.</summary>

@@ -10,7 +10,8 @@ namespace StandInServer
         /// <summary>
         /// Level 1, story 0 (the client then plays the opening story), on the first plain map of MapConfig
         /// (DeployType 0) and with the first level-1 ship of Ship as its main ship, a small purse and a base with
-        /// its main buildings (GameService.StartBase). Tables that are missing leave those parts out.
+        /// its main buildings (GameService.StartBase) and a commander in office (GameService.StartCommander), the first technologies (GameService.StartTechnology). Tables
+        /// that are missing leave those parts out.
         /// </summary>
         public static PlayerRecord Make(string resources, ulong accountId, uint guid, string name, byte head)
         {
@@ -27,6 +28,8 @@ namespace StandInServer
             GameService.StartBag(resources, p);
             p.Money = 2000; p.Ore = 1000; p.Token = 100;
             GameService.StartBase(resources, p);
+            GameService.StartCommander(resources, p);
+            GameService.StartTechnology(resources, p);
             return p;
         }
 

@@ -48,6 +48,14 @@ namespace StandInServer
             return a;
         }
 
+        /// <summary>The server activity open flags as ServerActOpen.IsOpen reads them: one bit a type, from the top bit down.</summary>
+        static int ActOpen(params ServerActOpenType[] open)
+        {
+            uint flag = 0;
+            foreach (ServerActOpenType t in open) flag |= 1u << (32 - (int)t - 1);
+            return (int)flag;
+        }
+
         /// <summary>SCRetEnter with RET_OK and the whole saved player.</summary>
         public static void Enter(Wire s, PlayerRecord p, uint openTime)
         {
@@ -58,7 +66,7 @@ namespace StandInServer
             s.PushSendBuffer(Servers.Now());
             s.PushSendBuffer((sbyte)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
             s.PushSendBuffer(openTime);
-            s.PushSendBuffer((int)0);                   // server activity open flags
+            s.PushSendBuffer(ActOpen(ServerActOpenType.SERVER_ACTOPEN_CASH)); // server activity open flags: the pay path (it answers unpaid)
 
             s.PushSendBuffer(a.muGameSessionID);
             s.PushSendBuffer(a.muGUID);
@@ -265,14 +273,14 @@ namespace StandInServer
 
         /// <summary>
         /// SCRetPlayerData: the flag, then each PlayerArchType section whose bit is set, in bit order.
-        /// Commanders, relations, mail and troop strengthening are sent empty for now.
+        /// Relations, mail and troop strengthening are sent empty for now.
         /// </summary>
         public static void Sections(Wire s, PlayerRecord p, uint flag)
         {
             s.Msg(MsgDef.GCRetPlayerData);
             s.PushSendBuffer(flag);
             Func<PlayerArchType, bool> has = t => (flag & (uint)t) != 0;
-            if (has(PlayerArchType.ARCH_COMMANDER)) s.PushSendBuffer((ushort)0);
+            if (has(PlayerArchType.ARCH_COMMANDER)) GameService.WriteCommanders(s, p);
             if (has(PlayerArchType.ARCH_EQUIP)) GameService.WriteEquips(s, p);
             if (has(PlayerArchType.ARCH_TROOPS))
             {

@@ -60,6 +60,8 @@ namespace StandInServer
         public uint[] Team = new uint[PlayerTeamData.MAX_PLAYER_FIGHTING_NUM];
         public uint TalentPoint;
         public ushort[] Talents = new ushort[80];
+        /// <summary>The player's commanders as the client reads them (CommanderArchive.Read); mParam 1 = the one in office.</summary>
+        public List<CommanderArchive> Commanders = new List<CommanderArchive>();
 
         /// <summary>Not kept: the game session id of the last enter, which later requests carry.</summary>
         [System.Text.Json.Serialization.JsonIgnore] public uint SessionId;

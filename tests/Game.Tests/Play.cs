@@ -37,7 +37,8 @@ public static class Play
         Host.Reset();
         Data = data;
         Host.Boot(Servers.Url, data);
-        Do("waitstate Login 900", "wait LoginMainUI/StartGameBtn 900");
+        // The server list comes over the web while the login screen builds; the start button waits for it.
+        Do("waitstate Login 900", "wait LoginMainUI/StartGameBtn 900", "waittext ServerLabel Local 900");
     }
 
     /// <summary>A new account at Home: new data folder, sign in, the opening story skipped.</summary>
