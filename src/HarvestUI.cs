@@ -18,7 +18,7 @@ public class HarvestUI : MonoBehaviour
 	public float mTime = 1.5f;
 	
 	/// <summary>
-	/// Also used as the index into mSpriteLsit, so it must be in range for the list.
+	/// Also the index into mSpriteLsit; -1 (troops, buildings without a currency) shows no icon.
 	/// </summary>
 	public int mCurType; 	// 1 能源 2 矿石 3 金钱
 	
@@ -70,7 +70,8 @@ public class HarvestUI : MonoBehaviour
 	
 	public void AnimationBegin(GameObject Obj)
 	{
-		mSpriteLsit[mCurType].gameObject.SetActive(true);
+		if (mCurType >= 0 && mCurType < mSpriteLsit.Count)
+			mSpriteLsit[mCurType].gameObject.SetActive(true);
 		mLabel.gameObject.SetActive(true);
 		
 		gameObj = Obj;

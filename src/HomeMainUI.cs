@@ -148,6 +148,7 @@ public class HomeMainUI : HomeUIBase
 		UIEventListener.Get(mRoleBtn).onClick = OnClickRole;
         UIEventListener.Get(mRechargeBtn).onClick = OnClickRecharge;
         UIEventListener.Get(StrongerBtn).onClick = OnClickStrongerBtn;
+        UIEventListener.Get(WonderfulAward).onClick = WonderfulAwardOnClick;
 
         UIEventListener.Get(mVIPSprite.gameObject).onClick = OnClickVipSprite;
 

@@ -10,6 +10,9 @@ namespace StandInServer
         {
             mHandlers[MsgDef.CGReqResetName] = ResetName;
             mHandlers[MsgDef.CGCheckDay] = CheckDay;
+            mHandlers[MsgDef.CGChat] = Chat;
+            mHandlers[MsgDef.CGReqGiftPackage] = GiftCode;
+            mHandlers[MsgDef.CGInviteNum] = InviteNum;
         }
 
         /// <summary>
@@ -42,6 +45,109 @@ namespace StandInServer
             }
             w.Msg(MsgDef.GCRetResetName);
             w.PushSendBuffer((byte)(ok ? 1 : 0));
+        }
+
+        /// <summary>Chat said since the servers started (not kept), and how far each player has read it.</summary>
+        readonly List<ChatRecord> mChat = new List<ChatRecord>();
+        readonly Dictionary<uint, int> mChatRead = new Dictionary<uint, int>();
+        /// <summary>The alliance of each chat line's speaker when it was said (channel 7 goes to that alliance only).</summary>
+        readonly List<uint> mChatAlliance = new List<uint>();
+
+        /// <summary>CGChat: channel and text; the line is kept, and the reply brings the player the lines not yet seen.</summary>
+        void Chat(Wire w, PlayerRecord p)
+        {
+            byte channel = w.PopByte();
+            string text;
+            w.PopRecvBufferUTF8_Len(out text);
+            mChat.Add(new ChatRecord { muPlayerID = p.Guid, mbyChannelType = channel, mstrName = p.Name, mstrContent = text });
+            mChatAlliance.Add(p.AllianceId);
+            UnseenChat(w, p);
+        }
+
+        /// <summary>
+        /// GCChat with the chat lines of others the player has not had yet (world ones, and its alliance's), at most 255;
+        /// nothing when there are none. The heartbeat, which the client sends every 3 s while chat is open, calls it too.
+        /// </summary>
+        void UnseenChat(Wire w, PlayerRecord p)
+        {
+            int from;
+            mChatRead.TryGetValue(p.Guid, out from);
+            var lines = new List<ChatRecord>();
+            for (int i = from; i < mChat.Count && lines.Count < 255; i++)
+                if (mChat[i].muPlayerID != p.Guid   // the client shows its own lines at once (ChatMgr.SendChat)
+                    && (mChat[i].mbyChannelType != 7 || (p.AllianceId != 0 && mChatAlliance[i] == p.AllianceId))) lines.Add(mChat[i]);
+            mChatRead[p.Guid] = mChat.Count;
+            if (lines.Count == 0) return;
+            w.Msg(MsgDef.GCChat);
+            w.PushSendBuffer((byte)lines.Count);
+            foreach (ChatRecord r in lines)
+            {
+                w.PushSendBuffer(r.muPlayerID);
+                w.PushSendBuffer(r.mbyVipLv);
+                w.PushSendBuffer(r.mbyChannelType);
+                w.PushSendBuffer(r.mstrName);
+                w.PushSendBufferUTF8_Len(r.mstrContent);
+                w.PushSendBuffer((short)r.mDelayTime);
+                w.PushSendBuffer(r.mPublicDelayTime);
+                w.PushSendBuffer(r.mPublicBusyDelayTime);
+            }
+        }
+
+        /// <summary>The gift codes this server hands out, and the item (a gift pack of Item/GiftPack) each gives.</summary>
+        static readonly Dictionary<ulong, uint> GiftCodes = new Dictionary<ulong, uint> { { 100000000000001, 1001 } };
+
+        /// <summary>
+        /// CGReqGiftPackage: the code; GCRetGiftPackage SUCCESS with the item (kept in the record, as the client adds
+        /// it), GET_ALREADY for a code the player has used, INVALID_CDKEY for an unknown one.
+        /// </summary>
+        void GiftCode(Wire w, PlayerRecord p)
+        {
+            ulong code = w.PopULong();
+            uint item;
+            w.Msg(MsgDef.GCRetGiftPackage);
+            if (!GiftCodes.TryGetValue(code, out item))
+                w.PushSendBuffer((byte)GCRetGiftPackage.RetType.eRPR_RECV_INVALID_CDKEY);
+            else if (p.GiftCodes.Contains(code))
+                w.PushSendBuffer((byte)GCRetGiftPackage.RetType.eRPR_RECV_GET_ALREADY);
+            else
+            {
+                p.GiftCodes.Add(code);
+                CountRecord r = p.Items.Find(x => x.Id == item);
+                if (r == null) p.Items.Add(r = new CountRecord { Id = item });
+                r.Num++;
+                Store.Save();
+                w.PushSendBuffer((byte)GCRetGiftPackage.RetType.eRPR_RECV_SUCCESS);
+                w.PushSendBuffer(item);
+            }
+        }
+
+        /// <summary>
+        /// CGInviteNum: CG_TIPS keeps the profile signature (no reply; the client has applied it). CG_INVITE names the
+        /// inviting player by id: GCInviteNum GC_INVITE with that id, kept in the player param MD_INVITE_NUM as the
+        /// client keeps it, or with 0 (refused) for an unknown player, oneself, or a second code.
+        /// </summary>
+        void InviteNum(Wire w, PlayerRecord p)
+        {
+            if (w.PopByte() != (byte)CGInviteNum.CGInviteNumMsgType.CG_INVITE)
+            {
+                p.InfoTips = w.PopString();
+                Store.Save();
+                return;
+            }
+            uint inviter = w.PopUInt();
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            MDInfo md = GameMD.MD_INVITE_NUM;
+            bool ok = inviter != p.Guid && Store.PlayerByGuid(inviter) != null && a.GetPlayerParam(md.mIndex, md.mStart, md.mLen) == 0;
+            if (ok)
+            {
+                a.SetPlayerParam(md.mIndex, md.mStart, md.mLen, inviter);
+                a.mMD.CopyTo(p.MD, 0);
+                Store.Save();
+            }
+            w.Msg(MsgDef.GCInviteNum);
+            w.PushSendBuffer((byte)0);   // GCInviteNum GC_INVITE
+            w.PushSendBuffer(ok ? inviter : 0u);
         }
     }
 }

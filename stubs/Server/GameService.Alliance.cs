@@ -196,16 +196,27 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// CG_Alliance_Create: a name in use answers GC_Alliance_Create_Fail (the client gives back what
-        /// AllianceCmg spent); else GC_Alliance_Create_Succ with the whole alliance, the player its leader.
+        /// CG_Alliance_Create: a name in use, or less currency than Alliance row 0 asks (its two "type|count"
+        /// money columns), answers GC_Alliance_Create_Fail (the client gives back what AllianceCmg spent); else
+        /// the record pays that cost, as the client did, and GC_Alliance_Create_Succ brings the whole alliance,
+        /// the player its leader.
         /// </summary>
         void AllianceCreate(Wire w, PlayerRecord p, AllianceRecord mine, string name)
         {
-            if (mine != null || name.Length == 0 || Store.Alliances.Exists(a => a.Name == name))
+            string[] row = Row("Alliance", 0);
+            var cost = new List<KeyValuePair<CurrencyType, int>>();
+            for (int i = 6; row != null && i < 8; ++i)
+            {
+                string[] c = row[i].Split('|');
+                if (c[0] != "-1") cost.Add(new KeyValuePair<CurrencyType, int>((CurrencyType)int.Parse(c[0]), int.Parse(c[1])));
+            }
+            if (mine != null || name.Length == 0 || Store.Alliances.Exists(a => a.Name == name)
+                || cost.Exists(c => CurrencyOf(p, c.Key) < (uint)c.Value))
             {
                 AllianceMsg(w, AllianceMsgType.GC_Alliance_Create_Fail);
                 return;
             }
+            foreach (KeyValuePair<CurrencyType, int> c in cost) AddCurrency(p, c.Key, -c.Value);
             var n = new AllianceRecord { Id = Store.NextAllianceId++, Name = name, Level = 1, CreateTime = Servers.Now() };
             n.Members.Add(new AllianceMemberRecord { Guid = p.Guid, Type = (byte)AllianceMemberType.ALLIANCE_LEADER, AddTime = n.CreateTime });
             Store.Alliances.Add(n);

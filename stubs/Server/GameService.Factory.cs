@@ -1,6 +1,7 @@
 // Part of the plain stand-in for the game's servers: the game server's handlers for the troop and ship factories and technology.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace StandInServer
 {
@@ -56,6 +57,7 @@ namespace StandInServer
                             uint type = w.PopUInt();
                             ushort count = w.PopUShort();
                             r.Produce.Add(new CountRecord { Id = type, Num = count });
+                            PayTroops(p, type, count, -1);
                         }
                         ret = GCRetBuildingProduce.RetType.MakeTroopOk;
                         break;
@@ -71,6 +73,7 @@ namespace StandInServer
                     break;
                 case BuildFunCtrlEnum.GatherTroops:
                     {
+                        if (r != null) BalanceTroops(p, r, time);
                         ushort num = w.PopUShort();
                         for (int i = 0; i < num; i++)
                         {
@@ -98,17 +101,23 @@ namespace StandInServer
                 case BuildFunCtrlEnum.Cancel:
                 case BuildFunCtrlEnum.CancelTroopMake:
                 case BuildFunCtrlEnum.CancelShipMake:
+                    // TroopFactoryOperator.CancelMake: the trained troops are the player's, the queue's cost comes back.
+                    if (r != null && ctrl == BuildFunCtrlEnum.CancelTroopMake)
+                    {
+                        BalanceTroops(p, r, time);
+                        foreach (CountRecord c in r.Gain) AddCount(p.Troops, c.Id, (int)c.Num);
+                        foreach (CountRecord c in r.Produce) PayTroops(p, c.Id, c.Num, 1);
+                    }
                     if (r != null) p.Produce.Remove(r);
                     ret = ctrl == BuildFunCtrlEnum.CancelTroopMake ? GCRetBuildingProduce.RetType.CancelTroopOK
                         : ctrl == BuildFunCtrlEnum.CancelShipMake ? GCRetBuildingProduce.RetType.CancelShipOK : ret;
                     break;
                 case BuildFunCtrlEnum.SpeedUpTroopMake:
-                    // Everything queued is trained at once and waits to be gathered.
+                    // TroopFactoryOperator.OnTroopSpeedupUseMoney: everything queued or trained is the player's at once.
                     if (r != null)
                     {
-                        foreach (CountRecord c in r.Produce) AddCount(r.Gain, c.Id, (int)c.Num);
-                        r.Produce.Clear();
-                        r.FinishTime = time;
+                        foreach (CountRecord c in r.Produce.Concat(r.Gain)) AddCount(p.Troops, c.Id, (int)c.Num);
+                        p.Produce.Remove(r);
                     }
                     ret = GCRetBuildingProduce.RetType.SpeedTroopOK;
                     break;
@@ -153,6 +162,47 @@ namespace StandInServer
             foreach (string[] row in NewPlayer.Rows(resources, "TechOpen"))
                 if (row.Length > 11 && row[1] == "0" && row[2] == "0" && row[3] == "0" && row[4] == "0" && row[6] == "0" && row[11] == "0")
                     p.Technologies.Add(new CountRecord { Id = uint.Parse(row[0]), Num = 1 });
+        }
+
+        /// <summary>
+        /// Takes (sign -1) or gives back (sign 1) the make cost of count troops of a type, as TroopFactoryMain.Produce
+        /// adds it up: the Troops row type * 100 + level of the troop's technology (TechTroopsMap: tech id, troop type), its currency
+        /// types and counts (columns 8, 9) each times count.
+        /// </summary>
+        void PayTroops(PlayerRecord p, uint type, uint count, int sign)
+        {
+            string[] row = TroopRow(p, type);
+            if (row == null) return;
+            string[] types = row[8].Split('|'), counts = row[9].Split('|');
+            for (int i = 0; i < types.Length && i < counts.Length; i++)
+                AddCurrency(p, (CurrencyType)int.Parse(types[i]), sign * (int)(uint.Parse(counts[i]) * count));
+        }
+
+        /// <summary>The Troops row of a troop type (TroopInterface.GetTabIDByTroopType): type * 100 + the level of its technology.</summary>
+        string[] TroopRow(PlayerRecord p, uint type)
+        {
+            CountRecord tech = null;
+            foreach (string[] map in NewPlayer.Rows(mServers.Settings.ResourcesPath, "TechTroopsMap"))
+                if (map[1] == type.ToString()) tech = p.Technologies.Find(x => x.Id == uint.Parse(map[0]));
+            return Row("Troops", (int)(type * 100 + (tech == null ? 1 : tech.Num)));
+        }
+
+        /// <summary>
+        /// Moves the troops trained by now from the queue to the trained list, one at a time from the head of the
+        /// queue, each taking its make time (Troops column 12), as TroopFactoryOperator.BalanceTroops does.
+        /// </summary>
+        void BalanceTroops(PlayerRecord p, ProduceRecord r, uint now)
+        {
+            while (r.Produce.Count > 0)
+            {
+                CountRecord c = r.Produce[0];
+                string[] row = TroopRow(p, c.Id);
+                uint need = row == null ? 0 : uint.Parse(row[12]);
+                if (r.Time + need > now) break;
+                r.Time += need;
+                AddCount(r.Gain, c.Id, 1);
+                AddCount(r.Produce, c.Id, -1);
+            }
         }
 
         /// <summary>A new produce record of the building, replacing the one it had.</summary>

@@ -85,7 +85,11 @@ namespace StandInServer
                     {
                         uint time = w.PopUInt();
                         if (b == null || (b.State != 1 && b.State != 2)) { ret = HomeRetType.GC_SpeedFail; break; }
-                        b.FinishTime = time;
+                        // As HomeLogic.DealBuildSpeed: the work is done now (an upgrade reaches its next level), paid
+                        // with a token a started minute (Currency row TIME) of what was left.
+                        if (b.FinishTime > time) AddCurrency(p, CurrencyType.TOKEN, -(int)((b.FinishTime - time + 59) / 60));
+                        if (b.State == 1) b.Type = uint.Parse(BuildRow((int)b.Type)[16]);
+                        b.State = 0; b.FinishTime = 0;
                         ret = HomeRetType.GC_SpeedSuccess;
                         break;
                     }
@@ -134,6 +138,7 @@ namespace StandInServer
                         uint troop = w.PopUInt();
                         ushort count = w.PopUShort();
                         AddCount(p.Troops, troop, -count);
+                        PayTroops(p, troop, count, 1);      // DismissTroopsUI.AddCurrency: their make cost back
                         ret = HomeRetType.GC_DismissTroopsSucc;
                         break;
                     }

@@ -168,6 +168,7 @@ namespace StandInServer
         void Heartbeat(Wire w, PlayerRecord p)
         {
             w.Msg(MsgDef.GCRetHeartbeat);
+            UnseenChat(w, p);
             int today = Today();
             if (p.CheckDay == today) return;
             DateTime was = DateTime.UnixEpoch.AddDays(p.CheckDay), now = DateTime.UnixEpoch.AddDays(today);

@@ -27,6 +27,8 @@ namespace StandInServer
                 }
             GameService.StartBag(resources, p);
             p.Money = 2000; p.Ore = 1000; p.Token = 100;
+            foreach (string[] row in Rows(resources, "GameConfigInfo"))
+                if (row[0] == ((int)Logic.GameConfigKeys.eMaxPhysical).ToString()) p.Physical = p.PhysicalMax = uint.Parse(row[1]);
             GameService.StartBase(resources, p);
             GameService.StartCommander(resources, p);
             GameService.StartTechnology(resources, p);

@@ -18,7 +18,7 @@ namespace StandInServer
             a.muGUID = p.Guid;
             a.muWorldId = 1;
             a.mszName = p.Name;
-            a.mszInfoTips = string.Empty;
+            a.mszInfoTips = p.InfoTips ?? string.Empty;
             a.mHeadID = p.HeadId;
             a.muLevel = p.Level;
             a.muExp = p.Exp;
@@ -66,7 +66,7 @@ namespace StandInServer
             s.PushSendBuffer(Servers.Now());
             s.PushSendBuffer((sbyte)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
             s.PushSendBuffer(openTime);
-            s.PushSendBuffer(ActOpen(ServerActOpenType.SERVER_ACTOPEN_CASH)); // server activity open flags: the pay path (it answers unpaid)
+            s.PushSendBuffer(ActOpen(ServerActOpenType.SERVER_ACTOPEN_CASH, ServerActOpenType.SERVER_ACTOPEN_CDK)); // server activity open flags: the pay path (it answers unpaid), gift codes
 
             s.PushSendBuffer(a.muGameSessionID);
             s.PushSendBuffer(a.muGUID);

@@ -60,6 +60,10 @@ namespace StandInServer
         public uint[] Team = new uint[PlayerTeamData.MAX_PLAYER_FIGHTING_NUM];
         public uint TalentPoint;
         public ushort[] Talents = new ushort[80];
+        /// <summary>The gift codes the player has used (GameService.Account).</summary>
+        public List<ulong> GiftCodes = new List<ulong>();
+        /// <summary>The player's signature on its profile (CGInviteNum CG_TIPS).</summary>
+        public string InfoTips;
         /// <summary>The player's commanders as the client reads them (CommanderArchive.Read); mParam 1 = the one in office.</summary>
         public List<CommanderArchive> Commanders = new List<CommanderArchive>();
 

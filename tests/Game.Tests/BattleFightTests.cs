@@ -1,58 +1,39 @@
-using System.IO;
 using Xunit;
-using Xunit.Abstractions;
 
+/// <summary>The battle's jobs, played through the start from Home against the stand-in servers.</summary>
 public class BattleFightTests
 {
-    readonly ITestOutputHelper mOut;
-    public BattleFightTests(ITestOutputHelper output) { mOut = output; }
-
-    string Run(string line)
+    // Job 1: a fight against deploy 902 (lost: the fail screen with its tip and the BattleFail rows of the player's
+    // level) and 901 (won: BattleCalculate with the enemy's name and the rewards), from the formation screen through
+    // the server's SCRetBattle and the playback; the win's 100 stamina leave 20, too little for 902's 30: no formation screen,
+    // the offer to buy stamina instead.
+    [Fact]
+    public void FightLoseWinAndTooLittleStamina()
     {
-        string o = Host.Execute(line);
-        mOut.WriteLine("> " + line + "\n" + o);
-        return o;
+        Play.NewPlayerAtHome();
+        Fight(902);
+        string lost = Play.Do("wait Failed_NewUI 3000", "run 30", "show Failed_NewUI");
+        Assert.Contains("uiSmallTips \"Tip: strengthen your fleet before the next fight.\"", lost);
+        Assert.Contains("uiTitle \"Upgrade your ship\"", lost);
+        Assert.Contains("uiTitle \"Train your commander\"", lost);
+        Play.Do("click uiOverBtn", "waitgone Failed_NewUI 300", "run 60");
+
+        Fight(901);
+        string won = Play.Do("wait BattleCalculate 3000", "run 30", "show BattleCalculate");
+        Assert.Contains("mEnemyName \"Raiders\"", won);
+        Play.Do("click CloseBtn", "waitgone BattleCalculate 300", "run 60");
+        Assert.Equal(20, PhysicalInterface.GetPhy());
+
+        Player.TargetID = 902;
+        BattleDelegate.BattleStart(new NavigateBattleCommand { Condition = new NavigateBattleCondition() });
+        Assert.Contains("Not enough stamina.", Play.Do("run 60", "show"));
+        Assert.Empty(Host.Find("battleBtn"));
     }
 
-    // Job 1: a fight against the monsters of deploy 901 (won) and 902 (lost), from the formation screen to the
-    // result screens; then 902 again with too little stamina left after the win, which the check refuses.
-    [Fact(Skip = "waits on the Home screen finishing its load (its curtain stays down, so TeamConfirm's curtain callback never runs) and on a new player's commander (ShipOperate.MakeShipCopy)")]
-    public void FightWinLoseAndTooLittleStamina()
-    {
-        using (var servers = new StandInServer.Servers(new StandInServer.Settings()))
-        {
-            servers.Start();
-            Host.Speed = 4;
-            Host.Reset();
-            Host.Boot(servers.Url, Path.Combine(Path.GetTempPath(), "battle_fight_" + System.Guid.NewGuid().ToString("N")));
-            Run("waitstate Login 600");
-            Run("run 30");
-            Run("click StartGameBtn");
-            Run("wait SkipButtonUI 600");
-            Run("click SkipButtonUI");
-            Run("waitstate Home 900");
-            Run("run 30");
-
-            Fight(902);
-            Assert.Contains("not so", Run("wait BattleCalculate 30") + "");
-            Fight(901);
-            Assert.Equal(20, PhysicalInterface.GetPhy());
-            Player.TargetID = 902;
-            BattleDelegate.BattleStart(new NavigateBattleCommand { Condition = new NavigateBattleCondition() });
-            Run("run 5");
-            Assert.Contains("not so", Run("wait BattleDispose 5"));
-            Host.Reset();
-        }
-    }
-
-    void Fight(int deploy)
+    static void Fight(int deploy)
     {
         Player.TargetID = deploy;
         BattleDelegate.BattleStart(new NavigateBattleCommand { Condition = new NavigateBattleCondition() });
-        Run("wait battleBtn 300");
-        Run("run 10");
-        Run("click battleBtn");
-        Run("run 600");
-        Run("show");
+        Play.Do("wait battleBtn 300", "run 10", "click battleBtn");
     }
 }

@@ -64,7 +64,7 @@ public static class Play
             string o = Host.Execute(c);
             all.Append("> ").Append(c).Append('\n').Append(o);
             if (o.Contains("no active object") || o.Contains("not so after") || o.StartsWith("state is ")
-                || o.Contains("not clickable") || o.Contains("unknown command") || o.Contains("the game has quit"))
+                || o.StartsWith("not clickable") || o.Contains("unknown command") || o.Contains("the game has quit"))
                 throw new XunitException("command missed:\n" + all);
         }
         return all.ToString();

@@ -1,0 +1,133 @@
+using System.Linq;
+using StandInServer;
+using Xunit;
+
+/// <summary>
+/// The bag (issue 8), played from Home by a new player, whose starting bag holds Supply Chest x3, Repair Kit x5,
+/// Fleet Beacon x1 (use level 10), Rename Card x1, Alloy Plate x10 and the equipment Pulse Cannon, Rail Cannon, Plasma Lance (use
+/// level 20), Deflector.
+/// </summary>
+public class BagTests
+{
+    static void OpenBag()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click PackageBtn", "wait PackageMainUI", "run 60");
+    }
+
+    static EquipRecord[] Equips()
+    {
+        lock (Play.Servers.Sync) return Play.Record.Equips.ToArray();
+    }
+
+    // Job 1: the equipment page with the four pieces and an equipment tip, the items page and an item tip; the left
+    // button at the first ship only says so.
+    [Fact]
+    public void BagAndTips()
+    {
+        OpenBag();
+        Assert.Contains("PackageItemCountText \"4/48\"", Play.Do("show PackageItemCountText"));
+        Assert.Contains("\"[00FF00]Pulse Cannon\"", Play.Do("click EquipSlotPanel/template(Clone)[0]", "run 30", "show EquipTipsUI"));
+        Assert.Contains("This is the first ship.", Play.Do("click LetfBtn", "run 5", "show PublicinfoUI"));
+        string items = Play.Do("click CommonItemButton", "run 30", "show PackageCommon");
+        Assert.Contains("[item_chest]", items);
+        Assert.Contains("label \"5\"", items);
+        Assert.Contains("ItemPrice \"100\"", Play.Do("click ItemSlotPanel/template(Clone)[0]", "run 30", "show ItemTipsUI"));
+    }
+
+    // Job 2: the Plasma Lance is refused at level 1; the Pulse Cannon is worn, taken off, and the Rail Cannon worn.
+    [Fact]
+    public void WearAndTakeOff()
+    {
+        OpenBag();
+        Play.Do("click EquipSlotPanel/template(Clone)[2]", "run 30", "click WearEquip", "run 5");
+        Assert.Contains("Your level is too low to wear this.", Play.Do("show PublicinfoUI"));
+        Play.Do("click EquipSlotPanel/template(Clone)[0]", "run 30", "click WearEquip", "run 30");
+        Assert.Contains("[equip_pulse]", Play.Do("show ShipEquipSoltFire"));
+        Play.Do("click ShipEquipSoltFire", "run 30", "click UnWearEquip", "run 30");
+        Play.Do("click EquipSlotPanel/template(Clone)[1]", "run 30", "click WearEquip", "run 30");
+        Assert.Contains("[equip_rail]", Play.Do("show ShipEquipSoltFire"));
+        long ship = Player.MainShipGuid.Value;
+        Assert.Equal(new[] { 0L, ship, 0L, 0L }, Equips().Select(e => e.Ship));
+    }
+
+    // Job 3: two Supply Chests sold through the count dialog (its plus button stops at the three held), then the Pulse
+    // Cannon after its confirm dialog, for wafers.
+    [Fact]
+    public void SellItemsAndEquipment()
+    {
+        OpenBag();
+        uint money;
+        lock (Play.Servers.Sync) money = Play.Record.Money;
+        Play.Do("click CommonItemButton", "run 30", "click ItemSlotPanel/template(Clone)[0]", "run 30", "click SellButton", "run 30");
+        Assert.Contains("ItemNum \"3\"", Play.Do("click AddButton", "click AddButton", "click AddButton", "show AdjustUI"));
+        Play.Do("click DecButton", "click OKButton", "run 30");
+        Play.Do("click EquipButton", "run 30", "click EquipSlotPanel/template(Clone)[0]", "run 30", "click SellButton", "run 30");
+        Play.Do("click AgainToVerifyUI/OKButton", "run 30");
+        Assert.Contains("WaferText \"10\"", Play.Do("show WaferText"));
+        lock (Play.Servers.Sync)
+        {
+            PlayerRecord p = Play.Record;
+            Assert.Equal(money + 200, p.Money);
+            Assert.Equal(1u, p.Items.Find(x => x.Id == 1001).Num);
+            Assert.Equal(10u, p.Wafer);
+            Assert.DoesNotContain(p.Equips, e => e.TabId == 50001);
+        }
+    }
+
+    // Job 4: two Supply Chests opened (500 Alloy and two Alloy Plates each); the Fleet Beacon is refused at level 1; the
+    // Rename Card asks for a name (refused empty) and renames the commander.
+    [Fact]
+    public void UseItems()
+    {
+        OpenBag();
+        uint money;
+        lock (Play.Servers.Sync) money = Play.Record.Money;
+        Play.Do("click CommonItemButton", "run 30", "click ItemSlotPanel/template(Clone)[0]", "run 30", "click UseButton", "run 30");
+        Play.Do("click AddButton", "click OKButton", "run 30");
+        Assert.Contains("Alloy Platex4", Play.Do("show PublicinfoUI"));
+        Play.Do("click ItemSlotPanel/template(Clone)[2]", "run 30", "click UseButton", "run 5");
+        Assert.Contains("Your level is too low to use this.", Play.Do("show PublicinfoUI"));
+        Play.Do("click ItemSlotPanel/template(Clone)[3]", "run 30", "click UseButton", "run 30", "click ConfirmBtn", "run 5");
+        Assert.Contains("Please enter a name.", Play.Do("show PublicinfoUI"));
+        Assert.Contains("mNameLabel \"Nova\"", Play.Do("type InputArea Nova", "click ConfirmBtn", "run 30", "show mNameLabel"));
+        lock (Play.Servers.Sync)
+        {
+            PlayerRecord p = Play.Record;
+            Assert.Equal("Nova", p.Name);
+            Assert.Null(p.Items.Find(x => x.Id == 1004));
+            Assert.Equal(money + 1000, p.Money);
+            Assert.Equal(new uint[] { 1, 1, 14 }, new[] { 1001u, 1003u, 2001u }.Select(id => p.Items.Find(x => x.Id == id).Num));
+        }
+    }
+
+    // Job 5: destroying with nothing chosen only says so; the two cannons chosen are destroyed for their wafers.
+    [Fact]
+    public void DestroyEquipmentInBulk()
+    {
+        OpenBag();
+        Play.Do("click VolumeDestory", "click DestoryOKBtn", "run 5");
+        Assert.Contains("Choose the equipment to destroy first.", Play.Do("show PublicinfoUI"));
+        Play.Do("click EquipSlotPanel/template(Clone)[0]", "click EquipSlotPanel/template(Clone)[1]", "click DestoryOKBtn", "run 30");
+        Assert.Contains("Wafer x 25", Play.Do("show EquipResolveTipsUI"));
+        Assert.Contains("PackageItemCountText \"2/48\"", Play.Do("click EquipResolveTipsUI/OKButton", "run 30", "show PackageItemCountText"));
+        lock (Play.Servers.Sync) Assert.Equal(25u, Play.Record.Wafer);
+        Assert.Equal(new uint[] { 50003, 50101 }, Equips().Select(e => e.TabId));
+    }
+
+    // The potential shown on each piece: each rolled attribute as a share of its table maximum (capped at 100), the
+    // shares averaged, then the first EquipPotential row whose threshold reaches it.
+    [Fact]
+    public void PotentialIsTheRolledShareOfTheMaximum()
+    {
+        Table<EquipField>.Load("English/Table/Share/Equip");
+        Table<EquipPotentialField>.Load("English/Table/Client/EquipPotential");
+        var cannon = new EquipArchive { mEquipTabID = 50001, mAttack = 15 };
+        Assert.Equal(50, ItemOperate.GetEquipLvUpCapable(cannon));
+        cannon.mAttack = 45;
+        Assert.Equal(100, ItemOperate.GetEquipLvUpCapable(cannon));
+        string atlas, sprite, text;
+        ItemOperate.GetEquipCapableAtlas(50, out atlas, out sprite, out text);
+        Assert.Equal(new[] { "potential_mid", "Good" }, new[] { sprite, text });
+    }
+}

@@ -1,0 +1,112 @@
+using System.Linq;
+using StandInServer;
+using Xunit;
+
+/// <summary>
+/// The troop and ship factories and technology (issue 6), played from Home by a new player (Money 2000, Ore 1000,
+/// Token 100; technologies 1 Fighter and 2 Frigate known, 3 Cruiser not).
+/// </summary>
+public class FactoryTests
+{
+    static void OpenBarracks()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click TroopFactory1", "run 10", "click FunctionBtn", "wait TroopFactoryUI", "run 30");
+    }
+
+    /// <summary>Queues the most of the troop row at index (the dialog's max button), or count of them.</summary>
+    static void Queue(int row, int count)
+    {
+        Play.Do("click uiTroopTemplete[" + row + "]", "wait uiProduceInfoDlg", "run 5");
+        if (count == 0) Play.Do("click uiMaxMake");
+        for (int i = 1; i < count; i++) Play.Do("click AddBtn");
+        Play.Do("click uiEnsure", "run 30");
+    }
+
+    static ProduceRecord[] Produce()
+    {
+        lock (Play.Servers.Sync) return Play.Record.Produce.ToArray();
+    }
+
+    // Job 1: 20 Fighters and 20 Frigates cost more Alloy than held: the exchange dialog, cancelled, spends nothing and
+    // sends nothing; then 3 Fighters (50 Alloy, 20 Crystal each) and 1 Frigate (80, 40) are trained.
+    [Fact]
+    public void TrainTroops()
+    {
+        OpenBarracks();
+        Assert.Contains("Research this troop in the tech center first", Play.Do("show uiTroopTemplete[1]"));
+        Queue(0, 0);
+        Queue(2, 0);
+        Assert.Contains("Not enough resources", Play.Do("click uibtEnsure", "wait MoneyUI", "show MoneyUI"));
+        Play.Do("click MoneyUI/CancelButton", "run 30");
+        Assert.Empty(Produce());
+        Assert.Equal(2000u, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+
+        Play.Do("click TroopFactory1", "run 10", "click FunctionBtn", "wait TroopFactoryUI", "run 30");
+        Queue(0, 3);
+        Queue(2, 1);
+        Assert.Contains("uiAllMakeTime \"00:00:50\"", Play.Do("show uiAllMakeTime"));
+        Play.Do("click uibtEnsure", "run 30");
+        Assert.Contains("mMoneyLabel \"1770\"", Play.Do("show mResourceInfoBar"));
+        Assert.Contains(Player.BuildProduce, b => b.GetCtrlType() == BuildFunCtrlEnum.TroopMake);
+        ProduceRecord r = Produce().Single();
+        Assert.Equal(new[] { (1u, 3u), (2u, 1u) }, r.Produce.Select(c => (c.Id, c.Num)));
+        lock (Play.Servers.Sync) Assert.Equal((1770u, 900u), (Play.Record.Money, Play.Record.Ore));
+    }
+
+    static uint[] Troops()
+    {
+        lock (Play.Servers.Sync) return new uint[] { 1, 2 }.Select(t => Play.Record.Troops.Find(c => c.Id == t)?.Num ?? 0).ToArray();
+    }
+
+    // Job 2: of 3 Fighters and 1 Frigate the first Fighter is gathered (a click on the barracks) after its 10 s; with no
+    // tokens the speed-up is refused; with them the rest is done at once; 2 more Fighters are queued and cancelled,
+    // their cost back.
+    [Fact]
+    public void GatherSpeedUpAndCancel()
+    {
+        OpenBarracks();
+        Queue(0, 3);
+        Queue(2, 1);
+        Play.Do("click uibtEnsure", "run 400", "click TroopFactory1", "run 10");
+        Assert.Equal(new uint[] { 1, 0 }, Troops());
+
+        Player.PlayerBase.SetCurrency(CurrencyType.TOKEN, 0);
+        Play.Do("click TroopFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 5");
+        Assert.Contains("You do not have enough tokens.", Play.Do("show PublicinfoUI"));
+        Assert.Equal(new uint[] { 1, 0 }, Troops());
+        Player.PlayerBase.SetCurrency(CurrencyType.TOKEN, 100);
+        Play.Do("click TroopFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 30");
+        Assert.Equal(new uint[] { 3, 1 }, Troops());
+        Assert.Empty(Produce());
+
+        Play.Do("click TroopFactory1", "run 10", "click FunctionBtn", "wait TroopFactoryUI", "run 30");
+        Assert.Contains("\"x3\"", Play.Do("show uiTroopTemplete[0]/uiCurrentCount"));
+        Queue(0, 2);
+        Assert.Contains("mMoneyLabel \"1670\"", Play.Do("click uibtEnsure", "run 30", "show mResourceInfoBar"));
+        Play.Do("click TroopFactory1", "run 10", "click CancelBtn", "wait BuildCancelLevel", "click mBtnOk", "run 30");
+        Assert.Contains("mMoneyLabel \"1770\"", Play.Do("show mResourceInfoBar"));
+        Assert.Empty(Produce());
+        lock (Play.Servers.Sync) Assert.Equal((1770u, 900u), (Play.Record.Money, Play.Record.Ore));
+    }
+
+    // Job 3: 3 Fighters trained (and sped up); at the star hinge dismissing Frigates (none held) only says so, 2
+    // Fighters are dismissed for their cost back, the plus button stopping at the 3 held.
+    [Fact]
+    public void DismissTroops()
+    {
+        OpenBarracks();
+        Queue(0, 3);
+        Play.Do("click uibtEnsure", "run 30", "click TroopFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 30");
+        Play.Do("click StarHinge1", "run 10", "click FunctionBtn", "wait StarHingeFunUI", "run 30");
+        Assert.Contains("You have none of these troops", Play.Do("click mImagObj[1]/mDismissBtn", "run 5", "show PublicinfoUI"));
+        Play.Do("click mImagObj[0]/mDismissBtn", "wait mDismissTroopsUI");
+        Assert.Contains("You do not have more of these troops", Play.Do("click mDismissUIMaxBtn", "click mDismissUIAddBtn", "run 5", "show PublicinfoUI"));
+        Assert.Contains("mMoneyLabel \"100\"", Play.Do("click mDismissUIDelBtn", "run 5", "show mDismissTroopsUI"));
+        Play.Do("click mDismissOkBtn", "run 30");
+        Assert.Contains("mCountLabel \"x1\"", Play.Do("show mImagObj[0]"));
+        Assert.Equal(new uint[] { 1, 0 }, Troops());
+        lock (Play.Servers.Sync) Assert.Equal((1950u, 980u), (Play.Record.Money, Play.Record.Ore));
+    }
+}
+

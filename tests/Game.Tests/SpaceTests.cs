@@ -1,0 +1,93 @@
+using UnityEngine;
+using Xunit;
+
+public class SpaceTests
+{
+    // A new player at Home with the level that earlier fights and missions would have given (read at the next enter).
+    static void PlayerAtLevel(ushort level)
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Level = level;
+        Play.SignInAgain();
+    }
+
+    // Job 1: space opens from Home at level 3 (refused at level 1), shows the map's deploys, and goes back home.
+    [Fact]
+    public void ToSpaceAndBackHome()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click NavigateBtn");
+        Assert.Contains("not Navigate", Host.Execute("waitstate Navigate 30"));
+        lock (Play.Servers.Sync) Play.Record.Level = 3;
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait naviInfoPanel 300", "run 60");
+        Assert.Contains("\"Ore Moon\"", Play.Do("show naviInfoPanel"));
+        Play.Do("click spaceToHomeBtn", "waitstate Home 300", "wait HomeMainUI 900");
+    }
+
+    // Job 2: a target above the player's level is refused with a tip; the Ore Moon (deploy 102) opens its dialog,
+    // the voyage is confirmed, paused and resumed (the server keeps the target), and arrival opens its dialog.
+    [Fact]
+    public void SailPauseResumeAndArrive()
+    {
+        PlayerAtLevel(3);
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star102 300", "run 90", "click Star103", "wait PublicinfoUI 60");
+        Assert.Contains("Reach level 30", Play.Do("show PublicinfoUI"));
+        Play.Do("run 10", "click Star102", "wait BaseDialog 60");
+        Assert.Contains("\"Ore Moon\"", Play.Do("show BaseDialog"));
+        Play.Do("click mComfirmBtn", "run 60", "click PauseBtn");
+        Assert.Contains("\"Resume\"", Play.Do("show PauseBtn"));
+        Play.Do("run 15");
+        Assert.Equal(0, Play.Record.SailTargetId);
+        Play.Do("click PauseBtn", "run 15");
+        Assert.Equal(102, Play.Record.SailTargetId);
+        Play.Do("wait ArriveResDialog/beginUI 900");
+        Assert.Contains("\"Ore Moon\"", Play.Do("show ArriveResDialog"));
+        Play.Do("click spaceToHomeBtn", "waitstate Home 300");
+    }
+
+    // Job 3: the jump gate takes the ship to the other map and back, a free jump each time (five a day); with none
+    // left and no tokens the jump is refused with a tip and the ship stays where it is.
+    [Fact]
+    public void JumpThroughTheGateUntilNoFreeJumpIsLeft()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.Token = 0; }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300");
+        for (int i = 0; i < 5; i++)
+        {
+            string gate = i % 2 == 0 ? "Star104" : "Star201";
+            Play.Do("wait " + gate + " 600", "run 90", "click " + gate, "wait BaseDialog 60");
+            Assert.Contains("tokenNum \"(" + (5 - i) + ")\"", Play.Do("show BaseDialog/transmitBtn"));
+            Play.Do("click transmitBtn", "waitgone " + gate + " 600");
+            Assert.Equal(i % 2 == 0 ? 2 : 1, Play.Record.MapId);
+        }
+        Play.Do("wait Star201 600", "run 90");
+        Assert.Contains("\"Ice Moon\"", Play.Do("show naviInfoPanel"));
+        Play.Do("click Star201", "wait BaseDialog 60", "click transmitBtn");
+        Assert.Contains("Not enough tokens.", Play.Do("show PublicinfoUI"));
+        Play.Do("run 90");
+        Assert.Equal(2, Play.Record.MapId);
+        Play.Do("click spaceToHomeBtn", "waitstate Home 300");
+    }
+
+    // The voyage rule the sailing rests on: the ship moves at its saved speed from where the voyage began towards the
+    // target (Ore Moon, deploy 102 at (600 0 0), radius 50) and stops at the target's edge once the time is up.
+    [Fact]
+    public void ShipSailsAtItsSpeedAndStopsAtTheTargetsEdge()
+    {
+        Table<MapDeployField>.Load("English/Table/Share/MapDeploy");
+        PlayerBaseArchive played = Player.PlayerBase;
+        try
+        {
+            Player.PlayerBase = new PlayerBaseArchive();
+            Player.PlayerBase.SetPlayerMD(GameMD.MD_SAIL_BACK_SPEED, 10);
+            Player.PlayerBase.SetPlayerMD(GameMD.MD_SAIL_BACK_SHIPID, 0);
+            Assert.Equal(new Vector3(100, 0, 0), SpaceFlight.CalcPlayerCurPos(Vector3.zero, 102, 1000, 1010));
+            Assert.Equal(new Vector3(550, 0, 0), SpaceFlight.CalcPlayerCurPos(Vector3.zero, 102, 1000, 1056));
+            Assert.Equal(new Vector3(7, 0, 0), SpaceFlight.CalcPlayerCurPos(new Vector3(7, 0, 0), 0, 1000, 1010));
+        }
+        finally { Player.PlayerBase = played; }
+    }
+}
