@@ -13,6 +13,7 @@ namespace StandInServer
             mHandlers[MsgDef.CGChat] = Chat;
             mHandlers[MsgDef.CGReqGiftPackage] = GiftCode;
             mHandlers[MsgDef.CGInviteNum] = InviteNum;
+            mHandlers[MsgDef.CGMail] = Mail;
         }
 
         /// <summary>
@@ -149,5 +150,92 @@ namespace StandInServer
             w.PushSendBuffer((byte)0);   // GCInviteNum GC_INVITE
             w.PushSendBuffer(ok ? inviter : 0u);
         }
-    }
+    
+        /// <summary>SCRetPlayerData's mail section (TotalModelSC): the player mail, then the player's system mail.</summary>
+        public static void WriteMail(Wire s, PlayerRecord p)
+        {
+            var player = p.Mail.FindAll(m => m.Type == (byte)eMailType.Player);
+            s.PushSendBuffer((ushort)player.Count);
+            foreach (MailRecord m in player)
+            {
+                s.PushSendBufferUTF8_Len(m.Title);
+                s.PushSendBufferUTF8_Len(m.Content);
+                s.PushSendBuffer(m.Time);
+                s.PushSendBuffer(m.State);
+                s.PushSendBuffer(m.Index);
+                s.PushSendBuffer(m.SenderGuid);
+                s.PushSendBuffer(m.SenderName ?? "");
+            }
+            var sys = p.Mail.FindAll(m => m.Type == (byte)eMailType.SysPlayer);
+            s.PushSendBuffer((ushort)sys.Count);
+            foreach (MailRecord m in sys)
+            {
+                s.PushSendBufferUTF8_Len(m.Title);
+                s.PushSendBufferUTF8_Len(m.Content);
+                s.PushSendBuffer(m.Time);
+                s.PushSendBuffer(m.State);
+                s.PushSendBuffer((ushort)m.Items.Count);
+                foreach (CountRecord r in m.Items)
+                {
+                    s.PushSendBuffer((byte)eSysMailAttachType.SysAttachItem);
+                    s.PushSendBuffer(r.Id);
+                    s.PushSendBuffer(r.Num);
+                }
+                s.PushSendBuffer(m.Index);
+            }
+        }
+
+        /// <summary>
+        /// CGMail Write: the mail goes to the named player; GCMail WriteOk, or WriteError for an unknown one.
+        /// CGMail Update: each change {Read, Take, Del} applied to the player's mail of that type and index
+        /// (Take adds the items the client has already added itself). No reply.
+        /// </summary>
+        void Mail(Wire w, PlayerRecord p)
+        {
+            byte type = w.PopByte();
+            if (type == 0)   // MsgMailSendType.Write: delivered to the named player as player mail
+            {
+                uint target;
+                string content;
+                w.PopRecvBuffer(out target);
+                w.PopRecvBufferUTF8_Len(out content);
+                PlayerRecord to = Store.PlayerByGuid(target);
+                if (to != null && to != p)
+                {
+                    uint index = 1;
+                    foreach (MailRecord m in to.Mail) index = Math.Max(index, m.Index + 1);
+                    to.Mail.Add(new MailRecord { Index = index, Type = (byte)eMailType.Player, Title = p.Name, Content = content,
+                        Time = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), State = (byte)eMailState.UnRead, SenderGuid = p.Guid, SenderName = p.Name });
+                    Store.Save();
+                }
+                w.Msg(MsgDef.GCMail);
+                w.PushSendBuffer((byte)(to != null && to != p ? GCMail.MailType.WriteOk : GCMail.MailType.WriteError));
+                w.PushSendBuffer((ushort)0);
+                return;
+            }
+            ushort n;
+            w.PopRecvBuffer(out n);
+            for (int i = 0; i < n; i++)
+            {
+                byte op = w.PopByte(), mailType = w.PopByte();
+                uint index;
+                w.PopRecvBuffer(out index);
+                MailRecord m = p.Mail.Find(x => x.Type == mailType && x.Index == index);
+                if (m == null) continue;
+                if (op == (byte)eMailUpdateType.Del) p.Mail.Remove(m);
+                else if (op == (byte)eMailUpdateType.Read) m.State = (byte)eMailState.Readed;
+                else if (op == (byte)eMailUpdateType.Take && m.State != (byte)eMailState.Takeed)
+                {
+                    m.State = (byte)eMailState.Takeed;
+                    foreach (CountRecord r in m.Items)
+                    {
+                        CountRecord have = p.Items.Find(x => x.Id == r.Id);
+                        if (have == null) p.Items.Add(new CountRecord { Id = r.Id, Num = r.Num });
+                        else have.Num += r.Num;
+                    }
+                }
+            }
+            Store.Save();
+        }
+}
 }

@@ -68,8 +68,7 @@ namespace StandInServer
                     ret = GCRetBuildingProduce.RetType.MakeShipOk;
                     break;
                 case BuildFunCtrlEnum.GatherRes:
-                    w.PopUInt();
-                    w.PopUInt();
+                    GatherRes(p, r, guid, (int)w.PopUInt(), (int)w.PopUInt(), time);
                     break;
                 case BuildFunCtrlEnum.GatherTroops:
                     {
@@ -266,8 +265,8 @@ namespace StandInServer
                 }
                 else if (ctrl == BuildFunCtrlEnum.GatherRes)
                 {
-                    s.PushSendBuffer((uint)0);
-                    s.PushSendBuffer((ushort)0);
+                    s.PushSendBuffer(r.Data);               // what the mine holds banked
+                    s.PushSendBuffer((ushort)r.Time);       // its rate (ResMine ResValue)
                 }
             }
         }

@@ -182,6 +182,28 @@ namespace StandInServer
                 slot++;
                 p.Buildings.Add(new BuildingRecord { Guid = ((ulong)p.Guid << 32) | ++p.GuidSerial, Type = index, Pos = pos });
             }
+            // The mines produce from the start (as HomeData.BeginResAdd starts a built one): ResMine's rate, nothing banked.
+            foreach (string[] row in NewPlayer.Rows(resources, "ResMine"))
+            {
+                BuildingRecord mine = p.Buildings.Find(x => x.Type.ToString() == row[1]);
+                if (mine != null)
+                    p.Produce.Add(new ProduceRecord { BuildGuid = mine.Guid, Type = (ushort)BuildFunCtrlEnum.GatherRes, FinishTime = Servers.Now(), Time = uint.Parse(row[2]) });
+            }
+        }
+
+        /// <summary>
+        /// BP(GatherRes), as HomeData.SendBuildMsg sends it: count of what the store takes, and all the mine held. The
+        /// currency of the mine's type (AddCurrencyCountByBuildGUID) grows by count; the rest stays banked and the
+        /// mine's clock starts again now (ClearRes).
+        /// </summary>
+        void GatherRes(PlayerRecord p, ProduceRecord r, ulong guid, int count, int held, uint time)
+        {
+            BuildingRecord b = p.Buildings.Find(x => x.Guid == guid);
+            string[] row = b == null ? null : BuildRow((int)b.Type);
+            if (r == null || row == null || count <= 0) return;
+            AddCurrency(p, row[2] == "4" ? CurrencyType.MONEY : row[2] == "5" ? CurrencyType.ORE : CurrencyType.SENIORORE, count);
+            r.Data = (uint)Math.Max(0, held - count);
+            r.FinishTime = time;
         }
     }
 }

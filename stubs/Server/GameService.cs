@@ -30,6 +30,7 @@ namespace StandInServer
             mHandlers[MsgDef.CGAlliance] = Alliance;
             RegisterSpace();
             RegisterBag();
+            mHandlers[MsgDef.CGReqEquipPlay] = EquipPlay;
             RegisterAccount();
             mHandlers[MsgDef.CGTimeShop] = TimeShop;
             mHandlers[MsgDef.CGCurrency] = Currency;

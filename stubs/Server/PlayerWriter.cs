@@ -273,7 +273,7 @@ namespace StandInServer
 
         /// <summary>
         /// SCRetPlayerData: the flag, then each PlayerArchType section whose bit is set, in bit order.
-        /// Relations, mail and troop strengthening are sent empty for now.
+        /// Relations and troop strengthening are sent empty for now.
         /// </summary>
         public static void Sections(Wire s, PlayerRecord p, uint flag)
         {
@@ -315,8 +315,7 @@ namespace StandInServer
             if (has(PlayerArchType.elArchRelation)) s.PushSendBuffer((ushort)0);
             if (has(PlayerArchType.ARCH_MAIL))
             {
-                s.PushSendBuffer((ushort)0);             // player mail
-                s.PushSendBuffer((ushort)0);             // system mail
+                GameService.WriteMail(s, p);
             }
             if (has(PlayerArchType.ARCH_MISSION_LIST))
             {

@@ -22,6 +22,8 @@ namespace StandInServer
     public class ShipRecord { public long Guid; public uint Type; }
     public class BuildingRecord { public ulong Guid; public uint Type; public byte State; public uint FinishTime; public short Pos; }
     public class CountRecord { public uint Id; public uint Num; }
+    /// <summary>A mail kept for a player: Type is eMailType (Player or SysPlayer), State eMailState; Items its attached items.</summary>
+    public class MailRecord { public uint Index; public byte Type; public string Title, Content, SenderName; public uint Time, SenderGuid; public byte State; public List<CountRecord> Items = new List<CountRecord>(); }
     public class MissionRecord { public ushort Id; public sbyte Finish; public uint[] Params = new uint[MissionArchive.MISSION_PRAM_NUM]; }
 
     /// <summary>What the server keeps of a player; the replies are built from it (PlayerWriter).</summary>
@@ -66,6 +68,8 @@ namespace StandInServer
         public string InfoTips;
         /// <summary>The player's commanders as the client reads them (CommanderArchive.Read); mParam 1 = the one in office.</summary>
         public List<CommanderArchive> Commanders = new List<CommanderArchive>();
+        /// <summary>The player's mail (GameService.Account): player mail and the player's system mail.</summary>
+        public List<MailRecord> Mail = new List<MailRecord>();
 
         /// <summary>Not kept: the game session id of the last enter, which later requests carry.</summary>
         [System.Text.Json.Serialization.JsonIgnore] public uint SessionId;

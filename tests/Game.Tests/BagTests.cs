@@ -115,6 +115,32 @@ public class BagTests
         Assert.Equal(new uint[] { 50003, 50101 }, Equips().Select(e => e.TabId));
     }
 
+    // Job 6: at the workshop, upgrading with nothing chosen, changing skills below level 10 and upgrading without the
+    // 10 wafers only say so; after the Rail Cannon is sold for 15 wafers, the Pulse Cannon becomes the Pulse Cannon II
+    // for 10 wafers and two Alloy Plates.
+    [Fact]
+    public void GradeEquipment()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click EquipBtn", "wait EquipUpUI", "run 30", "click EquipGrade", "run 5");
+        Assert.Contains("Choose the equipment to upgrade first.", Play.Do("show PublicinfoUI"));
+        Assert.Contains("level 10", Play.Do("click uiEquipSkillChangeBtn", "run 5", "show PublicinfoUI"));
+        Play.Do("click PackageRoot/ItemTemplate(Clone)[0]", "run 30", "click EquipGrade", "run 5");
+        Assert.Contains("Not enough wafers.", Play.Do("show PublicinfoUI"));
+        Play.Do("click ExitBtn", "run 10", "click PackageBtn", "wait PackageMainUI", "run 60", "click EquipSlotPanel/template(Clone)[1]", "run 30");
+        Play.Do("click SellButton", "run 30", "click AgainToVerifyUI/OKButton", "run 30", "click ExitButton", "run 10");
+        Play.Do("click EquipBtn", "wait EquipUpUI", "run 30", "click PackageRoot/ItemTemplate(Clone)[0]", "run 30");
+        Assert.Contains("\"[00FF00]Pulse Cannon II\"", Play.Do("show NewEquip"));
+        Assert.Contains("CurWafer \"5\"", Play.Do("click EquipGrade", "run 30", "show CurWafer"));
+        lock (Play.Servers.Sync)
+        {
+            PlayerRecord p = Play.Record;
+            Assert.Equal(5u, p.Wafer);
+            Assert.Equal(8u, p.Items.Find(x => x.Id == 2001).Num);
+        }
+        Assert.Equal(new uint[] { 50011, 50003, 50101 }, Equips().Select(e => e.TabId));
+    }
+
     // The potential shown on each piece: each rolled attribute as a share of its table maximum (capped at 100), the
     // shares averaged, then the first EquipPotential row whose threshold reaches it.
     [Fact]

@@ -30,6 +30,35 @@ public class BattleFightTests
         Assert.Empty(Host.Find("battleBtn"));
     }
 
+    // Job 2: after a win, the result screen's loss button opens the statistics (DpsUI) with each ship's damage and
+    // healing from the fight's BattleStatistic, and a second click returns to the rewards.
+    [Fact]
+    public void StatisticsAfterAFight()
+    {
+        Play.NewPlayerAtHome();
+        Fight(901);
+        string dps = Play.Do("wait BattleCalculate 3000", "run 30", "click battleLostBtnV", "wait DpsUI 300", "run 30", "show DpsUI");
+        Assert.Contains("mEnemyName \"Raiders\"", dps);
+        Assert.Contains("RankText \"1\"", dps);
+        Assert.Contains("AttackText \"Damage: ", dps);
+        Assert.Contains("PosText \"Slot ", dps);
+        Play.Do("click battleLostBtnV", "waitgone DpsUI 300");
+    }
+
+    // Job 3: the result screen's replay button plays the same fight again on the client, from the kept balance, and
+    // ends on the result screen again, with no second stamina cost.
+    [Fact]
+    public void ReplayTheLastFight()
+    {
+        Play.NewPlayerAtHome();
+        Fight(901);
+        Play.Do("wait BattleCalculate 3000", "run 30");
+        int phy = PhysicalInterface.GetPhy();
+        Play.Do("click BattleReplay", "waitgone BattleCalculate 600", "wait BattleMainPanel 600");
+        Assert.Contains("mEnemyName \"Raiders\"", Play.Do("wait BattleCalculate 3000", "run 30", "show BattleCalculate"));
+        Assert.Equal(phy, PhysicalInterface.GetPhy());
+    }
+
     static void Fight(int deploy)
     {
         Player.TargetID = deploy;

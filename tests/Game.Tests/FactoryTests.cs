@@ -23,9 +23,23 @@ public class FactoryTests
         Play.Do("click uiEnsure", "run 30");
     }
 
-    static ProduceRecord[] Produce()
+    /// <summary>The record's Alloy, Crystal, Fighters and Frigates held, and the troops queued ("type x count").</summary>
+    static string Record()
     {
-        lock (Play.Servers.Sync) return Play.Record.Produce.ToArray();
+        lock (Play.Servers.Sync)
+        {
+            PlayerRecord p = Play.Record;
+            return p.Money + " " + p.Ore + " troops " + string.Join(",", new uint[] { 1, 2 }.Select(t => p.Troops.Find(c => c.Id == t)?.Num ?? 0))
+                + " queued " + string.Join(",", p.Produce.SelectMany(r => r.Produce).Select(c => c.Id + "x" + c.Num));
+        }
+    }
+
+    /// <summary>Runs frames until the server's record reads want (its requests are on their way).</summary>
+    static void ServerHolds(string want)
+    {
+        string got = Record();
+        for (int i = 0; i < 100 && got != want; i++, got = Record()) Play.Do("run 3");
+        Assert.Equal(want, got);
     }
 
     // Job 1: 20 Fighters and 20 Frigates cost more Alloy than held: the exchange dialog, cancelled, spends nothing and
@@ -39,8 +53,8 @@ public class FactoryTests
         Queue(2, 0);
         Assert.Contains("Not enough resources", Play.Do("click uibtEnsure", "wait MoneyUI", "show MoneyUI"));
         Play.Do("click MoneyUI/CancelButton", "run 30");
-        Assert.Empty(Produce());
         Assert.Equal(2000u, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+        ServerHolds("2000 1000 troops 0,0 queued ");
 
         Play.Do("click TroopFactory1", "run 10", "click FunctionBtn", "wait TroopFactoryUI", "run 30");
         Queue(0, 3);
@@ -49,14 +63,7 @@ public class FactoryTests
         Play.Do("click uibtEnsure", "run 30");
         Assert.Contains("mMoneyLabel \"1770\"", Play.Do("show mResourceInfoBar"));
         Assert.Contains(Player.BuildProduce, b => b.GetCtrlType() == BuildFunCtrlEnum.TroopMake);
-        ProduceRecord r = Produce().Single();
-        Assert.Equal(new[] { (1u, 3u), (2u, 1u) }, r.Produce.Select(c => (c.Id, c.Num)));
-        lock (Play.Servers.Sync) Assert.Equal((1770u, 900u), (Play.Record.Money, Play.Record.Ore));
-    }
-
-    static uint[] Troops()
-    {
-        lock (Play.Servers.Sync) return new uint[] { 1, 2 }.Select(t => Play.Record.Troops.Find(c => c.Id == t)?.Num ?? 0).ToArray();
+        ServerHolds("1770 900 troops 0,0 queued 1x3,2x1");
     }
 
     // Job 2: of 3 Fighters and 1 Frigate the first Fighter is gathered (a click on the barracks) after its 10 s; with no
@@ -69,16 +76,15 @@ public class FactoryTests
         Queue(0, 3);
         Queue(2, 1);
         Play.Do("click uibtEnsure", "run 400", "click TroopFactory1", "run 10");
-        Assert.Equal(new uint[] { 1, 0 }, Troops());
+        ServerHolds("1770 900 troops 1,0 queued 1x2,2x1");
 
         Player.PlayerBase.SetCurrency(CurrencyType.TOKEN, 0);
         Play.Do("click TroopFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 5");
         Assert.Contains("You do not have enough tokens.", Play.Do("show PublicinfoUI"));
-        Assert.Equal(new uint[] { 1, 0 }, Troops());
+        ServerHolds("1770 900 troops 1,0 queued 1x2,2x1");
         Player.PlayerBase.SetCurrency(CurrencyType.TOKEN, 100);
         Play.Do("click TroopFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 30");
-        Assert.Equal(new uint[] { 3, 1 }, Troops());
-        Assert.Empty(Produce());
+        ServerHolds("1770 900 troops 3,1 queued ");
 
         Play.Do("click TroopFactory1", "run 10", "click FunctionBtn", "wait TroopFactoryUI", "run 30");
         Assert.Contains("\"x3\"", Play.Do("show uiTroopTemplete[0]/uiCurrentCount"));
@@ -86,8 +92,7 @@ public class FactoryTests
         Assert.Contains("mMoneyLabel \"1670\"", Play.Do("click uibtEnsure", "run 30", "show mResourceInfoBar"));
         Play.Do("click TroopFactory1", "run 10", "click CancelBtn", "wait BuildCancelLevel", "click mBtnOk", "run 30");
         Assert.Contains("mMoneyLabel \"1770\"", Play.Do("show mResourceInfoBar"));
-        Assert.Empty(Produce());
-        lock (Play.Servers.Sync) Assert.Equal((1770u, 900u), (Play.Record.Money, Play.Record.Ore));
+        ServerHolds("1770 900 troops 3,1 queued ");
     }
 
     // Job 3: 3 Fighters trained (and sped up); at the star hinge dismissing Frigates (none held) only says so, 2
@@ -105,8 +110,7 @@ public class FactoryTests
         Assert.Contains("mMoneyLabel \"100\"", Play.Do("click mDismissUIDelBtn", "run 5", "show mDismissTroopsUI"));
         Play.Do("click mDismissOkBtn", "run 30");
         Assert.Contains("mCountLabel \"x1\"", Play.Do("show mImagObj[0]"));
-        Assert.Equal(new uint[] { 1, 0 }, Troops());
-        lock (Play.Servers.Sync) Assert.Equal((1950u, 980u), (Play.Record.Money, Play.Record.Ore));
+        ServerHolds("1950 980 troops 1,0 queued ");
     }
 }
 

@@ -122,4 +122,22 @@ public class HomeTests
         Assert.Equal(2100u, Play.Record.Money);
         Assert.Contains("no active object", Host.Execute("show ResStorage1"));
     }
+
+    // Job 8: a new player's Crystal Mine has made nothing yet (its icon stays hidden); an hour later (the mine's clock
+    // set back on the server) its icon collects 60 Alloy, on both sides, and the mine starts again from nothing.
+    [Fact]
+    public void CollectsWhatTheMineMade()
+    {
+        Play.NewPlayerAtHome();
+        BuildingRecord mine = Play.Record.Buildings.Find(x => x.Type == 401);
+        Assert.DoesNotContain("icon_collect", Play.Do("show BuildFinishUI"));
+        lock (Play.Servers.Sync) Play.Record.Produce.Find(x => x.BuildGuid == mine.Guid).FinishTime -= 3600;
+        Play.SignInAgain();
+        Play.Do("run 60");
+        Assert.Equal(2000u, Play.Record.Money);
+        Play.Do("click mFinishList[1]/mBtn", "run 30");
+        Assert.Equal(2060u, Play.Record.Money);
+        Assert.Equal(2060u, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+        Assert.Equal(0u, Play.Record.Produce.Find(x => x.BuildGuid == mine.Guid).Data);
+    }
 }

@@ -1,0 +1,383 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+// The account jobs (issue 13), played through the start against the stand-in servers.
+public class AccountTests
+{
+    readonly ITestOutputHelper mOut;
+    public AccountTests(ITestOutputHelper output) { mOut = output; }
+
+    string Run(string line)
+    {
+        string o = Host.Execute(line);
+        mOut.WriteLine("> " + line + "\n" + o);
+        return o;
+    }
+
+    string Tip() { return Run("show PublicinfoUI"); }
+
+    /// <summary>Boots a new device (data folder) and waits for the login screen.</summary>
+    void Start(StandInServer.Servers servers, string folder)
+    {
+        Host.Speed = 4;   // replies come over the loopback in real time
+        Host.Reset();
+        Host.Boot(servers.Url, folder);
+        Run("waitstate Update 300");
+        Run("waitstate Login 900");
+        Run("wait LoginMainUI/StartGameBtn 600");
+        Run("run 30");   // the platform sign-in answers once the login screen has loaded
+    }
+
+    static string NewFolder() { return Path.Combine(Path.GetTempPath(), "account_" + Guid.NewGuid().ToString("N")); }
+
+    void Register(string name, string password)
+    {
+        Run("click AccountEnterBtn");
+        Run("click RegisterUIBtn");
+        Run("type RegisterAccountInput " + name);
+        Run("type RegisterPasswordInput " + password);
+        Run("type RegisterConfirmPasswordInput " + password);
+        Run("click RegisterOkBtn");
+        ToHome();
+    }
+
+    /// <summary>A new player's opening story, skipped, then Home.</summary>
+    void ToHome()
+    {
+        Assert.Contains("state Story", Run("waitstate Story 300"));
+        Run("wait SkipButtonUI 300");
+        Run("click SkipButtonUI");
+        Assert.Contains("state Home", Run("waitstate Home 300"));
+        Run("wait HomeMainUI 300");
+        Run("run 30");
+    }
+
+    // Job 1: the list shows both servers; choosing one keeps it and points the sessions at it.
+    [Fact]
+    public void ChooseServer()
+    {
+        using (var servers = new StandInServer.Servers(new StandInServer.Settings()))
+        {
+            servers.Start();
+            Start(servers, NewFolder());
+            Run("click ServerListBtn");
+            string list = Run("show ServerListUI");
+            Assert.Contains("\"Local\"", list);
+            Assert.Contains("\"Local2\"", list);
+            Run("click ServerInfosPlane/ServerInfoUI[0]");
+            Assert.Contains("ServerLabel \"Local\"", Run("show LoginMainUI"));
+            Assert.Equal(1, PlayerPrefs.GetInt("SelectServer"));
+            Assert.Equal(servers.GamePort, Player.GameSession.Port);
+            Assert.Equal(servers.BillingPort, Player.BillingSession.Port);
+            Host.Reset();
+        }
+    }
+
+    // Job 2: register (a mismatched confirmation refused), then on a later start a wrong password is refused,
+    // the password is changed (a wrong old one refused) and the new one signs in.
+    [Fact]
+    public void RegisterLoginAndChangePassword()
+    {
+        using (var servers = new StandInServer.Servers(new StandInServer.Settings()))
+        {
+            servers.Start();
+            string folder = NewFolder();
+            Start(servers, folder);
+            Run("click AccountEnterBtn");
+            Run("click RegisterUIBtn");
+            Run("type RegisterAccountInput alice");
+            Run("type RegisterPasswordInput secret1");
+            Run("type RegisterConfirmPasswordInput secret2");
+            Run("click RegisterOkBtn");
+            Assert.Contains("The two passwords differ.", Tip());
+            Run("type RegisterConfirmPasswordInput secret1");
+            Run("click RegisterOkBtn");
+            ToHome();
+            Assert.Equal("alice", PlayerPrefs.GetString("Account"));
+
+            Start(servers, folder);
+            Assert.Contains("AccountLabel \"alice\"", Run("show UserInfoUI"));
+            Run("click SwitchAccountBtn");
+            Run("type EnterAccountInput alice");
+            Run("type EnterPasswordInput wrongpw");
+            Run("click EnterOkBtn");
+            Run("run 30");
+            Assert.Contains("Wrong password.", Tip());
+            Run("click ModifyPasswordUIBtn");
+            Run("type ModifyAccountInput alice");
+            Run("type ModifyOldPasswordInput wrongpw");
+            Run("type ModifyNewPasswordInput secret9");
+            Run("type ModifyConfirmPasswordInput secret9");
+            Run("click ModifyPasswordOkBtn");
+            Run("run 30");
+            Assert.Contains("the old password is wrong", Tip());
+            Run("type ModifyOldPasswordInput secret1");
+            Run("click ModifyPasswordOkBtn");
+            Run("run 30");
+            Assert.Contains("The password has been changed.", Tip());
+            Run("click ModifyPasswordCloseBtn");
+            Run("click SwitchAccountBtn");
+            Run("type EnterAccountInput alice");
+            Run("type EnterPasswordInput secret9");
+            Run("click EnterOkBtn");
+            Assert.Contains("state Home", Run("waitstate Home 300"));
+            Host.Reset();
+        }
+    }
+
+    // Job 3: with nothing saved the clear is refused; with a saved account, cancel keeps it and OK clears it.
+    [Fact]
+    public void ClearSavedAccount()
+    {
+        using (var servers = new StandInServer.Servers(new StandInServer.Settings()))
+        {
+            servers.Start();
+            string folder = NewFolder();
+            Start(servers, folder);
+            Run("click ClearAccountBtn");
+            Assert.Contains("There is no saved account to clear.", Tip());
+            Register("carol", "secret1");
+
+            Start(servers, folder);
+            Run("click ClearAccountBtn");
+            Run("wait GameTimeOutUI 30");
+            Run("click GameTimeOutUI/CancelBtn");
+            Assert.Contains("AccountLabel \"carol\"", Run("show UserInfoUI"));
+            Run("click ClearAccountBtn");
+            Run("wait GameTimeOutUI 30");
+            Run("click GameTimeOutUI/OKBtn");
+            Assert.Contains("no active object", Run("show UserInfoUI"));
+            Assert.Contains("AccountEnterBtn", Run("show LoginMainUI"));
+            Assert.False(PlayerPrefs.HasKey("Account"));
+            Host.Reset();
+        }
+    }
+
+    // Job 7: on Home the heartbeat goes every 10 s; once the server's day has turned, its reply brings
+    // GCCheckDay and both sides reset the daily counters (the rob items used today here).
+    [Fact]
+    public void HeartbeatTurnsTheDay()
+    {
+        using (var servers = new StandInServer.Servers(new StandInServer.Settings()))
+        {
+            servers.Start();
+            Start(servers, NewFolder());
+            Run("click StartGameBtn");
+            ToHome();
+            StandInServer.PlayerRecord p = servers.Store.PlayerByGuid(Player.PlayerBase.muGUID);
+            Player.PlayerBase.SetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT, 3);
+            lock (servers.Sync)
+            {
+                RobItemsUsed(p, 3);
+                p.CheckDay -= 1;
+            }
+            Run("run 330");
+            Assert.Equal(0, Player.PlayerBase.GetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT));
+            lock (servers.Sync) Assert.Equal(0, RobItemsUsed(p, -1));
+            Host.Reset();
+        }
+    }
+
+    // Job 11: one player says something in the world channel (a second line within 5 s is refused); another
+    // player, with the chat open, gets it from the server with the next 3 s poll.
+    [Fact]
+    public void WorldChatReachesAnotherPlayer()
+    {
+        using (var servers = new StandInServer.Servers(new StandInServer.Settings()))
+        {
+            servers.Start();
+            foreach (string device in new[] { "A", "B" })
+            {
+                Start(servers, NewFolder());
+                Run("click StartGameBtn");
+                ToHome();
+                Run("wait ChatBtn 300");
+                Run("click ChatBtn");
+                Run("wait ChatUI 30");
+                if (device == "A")
+                {
+                    Run("type inputContent Hello from A");
+                    Run("click objBtnSend");
+                    Run("type inputContent Hello again");
+                    Run("click objBtnSend");
+                    Assert.Contains("You are sending too fast", Tip());
+                    Run("run 30");   // the line goes out before this device is put away
+                }
+            }
+            Run("run 120");
+            string chat = Run("show panelFather");
+            Assert.Contains("Hello from A", chat);
+            Assert.DoesNotContain("Hello again", chat);
+            Host.Reset();
+        }
+    }
+
+    // Job 13: the gift code from the present screen: a short code and an unknown one are refused, a good one
+    // puts its item (the Supply Chest, 1001) in the bag, and the same code again is refused.
+    [Fact]
+    public void GiftCodeGivesItsItemOnce()
+    {
+        using (var servers = new StandInServer.Servers(new StandInServer.Settings()))
+        {
+            servers.Start();
+            Start(servers, NewFolder());
+            Run("click StartGameBtn");
+            ToHome();
+            Run("wait WonderfulAward 300");
+            int chests = ItemOperate.GetItemNumByItemId(1001);
+            Run("click WonderfulAward");
+            Run("wait uiCDK 30");
+            Run("click uiCDK");
+            Run("wait CdkUI 30");
+            string[] codes = { "123", "100000000000009", "100000000000001", "100000000000001" };
+            string[] tips = { "not a valid gift code", "not a valid gift code", "Supply Chest is in your bag", "already used" };
+            for (int i = 0; i < codes.Length; i++)
+            {
+                Run("type objCDKInput " + codes[i]);
+                Run("click objBtnCDK");
+                Run("run 30");
+                Assert.Contains(tips[i], Tip());
+            }
+            Assert.Equal(chests + 1, ItemOperate.GetItemNumByItemId(1001));
+            lock (servers.Sync) Assert.Equal((uint)chests + 1, servers.Store.PlayerByGuid(Player.PlayerBase.muGUID).Items.Find(x => x.Id == 1001).Num);
+            Host.Reset();
+        }
+    }
+
+    // Job 12: the profile from the commander's head shows the player; a new signature is kept by the server, a
+    // second change within the cooldown is refused; the invitation code is the player's id.
+    [Fact]
+    public void ProfileSignatureAndInvitationCode()
+    {
+        using (var servers = new StandInServer.Servers(new StandInServer.Settings()))
+        {
+            servers.Start();
+            Start(servers, NewFolder());
+            Run("click StartGameBtn");
+            ToHome();
+            Run("wait mRoleBtn 300");
+            Run("click mRoleBtn");
+            Run("run 2");
+            Assert.Contains("mNameLabel \"" + Player.PlayerBase.mszName + "\"", Run("show UserinfoUI"));
+            Run("click mInputBtn");
+            Run("type mInputBtn Ready for the Outer Reach");
+            Run("click mChangeTipsBtn");
+            Assert.Contains("Signature saved.", Tip());
+            Run("click mInputBtn");
+            Run("type mInputBtn Again");
+            Run("click mChangeTipsBtn");
+            Assert.Contains(Table<StrDicField>.GetField(261).mStrContent, Tip());
+            Run("run 30");
+            lock (servers.Sync) Assert.Equal("Ready for the Outer Reach", servers.Store.PlayerByGuid(Player.PlayerBase.muGUID).InfoTips);
+            Run("click mNumObj");
+            Assert.Contains("Your invitation code: " + Player.PlayerBase.muGUID, Run("show mChildUIObj"));
+            Host.Reset();
+        }
+    }
+
+    // Job 5 (and the invitation of job 12): settings keep the music switch; the invitation screen refuses the
+    // player's own code and takes another player's, which the server keeps; "sign in again" goes back to login.
+    [Fact]
+    public void SettingsInvitationAndRelogin()
+    {
+        using (var servers = new StandInServer.Servers(new StandInServer.Settings()))
+        {
+            servers.Start();
+            uint inviter = 0;
+            foreach (string device in new[] { "A", "B" })
+            {
+                Start(servers, NewFolder());
+                Run("click StartGameBtn");
+                ToHome();
+                if (inviter == 0) inviter = Player.PlayerBase.muGUID;
+            }
+            Run("wait SettingBtn 300");
+            Run("click SettingBtn");
+            Run("wait 360SetUI 30");
+            Run("click chkbtnBgSoundClose");
+            Assert.False(SettingMgr.IsPlayBackGroudSound);
+            Assert.True(PlayerPrefs.HasKey("SettingToggles"));
+            Run("click mInviteBtn");
+            Run("wait InvitationUI 30");
+            Run("type mNumInput " + Player.PlayerBase.muGUID);
+            Run("click mOKBtn");
+            Assert.Contains("That invitation code is not valid.", Tip());
+            Run("type mNumInput " + inviter);
+            Run("click mOKBtn");
+            Run("run 30");
+            Assert.Contains("Invitation code accepted.", Tip());
+            MDInfo md = GameMD.MD_INVITE_NUM;
+            Assert.Equal((int)inviter, Player.PlayerBase.GetPlayerParam(md.mIndex, md.mStart, md.mLen));
+            Run("click objBtnReturn");
+            Run("wait 360SetUI 30");
+            Run("click objBtnRelogin");
+            Assert.Contains("state Login", Run("waitstate Login 300"));
+            Run("wait LoginMainUI/StartGameBtn 300");   // the login screen has loaded before the next start
+            Run("run 30");
+            Host.Reset();
+        }
+    }
+
+    // Jobs 8 and 9: system mails come with the player data; one is read, one deleted, deleting one that holds
+    // attachments asks first (cancelled), then its items are taken; the changes reach the server.
+    [Fact]
+    public void Mail()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+            for (uint i = 1; i <= 3; i++)
+            {
+                var m = new StandInServer.MailRecord { Index = i, Type = (byte)eMailType.SysPlayer, Title = "Notice",
+                    Content = "System notice " + i, State = (byte)eMailState.UnRead, Time = i };
+                if (i == 3) m.Items.Add(new StandInServer.CountRecord { Id = 1001, Num = 2 });
+                Play.Record.Mail.Add(m);
+            }
+        Play.SignInAgain();
+        Play.Do("click MailBtn", "wait MailListUI", "click uiSysMailListTemplete(Clone)[2]");   // newest first
+        Assert.Contains("uiContent \"System notice 1\"", Play.Do("show uiSysMailRead"));
+        Play.Do("click CloseBtn", "click uiSysMailListTemplete(Clone)[0]/DelBtn", "wait AgainToVerifyUI", "click CancelButton",
+            "click uiSysMailListTemplete(Clone)[1]/DelBtn");
+        Assert.Contains("uiMailCount \"2/50\"", Play.Do("show MailListUI"));
+        uint had;
+        lock (Play.Servers.Sync) had = Play.Record.Items.Find(r => r.Id == 1001)?.Num ?? 0;
+        Play.Do("click uiSysMailListTemplete(Clone)[0]", "click uiTakeAttach", "click CloseBtn", "click CloseBtn", "run 60");
+        Assert.Empty(Player.Mail.mSysPlayerMail);   // read and taken, it leaves the mailbox
+        lock (Play.Servers.Sync)
+        {
+            Assert.Empty(Play.Record.Mail);
+            Assert.Equal(had + 2, Play.Record.Items.Find(r => r.Id == 1001).Num);
+        }
+    }
+
+    // Job 9: a player's mail is answered from the mailbox: an empty one is refused, a written one reaches its sender.
+    [Fact]
+    public void WriteMail()
+    {
+        Play.NewPlayerAtHome();
+        uint other = Player.PlayerBase.muGUID;
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+            Play.Record.Mail.Add(new StandInServer.MailRecord { Index = 1, Type = (byte)eMailType.Player, Title = "Hi",
+                Content = "Hello there", State = (byte)eMailState.UnRead, Time = 1, SenderGuid = other, SenderName = "Other" });
+        Play.SignInAgain();
+        Play.Do("click MailBtn", "wait MailListUI", "click uiPlayerMailListTempete(Clone)", "click ReplyBtn", "wait MailWriteUI",
+            "click MailWriteUI/SendBtn");
+        Assert.Contains("Write something before sending.", Play.Do("show PublicinfoUI"));
+        Play.Do("type MailWriteUI/uiContent Thanks", "click MailWriteUI/SendBtn", "run 60");
+        lock (Play.Servers.Sync)
+            Assert.Contains(Play.Servers.Store.PlayerByGuid(other).Mail, m => m.Content == "Thanks" && m.SenderGuid == Player.PlayerBase.muGUID);
+    }
+
+    /// <summary>The server record's MD_ROB_ITEM_USE_COUNT, set first unless value is -1.</summary>
+    static int RobItemsUsed(StandInServer.PlayerRecord p, int value)
+    {
+        var a = new PlayerBaseArchive();
+        p.MD.CopyTo(a.mMD, 0);
+        if (value >= 0) a.SetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT, value);
+        a.mMD.CopyTo(p.MD, 0);
+        return a.GetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT);
+    }
+}
