@@ -6,7 +6,7 @@ using Xunit;
 public class HomeTests
 {
     // Builds a Crystal Mine from the shop (the 13th entry): 100 Alloy paid, one build under way.
-    static BuildingRecord BuildCrystalMine()
+    internal static BuildingRecord BuildCrystalMine()
     {
         Play.NewPlayerAtHome();
         Play.Do("click BuildShopBtn", "wait HomeShopUI 100", "click mBtn[12]", "run 30", "click OkBtn", "run 30");
@@ -30,21 +30,6 @@ public class HomeTests
         Assert.Contains("no active object", Host.Execute("show CreateBuildUI/OkBtn"));
         Assert.Equal(count, Play.Record.Buildings.Count);
         Assert.Equal(1900u, Play.Record.Money);
-    }
-
-    // Job 2: while the build runs its icon shows the time left and no button; once the time is over the icon is a
-    // button, and a click finishes the build on both sides.
-    [Fact]
-    public void FinishesABuildOnceItsTimeIsOver()
-    {
-        BuildingRecord b = BuildCrystalMine();
-        Assert.Contains("\"00:00:59\"", Play.Do("show mFinishList[5]"));
-        Host.Speed = 0;
-        Play.Do("run 1800");
-        Host.Speed = 4;
-        Play.Do("click mFinishList[5]/mBtn", "run 30");
-        Assert.Equal(0, Play.Record.Buildings.Find(x => x.Guid == b.Guid).State);
-        Assert.Contains("\"Builds 0/1\"", Play.Do("show HomeMainUI/mBuildQueueLab"));
     }
 
     // The first Crystal Mine (401) of a new player, its upgrade to level 2 (300 Alloy, 100 Crystal) under way.
@@ -139,5 +124,25 @@ public class HomeTests
         Assert.Equal(2060u, Play.Record.Money);
         Assert.Equal(2060u, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
         Assert.Equal(0u, Play.Record.Produce.Find(x => x.BuildGuid == mine.Guid).Data);
+    }
+}
+
+/// <summary>Job 2 in a process of its own: the finish icons are counted from a fresh home.</summary>
+public class HomeFinishTests
+{
+    // Job 2: while the build runs its icon shows the time left and no button; once the time is over the icon is a
+    // button, and a click finishes the build on both sides.
+    [Fact]
+    public void FinishesABuildOnceItsTimeIsOver()
+    {
+        BuildingRecord b = HomeTests.BuildCrystalMine();
+        // The clock runs in real time while the reply comes, so a second or two may be gone already.
+        Assert.Matches("\"00:00:5[0-9]\"", Play.Do("show mFinishList[5]"));
+        Host.Speed = 0;
+        Play.Do("run 1800");
+        Host.Speed = 4;
+        Play.Do("click mFinishList[5]/mBtn", "run 30");
+        Assert.Equal(0, Play.Record.Buildings.Find(x => x.Guid == b.Guid).State);
+        Assert.Contains("\"Builds 0/1\"", Play.Do("show HomeMainUI/mBuildQueueLab"));
     }
 }
