@@ -5,8 +5,12 @@ set -uo pipefail
 cd "$(dirname "$0")"
 dotnet build Game.sln -v q -nologo || exit 1
 failed=0
-for c in $(grep -ho "^public class [A-Za-z0-9_]*Tests\b" tests/Game.Tests/*.cs | awk '{print $3}' | sort); do
+classes=$(grep -ho "^public class [A-Za-z0-9_]*Tests\b" tests/Game.Tests/*.cs | awk '{print $3}' | sort)
+for c in $classes; do
     echo "== $c"
-    dotnet test tests/Game.Tests/Game.Tests.csproj --no-build --nologo --filter "FullyQualifiedName~$c." || failed=1
+    # A class's tests, less those of classes whose names end in its name (BattleTests, AllianceBattleTests).
+    filter="FullyQualifiedName~$c."
+    for o in $classes; do [[ $o != "$c" && $o == *"$c" ]] && filter="$filter&FullyQualifiedName!~$o."; done
+    dotnet test tests/Game.Tests/Game.Tests.csproj --no-build --nologo --filter "$filter" || failed=1
 done
 exit $failed

@@ -20,6 +20,14 @@ public static class Host
     public const string Help =
 @"Commands (one a line; blank lines and lines starting with # are skipped):
   click <path>               press and click an object (OnPress, OnClick, as NGUI delivers a tap), then one frame
+  drag <path> <dx> <dy>      press an object of the scene where the main camera shows it, move the touch by dx, dy
+                             pixels in 10 steps (OnDrag, a frame each), release (OnPress(false), OnDrop), as the
+                             game's scene input (GameInput) delivers a drag, then one frame
+  drop <path> <target> <dx> <dy>  press a UI object, move the touch by dx, dy pixels in 10 steps (OnDrag, a frame
+                             each), release it over target (OnPress(false); target gets OnDrop with the dragged
+                             object, as NGUI delivers a drop), then one frame
+  animevent <path> <method>  the animation of an object reaches an event that calls method on it (SendMessage, as
+                             Unity fires animation events; the stand-in plays no clips), then one frame
   type <path> <text>         set the text of the UIInput on (or under) the object, then one frame
   run <n>                    run n frames (30 a second)
   wait <path> [n]            run frames until an active object matches path (at most n frames, default 900), then
@@ -33,6 +41,8 @@ public static class Host
                              sprite names and input texts
   state                      the current game state
   key <KeyCode>              press and release a key (Escape twice quits, as the game does)
+  gui [x y]                  click the immediate-mode GUI (OnGUI) at x, y (GUI coordinates, top left 0, 0) in one frame,
+                             then (or, without a point, only) one frame and what the GUI drew in it (buttons in [], texts)
   pause / resume             the app goes to / comes back from the background (OnApplicationPause)
   quit                       quit (OnApplicationQuit)
   help                       this text
@@ -127,6 +137,41 @@ that name. Only objects active in the hierarchy are found.";
                     Step();
                     break;
                 }
+            case "drag":
+                {
+                    float dx, dy;
+                    if (words.Count < 4 || !float.TryParse(words[2], out dx) || !float.TryParse(words[3], out dy)) { o.AppendLine("drag <path> <dx> <dy>"); break; }
+                    GameObject go = FindOne(words[1], o);
+                    if (go == null) break;
+                    if (Camera.main == null) { o.AppendLine("no main camera"); break; }
+                    Vector3 at = Camera.main.WorldToScreenPoint(go.transform.position);
+                    o.AppendLine("dragged " + PathOf(go) + " from (" + (int)at.x + " " + (int)at.y + ")");
+                    Drag(go, new Vector2(at.x, at.y), new Vector2(dx, dy));
+                    Step();
+                    break;
+                }
+            case "drop":
+                {
+                    float dx, dy;
+                    if (words.Count < 5 || !float.TryParse(words[3], out dx) || !float.TryParse(words[4], out dy)) { o.AppendLine("drop <path> <target> <dx> <dy>"); break; }
+                    GameObject go = FindOne(words[1], o);
+                    GameObject target = go == null ? null : FindOne(words[2], o);
+                    if (target == null) break;
+                    o.AppendLine("dropped " + PathOf(go) + " on " + PathOf(target));
+                    Drag(go, Vector2.zero, new Vector2(dx, dy), target);
+                    Step();
+                    break;
+                }
+            case "animevent":
+                {
+                    if (words.Count < 3) { o.AppendLine("animevent <path> <method>"); break; }
+                    GameObject go = FindOne(words[1], o);
+                    if (go == null) break;
+                    o.AppendLine("animation event " + words[2] + " on " + PathOf(go));
+                    go.SendMessage(words[2]);
+                    Step();
+                    break;
+                }
             case "type":
                 {
                     if (words.Count < 2) { o.AppendLine("type <path> <text>"); break; }
@@ -208,6 +253,15 @@ that name. Only objects active in the hierarchy are found.";
                     Step();
                     break;
                 }
+            case "gui":
+                if (words.Count > 2 && float.TryParse(words[1], out float gx) && float.TryParse(words[2], out float gy))
+                {
+                    GUI.Click = new Vector2(gx, gy);
+                    if (!Step()) break;
+                }
+                Step();
+                foreach (string d in GUI.Drawn) o.AppendLine(d);
+                break;
             case "pause":
                 Frame.Pause(true);
                 Step();
@@ -255,8 +309,9 @@ that name. Only objects active in the hierarchy are found.";
         {
             long due = (long)(sFrames * Frame.DeltaTime * 1000.0 / Speed);
             long now = sClock.ElapsedMilliseconds;
-            if (due > now) Thread.Sleep((int)Math.Min(due - now, 1000));
-            else if (now - due > 1000) sFrames = (long)(now * Speed / 1000.0 / Frame.DeltaTime);
+            // More than a second off either way (frames run at another Speed before) starts the pace again from now.
+            if (Math.Abs(now - due) > 1000) sFrames = (long)(now * Speed / 1000.0 / Frame.DeltaTime);
+            else if (due > now) Thread.Sleep((int)(due - now));
         }
         return Running;
     }
@@ -320,12 +375,32 @@ that name. Only objects active in the hierarchy are found.";
 
         platform.AddComponent<PlatformUtil>();
 
+        // The designers' battle emulator, placed only on request: GAME_BATTLE_EMULATOR = the rounds a press runs.
+        if (int.TryParse(Environment.GetEnvironmentVariable("GAME_BATTLE_EMULATOR"), out int rounds) && rounds > 0) PlaceBattleEmulator(rounds);
+
         gameObj.SetActive(true);
         sound.SetActive(true);
         platform.SetActive(true);
         scene.SetActive(true);
         sceneCamera.SetActive(true);
         uiRoot.SetActive(true);
+    }
+
+    /// <summary>
+    /// The battle emulator (BattleEmulator) with its inspector values: the main ship (Ship 101 with its skill 9001) alone
+    /// in slot 0 against deploy 901's raiders, a commander of level 1 with no battle eyes; its button runs rounds fights.
+    /// </summary>
+    static void PlaceBattleEmulator(int rounds)
+    {
+        BattleEmulator emulator = new GameObject("BattleEmulator").AddComponent<BattleEmulator>();
+        emulator.round = rounds;
+        emulator.headLine = "Ship 101 against deploy 901, " + rounds + " rounds";
+        EmulatorInfo info = emulator.emulatorInfo;
+        info.monsterDeploy = 901;
+        info.mainShip = new EmulatorMainShipInfo { ShipType = 101, Attack = 80, Defence = 10, Shoot = 100, Speed = 100, Skills = new List<int> { 9001 } };
+        for (int i = 0; i < info.troopID.Length; i++) info.troopID[i] = -1;
+        info.eCommander = new EmulatorCommander { Level = 1, mSkillList = new List<EmulatorCommanderSkill>() };
+        for (int i = 0; i < info.eCommander.eyes.Length; i++) info.eCommander.eyes[i] = new EmulatorBatEyeInfo();
     }
 
     static GameObject Inactive(string name)
@@ -353,6 +428,34 @@ that name. Only objects active in the hierarchy are found.";
             Send(go, "OnPress", true);
             Send(go, "OnPress", false);
             Send(go, "OnClick", null);
+        }
+        finally { UICamera.currentTouch = null; }
+    }
+
+    /// <summary>As GameInput delivers a drag of a scene object: OnPress(true), OnDrag in 10 steps (a frame each),
+    /// OnPress(false), OnDrop, all to the pressed object; or, for a drop on a UI target, OnDrop to the target with the
+    /// dragged object.</summary>
+    static void Drag(GameObject go, Vector2 pos, Vector2 move, GameObject target = null)
+    {
+        UICamera.MouseOrTouch touch = new UICamera.MouseOrTouch { pos = pos };
+        UICamera.currentTouch = touch;
+        Send(go, "OnPress", true);
+        for (int i = 0; i < 10; i++)
+        {
+            touch.delta = move / 10f;
+            touch.pos += touch.delta;
+            touch.dragStarted = true;
+            UICamera.currentTouch = touch;
+            Send(go, "OnDrag", touch.delta);
+            UICamera.currentTouch = null;
+            if (!Step()) return;
+        }
+        UICamera.currentTouch = touch;
+        try
+        {
+            Send(go, "OnPress", false);
+            if (target == null) Send(go, "OnDrop", null);
+            else Send(target, "OnDrop", go);
         }
         finally { UICamera.currentTouch = null; }
     }

@@ -323,9 +323,15 @@ public class BattleUI : MonoBehaviour {
                     UIMgr.GetInstence().ShowUI(PathConfig.BattleFaileUI, new object[]{BattleManager.BattleLogicType});
                 }
                 break;
-            // World boss fights always open the fail window, win or lose.
             case BattleLogicType.BT_WORLDBOSS:
-                UIMgr.GetInstence().ShowUI(PathConfig.BattleFaileUI, new object[]{BattleManager.BattleLogicType});
+                if (BattleManager.BattleWin)
+                {
+                    UIMgr.GetInstence().ShowUI(PathConfig.WorldBossEndUI);
+                }
+                else
+                {
+                    UIMgr.GetInstence().ShowUI(PathConfig.BattleFaileUI, new object[]{BattleManager.BattleLogicType});
+                }
                 break;
             case BattleLogicType.BT_ALLIANCE:
             // Alliance fights always open FormationFightEndUI, win or lose.

@@ -30,6 +30,7 @@ public class CommanderMainUI : MonoBehaviour
     public UISprite QualitySp = null;
     public GameObject SkillObj1 = null;
     public GameObject SkillObj2 = null;
+    public GameObject ResetSkillBtn = null;
     private long mCurCommanderGUID = 0;
 
     private SimpleBlinkBtn mBlinkBtn = null;
@@ -79,6 +80,7 @@ public class CommanderMainUI : MonoBehaviour
         UIEventListener.Get(LineupButton).onClick = OnTabBtnClick;
         UIEventListener.Get(SpecialityBtn).onClick = OnTabBtnClick;
         UIEventListener.Get(ExitBtn).onClick = OnClickExitBtn;
+        UIEventListener.Get(ResetSkillBtn).onClick = OnClickResetSkillBtn;
         mBlinkBtn = SpecialityBtn.GetComponent<SimpleBlinkBtn>();
 
         FlushMoney(null);
@@ -321,6 +323,21 @@ public class CommanderMainUI : MonoBehaviour
         UIMgr.GetInstence().HideUI(PathConfig.CommanderUIdir);
         // The flag is reset on exit so the next open does not jump to a tab again.
         GoToDestination.mUIFlag = 0;
+    }
+
+    // Rebuilds the shown commander's skills (CommanderSkillCmd) for its table's reset price.
+    void OnClickResetSkillBtn(GameObject go)
+    {
+        CommanderArchive info = CommanderOpeater.GetCommanderByGUID(CommanderGUID);
+        if (info == null)
+        {
+            return;
+        }
+        CommanderField field = Table<CommanderField>.GetField(info.muCommanderType);
+        CommanderSkillCmd cmd = new CommanderSkillCmd();
+        cmd.mGUID = CommanderGUID;
+        cmd.AddCost((CurrencyType)field.mResetSkillMoneyID, (uint)field.mSkillCostMoney);
+        CurrencyExProxy.UseCurrency(cmd);
     }
 
     void OnTabBtnClick(GameObject go)

@@ -1204,8 +1204,8 @@ public class FubenMgr
 
     #region 副本扫荡
     /// <summary>
-    /// Checks run in this order: 3 stars, level and VIP, cooldown, daily count, item 600, then
-    /// stamina. Stamina and one item 600 are deducted only when every earlier check passes.
+    /// Checks run in this order: 3 stars, level and VIP, cooldown (with the offer to clear it), daily count,
+    /// item 600, then stamina. Stamina and one item 600 are deducted only when every earlier check passes.
     /// </summary>
     public static void StartWipeFuben(int aiMapID)
     {
@@ -1247,6 +1247,7 @@ public class FubenMgr
         if (GetFubenWipeCoolTime(_tmpTable.miSaveIdx) > 0)
         {
             CommonTip.PushMsg(STRDIC_TYPE.FubenWipeIsInCoolTime);
+            ClearFubenWipeCoolTime(aiMapID);
             return;
         }
 

@@ -817,7 +817,7 @@ public class GCAlliance : Message
         {
             tips = Table<StrDicField>.GetField(701).mStrContent;
             // The player becomes ALLIANCE_LEADER_F and the member chosen in the request
-            // (AllianceMsg.muPlayerGUID) becomes MEMBER. That GUID is reset to 0 afterwards, so a
+            // (AllianceMsg.muPlayerGUID) becomes the leader. That GUID is reset to 0 afterwards, so a
             // repeat reply would target GUID 0.
             AllianceManager.GetAllianceData().mSelfMember.m_uType = (byte)AllianceMemberType.ALLIANCE_LEADER_F;
             AllianceMemberBaseData mdata = AllianceManager.GetAllianceData().GetAllianceLeader();
@@ -828,7 +828,7 @@ public class GCAlliance : Message
             mdata = AllianceManager.GetAllianceData().GetAllianceByPlayer(AllianceMsg.muPlayerGUID);
             if (mdata != null)
             {
-                mdata.m_uType = (byte)AllianceMemberType.ALLIANCE_MEMBER;
+                mdata.m_uType = (byte)AllianceMemberType.ALLIANCE_LEADER;
             }
             EventArgEx need = new EventArgEx();
             need.Add(Player.PlayerBase.muGUID);
@@ -837,7 +837,7 @@ public class GCAlliance : Message
 
             EventArgEx need1 = new EventArgEx();
             need1.Add(AllianceMsg.muPlayerGUID);
-            need1.Add((byte)AllianceMemberType.ALLIANCE_MEMBER);
+            need1.Add((byte)AllianceMemberType.ALLIANCE_LEADER);
             EventMgr.FireEvent(EventEnum.OnChengAllMemberType, need1);
             AllianceMsg.muPlayerGUID = 0;    
         }

@@ -198,7 +198,7 @@ public class GCStarCapture : Message
 			break;
 		case CaptureRetType.CaptureFial:
 			{
-
+				Singleton<MiningManager>.Instance().CaptureFail();
 			}
 			break;
 		case CaptureRetType.CaptureTimeOver:

@@ -285,6 +285,14 @@ public class HangManager : Singleton<HangManager>
     public void HangRetSucess()
     {       
         int iBeginTime = Player.PlayerBase.GetPlayerMD(GameMD.MD_HANG_BEGIN_TIME);
+        if (iBeginTime > 0)
+        {
+            CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.Hang_Start_Sucess));
+        }
+        else
+        {
+            CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.Hang_End_Sucess));
+        }
     }
     //收到挂机失败请求的信息
     public void HangRetFailed()

@@ -154,6 +154,7 @@ public class HomeMainUI : HomeUIBase
 
         // Appended with += so that any handler already on the tri button keeps running.
         UIEventListener.Get(mTriBtn.gameObject).onClick += OnClickTriBtn;
+        UIEventListener.Get(helpobj).onClick = OnHelpBtn;
 
 		// Refreshes the clock every 5 seconds, starting at once; minutes stay two digits, so 9:05
 		// shows as "TIME 9:05".

@@ -458,6 +458,16 @@ public class SCRetBattle : Message
 
     private void BattleMsgDelegate_StarCapture(bool[] enemyDieFlag)
     {
+        if (mDataPacket.m_EnemyData.BattleType == BATTLE_TYPE_CLIENT.PVE)
+        {
+            mOperator.HandleBattleResult(enemyDieFlag, BattleManager.Balance);
+        }
+        else if (mDataPacket.m_EnemyData.BattleType == BATTLE_TYPE_CLIENT.PVP)
+        {
+            int index = mDataPacket.m_EnemyData.m_EnemyData.mTeamData.mMainShipIndex;
+            ShipOperate.mIsCalcEffect = true;
+            Player.TempData.mEnemyBattleForce = ShipOperate.GetTeamBattleForce(mDataPacket.m_EnemyData.m_EnemyData.mTeamData.Troop, index);
+        }
     }
 
     private void BattleMsgDelegate_Arena(bool[] enemyDieFlag)

@@ -395,6 +395,10 @@ public class TalentMainUI : MonoBehaviour
         mbOperate = false;
         //1.保存当前选中的杀意呗配置	SetTalentSwitch （nIndex）
         SetTalentSwitch(nIndex);
+        // The switched layout becomes the player's, and the server is told of it.
+        Player.SendMessage(new CGTalentSwitch() { TalentChangeArchive = TalentOperator.OpTalentData, TalentPoint = (ushort)TalentOperator.CurTalentPoint, TalentIndex = (byte)nIndex });
+        TalentOperator.TempTalentToPlayer();
+        Player.PlayerBase.SetPlayerMD(GameMD.MD_CURRENT_TANELT_INDEX, nIndex);
         //2.重置UI
         Clean();
         //3.加载选中的杀意呗配置

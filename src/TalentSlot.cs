@@ -194,6 +194,7 @@ public class TalentSlot : MonoBehaviour {
         //降级逻辑
         if (TalentOperator.TalentLvDown(mSkillID))
         {
+            Player.SendMessage(new CGTalentLvDown() { TalentID = mSkillID });
             GameObject obj = UIMgr.GetInstence().GetUIObject(PathConfig.TalentUIPath);
             obj.GetComponent<TalentMainUI>().FlushTalentPoint();
             // The table row read before the level drop decides the display. A slot with no

@@ -318,7 +318,7 @@ public class TechCenterDelegate
         int iTechID = aCmd.GetArg<int>(1);
          
         // 只有中心指挥部才能这个科技研发
-        BuildingProduceArchive buildProduce = HomeData.GetBuildProduce(ulBuildGuid);
+        BuildingProduceArchive buildProduce = HomeData.GetBuildProduce(ulBuildGuid, true);
 
         buildProduce.SetCtrlType(BuildFunCtrlEnum.TechOpen);
         // mDataType holds the tech ID and mData the target level, which is 1 when opening.
@@ -405,7 +405,7 @@ public class TechCenterDelegate
         ulong ulBuildGuid = aCmd.GetArg<ulong>(0);
         int iTechID = aCmd.GetArg<int>(1);
 
-        BuildingProduceArchive buildProduce = HomeData.GetBuildProduce(ulBuildGuid);
+        BuildingProduceArchive buildProduce = HomeData.GetBuildProduce(ulBuildGuid, true);
 
         buildProduce.SetCtrlType(BuildFunCtrlEnum.TechLvUp);
 

@@ -385,7 +385,11 @@ public class SCRetOperate : Message
             {
                 Singleton<HangManager>.Ins.HangRetSucess();
             }
-            
+            else
+            {
+                Singleton<HangManager>.Ins.HangRetFailed();
+            }
+
         }
          else if ((byte)OpearteType.OP_EXP_SHOP == mOptType)
         {

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// World boss start popup: every button only closes the popup.
+/// World boss start popup: Go sails to the boss (its arrival opens WorldBossUI); the other buttons
+/// only close the popup.
 /// </summary>
 public class WorldBossBeginUI : MonoBehaviour
 {
@@ -13,7 +14,7 @@ public class WorldBossBeginUI : MonoBehaviour
     {
         UIEventListener.Get(objBtnExit).onClick += OnClkBtnExit;
         UIEventListener.Get(objBtnTransfer).onClick += OnClkBtnExit;
-        UIEventListener.Get(objBtnGo).onClick += OnClkBtnExit;
+        UIEventListener.Get(objBtnGo).onClick += OnClkBtnGo;
     }
 
     void OnClkBtnExit(GameObject go)
@@ -23,6 +24,15 @@ public class WorldBossBeginUI : MonoBehaviour
 
     void OnClkBtnGo(GameObject go)
     {
+        if (SpaceFlight.IsSpaceScene)
+        {
+            SpaceFlight.SailConfirm();
+        }
+        else
+        {
+            NavigateMap.SailConfirm();
+        }
+        OnClkBtnExit(go);
     }
 
     void OnClkBtnTransfer(GameObject go)

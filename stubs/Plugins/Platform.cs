@@ -1,4 +1,4 @@
-// Stand-in for the platform sign-in SDK (global class Platform): a guest account kept in the data folder; pay and share answer "not done".
+// Stand-in for the platform sign-in SDK (global class Platform): a guest account kept in the data folder; pay answers "not done", a share (posted nowhere) "done".
 using System;
 using System.IO;
 using UnityEngine;
@@ -34,7 +34,7 @@ public static class Platform
 
     public static void Share(string title, string content, string description, string url, string image)
     {
-        Answer("ShareCallback", "1 unshared");
+        Answer("ShareCallback", "0 shared");
     }
 
     public static void TrackEventWithLabel(string id, string msg) { }

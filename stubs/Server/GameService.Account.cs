@@ -14,6 +14,7 @@ namespace StandInServer
             mHandlers[MsgDef.CGReqGiftPackage] = GiftCode;
             mHandlers[MsgDef.CGInviteNum] = InviteNum;
             mHandlers[MsgDef.CGMail] = Mail;
+            mHandlers[MsgDef.CSReqGuidance] = Guidance;
         }
 
         /// <summary>
@@ -30,6 +31,13 @@ namespace StandInServer
             a.SetPlayerMD(GameMD.MD_ALN_DAILY_GIFT, 0);
             a.SetPlayerMD(GameMD.MD_TIMESHOP_DAY_OPEN, 0);
             a.mMD.CopyTo(p.MD, 0);
+            Store.Save();
+        }
+
+        /// <summary>CSReqGuidance: the guidance step the player has finished, kept as its guidance id. No reply.</summary>
+        void Guidance(Wire w, PlayerRecord p)
+        {
+            p.GuidanceId = w.PopUShort();
             Store.Save();
         }
 

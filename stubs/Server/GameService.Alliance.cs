@@ -1,6 +1,7 @@
 // Part of the plain stand-in for the game's servers: the alliance requests (CGAlliance) and what they keep.
 using System;
 using System.Collections.Generic;
+using Logic;
 
 namespace StandInServer
 {
@@ -173,14 +174,159 @@ namespace StandInServer
                         break;
                     }
                 case AllianceMsgType.CG_Alliance_GroupMail:
-                    w.PopString();
-                    AllianceMsg(w, mine == null ? AllianceMsgType.GC_Alliance_ERROR : AllianceMsgType.GC_Alliance_GroupMailSucess);
+                    {
+                        // The client has paid the AllianceGroupMailCost tokens (AllianceGroupMailUI); each other member gets it.
+                        string content = w.PopString();
+                        if (mine == null) { AllianceMsg(w, AllianceMsgType.GC_Alliance_ERROR); break; }
+                        AddCurrency(p, CurrencyType.TOKEN, -(int)Config(GameConfigKeys.AllianceGroupMailCost));
+                        foreach (AllianceMemberRecord m in mine.Members)
+                        {
+                            PlayerRecord to = Store.PlayerByGuid(m.Guid);
+                            if (to == null || to == p) continue;
+                            uint index = 1;
+                            foreach (MailRecord x in to.Mail) index = Math.Max(index, x.Index + 1);
+                            to.Mail.Add(new MailRecord { Index = index, Type = (byte)eMailType.Player, Title = p.Name, Content = content,
+                                Time = Servers.Now(), State = (byte)eMailState.UnRead, SenderGuid = p.Guid, SenderName = p.Name });
+                        }
+                        Store.Save();
+                        AllianceMsg(w, AllianceMsgType.GC_Alliance_GroupMailSucess);
+                        break;
+                    }
+                case AllianceMsgType.CG_Alliance_Donation:
+                    AllianceDonation(w, p, mine, w.PopByte(), w.PopUInt());
                     break;
+                case AllianceMsgType.CG_Alliance_GiftBox:
+                    {
+                        // AllianceGiftBox row: the member's points pay m_nAlliancePoint, the box's MD bit marks it taken.
+                        byte index = w.PopByte();
+                        string[] row = Row("AllianceGiftBox", index);
+                        AllianceMemberRecord self = mine == null ? null : mine.Members.Find(x => x.Guid == p.Guid);
+                        var a = new PlayerBaseArchive();
+                        p.MD.CopyTo(a.mMD, 0);
+                        if (row == null || self == null || self.Point < uint.Parse(row[2])
+                            || a.GetPlayerParam(GameMD.MD_ALLIANCE_GIFTBOX_BEGIN.mIndex, int.Parse(row[4]), 1) == 1)
+                        { AllianceMsg(w, AllianceMsgType.GC_Alliance_GiftBox_Fail); break; }
+                        self.Point -= uint.Parse(row[2]);
+                        AddItem(p, uint.Parse(row[3]), 1);
+                        a.SetPlayerParam(GameMD.MD_ALLIANCE_GIFTBOX_BEGIN.mIndex, int.Parse(row[4]), 1, 1);
+                        a.mMD.CopyTo(p.MD, 0);
+                        Store.Save();
+                        AllianceMsg(w, AllianceMsgType.GC_Alliance_GiftBox_Succ).PushSendBuffer(index);
+                        break;
+                    }
+                case AllianceMsgType.CG_Alliance_ReqPropData:
+                    AllianceProp(w, mine, AllianceMsgType.GC_Alliance_PropData, 255);
+                    break;
+                case AllianceMsgType.CG_Alliance_AddPropExp:
+                    {
+                        // AlliancePropManager: ConPreCount of the member's points and the AlliancePropLv row's cost of
+                        // the current level buy ExpPreCount experience of the kind.
+                        byte kind = w.PopByte();
+                        AllianceMemberRecord self = mine == null ? null : mine.Members.Find(x => x.Guid == p.Guid);
+                        uint points = Config(GameConfigKeys.ConPreCount);
+                        if (self == null || kind >= (byte)AlliancePropType.Max || self.Point < points)
+                        { AllianceProp(w, mine, AllianceMsgType.GC_Alliance_AddPropExpFailed, kind); break; }
+                        uint exp = p.AlliancePropExp[kind], all = 0;
+                        string[] level = null;
+                        for (int i = 0; (level = Row("AlliancePropLv", i)) != null; ++i)
+                        {
+                            all += (uint)Math.Max(0, int.Parse(level[1]));
+                            if (int.Parse(level[1]) < 0 || exp < all) break;
+                        }
+                        string[] types = level[5].Split('|'), counts = level[6].Split('|');
+                        for (int i = 0; i < types.Length && i < counts.Length; ++i)
+                            if (int.Parse(counts[i]) > 0) AddCurrency(p, (CurrencyType)int.Parse(types[i]), -int.Parse(counts[i]));
+                        self.Point -= points;
+                        p.AlliancePropExp[kind] += Config(GameConfigKeys.ExpPreCount);
+                        Store.Save();
+                        AllianceProp(w, mine, AllianceMsgType.GC_Alliance_AddPropExpSucess, kind);
+                        break;
+                    }
+                case AllianceMsgType.CG_Alliance_DailyGift:
+                    {
+                        // Once a day (MD_ALN_DAILY_GIFT): alliance level x Alliance_DailyGift_<post> crystal.
+                        AllianceMemberRecord self = mine == null ? null : mine.Members.Find(x => x.Guid == p.Guid);
+                        var a = new PlayerBaseArchive();
+                        p.MD.CopyTo(a.mMD, 0);
+                        if (self == null || a.GetPlayerMD(GameMD.MD_ALN_DAILY_GIFT) != 0) { AllianceMsg(w, AllianceMsgType.GC_Alliance_DailyGift_F); break; }
+                        uint value = mine.Level * Config(GameConfigKeys.Alliance_DailyGift_Leader + self.Type);
+                        a.SetPlayerMD(GameMD.MD_ALN_DAILY_GIFT, 1);
+                        a.mMD.CopyTo(p.MD, 0);
+                        AddCurrency(p, CurrencyType.SENIORORE, (int)value);
+                        Store.Save();
+                        AllianceMsg(w, AllianceMsgType.GC_Alliance_DailyGift_S).PushSendBuffer(value);
+                        break;
+                    }
                 default:
                     Console.Error.WriteLine("game: alliance request " + type + " not kept");
                     AllianceMsg(w, AllianceMsgType.GC_Alliance_ERROR);
                     break;
             }
+        }
+
+        /// <summary>
+        /// CG_Alliance_Donation, once a day (MD_ALLIANCE_DONATION_TIME): kind PERSON gives AlliancePointItem of item
+        /// AlliancePointItemID, SENIOR AlliancePointToken tokens, BAGPAY AlliancePointMoney Alloy (the client has
+        /// spent them: AllianceCmg); the member and the alliance gain the kind's *Get points, as GCAlliance adds them.
+        /// </summary>
+        void AllianceDonation(Wire w, PlayerRecord p, AllianceRecord mine, byte kind, uint time)
+        {
+            AllianceMemberRecord self = mine == null ? null : mine.Members.Find(x => x.Guid == p.Guid);
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            int day = GameTool.GetDayCount(time);
+            CountRecord item = p.Items.Find(x => x.Id == Config(GameConfigKeys.AlliancePointItemID));
+            bool ok = self != null && a.GetPlayerMD(GameMD.MD_ALLIANCE_DONATION_TIME) != day;
+            uint point = 0;
+            if (kind == (byte)AllianceDonType.PERSON && ok && item != null && item.Num >= Config(GameConfigKeys.AlliancePointItem))
+            {
+                item.Num -= Config(GameConfigKeys.AlliancePointItem);
+                point = Config(GameConfigKeys.AlliancePointItemGet);
+            }
+            else if (kind == (byte)AllianceDonType.SENIOR && ok && p.Token >= Config(GameConfigKeys.AlliancePointToken))
+            {
+                AddCurrency(p, CurrencyType.TOKEN, -(int)Config(GameConfigKeys.AlliancePointToken));
+                point = Config(GameConfigKeys.AlliancePointTokenGet);
+            }
+            else if (kind == (byte)AllianceDonType.BAGPAY && ok && p.Money >= Config(GameConfigKeys.AlliancePointMoney))
+            {
+                AddCurrency(p, CurrencyType.MONEY, -(int)Config(GameConfigKeys.AlliancePointMoney));
+                point = Config(GameConfigKeys.AlliancePointMoneyGet);
+            }
+            else ok = false;
+            if (ok)
+            {
+                self.Point += point;
+                self.AllPoint += point;
+                self.DonType = kind;
+                mine.Point += point;
+                a.SetPlayerMD(GameMD.MD_ALLIANCE_DONATION_TIME, day);
+                a.SetPlayerMD(GameMD.MD_ALLIANCE_DONATION_TYPE, kind);
+                a.mMD.CopyTo(p.MD, 0);
+                Store.Save();
+            }
+            AllianceMsg(w, ok ? AllianceMsgType.GC_Alliance_Donation_Succ : AllianceMsgType.GC_Alliance_Donation_Fail).PushSendBuffer(kind);
+            w.PushSendBuffer(time);
+        }
+
+        /// <summary>
+        /// AlliancePropMsgData: the experience pool left, its top and its ceiling (the server keeps no pool of its
+        /// own: the alliance's points stand for all three), then the kind the reply is about (255: none).
+        /// </summary>
+        static void AllianceProp(Wire w, AllianceRecord a, AllianceMsgType type, byte kind)
+        {
+            uint pool = a == null ? 0 : a.Point;
+            AllianceMsg(w, type).PushSendBuffer(pool);
+            w.PushSendBuffer(pool);
+            w.PushSendBuffer(pool);
+            w.PushSendBuffer(kind);
+        }
+
+        /// <summary>The Value of GameConfigInfo row key (GameConfigField.GetValue); 0 where there is none.</summary>
+        uint Config(GameConfigKeys key)
+        {
+            string[] row = Row("GameConfigInfo", (int)key);
+            return row == null ? 0 : uint.Parse(row[1]);
         }
 
         AllianceRecord AllianceOf(PlayerRecord p)

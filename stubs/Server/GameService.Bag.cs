@@ -24,7 +24,7 @@ namespace StandInServer
     partial class GameService
     {
         /// <summary>What a new player starts with in the bag: item id and count, then equipment ids (Equip table).</summary>
-        static readonly uint[,] StartItems = { { 1001, 3 }, { 1002, 5 }, { 1003, 1 }, { 1004, 1 }, { 2001, 10 } };
+        static readonly uint[,] StartItems = { { 1001, 3 }, { 1002, 5 }, { 1003, 1 }, { 1004, 1 }, { 2001, 10 }, { 3001, 4 }, { 3101, 3 } };
         static readonly uint[] StartEquips = { 50001, 50002, 50003, 50101 };
 
         void RegisterBag()

@@ -32,8 +32,15 @@ namespace StandInServer
             }
             if (type == BattleLogicType.BT_BAT_UPDATE_PHY) return;
 
+            uint minePoint = 0;
+            if (type == BattleLogicType.BT_STAR_CAPTURE) deploy = MiningDeploy(w, out minePoint);
             BattleDataPacket packet = PvePacket(p, type, deploy, mainIndex, team);
-            uint crc = 0;
+            PlayerRecord rival = type == BattleLogicType.BT_ARENA ? ArenaEnemy(w, p, packet) : null;
+            if (type == BattleLogicType.BT_PVPDEFEND) DefendEnemy(p, packet);
+            PlayerRecord spaceRival = type == BattleLogicType.BT_SPACE_PVP ? SpacePvpEnemy(p, packet, deploy) : null;
+            PlayerRecord endlessRival = type == BattleLogicType.BT_ENDLESS ? EndlessEnemy(p, packet) : null;
+            uint crc = 0, damage, cost;
+            bool win;
             lock (sBattleLock)
             {
                 LoadBattleTables();
@@ -49,6 +56,10 @@ namespace StandInServer
                             packet.m_DieFlag.SetBit(e.m_Result[i].m_SelfIndex, true);
                 foreach (BG_BattleStat stat in manager.Valuate.mStat)
                     crc += stat.m_AllDamage;
+                damage = manager.Valuate.mStat[1].m_AllDamage;   // what the world boss screens show
+                manager.ReCalculateValuate(packet.m_DieFlag);
+                win = manager.Valuate.mbFriendWin;
+                cost = manager.Valuate.mCostTime;
                 manager.Clean();
             }
             // A troop ship (not the main ship) that died in the fight is lost.
@@ -63,6 +74,17 @@ namespace StandInServer
             w.PushSendBuffer(clientTime);
             w.PushSendBuffer((ushort)100);              // system param rate
             w.PushSendBuffer((byte)0);                  // win byte, read only for the world cup simulation
+            if (rival != null) ArenaResult(w, p, rival, win);
+            if (rival != null) KeepArenaRecords(p, rival, packet, win);
+            if (minePoint != 0) MiningResult(w, p, minePoint, win);
+            if (spaceRival != null) SpacePvpResult(p, spaceRival, win);
+            if (endlessRival != null) EndlessFought(p, win);
+            if (type == BattleLogicType.BT_WORLDBOSS) WorldBossFought(w, p, damage);
+            if (type == BattleLogicType.BT_PVPDEFEND) DefendFought(p, win, cost);
+            if (type == BattleLogicType.BT_ALLIANCE_FUBEN) AllianceFubenFought(w, p, win, damage);
+            if (minePoint != 0) KeepMiningRecord(p, minePoint, packet, win);
+            if (win) FubenBattleWon(w, p, deploy);
+            else FubenBattleLost(w, p);
         }
 
         /// <summary>
@@ -125,7 +147,8 @@ namespace StandInServer
             w.PushSendBuffer(lost);
             w.PushSendBuffer(p.m_SelfData.m_BattleType);  // BattleSelfResult.Read: PVE_PVP carries the player
             WritePlayer(w, p.m_SelfData.m_PlayerData);
-            w.PushSendBuffer(p.m_EnemyData.m_BattleType); // BattleEnemyResult.Read: PVE carries nothing more
+            w.PushSendBuffer(p.m_EnemyData.m_BattleType); // BattleEnemyResult.Read: PVE carries nothing more, PVP the player
+            if (p.m_EnemyData.BattleType == BATTLE_TYPE_CLIENT.PVP) WritePlayer(w, p.m_EnemyData.m_EnemyData);
             w.PushSendBuffer(p.mRandSeed);
         }
 
@@ -134,12 +157,25 @@ namespace StandInServer
         {
             w.PushSendBuffer(d.mTeamData.mMainShipIndex);
             foreach (uint t in d.mTeamData.Troop) w.PushSendBuffer(t);
-            ShipMemory m = d.mShipMemory;
+            WriteShip(w, d.mShipMemory);
+            WriteFactor(w, d.mTroopFactor);
+            foreach (ushort t in d.mTalentData.mSkillID) w.PushSendBuffer(t);
+            foreach (TroopStrengthenDataEx s in d.mTroopTopLvDta.mStrengthenData)
+                foreach (ushort lv in s.m_uStrengthenLv) w.PushSendBuffer(lv);
+        }
+
+        /// <summary>ShipMemory.Read: type, attributes, skills, equipment skills.</summary>
+        static void WriteShip(Wire w, ShipMemory m)
+        {
             w.PushSendBuffer(m.m_Type);
             foreach (int a in m.m_Prop.m_Attrs) w.PushSendBuffer(a);
             foreach (uint s in m.m_Skill) w.PushSendBuffer(s);
             foreach (int s in m.m_EquipSkill) w.PushSendBuffer(s);
-            TroopPropFactorData f = d.mTroopFactor;
+        }
+
+        /// <summary>TroopPropFactorData.Read: commander, fuben buff, star, equipment, troop exp and top levels.</summary>
+        static void WriteFactor(Wire w, TroopPropFactorData f)
+        {
             CommanderArchive c = f.mCommander;
             w.PushSendBuffer(c.muCommanderType);
             w.PushSendBuffer(c.muLevel);
@@ -185,9 +221,6 @@ namespace StandInServer
             }
             foreach (uint x in f.m_ExpList) w.PushSendBuffer(x);
             foreach (ushort x in f.m_TopLvList) w.PushSendBuffer(x);
-            foreach (ushort t in d.mTalentData.mSkillID) w.PushSendBuffer(t);
-            foreach (TroopStrengthenDataEx s in d.mTroopTopLvDta.mStrengthenData)
-                foreach (ushort lv in s.m_uStrengthenLv) w.PushSendBuffer(lv);
         }
     }
 }

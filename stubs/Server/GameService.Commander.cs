@@ -30,13 +30,7 @@ namespace StandInServer
                     c.mAttackGrowth = byte.Parse(g[1]); c.mDefGrowth = byte.Parse(g[3]);
                     c.mShieldGrowth = byte.Parse(g[5]); c.mCommandGrowth = byte.Parse(g[7]);
                 }
-            foreach (string[] b in NewPlayer.Rows(resources, "CommanderSkillBuild"))
-                if (b[0] == row[0])
-                    for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; i++)
-                    {
-                        c.mSkillList[i].m_uSkillID = ushort.Parse(b[1 + 2 * i]);
-                        c.mSkillList[i].m_uSkillType = byte.Parse(b[2 + 2 * i]);
-                    }
+            BuildSkills(resources, c);
             foreach (string[] e in NewPlayer.Rows(resources, "BattleEyeAttr"))
             {
                 int slot = int.Parse(e[0]) - int.Parse(row[12]) * 100 - 1;
@@ -47,6 +41,18 @@ namespace StandInServer
                 }
             }
             p.Commanders.Add(c);
+        }
+
+        /// <summary>The commander's skills from its CommanderSkillBuild row, as CommanderOpeater.BuildCommanderSkill sets them.</summary>
+        static void BuildSkills(string resources, CommanderArchive c)
+        {
+            foreach (string[] b in NewPlayer.Rows(resources, "CommanderSkillBuild"))
+                if (b[0] == c.muCommanderType.ToString())
+                    for (int i = 0; i < GameDefine.MAX_COMMANDER_SKILL_COUNT; i++)
+                    {
+                        c.mSkillList[i].m_uSkillID = ushort.Parse(b[1 + 2 * i]);
+                        c.mSkillList[i].m_uSkillType = byte.Parse(b[2 + 2 * i]);
+                    }
         }
 
         /// <summary>The ARCH_COMMANDER section of SCRetPlayerData: the count, then CommanderArchive.Read of each.</summary>
@@ -99,8 +105,7 @@ namespace StandInServer
         /// <summary>
         /// CSReqOperateCommander.ToBuffer: op type, commander GUID. Appointing, relieving and dismissing are kept for
         /// the commanders the server holds. The client rolls recruits and level-up stats with its own seeded random, so
-        /// what it recruits, levels and upgrades (CSReqRecruitCommander, CSReqRecuruitList, CSReqCommanderPlay) is not
-        /// kept here.
+        /// what it recruits and levels (CSReqRecruitCommander, CSReqRecuruitList) is not kept here.
         /// </summary>
         void OperateCommander(Wire w, PlayerRecord p)
         {
@@ -118,6 +123,91 @@ namespace StandInServer
             else if (op == (byte)CSReqOperateCommander.OP_COMMANDER.OP_DelCommander)
                 p.Commanders.Remove(c);
             Store.Save();
+        }
+
+        /// <summary>
+        /// CSCommanderPlay.ToBuffer: op type, commander GUID (for a compose the piece's item id), param. A rank-up
+        /// (Play_UpGrade) of a commander the server holds is kept as CommanderOpeater.CommnaderUpGrade makes it, from the
+        /// commander's CommanderUpGrade row, and so are a growth raised to the top (Play_GrowLvUp, GrowFull), a battle eye
+        /// raised a level (Play_Eye_LvUp: its EyeLvUp row's next value) and a skill reset (Play_ResetSkill: the
+        /// CommanderSkillBuild skills); a compose (Play_Compose) takes the pieces of its CmdCompose choice (param). What
+        /// the client rolls (the composed commander, a battle-eye reset) is not kept.
+        /// </summary>
+        void CommanderPlay(Wire w, PlayerRecord p)
+        {
+            byte op = w.PopByte();
+            long guid = (long)w.PopULong();
+            byte param = w.PopByte();
+            if (op == (byte)CSCommanderPlay.PlayType.Play_Compose)
+            {
+                foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "CmdCompose"))
+                    if (r[0] == guid.ToString())
+                    {
+                        CountRecord pieces = p.Items.Find(x => x.Id == (uint)guid);
+                        if (pieces != null) pieces.Num -= Math.Min(pieces.Num, uint.Parse(r[1 + 2 * param]));
+                    }
+                Store.Save();
+                return;
+            }
+            CommanderArchive c = p.Commanders.Find(x => x.muCommanderGUID.Value == guid);
+            if (c != null && op == (byte)CSCommanderPlay.PlayType.Play_ResetSkill)
+            {
+                BuildSkills(mServers.Settings.ResourcesPath, c);
+                Store.Save();
+            }
+            if (c != null && op == (byte)CSCommanderPlay.PlayType.Play_Eye_LvUp && param < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT)
+            {
+                AttrValue eye = c.mBattleEyeAttr[param];
+                foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "EyeLvUp"))
+                    if (r[1] == eye.mAttrID.ToString() && r[2] == eye.mValue.ToString()) { eye.mValue = ushort.Parse(r[3]); break; }
+                Store.Save();
+            }
+            if (c != null && op == (byte)CSCommanderPlay.PlayType.Play_GrowLvUp && param < 4)
+            {
+                GrowFull(c, param);
+                Store.Save();
+            }
+            if (c == null || op != (byte)CSCommanderPlay.PlayType.Play_UpGrade || c.mUpGradeLv >= 3) return;
+            foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "CommanderUpGrade"))
+                if (r[0] == c.muCommanderType.ToString())
+                {
+                    int at = 1 + c.mUpGradeLv * 11;
+                    c.mAttack += uint.Parse(r[at + 1]); c.mDefence += uint.Parse(r[at + 2]);
+                    c.mShield += uint.Parse(r[at + 3]); c.mCommand += uint.Parse(r[at + 4]);
+                    for (int i = 0; i < 3; i++)
+                        foreach (CommanderSkill k in c.mSkillList)
+                            if (int.Parse(r[at + 5 + 2 * i]) > 0 && k.m_uSkillID == ushort.Parse(r[at + 5 + 2 * i]))
+                                k.m_uSkillID = ushort.Parse(r[at + 6 + 2 * i]);
+                }
+            c.mUpGradeLv++;
+            Store.Save();
+        }
+
+        /// <summary>
+        /// A growth raised to the top (Play_GrowLvUp, attribute 0 attack .. 3 command), as CommanderOpeater.CommanderGrowLvup
+        /// makes it: the growth takes the Commander row's top, the attribute is rebuilt from the row's top value, the
+        /// GameConfigInfo fix-up and coefficient (keys 13 + a, 9 + a) over the levels above 1, and the ranks' bonuses.
+        /// </summary>
+        void GrowFull(CommanderArchive c, int a)
+        {
+            string[] row = null;
+            foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "Commander")) if (r[0] == c.muCommanderType.ToString()) row = r;
+            uint coef = 0, fix = 0, bonus = 0;
+            foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "GameConfigInfo"))
+            {
+                if (r[0] == (9 + a).ToString()) coef = uint.Parse(r[1]);
+                if (r[0] == (13 + a).ToString()) fix = uint.Parse(r[1]);
+            }
+            foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "CommanderUpGrade"))
+                if (r[0] == c.muCommanderType.ToString())
+                    for (int i = 0; i < c.mUpGradeLv; i++) bonus += uint.Parse(r[2 + i * 11 + a]);
+            if (row == null) return;
+            byte growth = byte.Parse(row[32 + a]);
+            uint value = uint.Parse(row[3 + 2 * a]) + (fix + growth * coef) * (uint)(c.muLevel - 1) + bonus;
+            if (a == 0) { c.mAttackGrowth = growth; c.mAttack = value; }
+            else if (a == 1) { c.mDefGrowth = growth; c.mDefence = value; }
+            else if (a == 2) { c.mShieldGrowth = growth; c.mShield = value; }
+            else { c.mCommandGrowth = growth; c.mCommand = value; }
         }
 
         /// <summary>Requests whose result the client computes itself and the server does not keep: read, no reply.</summary>
@@ -154,6 +244,8 @@ namespace StandInServer
             var troops = new uint[PlayerTeamData.MAX_PLAYER_FIGHTING_NUM];
             for (int i = 0; i < troops.Length; i++)
                 troops[i] = w.PopUInt();
+            if (op == (byte)CGTeamData.TeamDataOpType.OP_Arena)
+                ArenaTeam(p, pos, troops);
             if (op != (byte)CGTeamData.TeamDataOpType.OP_Pve)
                 return;
             p.MainShipIndex = pos;

@@ -45,6 +45,7 @@ namespace StandInServer
                         r = Produce(p, guid, ctrl, time);
                         r.DataType = (uint)tech;
                         r.Data = t == null ? 1 : t.Num + 1;
+                        StartTech(p, r);
                         break;
                     }
                 case BuildFunCtrlEnum.TroopMake:
@@ -63,10 +64,15 @@ namespace StandInServer
                         break;
                     }
                 case BuildFunCtrlEnum.ShipMake:
-                    r = Produce(p, guid, ctrl, time);
-                    r.DataType = w.PopUInt();
-                    ret = GCRetBuildingProduce.RetType.MakeShipOk;
-                    break;
+                    {
+                        // ShipFactoryMain.MakeShip: the Ship row's make cost; ShipFactoryOperator.CalFinishTime: its make time.
+                        r = Produce(p, guid, ctrl, time);
+                        r.DataType = w.PopUInt();
+                        string[] row = PayShip(p, r.DataType, 16, -1);
+                        if (row != null) r.FinishTime = time + uint.Parse(row[20]);
+                        ret = GCRetBuildingProduce.RetType.MakeShipOk;
+                        break;
+                    }
                 case BuildFunCtrlEnum.GatherRes:
                     GatherRes(p, r, guid, (int)w.PopUInt(), (int)w.PopUInt(), time);
                     break;
@@ -91,6 +97,7 @@ namespace StandInServer
                     // The research is done: the technology has its new level.
                     if (r != null && (r.Type == (ushort)BuildFunCtrlEnum.TechLvUp || r.Type == (ushort)BuildFunCtrlEnum.TechOpen))
                     {
+                        if (ctrl == BuildFunCtrlEnum.SpeedUp) SpeedUpTech(p, r, time);
                         CountRecord t = p.Technologies.Find(x => x.Id == r.DataType);
                         if (t == null) p.Technologies.Add(new CountRecord { Id = r.DataType, Num = r.Data });
                         else t.Num = r.Data;
@@ -107,6 +114,10 @@ namespace StandInServer
                         foreach (CountRecord c in r.Gain) AddCount(p.Troops, c.Id, (int)c.Num);
                         foreach (CountRecord c in r.Produce) PayTroops(p, c.Id, c.Num, 1);
                     }
+                    if (r != null && ctrl == BuildFunCtrlEnum.Cancel) PayTech(p, r, 1);
+                    // ShipFactoryOperator.CancelMake: the make cost comes back.
+                    if (r != null && ctrl == BuildFunCtrlEnum.CancelShipMake && r.Type == (ushort)BuildFunCtrlEnum.ShipMake)
+                        PayShip(p, r.DataType, 16, 1);
                     if (r != null) p.Produce.Remove(r);
                     ret = ctrl == BuildFunCtrlEnum.CancelTroopMake ? GCRetBuildingProduce.RetType.CancelTroopOK
                         : ctrl == BuildFunCtrlEnum.CancelShipMake ? GCRetBuildingProduce.RetType.CancelShipOK : ret;
@@ -121,27 +132,34 @@ namespace StandInServer
                     ret = GCRetBuildingProduce.RetType.SpeedTroopOK;
                     break;
                 case BuildFunCtrlEnum.SpeedUpShipMake:
-                    if (r != null) r.FinishTime = time;
-                    ret = GCRetBuildingProduce.RetType.SpeedShipOK;
-                    break;
                 case BuildFunCtrlEnum.GatherShip:
+                    // ShipFactoryOperator.OnSpeedUpMakeOk / GatherShip: the ship is the player's (ShipOperate.AddNewShip,
+                    // its guid from PlayerBaseArchive.GetNextGUID); the flagship stays as it is.
                     if (r != null && r.Type == (ushort)BuildFunCtrlEnum.ShipMake)
                     {
-                        p.MainShip = ((long)p.Guid << 32) | ++p.GuidSerial;
-                        p.Ships.Add(new ShipRecord { Guid = p.MainShip, Type = r.DataType });
+                        // The skip's tokens (BuildSpeedUI: the time left, paid as the Currency row of TIME says).
+                        if (ctrl == BuildFunCtrlEnum.SpeedUpShipMake && r.FinishTime > time)
+                            AddCurrency(p, CurrencyType.TOKEN, -Tokens((int)(r.FinishTime - time)));
+                        p.Ships.Add(new ShipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, Type = r.DataType });
                         p.Produce.Remove(r);
                     }
-                    ret = GCRetBuildingProduce.RetType.GatherShipOk;
+                    ret = ctrl == BuildFunCtrlEnum.GatherShip ? GCRetBuildingProduce.RetType.GatherShipOk : GCRetBuildingProduce.RetType.SpeedShipOK;
                     break;
                 case BuildFunCtrlEnum.ShipChange:
-                    p.MainShip = (long)w.PopULong();
-                    ret = GCRetBuildingProduce.RetType.ChangeShipOK;
-                    break;
+                    {
+                        // PlayerBaseInfoInterface.SetTeamShip: the flagship, and its type in the team's flagship slot.
+                        p.MainShip = (long)w.PopULong();
+                        ShipRecord s = p.Ships.Find(x => x.Guid == p.MainShip);
+                        if (s != null) p.Team[p.MainShipIndex] = s.Type;
+                        ret = GCRetBuildingProduce.RetType.ChangeShipOK;
+                        break;
+                    }
                 case BuildFunCtrlEnum.ShipUpgrade:
                     {
+                        // ShipFactoryOperator.UpGradeShip / OnUpgreade: the row's upgrade cost, the next level's type.
                         long ship = (long)w.PopULong();
                         ShipRecord s = p.Ships.Find(x => x.Guid == ship);
-                        if (s != null) s.Type++;
+                        if (s != null && PayShip(p, s.Type, 21, -1) != null) s.Type++;
                         ret = GCRetBuildingProduce.RetType.UpGradeShipOK;
                         break;
                     }
@@ -175,6 +193,37 @@ namespace StandInServer
             string[] types = row[8].Split('|'), counts = row[9].Split('|');
             for (int i = 0; i < types.Length && i < counts.Length; i++)
                 AddCurrency(p, (CurrencyType)int.Parse(types[i]), sign * (int)(uint.Parse(counts[i]) * count));
+        }
+
+        /// <summary>
+        /// Takes (sign -1) or gives back (sign 1) a cost of a ship type's Ship row: the currency types and counts at
+        /// column (16 make, 21 upgrade) and the next. Returns the row (null where there is none).
+        /// </summary>
+        string[] PayShip(PlayerRecord p, uint type, int column, int sign)
+        {
+            string[] row = Row("Ship", (int)type);
+            if (row == null) return null;
+            string[] types = row[column].Split('|'), counts = row[column + 1].Split('|');
+            for (int i = 0; i < types.Length && i < counts.Length; i++)
+                AddCurrency(p, (CurrencyType)int.Parse(types[i]), sign * int.Parse(counts[i]));
+            return row;
+        }
+
+        /// <summary>
+        /// CGShipSkill.ToBuffer: type (0 set, 1 clear), skill id, ship guid. The client sets the ship's skill slots
+        /// itself (ShipSpellChildUI.OnUseSpell: the first slot at 0 or below; ShipSpeelCurUI.OnClearSpell: -1); no reply.
+        /// </summary>
+        void ShipSkill(Wire w, PlayerRecord p)
+        {
+            byte type = w.PopByte();
+            int skill;
+            w.PopRecvBuffer(out skill);
+            long guid = (long)w.PopULong();
+            ShipRecord s = p.Ships.Find(x => x.Guid == guid);
+            if (s == null) return;
+            int slot = Array.FindIndex(s.Skills, x => type == 0 ? x <= 0 : x == skill);
+            if (slot >= 0) s.Skills[slot] = type == 0 ? skill : -1;
+            Store.Save();
         }
 
         /// <summary>The Troops row of a troop type (TroopInterface.GetTabIDByTroopType): type * 100 + the level of its technology.</summary>
@@ -237,7 +286,7 @@ namespace StandInServer
             {
                 s.PushSendBuffer(r.BuildGuid);
                 s.PushSendBuffer(r.Type);
-                s.PushSendBuffer(r.FinishTime);
+                s.PushSendBuffer(FinishOf(r));
                 var ctrl = (BuildFunCtrlEnum)r.Type;
                 if (ctrl == BuildFunCtrlEnum.TechLvUp || ctrl == BuildFunCtrlEnum.TechOpen)
                 {

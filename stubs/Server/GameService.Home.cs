@@ -133,6 +133,30 @@ namespace StandInServer
                         ret = HomeRetType.GC_MoveSuccess;
                         break;
                     }
+                case CGHomeType.CG_ClickEvent:
+                    {
+                        // HomeLogic.ClickEventMsg: a flying craft or supply adds its currency (as the client does), a
+                        // chest the item the player picked (GiftBoxUI.TweenRot); the FlyBuild row says which.
+                        byte kind = w.PopByte();
+                        uint wave = w.PopUInt();
+                        int tab;
+                        w.PopRecvBuffer(out tab);
+                        byte slot = w.PopByte();
+                        w.PopByte(); w.PopUInt();                       // home type, time
+                        int item = 0;
+                        if (kind == (byte)CLICKEVENT_TYPE.LONGTRECHEST) w.PopRecvBuffer(out item);
+                        string[] row = null;
+                        foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "FlyBuild"))
+                            if (r[0] == tab.ToString()) row = r;
+                        if (row == null) { ret = HomeRetType.GC_ClickEventFail; break; }
+                        if (row[1] != "2") AddCurrency(p, (CurrencyType)int.Parse(row[5]), int.Parse(row[6]));
+                        else if (item > 0) AddCount(p.Items, (uint)item, 1);
+                        // Taken supplies and chests do not come back at the next sign-in (HomeRefresh.AddClick).
+                        if (kind == (byte)CLICKEVENT_TYPE.TRECHEST) p.SupplyClicks.SetEventByte(wave, slot);
+                        else if (kind == (byte)CLICKEVENT_TYPE.LONGTRECHEST) p.ChestClicks.SetEventByte(wave, slot);
+                        ret = HomeRetType.GC_ClickEventSucc;
+                        break;
+                    }
                 case CGHomeType.CG_DismissTroops:
                     {
                         uint troop = w.PopUInt();
@@ -146,6 +170,32 @@ namespace StandInServer
             Store.Save();
             w.Msg(MsgDef.RetHome);
             w.PushSendBuffer((byte)ret);
+        }
+
+        /// <summary>
+        /// CSRqCheckBuildGain (HaloBuildHelper.SendGainDiffBuildToServer): the halo gains the client worked out for the
+        /// buildings at these cells are kept, so that the next sign-in's archives carry them; 1 when a cell holds no
+        /// building.
+        /// </summary>
+        void CheckBuildGain(Wire w, PlayerRecord p)
+        {
+            w.PopUInt();
+            byte count = w.PopByte(), ret = 0;
+            for (int i = 0; i < count; i++)
+            {
+                short pos, res, time, produce;
+                w.PopRecvBuffer(out pos);
+                w.PopRecvBuffer(out res);
+                w.PopRecvBuffer(out time);
+                w.PopRecvBuffer(out produce);
+                for (byte halos = w.PopByte(); halos > 0; halos--) w.PopRecvBuffer(out short halo);
+                BuildingRecord b = p.Buildings.Find(x => x.Pos == pos);
+                if (b == null) { ret = 1; continue; }
+                b.ResGain = res; b.BuildGain = time; b.ProduceGain = produce;
+            }
+            Store.Save();
+            w.Msg(MsgDef.SCRetCheckBuildGain);
+            w.PushSendBuffer(ret);
         }
 
         /// <summary>The Build row (columns as BulidField.Parse reads them) of this index, or null.</summary>

@@ -1,4 +1,4 @@
-// Part of the plain stand-in for the game's servers: the game server's shop requests (time shop, currency use, CRC checks, pay, top up).
+// Part of the plain stand-in for the game's servers: the game server's shop requests (time shop, currency use, CRC checks, pay, top up, recharge rewards, black market, experience shop, commander shop).
 using System;
 using System.IO;
 using Logic;
@@ -7,24 +7,62 @@ namespace StandInServer
 {
     partial class GameService
     {
+        /// <summary>The time-limited sale this server runs (GCTimeShopInfo): shop id, item id, count, token price, old price.</summary>
+        static readonly uint[][] TimeShopGoods = { new uint[] { 1, 1001, 1, 20, 40 }, new uint[] { 2, 1002, 1, 200, 400 } };
+
         /// <summary>
-        /// CGTimeShop.ToBuffer: request type (CGTimeShopMsgType), buy id, buy count, client time. No time-limited
-        /// sale runs here: Base answers Base_OK with the shop closed, List answers List_Err with that base data,
-        /// Buy answers Buy_Err.
+        /// CGTimeShop.ToBuffer: request type (CGTimeShopMsgType), buy id, buy count, client time. The sale runs from an
+        /// hour ago to a day from now: Base answers Base_OK with it open, List answers List_OK with TimeShopGoods
+        /// (items, priced in tokens), Buy answers Buy_OK with the good (shop logic 2, which TimeShopMgr.ProcBuyLogic
+        /// grants) and the record pays and takes it as the client does; a good it cannot pay, or none of that id,
+        /// answers Buy_Err.
         /// </summary>
         void TimeShop(Wire w, PlayerRecord p)
         {
             var type = (CGTimeShopMsgType)w.PopByte();
+            uint id = w.PopUInt(), count = w.PopUInt();
             w.Msg(MsgDef.GCTimeShop);
             if (type == CGTimeShopMsgType.Buy)
             {
-                w.PushSendBuffer((byte)GCTimeShopOpTypeEnum.Buy_Err);
+                uint[] good = Array.Find(TimeShopGoods, g => g[0] == id);
+                if (good == null || count == 0 || p.Token < good[3] * count)
+                {
+                    w.PushSendBuffer((byte)GCTimeShopOpTypeEnum.Buy_Err);
+                    return;
+                }
+                p.Token -= good[3] * count;
+                AddItem(p, good[1], good[2] * count);
+                Store.Save();
+                w.PushSendBuffer((byte)GCTimeShopOpTypeEnum.Buy_OK);
+                w.PushSendBuffer(count);
+                w.PushSendBuffer((byte)2);
+                w.PushSendBuffer(good[1]);
+                w.PushSendBuffer(good[2]);
+                w.PushSendBuffer((uint)CurrencyType.TOKEN);
+                w.PushSendBuffer(good[3]);
                 return;
             }
-            w.PushSendBuffer((byte)(type == CGTimeShopMsgType.Base ? GCTimeShopOpTypeEnum.Base_OK : GCTimeShopOpTypeEnum.List_Err));
-            w.PushSendBuffer((byte)0);      // open state
-            w.PushSendBuffer(0u);           // begin time
-            w.PushSendBuffer(0u);           // end time
+            if (type == CGTimeShopMsgType.List)
+            {
+                w.PushSendBuffer((byte)GCTimeShopOpTypeEnum.List_OK);
+                w.PushSendBuffer((byte)TimeShopGoods.Length);
+                foreach (uint[] g in TimeShopGoods)
+                {
+                    w.PushSendBuffer(g[0]);
+                    w.PushSendBuffer((byte)ItemObjectType.ITEM_OBJECT_TYPE_ITEM_DATA);
+                    w.PushSendBuffer(g[1]);
+                    w.PushSendBuffer(g[2]);
+                    w.PushSendBuffer((uint)CurrencyType.TOKEN);
+                    w.PushSendBuffer(g[3]);
+                    w.PushSendBuffer(g[4]);
+                    w.PushSendBuffer((byte)0);
+                }
+                return;
+            }
+            w.PushSendBuffer((byte)GCTimeShopOpTypeEnum.Base_OK);
+            w.PushSendBuffer((byte)1);              // open state
+            w.PushSendBuffer(Servers.Now() - 3600); // begin time
+            w.PushSendBuffer(Servers.Now() + 86400); // end time
         }
 
         /// <summary>
@@ -79,6 +117,303 @@ namespace StandInServer
             Console.Error.WriteLine("game: pay result " + w.PopByte() + " for player " + p.Guid + ": unpaid, nothing granted");
         }
 
+        /// <summary>The shop requests beyond the money shop's (registered from the constructor).</summary>
+        void RegisterShop()
+        {
+            mHandlers[MsgDef.CGBlackMarket] = BlackMarket;
+            mHandlers[MsgDef.CGTopUp] = TopUp;
+            mHandlers[MsgDef.CGExpShop] = ExpShop;
+            mHandlers[MsgDef.CGEndlessShop] = EndlessShop;
+            mHandlers[MsgDef.CGRecharge] = Recharge;
+        }
+
+        /// <summary>
+        /// CGBlackMarket.ToBuffer: type (CGBlackMarketType), client time, then for a buy the slot index and the
+        /// BlackMarket row, for a paid refresh the token price. The client has paid (TokenExCommand.UseMoney, no
+        /// CGCurrency) and granted; the record follows it as BlackMarketUI does: a refresh (paid 0 or due 2)
+        /// takes the time as the list's seed and clears the bought flags, a buy takes the row's price, grants
+        /// its goods and marks the slot. A slot already bought, or a price the record cannot pay, changes nothing.
+        /// GCBlackMarket answers (its body is not read).
+        /// </summary>
+        void BlackMarket(Wire w, PlayerRecord p)
+        {
+            var type = (CGBlackMarket.CGBlackMarketType)w.PopByte();
+            uint time = w.PopUInt();
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            if (type == CGBlackMarket.CGBlackMarketType.MarketMsg_Buy)
+            {
+                int index = w.PopByte(), id = (int)w.PopUInt();
+                string[] row = Row("BlackMarket", id);
+                if (row != null && a.GetPlayerParam(GameMD.MD_BLACKMARKET_BUY.mIndex, index, 1) == 0 && BlackMarketPay(p, row))
+                {
+                    a.SetPlayerParam(GameMD.MD_BLACKMARKET_BUY.mIndex, index, 1, 1);
+                    string[] get = row[5].Split('|'), count = row[6].Split('|');
+                    for (int i = 0; i < get.Length; i++)
+                    {
+                        uint what = uint.Parse(get[i]), n = uint.Parse(count[i]);
+                        if (what == 0 || (row[2] != "2" && n == 0)) continue;
+                        if (row[2] == "0") AddCurrency(p, (CurrencyType)what, (int)n);
+                        else if (row[2] == "1") AddItem(p, what, n);
+                        else if (row[2] == "2")
+                            p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = what, OldTabId = what,
+                                Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, what)[1]) });
+                    }
+                }
+            }
+            else
+            {
+                uint price = type == CGBlackMarket.CGBlackMarketType.MarketMsg_Refresh ? w.PopUShort() : 0u;
+                BuildingRecord market = p.Buildings.Find(x => x.Type / 100 == 14);
+                if (market != null && p.Token >= price)
+                {
+                    p.Token -= price;
+                    a.SetPlayerMD(GameMD.MD_BLACKMARKET_TIME, time);
+                    a.SetPlayerMD(GameMD.MD_BLACKMARKET_BUY, 0u);
+                    a.SetPlayerMD(GameMD.MD_BLACKMARKET_BUILDLV, market.Type % 100);
+                    string[] build = Row("BlackMarketBuild", (int)market.Type);
+                    if (build != null) a.SetPlayerMD(GameMD.MD_BLACKMARKET_COUNT, uint.Parse(build[2]));
+                }
+            }
+            a.mMD.CopyTo(p.MD, 0);
+            w.Msg(MsgDef.GCBlackMarket);
+            Store.Save();
+        }
+
+        /// <summary>Takes a BlackMarket row's price (columns 3 and 4: currency types and counts) off the record; false where it holds too little.</summary>
+        static bool BlackMarketPay(PlayerRecord p, string[] row)
+        {
+            string[] type = row[3].Split('|'), count = row[4].Split('|');
+            for (int i = 0; i < count.Length; i++)
+                if (int.Parse(type[i]) >= 0 && CurrencyOf(p, (CurrencyType)int.Parse(type[i])) < uint.Parse(count[i])) return false;
+            for (int i = 0; i < count.Length; i++)
+                if (int.Parse(type[i]) >= 0) AddCurrency(p, (CurrencyType)int.Parse(type[i]), -int.Parse(count[i]));
+            return true;
+        }
+
+        /// <summary>The top-up pages open here (TopUpMgr.CheckFunOpen bits): the tokens page, the month card, the VIP page (RechargeUI).</summary>
+        static readonly TopUpType[] TopUpOpen = { TopUpType.eAccountOnce, TopUpType.eMonthsCard, TopUpType.eVIP };
+
+        /// <summary>
+        /// CGTopUp (TopUpMsgCS.Write): request type, logic type (TopUpType), request index (TopUpInfo row), client
+        /// time. eOpenState answers the open pages (no time limits, versions 0) and, as TopUpMgr waits for a data
+        /// reply before it opens TopUpUI, the first page's data; eData answers the page of TopUpInfo rows of that
+        /// type, each row's award what its MoneyShop good gives (the month card: its daily LongPayNum of
+        /// LongPayType). eAward grants the month card's day where the record holds a card (MoneyShopMD[0]) whose
+        /// day is not yet taken (the row's MD) and marks it; otherwise it fails (result 0).
+        /// </summary>
+        void TopUp(Wire w, PlayerRecord p)
+        {
+            var req = (TopUpRequestType)w.PopByte();
+            var type = (TopUpType)w.PopByte();
+            uint index = w.PopUInt();
+            w.Msg(MsgDef.GCTopUp);
+            w.PushSendBuffer((byte)req);
+            if (req == TopUpRequestType.eOpenState)
+            {
+                byte flag = 0;
+                foreach (TopUpType t in TopUpOpen) flag |= (byte)(1 << (int)t);
+                w.PushSendBuffer(flag);
+                for (int i = 0; i < 6; i++) w.PushSendBuffer(0u);
+                for (int i = 0; i < TopUpOpenStateMsgBody.TOPUP_VERSION_PARAM_COUNT; i++) w.PushSendBuffer((byte)0);
+                type = TopUpOpen[0];
+                w.Msg(MsgDef.GCTopUp);
+                w.PushSendBuffer((byte)TopUpRequestType.eData);
+                req = TopUpRequestType.eData;
+            }
+            if (req == TopUpRequestType.eData)
+            {
+                w.PushSendBuffer((byte)type);
+                var rows = new System.Collections.Generic.List<string[]>();
+                foreach (string[] row in Rows("Client", "TopUpInfo"))
+                    if (row[1] == ((int)type).ToString()) rows.Add(row);
+                w.PushSendBuffer((byte)rows.Count);
+                foreach (string[] row in rows) TopUpAward(w, row);
+                return;
+            }
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            w.PushSendBuffer((byte)type);
+            w.PushSendBuffer(index);
+            string[] top = Row("TopUpInfo", (int)index, "Client");
+            bool ok = type == TopUpType.eMonthsCard && top != null;
+            if (ok)
+            {
+                string[] shop = Row("MoneyShop", int.Parse(top[2]));
+                string[] card = shop[15].Split('|'), flag = top[3].Split('|');
+                ok = a.GetPlayerParam(int.Parse(card[0]), int.Parse(card[1]), int.Parse(card[2])) > 0
+                    && a.GetPlayerParam(int.Parse(flag[0]), int.Parse(flag[1]), int.Parse(flag[2])) == 0;
+                if (ok)
+                {
+                    a.SetPlayerParam(int.Parse(flag[0]), int.Parse(flag[1]), int.Parse(flag[2]), 1);
+                    AddCurrency(p, (CurrencyType)int.Parse(shop[10]), int.Parse(shop[11]));
+                    a.mMD.CopyTo(p.MD, 0);
+                    Store.Save();
+                }
+            }
+            w.PushSendBuffer((byte)(ok ? 1 : 0));
+            if (ok) TopUpAward(w, top);
+        }
+
+        /// <summary>TopUpAwardArray of a TopUpInfo row: the one award its MoneyShop good gives (a card: its day's pay).</summary>
+        void TopUpAward(Wire w, string[] top)
+        {
+            string[] shop = Row("MoneyShop", int.Parse(top[2]));
+            bool card = int.Parse(shop[9]) > 0;
+            w.PushSendBuffer((byte)1);
+            w.PushSendBuffer(uint.Parse(shop[7]));
+            w.PushSendBuffer(uint.Parse(top[0]));
+            w.PushSendBuffer((byte)TopUpAwardType.eMoney);
+            w.PushSendBuffer(uint.Parse(card ? shop[10] : shop[2]));
+            w.PushSendBuffer(uint.Parse(card ? shop[11] : shop[3]));
+        }
+
+        /// <summary>
+        /// CGExpShop.ToBuffer: client time, track (TopLevelTypeEnum), count. The client has levelled the track up
+        /// (ExpShopMgr.DoLvUp); the record follows it: the ExpShop row of the track's level ((track+1)*100000+level)
+        /// takes its experience, its items (what the bag lacks paid at ExchangeNum of ExchangeType each) and the
+        /// level goes up. Where the record lacks the experience, or the next level has no row, nothing changes.
+        /// </summary>
+        void ExpShop(Wire w, PlayerRecord p)
+        {
+            w.PopUInt();
+            uint track = w.PopUInt();
+            if (track >= 3) return;
+            string[] row = Row("ExpShop", (int)((track + 1) * 100000 + p.TopLv[track]));
+            if (row == null || Row("ExpShop", int.Parse(row[0]) + 1) == null || p.Exp < uint.Parse(row[1])) return;
+            p.Exp -= uint.Parse(row[1]);
+            string[] item = row[2].Split('|'), count = row[3].Split('|');
+            int lack = 0;
+            for (int i = 0; i < item.Length; i++)
+            {
+                uint id = uint.Parse(item[i]), need = uint.Parse(count[i]);
+                if (id == 0) continue;
+                CountRecord r = p.Items.Find(x => x.Id == id);
+                uint take = Math.Min(need, r == null ? 0 : r.Num);
+                if (r != null && (r.Num -= take) == 0) p.Items.Remove(r);
+                lack += (int)(need - take);
+            }
+            AddCurrency(p, (CurrencyType)int.Parse(row[7]), -lack * int.Parse(row[8]));
+            p.TopLv[track]++;
+            Store.Save();
+        }
+
+        /// <summary>
+        /// CGEndlessShop.ToBuffer: operation (EndlessShopMsgType), shop (ShopType), client time, for a buy the slot. The
+        /// client has refreshed or bought and granted (DynamicShopUIMain, DynamicShopUISellTemplete); the record
+        /// follows it: a paid refresh (0) takes the shop's token price and seeds the list with the time, a free one
+        /// (2) with the time rounded down to the refresh gap; both clear the bought marks. A buy finds the slot's
+        /// good in the list the seed gives (as DynamicShopUIMain.GetRandomSell draws it), takes its price, grants it
+        /// and marks the slot; a slot already bought, or a price the record cannot pay, changes nothing.
+        /// </summary>
+        void EndlessShop(Wire w, PlayerRecord p)
+        {
+            var op = (CGEndlessShop.EndlessShopMsgType)w.PopByte();
+            var shop = (ShopType)w.PopByte();
+            uint time = w.PopUInt();
+            MDInfo seedMd = shop == ShopType.Endless ? GameMD.MD_ENDLESS_SHOP_FRESH_TIME : GameMD.MD_CMDEXP_SHOP_FRESH_TIME;
+            MDInfo buyMd = shop == ShopType.Endless ? GameMD.MD_ENDLESS_SHOP_BUY_FLAG : GameMD.MD_CMDEXP_SHOP_BUY_FLAG;
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            if (op == CGEndlessShop.EndlessShopMsgType.Bye)
+            {
+                int index = w.PopByte();
+                var goods = DynamicShopList(shop, (uint)a.GetPlayerMD(seedMd));
+                if (index >= goods.Count || a.GetPlayerParam(buyMd.mIndex, index, 1) != 0) return;
+                string[] g = goods[index];
+                var money = (CurrencyType)int.Parse(g[2]);
+                int price = int.Parse(g[3]), num = int.Parse(g[5]);
+                uint id = uint.Parse(g[6]);
+                if (CurrencyOf(p, money) < price) return;
+                AddCurrency(p, money, -price);
+                if (g[4] == "0") AddCurrency(p, (CurrencyType)id, num);
+                else if (g[4] == "1") AddItem(p, id, (uint)num);
+                else p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = id, OldTabId = id,
+                    Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, id)[1]) });
+                a.SetPlayerParam(buyMd.mIndex, index, 1, 1);
+            }
+            else
+            {
+                int gap = (int)Config(shop == ShopType.Endless ? GameConfigKeys.EndlessShopTimeFreshGap : GameConfigKeys.CmdExpShopTimeFreshGap) * 60;
+                uint cost = op == CGEndlessShop.EndlessShopMsgType.Refresh
+                    ? Config(shop == ShopType.Endless ? GameConfigKeys.EndlessShopFreshCost : GameConfigKeys.CmdExpShopFreshCost) : 0;
+                if (p.Token < cost) return;
+                p.Token -= cost;
+                a.SetPlayerMD(seedMd, op == CGEndlessShop.EndlessShopMsgType.Refresh || gap <= 0 ? time : time / (uint)gap * (uint)gap);
+                a.SetPlayerMD(buyMd, 0u);
+            }
+            a.mMD.CopyTo(p.MD, 0);
+            Store.Save();
+        }
+
+        /// <summary>The goods (DynamicShop rows) a shop shows for a seed, drawn as DynamicShopUIMain.GetRandomSell draws them.</summary>
+        System.Collections.Generic.List<string[]> DynamicShopList(ShopType shop, uint seed)
+        {
+            var rows = new System.Collections.Generic.List<string[]>();
+            foreach (string[] r in Rows("Share", "DynamicShop"))
+                if (r[1] == ((int)shop).ToString()) rows.Add(r);
+            var rand = new GenRand();
+            rand.SRand(seed);
+            rand.GetRand(0, 100);
+            var list = new System.Collections.Generic.List<string[]>();
+            uint count = Config(GameConfigKeys.EndlessShopMaxSellCount);
+            for (int i = 0; i < count; i++)
+            {
+                int sum = 0, at = 0;
+                foreach (string[] r in rows)
+                    if (!list.Contains(r)) sum += int.Parse(r[7]);
+                int pick = rand.GetRand(0, sum);
+                foreach (string[] r in rows)
+                {
+                    if (list.Contains(r)) continue;
+                    at += int.Parse(r[7]);
+                    if (at >= pick) { list.Add(r); break; }
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// CGRecharge.ToBuffer: the Recharge row whose reward is taken. The client has granted it (RechargeUI.OnReward);
+        /// the record follows where the row is the next after MD_RECHARGE_TABID and the tokens topped up reach the
+        /// counts up to it: the row's currencies, items and equipment, and the row becomes the taken tier.
+        /// GCRecharge RechargeReward answers (the client leaves it empty).
+        /// </summary>
+        void Recharge(Wire w, PlayerRecord p)
+        {
+            int tab = w.PopByte();
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            int taken = a.GetPlayerMD(GameMD.MD_RECHARGE_TABID), need = 0;
+            string[] row = null, prev = null;
+            foreach (string[] r in Rows("Share", "Recharge"))
+            {
+                need += int.Parse(r[2]);
+                if (r[0] == tab.ToString()) { row = r; break; }
+                prev = r;
+            }
+            if (row != null && p.RechargeToken >= need && (taken == 0 ? prev == null : prev != null && prev[0] == taken.ToString() && prev[1] == row[0]))
+            {
+                string[] money = row[3].Split('|');
+                CurrencyType[] types = { CurrencyType.MONEY, CurrencyType.ORE, CurrencyType.SENIORORE, CurrencyType.TOKEN };
+                for (int i = 0; i < 4; i++) AddCurrency(p, types[i], int.Parse(money[i]));
+                for (int i = 4; i <= 8; i++)
+                {
+                    string[] item = row[i].Split('|');
+                    if (int.Parse(item[0]) > 0 && int.Parse(item[1]) > 0) AddItem(p, uint.Parse(item[0]), uint.Parse(item[1]));
+                }
+                for (int i = 9; i <= 10; i++)
+                    if (int.Parse(row[i]) > 0)
+                        p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = uint.Parse(row[i]), OldTabId = uint.Parse(row[i]),
+                            Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, uint.Parse(row[i]))[1]) });
+                a.SetPlayerMD(GameMD.MD_RECHARGE_TABID, tab);
+                a.mMD.CopyTo(p.MD, 0);
+                Store.Save();
+            }
+            w.Msg(MsgDef.GCRecharge);
+            w.PushSendBuffer((byte)GCRecharge.GCRechargeType.RechargeReward);
+        }
+
         /// <summary>What MoneyShopCurrencyCmd.MoneyShopTradeLogic grants for a good, and its bought count (SetMD).</summary>
         void MoneyShopGood(PlayerRecord p, int id, uint num)
         {
@@ -120,7 +455,7 @@ namespace StandInServer
             w.Msg(MsgDef.GCCRC);
         }
 
-        /// <summary>The record's count of a currency it keeps (TOKEN, MONEY, ORE, SENIORORE, PHYSICAL); 0 for the others.</summary>
+        /// <summary>The record's count of a currency it keeps (TOKEN, MONEY, ORE, SENIORORE, PHYSICAL, CMDEXP); 0 for the others.</summary>
         static uint CurrencyOf(PlayerRecord p, CurrencyType type)
         {
             switch (type)
@@ -130,6 +465,8 @@ namespace StandInServer
                 case CurrencyType.ORE: return p.Ore;
                 case CurrencyType.SENIORORE: return p.SeniorOre;
                 case CurrencyType.PHYSICAL: return p.Physical;
+                case CurrencyType.CMDEXP: return p.CmdExp;
+                case CurrencyType.ENDLESSMONEY: return p.EndlessMoney;
             }
             return 0;
         }
@@ -143,6 +480,8 @@ namespace StandInServer
                 case CurrencyType.ORE: p.Ore = (uint)(p.Ore + n); break;
                 case CurrencyType.SENIORORE: p.SeniorOre = (uint)(p.SeniorOre + n); break;
                 case CurrencyType.PHYSICAL: p.Physical = (uint)(p.Physical + n); break;
+                case CurrencyType.CMDEXP: p.CmdExp = (uint)(p.CmdExp + n); break;
+                case CurrencyType.ENDLESSMONEY: p.EndlessMoney = (uint)(p.EndlessMoney + n); break;
             }
         }
 
@@ -153,15 +492,22 @@ namespace StandInServer
             else r.Num += num;
         }
 
-        /// <summary>The row of English/Table/Share/NAME.txt whose first column is id; null where none.</summary>
-        string[] Row(string name, int id)
+        /// <summary>The row of English/Table/FOLDER/NAME.txt whose first column is id; null where none.</summary>
+        string[] Row(string name, int id, string folder = "Share")
         {
-            string path = Path.Combine(mServers.Settings.ResourcesPath, "English", "Table", "Share", name + ".txt");
-            if (!File.Exists(path)) return null;
+            foreach (string[] row in Rows(folder, name))
+                if (row[0] == id.ToString()) return row;
+            return null;
+        }
+
+        /// <summary>The rows of English/Table/FOLDER/NAME.txt, header skipped; none where there is no such table.</summary>
+        System.Collections.Generic.IEnumerable<string[]> Rows(string folder, string name)
+        {
+            string path = Path.Combine(mServers.Settings.ResourcesPath, "English", "Table", folder, name + ".txt");
+            if (!File.Exists(path)) yield break;
             string[] lines = File.ReadAllText(path).Split(new[] { "\r\n" }, StringSplitOptions.None);
             for (int i = 1; i < lines.Length; i++)
-                if (lines[i].StartsWith(id + "\t")) return lines[i].Split('\t');
-            return null;
+                if (lines[i].Length > 0) yield return lines[i].Split('\t');
         }
     }
 }

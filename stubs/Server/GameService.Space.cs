@@ -14,20 +14,17 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// CGSpacePVPMsgBody.Write: type (0 all rivals, 1 one rival's detail, then its index). The stand-in has no
-        /// rival players in space: GCSpacePVP GC_RET_ALL_SIMPLE_DATA with none, or GC_PLAYER_NOT_EXIST.
+        /// CGSpacePVPMsgBody.Write: type (0 all rivals, 1 one rival's detail, then its index) -> GCSpacePVP: the
+        /// rivals at the SPACE_PVP deploys, or one rival's detail (GameService.SpacePvp.cs).
         /// </summary>
         void SpacePvp(Wire w, PlayerRecord p)
         {
             byte type = w.PopByte();
             w.Msg(MsgDef.GCSpacePVP);
             if (type == (byte)SpacePVPMsgType.CG_REQ_ALL_SIMPLE_DATA)
-            {
-                w.PushSendBuffer((byte)SpacePVPMsgType.GC_RET_ALL_SIMPLE_DATA);
-                w.PushSendBuffer((byte)0);
-            }
+                WriteSpaceRivals(w, p);
             else
-                w.PushSendBuffer((byte)SpacePVPMsgType.GC_PLAYER_NOT_EXIST);
+                WriteSpaceRival(w, p, w.PopByte());
         }
 
         /// <summary>

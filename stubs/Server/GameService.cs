@@ -29,22 +29,39 @@ namespace StandInServer
             mHandlers[MsgDef.CGHeartbeat] = Heartbeat;
             mHandlers[MsgDef.CGAlliance] = Alliance;
             RegisterSpace();
+            RegisterFuben();
             RegisterBag();
+            RegisterGem();
             mHandlers[MsgDef.CGReqEquipPlay] = EquipPlay;
             RegisterAccount();
+            RegisterRelation();
+            RegisterTech();
             mHandlers[MsgDef.CGTimeShop] = TimeShop;
             mHandlers[MsgDef.CGCurrency] = Currency;
             mHandlers[MsgDef.CGCRC] = Crc;
             mHandlers[MsgDef.CGPaySucceed] = PaySucceed;
+            RegisterShop();
             mHandlers[MsgDef.CSRqBuildingProduce] = BuildingProduce;
+            mHandlers[MsgDef.CGShipSkill] = ShipSkill;
             mHandlers[MsgDef.CGStoragePhysical] = StoragePhysical;
             mHandlers[MsgDef.CGTeamData] = TeamData;
             mHandlers[MsgDef.CGTalentLvUp] = TalentLvUp;
             mHandlers[MsgDef.CGTalentSwith] = TalentSwitch;
             mHandlers[MsgDef.CSReqOperateCommander] = OperateCommander;
-            mHandlers[MsgDef.CSReqRecruitCommander] = mHandlers[MsgDef.CSReqRecuruitList] = mHandlers[MsgDef.CSReqCommanderPlay] = ClientKept;
+            mHandlers[MsgDef.CSReqRecruitCommander] = mHandlers[MsgDef.CSReqRecuruitList] = mHandlers[MsgDef.CGTalentLvDown] = ClientKept;
+            mHandlers[MsgDef.CSReqCommanderPlay] = CommanderPlay;
             mHandlers[MsgDef.ReqHome] = HomeMsg;
+            mHandlers[MsgDef.CSRqCheckBuildGain] = CheckBuildGain;
             mHandlers[MsgDef.ReqBattle] = Battle;
+            RegisterArena();
+            RegisterEndless();
+            RegisterMining();
+            RegisterRecords();
+            RegisterEvent();
+            RegisterPatrol();
+            RegisterWorldBoss();
+            RegisterPvpFuben();
+            RegisterAllianceBattle();
         }
 
         public byte[] Handle(Wire w)
@@ -112,8 +129,8 @@ namespace StandInServer
             if (p.CheckDay == 0) p.CheckDay = Today();
             Store.Save();
             PlayerWriter.Enter(w, p, Store.OpenTime);
-            // The sections the client never asks for (its bag), sent with the enter as a server pushes them.
-            PlayerWriter.Sections(w, p, (uint)(PlayerArchType.ARCH_EQUIP | PlayerArchType.ARCH_ITEM | PlayerArchType.ARCH_COMMANDER));
+            // The sections the client never asks for (its bag, commanders, troops, missions), sent with the enter as a server pushes them.
+            PlayerWriter.Sections(w, p, (uint)(PlayerArchType.ARCH_EQUIP | PlayerArchType.ARCH_ITEM | PlayerArchType.ARCH_COMMANDER | PlayerArchType.ARCH_TROOPS | PlayerArchType.ARCH_MISSION_LIST));
         }
 
         /// <summary>CGRequestCreateRole.ToBuffer: platform, account id, role name, head id.</summary>
@@ -136,6 +153,7 @@ namespace StandInServer
             else
             {
                 PlayerRecord p = NewPlayer.Make(mServers.Settings.ResourcesPath, accountId, Store.NextPlayerGuid++, name, head);
+                StartMissions(p);
                 Store.Players.Add(p);
                 EnterOk(w, p);
             }
@@ -144,7 +162,7 @@ namespace StandInServer
         /// <summary>CSReqPlayerData.ToBuffer: the flag of PlayerArchType sections wanted; SCRetPlayerData carries them.</summary>
         void PlayerData(Wire w, PlayerRecord p)
         {
-            PlayerWriter.Sections(w, p, w.PopUInt());
+            PlayerWriter.Sections(w, p, w.PopUInt(), Store);
         }
 
         /// <summary>CSUpDateStory: the story id finished; SCRetOperate OP_STORY / STORY_UPDATE_SUCCESS.</summary>

@@ -30,6 +30,7 @@ namespace StandInServer
             foreach (string[] row in Rows(resources, "GameConfigInfo"))
                 if (row[0] == ((int)Logic.GameConfigKeys.eMaxPhysical).ToString()) p.Physical = p.PhysicalMax = uint.Parse(row[1]);
             GameService.StartBase(resources, p);
+            GameService.StartMagic(resources, p);
             GameService.StartCommander(resources, p);
             GameService.StartTechnology(resources, p);
             return p;

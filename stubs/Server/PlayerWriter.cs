@@ -33,6 +33,8 @@ namespace StandInServer
             a.muOre = p.Ore;
             a.muSeniorOre = p.SeniorOre;
             a.mWafer = p.Wafer;
+            a.mCommanderExp = p.CmdExp;
+            a.muEndlessMoney = p.EndlessMoney;
             a.mCreateTime = p.CreateTime;
             p.MD.CopyTo(a.mMD, 0);
             a.muGUIDSerial = p.GuidSerial;
@@ -40,11 +42,14 @@ namespace StandInServer
             a.mnStoryID = p.StoryId;
             a.mGuidanceID = p.GuidanceId;
             a.muAllianceID = p.AllianceId;
+            if (p.AlliancePropExp != null) p.AlliancePropExp.CopyTo(a.m_AlliancePropExp, 0);
             a.muStoragePhysicalCount = p.StoragePhysical;
+            a.muRechargeToken = p.RechargeToken;
             a.TeamData.mMainShipIndex = p.MainShipIndex;
             p.Team.CopyTo(a.TeamData.Troop, 0);
             a.mTalentPoint = p.TalentPoint;
             p.Talents.CopyTo(a.mTalentArchive.mSkillID, 0);
+            p.TopLv.CopyTo(a.mTopLv, 0);
             return a;
         }
 
@@ -66,7 +71,7 @@ namespace StandInServer
             s.PushSendBuffer(Servers.Now());
             s.PushSendBuffer((sbyte)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
             s.PushSendBuffer(openTime);
-            s.PushSendBuffer(ActOpen(ServerActOpenType.SERVER_ACTOPEN_CASH, ServerActOpenType.SERVER_ACTOPEN_CDK)); // server activity open flags: the pay path (it answers unpaid), gift codes
+            s.PushSendBuffer(ActOpen(ServerActOpenType.SERVER_ACTOPEN_CASH, ServerActOpenType.SERVER_ACTOPEN_CDK, ServerActOpenType.SERVER_ACTOPEN_LVMAXFUN, ServerActOpenType.SERVER_ACTOPEN_SLSSFB, ServerActOpenType.SERVER_ACTOPEN_FYZMFB, ServerActOpenType.SERVER_ACTOPEN_ALNBAT, ServerActOpenType.SERVER_ACTOPEN_TIMEFB)); // server activity open flags: the pay path (it answers unpaid), gift codes, the top levels (experience shop), the trial and seal stages, the alliance battle, the defend-in-time stage
 
             s.PushSendBuffer(a.muGameSessionID);
             s.PushSendBuffer(a.muGUID);
@@ -163,18 +168,14 @@ namespace StandInServer
                 }
             }
 
-            var give = new FriendPhysicalGiveArchive();  // FriendPhysicalGiveArchive.PopRecvBuffer
-            s.PushSendBuffer(give.miRecordTime);
-            s.PushSendBuffer(give.muGetedDataNum);
-            s.PushSendBuffer((byte)0);
-            s.PushSendBuffer((byte)0);
+            GameService.WriteFriendGifts(s, p);  // FriendPhysicalGiveArchive.PopRecvBuffer
 
             var refresh = new HomeRefresh();
             s.PushSendBuffer(refresh.muGUID);
-            for (int i = 0; i < 3; ++i)                  // unused, treasure chest and gift box click events
-            {
-                s.PushSendBuffer(refresh.mTreChesClickEvent.muEventIndex);
-                s.PushSendBuffer(refresh.mTreChesClickEvent.muEventByte);
+            foreach (ClickEvent e in new[] { new ClickEvent(), p.SupplyClicks, p.ChestClicks })
+            {                                            // unused, treasure chest and gift box click events
+                s.PushSendBuffer(e.muEventIndex);
+                s.PushSendBuffer(e.muEventByte);
             }
 
             s.PushSendBuffer(a.mStarID[0]);
@@ -183,7 +184,7 @@ namespace StandInServer
                 s.PushSendBuffer(a.mTalentArchive.mSkillID[i]);
             for (int i = 0; i < 3; ++i)
                 s.PushSendBuffer(a.m_AlliancePropExp[i]);
-            var achievements = new AchievementArchive();  // AchievementArchive.Read
+            var achievements = p.Achievements;  // AchievementArchive.Read
             for (int i = 0; i < AchievementArchive.ARCHIVE_NUM; i++)
                 s.PushSendBuffer(achievements.mAchievement[i]);
             for (int i = 0; i < AchievementArchive.ARCHIVE_NUM; i++)
@@ -208,6 +209,7 @@ namespace StandInServer
                 t.muShipType = r.Type;
                 t.muWorld = a.muWorldId;
                 GameService.ShipEquips(p, t);
+                r.Skills.CopyTo(t.mnSkill, 0);
                 s.PushSendBuffer(t.muWorld);
                 s.PushSendBuffer(t.muShipGUID.Value);
                 s.PushSendBuffer(t.muShipType);
@@ -227,7 +229,8 @@ namespace StandInServer
             foreach (BuildingRecord r in p.Buildings)
             {
                 var t = new BuildingArchive { m_uWorldId = a.muWorldId, m_uBuildGUID = r.Guid, m_uBuildType = r.Type,
-                    m_nBuildState = r.State, m_uFinishTime = r.FinishTime, m_nBuildPos = r.Pos };
+                    m_nBuildState = r.State, m_uFinishTime = r.FinishTime, m_nBuildPos = r.Pos,
+                    m_nBuildResGain = r.ResGain, m_nBuildGain = r.BuildGain, m_nBuildProduceGain = r.ProduceGain };
                 s.PushSendBuffer(t.m_uWorldId);
                 s.PushSendBuffer(t.m_uBuildGUID);
                 s.PushSendBuffer(t.m_uBuildType);
@@ -241,6 +244,10 @@ namespace StandInServer
             GameService.WriteProduce(s, p);             // building produce entries
 
             var fuben = new FubenArchive();
+            fuben.miFubenMapId = p.FubenMapId;
+            fuben.miTowerMapId = p.TowerMapId;
+            fuben.miTowerRefreshCount = p.TowerResets;
+            fuben.miTowerRefreshTime = p.TowerResetDay;
             s.PushSendBuffer(fuben.miFubenMapId);
             s.PushSendBuffer(fuben.miTowerMapId);
             s.PushSendBuffer(fuben.miTowerRefreshCount);
@@ -251,7 +258,7 @@ namespace StandInServer
             for (int i = 0; i < 300; i++)
             {
                 s.PushSendBuffer(sub.mbyData);
-                s.PushSendBuffer(sub.mbyStar);
+                s.PushSendBuffer(p.FubenStars[i]);
                 s.PushSendBuffer(sub.muWipeCoolTime);
                 s.PushSendBuffer(sub.mbyWipeCount);
                 s.PushSendBuffer(sub.muWipeDay);
@@ -268,14 +275,14 @@ namespace StandInServer
             var pvp = new PvpFubenCommonArgStruct();
             for (int i = 0; i < (int)PVP_FUBEN_WANFA_TYPE.ePvpFuben_WanFa_Max; ++i)
                 for (int j = 0; j < PvpFubenCommonArgStruct.PVPFUBEN_COMMONARG_MAXNUM; j++)
-                    s.PushSendBuffer(pvp.miParams[j]);
+                    s.PushSendBuffer(i == (int)PVP_FUBEN_WANFA_TYPE.ePvpFuben_WanFa_Defend ? p.PvpDefend[j] : pvp.miParams[j]);
         }
 
         /// <summary>
         /// SCRetPlayerData: the flag, then each PlayerArchType section whose bit is set, in bit order.
-        /// Relations and troop strengthening are sent empty for now.
+        /// The relations need the store (the other players' names and levels).
         /// </summary>
-        public static void Sections(Wire s, PlayerRecord p, uint flag)
+        public static void Sections(Wire s, PlayerRecord p, uint flag, Store store = null)
         {
             s.Msg(MsgDef.GCRetPlayerData);
             s.PushSendBuffer(flag);
@@ -312,7 +319,7 @@ namespace StandInServer
                     s.PushSendBuffer(t.mItemNum);
                 }
             }
-            if (has(PlayerArchType.elArchRelation)) s.PushSendBuffer((ushort)0);
+            if (has(PlayerArchType.elArchRelation)) GameService.WriteRelations(s, store, p);
             if (has(PlayerArchType.ARCH_MAIL))
             {
                 GameService.WriteMail(s, p);
@@ -329,7 +336,7 @@ namespace StandInServer
                         s.PushSendBuffer(r.Params[n]);
                 }
             }
-            if (has(PlayerArchType.elArchTroopStrengthen)) s.PushSendBuffer((ushort)0);
+            if (has(PlayerArchType.elArchTroopStrengthen)) GameService.WriteStrengthen(s, p);
         }
     }
 }

@@ -19,11 +19,14 @@ namespace StandInServer
         public uint Key;
     }
 
-    public class ShipRecord { public long Guid; public uint Type; }
-    public class BuildingRecord { public ulong Guid; public uint Type; public byte State; public uint FinishTime; public short Pos; }
+    /// <summary>A ship: Skills are its skill slots as ShipArchive.mnSkill holds them (GameService.ShipSkill).</summary>
+    public class ShipRecord { public long Guid; public uint Type; public int[] Skills = new int[GameDefine.MAX_SHIPSKILL_COUNT]; }
+    public class BuildingRecord { public ulong Guid; public uint Type; public byte State; public uint FinishTime; public short Pos; public short ResGain, BuildGain, ProduceGain; }
     public class CountRecord { public uint Id; public uint Num; }
     /// <summary>A mail kept for a player: Type is eMailType (Player or SysPlayer), State eMailState; Items its attached items.</summary>
     public class MailRecord { public uint Index; public byte Type; public string Title, Content, SenderName; public uint Time, SenderGuid; public byte State; public List<CountRecord> Items = new List<CountRecord>(); }
+    /// <summary>A battle record: Kind 0 arena, 1 mining (CGReqBtRecord); its slot, the client's checksum of it and its bytes as GCRetBtRecord reads them.</summary>
+    public class FightRecord { public byte Kind, Index; public uint Crc; public byte[] Body; }
     public class MissionRecord { public ushort Id; public sbyte Finish; public uint[] Params = new uint[MissionArchive.MISSION_PRAM_NUM]; }
 
     /// <summary>What the server keeps of a player; the replies are built from it (PlayerWriter).</summary>
@@ -48,13 +51,18 @@ namespace StandInServer
         public int CheckDay;
         public List<ShipRecord> Ships = new List<ShipRecord>();
         public List<BuildingRecord> Buildings = new List<BuildingRecord>();
+        /// <summary>The base's supplies and chests already taken (HomeRefresh: the wave and a bit a slot).</summary>
+        public ClickEvent SupplyClicks = new ClickEvent(), ChestClicks = new ClickEvent();
         public List<CountRecord> Items = new List<CountRecord>();
         public List<CountRecord> Troops = new List<CountRecord>();
         public List<CountRecord> Technologies = new List<CountRecord>();
+        /// <summary>The troops' strengthen levels (GameService.Tech).</summary>
+        public List<StrengthenRecord> TroopStrengthen = new List<StrengthenRecord>();
         public List<MissionRecord> Missions = new List<MissionRecord>();
         /// <summary>What the buildings produce (troops, the flagship, research): GameService.Factory.</summary>
         public List<ProduceRecord> Produce = new List<ProduceRecord>();
         public uint AllianceId;
+        public uint[] AlliancePropExp = new uint[(int)AlliancePropType.Max];
         public List<EquipRecord> Equips = new List<EquipRecord>();
         public uint Wafer;
         public ushort StoragePhysical;
@@ -62,14 +70,45 @@ namespace StandInServer
         public uint[] Team = new uint[PlayerTeamData.MAX_PLAYER_FIGHTING_NUM];
         public uint TalentPoint;
         public ushort[] Talents = new ushort[80];
+        /// <summary>The newest story stage (map id, 0: the first) and each stage's stars by save index (GameService.Fuben).</summary>
+        public short FubenMapId;
+        public byte[] FubenStars = new byte[300];
+        /// <summary>The tower's newest floor (map id, 0: the first) and its resets on the day TowerResetDay (GameService.Fuben).</summary>
+        public short TowerMapId;
+        public byte TowerResets;
+        public uint TowerResetDay;
+        /// <summary>Tokens the player has ever bought (the VIP level); no payment is made here, so only a kept record has any.</summary>
+        public uint RechargeToken;
         /// <summary>The gift codes the player has used (GameService.Account).</summary>
         public List<ulong> GiftCodes = new List<ulong>();
         /// <summary>The player's signature on its profile (CGInviteNum CG_TIPS).</summary>
         public string InfoTips;
         /// <summary>The player's commanders as the client reads them (CommanderArchive.Read); mParam 1 = the one in office.</summary>
         public List<CommanderArchive> Commanders = new List<CommanderArchive>();
+        /// <summary>The levels of the three top-level tracks (experience shop, CGExpShop).</summary>
+        public ushort[] TopLv = new ushort[3];
+        /// <summary>Commander experience (CurrencyType.CMDEXP), the commander shop's money.</summary>
+        public uint CmdExp;
+        /// <summary>The defend-in-time run (PvP fuben defend; GameService.PvpFuben): the params of PvpDefendDelegate.PVPDEFEND_PARAM_TYPE.</summary>
+        public int[] PvpDefend = new int[PvpFubenCommonArgStruct.PVPFUBEN_COMMONARG_MAXNUM];
+        /// <summary>Endless march points (CurrencyType.ENDLESSMONEY), the endless shop's money.</summary>
+        public uint EndlessMoney;
         /// <summary>The player's mail (GameService.Account): player mail and the player's system mail.</summary>
         public List<MailRecord> Mail = new List<MailRecord>();
+        /// <summary>The arena defence team (CGTeamData OP_Arena; GameService.Arena): main ship index and the 8 slots, null = the team.</summary>
+        public byte ArenaMainIndex;
+        public uint[] ArenaTeam;
+        /// <summary>The player's battle records (GameService.Record): arena and mining fights with other players, ten slots a kind.</summary>
+        public List<FightRecord> FightRecords = new List<FightRecord>();
+        /// <summary>The mining pit the player holds (GameService.Mining), 0 none.</summary>
+        public uint Mine;
+        /// <summary>How much of the held pit's stock the player has gathered.</summary>
+        public uint MineGathered;
+        /// <summary>The achievements finished and awarded (GameService.Event: CGAchievementAward).</summary>
+        public AchievementArchive Achievements = new AchievementArchive();
+        /// <summary>The player's relations to other players and today's stamina gifts between friends (GameService.Relation).</summary>
+        public List<RelationRecord> Relations = new List<RelationRecord>();
+        public FriendGiftRecord FriendGifts;
 
         /// <summary>Not kept: the game session id of the last enter, which later requests carry.</summary>
         [System.Text.Json.Serialization.JsonIgnore] public uint SessionId;
@@ -85,6 +124,8 @@ namespace StandInServer
         public uint OpenTime;
         public List<AllianceRecord> Alliances = new List<AllianceRecord>();
         public uint NextAllianceId = 1;
+        /// <summary>The arena's ranks (GameService.Arena): player guids, rank 0 first.</summary>
+        public List<uint> ArenaRanks = new List<uint>();
 
         string mPath;
         static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };

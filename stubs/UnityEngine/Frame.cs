@@ -7,7 +7,7 @@ namespace UnityEngine
     /// <summary>
     /// The host's handle on the engine loop. Each Step() runs one frame as Unity does: time moves by Time.deltaTime,
     /// Start runs for behaviours that have not started, then FixedUpdate and Update, due invokes and coroutines,
-    /// LateUpdate, end-of-frame coroutines, and last the destroys asked for during the frame.
+    /// LateUpdate, OnGUI, end-of-frame coroutines, and last the destroys asked for during the frame.
     /// Application.Quit() sets QuitRequested; Step() then returns false.
     /// </summary>
     public static class Frame
@@ -56,6 +56,9 @@ namespace UnityEngine
 
             RunCoroutines(false);
             foreach (MonoBehaviour mb in list) if (mb.started && mb.Running) Messages.Call(mb, "LateUpdate");
+            GUI.Drawn.Clear();
+            foreach (MonoBehaviour mb in list) if (mb.started && mb.Running) Messages.Call(mb, "OnGUI");
+            GUI.Click = null;
             RunCoroutines(true);
 
             while (pendingDestroys.Count > 0)

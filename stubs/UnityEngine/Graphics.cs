@@ -95,10 +95,15 @@ namespace UnityEngine
     }
 
     public class GUISkin : Object { }
-    /// <summary>Immediate-mode GUI: nothing is shown and no button is ever pressed.</summary>
+    /// <summary>
+    /// Immediate-mode GUI: nothing is drawn. Each frame's OnGUI pass (Frame.Step) notes what it drew in Drawn; a button
+    /// reports pressed in the pass after the host set Click to a point inside it (GUI coordinates, top left 0, 0).
+    /// </summary>
     public static class GUI
     {
-        public static bool Button(Rect position, string text) { return false; }
-        public static string TextArea(Rect position, string text, int maxLength) { return text; }
+        public static Vector2? Click;
+        public static readonly System.Collections.Generic.List<string> Drawn = new System.Collections.Generic.List<string>();
+        public static bool Button(Rect position, string text) { Drawn.Add("[" + text + "]"); return Click.HasValue && position.Contains(Click.Value); }
+        public static string TextArea(Rect position, string text, int maxLength) { Drawn.Add(text); return text; }
     }
 }

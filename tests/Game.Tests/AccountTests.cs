@@ -371,6 +371,74 @@ public class AccountTests
             Assert.Contains(Play.Servers.Store.PlayerByGuid(other).Mail, m => m.Content == "Thanks" && m.SenderGuid == Player.PlayerBase.muGUID);
     }
 
+    // Job 14: the web files' server-close notice shows at login; on Home the events button opens the notices (the
+    // local server's welcome), the help tip opens the help pages (a topic above the player's level greyed out), and
+    // the friends' block list explains itself.
+    [Fact]
+    public void NoticesHelpAndExplanation()
+    {
+        using (var servers = new StandInServer.Servers(new StandInServer.Settings { CloseNotice = "Maintenance tonight.\\nBack by two." }))
+        {
+            servers.Start();
+            string folder = NewFolder();
+            Start(servers, folder);
+            Run("wait NoticeUI 300");
+            Assert.Equal("Maintenance tonight.\nBack by two.", Host.Find("NoticeUI/labelContent")[0].GetComponent<UILabel>().text);
+            Run("click objExit");
+            Run("click StartGameBtn");
+            ToHome();
+            Run("click ActivityBtn");
+            Run("wait ActivityUI 60");
+            Run("run 10");
+            Run("click imgbtnTabNotice");
+            Run("run 10");
+            Assert.Contains("Welcome, commander.", Run("show objNoticePanel"));
+            Run("click objBtnExit");
+            Run("click helpobj");
+            Run("wait HelpUI 60");
+            Run("run 10");
+            Run("click HelpMenuContent001/ClickBtn");   // the first topic: its page lists the help topics by level
+            Run("run 10");
+            Assert.Equal(Color.gray, Host.Find("PageOne/ListRoot/FirstPageItem01/TitleLb")[0].GetComponent<UILabel>().color);
+            Assert.NotEqual(Color.gray, Host.Find("PageOne/ListRoot/FirstPageItem00/TitleLb")[0].GetComponent<UILabel>().color);
+            Run("click PageOne/backGround");
+            Run("click HelpMenuContent10002/ClickBtn");
+            Run("run 10");
+            Assert.Contains("Build mines and factories", Run("show MenuPage"));
+
+            lock (servers.Sync) servers.Store.PlayerByGuid(Player.PlayerBase.muGUID).Level = 10;
+            Start(servers, folder);
+            Run("click StartGameBtn");
+            Assert.Contains("state Home", Run("waitstate Home 300"));
+            Run("wait HomeMainUI 300");
+            Run("click FriendBtn");
+            Run("wait FriendUI 30");
+            Run("run 10");
+            Run("click mainTabBlack");
+            Run("click BlackListInfoBtn");
+            Run("wait ExplainUI 30");
+            Assert.Contains("You can block up to 50 players.", Run("show ExplainUI"));
+            Host.Reset();
+        }
+    }
+
+    // Job 6: guidance starts once the story has reached GameConfigInfo StartGuidance (1000), so a new player gets none;
+    // past it, the mail button is shown (mask and arrow), then the mailbox's close button; the server keeps each step.
+    [Fact]
+    public void GuidanceAfterTheStory()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("run 30");
+        Assert.Contains("no active object", Host.Execute("show GuidanceMask"));
+        lock (Play.Servers.Sync) Play.Record.StoryId = 1000;
+        Play.SignInAgain();
+        Play.Do("wait GuidanceMask", "wait MailBtn/GuidanceHelperUI(Clone)", "click MailBtn", "wait MailListUI",
+            "wait MailListUI(Clone)/CloseBtn/GuidanceHelperUI(Clone)");
+        lock (Play.Servers.Sync) Assert.Equal(1, Play.Record.GuidanceId);
+        Play.Do("click MailListUI(Clone)/CloseBtn", "waitgone GuidanceMask", "run 30");
+        lock (Play.Servers.Sync) Assert.Equal(2, Play.Record.GuidanceId);
+    }
+
     /// <summary>The server record's MD_ROB_ITEM_USE_COUNT, set first unless value is -1.</summary>
     static int RobItemsUsed(StandInServer.PlayerRecord p, int value)
     {

@@ -56,4 +56,20 @@ public class BattleJobTests
         Assert.Equal(first, Fight(7));
         Assert.NotEqual(first, Fight(8));
     }
+
+    // Job 6: the start places the battle emulator on request (GAME_BATTLE_EMULATOR = rounds); at the login screen (the
+    // tables loaded) a click on its GUI button runs the fight of its inspector values that many times and shows the
+    // averaged report: the main ship with its skill, and the raiders; a click beside the button runs nothing.
+    [Fact]
+    public void BattleEmulatorReport()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_BATTLE_EMULATOR", "5");
+        Play.Boot(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game_" + System.Guid.NewGuid().ToString("N")));
+        Assert.Contains("[测试开始]", Host.Execute("gui"));
+        Assert.DoesNotContain("Cannon", Host.Execute("gui 10 10"));
+        string report = Host.Execute("gui 640 20");
+        Assert.Contains("Main\t101\tVanguard\n", report);
+        Assert.Contains("9001\tCannon\t", report);
+        Assert.Contains("Monster\t9001\tRaider\n", report);
+    }
 }

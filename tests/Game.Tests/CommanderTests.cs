@@ -31,7 +31,7 @@ public class CommanderTests
     }
 
     // Job 1, the refresh: each paid refresh costs RefurbishCostMoney tokens (after the confirmation); with too few
-    // tokens left the spend opens the currency dialog, which says so, and nothing is paid.
+    // tokens left the spend opens the top-up page (CurrencyMain: MoneyShopTSUI) instead, and nothing is paid.
     [Fact]
     public void RefreshUntilTokensRunOut()
     {
@@ -46,8 +46,7 @@ public class CommanderTests
             Assert.Equal(tokens - cost, Player.PlayerBase.muToken);
         }
         System.Threading.Thread.Sleep(1100);
-        string shown = Play.Do("click RefurbishBtn", "wait MoneyUI/OKButton 60", "show MoneyUI");
-        Assert.Contains("Not enough resources", shown);
+        Play.Do("click RefurbishBtn", "wait MoneyShopTSUI 60");
         Assert.Equal(tokens, Player.PlayerBase.muToken);
     }
 
@@ -81,5 +80,129 @@ public class CommanderTests
         Play.Do("click CommanderTemplate(Clone)[0]", "wait BaseAttrPage/LevelUpBtn 300", "run 10", "click LevelUpBtn", "run 30");
         Assert.Equal(2, c.muLevel);
         Assert.Equal(exp - 100, Player.PlayerBase.mCommanderExp);
+    }
+
+    // Job 3: the rank-up page (Rank up on the commander's page) refuses a commander below the rank's level (10);
+    // at level 10 it pays the row's alloy and item, adds the rank's attributes, and the server keeps the rank.
+    [Fact]
+    public void RankUpCommander()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do(OpenRankUp());
+        Assert.Contains("Level 10 is needed.", Play.Do("click UpGradeBtn", "run 5", "show"));
+        lock (Play.Servers.Sync) Play.Record.Commanders[0].muLevel = 10;
+        Play.SignInAgain();
+        CommanderArchive c = Player.Commander.Values.Single();
+        uint attack = c.mAttack, money = Player.PlayerBase.muMoney;
+        int items = ItemOperate.GetItemNumByItemId(2001);
+        Play.Do(OpenRankUp());
+        Play.Do("click UpGradeBtn", "wait SuccesUI 60");
+        Assert.Equal(1, c.mUpGradeLv);
+        Assert.Equal(attack + 20, c.mAttack);
+        Assert.Equal(money - 500, Player.PlayerBase.muMoney);
+        Assert.Equal(items - 1, ItemOperate.GetItemNumByItemId(2001));
+        Assert.Equal(1, Play.Record.Commanders[0].mUpGradeLv);
+        Assert.Equal(attack + 20, Play.Record.Commanders[0].mAttack);
+    }
+
+    static string[] OpenRankUp()
+    {
+        return new[] { "click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click SelfPageBtn", "run 30",
+            "click CommanderTemplate(Clone)[0]", "wait BaseAttrPage/UpGrageBtn 300", "run 10", "click UpGrageBtn", "wait UpGradePage/UpGradeBtn 60", "run 5" };
+    }
+
+    // Job 7: 8 commander shards in the bag; the shard's tip offers Compose (CommanderPieceUI); the rare choice (10)
+    // is refused, the common one (5, after the confirmation) composes one of its commanders and takes the shards,
+    // on the server too.
+    [Fact]
+    public void ComposeFromShards()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Items.Add(new StandInServer.CountRecord { Id = 2101, Num = 8 });
+        Play.SignInAgain();
+        Play.Do("click PackageBtn", "wait PackageMainUI", "run 60", "click CommonItemButton", "run 30",
+            "click ItemSlotPanel/template(Clone)[4]", "run 30", "click ComposeBtn", "wait CommanderPieceUI 60", "run 5");
+        Assert.Contains("Not enough shards.", Play.Do("click CommanderPieceUI/button[1]", "run 5", "show"));
+        string shown = Play.Do("click CommanderPieceUI/button[0]", "wait AgainToVerifyUI/OKButton 60", "click AgainToVerifyUI/OKButton", "run 10", "show");
+        CommanderArchive made = Player.Commander.Values.Single(c => c.mParam == 0);
+        Assert.Contains(made.muCommanderType, new uint[] { 2, 3 });
+        Assert.Contains(Table<CommanderField>.GetField(made.muCommanderType).mCommanderName + " joins your fleet.", shown);
+        Assert.Equal(3, ItemOperate.GetItemNumByItemId(2101));
+        Assert.Equal(3u, Play.Record.Items.Find(i => i.Id == 2101).Num);
+    }
+
+    // Job 8: Reset skills on the commander's page rebuilds its skills (the first changed here, as a rank-up's skill swap
+    // would) from CommanderSkillBuild for the table's 1500 alloy; with 500 left the second reset offers to make up the alloy in tokens (CommanderSkillCmd's dialog), and
+    // Cancel pays nothing.
+    [Fact]
+    public void ResetSkills()
+    {
+        Play.NewPlayerAtHome();
+        CommanderArchive c = Player.Commander.Values.Single();
+        c.mSkillList[0].m_uSkillID = 2;
+        Play.Do("click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click SelfPageBtn", "run 30",
+            "click CommanderTemplate(Clone)[0]", "wait ResetSkillBtn 300", "run 10", "click ResetSkillBtn", "run 10");
+        Assert.Equal(1, c.mSkillList[0].m_uSkillID);
+        Assert.Equal(500u, Player.PlayerBase.muMoney);
+        c.mSkillList[0].m_uSkillID = 2;
+        string shown = Play.Do("click ResetSkillBtn", "wait MoneyUI/OKButton 60", "show MoneyUI");
+        Assert.Contains("Spend 10 tokens?", shown);
+        Play.Do("click MoneyUI/CancelButton", "waitgone MoneyUI 60");
+        Assert.Equal(2, c.mSkillList[0].m_uSkillID);
+        Assert.Equal(500u, Player.PlayerBase.muMoney);
+        Assert.Equal(100u, Player.PlayerBase.muToken);
+    }
+
+    // Job 4, growth: a growth's + on the commander's page opens CommanderGroupUI; the command growth wants 20 alloy
+    // plates (the player holds 10) and is refused; the attack growth takes 2 plates and 200 alloy, rises to the top
+    // (10) and rebuilds the attack from the row's top (60 at level 1), on the server too.
+    [Fact]
+    public void RaiseGrowth()
+    {
+        Play.NewPlayerAtHome();
+        CommanderArchive c = Player.Commander.Values.Single();
+        Play.Do("click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click SelfPageBtn", "run 30",
+            "click CommanderTemplate(Clone)[0]", "wait BaseAttrPage/LevelUpBtn 300", "run 10",
+            "click GrowLvUpBtnRoot/GrowLvUpBtn[3]", "wait CommanderGroupUI/OkBtn 60", "run 5");
+        Assert.Contains("Not enough items.", Play.Do("click CommanderGroupUI/OkBtn", "run 5", "show"));
+        Play.Do("click CommanderGroupUI/ExitBtn", "waitgone CommanderGroupUI 60",
+            "click GrowLvUpBtnRoot/GrowLvUpBtn[0]", "wait CommanderGroupUI/OkBtn 60", "run 5", "click CommanderGroupUI/OkBtn", "run 10");
+        Assert.Equal(10, c.mAttackGrowth);
+        Assert.Equal(60u, c.mAttack);
+        Assert.Equal(8, ItemOperate.GetItemNumByItemId(2001));
+        Assert.Equal(1800u, Player.PlayerBase.muMoney);
+        Assert.Equal(10, Play.Record.Commanders[0].mAttackGrowth);
+        Assert.Equal(60u, Play.Record.Commanders[0].mAttack);
+    }
+
+    // Job 4, battle eyes: below level 4 the Battle eye tab only tips so. At level 4 an eye opens its level-up (EyeLvUpMain):
+    // the first (attack 1) takes a plate and 100 alloy to 2, on the server too; the second wants 20 plates and is
+    // refused. Reset (after the confirmation) pays 100 alloy and rolls the eyes again.
+    [Fact]
+    public void BattleEyes()
+    {
+        Play.NewPlayerAtHome();
+        Assert.Contains("Reach level 4", Play.Do(OpenCommander("LineupButton")));
+        lock (Play.Servers.Sync) Play.Record.Level = 4;
+        Play.SignInAgain();
+        CommanderArchive c = Player.Commander.Values.Single();
+        Play.Do(OpenCommander("LineupButton"));
+        Play.Do("click EyeClickObj[0]", "wait EyeLvUpTip/LevelUpBtn 60", "run 5", "click EyeLvUpTip/LevelUpBtn", "run 10");
+        Assert.Equal(2, c.mBattleEyeAttr[0].mValue);
+        Assert.Equal(2, Play.Record.Commanders[0].mBattleEyeAttr[0].mValue);
+        Assert.Equal(9, ItemOperate.GetItemNumByItemId(2001));
+        Assert.Equal(1900u, Player.PlayerBase.muMoney);
+        Play.Do("click EyeLvUpTip", "run 30", "click EyeClickObj[1]", "wait EyeLvUpTip/LevelUpBtn 60", "run 5");
+        Assert.Contains("Not enough items for this battle eye.", Play.Do("click EyeLvUpTip/LevelUpBtn", "run 5", "show"));
+        Play.Do("click EyeLvUpTip", "run 30", "click ResetEyeBtn", "wait AgainToVerifyUI/OKButton 60", "click AgainToVerifyUI/OKButton", "run 10");
+        Assert.Equal(1800u, Player.PlayerBase.muMoney);
+        Assert.All(c.mBattleEyeAttr, e => Assert.InRange(e.mValue, 1, 5));
+        Assert.Contains("BattleEyeText \"Shield:", Play.Do("show LineUpPage"));
+    }
+
+    static string[] OpenCommander(string tab)
+    {
+        return new[] { "click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click SelfPageBtn", "run 30",
+            "click CommanderTemplate(Clone)[0]", "wait BaseAttrPage/LevelUpBtn 300", "run 10", "click " + tab, "run 10", "show" };
     }
 }

@@ -67,8 +67,8 @@ public class FactoryTests
     }
 
     // Job 2: of 3 Fighters and 1 Frigate the first Fighter is gathered (a click on the barracks) after its 10 s; with no
-    // tokens the speed-up is refused; with them the rest is done at once; 2 more Fighters are queued and cancelled,
-    // their cost back.
+    // tokens the speed-up is refused (the top-up offer declined); with them the rest is done at once; 2 more Fighters
+    // are queued and cancelled, their cost back.
     [Fact]
     public void GatherSpeedUpAndCancel()
     {
@@ -81,6 +81,7 @@ public class FactoryTests
         Player.PlayerBase.SetCurrency(CurrencyType.TOKEN, 0);
         Play.Do("click TroopFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 5");
         Assert.Contains("You do not have enough tokens.", Play.Do("show PublicinfoUI"));
+        Play.Do("wait MoneyShopTSUI", "click MoneyShopTSUI/uiCancel", "run 10");
         ServerHolds("1770 900 troops 1,0 queued 1x2,2x1");
         Player.PlayerBase.SetCurrency(CurrencyType.TOKEN, 100);
         Play.Do("click TroopFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 30");

@@ -109,7 +109,8 @@ public class HomeTests
     }
 
     // Job 8: a new player's Crystal Mine has made nothing yet (its icon stays hidden); an hour later (the mine's clock
-    // set back on the server) its icon collects 60 Alloy, on both sides, and the mine starts again from nothing.
+    // set back on the server) its icon collects 60 Alloy, on both sides, and the mine starts again from nothing. Its
+    // function button opens the mine's panel.
     [Fact]
     public void CollectsWhatTheMineMade()
     {
@@ -124,6 +125,84 @@ public class HomeTests
         Assert.Equal(2060u, Play.Record.Money);
         Assert.Equal(2060u, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
         Assert.Equal(0u, Play.Record.Produce.Find(x => x.BuildGuid == mine.Guid).Data);
+        Play.Do("click ResFactory1", "run 10", "click FunctionBtn", "wait ResMineUI 100");
+    }
+
+    // Job 6: the Crystal Mine (top-left cell 12), selected and dragged down onto another building's cells, stays there
+    // unplaced and nothing is sent; dragged on to free ground (cell 212) it is placed, on both sides.
+    [Fact]
+    public void MovesABuildingToFreeGroundButNotOntoAnother()
+    {
+        Play.NewPlayerAtHome();
+        ulong guid = Play.Record.Buildings.Find(x => x.Type == 401).Guid;
+        Play.Do("click ResFactory1", "run 10", "drag ResFactory1 0 -100", "run 30");
+        Assert.Equal(12, Play.Record.Buildings.Find(x => x.Guid == guid).Pos);
+        Assert.True(Home.IsMove);
+
+        Play.Do("drag ResFactory1 0 -100", "run 30");
+        Assert.Equal(212, Play.Record.Buildings.Find(x => x.Guid == guid).Pos);
+        Assert.Equal(212, HomeData.GetBuild(guid, -1).m_nBuildPos);
+        Assert.False(Home.IsMove);
+    }
+
+    // Job 9: a Beacon (its halo spans the map) is built: the client finds the mines' gains changed and reports them,
+    // and the server keeps them (resources and build time +10%); a depot, which takes no gain, gets none. While the
+    // Beacon is dragged, the halo panel lists the buildings it boosts: the two mines alone.
+    [Fact]
+    public void BuildsABeaconThatBoostsTheMinesAlone()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click BuildShopBtn", "wait HomeShopUI 100", "run 5", "click mUsefulBtn", "run 10", "click mTran/mBtn[0]", "run 30", "click OkBtn", "run 30");
+        BuildingRecord mine = Play.Record.Buildings.Find(x => x.Type == 401), depot = Play.Record.Buildings.Find(x => x.Type == 601);
+        Assert.Equal(new[] { 10, 10, 0 }, new int[] { mine.ResGain, mine.BuildGain, mine.ProduceGain });
+        Assert.Equal(new[] { 0, 0, 0 }, new int[] { depot.ResGain, depot.BuildGain, depot.ProduceGain });
+
+        Play.Do("click Halo1", "run 10", "drag Halo1 0 -50", "run 10");
+        HaloGainInfoTempete[] tips = Host.Find("HaloEffectInfoUI")[0].GetComponentsInChildren<HaloGainInfoTempete>(true);
+        Assert.Equal(2, tips.Count(t => t.name == "TempleteObj(Clone)"));
+        Assert.All(tips.Where(t => t.name == "TempleteObj(Clone)"), t => Assert.Equal("10%", t.labels[0].text));
+    }
+
+    // Job 10: within ten seconds a fighter flies over the base: a click collects its 20 Alloy, a second click nothing;
+    // a minute after the base was made a supply craft lands on free ground: a click collects its 50 Alloy, on both
+    // sides, and it does not come back at the next sign-in. After two minutes a treasure chest comes: its box lists the
+    // rewards; closing it takes nothing, and the chest can be opened again; picking the second reward (a Repair Kit)
+    // puts it in the bag.
+    [Fact]
+    public void CollectsFlyingEventsAndAChestsReward()
+    {
+        Play.NewPlayerAtHome();
+        // The waits run as fast as they can; the clicks at the pace of the clock, so that the server's answer comes.
+        Host.Speed = 0;
+        Play.Do("wait Fighter 600");
+        Host.Speed = 4;
+        Play.Do("click Fighter", "click Fighter", "run 30");
+        Assert.Equal(2020u, Play.Record.Money);
+
+        Host.Speed = 0;
+        Play.Do("wait Supply 2400");
+        Host.Speed = 4;
+        Play.Do("click Supply", "run 30");
+        Assert.Equal(2070u, Play.Record.Money);
+        Assert.Equal(2070u, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+        // The frames ran ahead of the clock; the base is made a minute earlier on the server, so that the next sign-in
+        // comes while the supply's wave is still on.
+        lock (Play.Servers.Sync) Play.Record.CreateTime -= 62;
+        Play.SignInAgain();
+        Assert.Contains("no active object", Play.Do("run 30") + Host.Execute("show Supply"));
+
+        Host.Speed = 0;
+        Play.Do("wait TreChest 2400");
+        Host.Speed = 4;
+        string info = Play.Do("click TreChest", "wait GiftBoxUI 100", "click objInfo", "wait BoxInfo 100", "show BoxInfo");
+        Assert.Contains("labelName \"Repair Kit\"", info);
+        Play.Do("click objBg", "waitgone BoxInfo 100", "click CloseBtn", "run 10");
+        Assert.Equal(5u, Play.Record.Items.Find(x => x.Id == 1002).Num);
+        string box = Play.Do("click TreChest", "wait GiftBoxUI 100", "click mTweenRotList[1]", "run 60", "show GiftBoxUI");
+        Assert.Contains("mNameLabel \"Repair Kit\"", box);
+        Assert.Equal(6u, Play.Record.Items.Find(x => x.Id == 1002).Num);
+        Assert.Equal(6, ItemOperate.GetItemNumByItemId(1002));
+        Assert.Contains("no active object", Host.Execute("show TreChest"));
     }
 }
 
@@ -136,8 +215,8 @@ public class HomeFinishTests
     public void FinishesABuildOnceItsTimeIsOver()
     {
         BuildingRecord b = HomeTests.BuildCrystalMine();
-        // The clock runs in real time while the reply comes, so a second or two may be gone already.
-        Assert.Matches("\"00:00:5[0-9]\"", Play.Do("show mFinishList[5]"));
+        // The clock runs in real time while the reply comes, so a second or two may be gone already (or none yet).
+        Assert.Matches("\"00:(00:5[0-9]|01:00)\"", Play.Do("show mFinishList[5]"));
         Host.Speed = 0;
         Play.Do("run 1800");
         Host.Speed = 4;

@@ -84,4 +84,154 @@ public class ShopTests
             Host.Reset();
         }
     }
+
+    // Job 4: the black market (building type 14) lists its four level-1 goods; 500 Alloy (20 Tokens) and two
+    // supply crates (30 Tokens) are bought, a bought slot takes no second click, the rare cannon (300 Tokens) is
+    // refused for want of tokens (the top-up offer); a paid refresh (1 Token) clears the bought marks.
+    [Fact]
+    public void BlackMarketBuysRefusesWhenShortAndRefreshes()
+    {
+        Play.NewPlayerAtHome();
+        uint items = Play.Record.Items.Find(x => x.Id == 1001)?.Num ?? 0;
+        string shown = Play.Do("click BlackMarket1", "click FunctionBtn", "wait BlackStoreUI 300", "run 30", "show BlackStoreUI");
+        Assert.Contains("mNameLabe \"Rare cannon\"\n      mCountLabe \"300\"", shown);
+        Assert.Contains("Buy this from the black market?", Play.Do("click mChildObj[0]", "run 10", "show MoneyUI"));
+        Play.Do("click MoneyUI/OKButton", "run 30", "click mChildObj[2]", "run 10", "click MoneyUI/OKButton", "run 30");
+        Assert.Contains("no active object", Play.Do("click mChildObj[0]", "run 10") + Host.Execute("show MoneyUI"));
+        PlayerRecord p = Play.Record;
+        Assert.Equal(new uint[] { 50, 2500, items + 2 }, new[] { p.Token, p.Money, p.Items.Find(x => x.Id == 1001).Num });
+        Assert.Equal(0xA0000000u, (uint)p.MD[GameMD.MD_BLACKMARKET_BUY.mIndex]);
+
+        int equips = p.Equips.Count;
+        Assert.Contains("You need 250 Tokens. Top up now?", Play.Do("click mChildObj[3]", "run 10", "show MoneyShopTSUI"));
+        Play.Do("click MoneyShopTSUI/uiCancel", "run 10");
+        Assert.Equal(equips, p.Equips.Count);
+        Assert.Equal(50u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
+
+        Play.Do("click mRefBtn", "run 10", "click AgainToVerifyUI/OKButton", "run 30");
+        Assert.Equal(49u, p.Token);
+        Assert.Equal(0, p.MD[GameMD.MD_BLACKMARKET_BUY.mIndex]);
+        Assert.Equal(49u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
+    }
+
+    // Job 2: the recharge button opens the top-up screen on its tokens page (60 Tokens); the month card page shows
+    // 0 days and its collect button is off, as no card is ever paid here. With a 30-day card the test itself puts on
+    // the record, collecting gives the day's 100 Tokens once.
+    [Fact]
+    public void TopUpShowsItsPagesAndCollectsTheMonthCardOnlyWithACard()
+    {
+        Play.NewPlayerAtHome();
+        string shown = Play.Do("click mRechargeBtn", "wait TopUpUI 300", "run 30", "show TopUpUI");
+        Assert.Contains("BtnLabel \"Month card\"", shown);
+        Assert.Contains("Num \"60\"", shown);
+        Assert.Contains("DayLb \"0\"", Play.Do("click MonthCardTab", "run 30", "show TopUpUI"));
+        Assert.StartsWith("not clickable", Host.Execute("click RequestAwardBtn"));
+
+        PlayerRecord p = Play.Record;
+        MoneyShopField card = Table<MoneyShopField>.GetField(1002);
+        lock (Play.Servers.Sync)
+        {
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            a.SetPlayerMD(card.MoneyShopMD[0], 1);
+            a.SetPlayerMD(card.MoneyShopMD[1], GameTool.GetDayCount(Player.GetCurServerTime()));
+            a.SetPlayerMD(card.MoneyShopMD[2], 30);
+            a.mMD.CopyTo(p.MD, 0);
+        }
+        Play.SignInAgain();
+        Assert.Contains("DayLb \"30\"", Play.Do("click mRechargeBtn", "wait TopUpUI 300", "run 30", "click MonthCardTab", "run 30", "show TopUpUI"));
+        Play.Do("click RequestAwardBtn", "run 30");
+        Assert.Equal(200u, p.Token);
+        Assert.Equal(200u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
+        Assert.StartsWith("not clickable", Host.Execute("click RequestAwardBtn"));
+    }
+
+    // Job 6: the top levels (experience shop) in the profile: hidden below level 10; at level 10 with 150 experience
+    // (the test puts both on the record) the first track goes up a level for 100 experience and a supply crate; the
+    // second then asks 100 experience more than is left: refused, nothing changes.
+    [Fact]
+    public void ExpShopLevelsATrackAndRefusesWithoutExperience()
+    {
+        Play.NewPlayerAtHome();
+        Assert.DoesNotContain("TopLvBtn", Play.Do("click mRoleBtn", "wait UserinfoUI 300", "show UserinfoUI"));
+        PlayerRecord p = Play.Record;
+        lock (Play.Servers.Sync) { p.Level = 10; p.Exp = 150; }
+        uint items = p.Items.Find(x => x.Id == 1001).Num;
+        Play.SignInAgain();
+        Play.Do("click mRoleBtn", "wait UserinfoUI 300", "click TopLvBtn", "wait TopLvUI 100", "run 30");
+        string shown = Play.Do("click TopLevelBars[0]/NormalLvObjs/ConfirmBtn", "run 30", "show TopLvUI");
+        Assert.Contains("LevelLabel \"1\"", shown);
+        Assert.Contains("ExpBar \"50\"", shown);
+        Assert.Equal(new uint[] { 50, 1, items - 1 }, new uint[] { p.Exp, p.TopLv[0], p.Items.Find(x => x.Id == 1001).Num });
+
+        Assert.Contains("Not enough experience.", Play.Do("click TopLevelBars[1]/NormalLvObjs/ConfirmBtn", "run 10", "show PublicinfoUI"));
+        Assert.Equal(new uint[] { 50, 0 }, new uint[] { p.Exp, p.TopLv[1] });
+        Assert.Equal(0, Player.PlayerBase.mTopLv[1]);
+    }
+
+    // Job 5: the time-limited sale (the money shop's last tab, open while the server runs it): a supply crate for
+    // 20 Tokens is bought; the second good (200 Tokens) is more than the player has: refused, nothing changes.
+    [Fact]
+    public void TimeShopBuysOnSaleAndRefusesWhenShort()
+    {
+        Play.NewPlayerAtHome();
+        PlayerRecord p = Play.Record;
+        uint crates = p.Items.Find(x => x.Id == 1001).Num, kits = p.Items.Find(x => x.Id == 1002).Num;
+        string shown = Play.Do("click moneyShopBtn", "wait MoneyShopUI 300", "run 30", "click buttons[2]", "run 30", "show itemList");
+        Assert.Contains("goodName \"Repair Kit\"\n    costMoney \"200\"", shown);
+        shown = Play.Do("click timeShopBarTemplate[0]", "run 30", "click AdjustUI/OKButton", "run 30", "show PublicinfoUI");
+        Assert.Contains("You got Supply Chestx1", shown);
+        Assert.Equal(new uint[] { 80, crates + 1 }, new[] { p.Token, p.Items.Find(x => x.Id == 1001).Num });
+
+        shown = Play.Do("click timeShopBarTemplate[1]", "run 30", "click AdjustUI/OKButton", "run 30", "show PublicinfoUI");
+        Assert.Contains("You do not have enough tokens.", shown);
+        Assert.Equal(new uint[] { 80, kits }, new[] { p.Token, p.Items.Find(x => x.Id == 1002).Num });
+    }
+
+    // Job 7: the commander shop (the dynamic shop of commander experience, from the recruit screen): below level 10 it
+    // stays shut; at level 10 with 300 commander experience (the test puts both on the record) its five goods show,
+    // a supply crate (100) is bought, the pulse cannon (900) is refused for want of experience.
+    [Fact]
+    public void CommanderShopBuysAndRefusesWhenShort()
+    {
+        Play.NewPlayerAtHome();
+        Assert.Contains("Reach level 10 to open this.", Play.Do("click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300",
+            "run 30", "click uiCmdShop", "run 5", "show PublicinfoUI"));
+        PlayerRecord p = Play.Record;
+        lock (Play.Servers.Sync) { p.Level = 10; p.CmdExp = 300; }
+        uint crates = p.Items.Find(x => x.Id == 1001).Num;
+        Play.SignInAgain();
+        string shown = Play.Do("click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click uiCmdShop",
+            "wait EndlessShopUI 300", "run 30", "show uiSellPanel");
+        string[] slots = shown.Split("uiSellTemplete(Clone)");
+        Assert.Equal(6, slots.Length);
+        int crate = System.Array.FindIndex(slots, x => x.Contains("A supply crate")) - 1;
+        int cannon = System.Array.FindIndex(slots, x => x.Contains("A pulse cannon")) - 1;
+        Play.Do("click uiSellTemplete[" + crate + "]", "run 10", "click AgainToVerifyUI/OKButton", "run 30");
+        Assert.Equal(new uint[] { 200, crates + 1 }, new[] { p.CmdExp, p.Items.Find(x => x.Id == 1001).Num });
+        Assert.Equal(1, p.MD[GameMD.MD_CMDEXP_SHOP_BUY_FLAG.mIndex] >>> (31 - crate) & 1);
+
+        Assert.Contains("Not enough Commander experience.", Play.Do("click uiSellTemplete[" + cannon + "]", "run 10", "show PublicinfoUI"));
+        Assert.Equal(200u, p.CmdExp);
+    }
+
+    // Job 3: the top-up tier reward (the VIP page): with 10 Tokens topped up (the test puts them on the record; no
+    // payment is made here) the page opens at VIP 1 and its reward (500 Alloy, 50 Tokens, 2 supply crates) is taken;
+    // the next tier is not reached: its collect button is off.
+    [Fact]
+    public void RechargeRewardIsTakenOncePerTierReached()
+    {
+        Play.NewPlayerAtHome();
+        PlayerRecord p = Play.Record;
+        lock (Play.Servers.Sync) p.RechargeToken = 10;
+        uint crates = p.Items.Find(x => x.Id == 1001).Num, money = p.Money;
+        Play.SignInAgain();
+        string shown = Play.Do("click mRechargeBtn", "wait TopUpUI 300", "run 30", "show TopUpUI");
+        Assert.Contains("mRewarTipsLabel \"500 Alloy, 50 Tokens and 2 supply crates\"", shown);
+        Play.Do("click mRewardBtn", "run 30");
+        Assert.Equal(new uint[] { 150, money + 500, crates + 2 }, new[] { p.Token, p.Money, p.Items.Find(x => x.Id == 1001).Num });
+        Assert.Equal(1, Player.PlayerBase.GetPlayerParam(GameMD.MD_RECHARGE_TABID.mIndex, GameMD.MD_RECHARGE_TABID.mStart, GameMD.MD_RECHARGE_TABID.mLen));
+        Assert.StartsWith("not clickable", Host.Execute("click mRewardBtn"));
+        Assert.Equal(150u, p.Token);
+    }
 }

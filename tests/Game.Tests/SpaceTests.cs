@@ -72,6 +72,30 @@ public class SpaceTests
         Play.Do("click spaceToHomeBtn", "waitstate Home 300");
     }
 
+    // Job 4: the raiders (deploy 901) patrol in space; a click opens the sail dialog with their force, the stamina the
+    // fight costs and the drops, the ship sails there and the arrival dialog's attack button starts the fight, which
+    // is won: the raiders are gone until they are reborn. The 20 stamina left are too little for the raider chief
+    // (deploy 902, 30 stamina).
+    [Fact]
+    public void SailToTheRaidersAndFightThem()
+    {
+        PlayerAtLevel(3);
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Monster901 300", "run 90", "click Monster901", "wait MonsterDialog 60");
+        string dlg = Play.Do("show MonsterDialog");
+        Assert.Contains("title \"Raiders\"", dlg);
+        Assert.Contains("battleCost \"100\"", dlg);
+        Play.Do("click SailBtn", "wait ArriveMonsterDialog 900", "run 10");
+        Assert.Contains("nameLabel \"Raiders\"", Play.Do("show ArriveMonsterDialog"));
+        Play.Do("click BattleBtn", "wait battleBtn 300", "run 10", "click battleBtn");
+        Assert.Contains("mEnemyName \"Raiders\"", Play.Do("wait BattleCalculate 3000", "run 30", "show BattleCalculate"));
+        Play.Do("click CloseBtn", "waitgone BattleCalculate 300", "waitstate Navigate 600", "wait Monster902 300", "run 90");
+        Assert.Equal(20, PhysicalInterface.GetPhy());
+        Assert.StartsWith("not clickable", Host.Execute("click Monster901"));
+        Play.Do("click Monster902", "wait MonsterDialog 60", "click SailBtn", "wait ArriveMonsterDialog 900", "run 10", "click BattleBtn", "run 60");
+        Assert.Contains("Not enough stamina.", Play.Do("show"));
+        Assert.Empty(Host.Find("battleBtn"));
+    }
+
     // The voyage rule the sailing rests on: the ship moves at its saved speed from where the voyage began towards the
     // target (Ore Moon, deploy 102 at (600 0 0), radius 50) and stops at the target's edge once the time is up.
     [Fact]

@@ -1,0 +1,147 @@
+// Part of the plain stand-in for the game's servers: the game server's arena (duel list, ranks, arena fights).
+using System;
+using System.Collections.Generic;
+
+namespace StandInServer
+{
+    partial class GameService
+    {
+        void RegisterArena()
+        {
+            mHandlers[MsgDef.CSAskDuelPlayerList] = (w, p) => DuelList(w, p);
+            mHandlers[MsgDef.CGReqArenaOldRank] = ArenaOldRank;
+            mHandlers[MsgDef.CSAskArenaReward] = ArenaReward;
+        }
+
+        /// <summary>
+        /// CSReqArenaReward (no fields): the day's rank reward, which the client has added (RewardMain.ObtainAward):
+        /// the currencies of the ArenaReward row of the player's rank, alloy times the VIP level's miArenaReward. No reply.
+        /// </summary>
+        void ArenaReward(Wire w, PlayerRecord p)
+        {
+            short rank = ArenaRank(p);
+            string[] vip = TableRow(mServers.Settings.ResourcesPath, "VipInfo", 0);
+            foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "ArenaReward"))
+                if (rank >= int.Parse(row[1]) && rank <= int.Parse(row[2]))
+                {
+                    for (int i = 3; i <= 7; i += 2)
+                        if (row[i] != "-1")
+                            AddCurrency(p, (CurrencyType)int.Parse(row[i]),
+                                uint.Parse(row[i + 1]) * (row[i] == "1" ? uint.Parse(vip[24]) : 1));
+                    Store.Save();
+                    break;
+                }
+        }
+
+        /// <summary>The player's arena rank (0 the best); players not ranked yet join at the end, in the order they were made.</summary>
+        short ArenaRank(PlayerRecord p)
+        {
+            foreach (PlayerRecord q in Store.Players)
+                if (!Store.ArenaRanks.Contains(q.Guid)) Store.ArenaRanks.Add(q.Guid);
+            return (short)Store.ArenaRanks.IndexOf(p.Guid);
+        }
+
+        /// <summary>
+        /// CSReqDulePlayerList (no fields) -> SCDuelPlayerList: four tiers of challengers, the top five and the
+        /// player's own entry. The challengers are the players ranked nearest above (none above: nearest below),
+        /// at most twelve, three a tier.
+        /// </summary>
+        void DuelList(Wire w, PlayerRecord p)
+        {
+            short self = ArenaRank(p);
+            var near = new List<PlayerRecord>();
+            for (int r = self - 1; r >= 0 && near.Count < 12; r--) near.Add(Store.PlayerByGuid(Store.ArenaRanks[r]));
+            for (int r = self + 1; near.Count == 0 && r < Store.ArenaRanks.Count && r <= self + 12; r++)
+                near.Add(Store.PlayerByGuid(Store.ArenaRanks[r]));
+            w.Msg(MsgDef.SCRetDuelPlayerList);
+            for (int tier = 0; tier < 4; tier++)
+            {
+                int first = tier * 3, n = Math.Max(0, Math.Min(3, near.Count - first));
+                w.PushSendBuffer((byte)n);
+                for (int i = first; i < first + n; i++) WriteArenaStruct(w, near[i]);
+            }
+            int top = Math.Min(5, Store.ArenaRanks.Count);
+            w.PushSendBuffer((byte)top);
+            for (int r = 0; r < top; r++) WriteArenaStruct(w, Store.PlayerByGuid(Store.ArenaRanks[r]));
+            WriteArenaStruct(w, p);
+        }
+
+        /// <summary>CGReqArenaRank: the special flag -> GCRetArenaRank: the rank of the last reward (here the rank now), the flag.</summary>
+        void ArenaOldRank(Wire w, PlayerRecord p)
+        {
+            byte spe = w.PopByte();
+            w.Msg(MsgDef.GCRetArenaOldRank);
+            w.PushSendBuffer(ArenaRank(p));
+            w.PushSendBuffer(spe);
+        }
+
+        /// <summary>ArenaStruct: SimpleArenaStruct.Read (guid, name, battle value, level, rank), then PvpBattleMemory.Read.</summary>
+        void WriteArenaStruct(Wire w, PlayerRecord q)
+        {
+            BattlePlayerData d = PvpPlayer(q);
+            w.PushSendBuffer(q.Guid);
+            w.PushSendBuffer(q.Name);
+            w.PushSendBuffer(0u);                       // battle value: the server keeps none (the client computes it)
+            w.PushSendBuffer((byte)q.Level);
+            w.PushSendBuffer((short)Store.ArenaRanks.IndexOf(q.Guid));
+            // PvpBattleMemory.Read: main ship, then the body (main index, the team with the main ship's type in its
+            // slot, troop factor, strengthening), then the talents.
+            WriteShip(w, d.mShipMemory);
+            w.PushSendBuffer(d.mTeamData.mMainShipIndex);
+            for (int i = 0; i < 8; i++)
+                w.PushSendBuffer(i == d.mTeamData.mMainShipIndex ? d.mShipMemory.m_Type : d.mTeamData.Troop[i]);
+            WriteFactor(w, d.mTroopFactor);
+            foreach (TroopStrengthenDataEx s in d.mTroopTopLvDta.mStrengthenData)
+                foreach (ushort lv in s.m_uStrengthenLv) w.PushSendBuffer(lv);
+            foreach (ushort t in d.mTalentData.mSkillID) w.PushSendBuffer(t);
+        }
+
+        /// <summary>CGTeamData OP_Arena: the team others fight in the arena.</summary>
+        void ArenaTeam(PlayerRecord p, byte mainIndex, uint[] troops)
+        {
+            p.ArenaMainIndex = mainIndex;
+            p.ArenaTeam = troops;
+            Store.Save();
+        }
+
+        /// <summary>A player as the other side of a fight: main ship and (defence) team from the records, the commander in office.</summary>
+        BattlePlayerData PvpPlayer(PlayerRecord q)
+        {
+            BattlePlayerData d = q.ArenaTeam == null
+                ? PvePacket(q, BattleLogicType.BT_ARENA, 0, q.MainShipIndex, (uint[])q.Team.Clone()).m_SelfData.m_PlayerData
+                : PvePacket(q, BattleLogicType.BT_ARENA, 0, q.ArenaMainIndex, (uint[])q.ArenaTeam.Clone()).m_SelfData.m_PlayerData;
+            CommanderArchive c = q.Commanders.Find(x => x.mParam == 1);
+            if (c != null) d.mTroopFactor.mCommander = c;
+            return d;
+        }
+
+        /// <summary>
+        /// CSReqBattle's arena tail (rank, rival guid): the rival's team, from its records, is the enemy; each side
+        /// fights with its commander in office.
+        /// </summary>
+        PlayerRecord ArenaEnemy(Wire w, PlayerRecord p, BattleDataPacket packet)
+        {
+            w.PopUShort();
+            PlayerRecord rival = Store.PlayerByGuid((uint)w.PopULong());
+            if (rival == null) return null;
+            CommanderArchive c = p.Commanders.Find(x => x.mParam == 1);
+            if (c != null) packet.m_SelfData.m_PlayerData.mTroopFactor.mCommander = c;
+            packet.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVP;
+            packet.m_EnemyData.m_EnemyData = PvpPlayer(rival);
+            return rival;
+        }
+
+        /// <summary>A won arena fight against a better rank swaps the two ranks; the new duel list follows the result.</summary>
+        void ArenaResult(Wire w, PlayerRecord p, PlayerRecord rival, bool win)
+        {
+            int self = ArenaRank(p), other = ArenaRank(rival);
+            if (win && other < self)
+            {
+                Store.ArenaRanks[other] = p.Guid;
+                Store.ArenaRanks[self] = rival.Guid;
+                Store.Save();
+            }
+            DuelList(w, p);
+        }
+    }
+}

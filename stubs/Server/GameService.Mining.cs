@@ -1,0 +1,133 @@
+// Part of the plain stand-in for the game's servers: the game server's mining stars (CGStarCapture -> GCStarCapture).
+using System;
+using System.Collections.Generic;
+
+namespace StandInServer
+{
+    partial class GameService
+    {
+        void RegisterMining()
+        {
+            mHandlers[MsgDef.CGStarCapture] = StarCapture;
+        }
+
+        /// <summary>
+        /// CGStarCapture.ToBuffer: the type (MsgSendType), then ReqEnter/ReqSec: star id, page; ReqPoint: point id;
+        /// Gather: point id, count. Gather takes (up to) the count of the stock of the pit the player holds into its purse
+        /// (GCStarCapture Gathered). Enter and paging are answered with GCStarCapture EnterRet (enter type 0 for
+        /// ReqEnter, 1 for a page): the star's points of MiningPoint (nine a page), each held by its monsters with its
+        /// full stock; a point with ReqUpdatePoint.
+        /// </summary>
+        void StarCapture(Wire w, PlayerRecord p)
+        {
+            var type = (CGStarCapture.MsgSendType)w.PopByte();
+            if (type == CGStarCapture.MsgSendType.ReqEnter || type == CGStarCapture.MsgSendType.ReqSec)
+            {
+                int star = (int)w.PopUInt();
+                ushort page = w.PopUShort();
+                var points = new List<string[]>();
+                foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "MiningPoint"))
+                    if (row[19] == star.ToString()) points.Add(row);
+                int first = Math.Min(page * 9, points.Count), n = Math.Min(9, points.Count - first);
+                w.Msg(MsgDef.GCStarCapture);
+                w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.EnterRet);
+                w.PushSendBuffer((byte)(type == CGStarCapture.MsgSendType.ReqEnter ? 0 : 1));
+                w.PushSendBuffer(Servers.Now());        // balance time
+                w.PushSendBuffer(0u);                   // double output until
+                w.PushSendBuffer(n);
+                for (int i = first; i < first + n; i++) WriteMiningPoint(w, points[i]);
+            }
+            else if (type == CGStarCapture.MsgSendType.Gather)
+            {
+                uint id = w.PopUInt(), count = w.PopUInt();
+                foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "MiningPoint"))
+                    if (row[0] == id.ToString() && p.Mine == id)
+                    {
+                        count = Math.Min(count, uint.Parse(row[5].Split('|')[0]) - p.MineGathered);
+                        p.MineGathered += count;
+                        AddCurrency(p, (CurrencyType)int.Parse(row[1].Split('|')[0]), count);
+                        Store.Save();
+                        w.Msg(MsgDef.GCStarCapture);
+                        w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.Gathered);
+                        w.PushSendBuffer(count);
+                    }
+            }
+            else if (type == CGStarCapture.MsgSendType.ReqPoint)
+            {
+                uint id = w.PopUInt();
+                foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "MiningPoint"))
+                    if (row[0] == id.ToString())
+                    {
+                        w.Msg(MsgDef.GCStarCapture);
+                        w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.ReqUpdatePoint);
+                        WriteMiningPoint(w, row);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// CSReqBattle's star capture tail (op 0 capture / 1 raid, point id): the fight is against the point's
+        /// EmptyMonster deploy (MiningPoint) while no player holds it.
+        /// </summary>
+        uint MiningDeploy(Wire w, out uint point)
+        {
+            w.PopByte();
+            point = w.PopUInt();
+            foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "MiningPoint"))
+                if (row[0] == point.ToString()) return uint.Parse(row[8]);
+            return 0;
+        }
+
+        /// <summary>After the fight: won, the player holds the point (GCStarCapture CaptureOk with it); lost, CaptureFial.</summary>
+        void MiningResult(Wire w, PlayerRecord p, uint point, bool win)
+        {
+            w.Msg(MsgDef.GCStarCapture);
+            if (!win)
+            {
+                w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.CaptureFial);
+                return;
+            }
+            p.Mine = point;
+            p.MineGathered = 0;
+            Store.Save();
+            w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.CaptureOk);
+            foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "MiningPoint"))
+                if (row[0] == point.ToString()) WriteMiningPoint(w, row);
+        }
+
+        /// <summary>
+        /// A point as GCStarCapture reads it: id, owner state (0 monsters, 1 a player), stock, output %, times, raids,
+        /// double, volume, restore; a player's point then its owner (guid, name, level, battle value) and team
+        /// (BG_PvpBattleBody, main ship, talents).
+        /// </summary>
+        void WriteMiningPoint(Wire w, string[] row)
+        {
+            uint all = uint.Parse(row[5].Split('|')[0]);
+            PlayerRecord owner = Store.Players.Find(q => q.Mine.ToString() == row[0]);
+            w.PushSendBuffer(uint.Parse(row[0]));
+            w.PushSendBuffer((byte)(owner == null ? MiningPoint.OwnerState.Monster : MiningPoint.OwnerState.Player));
+            w.PushSendBuffer(owner == null ? all : all - owner.MineGathered);   // stock
+            w.PushSendBuffer(100u);                     // output percent
+            w.PushSendBuffer(0u);                       // invade time
+            w.PushSendBuffer(0u);                       // protect time
+            w.PushSendBuffer(0u);                       // rob count
+            w.PushSendBuffer((byte)0);                  // no double output
+            w.PushSendBuffer(all);                      // volume
+            w.PushSendBuffer(0u);                       // restore time
+            if (owner == null) return;
+            BattlePlayerData d = PvpPlayer(owner);
+            w.PushSendBuffer(owner.Guid);
+            w.PushSendBuffer(owner.Name);
+            w.PushSendBuffer((uint)owner.Level);
+            w.PushSendBuffer(0);                        // battle value: the server keeps none
+            w.PushSendBuffer(d.mTeamData.mMainShipIndex);
+            for (int i = 0; i < 8; i++)
+                w.PushSendBuffer(i == d.mTeamData.mMainShipIndex ? d.mShipMemory.m_Type : d.mTeamData.Troop[i]);
+            WriteFactor(w, d.mTroopFactor);
+            foreach (TroopStrengthenDataEx s in d.mTroopTopLvDta.mStrengthenData)
+                foreach (ushort lv in s.m_uStrengthenLv) w.PushSendBuffer(lv);
+            WriteShip(w, d.mShipMemory);
+            foreach (ushort t in d.mTalentData.mSkillID) w.PushSendBuffer(t);
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using Xunit;
+
+/// <summary>The arena's jobs (issue 11), played through the start from Home against the stand-in servers.</summary>
+public class ArenaTests
+{
+    // Job 4: the arena opens from its building with the duel list the server ranks (every player, in the order made:
+    // four others before this one); the defence team is set; the day's rank reward is taken (not twice); a challenge
+    // of rank 1 fights that rival's team from the server's records and, won with a stronger flagship, swaps the ranks
+    // on the arena result screen; the one challenge of a level-1 arena is then spent: the next challenge is refused.
+    [Fact]
+    public void ChallengeARival()
+    {
+        for (int i = 0; i < 5; i++) Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301;
+        string arena = Play.Do("click Sports1", "click FunctionBtn", "wait ArenaUI 300", "run 60", "show ArenaUI");
+        Assert.Contains("SelfRanking \"5\"", arena);
+        Assert.Contains("NumberText \"1\"", arena);
+        string rival = Play.Servers.Store.Players[0].Name;
+        Assert.Contains("RankText \"1\"\n    PlayerName \"" + rival + "\"", arena);
+
+        // The defence team: the team with empty slots is asked about, then kept by the server.
+        Play.Do("click UpDatePVPBtn", "wait PvpTeamInfoUI 300", "run 10", "click UpTeamBtn", "wait AgainToVerifyUI 60");
+        Play.Do("click AgainToVerifyUI/OKButton", "run 30");
+        Assert.Equal(Player.Team.Troop, Play.Record.ArenaTeam);
+
+        // The day's rank reward (ArenaReward row of ranks 2-5: 50 tokens, 2000 alloy), once a day.
+        Play.Do("click ReAwardBtn", "wait RewardUI 300", "run 30");
+        Assert.Contains("SelfRank \"5\"", Host.Execute("show RewardUI"));
+        Play.Do("click ObtainRewardBtn", "run 30");
+        Assert.Equal(150u, Play.Record.Token);
+        Assert.Equal(150u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
+        Play.Do("click ObtainRewardBtn", "run 5");
+        Assert.Contains("You have already taken today's arena reward.", Host.Execute("show"));
+        Assert.Equal(150u, Play.Record.Token);
+        Play.Do("click RewardUI/ExitBtn", "run 10");
+
+        Play.Do("click ChallengeBtn", "wait battleBtn 300", "run 10", "click battleBtn");
+        string end = Play.Do("wait ArenaEndUI 5000", "run 30", "show ArenaEndUI");
+        Assert.Contains("MyRank \"1\"", end);
+        Assert.Contains("TargetName \"" + rival + "\"", end);
+        Assert.Contains("TargetRank \"5\"", end);
+        Assert.Equal(Play.Record.Guid, Play.Servers.Store.ArenaRanks[0]);
+
+        Play.Do("click OverBtn", "wait ArenaUI 600", "run 60", "click ChallengeBtn", "run 5");
+        Assert.Contains("No challenges left today.", Host.Execute("show"));
+        Assert.Empty(Host.Find("battleBtn"));
+    }
+}

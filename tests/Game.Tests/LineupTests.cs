@@ -1,0 +1,60 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>The fleet lineup and commander appointment (issue 7, jobs 5 and 10) through the start, with the shared fixture Play.</summary>
+public class LineupTests
+{
+    // A level-10 player with troops (given on the server, as training and levelling would leave them).
+    static void PlayerWithTroops()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Level = 10;
+            Play.Record.Troops.Add(new StandInServer.CountRecord { Id = 1, Num = 5 });
+            Play.Record.Troops.Add(new StandInServer.CountRecord { Id = 2, Num = 5 });
+        }
+        Play.SignInAgain();
+    }
+
+    // Job 10: Fleet (HomeMainDispose) opens the formation; a fighter (command 10) and a frigate (20) fill, with the main ship (10), the
+    // commander's 40; a second fighter is refused; Save sends CGTeamData, which the server keeps for the next sign-in.
+    [Fact]
+    public void SetLineup()
+    {
+        Play.NewPlayerAtHome();
+        Assert.Contains("Reach level 10", Play.Do("click DisposeBtn", "run 5", "show"));
+        PlayerWithTroops();
+        Play.Do("click DisposeBtn", "wait battleBtn 300", "run 10",
+            "drop TroopBar_7_1 Slot1 0 100", "run 5", "drop TroopBar_7_2 Slot2 0 100", "run 5");
+        string shown = Play.Do("drop TroopBar_7_1 Slot3 0 100", "run 5", "show");
+        Assert.Contains("Not enough command for this troop.", shown);
+        Assert.Contains("CommandText \"0/4\"", shown);
+        Play.Do("click saveBtn", "waitgone BattleDispose 300", "run 10");
+        Assert.Equal(new uint[] { 1, 2, uint.MaxValue }, Play.Record.Team.Skip(1).Take(3));
+        Play.SignInAgain();
+        Assert.Equal(Play.Record.Team, Player.Team.Troop);
+    }
+
+    // Job 5: the formation's commander head opens the commander tips, and its head the commander's page, whose
+    // Appoint refuses the commander already in office; a recruit appointed from My commanders takes the fleet.
+    [Fact]
+    public void AppointCommander()
+    {
+        PlayerWithTroops();
+        Play.Do("click DisposeBtn", "wait battleBtn 300", "run 10", "click CommanderheadBtn", "wait CommanderTipsUI 300", "run 5");
+        Assert.Contains("Name \"Aria Vance\"", Play.Do("show CommanderTipsUI"));
+        string shown = Play.Do("click CommanderTipsUI/Head", "wait BaseAttrPage/AppointBtn 300", "run 5", "click AppointBtn", "run 5", "show");
+        Assert.Contains(Table<StrDicField>.GetField(139).mStrContent, shown);
+        Play.Do("click CommanderUI/ExitBtn", "run 10", "click mBtDspMainObj/CloseBtn", "waitgone BattleDispose 300", "run 10",
+            "click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30",
+            "click CommanderTemplate(Clone)[2]/RecruitButton", "wait AgainToVerifyUI/OKButton 60",
+            "click AgainToVerifyUI/OKButton", "run 30", "click SelfPageBtn", "run 30");
+        CommanderArchive recruit = Player.Commander.Values.Single(c => c.mParam == 0);
+        Play.Do("click CommanderTemplate(Clone)[1]/AppointButton", "run 10");
+        Assert.Equal(recruit.muCommanderGUID.Value, Player.CurCommanderGUID);
+        string name = Table<CommanderField>.GetField(recruit.muCommanderType).mCommanderName;
+        Play.Do("click CommanderRecruitUI/mExitBtn", "waitgone CommanderRecruitUI 300", "run 10", "click DisposeBtn", "wait battleBtn 300", "run 10");
+        Assert.Contains("CommanderNameText \"" + name + "(1)\"", Play.Do("show CommanderNameText"));
+    }
+}

@@ -1,0 +1,121 @@
+using System.Linq;
+using StandInServer;
+using Xunit;
+
+/// <summary>
+/// The shipyard (issue 6 jobs 4-6), played from Home by a new player (Money 2000, Ore 1000, Token 100; flagship
+/// Vanguard 101). The yard (Build 101, level 1) lists Vanguard, Bastion (201: 500 Alloy, 300 Crystal, 5 s) and
+/// Dreadnought (301, needs a level 2 yard).
+/// </summary>
+public class ShipFactoryTests
+{
+    static void OpenShipyard()
+    {
+        Play.Do("click ShipFactory1", "run 10", "click FunctionBtn", "wait ShipFactoryUI", "run 30");
+    }
+
+    /// <summary>Opens the yard and builds the Bastion.</summary>
+    static void BuildBastion()
+    {
+        OpenShipyard();
+        Play.Do("click mDragRightObj", "run 10", "click uiBtMake", "run 30");
+    }
+
+    /// <summary>The record's Alloy, Crystal, tokens, ships (the flagship marked *) and the ship under way.</summary>
+    static string Record()
+    {
+        lock (Play.Servers.Sync)
+        {
+            PlayerRecord p = Play.Record;
+            return p.Money + " " + p.Ore + " " + p.Token + " ships " + string.Join(",", p.Ships.Select(s => (s.Guid == p.MainShip ? "*" : "") + s.Type))
+                + " making " + string.Join(",", p.Produce.Where(r => r.Type == (ushort)BuildFunCtrlEnum.ShipMake).Select(r => r.DataType));
+        }
+    }
+
+    /// <summary>Runs frames until the server's record reads want (its requests are on their way).</summary>
+    static void ServerHolds(string want)
+    {
+        string got = Record();
+        for (int i = 0; i < 100 && got != want; i++, got = Record()) Play.Do("run 3");
+        Assert.Equal(want, got);
+    }
+
+    // Job 4: the Dreadnought needs a level 2 yard (no build button); the Bastion is built, cancelled (its cost back),
+    // built again and gathered (a click on the yard) once its 5 s are up.
+    [Fact]
+    public void BuildFlagship()
+    {
+        Play.NewPlayerAtHome();
+        OpenShipyard();
+        string dread = Play.Do("click mDragRightObj", "run 10", "click mDragRightObj", "run 10", "show mLvUpObj");
+        Assert.Contains("Upgrade the shipyard to level 2 to build this ship.", dread);
+        Assert.DoesNotContain("uiBtMake", dread);
+        Play.Do("click mDragLeftObj", "run 10", "click uiBtMake", "run 30");
+        Assert.Contains("mMoneyLabel \"1500\"", Play.Do("show mResourceInfoBar"));
+        ServerHolds("1500 700 100 ships *101 making 201");
+
+        Play.Do("click ShipFactory1", "run 10", "click CancelBtn", "wait BuildCancelLevel", "click mBtnOk", "run 30");
+        Assert.Contains("mMoneyLabel \"2000\"", Play.Do("show mResourceInfoBar"));
+        ServerHolds("2000 1000 100 ships *101 making ");
+
+        BuildBastion();
+        Play.Do("run 200", "click ShipFactory1", "run 10");
+        Assert.Equal(new uint[] { 101, 201 }, Player.Ships.Select(s => s.muShipType));
+        ServerHolds("1500 700 100 ships *101,201 making ");
+    }
+
+    // Job 5 (and job 4's skip): the Bastion is built at once for a token, made the flagship and upgraded to Bastion II
+    // (200 Alloy, 200 Crystal); the next upgrade (5000 Alloy) is more than held: the exchange dialog, cancelled, spends
+    // nothing. The record's flagship is the ship the client names (the server gives a built ship the client's guid).
+    [Fact]
+    public void UpgradeAndChangeFlagship()
+    {
+        Play.NewPlayerAtHome();
+        BuildBastion();
+        Play.Do("click ShipFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 30");
+        ServerHolds("1500 700 99 ships *101,201 making ");
+
+        OpenShipyard();
+        Play.Do("click mDragRightObj", "run 10", "click uiBtChange", "run 10");
+        Assert.Equal(201, Player.MainShipTabID);
+        Play.Do("click uiBtUpGrade", "run 40");
+        Assert.Contains("uiShipName \"Bastion II\"", Play.Do("show uiShipName"));
+        ServerHolds("1300 500 99 ships 101,*202 making ");
+        Assert.Contains("Not enough resources", Play.Do("click uiBtUpGrade", "wait MoneyUI", "show MoneyUI"));
+        Play.Do("click MoneyUI/CancelButton", "run 30");
+        ServerHolds("1300 500 99 ships 101,*202 making ");
+    }
+
+    // Job 6: of the Vanguard's two skills, Cannon is set in the first slot; the second slot opens at level 10, so
+    // Broadside is refused. Signed in again (the yard opened from Home's Shipyard button), Cannon is still set and is
+    // cleared.
+    [Fact]
+    public void FlagshipSkills()
+    {
+        Play.NewPlayerAtHome();
+        OpenShipyard();
+        Play.Do("click mShipSkillBtn", "run 30");
+        Assert.Contains("Skill set.", Play.Do("click mSpellTemp[0]/mBtn", "run 5", "show PublicinfoUI"));
+        Assert.Contains("Reach level 10 to use the second skill slot.", Play.Do("click mSpellTemp[1]/mBtn", "run 5", "show PublicinfoUI"));
+        ServerSkills("9001,0");
+
+        Play.SignInAgain();
+        Play.Do("click ShipBtn", "wait ShipFactoryUI", "run 30");
+        Assert.Contains("mNameLabel \"Cannon\"", Play.Do("click mShipSkillBtn", "run 30", "show mCurSpellObj[0]"));
+        Assert.Contains("Skill removed.", Play.Do("click mCurSpellObj[0]/mBtn", "run 5", "show PublicinfoUI"));
+        ServerSkills("-1,0");
+    }
+
+    /// <summary>Runs frames until the server's record holds the Vanguard's skill slots want.</summary>
+    static void ServerSkills(string want)
+    {
+        string got = Skills();
+        for (int i = 0; i < 100 && got != want; i++, got = Skills()) Play.Do("run 3");
+        Assert.Equal(want, got);
+    }
+
+    static string Skills()
+    {
+        lock (Play.Servers.Sync) return string.Join(",", Play.Record.Ships[0].Skills);
+    }
+}

@@ -1,0 +1,238 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The stages' jobs (issue 10), played through the start from space against the stand-in servers.</summary>
+public class StageTests
+{
+    // A new player of the given level sails to the raider outpost (deploy 105), whose arrival opens the story
+    // stage screen of its chapter.
+    static void ToTheOutpost(ushort level)
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Level = level;
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star105 300", "run 90", "click Star105", "wait StageArriveUI 60");
+        Play.Do("click mComfirmBtn", "wait StoryStageUI 900", "run 30");
+    }
+
+    // Job 5: the chapter shows its first stage open and its second locked; Enter opens the stage buff screen with the
+    // stage's enemies and stamina, and its Enter takes the ship into the stage (map 1001), where the server's two
+    // monsters come alive and the first is the target.
+    [Fact]
+    public void EnterAStoryStage()
+    {
+        ToTheOutpost(3);
+        Assert.Contains("labelText \"Outpost Core\"", Play.Do("show objTemplateBoss"));
+        Assert.StartsWith("not clickable", Host.Execute("click objTemplateBoss"));
+        string buff = Play.Do("click objBtnEnter", "wait StageBuffUI 60", "run 10", "show objFubenPanel");
+        Assert.Contains("labelName \"Outpost Gate\"", buff);
+        Assert.Contains("labelNum \"Enemies: 2\"", buff);
+        Assert.Contains("labelCost \"Stamina: 20\"", buff);
+        string stage = Play.Do("click objEnter", "wait fubenPanel 900", "wait objBtnAttack 900", "show fubenPanel");
+        Assert.Contains("labelName \"Outpost Gate\"", stage);
+        Assert.Contains("labelMonsterNum \"1/2\"", stage);
+        Assert.Equal(1001, Play.Record.MapId);
+        Assert.Equal(1101, FubenMgr.GetNextAttackMonster());
+    }
+
+    // Job 6: a stage buff is bought for tokens (20 of the new player's 100); a second one replaces it after the
+    // confirmation (60); a third (50) is more than the 20 tokens left: refused, with the offer to buy tokens. The stage
+    // shows the buff bought.
+    [Fact]
+    public void BuyAStageBuff()
+    {
+        ToTheOutpost(3);
+        Play.Do("click objBtnEnter", "wait StageBuffUI 60", "run 10", "click uiStaticBuyTemplete[0]/BuyBtn", "run 10");
+        Assert.Contains("uiBuyedTip \"Attack +10% in this stage.\"", Play.Do("show StageBuffUI"));
+        Play.Do("click uiStaticBuyTemplete[4]/BuyBtn", "wait AgainToVerifyUI 60", "click OKButton", "run 10");
+        string bought = Play.Do("show StageBuffUI");
+        Assert.Contains("uiBuyedTip \"Speed +10% in this stage.\"", bought);
+        Assert.Contains("uiTokenCount \"20\"", bought);
+        Play.Do("click uiStaticBuyTemplete[3]/BuyBtn", "wait AgainToVerifyUI 60", "click OKButton", "run 10");
+        string refused = Play.Do("wait MoneyShopTSUI 60", "show");
+        Assert.Contains("uiBuyedTip \"Speed +10% in this stage.\"", refused);
+        Assert.Contains("uiTokenCount \"20\"", refused);
+        Assert.Contains("uiTips \"You need 30 Tokens. Top up now?\"", refused);
+        Assert.Contains("uiFubenBuffLabel \"Speed +10% in this stage.\"", Play.Do("click uiCancel", "click objEnter", "wait objBtnAttack 900", "show fubenPanel"));
+    }
+
+    // Job 8: a player of level 10 and VIP 1 (10 tokens bought before) who has won the first stage with three stars
+    // sweeps it with a sweep card: the sweep screen shows the two monsters beaten and the rewards. A second sweep
+    // is refused while the sweep cools down, with the offer to clear the cooldown for tokens (FubenMgr.
+    // ClearFubenWipeCoolTime); paid, the stage sweeps again with the second card.
+    [Fact]
+    public void SweepAStageAndClearTheCooldown()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            StandInServer.PlayerRecord r = Play.Record;
+            r.Level = 10;
+            r.RechargeToken = 10;
+            r.FubenStars[0] = 3;
+            r.FubenMapId = 1002;
+            r.Items.Add(new StandInServer.CountRecord { Id = 600, Num = 2 });
+        }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star105 300", "run 90", "click Star105", "wait StageArriveUI 60");
+        Play.Do("click mComfirmBtn", "wait StoryStageUI 900", "run 30", "click objTemplateNormal", "wait StageBuffUI 60", "run 10");
+        uint money = Play.Record.Money, tokens = Play.Record.Token;
+        string swept = Play.Do("click objWipe", "wait StageSweepUI 60", "wait objFinal 3000", "show StageSweepUI");
+        Assert.Contains("labelName \"Outpost Gate\"", swept);
+        Assert.Contains("labelMoneyLabel \"500\"", swept);
+        Assert.Equal(2, Host.Find("objMosnterKills").Count);
+        Assert.Equal(money + 500, Play.Record.Money);
+        string cooling = Play.Do("click objReturn", "run 10", "click objWipe", "wait MoneyUI 60", "show");
+        Assert.Contains("The sweep is cooling down.", cooling);
+        Assert.Contains("mTipsInfo \"Spend 10 Tokens?\"", cooling);
+        Play.Do("click MoneyUI/OKButton", "run 10", "click objWipe", "wait StageSweepUI 60", "wait objFinal 3000");
+        Assert.Contains("labelWipeItemCount \"Sweep cards: 0\"", Play.Do("show StageBuffUI"));
+        Assert.Null(Play.Record.Items.Find(x => x.Id == 600));
+    }
+
+    // Job 9 (the full-star award): with 5 of the chapter's 6 stars the award button is off; with all 6 it pays the
+    // chapter's StageEnter award (1000 alloy) once, which the record keeps with the award flag.
+    [Fact]
+    public void TakeTheFullStarAward()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.FubenStars[0] = 3; Play.Record.FubenStars[1] = 2; Play.Record.FubenMapId = 1002; }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star105 300", "run 90", "click Star105", "wait StageArriveUI 60");
+        Assert.Contains("labelStart \"5/6\"", Play.Do("click mComfirmBtn", "wait StoryStageUI 900", "run 30", "show StoryStageUI"));
+        Assert.StartsWith("not clickable", Host.Execute("click imgBtnAward"));
+        Play.Do("click objBtnExit", "click spaceToHomeBtn", "waitstate Home 300", "wait HomeMainUI 900");
+        lock (Play.Servers.Sync) Play.Record.FubenStars[1] = 3;
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait StoryStageUI 900", "run 30");
+        uint money = Play.Record.Money;
+        Assert.Contains("labelStart \"6/6\"", Play.Do("show StoryStageUI"));
+        Assert.Contains("MoneyLabel \"1000\"", Play.Do("click imgBtnAward", "wait QuestcompleteUI 60", "show QuestcompleteUI"));
+        Assert.StartsWith("not clickable", Host.Execute("click imgBtnAward"));
+        Assert.Equal(money + 1000, Play.Record.Money);
+        Assert.Equal(0x83, Play.Record.FubenStars[0]);
+    }
+
+    // Job 9 (the tower reset): a player on the spire's second floor resets it after the confirmation: back on the
+    // first floor, one of the day's five resets used, as the record keeps. With all five used the reset is off.
+    [Fact]
+    public void ResetTheTower()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.TowerMapId = 2002; }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star106 300", "run 90", "click Star106", "wait StageArriveUI 60");
+        string tower = Play.Do("click mComfirmBtn", "wait TowerStageUI 900", "run 30", "show TowerStageUI");
+        Assert.Contains("labelFloor \"Floor 2/2\"", tower);
+        Assert.Contains("labeldaycount \"Resets left today: 5/5\"", tower);
+        string reset = Play.Do("click objReset", "wait AgainToVerifyUI 60", "click OKButton", "run 10", "show TowerStageUI");
+        Assert.Contains("labelFloor \"Floor 1/2\"", reset);
+        Assert.Contains("labeldaycount \"Resets left today: 4/5\"", reset);
+        Assert.Equal(0, Play.Record.TowerMapId);
+        Assert.Equal(1, Play.Record.TowerResets);
+        Play.Do("click objBtnExit", "click spaceToHomeBtn", "waitstate Home 300", "wait HomeMainUI 900");
+        lock (Play.Servers.Sync) Play.Record.TowerResets = 5;
+        Play.SignInAgain();
+        Assert.Contains("labeldaycount \"Resets left today: 0/5\"", Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait TowerStageUI 900", "run 30", "show TowerStageUI"));
+        Assert.StartsWith("not clickable", Host.Execute("click objReset"));
+    }
+
+    // Job 9 (the trial reset): a level 5 player enters the fire trial from the proving grounds (one of its three
+    // entries a day) and leaves it unfinished; back at the trials, the ice trial, never entered, needs no reset, and
+    // the fire trial's reset (after the confirmation) ends the entry, leaving two.
+    [Fact]
+    public void ResetATrial()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Level = 5;
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star107 300", "run 90", "click Star107", "wait StageArriveUI 60");
+        Assert.Contains("labelCount \"3\"", Play.Do("click mComfirmBtn", "wait TrialStageUI 900", "run 30", "show Fire"));
+        Play.Do("click Fire/objEnters", "wait StageBuffUI 60", "run 10", "click objEnter", "wait objBtnAttack 900");
+        Assert.Equal(4001, Play.Record.MapId);
+        Play.Do("click objBtnExit", "wait TrialStageUI 900", "run 30");
+        Assert.Contains("This trial needs no reset.", Play.Do("click Ice/objResets", "run 5", "show PublicinfoUI"));
+        Play.Do("click Fire/objResets", "wait AgainToVerifyUI 60", "click OKButton", "run 10");
+        Assert.Contains("labelCount \"2\"", Play.Do("show Fire"));
+        Assert.False(FubenMgr.IsBattleFlag(4001));
+    }
+
+    // Job 9 (a death bought back in a seal stage): the sealed vault takes a Repair Kit to enter; its keeper beats the
+    // fleet, the death is offered back for 5 tokens and bought; beaten again, the second death costs 10, more than the
+    // 3 tokens left: refused, with the offer to buy tokens.
+    [Fact]
+    public void BuyBackADeathInASealStage()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 5; Play.Record.Token = 8; }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star108 300", "run 90", "click Star108", "wait StageArriveUI 60");
+        Assert.Contains("labelCount \"5/1\"", Play.Do("click mComfirmBtn", "wait SealStageUI 900", "run 30", "show sealItemScript"));
+        Play.Do("click sealItemScript/objEnter", "wait StageBuffUI 60", "run 10", "click StageBuffUI/objEnter", "wait objBtnAttack 900");
+        Assert.Equal(4, ItemOperate.GetItemNumByItemId(1002));
+        Assert.Contains("labelCost \"You were beaten. Spend 5 Tokens to fight on?\"", LoseAFight());
+        Play.Do("click objContinue", "run 10");
+        Assert.Equal(3u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
+        Assert.Contains("labelCost \"You were beaten. Spend 10 Tokens to fight on?\"", LoseAFight());
+        Assert.Contains("MoneyShopTSUI", Play.Do("click objContinue", "wait MoneyShopTSUI 60", "show"));
+    }
+
+    static string LoseAFight()
+    {
+        Play.Do("wait objBtnAttack 900", "click objBtnAttack", "wait battleBtn 300", "run 10", "click battleBtn");
+        Play.Do("wait Failed_NewUI 3000", "run 30", "click uiOverBtn", "waitgone Failed_NewUI 300");
+        return Play.Do("wait SealFailUI 600", "run 10", "show SealFailUI");
+    }
+
+    // The rule the stars rest on: a stage's stars (by its save index) never go down, and the full-star award flag
+    // (bit 7) is kept apart from them.
+    [Fact]
+    public void StarsNeverGoDownAndKeepTheAwardFlag()
+    {
+        FubenArchive saved = new FubenArchive();
+        Player.FubenData.CopyTo(saved);
+        try
+        {
+            FubenArchive empty = new FubenArchive();
+            for (int i = 0; i < 300; i++) empty.mData.Add(new FubenSubData());
+            Player.FubenData = empty;
+            FubenMgr.SetStar(0, 3);
+            FubenMgr.SetAwardFlag(0, true);
+            FubenMgr.SetStar(0, 2);
+            Assert.Equal(3, FubenMgr.GetStar(0));
+            Assert.True(FubenMgr.GetAwardFlag(0));
+            Assert.Equal(0x83, Player.FubenData.mData[0].mbyStar);
+        }
+        finally { Player.FubenData = saved; }
+    }
+
+    // Job 7: leaving a stage below level 5 is refused with a tip; both monsters are fought and won, the server ends
+    // the stage (SCFubenFinalResult: its alloy and experience, two stars: the clear and the time), the end screen
+    // shows them, and its Leave button takes the ship back to the outpost, where the chapter opens with the second
+    // stage now open and the record holds the rewards.
+    [Fact]
+    public void FightThroughAStage()
+    {
+        ToTheOutpost(3);
+        Play.Do("click objBtnEnter", "wait StageBuffUI 60", "run 10", "click objEnter", "wait objBtnAttack 900");
+        Assert.Contains("Reach level 5", Play.Do("click objBtnExit", "run 5", "show PublicinfoUI"));
+        uint money = Play.Record.Money, exp = Play.Record.Exp;
+        for (int i = 0; i < 2; i++)
+        {
+            Play.Do("wait objBtnAttack 900", "click objBtnAttack", "wait battleBtn 300", "run 10", "click battleBtn");
+            Play.Do("wait BattleCalculate 3000", "run 30", "click CloseBtn", "waitgone BattleCalculate 300");
+        }
+        string end = Play.Do("wait StageEndUI 900", "run 120", "show StageEndUI");
+        Assert.Contains("labelMoney \"500\"", end);
+        Assert.Contains("Text \"Clear within 60 s (took 0 s)\"", end);
+        Assert.Contains("objStar [stars_2]", end);
+        Assert.Equal(2, FubenMgr.GetStarByFubenMapID(1001));
+        Play.Do("animevent objStar FinishEvent", "click objExitBtn", "wait StoryStageUI 900", "run 30");
+        Assert.DoesNotContain("not clickable", Play.Do("show objTemplateBoss"));
+        Assert.Equal(1, Play.Record.MapId);
+        Assert.Equal(money + 500, Play.Record.Money);
+        Assert.Equal(exp + 50, Play.Record.Exp);
+        Assert.Equal(2, Play.Record.FubenStars[0]);
+        Assert.Equal(1002, Play.Record.FubenMapId);
+    }
+}

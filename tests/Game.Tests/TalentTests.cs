@@ -1,0 +1,36 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>Talents (issue 7, job 11) through the start, with the shared fixture Play.</summary>
+public class TalentTests
+{
+    // Job 11: at level 20 with 2 talent points, the Talent Hall's screen spends them (the first talent twice), refuses a
+    // third level without points, gives one back on a level down (CGTalentLvDown), and Use saves the layout
+    // (CGTalentLvUp op 0). Reset pays 20 tokens and gives back the points of the level ((20 - 20 + 1) * 10, op 1).
+    // Layout 2 (kept from the screen's opening: no talents, 2 points) is switched to (CGTalentSwitch: its talents and
+    // points become the player's); layout 3 needs a VIP level.
+    [Fact]
+    public void LearnSaveResetAndSwitch()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 20; Play.Record.TalentPoint = 2; }
+        Play.SignInAgain();
+        Play.Do("click Talent1", "click FunctionBtn", "wait TalentUI 300", "run 10");
+        string shown = Play.Do("click Template(Clone)[0]/LvUpBtn", "click Template(Clone)[0]/LvUpBtn", "click Template(Clone)[1]/LvUpBtn", "run 5", "show");
+        Assert.Contains("No talent points left.", shown);
+        Assert.Contains("Level \"2/3\"", shown);
+        Play.Do("click Template(Clone)[0]/LvDownBtn", "click Template(Clone)[1]/LvUpBtn", "click UseBtn", "run 10");
+        Assert.Equal(new ushort[] { 101, 201 }, Play.Record.Talents.Where(t => t > 0).OrderBy(t => t));
+        Assert.Equal(0u, Play.Record.TalentPoint);
+
+        Play.Do("click ResetBtn", "wait MoneyUI/OKButton 60", "click MoneyUI/OKButton", "run 10");
+        Assert.Equal(80u, Player.PlayerBase.muToken);
+        Assert.Equal(10u, Player.PlayerBase.mTalentPoint);
+        Assert.All(Play.Record.Talents, t => Assert.Equal(0, t));
+
+        Play.Do("run 40", "click uiTalentCinfigList[1]", "run 10");
+        Assert.Equal(2u, Player.PlayerBase.mTalentPoint);
+        Assert.Equal(2u, Play.Record.TalentPoint);
+        Assert.Contains("VIP level 10 unlocks more talent layouts.", Play.Do("run 40", "click uiTalentCinfigList[2]", "run 5", "show"));
+    }
+}
