@@ -304,6 +304,9 @@ that name. Only objects active in the hierarchy are found.";
     {
         if (!Running) return false;
         Running = Frame.Step();
+        // A request the game has sent is answered before the next frame, so that a reply comes after the same frames
+        // however busy the machine is (a server that does not answer ends the request by the session's own timeouts).
+        for (long t0 = Environment.TickCount64; NetworkBusy() && Environment.TickCount64 - t0 < 30000; ) Thread.Sleep(1);
         sFrames++;
         if (Speed > 0)
         {
@@ -314,6 +317,19 @@ that name. Only objects active in the hierarchy are found.";
             else if (due > now) Thread.Sleep((int)(due - now));
         }
         return Running;
+    }
+
+    static readonly FieldInfo sNetSession = typeof(NetworkLogic).GetField("mSession", BindingFlags.NonPublic | BindingFlags.Static);
+    static readonly FieldInfo sNetQueue = typeof(NetworkLogic).GetField("mSessionQueue", BindingFlags.NonPublic | BindingFlags.Static);
+
+    /// <summary>True while the game's network thread (NetworkLogic) has a request queued or on the wire; false once
+    /// the reply waits for the game to take it, or the request has failed.</summary>
+    static bool NetworkBusy()
+    {
+        Session s = (Session)sNetSession.GetValue(null);
+        if (s != null) return s.State == SessionState.Processing || s.State == SessionState.Idle;
+        System.Collections.Queue queue = (System.Collections.Queue)sNetQueue.GetValue(null);
+        return queue != null && queue.Count > 0;
     }
 
     // ---------------------------------------------------------------- the boot scene

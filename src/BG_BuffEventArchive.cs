@@ -70,9 +70,9 @@ public class BG_BuffEventArchive
     {
         if (mCurrentIdx < 0 || mCurrentIdx >= mEventList.Count)
         {
-            // 99999 is returned past the end to mean there is no pending event, which sorts after
-            // any real time below it.
-            return 99999;
+            // uint.MaxValue is returned past the end to mean there is no pending event, which sorts
+            // after any real time.
+            return uint.MaxValue;
         }
         return mEventList[mCurrentIdx].m_uTime;
     }

@@ -452,11 +452,12 @@ namespace StandInServer
             w.PushSendBuffer(m.DonType);
             w.PushSendBuffer(Servers.Now()); // last update (online) time
             w.PushSendBuffer((byte)0);      // CRC flag
-            w.PushSendBuffer((byte)0);      // alliance battle: flag, six results, count, award, player level
-            for (int i = 0; i < 6; ++i) w.PushSendBuffer((byte)0);
+            byte[] pve = AllianceBatPve(m.Guid);
+            w.PushSendBuffer((byte)0);      // alliance battle: flag, six PvE results, count, award, player level
+            for (int i = 0; i < 6; ++i) w.PushSendBuffer(pve[i]);
+            w.PushSendBuffer(pve[6]);
             w.PushSendBuffer((byte)0);
-            w.PushSendBuffer((byte)0);
-            w.PushSendBuffer((byte)0);
+            w.PushSendBuffer(p == null ? (byte)0 : (byte)p.Level);
             w.PushSendBuffer(p == null ? string.Empty : p.Name);
         }
     }

@@ -85,11 +85,12 @@ namespace StandInServer
             w.PushSendBuffer((byte)q.Level);
             w.PushSendBuffer((short)Store.ArenaRanks.IndexOf(q.Guid));
             // PvpBattleMemory.Read: main ship, then the body (main index, the team with the main ship's type in its
-            // slot, troop factor, strengthening), then the talents.
+            // slot and uint.MaxValue in an empty one, as ChallengeTip.FlushInfo/FlushRivalInfo read it; troop factor,
+            // strengthening), then the talents.
             WriteShip(w, d.mShipMemory);
             w.PushSendBuffer(d.mTeamData.mMainShipIndex);
             for (int i = 0; i < 8; i++)
-                w.PushSendBuffer(i == d.mTeamData.mMainShipIndex ? d.mShipMemory.m_Type : d.mTeamData.Troop[i]);
+                w.PushSendBuffer(i == d.mTeamData.mMainShipIndex ? d.mShipMemory.m_Type : d.mTeamData.Troop[i] == 0 ? uint.MaxValue : d.mTeamData.Troop[i]);
             WriteFactor(w, d.mTroopFactor);
             foreach (TroopStrengthenDataEx s in d.mTroopTopLvDta.mStrengthenData)
                 foreach (ushort lv in s.m_uStrengthenLv) w.PushSendBuffer(lv);

@@ -33,11 +33,14 @@ namespace StandInServer
             if (type == BattleLogicType.BT_BAT_UPDATE_PHY) return;
 
             uint minePoint = 0;
-            if (type == BattleLogicType.BT_STAR_CAPTURE) deploy = MiningDeploy(w, out minePoint);
+            byte mineOp = 0;
+            if (type == BattleLogicType.BT_STAR_CAPTURE) deploy = MiningDeploy(w, out minePoint, out mineOp);
             BattleDataPacket packet = PvePacket(p, type, deploy, mainIndex, team);
+            if (minePoint != 0) MineOwnerEnemy(p, packet, minePoint);
             PlayerRecord rival = type == BattleLogicType.BT_ARENA ? ArenaEnemy(w, p, packet) : null;
             if (type == BattleLogicType.BT_PVPDEFEND) DefendEnemy(p, packet);
             PlayerRecord spaceRival = type == BattleLogicType.BT_SPACE_PVP ? SpacePvpEnemy(p, packet, deploy) : null;
+            if (type == BattleLogicType.BT_STARRS) packet.m_DeployID = deploy = StarRsDeploy(w, p, packet, deploy);
             PlayerRecord endlessRival = type == BattleLogicType.BT_ENDLESS ? EndlessEnemy(p, packet) : null;
             uint crc = 0, damage, cost;
             bool win;
@@ -73,16 +76,20 @@ namespace StandInServer
             w.PushSendBuffer(crc);
             w.PushSendBuffer(clientTime);
             w.PushSendBuffer((ushort)100);              // system param rate
-            w.PushSendBuffer((byte)0);                  // win byte, read only for the world cup simulation
+            w.PushSendBuffer((byte)(type == BattleLogicType.BT_WORLDCUP_SIMULATE && win ? 1 : 0)); // win byte, read only for the world cup simulation
             if (rival != null) ArenaResult(w, p, rival, win);
             if (rival != null) KeepArenaRecords(p, rival, packet, win);
-            if (minePoint != 0) MiningResult(w, p, minePoint, win);
+            PlayerRecord mineOwner = Store.Players.Find(q => minePoint != 0 && q.Mine == minePoint && q != p);
+            uint ownerGathered = mineOwner == null ? 0 : mineOwner.MineGathered;
+            if (minePoint != 0) MiningResult(w, p, minePoint, mineOp, win);
             if (spaceRival != null) SpacePvpResult(p, spaceRival, win);
+            if (type == BattleLogicType.BT_STARRS && win && packet.m_EnemyData.BattleType == BATTLE_TYPE_CLIENT.PVP) StarRsAward(p, deploy);
             if (endlessRival != null) EndlessFought(p, win);
             if (type == BattleLogicType.BT_WORLDBOSS) WorldBossFought(w, p, damage);
             if (type == BattleLogicType.BT_PVPDEFEND) DefendFought(p, win, cost);
             if (type == BattleLogicType.BT_ALLIANCE_FUBEN) AllianceFubenFought(w, p, win, damage);
-            if (minePoint != 0) KeepMiningRecord(p, minePoint, packet, win);
+            if (type == BattleLogicType.BT_LOGIC_ALLIANCEPVE) AllianceBatPveFought(w, p, win);
+            if (minePoint != 0) KeepMiningRecords(p, mineOwner, minePoint, mineOp, mineOwner == null ? 0 : mineOwner.MineGathered - ownerGathered, packet, win);
             if (win) FubenBattleWon(w, p, deploy);
             else FubenBattleLost(w, p);
         }
@@ -93,7 +100,7 @@ namespace StandInServer
         /// </summary>
         BattleDataPacket PvePacket(PlayerRecord p, BattleLogicType type, uint deploy, byte mainIndex, uint[] team)
         {
-            var packet = new BattleDataPacket { LogicType = type, m_DeployID = deploy, mRandSeed = (uint)mRandom.Next(1, 100000) };
+            var packet = new BattleDataPacket { LogicType = type, m_DeployID = deploy, mRandSeed = mServers.Settings.BattleSeed != 0 ? mServers.Settings.BattleSeed : (uint)mRandom.Next(1, 100000) };
             packet.m_SelfData.m_BattleType = (byte)BattleSelfResult.BattleType.BTTYPE_PVE_PVP;
             packet.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVE;
             BattlePlayerData self = packet.m_SelfData.m_PlayerData;

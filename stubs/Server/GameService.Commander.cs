@@ -246,6 +246,8 @@ namespace StandInServer
                 troops[i] = w.PopUInt();
             if (op == (byte)CGTeamData.TeamDataOpType.OP_Arena)
                 ArenaTeam(p, pos, troops);
+            if (op == (byte)CGTeamData.TeamDataOpType.OP_WorldCup)
+                WorldCupTeam(p, pos, troops);
             if (op != (byte)CGTeamData.TeamDataOpType.OP_Pve)
                 return;
             p.MainShipIndex = pos;

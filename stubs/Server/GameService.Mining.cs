@@ -69,24 +69,59 @@ namespace StandInServer
         /// CSReqBattle's star capture tail (op 0 capture / 1 raid, point id): the fight is against the point's
         /// EmptyMonster deploy (MiningPoint) while no player holds it.
         /// </summary>
-        uint MiningDeploy(Wire w, out uint point)
+        uint MiningDeploy(Wire w, out uint point, out byte op)
         {
-            w.PopByte();
+            op = w.PopByte();
             point = w.PopUInt();
             foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "MiningPoint"))
                 if (row[0] == point.ToString()) return uint.Parse(row[8]);
             return 0;
         }
 
-        /// <summary>After the fight: won, the player holds the point (GCStarCapture CaptureOk with it); lost, CaptureFial.</summary>
-        void MiningResult(Wire w, PlayerRecord p, uint point, bool win)
+        /// <summary>A point another player holds: its holder's team, from the records, is the enemy (a raid).</summary>
+        PlayerRecord MineOwnerEnemy(PlayerRecord p, BattleDataPacket packet, uint point)
+        {
+            PlayerRecord owner = Store.Players.Find(q => q.Mine == point && q != p);
+            if (owner != null) PvpEnemy(p, packet, owner);
+            return owner;
+        }
+
+        /// <summary>
+        /// After the fight: won, the player holds the point (GCStarCapture CaptureOk with it; a player holding it loses
+        /// it); lost, CaptureFial. A raid (op 1) of a player's point instead takes a tenth of its stock (the stand-in's
+        /// share) into the raider's purse (RobOk: currency, count, point) or fails (RobFail).
+        /// </summary>
+        void MiningResult(Wire w, PlayerRecord p, uint point, byte op, bool win)
         {
             w.Msg(MsgDef.GCStarCapture);
+            PlayerRecord owner = Store.Players.Find(q => q.Mine == point && q != p);
+            if (owner != null && op == 1)
+            {
+                if (!win)
+                {
+                    w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.RobFail);
+                    return;
+                }
+                string[] pit = null;
+                foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "MiningPoint"))
+                    if (row[0] == point.ToString()) pit = row;
+                uint count = (uint.Parse(pit[5].Split('|')[0]) - owner.MineGathered) / 10;
+                byte money = byte.Parse(pit[1].Split('|')[0]);
+                owner.MineGathered += count;
+                AddCurrency(p, (CurrencyType)money, count);
+                Store.Save();
+                w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.RobOk);
+                w.PushSendBuffer(money);
+                w.PushSendBuffer(count);
+                w.PushSendBuffer(point);
+                return;
+            }
             if (!win)
             {
                 w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.CaptureFial);
                 return;
             }
+            if (owner != null) owner.Mine = 0;
             p.Mine = point;
             p.MineGathered = 0;
             Store.Save();

@@ -21,7 +21,8 @@ namespace StandInServer
         /// PvpDefendDelegate.PVPDEFEND_PARAM_TYPE, which the client keeps the same way). RqData: a new run when none is
         /// going (the day's run: day, step 0, the whole time), else the client's step; GCPvpFuben eRetInfo with the
         /// rival (another player, or the player's own fleet when there is none) and the step's awards. RqAward: the
-        /// chest's awards (as PvpDefendDelegate.RqGetAward adds them) and time. BuyTime, Cannel: as the client does.
+        /// chest's awards (as PvpDefendDelegate.RqGetAward adds them) and time. BuyTime (its tokens), Cannel: as the client does;
+        /// Cannel and RqExit take the ship out of the map.
         /// RankInfo: GCPvpFuben eRetRankInfo, yesterday's best (none kept here) and today's best run.
         /// </summary>
         void PvpFuben(Wire w, PlayerRecord p)
@@ -72,6 +73,8 @@ namespace StandInServer
                         break;
                     }
                 case CGPvpFuben.eRqType.PvpFuben_RqType_Defend_BuyTime:
+                    // The client has taken the tokens (CommonCurrencyCmd, CULOGIC_FUBENDEFND_BUYTIME) and added the time.
+                    AddCurrency(p, CurrencyType.TOKEN, -Math.Min((int)p.Token, DefendConfig(GameConfigKeys.PVPDefendBuyTimeCost)));
                     a[(int)PVPDEFEND_PARAM_TYPE.eLeftTime] += DefendConfig(GameConfigKeys.PVPDefendBuyTime);
                     a[(int)PVPDEFEND_PARAM_TYPE.eBuyTimeCount]++;
                     Store.Save();
@@ -79,6 +82,10 @@ namespace StandInServer
                 case CGPvpFuben.eRqType.PvpFuben_RqType_Defend_RqCannel:
                     a[(int)PVPDEFEND_PARAM_TYPE.eFightFlag] = 0;
                     Store.Save();
+                    DefendLeave(w, p);
+                    break;
+                case CGPvpFuben.eRqType.PvpFuben_RqType_Defend_RqExit:
+                    DefendLeave(w, p);
                     break;
                 case CGPvpFuben.eRqType.PvpFuben_RqType_Defend_RankInfo:
                     {
@@ -94,6 +101,31 @@ namespace StandInServer
                         break;
                     }
             }
+        }
+
+        /// <summary>
+        /// Leaving the defence map (RqExit, or Cannel from the end screen): SCRetEnterMap back to where its transfer
+        /// (MapConfig transferID) starts, at the map's PvpFuben deploy, as ExitFuben leaves a stage.
+        /// </summary>
+        void DefendLeave(Wire w, PlayerRecord p)
+        {
+            LoadSpaceTables();
+            MapConfigField map = Table<MapConfigField>.GetField(p.MapId);
+            MapTransferField tf = map == null ? null : Table<MapTransferField>.GetField(map.transferID);
+            if (p.MapId != DefendConfig(GameConfigKeys.PvpFubenDefendMapID) || tf == null) return;
+            uint deploy = 0;
+            foreach (MapDeployField d in Table<MapDeployField>.GetElemAt())
+                if (d.MapID == tf.SrcMapID && d.DeployType == (byte)DEPLOY_TYPE.PvpFuben) deploy = (uint)d.ID;
+            p.MapId = (short)tf.SrcMapID;
+            p.SailTargetId = (ushort)deploy;
+            Store.Save();
+            w.Msg(MsgDef.SCRetEnterMap);
+            w.PushSendBuffer((byte)SCRetEnterMap.RetType.OK);
+            w.PushSendBuffer(p.MapId);
+            w.PushSendBuffer(tf.SrcPosX);
+            w.PushSendBuffer(tf.SrcPosY);
+            w.PushSendBuffer(tf.SrcPosZ);
+            w.PushSendBuffer(deploy);
         }
 
         /// <summary>PvpFubenDefendRankInfo.PopRecvBuffer: cost time, guid, param (day, step << 16), name; zeros for none.</summary>

@@ -65,10 +65,16 @@ namespace StandInServer
             Store.Save();
         }
 
-        /// <summary>A mining fight for a point no player holds (against its monsters) is kept for the player: type 3 won, 4 lost; the point, no name.</summary>
-        void KeepMiningRecord(PlayerRecord p, uint point, BattleDataPacket packet, bool win)
+        /// <summary>
+        /// A mining fight is kept for the player: against the point's monsters type 3 won / 4 lost with no name; against
+        /// the player holding it, a capture (op 0) 3 / 4 and a raid (op 1) 6 / 7 (param: the robbed count), with the
+        /// holder's name. A holder who lost the point (5) or was robbed (8, the count) keeps it too, with the attacker's name.
+        /// </summary>
+        void KeepMiningRecords(PlayerRecord p, PlayerRecord owner, uint point, byte op, uint robbed, BattleDataPacket packet, bool win)
         {
-            KeepRecord(p, 1, (byte)(win ? 3 : 4), 0, point, "", packet);
+            bool raid = owner != null && op == 1;
+            KeepRecord(p, 1, (byte)(raid ? (win ? 6 : 7) : (win ? 3 : 4)), (int)robbed, point, owner == null ? "" : owner.Name, packet);
+            if (owner != null && win) KeepRecord(owner, 1, (byte)(raid ? 8 : 5), (int)robbed, point, p.Name, packet);
             Store.Save();
         }
 

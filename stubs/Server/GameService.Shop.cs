@@ -467,6 +467,8 @@ namespace StandInServer
                 case CurrencyType.PHYSICAL: return p.Physical;
                 case CurrencyType.CMDEXP: return p.CmdExp;
                 case CurrencyType.ENDLESSMONEY: return p.EndlessMoney;
+                case CurrencyType.GAMBLINGMONEY1: return p.GamblingMoney1;
+                case CurrencyType.GAMBLINGMONEY2: return p.GamblingMoney2;
             }
             return 0;
         }
@@ -475,13 +477,17 @@ namespace StandInServer
         {
             switch (type)
             {
-                case CurrencyType.TOKEN: p.Token = (uint)(p.Token + n); break;
+                case CurrencyType.TOKEN:
+                    if (n < 0 && p.Token >= -n) p.EdlCostToken += (uint)-n; // tokens spent count towards the everyday lottery's spins (PlayerBaseArchive.ReduceCurrency)
+                    p.Token = (uint)(p.Token + n); break;
                 case CurrencyType.MONEY: p.Money = (uint)(p.Money + n); break;
                 case CurrencyType.ORE: p.Ore = (uint)(p.Ore + n); break;
                 case CurrencyType.SENIORORE: p.SeniorOre = (uint)(p.SeniorOre + n); break;
                 case CurrencyType.PHYSICAL: p.Physical = (uint)(p.Physical + n); break;
                 case CurrencyType.CMDEXP: p.CmdExp = (uint)(p.CmdExp + n); break;
                 case CurrencyType.ENDLESSMONEY: p.EndlessMoney = (uint)(p.EndlessMoney + n); break;
+                case CurrencyType.GAMBLINGMONEY1: p.GamblingMoney1 = (uint)(p.GamblingMoney1 + n); break;
+                case CurrencyType.GAMBLINGMONEY2: p.GamblingMoney2 = (uint)(p.GamblingMoney2 + n); break;
             }
         }
 

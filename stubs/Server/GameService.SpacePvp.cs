@@ -64,11 +64,17 @@ namespace StandInServer
             PlayerRecord[] rivals = SpaceRivals(p, out begin);
             int index = (int)deploy - (int)begin;
             if (index < 0 || index >= rivals.Length || rivals[index] == null) return null;
+            PvpEnemy(p, packet, rivals[index]);
+            return rivals[index];
+        }
+
+        /// <summary>Another player's team, from its records, as the PVP enemy; each side fights with its commander in office.</summary>
+        void PvpEnemy(PlayerRecord p, BattleDataPacket packet, PlayerRecord rival)
+        {
             CommanderArchive c = p.Commanders.Find(x => x.mParam == 1);
             if (c != null) packet.m_SelfData.m_PlayerData.mTroopFactor.mCommander = c;
             packet.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVP;
-            packet.m_EnemyData.m_EnemyData = PvpPlayer(rivals[index]);
-            return rivals[index];
+            packet.m_EnemyData.m_EnemyData = PvpPlayer(rival);
         }
 
         /// <summary>A won fight pays the SpacePvpAwardInfo row of the rival's level, as SpacePVPMgr.DefeatPlayer adds it.</summary>

@@ -41,6 +41,7 @@ namespace StandInServer
             mHandlers[MsgDef.CGCRC] = Crc;
             mHandlers[MsgDef.CGPaySucceed] = PaySucceed;
             RegisterShop();
+            RegisterLottery();
             mHandlers[MsgDef.CSRqBuildingProduce] = BuildingProduce;
             mHandlers[MsgDef.CGShipSkill] = ShipSkill;
             mHandlers[MsgDef.CGStoragePhysical] = StoragePhysical;
@@ -56,12 +57,15 @@ namespace StandInServer
             RegisterArena();
             RegisterEndless();
             RegisterMining();
+            RegisterResearch();
             RegisterRecords();
             RegisterEvent();
             RegisterPatrol();
             RegisterWorldBoss();
             RegisterPvpFuben();
+            RegisterWorldCup();
             RegisterAllianceBattle();
+            RegisterActivity();
         }
 
         public byte[] Handle(Wire w)

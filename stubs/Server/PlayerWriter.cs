@@ -35,6 +35,8 @@ namespace StandInServer
             a.mWafer = p.Wafer;
             a.mCommanderExp = p.CmdExp;
             a.muEndlessMoney = p.EndlessMoney;
+            a.muGamblingMoeny1 = p.GamblingMoney1;
+            a.muGamblingMoney2 = p.GamblingMoney2;
             a.mCreateTime = p.CreateTime;
             p.MD.CopyTo(a.mMD, 0);
             a.muGUIDSerial = p.GuidSerial;
@@ -50,6 +52,7 @@ namespace StandInServer
             a.mTalentPoint = p.TalentPoint;
             p.Talents.CopyTo(a.mTalentArchive.mSkillID, 0);
             p.TopLv.CopyTo(a.mTopLv, 0);
+            if (p.RandSeeds != null) p.RandSeeds.CopyTo(a.mRandSeeds, 0);
             return a;
         }
 
@@ -71,7 +74,7 @@ namespace StandInServer
             s.PushSendBuffer(Servers.Now());
             s.PushSendBuffer((sbyte)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
             s.PushSendBuffer(openTime);
-            s.PushSendBuffer(ActOpen(ServerActOpenType.SERVER_ACTOPEN_CASH, ServerActOpenType.SERVER_ACTOPEN_CDK, ServerActOpenType.SERVER_ACTOPEN_LVMAXFUN, ServerActOpenType.SERVER_ACTOPEN_SLSSFB, ServerActOpenType.SERVER_ACTOPEN_FYZMFB, ServerActOpenType.SERVER_ACTOPEN_ALNBAT, ServerActOpenType.SERVER_ACTOPEN_TIMEFB)); // server activity open flags: the pay path (it answers unpaid), gift codes, the top levels (experience shop), the trial and seal stages, the alliance battle, the defend-in-time stage
+            s.PushSendBuffer(ActOpen(ServerActOpenType.SERVER_ACTOPEN_CASH, ServerActOpenType.SERVER_ACTOPEN_CDK, ServerActOpenType.SERVER_ACTOPEN_LVMAXFUN, ServerActOpenType.SERVER_ACTOPEN_SLSSFB, ServerActOpenType.SERVER_ACTOPEN_FYZMFB, ServerActOpenType.SERVER_ACTOPEN_ALNBAT, ServerActOpenType.SERVER_ACTOPEN_TIMEFB, ServerActOpenType.SERVER_ACTOPEN_EDLOTTERY, ServerActOpenType.SERVER_ACTOPEN_WORLCCUP)); // server activity open flags: the pay path (it answers unpaid), gift codes, the top levels (experience shop), the trial and seal stages, the alliance battle, the defend-in-time stage, the world cup
 
             s.PushSendBuffer(a.muGameSessionID);
             s.PushSendBuffer(a.muGUID);
@@ -121,7 +124,7 @@ namespace StandInServer
             s.PushSendBuffer(a.mSailTargetID);
             s.PushSendBuffer(a.muFubenBuffID);
             for (int i = 0; i < 4; ++i)
-                s.PushSendBuffer((int)0);               // star research first-flag sections
+                s.PushSendBuffer(p.StarFlags[i]);       // star research first-flag sections (GameService.Research)
             s.PushSendBuffer(a.mStarResearch.mTodayIndex);
             s.PushSendBuffer(a.mStarResearch.mResearchDay);
             for (int i = 0; i < 24; ++i)
@@ -194,6 +197,12 @@ namespace StandInServer
             for (int i = 0; i < 500; ++i)
                 s.PushSendBuffer(a.m_EquipHandBook[i]);
             EverydayLotteryArchive lottery = a.m_EverydayLotteryArchive;  // EverydayLotteryArchive.Read
+            lottery.SetTime(p.EdlTime);
+            lottery.SetCount(p.EdlCount);
+            lottery.SetCurPoint(p.EdlCurPoint);
+            lottery.SetAllPoint(p.EdlAllPoint);
+            lottery.SetCostToken(p.EdlCostToken);
+            lottery.SetPointReward(p.EdlPointReward);
             s.PushSendBuffer(lottery.GetTime());
             s.PushSendBuffer(lottery.GetCount());
             s.PushSendBuffer(lottery.GetCurPoint());

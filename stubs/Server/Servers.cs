@@ -21,6 +21,9 @@ namespace StandInServer
         public string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");
         /// <summary>Text of ServerCloseNotice.txt (shown at login); null serves none.</summary>
         public string CloseNotice;
+        /// <summary>The seed of every fight (BattleDataPacket.mRandSeed), so that a fight's outcome does not vary run to
+        /// run; 0 (the default) draws a new one for each fight.</summary>
+        public uint BattleSeed;
 
         /// <summary>
         /// Reads GAME_WEB_PORT, GAME_BILLING_PORT, GAME_SERVER_PORT, GAME_SERVER_DATA, GAME_SERVER_WWW,
@@ -170,7 +173,10 @@ namespace StandInServer
             return true;
         }
 
+        /// <summary>Seconds the servers' clock runs ahead of the machine's; 0 unless a test moves it (to a scheduled activity).</summary>
+        public static long ClockOffset;
+
         /// <summary>Seconds since 1970, as the game's server time.</summary>
-        internal static uint Now() { return (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+        internal static uint Now() { return (uint)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockOffset); }
     }
 }

@@ -89,23 +89,40 @@ namespace StandInServer
         public ushort[] TopLv = new ushort[3];
         /// <summary>Commander experience (CurrencyType.CMDEXP), the commander shop's money.</summary>
         public uint CmdExp;
+        /// <summary>The random seeds by RandomSeedType (SCRetEnter mRandSeeds); the lottery's follow the client's draws (GameService.Lottery).</summary>
+        public uint[] RandSeeds = new uint[11];
         /// <summary>The defend-in-time run (PvP fuben defend; GameService.PvpFuben): the params of PvpDefendDelegate.PVPDEFEND_PARAM_TYPE.</summary>
         public int[] PvpDefend = new int[PvpFubenCommonArgStruct.PVPFUBEN_COMMONARG_MAXNUM];
         /// <summary>Endless march points (CurrencyType.ENDLESSMONEY), the endless shop's money.</summary>
         public uint EndlessMoney;
+        /// <summary>The lucky draw's chips (CurrencyType.GAMBLINGMONEY1/2; GameService.Activity), combined into goods.</summary>
+        public uint GamblingMoney1, GamblingMoney2;
         /// <summary>The player's mail (GameService.Account): player mail and the player's system mail.</summary>
         public List<MailRecord> Mail = new List<MailRecord>();
         /// <summary>The arena defence team (CGTeamData OP_Arena; GameService.Arena): main ship index and the 8 slots, null = the team.</summary>
         public byte ArenaMainIndex;
         public uint[] ArenaTeam;
+        /// <summary>The world cup (GameService.WorldCup): the sign-up flag (WorldCupInfo.m_uFlag), the team (CGTeamData OP_WorldCup) main ship index and 8 slots, null = none yet.</summary>
+        public byte WorldCupFlag, WorldCupMainIndex;
+        public uint[] WorldCupTeam;
+        /// <summary>The world cup's rented troops (CG_WORLDCUP_SELECTTROOP; WorldCupInfo.m_nTroops, 30 at most).</summary>
+        public List<int> WorldCupTroops = new List<int>();
         /// <summary>The player's battle records (GameService.Record): arena and mining fights with other players, ten slots a kind.</summary>
         public List<FightRecord> FightRecords = new List<FightRecord>();
         /// <summary>The mining pit the player holds (GameService.Mining), 0 none.</summary>
         public uint Mine;
         /// <summary>How much of the held pit's stock the player has gathered.</summary>
         public uint MineGathered;
+        /// <summary>The stars explored (GameService.Research): the four first-flag sections, bit MapDeploy FirstFlag.</summary>
+        public int[] StarFlags = new int[4];
         /// <summary>The achievements finished and awarded (GameService.Event: CGAchievementAward).</summary>
         public AchievementArchive Achievements = new AchievementArchive();
+        /// <summary>The everyday lottery (EverydayLotteryArchive; GameService.Activity): day's first spin time, spins, points of the period and in all, tokens spent, point reward.</summary>
+        public uint EdlTime, EdlCurPoint, EdlAllPoint, EdlCostToken;
+        public ushort EdlCount;
+        public byte EdlPointReward;
+        /// <summary>The everyday lottery's ranking reward claimed (EDLRankData reward flag).</summary>
+        public byte EdlRankReward;
         /// <summary>The player's relations to other players and today's stamina gifts between friends (GameService.Relation).</summary>
         public List<RelationRecord> Relations = new List<RelationRecord>();
         public FriendGiftRecord FriendGifts;

@@ -439,6 +439,40 @@ public class AccountTests
         lock (Play.Servers.Sync) Assert.Equal(2, Play.Record.GuidanceId);
     }
 
+    // Job 4: the commander is named when the story GameConfigInfo 211 SetName ends (1001, a Home story after the
+    // guidance): an empty name, a filtered word and another player's name are refused, the dice draws a name, and a
+    // free name is kept by the server with the story.
+    [Fact]
+    public void NameTheCommander()
+    {
+        Play.NewPlayerAtHome();
+        string taken = Player.PlayerBase.mszName;
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.StoryId = 1000;
+            Play.Record.GuidanceId = 2;
+        }
+        Play.SignInAgain();
+        Play.Do("wait StoryDescUI", "run 60");
+        Assert.Contains("what name shall the fleet call you by?", Play.Do("show StoryDescUI"));
+        Play.Do("click StoryDescUI", "wait NewRoleNameUI", "run 5", "click NewRoleNameUI(Clone)/OKBtn");
+        Assert.Contains(Table<StrDicField>.GetField(140).mStrContent, Tip());
+        Play.Do("type NameInput badword", "click NewRoleNameUI(Clone)/OKBtn");
+        Assert.Contains(Table<StrDicField>.GetField(209).mStrContent, Tip());
+        Play.Do("type NameInput " + taken, "click NewRoleNameUI(Clone)/OKBtn", "run 30");
+        Assert.Contains(Table<StrDicField>.GetField(141).mStrContent, Tip());
+        Play.Do("type NameInput", "click RandNameBtn");
+        Assert.NotEqual("", Host.Find("NameInput")[0].GetComponent<UIInput>().text);
+        Play.Do("type NameInput Nova", "click NewRoleNameUI(Clone)/OKBtn", "waitgone NewRoleNameUI", "run 30");
+        Assert.Equal("Nova", Player.PlayerBase.mszName);
+        lock (Play.Servers.Sync)
+        {
+            Assert.Equal("Nova", Play.Record.Name);
+            Assert.Equal(1001, Play.Record.StoryId);
+        }
+    }
+
     /// <summary>The server record's MD_ROB_ITEM_USE_COUNT, set first unless value is -1.</summary>
     static int RobItemsUsed(StandInServer.PlayerRecord p, int value)
     {

@@ -63,7 +63,7 @@ public class BattleJobTests
     [Fact]
     public void BattleEmulatorReport()
     {
-        System.Environment.SetEnvironmentVariable("GAME_BATTLE_EMULATOR", "5");
+        System.Environment.SetEnvironmentVariable("GAME_BATTLE_EMULATOR", "20");
         Play.Boot(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game_" + System.Guid.NewGuid().ToString("N")));
         Assert.Contains("[测试开始]", Host.Execute("gui"));
         Assert.DoesNotContain("Cannon", Host.Execute("gui 10 10"));

@@ -54,7 +54,7 @@ public class BattleRecordTests
 
     // Job 4, mining: a pit taken from its raiders (a capture at the mining star, as MiningTests plays it) is kept by the
     // server; the capture screen's record button opens the list of mining records (CGReqBtRecord op 1), without ranks,
-    // and Replay plays the fight against the pit's raiders again.
+    // and Replay plays the fight against the pit's raiders again. A raid of that pit by another player is kept for both.
     [Fact]
     public void MiningRecords()
     {
@@ -72,10 +72,41 @@ public class BattleRecordTests
         Assert.Contains("Desc \"You took a pit from Raiders.\"", list);
         Assert.DoesNotContain("RankObj", list);
         Play.Do("click ReplayBtn", "wait BattleMainPanel 600", "wait HistoryUI 5000");
+
+        // Another player with a stronger flagship raids the pit: kept for both (the holder's "raided" record too).
+        PlayerRecord holder = Play.Record;
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301; }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait naviInfoPanel 300", "run 30");
+        Player.TargetID = 701;
+        UIMgr.GetInstence().ShowUI(PathConfig.SpaceFlight_ArriveMiningDlg);
+        Play.Do("wait MineUI 300", "run 10", "click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60");
+        Play.Do("click Pit(Clone)", "wait CaptureUI 300", "run 10", "click RobBtn", "wait battleBtn 300", "run 10", "click battleBtn");
+        Play.Do("wait MineFightEndUI(Clone)/uiRob 5000", "run 30", "click uiOverBtn", "waitgone MineFightEndUI 300", "run 60");
+        list = Play.Do("click btRecordBtn", "wait HistoryUI 300", "run 30", "show HistoryUI");
+        Assert.Contains("Desc \"You raided " + holder.Name + " for 100 Alloy.\"", list);
+        Assert.Equal(2, holder.FightRecords.Count);
     }
 
-    // Two new players ranked first and second in the arena; the second, with a stronger flagship, challenges and beats
-    // the first (its name is returned) and sees the arena result screen.
+    // The rule the list rests on (BattleRecordOperator): newest first, a record of a slot the client has replaces it,
+    // and only the ten newest are kept.
+    [Fact]
+    public void TenNewestRecordsKept()
+    {
+        BattleRecordOperator.BtMiningRecord.Clear();
+        var list = new System.Collections.Generic.List<BTRecordArchive>();
+        for (int i = 0; i < 12; i++) list.Add(new BTRecordArchive { mTime = (uint)(100 + i), mIndex = (byte)(i % 11) });
+        BattleRecordOperator.AddMiningBTR(list);
+        Assert.Equal(10, BattleRecordOperator.BtMiningRecord.Count);
+        Assert.Equal(111u, BattleRecordOperator.BtMiningRecord[0].mTime);
+        Assert.Equal(102u, BattleRecordOperator.BtMiningRecord[9].mTime);
+        Assert.DoesNotContain(BattleRecordOperator.BtMiningRecord, r => r.mTime == 100);
+        BattleRecordOperator.BtMiningRecord.Clear();
+    }
+
+    // Two new players ranked first and second in the arena; the second, with a far stronger flagship (Ship 301 against
+    // the rival's 901), challenges and beats the first (its name is returned) and sees the arena result screen.
     static string ChallengeANewRival()
     {
         Play.NewPlayerAtHome();
@@ -84,6 +115,7 @@ public class BattleRecordTests
         lock (Play.Servers.Sync)
         {
             Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301;
+            rival.Ships.Find(s => s.Guid == rival.MainShip).Type = 901;
             Play.Servers.Store.ArenaRanks.RemoveAll(g => g == rival.Guid || g == Play.Record.Guid);
             Play.Servers.Store.ArenaRanks.InsertRange(0, new[] { rival.Guid, Play.Record.Guid });
         }

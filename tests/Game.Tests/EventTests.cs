@@ -57,16 +57,104 @@ public class EventTests
         Play.NewPlayerAtHome();
         uint money = Play.Record.Money, tokens = Play.Record.Token;
         string shown = Play.Do("click VitalityHomeBtn", "wait VitalityUI 300", "run 10", "show VitalityUI");
-        System.Console.WriteLine(shown);
-        shown = Play.Do("click imgbtnAward[1]", "run 5", "show objAwardPanel");
-        System.Console.WriteLine(shown);
-        shown = Play.Do("click objBtnExit", "click imgbtnAward[0]", "run 5", "click objBtnGet", "run 10", "show VitalityUI");
-        System.Console.WriteLine(shown);
-        System.Console.WriteLine(string.Join(",", new[] { money, tokens, Play.Record.Money, Play.Record.Token }));
+        Assert.Contains("labelScore \"10/135\"", shown);
+        Assert.Contains("objBtnGet (not clickable)", Play.Do("click imgbtnAward[1]", "run 5", "show objAwardPanel"));
+        Play.Do("click objBtnExit", "click imgbtnAward[0]", "run 5", "click objBtnGet", "run 10");
+        Assert.Equal(new uint[] { money + 300, tokens + 20 }, new[] { Play.Record.Money, Play.Record.Token });
         shown = Play.Do("click AchievementBtn", "run 10", "show AchievementMainUI");
-        System.Console.WriteLine(shown);
-        shown = Play.Do("click Template(Clone)[0]/DrawReward", "run 10", "click ServerAchievement", "run 10", "show AchievementMainUI");
-        System.Console.WriteLine(shown);
-        System.Console.WriteLine(string.Join(",", new[] { money, tokens, Play.Record.Money, Play.Record.Token }));
+        Assert.Contains("Name \"Veteran\"\n      Currency\n        CurrencySprite [icon_token]\n        CurrencyText \"50\"\n      underway", shown);
+        shown = Play.Do("click Template(Clone)[0]/DrawReward", "run 10", "click ServerAchievement", "run 10", "click LookUpBtn", "run 5", "show PlayerInfo");
+        Assert.Equal(tokens + 40, Play.Record.Token);
+        Assert.Contains("AchievementName \"Pioneer\"", shown);
+        Assert.Contains(Play.Record.Name, shown);
+    }
+
+    // Job 17: handing in "Raise the Barracks" (100 experience) levels the player up to 2: the congratulation opens and the
+    // gifts' level page offers level 2's award (500 Alloy, 20 Tokens, a Supply Chest); level 3's is refused (level too low).
+    [Fact]
+    public void LevelUpAward()
+    {
+        Play.NewPlayerAtHome();
+        string shown = Play.Do("click mObjMission", "wait QuestUI 300", "run 10", "click mObjChild(Clone)[0]/mObjComplete/mObjRewardBtn",
+            "wait GratulationLvUpUI 60", "run 5", "show GratulationLvUpUI");
+        Assert.Contains("levelLabel \"Level 2 reached!\"", shown);
+        Assert.Equal(2, Play.Record.Level);
+        uint money = Play.Record.Money, tokens = Play.Record.Token;
+        Play.Do("click GratulationLvUpUI/CloseBtn", "click QuestcompleteUI/objExit", "click QuestUI/mCloseBtn", "run 5", "click WonderfulAward",
+            "wait uiLevel 60", "click uiLevel", "wait WonderfulAwardUI 300", "run 10");
+        Assert.Contains("Reach level 3 to claim this.", Play.Do("click LvUpAwardBar_03/reqAwardBtn", "run 5", "show PublicinfoUI"));
+        Assert.Contains("awardDone [done]", Play.Do("click LvUpAwardBar_02/reqAwardBtn", "run 5", "show LvUpAwardBar_02"));
+        Assert.Equal(new uint[] { money + 500, tokens + 20 }, new[] { Play.Record.Money, Play.Record.Token });
+    }
+
+    // Job 18: the ranks button lists the players the server knows, by level: a commander of level 99 leads, the new
+    // player (level 1) comes after; the player's own entry is shown apart. The power list (the first tab) has no
+    // values: the server keeps no fleet power.
+    [Fact]
+    public void RankList()
+    {
+        Play.NewPlayerAtHome();
+        string leader = Play.Record.Name;
+        lock (Play.Servers.Sync) Play.Record.Level = 99;
+        Play.NewPlayerAtHome();
+        string shown = Play.Do("click RankBtn", "wait Ranklist 300", "run 10", "click objClassTemplate(Clone)[1]", "run 10", "show Ranklist");
+        Assert.Contains("labelRank \"1\"\n      labelName \"" + leader + "\"\n      labelLv \"99\"", shown);
+        var self = System.Text.RegularExpressions.Regex.Match(shown, "scriptSelfInfo\n    labelRank \"(\\d+)\"\n    labelName \"Commander\"\n    labelLv \"1\"");
+        Assert.True(self.Success && int.Parse(self.Groups[1].Value) > 1, shown);
+    }
+
+    // Job 11: the gifts' energy page gives the day's 30 stamina once; then the button waits for its hour. The VIP day
+    // gift and the growth fund need a VIP level, which only a payment gives: refused here.
+    [Fact]
+    public void DayEnergyAndVipGifts()
+    {
+        Play.NewPlayerAtHome();
+        uint physical = Play.Record.Physical;
+        string shown = Play.Do("click WonderfulAward", "wait uiEnergy 60", "click uiEnergy", "wait WonderfulAwardUI 300", "run 10", "show objPanel");
+        Assert.Contains("uiEnergyTimeShow \"(0/2)\"\n  numberLb \"+30\"", shown);
+        shown = Play.Do("click GetAwardBtn", "run 10", "show objPanel");
+        Assert.Contains("uiEnertyLabel \"More energy in ", shown);
+        Assert.Contains("GetAwardBtn (not clickable)", shown);
+        Assert.Equal(physical + 30, Play.Record.Physical);
+        Assert.Contains("objBtnAward (not clickable)", Play.Do("click objTabBtn[2]", "run 10", "show objPanel"));
+        shown = Play.Do("click objTabBtn[3]", "run 10", "click mBuyBtn", "run 5", "show PublicinfoUI");
+        Assert.Contains("The growth fund needs VIP level 10.", shown);
+    }
+
+    // Job 12: the gifts' holiday page lists the holiday activities (ActivityOpen 5-11); today 5 (500 Alloy, a Supply
+    // Chest) and 6 (50 Tokens) are open and each is taken once; the closed ones cannot be claimed.
+    [Fact]
+    public void HolidayActivityAwards()
+    {
+        Play.NewPlayerAtHome();
+        uint money = Play.Record.Money, tokens = Play.Record.Token;
+        Play.Do("click WonderfulAward", "wait uiEnergy 60", "click uiEnergy", "wait WonderfulAwardUI 300", "run 10", "click objTabBtn[1]", "run 10");
+        Assert.Contains("not clickable", Host.Execute("click panelTemplate(Clone)[2]/imgbtn"));
+        string shown = Play.Do("click panelTemplate(Clone)[0]/imgbtn", "run 10", "click panelTemplate(Clone)[1]/imgbtn", "run 10", "show panelFather");
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(shown, "objGetAwardFlag \\[got\\]").Count);
+        Assert.Equal(new uint[] { money + 500, tokens + 50 }, new[] { Play.Record.Money, Play.Record.Token });
+    }
+
+    // Job 19: the record says today is signed already (signed on another device), the client does not know and signs in:
+    // it grants itself 500 Alloy, the server refuses and its GCSynchData puts the client's currencies back to the record's.
+    [Fact]
+    public void SynchDataUndoesARefusedSignin()
+    {
+        Play.NewPlayerAtHome();
+        StandInServer.PlayerRecord p = Play.Record;
+        lock (Play.Servers.Sync)
+        {
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            a.SetPlayerParam(GameMD.MD_SIGNIN_DATE, (uint)GameTool.GetDayCount(Player.GetCurServerTime()));
+            a.SetPlayerParam(GameMD.MD_SIGNIN_DAY, 1);
+            a.mMD.CopyTo(p.MD, 0);
+        }
+        uint money = p.Money;
+        Play.Do("click WonderfulAward", "wait uiLogin 60", "click uiLogin", "wait SigninUI 300", "run 10", "click Tamplate(Clone)[0]");
+        Assert.Equal(money + 500, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+        Play.Do("run 10");
+        Assert.Equal(money, p.Money);
+        Assert.Equal(money, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
     }
 }

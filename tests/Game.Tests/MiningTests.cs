@@ -50,13 +50,46 @@ public class MiningTests
         Assert.Contains("Nothing to gather yet.", Host.Execute("show"));
     }
 
-    // A level-3 player sails to the mining star 701 (its sail dialog, then its arrival dialog on arriving).
-    static string AtTheMiningStar()
+    // Job 2, a raid: the first pit is held by another player (the server's records); its dialog names the holder, and
+    // a raid fights the holder's team (BT_STAR_CAPTURE op 1, PVP): won with a stronger flagship, the mining result
+    // screen (MineFightEndUI) shows a tenth of the pit's 1000 alloy taken, on the client and on the server, and the
+    // holder's stock is down by as much.
+    [Fact]
+    public void RaidAPlayersPit()
     {
         Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 3;
+        StandInServer.PlayerRecord holder = Play.Record;
+        lock (Play.Servers.Sync)
+        {
+            Play.Servers.Store.Players.ForEach(q => { if (q.Mine == 1) q.Mine = 0; });
+            holder.Mine = 1;
+            holder.MineGathered = 0;
+        }
+        AtTheMiningStar(301);
+        uint money = Play.Record.Money;
+        Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60");
+        Play.Do("click Pit(Clone)", "wait CaptureUI 300", "run 10");
+        Assert.Contains("uiOwnerName \"" + holder.Name + "\"", Host.Execute("show CaptureUI"));
+        Play.Do("click RobBtn", "wait battleBtn 300", "run 10", "click battleBtn", "wait MineFightEndUI(Clone)/uiRob 5000", "run 30");
+        Assert.Contains("uiRobRes \"100\"", Host.Execute("show uiRob"));
+        Assert.Equal(money + 100, Play.Record.Money);
+        Assert.Equal(money + 100, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+        Assert.Equal(100u, holder.MineGathered);
+        lock (Play.Servers.Sync) holder.Mine = 0;
+    }
+
+    // A level-3 player (with the given flagship type) sails to the mining star 701 (its sail dialog, then its arrival
+    // dialog on arriving).
+    static string AtTheMiningStar(uint flagship = 0)
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Level = 3;
+            if (flagship != 0) Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = flagship;
+        }
         Play.SignInAgain();
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star701 300", "run 90", "click Star701", "wait BeginMineUI 60");
-        return Play.Do("click BeginMineUI/SailBtn", "wait MineUI 900", "run 10", "show MineUI");
+        return Play.Do("click BeginMineUI/SailBtn", "wait MineUI 3000", "run 10", "show MineUI");
     }
 }

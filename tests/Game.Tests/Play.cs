@@ -13,14 +13,15 @@ public static class Play
 {
     static Servers sServers;
 
-    /// <summary>The stand-in servers, started on first use and kept for the test run.</summary>
+    /// <summary>The stand-in servers, started on first use and kept for the test run; every fight gets the same seed, so
+    /// that its outcome does not vary run to run.</summary>
     public static Servers Servers
     {
         get
         {
             if (sServers == null)
             {
-                sServers = new Servers(new Settings { WebPort = 0, BillingPort = 0, GamePort = 0, DataPath = null });
+                sServers = new Servers(new Settings { WebPort = 0, BillingPort = 0, GamePort = 0, DataPath = null, BattleSeed = 42 });
                 sServers.Start();
             }
             return sServers;

@@ -1,0 +1,149 @@
+using System;
+using Xunit;
+
+/// <summary>The alliance stage and the alliance battle (issue 12, jobs 5 and 6), played through the start from space.</summary>
+public class AllianceBattleTests
+{
+    /// <summary>A new player creates an alliance (level 1) and signs in again at level 3.</summary>
+    static StandInServer.AllianceRecord NewAlliance()
+    {
+        Play.NewPlayerAtHome();
+        string name = "B" + Guid.NewGuid().ToString("N").Substring(0, 7);
+        Play.Do("click AllianceBtn", "wait mNotAllianceUI", "click mCreateBtnObj", "type mCreateNameInput " + name, "click mCreateOkBtnObj", "run 60");
+        lock (Play.Servers.Sync) Play.Record.Level = 3;
+        Play.SignInAgain();
+        lock (Play.Servers.Sync) return Play.Servers.Store.Alliances.Find(a => a.Name == name);
+    }
+
+    // Job 6: the warlord lair (deploy 110) opens the alliance stage; an alliance of level 1 is refused (the stage opens
+    // at level 2). At level 2 Enter leads through the stage buff screen into the lair (map 6001), where the step's
+    // monster is fought: the win screen shows the damage and the step's 20 alliance points, which the member keeps,
+    // with the step's 200 Alloy.
+    [Fact]
+    public void FightTheAllianceStage()
+    {
+        StandInServer.AllianceRecord alliance = NewAlliance();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star110 300", "run 90", "click Star110", "wait StageArriveUI 60");
+        Play.Do("click mComfirmBtn", "wait AillianceStageUI 900", "run 150");
+        Assert.Contains("txtLabel \"The alliance stage opens at Alliance level 2.\"", Play.Do("click objEnter", "run 5", "show PublicinfoUI"));
+        Play.Do("click objExit", "click spaceToHomeBtn", "waitstate Home 300", "wait HomeMainUI 900");
+        lock (Play.Servers.Sync) alliance.Level = 2;
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait AillianceStageUI 900", "run 150");
+        Play.Do("click objEnter", "wait StageBuffUI 60", "run 10", "click StageBuffUI/objEnter", "wait objBtnAttack 900");
+        Assert.Equal(6001, Play.Record.MapId);
+        uint money = Play.Record.Money;
+        Play.Do("click objBtnAttack", "wait battleBtn 300", "run 10", "click battleBtn", "wait BattleCalculate 3000", "run 30", "click CloseBtn");
+        string won = Play.Do("wait AllianceKillUI 600", "run 10", "show AllianceKillUI");
+        Assert.Contains("labelAllianceMoney \"x20\"", won);
+        Assert.Equal(money + 200, Play.Record.Money);
+        Assert.Equal(20u, alliance.Members[0].Point);
+    }
+
+    // Job 5 (the target of the alliance battle): a click on the contested moon (deploy 113) asks the server for the
+    // star and opens the battle's begin screen; the leader of an alliance of level 1 may not attack (the battle takes
+    // level 2). At level 2 Attack, confirmed, makes the star the alliance's target, which the server keeps. The target is
+    // chosen outside the battle's window (the server's clock at noon).
+    [Fact]
+    public void ChooseTheAllianceBattleStar()
+    {
+        MoveServerClockTo(12 * 3600);
+        try
+        {
+            StandInServer.AllianceRecord alliance = NewAlliance();
+            Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star113 300", "run 90", "click Star113", "wait FormationBeginUI 120", "run 5");
+            string low = Play.Do("show FormationBeginUI");
+            Assert.Contains("StarName \"Contested Moon\"", low);
+            Assert.Contains("DinyReason \"Needs Alliance level 2.\"", low);
+            Assert.StartsWith("no active object", Host.Execute("click AttackBtn"));
+            lock (Play.Servers.Sync) alliance.Level = 2;
+            Play.Do("click CloseBtn", "run 120", "click Star113", "wait FormationBeginUI 120", "run 5");
+            Play.Do("click AttackBtn", "wait AgainToVerifyUI 60", "click OKButton", "run 10");
+            Assert.Contains("txtLabel \"Target star set.\"", Play.Do("show PublicinfoUI"));
+            Assert.Contains("mBMLabel \"Your alliance attacks this star.\"", Play.Do("show FormationBeginUI"));
+            Assert.Equal(113, AllianceBattleDataBase.Instance.AttackStarID);
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
+    }
+
+    // Job 5 (the fight): the battle runs in ActivityOpen row 3's window of the server's day (20:00-22:00), on the stand-in
+    // server's clock, which the test moves. The leader chooses the moon at noon; in the window the moon's Go sails there
+    // and a click on it opens the fight screen with the garrison (AllianceBatMonster rows). A PvE fight won pays the
+    // row's 150 Alloy and marks the sentry fought; the one attack of VIP 0 is then used up. Signed in just after the
+    // window, the client asks for the round's result: no star taken.
+    [Fact]
+    public void FightTheAllianceBattle()
+    {
+        try
+        {
+            MoveServerClockTo(12 * 3600);
+            StandInServer.AllianceRecord alliance = NewAlliance();
+            lock (Play.Servers.Sync) alliance.Level = 2;
+            Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star113 300", "run 90", "click Star113", "wait FormationBeginUI 120", "run 5");
+            Play.Do("click AttackBtn", "wait AgainToVerifyUI 60", "click OKButton", "run 10");
+            Assert.False(AllianceBattleMgr.Instance.CheckIsFighting());
+            MoveServerClockTo(21 * 3600);
+            Play.Boot(Play.Data);
+            Play.Do("click StartGameBtn", "waitstate Navigate 900", "wait Star113 300", "run 90", "click Star113", "wait FormationBeginUI 120", "run 5");
+            Play.Do("click GoBtn", "run 1500", "click Star113", "wait FormationFightUI 300", "run 30");
+            uint money = Play.Record.Money;
+            Play.Do("click mMonster/AttackBtn", "wait battleBtn 300", "run 10", "click battleBtn", "wait FormationFightEndUI 3000", "run 30");
+            Assert.Contains("mMoneyLabel \"150\"", Play.Do("show FormationFightEndUI"));
+            string after = Play.Do("click FightEndBtn", "wait FormationFightUI 600", "run 30", "show FormationFightUI");
+            Assert.Contains("AttackCount \"0/1\"", after);
+            Assert.Contains("Fighted \"Fought\"", after);
+            Assert.Equal(money + 150, Play.Record.Money);
+            Assert.Contains("txtLabel \"No attacks left in this battle.\"", Play.Do("click mMonster/AttackBtn", "run 5", "show PublicinfoUI"));
+            MoveServerClockTo(22 * 3600 + 5);
+            Play.Boot(Play.Data);
+            Play.Do("click StartGameBtn", "waitstate Navigate 900", "waittext txtLabel took 300", "wait Star113 300");
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
+    }
+
+    // Job 5 (the teams): the alliance screen's Battle tab refuses an alliance of level 1 (the battle takes level 2). At
+    // level 2 it shows the teams the server keeps, one a captain: the leader's, with the leader alone in it, marked as
+    // the player's own; its Records have none yet (no PvP fight is fought here). A member (put into the alliance on the server) opens that team from the tab and joins it; the
+    // server keeps the member in the team, which the tab then shows with two as the member's own, until the member leaves it again.
+    [Fact]
+    public void JoinTheLeadersBattleTeam()
+    {
+        StandInServer.AllianceRecord alliance = NewAlliance();
+        Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "run 5");
+        Assert.Contains("txtLabel \"Needs Alliance level 2.\"", Play.Do("show PublicinfoUI"));
+        lock (Play.Servers.Sync) alliance.Level = 2;
+        Play.SignInAgain();
+        StandInServer.PlayerRecord leader = Play.Record;
+        string teams = Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30", "show AllianceBattleUI");
+        Assert.Contains("CommanderName \"" + leader.Name + "\"", teams);
+        Assert.Contains("TeamCount \"1/5\"", teams);
+        Assert.Contains("MyTeamBack", teams);
+        Assert.Contains("txtLabel \"No battle records yet.\"", Play.Do("click RecordBtn", "run 5", "show PublicinfoUI"));
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            alliance.Members.Add(new StandInServer.AllianceMemberRecord { Guid = Play.Record.Guid, Type = 2 });
+            Play.Record.AllianceId = alliance.Id;
+        }
+        Play.SignInAgain();
+        Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30");
+        string troops = Play.Do("click ListRoot/" + leader.Guid + "_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "show TroopsUI");
+        Assert.Contains("Names \"" + leader.Name + "\"", troops);
+        string joined = Play.Do("click JoinBtn", "run 30", "show TroopsUI");
+        Assert.Contains("Names \"" + Play.Record.Name + "\"", joined);
+        Assert.Contains("LeaveBtn", joined);
+        Assert.Contains("TeamCount \"2/5\"", Play.Do("click TroopsUI/CloseBtn", "run 30", "show AllianceBattleUI"));
+        Play.Do("click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "click LeaveBtn", "run 30");
+        Assert.Contains("TeamCount \"1/5\"", Play.Do("show AllianceBattleUI"));
+        Assert.StartsWith("no active object", Host.Execute("show TroopsUI"));
+    }
+
+    /// <summary>Moves the stand-in server's clock on to the next time of day second (in the server's time zone).</summary>
+    static void MoveServerClockTo(int second)
+    {
+        DateTime now = DateTime.UtcNow.AddSeconds(StandInServer.Servers.ClockOffset).AddHours(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
+        DateTime at = now.Date.AddSeconds(second);
+        if (at <= now) at = at.AddDays(1);
+        StandInServer.Servers.ClockOffset += (long)(at - now).TotalSeconds;
+    }
+}

@@ -1,0 +1,49 @@
+using StandInServer;
+using Xunit;
+
+public class LotteryTests
+{
+    // Job 8: the lottery (the Draw button on Home, shut below level 5). At level 5 with 120 Tokens (the test puts both
+    // on the record) the token draw's first single draw is free (the first award: 2 supply chests) and starts its
+    // one-day timer; the next single draw costs 30 Tokens, the ten draws 90; the record follows each draw the client
+    // made with its seeded random; a single draw with no Tokens left is refused (the top-up offer), nothing changes.
+    [Fact]
+    public void DrawsFreeThenPaidAndRefusesWhenShort()
+    {
+        Play.NewPlayerAtHome();
+        Assert.Contains("The lottery opens at level 5.", Play.Do("click LotterBoxBtn", "run 10", "show PublicinfoUI"));
+        PlayerRecord p = Play.Record;
+        lock (Play.Servers.Sync) { p.Level = 5; p.Token = 120; }
+        uint chests = p.Items.Find(x => x.Id == 1001).Num;
+        Play.SignInAgain();
+        Assert.Contains("uiCanOpenNum \"2\"", Play.Do("run 10", "show LotterBoxBtn"));
+        Play.Do("click LotterBoxBtn", "wait LotteryDrawUI 300", "run 30", "click uiRichLook/uiLookDetails", "run 30");
+
+        string shown = Play.Do("click uiRichBuy/uiBuyOne", "run 200", "show uiRichOpen");
+        Assert.Contains("uiOnceResNum \"2\"\n  uiName \"Supply Chest\"", shown);
+        Assert.Equal(new uint[] { 120, chests + 2 }, new[] { p.Token, p.Items.Find(x => x.Id == 1001).Num });
+        shown = Play.Do("click uiRichOpen/uiInfoObj/uiEnsure", "run 30", "show uiRichBuy");
+        Assert.Contains("uiFreeTip \"Free in 23:59:", shown);
+        Assert.Contains("uiNeedMoney \"30\"", shown);
+
+        Play.Do("click uiRichBuy/uiBuyOne", "run 200", "click uiRichOpen/uiInfoObj/uiEnsure", "run 30");
+        Assert.Equal(90u, p.Token);
+        shown = Play.Do("click uiRichBuy/uiBuyMuti", "run 400", "show uiRichOpen/uiMutiResobj");
+        Assert.Equal(11, shown.Split("uiMutiResObjList").Length);
+        lock (Play.Servers.Sync)
+        {
+            Assert.Equal(new uint[] { 0, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY), Player.PlayerBase.GetCurrencyCount(CurrencyType.ORE) },
+                new[] { p.Token, p.Money, p.Ore });
+            Assert.Equal(new[] { ItemOperate.GetItemNumByItemId(1001), ItemOperate.GetItemNumByItemId(1002) },
+                new[] { (int)p.Items.Find(x => x.Id == 1001).Num, (int)p.Items.Find(x => x.Id == 1002).Num });
+            Assert.Equal(Player.PlayerBase.mRandSeeds, p.RandSeeds);
+        }
+
+        int kits = ItemOperate.GetItemNumByItemId(1002);
+        shown = Play.Do("click uiRichOpen/uiInfoObj/uiEnsure", "run 30", "click uiRichBuy/uiBuyOne", "wait MoneyShopTSUI 100", "show MoneyShopTSUI");
+        Assert.Contains("You need 30 Tokens. Top up now?", shown);
+        Play.Do("click MoneyShopTSUI/uiCancel", "run 10");
+        Assert.Equal(new uint[] { 0, (uint)kits }, new[] { p.Token, p.Items.Find(x => x.Id == 1002).Num });
+        Assert.Contains("uiCanOpenNum \"1\"", Play.Do("click uiClose", "run 10", "show LotterBoxBtn"));
+    }
+}

@@ -1,0 +1,63 @@
+using Xunit;
+
+/// <summary>Star research (issue 11 job 3), played through the start from space against the stand-in servers.</summary>
+public class ResearchTests
+{
+    // Job 3: a level-3 player sails to the Ore Moon (deploy 102, not explored yet); its arrival dialog offers the first
+    // exploration, which the server keeps (CGStarResearch 0: the star's first flag). The exploration rolls its two
+    // opening pools on the client (StarRsIngUIMain): 500 alloy found, then raiders (the monster event, deploy 901),
+    // fought from the encounter dialog (StarRsBattleCommond, BT_STARRS) and beaten. After signing in again the star
+    // is still explored (its dialog, opened by a click on the star the ship is at, offers the survey), but a survey
+    // without the day's research count is refused.
+    [Fact]
+    public void ExploreAStar()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Level = 3;
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star102 300", "run 90", "click Star102", "wait BaseDialog 60");
+        Play.Do("click mComfirmBtn", "wait ArriveResDialog 900", "run 10");
+        Assert.Contains("uiFirstTimeExplore \"First exploration\"", Host.Execute("show ArriveResDialog"));
+        uint money = Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY);
+        Play.Do("click uiEnsure", "wait ingUI 60", "wait monDlgUI 600", "run 5");
+        Assert.Equal(money + 500, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+        Assert.Contains("uiTip \"Hostile ships guard this star.\"", Host.Execute("show monDlgUI"));
+        Assert.Equal(2, Play.Record.StarFlags[0]);
+        Play.Do("click EnsureBtn", "wait battleBtn 300", "run 10", "click battleBtn");
+        Assert.Contains("mEnemyName \"Raiders\"", Play.Do("wait BattleCalculate 3000", "run 30", "show BattleCalculate"));
+        Play.Do("click CloseBtn", "waitgone BattleCalculate 300", "waitstate Navigate 600", "run 60", "click spaceToHomeBtn", "waitstate Home 300");
+
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star102 300", "run 90", "click Star102", "wait ArriveResDialog 60", "run 10");
+        Assert.Contains("uiResearch \"Resource survey\"", Host.Execute("show ArriveResDialog"));
+        Play.Do("click uiEnsure", "run 5");
+        Assert.Contains("No more surveys here today.", Host.Execute("show"));
+        Assert.Empty(Host.Find("monDlgUI"));
+    }
+
+    // Job 3, a player event: the Dust Belt's (deploy 120) one opening pool meets another captain: the client asks the
+    // server who (CGStarRsPlayerInfo -> GCRetStarRsPlauerInfo: the player made last) and the encounter dialog names
+    // them; the fight against their team (BT_STARRS, PVP) is won with a stronger flagship and pays the player event's
+    // award pool for the player's level (300 alloy and an item 1001), on the result screen, the client and the server.
+    [Fact]
+    public void MeetACaptainWhileExploring()
+    {
+        Play.NewPlayerAtHome();
+        string rival = Play.Record.Name;
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Level = 3;
+            Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301;
+        }
+        Play.SignInAgain();
+        uint money = Play.Record.Money;
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star120 300", "run 90", "click Star120", "wait BaseDialog 60");
+        Play.Do("click mComfirmBtn", "wait ArriveResDialog 3000", "run 10", "click uiEnsure", "wait monDlgUI 600", "run 10");
+        Assert.Contains("TargetName \"" + rival + "\"", Host.Execute("show monDlgUI"));
+        Play.Do("click EnsureBtn", "wait battleBtn 300", "run 10", "click battleBtn", "wait PlayerFightEndUI 5000", "run 30");
+        Assert.Contains("uiListMineyCount \"300\"", Host.Execute("show PlayerFightEndUI"));
+        Assert.Equal(money + 300, Play.Record.Money);
+        Assert.Equal(money + 300, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+    }
+}
