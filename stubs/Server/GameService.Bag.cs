@@ -50,18 +50,7 @@ namespace StandInServer
         }
 
         /// <summary>The row of the Equip table with this id (columns as EquipField.Parse reads them), or null.</summary>
-        static string[] EquipRow(string resources, uint id)
-        {
-            string path = Path.Combine(resources, "English", "Table", "Share", "Equip.txt");
-            if (!File.Exists(path)) return null;
-            string[] lines = File.ReadAllText(path).Split(new[] { "\r\n" }, StringSplitOptions.None);
-            for (int i = 1; i < lines.Length; i++)
-            {
-                string[] row = lines[i].Split('\t');
-                if (row.Length > 1 && row[0] == id.ToString()) return row;
-            }
-            return null;
-        }
+        static string[] EquipRow(string resources, uint id) { return TableRow(resources, "Equip", id); }
 
         /// <summary>The ARCH_EQUIP section of SCRetPlayerData: every piece, worn or not, as EquipArchive.Read pops it.</summary>
         public static void WriteEquips(Wire s, PlayerRecord p)
