@@ -71,7 +71,7 @@ public class BG_AllianceBtEnvironment : BG_BtEnvironment
     /// </summary>
     public override bool InitEnemyBodys(BattleEnemyResult rBtResult, BG_BattleCache pBattleCache, BG_BodyTeam pTeam)
     {
-        if (rBtResult.m_BattleType == (byte)BattleLogicType.BT_ALLIANCE)
+        if (rBtResult.m_BattleType == (byte)BATTLE_TYPE_CLIENT.ALNC)
         {
             return InitAllinceBodys(rBtResult.m_AllianceEnemyData, pBattleCache, pTeam, CampType.Enemy);
         }

@@ -328,18 +328,19 @@ public class BattlePlayer : MonoBehaviour
         // before the UI reset and the object cache use them.
         yield return StartCoroutine(LoadBackground());
 
-        //设定Replay场景下的UI显示
-        if (mIsFormFilePlay)
-		{
-			BattleUI.HideAccelerateAndTime();
-		}
-
 		yield return StartCoroutine(LoadShipBody());
 		yield return StartCoroutine(LoadSpells());
 		yield return StartCoroutine(LoadSingEffectss());
 		yield return StartCoroutine(LoadAllBuff());
 		yield return StartCoroutine(LoadShinnyRes());
 		yield return StartCoroutine(BattleUI.Reset(mShipList));
+
+        //设定Replay场景下的UI显示
+        if (mIsFormFilePlay)
+		{
+			BattleUI.HideAccelerateAndTime();
+		}
+
 		yield return StartCoroutine(LoadEyeRes());
 
 		BattleManager.InitBattleObjCache(mSpellDic);

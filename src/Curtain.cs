@@ -108,10 +108,12 @@ public class Curtain
 	{
 		if (Curtain.cbShowCallBack != null)
 		{
-			Curtain.cbShowCallBack();
-			// Cleared after invoking, so each callback runs at most once.
+			Curtain.CurtainCallBack callBack = Curtain.cbShowCallBack;
+			// Cleared before invoking, so each callback runs at most once and a show asked for inside
+			// it (a state change at the end of a story fight) keeps its own callback.
 			Curtain.cbShowCallBack = null;
 			Curtain.stackStrcbShowCallBack = string.Empty;
+			callBack();
 		}
 	}
 

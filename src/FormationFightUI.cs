@@ -82,6 +82,7 @@ public class FormationFightUI : MonoBehaviour {
         mPvpBtn.SetActive(false);
         UIEventListener.Get(mPvpBtn).onClick = ClickPvp;
         UIEventListener.Get(mPveBtn).onClick = ClickPve;
+        UIEventListener.Get(PointInfoBtn).onClick = PointInfoBtnClick;
 
         mCurrentStarID = Player.TargetID;
 
@@ -168,6 +169,7 @@ public class FormationFightUI : MonoBehaviour {
 
 	void PointInfoBtnClick(GameObject go)
 	{
+        AllianceBattleMgr.Instance.ReqAlliancePointInfo();
     }
 
     /// <summary>

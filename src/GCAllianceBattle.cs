@@ -92,6 +92,7 @@ public class GCAllianceBattle : Message
             case AllianceBattleMsgType.GC_ALLRANKING_SUCC://战力排名 联盟星级接受
                 AllianceBattleDataBase.Instance.SetAllianceRankData(mPacket.m_AlnBatBaseRankMsg);
                 AllianceBattleMgr.Instance.TeamPointInfoReady();
+                AllianceBattleMgr.Instance.HandleRankResult();
                 break;
             case AllianceBattleMsgType.GC_ALLTEAMEXIT_SUCC:
                 EventMgr.FireEvent(EventEnum.OnAllianceBattle_ExitTeamSucess);

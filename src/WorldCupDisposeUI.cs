@@ -538,6 +538,19 @@ public class WorldCupDisposeUI : MonoBehaviour
 
     void CalcOtherBattle()
     { 
+        // The rival's value is reckoned from its slots as CalcMyBattle reckons mine.
+        uint[] fleetData = new uint[otherSlots.Length];
+        int mainShipIndex = 0;
+        for(int i = 0; i < otherSlots.Length; ++i)
+        {
+            fleetData[i] = (uint)otherSlots[i].GetTroopID();
+            if(otherSlots[i].IsMainShip() == true)
+            {
+                mainShipIndex = i;
+            }
+        }
+        ShipOperate.mIsCalcEffect = true;
+        OtherLabelBattle.text = ShipOperate.GetTeamForceIgnoreSomeCheck(fleetData, mainShipIndex).ToString();
     }
 
     void HideOtherData()

@@ -15,6 +15,8 @@ namespace StandInServer
         public uint Point, CreateTime;
         public List<AllianceMemberRecord> Members = new List<AllianceMemberRecord>();
         public List<AllianceApplyRecord> Applies = new List<AllianceApplyRecord>();
+        /// <summary>The star the alliance holds in the alliance battle (0: none).</summary>
+        public int Star;
     }
 
     /// <summary>A member: player guid, AllianceMemberType, points (spendable and total), join time, donation kind.</summary>
@@ -453,7 +455,7 @@ namespace StandInServer
             w.PushSendBuffer(Servers.Now()); // last update (online) time
             w.PushSendBuffer((byte)0);      // CRC flag
             byte[] pve = AllianceBatPve(m.Guid);
-            w.PushSendBuffer((byte)0);      // alliance battle: flag, six PvE results, count, award, player level
+            w.PushSendBuffer(pve[7]);       // alliance battle: flag, six PvE results, count, award, player level
             for (int i = 0; i < 6; ++i) w.PushSendBuffer(pve[i]);
             w.PushSendBuffer(pve[6]);
             w.PushSendBuffer((byte)0);

@@ -1,6 +1,7 @@
 // Part of the plain stand-in for the game's servers: the alliance stage (CGAllianceFuben) and the alliance battle.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Logic;
 
 namespace StandInServer
@@ -11,6 +12,15 @@ namespace StandInServer
         public byte Step;
         public uint Hp;
         public Dictionary<uint, uint> Scores = new Dictionary<uint, uint>();
+    }
+
+    /// <summary>A PvP fight of the alliance battle: the star, the fight's seed, the result, the two alliances, the attacker, both teams.</summary>
+    public class AllianceBatVideo
+    {
+        public int Star;
+        public uint Seed, AttAlliance, DefAlliance, Guid;
+        public byte Win;
+        public List<uint> Att, Def;
     }
 
     partial class GameService
@@ -27,6 +37,18 @@ namespace StandInServer
         /// <summary>The battle teams (by captain guid): the members' guids, the captain first. Each leader and vice leader leads one.</summary>
         readonly Dictionary<uint, List<uint>> mAllianceTeams = new Dictionary<uint, List<uint>>();
 
+        /// <summary>The enemy teams (captains' guids) each player has beaten in the battle (by player guid).</summary>
+        readonly Dictionary<uint, List<uint>> mAllianceBeaten = new Dictionary<uint, List<uint>>();
+
+        /// <summary>The alliances' battle points (by alliance id).</summary>
+        readonly Dictionary<uint, uint> mAllianceBatPoints = new Dictionary<uint, uint>();
+
+        /// <summary>The members (guids) who took the reward of the star their alliance holds.</summary>
+        readonly HashSet<uint> mAllianceRewarded = new HashSet<uint>();
+
+        /// <summary>The PvP fights of the battle, the newest first.</summary>
+        readonly List<AllianceBatVideo> mAllianceVideos = new List<AllianceBatVideo>();
+
         void RegisterAllianceBattle()
         {
             mHandlers[MsgDef.CGAllianceFuben] = AllianceFuben;
@@ -35,13 +57,17 @@ namespace StandInServer
 
         /// <summary>
         /// CGAllianceBattle (CGAllianceBattleMsg.Write): the type (AllianceBattleMsgType CG_*), then its fields; answered
-        /// by GCAllianceBattle. A star's information (CG_ALL_ALNBASEDATAEX / CG_ALL_ALNBASEDATA, AlnBatAllBaseMsg): no
-        /// alliance holds a star here; it carries the player's alliance level, whether the player leads it and the star
-        /// the alliance attacks. Choosing the star (CG_ALLSELECT_STAR) takes the leader of an alliance of AlnNeedAllLv.
+        /// by GCAllianceBattle. A star's information (CG_ALL_ALNBASEDATAEX / CG_ALL_ALNBASEDATA, AlnBatAllBaseMsg): the
+        /// alliance holding it (AllianceRecord.Star) and its teams, the player's alliance level, whether the player leads
+        /// it and is in a team, and the star the alliance attacks. Choosing the star (CG_ALLSELECT_STAR) takes the leader
+        /// of an alliance of AlnNeedAllLv.
         /// The member's PvE data (CG_ALL_PVEDATA) and the round's result (CG_ALL_BATBASERES) are answered too.
         /// The teams (one a leader or vice leader) are kept: their list (CG_ALLCAPTAINC_CRC), a team (CG_ALLTEAM_CRC),
-        /// joining (CG_ALLTEAM_ADD) and leaving (CG_ALLTEAM_EXIT); the records (CG_ALL_BASEVIDEO) are none. Other requests (positions, kicks, enemy teams,
-        /// records, rankings, rewards) are not answered.
+        /// joining (CG_ALLTEAM_ADD), leaving (CG_ALLTEAM_EXIT), kicks, places and ship updates; the enemy teams at a star
+        /// another alliance holds (CG_ALLTEAM_ATTTEAM), the records of the PvP fights (CG_ALL_BASEVIDEO, CG_ALL_VIDEODATA)
+        /// and the alliances' battle points (CG_ALL_BATPOINT, CG_ALL_POINTRANK); the round's result takes a star
+        /// (CG_ALL_BATBASERES), whose reward a member takes once (CG_ALL_RANKREWARD), with the teams' ranking
+        /// (CG_ALL_RANKING).
         /// </summary>
         void AllianceBattle(Wire w, PlayerRecord p)
         {
@@ -57,16 +83,18 @@ namespace StandInServer
                         int star;
                         w.PopRecvBuffer(out star);
                         AllianceMemberRecord me = a == null ? null : a.Members.Find(m => m.Guid == p.Guid);
+                        AllianceRecord holder = AllianceHolding(star);
+                        AllianceMemberRecord head = holder == null ? null : holder.Members.Find(m => m.Type == (byte)AllianceMemberType.ALLIANCE_LEADER);
                         w.Msg(MsgDef.GCAllianceBattle);
                         w.PushSendBuffer((byte)(type == AllianceBattleMsgType.CG_ALL_ALNBASEDATA ? AllianceBattleMsgType.GC_ALLALNBASEDATA_SUCC : AllianceBattleMsgType.GC_ALLALNBASEDATA_SUCCEX));
-                        w.PushSendBuffer(string.Empty);                         // the alliance holding the star: none
+                        w.PushSendBuffer(holder == null ? string.Empty : holder.Name);   // the alliance holding the star
                         w.PushSendBuffer((byte)(target == star ? 1 : 0));
-                        w.PushSendBuffer(string.Empty);                         // its leader
-                        w.PushSendBuffer((byte)0);                              // its level
+                        w.PushSendBuffer(head == null ? string.Empty : Store.PlayerByGuid(head.Guid).Name);
+                        w.PushSendBuffer(holder == null ? (byte)0 : holder.Level);
                         w.PushSendBuffer(0u);                                   // its battle force
                         w.PushSendBuffer((byte)(me != null && me.Type == (byte)AllianceMemberType.ALLIANCE_LEADER ? 1 : 0));
-                        w.PushSendBuffer((byte)0);                              // in a team
-                        w.PushSendBuffer((byte)0);                              // teams
+                        w.PushSendBuffer((byte)(AllianceTeamOf(p.Guid) != 0 ? 1 : 0));
+                        w.PushSendBuffer((byte)(holder == null ? 0 : AllianceCaptains(holder).Count));
                         w.PushSendBuffer(a == null ? (byte)0 : a.Level);
                         w.PushSendBuffer(target);
                         break;
@@ -111,7 +139,8 @@ namespace StandInServer
                         w.PushSendBuffer(target);
                         w.PushSendBuffer(mine);
                         w.PushSendBuffer((byte)0);  // the last round's result
-                        w.PushSendBuffer((byte)0);  // no reward to take
+                        w.PushSendBuffer((byte)(a.Star > 0 && !mAllianceRewarded.Contains(p.Guid) ? 1 : 0));
+                        AllianceStarMsg(w, a);
                         break;
                     }
                 case AllianceBattleMsgType.CG_ALLTEAM_CRC:
@@ -156,27 +185,194 @@ namespace StandInServer
                         w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLTEAMEXIT_SUCC);
                         break;
                     }
+                case AllianceBattleMsgType.CG_ALLTEAM_KICK:
+                    {
+                        // The captain puts a member out of the team: answered with the member's guid.
+                        uint guid = w.PopUInt();
+                        uint captain = AllianceTeamOf(guid);
+                        w.Msg(MsgDef.GCAllianceBattle);
+                        if (captain == 0) { w.PushSendBuffer((byte)AllianceBattleMsgType.GC_BAT_MEMNOTTEAM); break; }
+                        if (captain != p.Guid || guid == p.Guid) { w.PushSendBuffer((byte)AllianceBattleMsgType.GC_BAT_NOTCAP); break; }
+                        mAllianceTeams[captain].Remove(guid);
+                        w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLTEAMKICK_SUCC);
+                        w.PushSendBuffer(guid);
+                        break;
+                    }
+                case AllianceBattleMsgType.CG_ALLTEM_CHANGEPOS:
+                    {
+                        // The captain's new order of the team (AlnBatShipPosMsg, five guids by place, 0 empty): kept
+                        // when it holds the same members, the empty places dropped; otherwise the team as it is.
+                        List<uint> order = new List<uint>();
+                        for (int i = 0; i < 5; i++) { uint g = w.PopUInt(); if (g != 0) order.Add(g); }
+                        List<uint> team;
+                        if (!mAllianceTeams.TryGetValue(p.Guid, out team)) break;
+                        w.Msg(MsgDef.GCAllianceBattle);
+                        if (order.Count != team.Count || !order.TrueForAll(team.Contains))
+                        {
+                            w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLTEMCHANGEPOS_FAIL);
+                            AllianceTeam(w, a, p, p.Guid);
+                            break;
+                        }
+                        mAllianceTeams[p.Guid] = order;
+                        w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLTEMCHANGEPOS_SUCC);
+                        break;
+                    }
+                case AllianceBattleMsgType.CG_ALL_UPDATESHIP:
+                    {
+                        // The member's ship in the team: the teams always show each member's ship as the records
+                        // hold it now, so a member in a team is answered done.
+                        w.Msg(MsgDef.GCAllianceBattle);
+                        w.PushSendBuffer((byte)(AllianceTeamOf(p.Guid) != 0 ? AllianceBattleMsgType.GC_ALLUPDATESHIP_SUCC : AllianceBattleMsgType.GC_ALLUPDATESHIP_FAIL));
+                        break;
+                    }
+                case AllianceBattleMsgType.CG_ALLTEAM_ATTTEAM:
+                    {
+                        // The teams of the alliance holding the star (AlnBatEnemyTeamDataMsg), whatever the client's
+                        // CRC, each marked when the player has beaten it. A player in no team has none to attack; a
+                        // star no other alliance holds has none either (the client shows it searching).
+                        int star;
+                        w.PopRecvBuffer(out star);
+                        w.PopUInt();
+                        AllianceRecord holder = AllianceHolding(star);
+                        List<uint> beaten;
+                        if (!mAllianceBeaten.TryGetValue(p.Guid, out beaten)) beaten = new List<uint>();
+                        w.Msg(MsgDef.GCAllianceBattle);
+                        if (a == null) { w.PushSendBuffer((byte)AllianceBattleMsgType.GC_BAT_NOTALLIANCE); break; }
+                        if (AllianceTeamOf(p.Guid) == 0) { w.PushSendBuffer((byte)AllianceBattleMsgType.GC_BAT_NOTTEAM); break; }
+                        if (holder == null || holder == a) { w.PushSendBuffer((byte)AllianceBattleMsgType.GC_BAT_NOTATTTEAM); break; }
+                        List<uint> captains = AllianceCaptains(holder);
+                        w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLTEAMATT_SUCC);
+                        w.PushSendBuffer((byte)captains.Count);
+                        foreach (uint captain in captains)
+                        {
+                            w.PushSendBuffer((byte)(beaten.Contains(captain) ? 1 : 0));
+                            AllianceTeam(w, holder, p, captain);
+                            w.PushSendBuffer(holder.Name);
+                        }
+                        break;
+                    }
                 case AllianceBattleMsgType.CG_ALL_BASEVIDEO:
                     {
-                        // The battle records (attack or defence, page): no PvP fight of the battle is fought here, so
-                        // there are none.
-                        w.PopByte();
-                        w.PopByte();
+                        // The battle records (AlnBatBaseVideoMsg) of the player's alliance, attacks or defences, ten a
+                        // page, the newest first; none yet: GC_BAT_NOTVIDEO.
+                        byte att = w.PopByte(), page = w.PopByte();
+                        List<AllianceBatVideo> videos = AllianceVideos(a, att);
                         w.Msg(MsgDef.GCAllianceBattle);
-                        w.PushSendBuffer((byte)AllianceBattleMsgType.GC_BAT_NOTVIDEO);
+                        if (videos.Count <= page * 10) { w.PushSendBuffer((byte)AllianceBattleMsgType.GC_BAT_NOTVIDEO); break; }
+                        w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLBASEVIDEO_SUCC);
+                        w.PushSendBuffer(att);
+                        w.PushSendBuffer(page);
+                        int n = Math.Min(10, videos.Count - page * 10);
+                        w.PushSendBuffer((byte)n);
+                        for (int i = 0; i < n; i++) AllianceVideoBase(w, videos[page * 10 + i], att);
+                        w.PushSendBuffer((byte)videos.Count);
+                        break;
+                    }
+                case AllianceBattleMsgType.CG_ALL_VIDEODATA:
+                    {
+                        // One record to play (AlnBatVideoDataMsg): the seed, its base data, both teams of the fight with
+                        // their ships as the records hold them now.
+                        byte att = w.PopByte(), index = w.PopByte();
+                        List<AllianceBatVideo> videos = AllianceVideos(a, att);
+                        w.Msg(MsgDef.GCAllianceBattle);
+                        if (index >= videos.Count) { w.PushSendBuffer((byte)AllianceBattleMsgType.GC_BAT_NOTVIDEO); break; }
+                        AllianceBatVideo v = videos[index];
+                        w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLVIDEODATA_SUCC);
+                        w.PushSendBuffer(v.Seed);
+                        AllianceVideoBase(w, v, att);
+                        foreach (List<uint> side in new[] { v.Att, v.Def })
+                        {
+                            w.PushSendBuffer((byte)side.Count);
+                            for (int i = 0; i < side.Count; i++) AllianceTeamMate(w, Store.PlayerByGuid(side[i]), i);
+                        }
+                        w.PushSendBuffer(att);
+                        w.PushSendBuffer(index);
+                        break;
+                    }
+                case AllianceBattleMsgType.CG_ALL_POINTRANK:
+                    {
+                        // The alliances' battle points (AlnBatPointRankMsg): the ten best, the player's alliance, the
+                        // star it attacks.
+                        List<AllianceRecord> ranked = Store.Alliances.FindAll(x => mAllianceBatPoints.ContainsKey(x.Id));
+                        ranked.Sort((x, y) => mAllianceBatPoints[y.Id].CompareTo(mAllianceBatPoints[x.Id]));
+                        if (ranked.Count > 10) ranked.RemoveRange(10, ranked.Count - 10);
+                        w.Msg(MsgDef.GCAllianceBattle);
+                        w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLPOINTRANK_SUCC);
+                        w.PushSendBuffer((byte)ranked.Count);
+                        foreach (AllianceRecord x in ranked) AllianceBatPointRow(w, x);
+                        AllianceBatPointRow(w, a);
+                        w.PushSendBuffer(target);
+                        break;
+                    }
+                case AllianceBattleMsgType.CG_ALL_BATPOINT:
+                    {
+                        // The alliance's battle points of this battle (the fights its members won).
+                        uint points = 0;
+                        if (a != null) mAllianceBatPoints.TryGetValue(a.Id, out points);
+                        w.Msg(MsgDef.GCAllianceBattle);
+                        w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLBATPOINT_SUCC);
+                        w.PushSendBuffer((ushort)points);
                         break;
                     }
                 case AllianceBattleMsgType.CG_ALL_BATBASERES:
                     {
-                        // The round's result (AlnBatBaseResMsg): no alliance takes a star here, so an alliance that chose
-                        // a target is told it won none (2); no reward is offered.
+                        // The round's result (AlnBatBaseResMsg): an alliance whose members beat every team of the alliance
+                        // holding its target takes the star (the holder loses it) and its members may take the reward;
+                        // the star then goes to the client (GC_ALLTEAMSTAR_SUCC). An alliance that chose a target and took
+                        // none is told so (2).
                         if (a == null) break;
+                        AllianceRecord holder = AllianceHolding(target);
+                        if (holder != null && holder != a && AllianceCaptains(holder).TrueForAll(c => a.Members.Exists(m => mAllianceBeaten.ContainsKey(m.Guid) && mAllianceBeaten[m.Guid].Contains(c))))
+                        {
+                            holder.Star = 0;
+                            a.Star = target;
+                            a.Members.ForEach(m => mAllianceRewarded.Remove(m.Guid));
+                            Store.Save();
+                        }
+                        bool taken = target > 0 && a.Star == target;
                         w.Msg(MsgDef.GCAllianceBattle);
                         w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLBATBASERES_SUCC);
-                        w.PushSendBuffer(0);
-                        w.PushSendBuffer((byte)(target > 0 ? 2 : 0));
+                        w.PushSendBuffer(taken ? target : 0);
+                        w.PushSendBuffer((byte)(target > 0 && !taken ? 2 : 0));
                         w.PushSendBuffer(string.Empty);
-                        w.PushSendBuffer((byte)0);
+                        w.PushSendBuffer((byte)(taken && !mAllianceRewarded.Contains(p.Guid) ? 1 : 0));
+                        if (taken) AllianceStarMsg(w, a);
+                        break;
+                    }
+                case AllianceBattleMsgType.CG_ALL_RANKING:
+                    {
+                        // The teams of the player's alliance by their members' PvP wins (AlnBatBaseRankMsg), the player's
+                        // team marked; with the reward of a held star still to take, the kind is the fight's reward.
+                        if (a == null) break;
+                        List<uint> captains = AllianceCaptains(a);
+                        uint mine = AllianceTeamOf(p.Guid);
+                        w.Msg(MsgDef.GCAllianceBattle);
+                        w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLRANKING_SUCC);
+                        w.PushSendBuffer((byte)(a.Star > 0 && !mAllianceRewarded.Contains(p.Guid) ? AlnResType.TYPE_FIGHTREWARD : AlnResType.TYPE_ATTSUCC));
+                        w.PushSendBuffer((byte)captains.Count);
+                        foreach (uint c in captains)
+                        {
+                            w.PushSendBuffer(Store.PlayerByGuid(c).Name);
+                            w.PushSendBuffer((byte)mAllianceTeams[c].Sum(m => mAllianceBeaten.ContainsKey(m) ? mAllianceBeaten[m].Count : 0));
+                        }
+                        w.PushSendBuffer((byte)(mine == 0 ? byte.MaxValue : captains.IndexOf(mine)));
+                        break;
+                    }
+                case AllianceBattleMsgType.CG_ALL_RANKREWARD:
+                    {
+                        // The reward of a star the alliance holds (AllianceBattleReward row 2, its currencies and item, as
+                        // AllianceBattleMgr.AddRandReward pays it on the client), once a member per star taken.
+                        w.Msg(MsgDef.GCAllianceBattle);
+                        if (a == null || a.Star <= 0) { w.PushSendBuffer((byte)AllianceBattleMsgType.GC_BAT_NOTJOIN); break; }
+                        if (mAllianceRewarded.Contains(p.Guid)) { w.PushSendBuffer((byte)AllianceBattleMsgType.GC_BAT_REWARDERROR); break; }
+                        mAllianceRewarded.Add(p.Guid);
+                        if (!Table<AllianceBattleRewardField>.IsHaveField(2)) Table<AllianceBattleRewardField>.Load("English/Table/Share/AllianceBattleReward");
+                        AllianceBattleRewardField row = Table<AllianceBattleRewardField>.GetField(2);
+                        for (int i = 0; i < row.m_Money.Length; i++)
+                            if (row.m_Money[i] > 0) AddCurrency(p, (CurrencyType)i, row.m_Money[i]);
+                        if (row.m_ItemID > 0) AddItem(p, (uint)row.m_ItemID, (uint)row.m_ItemCount);
+                        Store.Save();
+                        w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLRANKREWARD_SUCC);
                         break;
                     }
                 case AllianceBattleMsgType.CG_ALL_PVEDATA:
@@ -215,27 +411,15 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// ALNAllTeamData.Read: the captain, the members (base data, main ship with talents, position by order of
-        /// joining, attacks, points), the captain's commander in office, the viewer's alliance rank, battle force, VIP.
+        /// ALNAllTeamData.Read: the captain, the members (ALNTeamMateData), the captain's commander in office, the
+        /// viewer's alliance rank, battle force, VIP.
         /// </summary>
         void AllianceTeam(Wire w, AllianceRecord a, PlayerRecord viewer, uint captain)
         {
             List<uint> members = mAllianceTeams[captain];
             w.PushSendBuffer(captain);
             w.PushSendBuffer((byte)members.Count);
-            for (int i = 0; i < members.Count; i++)
-            {
-                PlayerRecord m = Store.PlayerByGuid(members[i]);
-                BattlePlayerData d = PvpPlayer(m);
-                w.PushSendBuffer(m.Guid);
-                w.PushSendBuffer((byte)m.Level);
-                w.PushSendBuffer(m.Name);
-                WriteShip(w, d.mShipMemory);
-                foreach (ushort t in m.Talents) w.PushSendBuffer(t);
-                w.PushSendBuffer((byte)i);
-                w.PushSendBuffer((byte)0);
-                w.PushSendBuffer((byte)0);
-            }
+            for (int i = 0; i < members.Count; i++) AllianceTeamMate(w, Store.PlayerByGuid(members[i]), i);
             CommanderArchive c = Store.PlayerByGuid(captain).Commanders.Find(x => x.mParam == 1);
             w.PushSendBuffer(c.muWorld);
             w.PushSendBuffer(c.muCommanderGUID.Value);
@@ -251,18 +435,168 @@ namespace StandInServer
             w.PushSendBuffer((byte)0);      // VIP level
         }
 
-        /// <summary>The PvE fights of the battle a member has fought: six results (1 won, 2 lost, by slot), then the count.</summary>
+        /// <summary>
+        /// ALNTeamMateData.Read: base data, main ship with talents, the position of the team's i-th member (the fight's
+        /// places 1, 2, 3, 4, 7, as AllianceBattleMgr.Position2Index reads them), the PvP attacks made, points.
+        /// </summary>
+        void AllianceTeamMate(Wire w, PlayerRecord m, int i)
+        {
+            w.PushSendBuffer(m.Guid);
+            w.PushSendBuffer((byte)m.Level);
+            w.PushSendBuffer(m.Name);
+            WriteShip(w, PvpPlayer(m).mShipMemory);
+            foreach (ushort t in m.Talents) w.PushSendBuffer(t);
+            w.PushSendBuffer(sAllianceBatPos[i]);
+            w.PushSendBuffer(AllianceBatPve(m.Guid)[8]);
+            w.PushSendBuffer((byte)0);
+        }
+
+        static readonly byte[] sAllianceBatPos = { 1, 2, 3, 4, 7 };
+
+        /// <summary>
+        /// A member's fights of the battle: six PvE results (1 won, 2 lost, by slot), the PvE count, the kind of fight
+        /// the member chose (the BattleLogicType, 0 none yet) and the PvP attacks made.
+        /// </summary>
         internal byte[] AllianceBatPve(uint guid)
         {
             byte[] r;
-            if (!mAllianceBatPve.TryGetValue(guid, out r)) mAllianceBatPve[guid] = r = new byte[7];
+            if (!mAllianceBatPve.TryGetValue(guid, out r)) mAllianceBatPve[guid] = r = new byte[9];
             return r;
+        }
+
+        /// <summary>The alliance holding a star (null: none).</summary>
+        AllianceRecord AllianceHolding(int star)
+        {
+            return star <= 0 ? null : Store.Alliances.Find(x => x.Star == star);
+        }
+
+        /// <summary>
+        /// CSReqBattle's BT_ALLIANCE tail (the enemy captain's guid): the player's team against that captain's team of
+        /// the alliance holding the star (deploy), each member's main ship in its place (BattleAllianceData). Returns
+        /// the captain, 0 where there is no such fight (the packet then stays the deploy's monsters).
+        /// </summary>
+        uint AllianceBatPacket(Wire w, PlayerRecord p, BattleDataPacket packet)
+        {
+            uint enemy = w.PopUInt(), mine = AllianceTeamOf(p.Guid);
+            AllianceRecord holder = AllianceHolding((int)packet.m_DeployID);
+            if (mine == 0 || holder == null || !AllianceCaptains(holder).Contains(enemy)) return 0;
+            packet.m_SelfData.m_BattleType = (byte)BattleSelfResult.BattleType.BTTYPE_ALLIANCE;
+            packet.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.ALNC;
+            AllianceBatShips(packet.m_SelfData.m_BattleAllianceSelfData, mAllianceTeams[mine]);
+            AllianceBatShips(packet.m_EnemyData.m_AllianceEnemyData, mAllianceTeams[enemy]);
+            return enemy;
+        }
+
+        void AllianceBatShips(BattleAllianceData d, List<uint> members)
+        {
+            for (int i = 0; i < members.Count; i++)
+            {
+                PlayerRecord m = Store.PlayerByGuid(members[i]);
+                var s = new AlnShipMemory { m_ShipMemory = PvpPlayer(m).mShipMemory };
+                m.Talents.CopyTo(s.m_TalentArchive.mSkillID, 0);
+                d.m_ShipFlag.SetBit(i, true);
+                d.m_ShipMems[i] = s;
+            }
+        }
+
+        /// <summary>BattleAllianceData.Read: the flag of the places taken, then each ship with its talents.</summary>
+        static void WriteAllianceShips(Wire w, BattleAllianceData d)
+        {
+            byte flag = 0;
+            for (int i = 0; i < 5; i++) if (d.m_ShipFlag.IsSetBit(i)) flag |= (byte)(1 << i);
+            w.PushSendBuffer(flag);
+            for (int i = 0; i < 5; i++)
+            {
+                if (!d.m_ShipFlag.IsSetBit(i)) continue;
+                WriteShip(w, d.m_ShipMems[i].m_ShipMemory);
+                foreach (ushort t in d.m_ShipMems[i].m_TalentArchive.mSkillID) w.PushSendBuffer(t);
+            }
+        }
+
+        /// <summary>
+        /// After a PvP fight of the battle: the attack is counted and the member's kind of fight is PvP (7); a win
+        /// marks the enemy team beaten for the player and pays AllianceBattleReward row 1 (its currencies and item, as
+        /// AllianceBattleMgr.AddAttackAward does on the client; its alliance points to the member and the alliance's
+        /// battle points). Both alliances keep the fight as a record.
+        /// </summary>
+        void AllianceBatFought(PlayerRecord p, uint enemy, BattleDataPacket packet, bool win)
+        {
+            AllianceRecord a = AllianceOf(p), holder = AllianceHolding((int)packet.m_DeployID);
+            byte[] r = AllianceBatPve(p.Guid);
+            r[7] = (byte)BattleLogicType.BT_ALLIANCE;
+            r[8]++;
+            if (win)
+            {
+                if (!mAllianceBeaten.ContainsKey(p.Guid)) mAllianceBeaten[p.Guid] = new List<uint>();
+                mAllianceBeaten[p.Guid].Add(enemy);
+                if (!Table<AllianceBattleRewardField>.IsHaveField(1)) Table<AllianceBattleRewardField>.Load("English/Table/Share/AllianceBattleReward");
+                AllianceBattleRewardField row = Table<AllianceBattleRewardField>.GetField(1);
+                for (int i = 0; i < row.m_Money.Length; i++)
+                    if (row.m_Money[i] > 0) AddCurrency(p, (CurrencyType)i, row.m_Money[i]);
+                if (row.m_ItemID > 0) AddItem(p, (uint)row.m_ItemID, (uint)row.m_ItemCount);
+                AllianceFubenPoint(a, p, (uint)row.m_nAlliancePoint);
+                AllianceBatPoints(a, (uint)row.m_nAlliancePoint);
+            }
+            mAllianceVideos.Insert(0, new AllianceBatVideo
+            {
+                Star = (int)packet.m_DeployID, Seed = packet.mRandSeed, Win = (byte)(win ? 1 : 0),
+                AttAlliance = a.Id, DefAlliance = holder.Id, Guid = p.Guid,
+                Att = new List<uint>(mAllianceTeams[AllianceTeamOf(p.Guid)]), Def = new List<uint>(mAllianceTeams[enemy]),
+            });
+            Store.Save();
+        }
+
+        /// <summary>GC_ALLTEAMSTAR_SUCC (AlnBatStarMsg): the star the alliance holds, the client's Player.PlayerBase.mStarID.</summary>
+        static void AllianceStarMsg(Wire w, AllianceRecord a)
+        {
+            w.Msg(MsgDef.GCAllianceBattle);
+            w.PushSendBuffer((byte)AllianceBattleMsgType.GC_ALLTEAMSTAR_SUCC);
+            w.PushSendBuffer(a.Star);
+        }
+
+        /// <summary>AlnBatPoint.Read: the alliance's battle points, its name, its leader's name.</summary>
+        void AllianceBatPointRow(Wire w, AllianceRecord x)
+        {
+            uint points = 0;
+            if (x != null) mAllianceBatPoints.TryGetValue(x.Id, out points);
+            AllianceMemberRecord head = x == null ? null : x.Members.Find(m => m.Type == (byte)AllianceMemberType.ALLIANCE_LEADER);
+            w.PushSendBuffer((ushort)points);
+            w.PushSendBuffer(x == null ? string.Empty : x.Name);
+            w.PushSendBuffer(head == null ? string.Empty : Store.PlayerByGuid(head.Guid).Name);
+        }
+
+        void AllianceBatPoints(AllianceRecord a, uint points)
+        {
+            uint had;
+            mAllianceBatPoints.TryGetValue(a.Id, out had);
+            mAllianceBatPoints[a.Id] = had + points;
+        }
+
+        /// <summary>The records of an alliance: its attacks (att 1) or its defences (0), the newest first.</summary>
+        List<AllianceBatVideo> AllianceVideos(AllianceRecord a, byte att)
+        {
+            if (a == null) return new List<AllianceBatVideo>();
+            return mAllianceVideos.FindAll(v => (att == 1 ? v.AttAlliance : v.DefAlliance) == a.Id);
+        }
+
+        /// <summary>AlnBatVideoBaseData.Read: both alliances and captains, the attacker, the result, the star, own attack.</summary>
+        void AllianceVideoBase(Wire w, AllianceBatVideo v, byte att)
+        {
+            AllianceRecord at = Store.Alliances.Find(x => x.Id == v.AttAlliance), de = Store.Alliances.Find(x => x.Id == v.DefAlliance);
+            w.PushSendBuffer(at == null ? string.Empty : at.Name);
+            w.PushSendBuffer(de == null ? string.Empty : de.Name);
+            w.PushSendBuffer(Store.PlayerByGuid(v.Att[0]).Name);
+            w.PushSendBuffer(Store.PlayerByGuid(v.Def[0]).Name);
+            w.PushSendBuffer(v.Guid);
+            w.PushSendBuffer(v.Win);
+            w.PushSendBuffer(v.Star);
+            w.PushSendBuffer(att);
         }
 
         /// <summary>
         /// After a PvE fight of the alliance battle (BT_LOGIC_ALLIANCEPVE, the request's tail is the AllianceBatMonster
-        /// index): the member keeps the result and the count, and a win pays the row's currency, as
-        /// SCRetBattle.BattleMsgDelegate_AllianceBatPVE does on the client.
+        /// index): the member keeps the result and the count, the kind of fight is PvE (17), and a win pays the row's
+        /// currency, as SCRetBattle.BattleMsgDelegate_AllianceBatPVE does on the client, and the row's battle points.
         /// </summary>
         void AllianceBatPveFought(Wire w, PlayerRecord p, bool win)
         {
@@ -272,7 +606,9 @@ namespace StandInServer
             byte[] r = AllianceBatPve(p.Guid);
             r[row.mArrIndex] = (byte)(win ? 1 : 2);
             r[6]++;
+            r[7] = (byte)BattleLogicType.BT_LOGIC_ALLIANCEPVE;
             if (win && row.mMoneyType >= 0 && row.mMoneyCount > 0) AddCurrency(p, (CurrencyType)row.mMoneyType, row.mMoneyCount);
+            if (win) AllianceBatPoints(AllianceOf(p), (uint)row.mAllBatPoint);
             Store.Save();
         }
 

@@ -1,6 +1,7 @@
 // Part of the plain stand-in for the game's servers: the game server's arena (duel list, ranks, arena fights).
 using System;
 using System.Collections.Generic;
+using Logic;
 
 namespace StandInServer
 {
@@ -11,6 +12,7 @@ namespace StandInServer
             mHandlers[MsgDef.CSAskDuelPlayerList] = (w, p) => DuelList(w, p);
             mHandlers[MsgDef.CGReqArenaOldRank] = ArenaOldRank;
             mHandlers[MsgDef.CSAskArenaReward] = ArenaReward;
+            mHandlers[MsgDef.CGExchangeEquip] = ExchangeEquip;
         }
 
         /// <summary>
@@ -31,6 +33,24 @@ namespace StandInServer
                     Store.Save();
                     break;
                 }
+        }
+
+        /// <summary>
+        /// CGExchangeEquip: an ArenaEquipExchange id, which the client has bought (ExchangeEquipSlot.OnExChangeOk): its
+        /// points are spent, and the equipment (type 1, with the next GUID serial, as ItemOperate.CreateEquip numbers it)
+        /// or one of the item goes to the bag. A row the points do not pay for changes nothing. No reply.
+        /// </summary>
+        void ExchangeEquip(Wire w, PlayerRecord p)
+        {
+            uint id = w.PopUInt();
+            string[] row = Row("ArenaEquipExchange", (int)id);
+            if (row == null || p.ArenaScore < uint.Parse(row[4])) return;
+            p.ArenaScore -= uint.Parse(row[4]);
+            if (row[1] == "1")
+                p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = id, OldTabId = id,
+                    Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, id)[1]) });
+            else AddItem(p, id, 1);
+            Store.Save();
         }
 
         /// <summary>The player's arena rank (0 the best); players not ranked yet join at the end, in the order they were made.</summary>
@@ -132,10 +152,23 @@ namespace StandInServer
             return rival;
         }
 
-        /// <summary>A won arena fight against a better rank swaps the two ranks; the new duel list follows the result.</summary>
+        /// <summary>
+        /// CSReqBattle's duel tail (BT_LEARNFROM: rank, the other player's guid): that player's team, from its records,
+        /// is the enemy, as in the arena; a duel changes no rank.
+        /// </summary>
+        void LearnFromEnemy(Wire w, PlayerRecord p, BattleDataPacket packet)
+        {
+            w.PopUShort();
+            PlayerRecord other = Store.PlayerByGuid((uint)w.PopULong());
+            if (other != null) PvpEnemy(p, packet, other);
+        }
+
+        /// <summary>A won arena fight pays arena points and, against a better rank, swaps the two ranks; the new duel list follows the result.</summary>
         void ArenaResult(Wire w, PlayerRecord p, PlayerRecord rival, bool win)
         {
             int self = ArenaRank(p), other = ArenaRank(rival);
+            // A win pays ArenaBattleSorce points times miArenaReward (VipInfo row 0, as ArenaReward reads it), as SCRetBattle adds them.
+            if (win) p.ArenaScore += Config(GameConfigKeys.ArenaBattleSorce) * uint.Parse(TableRow(mServers.Settings.ResourcesPath, "VipInfo", 0)[24]);
             if (win && other < self)
             {
                 Store.ArenaRanks[other] = p.Guid;

@@ -27,8 +27,12 @@ namespace StandInServer
                 w.PopULong();
                 mainIndex = w.PopByte();
                 for (int i = 0; i < team.Length; i++) team[i] = w.PopUInt();
-                p.MainShipIndex = mainIndex;
-                team.CopyTo(p.Team, 0);
+                // A world cup team (rented troops, PvpWorldCupManager.GetTeamInfo) is not the player's team.
+                if (type != BattleLogicType.BT_LOGCI_WORLDCUP && type != BattleLogicType.BT_WORLDCUP_SIMULATE)
+                {
+                    p.MainShipIndex = mainIndex;
+                    team.CopyTo(p.Team, 0);
+                }
             }
             if (type == BattleLogicType.BT_BAT_UPDATE_PHY) return;
 
@@ -38,10 +42,14 @@ namespace StandInServer
             BattleDataPacket packet = PvePacket(p, type, deploy, mainIndex, team);
             if (minePoint != 0) MineOwnerEnemy(p, packet, minePoint);
             PlayerRecord rival = type == BattleLogicType.BT_ARENA ? ArenaEnemy(w, p, packet) : null;
+            if (type == BattleLogicType.BT_LEARNFROM) LearnFromEnemy(w, p, packet);
             if (type == BattleLogicType.BT_PVPDEFEND) DefendEnemy(p, packet);
             PlayerRecord spaceRival = type == BattleLogicType.BT_SPACE_PVP ? SpacePvpEnemy(p, packet, deploy) : null;
             if (type == BattleLogicType.BT_STARRS) packet.m_DeployID = deploy = StarRsDeploy(w, p, packet, deploy);
             PlayerRecord endlessRival = type == BattleLogicType.BT_ENDLESS ? EndlessEnemy(p, packet) : null;
+            byte cupState = 0;
+            PlayerRecord cupRival = type == BattleLogicType.BT_LOGCI_WORLDCUP ? WorldCupEnemy(w, p, packet, out cupState) : null;
+            uint allianceRival = type == BattleLogicType.BT_ALLIANCE ? AllianceBatPacket(w, p, packet) : 0;
             uint crc = 0, damage, cost;
             bool win;
             lock (sBattleLock)
@@ -65,9 +73,9 @@ namespace StandInServer
                 cost = manager.Valuate.mCostTime;
                 manager.Clean();
             }
-            // A troop ship (not the main ship) that died in the fight is lost.
+            // A troop ship (not the main ship) that died in the fight is lost (in a duel none is).
             for (int i = 0; i < 8; i++)
-                if (i != mainIndex && packet.m_DieFlag.IsSetBit(i)) packet.m_LostFlag.SetBit(i, true);
+                if (i != mainIndex && packet.m_DieFlag.IsSetBit(i) && type != BattleLogicType.BT_LEARNFROM) packet.m_LostFlag.SetBit(i, true);
             Store.Save();
 
             w.Msg(MsgDef.RetBattle);
@@ -85,17 +93,19 @@ namespace StandInServer
             if (spaceRival != null) SpacePvpResult(p, spaceRival, win);
             if (type == BattleLogicType.BT_STARRS && win && packet.m_EnemyData.BattleType == BATTLE_TYPE_CLIENT.PVP) StarRsAward(p, deploy);
             if (endlessRival != null) EndlessFought(p, win);
+            if (cupRival != null) WorldCupFought(p, cupRival, cupState, packet.mRandSeed, win);
             if (type == BattleLogicType.BT_WORLDBOSS) WorldBossFought(w, p, damage);
             if (type == BattleLogicType.BT_PVPDEFEND) DefendFought(p, win, cost);
             if (type == BattleLogicType.BT_ALLIANCE_FUBEN) AllianceFubenFought(w, p, win, damage);
             if (type == BattleLogicType.BT_LOGIC_ALLIANCEPVE) AllianceBatPveFought(w, p, win);
+            if (allianceRival != 0) AllianceBatFought(p, allianceRival, packet, win);
             if (minePoint != 0) KeepMiningRecords(p, mineOwner, minePoint, mineOp, mineOwner == null ? 0 : mineOwner.MineGathered - ownerGathered, packet, win);
             if (win) FubenBattleWon(w, p, deploy);
             else FubenBattleLost(w, p);
         }
 
         /// <summary>
-        /// The player's side: the main ship of the Ship row with its base values and skills, the team as sent; the
+        /// The player's side: the main ship of the Ship row with its base values and skills, the team as sent (troops as their rows); the
         /// enemy is the deploy's monster team (BATTLE_TYPE_CLIENT.PVE, the client reads it from its tables).
         /// </summary>
         BattleDataPacket PvePacket(PlayerRecord p, BattleLogicType type, uint deploy, byte mainIndex, uint[] team)
@@ -104,6 +114,14 @@ namespace StandInServer
             packet.m_SelfData.m_BattleType = (byte)BattleSelfResult.BattleType.BTTYPE_PVE_PVP;
             packet.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVE;
             BattlePlayerData self = packet.m_SelfData.m_PlayerData;
+            // The team as kept holds troop types (CGTeamData); a fight's team holds their Troops rows (BG_TroopBody.Init), as
+            // TroopInterface.GetTabIDByTroopType maps them. A world cup team holds rented Troops rows already.
+            bool rented = type == BattleLogicType.BT_LOGCI_WORLDCUP || type == BattleLogicType.BT_WORLDCUP_SIMULATE;
+            for (int i = 0; i < team.Length; i++)
+            {
+                string[] row = rented || i == mainIndex || team[i] == 0 || team[i] == uint.MaxValue ? null : TroopRow(p, team[i]);
+                if (row != null) team[i] = uint.Parse(row[0]);
+            }
             self.mTeamData.mMainShipIndex = mainIndex;
             self.mTeamData.Troop = team;
             ShipRecord main = p.Ships.Find(s => s.Guid == p.MainShip);
@@ -133,6 +151,7 @@ namespace StandInServer
             Table<SkillEffectLogicField>.Load("English/Table/Share/SkillEffectLogic");
             Table<SkillAreaEffectField>.Load("English/Table/Share/SkillAreaEffect");
             Table<LeadShipField>.Load("English/Table/Share/Ship");
+            Table<ChildShipField>.Load("English/Table/Share/Troops");
             Table<MonsterField>.Load("English/Table/Share/Monster");
             Table<MonsterTeamField>.Load("English/Table/Share/MonsterTeam");
             Table<MapDeployField>.Load("English/Table/Share/MapDeploy");
@@ -152,10 +171,12 @@ namespace StandInServer
             for (int i = 0; i < 8; i++) if (p.m_LostFlag.IsSetBit(i)) lost |= (byte)(1 << i);
             w.PushSendBuffer(die);
             w.PushSendBuffer(lost);
-            w.PushSendBuffer(p.m_SelfData.m_BattleType);  // BattleSelfResult.Read: PVE_PVP carries the player
-            WritePlayer(w, p.m_SelfData.m_PlayerData);
-            w.PushSendBuffer(p.m_EnemyData.m_BattleType); // BattleEnemyResult.Read: PVE carries nothing more, PVP the player
+            w.PushSendBuffer(p.m_SelfData.m_BattleType);  // BattleSelfResult.Read: PVE_PVP carries the player, ALLIANCE the team's ships
+            if (p.m_SelfData.m_BattleType == (byte)BattleSelfResult.BattleType.BTTYPE_ALLIANCE) WriteAllianceShips(w, p.m_SelfData.m_BattleAllianceSelfData);
+            else WritePlayer(w, p.m_SelfData.m_PlayerData);
+            w.PushSendBuffer(p.m_EnemyData.m_BattleType); // BattleEnemyResult.Read: PVE carries nothing more, PVP the player, ALNC the team's ships
             if (p.m_EnemyData.BattleType == BATTLE_TYPE_CLIENT.PVP) WritePlayer(w, p.m_EnemyData.m_EnemyData);
+            if (p.m_EnemyData.BattleType == BATTLE_TYPE_CLIENT.ALNC) WriteAllianceShips(w, p.m_EnemyData.m_AllianceEnemyData);
             w.PushSendBuffer(p.mRandSeed);
         }
 

@@ -22,6 +22,7 @@ namespace StandInServer
             mHandlers[MsgDef.CGLvUpAward] = LvUpAward;
             mHandlers[MsgDef.CGLvUpPhysical] = LvUpPhysical;
             mHandlers[MsgDef.CGRqCommonTopList] = CommonTopList;
+            mHandlers[MsgDef.CSAskTopList] = TopList;
             mHandlers[MsgDef.CGDayEnergy] = DayEnergy;
             mHandlers[MsgDef.CGActivityAward] = ActivityAward;
         }
@@ -345,6 +346,29 @@ namespace StandInServer
             int first = Math.Min(page * size, ranked.Count), count = Math.Min(size, ranked.Count - first);
             w.PushSendBuffer((byte)count);
             for (int i = first; i < first + count; i++) TopListItem(w, ranked[i], i, type);
+        }
+
+        /// <summary>
+        /// CSReqTopList.ToBuffer: the client's CRC of the page, page. SCRetTopList: the page (20 players) of the arena's
+        /// ranks (GameService.Arena), each as SimpleArenaStruct: guid, name, battle value (none kept: 0), level, rank (from 0).
+        /// </summary>
+        void TopList(Wire w, PlayerRecord p)
+        {
+            w.PopUInt();
+            int page = w.PopByte();
+            ArenaRank(p);
+            int first = Math.Min(page * 20, Store.ArenaRanks.Count), count = Math.Min(20, Store.ArenaRanks.Count - first);
+            w.Msg(MsgDef.SCRetTopList);
+            w.PushSendBuffer((byte)count);
+            for (int i = first; i < first + count; i++)
+            {
+                PlayerRecord q = Store.PlayerByGuid(Store.ArenaRanks[i]);
+                w.PushSendBuffer(q.Guid);
+                w.PushSendBuffer(q.Name);
+                w.PushSendBuffer(0u);
+                w.PushSendBuffer((byte)q.Level);
+                w.PushSendBuffer((short)i);
+            }
         }
 
         /// <summary>CommonTopListItem.Read: guid, name (UTF-8, one byte of length), level, rank (from 0), value.</summary>

@@ -142,8 +142,9 @@ namespace StandInServer
         /// <summary>
         /// CSFubenRqOperate.ToBuffer: the operation, then its tail (a buff index; a stage id; a stage id and the client
         /// time). The client applies each operation itself and no reply comes. The record keeps the full-star award, and
-        /// of a sweep (FubenMgr.StartWipe) the sweep card (item 600) it takes and the stage's currencies (its drops and
-        /// experience are rolled on the client).
+        /// of a sweep (FubenMgr.StartWipe) the sweep card (item 600) it takes, the stage's currencies (its drops and
+        /// experience are rolled on the client) and the day's sweep count; a reset of the count (FubenMgr.ResetFubenWipe)
+        /// its tokens.
         /// </summary>
         void FubenOperate(Wire w, PlayerRecord p)
         {
@@ -159,14 +160,36 @@ namespace StandInServer
                 w.PopUInt();
                 LoadFubenTables();
                 FubenConfigField stage = Table<FubenConfigField>.GetField(map);
+                if (stage == null) return;
+                if (p.FubenWipeDay != DayCount())
+                {
+                    Array.Clear(p.FubenWipes, 0, p.FubenWipes.Length);
+                    p.FubenWipeDay = (ushort)DayCount();
+                }
+                if (op == CSFubenRqOperate.FubenOpType.eResetWipeCount) ResetWipes(p, stage.miSaveIdx);
                 CountRecord card = p.Items.Find(x => x.Id == 600);
-                if (op != CSFubenRqOperate.FubenOpType.eWipeFuben || stage == null || card == null) return;
+                if (op != CSFubenRqOperate.FubenOpType.eWipeFuben || card == null) return;
                 if (--card.Num == 0) p.Items.Remove(card);
+                p.FubenWipes[stage.miSaveIdx]++;
                 for (int i = 0; i < stage.marrAwardMoneyType.Length; i++)
                     if (stage.marrAwardMoneyType[i] >= 0 && stage.marrAwardMoney[i] > 0)
                         AddCurrency(p, (CurrencyType)stage.marrAwardMoneyType[i], stage.marrAwardMoney[i]);
                 Store.Save();
             }
+        }
+
+        /// <summary>
+        /// A reset of a stage's sweeps (FubenMgr.ResetFubenWipeCallback): the count (low 4 bits, as FubenSubData.mbyWipeCount
+        /// packs it) back to 0, one more reset (high 4 bits), for GameConfigInfo ResetFubenWipeCost tokens times that reset.
+        /// </summary>
+        void ResetWipes(PlayerRecord p, int idx)
+        {
+            int resets = p.FubenWipes[idx] >> 4;
+            uint cost = Config(GameConfigKeys.ResetFubenWipeCost) * (uint)(resets + 1);
+            if (p.Token < cost) return;
+            AddCurrency(p, CurrencyType.TOKEN, -(int)cost);
+            p.FubenWipes[idx] = (byte)((resets + 1) << 4);
+            Store.Save();
         }
 
         /// <summary>

@@ -51,6 +51,42 @@ namespace StandInServer
             s.PushSendBuffer(other.InfoTips ?? "");
         }
 
+        /// <summary>
+        /// GCRelation eHomeData (SimpleHomeDate.FromBuffer): the player's guid, level, head, name, creation time, list
+        /// type 0 (no refresh block), technologies, buildings, its ArenaStruct (the duel's enemy) and no alliance flag.
+        /// </summary>
+        void WriteHome(Wire w, PlayerRecord q)
+        {
+            w.PushSendBuffer((byte)7);
+            w.PushSendBuffer(q.Guid);
+            w.PushSendBuffer((byte)q.Level);
+            w.PushSendBuffer(q.HeadId);
+            w.PushSendBuffer(q.Name ?? "");
+            w.PushSendBuffer(q.CreateTime);
+            w.PushSendBuffer((byte)0);
+            w.PushSendBuffer((ushort)q.Technologies.Count);
+            foreach (CountRecord r in q.Technologies)
+            {
+                w.PushSendBuffer(r.Id);
+                w.PushSendBuffer(r.Num);
+            }
+            w.PushSendBuffer((ushort)q.Buildings.Count);
+            foreach (BuildingRecord r in q.Buildings)
+            {
+                w.PushSendBuffer((ushort)1);            // the world, as PlayerWriter writes it
+                w.PushSendBuffer(r.Guid);
+                w.PushSendBuffer(r.Type);
+                w.PushSendBuffer(r.State);
+                w.PushSendBuffer(r.FinishTime);
+                w.PushSendBuffer(r.Pos);
+                w.PushSendBuffer(r.ResGain);
+                w.PushSendBuffer(r.BuildGain);
+                w.PushSendBuffer(r.ProduceGain);
+            }
+            WriteArenaStruct(w, q);
+            w.PushSendBuffer((byte)0);
+        }
+
         /// <summary>SCRetEnter's FriendPhysicalGiveArchive: today's gifts (none on another day).</summary>
         public static void WriteFriendGifts(Wire s, PlayerRecord p)
         {
@@ -102,7 +138,7 @@ namespace StandInServer
         /// the other (and ends a friendship both ways); delete 4 ends the relation (a friendship both ways); get stamina 6
         /// takes the friend's gifts of today into the record's stamina, as the client does; give stamina 9 leaves a gift
         /// with the friend; the updates answer eRetUpdateFriends. An unknown player: eErr_FriendAddNoPlayer /
-        /// eErr_BlackLiskAddNoPlayer / eErr_NoPlayer. Visit 5 (a friend's home) is not served.
+        /// eErr_BlackLiskAddNoPlayer / eErr_NoPlayer. Visit 5 answers eHomeData with the other's home (WriteHome).
         /// </summary>
         void Relation(Wire w, PlayerRecord p)
         {
@@ -152,6 +188,9 @@ namespace StandInServer
             RelationRecord mine = p.Relations.Find(x => x.Guid == guid), theirs = other.Relations.Find(x => x.Guid == p.Guid);
             switch (type)
             {
+                case CGRelation.EnumType.eView:
+                    WriteHome(w, other);
+                    return;
                 case CGRelation.EnumType.eInviteFriend:
                     if (theirs == null) SetRelation(other, p.Guid, (sbyte)RelationType.Ask).FriendTime = Servers.Now();
                     break;

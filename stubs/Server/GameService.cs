@@ -66,6 +66,7 @@ namespace StandInServer
             RegisterWorldCup();
             RegisterAllianceBattle();
             RegisterActivity();
+            RegisterVip();
         }
 
         public byte[] Handle(Wire w)

@@ -40,6 +40,7 @@ namespace StandInServer
             a.mCreateTime = p.CreateTime;
             p.MD.CopyTo(a.mMD, 0);
             a.muGUIDSerial = p.GuidSerial;
+            a.mArenaScore = p.ArenaScore;
             a.m_bResetName = p.ResetName;
             a.mnStoryID = p.StoryId;
             a.mGuidanceID = p.GuidanceId;
@@ -269,8 +270,8 @@ namespace StandInServer
                 s.PushSendBuffer(sub.mbyData);
                 s.PushSendBuffer(p.FubenStars[i]);
                 s.PushSendBuffer(sub.muWipeCoolTime);
-                s.PushSendBuffer(sub.mbyWipeCount);
-                s.PushSendBuffer(sub.muWipeDay);
+                s.PushSendBuffer(p.FubenWipes[i]);
+                s.PushSendBuffer(p.FubenWipeDay);
             }
             var limit = new FubenLimitData();
             for (int i = 0; i < 20; ++i)

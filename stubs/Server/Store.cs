@@ -73,6 +73,9 @@ namespace StandInServer
         /// <summary>The newest story stage (map id, 0: the first) and each stage's stars by save index (GameService.Fuben).</summary>
         public short FubenMapId;
         public byte[] FubenStars = new byte[300];
+        /// <summary>Each stage's sweeps and sweep resets (FubenSubData.mbyWipeCount) on the day FubenWipeDay (GameTool.GetDayCount; GameService.Fuben).</summary>
+        public byte[] FubenWipes = new byte[300];
+        public ushort FubenWipeDay;
         /// <summary>The tower's newest floor (map id, 0: the first) and its resets on the day TowerResetDay (GameService.Fuben).</summary>
         public short TowerMapId;
         public byte TowerResets;
@@ -102,11 +105,17 @@ namespace StandInServer
         /// <summary>The arena defence team (CGTeamData OP_Arena; GameService.Arena): main ship index and the 8 slots, null = the team.</summary>
         public byte ArenaMainIndex;
         public uint[] ArenaTeam;
+        /// <summary>Arena points (CurrencyType.ARENASCORE): won in arena fights, spent in the arena exchange.</summary>
+        public uint ArenaScore;
         /// <summary>The world cup (GameService.WorldCup): the sign-up flag (WorldCupInfo.m_uFlag), the team (CGTeamData OP_WorldCup) main ship index and 8 slots, null = none yet.</summary>
         public byte WorldCupFlag, WorldCupMainIndex;
         public uint[] WorldCupTeam;
         /// <summary>The world cup's rented troops (CG_WORLDCUP_SELECTTROOP; WorldCupInfo.m_nTroops, 30 at most).</summary>
         public List<int> WorldCupTroops = new List<int>();
+        /// <summary>The world cup's group results by rival guid (1 won, 2 lost), the 4 knockout rounds, the claimed awards (a bit a WorldCupReward row).</summary>
+        public Dictionary<uint, byte> WorldCupGroup = new Dictionary<uint, byte>();
+        public WorldCupRound[] WorldCupRounds = { new WorldCupRound(), new WorldCupRound(), new WorldCupRound(), new WorldCupRound() };
+        public byte WorldCupAward;
         /// <summary>The player's battle records (GameService.Record): arena and mining fights with other players, ten slots a kind.</summary>
         public List<FightRecord> FightRecords = new List<FightRecord>();
         /// <summary>The mining pit the player holds (GameService.Mining), 0 none.</summary>

@@ -373,7 +373,7 @@ public class AccountTests
 
     // Job 14: the web files' server-close notice shows at login; on Home the events button opens the notices (the
     // local server's welcome), the help tip opens the help pages (a topic above the player's level greyed out), and
-    // the friends' block list explains itself.
+    // the friends' block list and the gem lab explain themselves.
     [Fact]
     public void NoticesHelpAndExplanation()
     {
@@ -418,12 +418,22 @@ public class AccountTests
             Run("click BlackListInfoBtn");
             Run("wait ExplainUI 30");
             Assert.Contains("You can block up to 50 players.", Run("show ExplainUI"));
+            Run("click ExplainUI");
+            Run("click FriendUI/CloseBtn");
+            Run("click Gem1");   // the gem lab's info button reads Explain row 1
+            Run("run 10");
+            Run("click FunctionBtn");
+            Run("wait GemMainUI 60");
+            Run("click GemMainUI/ExplainBtn");
+            Run("wait ExplainUI 30");
+            Assert.Contains("help pages", Run("show ExplainUI"));
             Host.Reset();
         }
     }
 
     // Job 6: guidance starts once the story has reached GameConfigInfo StartGuidance (1000), so a new player gets none;
-    // past it, the mail button is shown (mask and arrow), then the mailbox's close button; the server keeps each step.
+    // past it, the mail button is shown (mask, arrow and the guide's line on the left), then the mailbox's close button
+    // (its line on the right); the server keeps each step.
     [Fact]
     public void GuidanceAfterTheStory()
     {
@@ -432,11 +442,31 @@ public class AccountTests
         Assert.Contains("no active object", Host.Execute("show GuidanceMask"));
         lock (Play.Servers.Sync) Play.Record.StoryId = 1000;
         Play.SignInAgain();
-        Play.Do("wait GuidanceMask", "wait MailBtn/GuidanceHelperUI(Clone)", "click MailBtn", "wait MailListUI",
-            "wait MailListUI(Clone)/CloseBtn/GuidanceHelperUI(Clone)");
+        Play.Do("wait GuidanceMask", "wait MailBtn/GuidanceHelperUI(Clone)", "wait LeftDialog", "run 30");
+        Assert.Contains("Open the mailbox.", Play.Do("show NewGuidanceHelpDialogUI"));
+        Play.Do("click MailBtn", "wait MailListUI", "wait MailListUI(Clone)/CloseBtn/GuidanceHelperUI(Clone)", "wait RightDialog", "run 30");
+        Assert.Contains("Close the mailbox and carry on.", Play.Do("show NewGuidanceHelpDialogUI"));
         lock (Play.Servers.Sync) Assert.Equal(1, Play.Record.GuidanceId);
-        Play.Do("click MailListUI(Clone)/CloseBtn", "waitgone GuidanceMask", "run 30");
+        Play.Do("click MailListUI(Clone)/CloseBtn", "waitgone GuidanceMask", "waitgone NewGuidanceHelpDialogUI", "run 30");
         lock (Play.Servers.Sync) Assert.Equal(2, Play.Record.GuidanceId);
+    }
+
+    // Job 6: a level that opens a function (NewFuncOpen: level 5, the lottery) announces it once the congratulation is
+    // closed; a level that opens none (2) announces nothing.
+    [Fact]
+    public void NewFunctionOpens()
+    {
+        string[] handIn = { "click mObjMission", "wait QuestUI 300", "run 10", "click mObjChild(Clone)[0]/mObjComplete/mObjRewardBtn",
+            "wait GratulationLvUpUI 60", "run 5", "click GratulationLvUpUI/CloseBtn", "run 30" };
+        Play.NewPlayerAtHome();
+        Play.Do(handIn);
+        Assert.Contains("no active object", Host.Execute("show FunctionOpenUI"));
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 4; Play.Record.Exp = 300; }
+        Play.SignInAgain();
+        Play.Do(handIn);
+        Assert.Contains("The lottery is open", Play.Do("wait FunctionOpenUI", "show FunctionOpenUI"));
+        Assert.Equal(5, Player.PlayerBase.muLevel);
     }
 
     // Job 4: the commander is named when the story GameConfigInfo 211 SetName ends (1001, a Home story after the

@@ -44,5 +44,23 @@ public class ArenaTests
         Play.Do("click OverBtn", "wait ArenaUI 600", "run 60", "click ChallengeBtn", "run 5");
         Assert.Contains("No challenges left today.", Host.Execute("show"));
         Assert.Empty(Host.Find("battleBtn"));
+
+        // The exchange: the arena point of the win (kept by the server too) buys the Lv 20 page's item, once the
+        // exchange is confirmed; its equipment (100 points) is then refused and the bag keeps what it had.
+        int chests = ItemOperate.GetItemNumByItemId(1001), equips = Play.Record.Equips.Count;
+        Play.Do("click ExchangeBtn", "wait ArenaExchangeUI 300", "run 30");
+        Assert.Contains("ScoreText \"Arena points: 1\"", Host.Execute("show ArenaExchangeUI"));
+        Assert.Equal(1u, Play.Record.ArenaScore);
+        Play.Do("click EquipListObj/EquipTemplate[1]", "wait AgainToVerifyUI 60", "click AgainToVerifyUI/OKButton", "run 30");
+        Assert.Contains("ScoreText \"Arena points: 0\"", Host.Execute("show ArenaExchangeUI"));
+        Assert.Equal(chests + 1, ItemOperate.GetItemNumByItemId(1001));
+        lock (Play.Servers.Sync)
+        {
+            Assert.Equal(0u, Play.Record.ArenaScore);
+            Assert.Equal((uint)chests + 1, Play.Record.Items.Find(c => c.Id == 1001).Num);
+        }
+        Play.Do("click EquipListObj/EquipTemplate[0]", "wait AgainToVerifyUI 60", "click AgainToVerifyUI/OKButton", "run 5");
+        Assert.Contains("Not enough arena points.", Host.Execute("show"));
+        Assert.Equal(equips, Play.Record.Equips.Count);
     }
 }

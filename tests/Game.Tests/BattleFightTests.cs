@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 /// <summary>The battle's jobs, played through the start from Home against the stand-in servers.</summary>
@@ -57,6 +58,27 @@ public class BattleFightTests
         Play.Do("click BattleReplay", "waitgone BattleCalculate 600", "wait BattleMainPanel 600");
         Assert.Contains("mEnemyName \"Raiders\"", Play.Do("wait BattleCalculate 3000", "run 30", "show BattleCalculate"));
         Assert.Equal(phy, PhysicalInterface.GetPhy());
+    }
+
+    // A fleet with troops (a fighter and a frigate, as the lineup keeps their troop types) fights 901: the server's fight and
+    // the client's scene take their Troops rows (type * 100 + technology level), and the fight ends on its result screen.
+    [Fact]
+    public void FightWithTroopsInTheFleet()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Level = 10;
+            Play.Record.Troops.Add(new StandInServer.CountRecord { Id = 1, Num = 5 });
+            Play.Record.Troops.Add(new StandInServer.CountRecord { Id = 2, Num = 5 });
+            Play.Record.Team[1] = 1;
+            Play.Record.Team[2] = 2;
+        }
+        Play.SignInAgain();
+        Fight(901);
+        Assert.Contains("mEnemyName \"Raiders\"", Play.Do("wait BattleCalculate 3000", "run 30", "show BattleCalculate"));
+        Assert.Equal(new uint[] { 101, 201 }, BattleManager.TeamArray.Skip(1).Take(2));
+        Assert.True(BattleManager.GetMaxHpPro(1) > 0 && BattleManager.GetMaxHpPro(2) > 0);
     }
 
     static void Fight(int deploy)

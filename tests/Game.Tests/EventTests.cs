@@ -103,8 +103,22 @@ public class EventTests
         Assert.True(self.Success && int.Parse(self.Groups[1].Value) > 1, shown);
     }
 
+    // Job 18, the old list: the arena's ranking button opens TopUI with the server's arena ranks (every player it knows,
+    // in the order made until a fight swaps them); the player's own row is marked.
+    [Fact]
+    public void ArenaRankList()
+    {
+        Play.NewPlayerAtHome();
+        string shown = Play.Do("click Sports1", "click FunctionBtn", "wait ArenaUI 300", "run 60", "click TopListBtn", "wait TopUI 300", "run 10", "show TopUI");
+        string first = Play.Servers.Store.PlayerByGuid(Play.Servers.Store.ArenaRanks[0]).Name;
+        Assert.Contains("RankText \"1\"\n      NameText \"" + first + "\"", shown);
+        int self = Play.Servers.Store.ArenaRanks.IndexOf(Player.PlayerBase.muGUID) + 1;
+        Assert.Contains("SelfBG [rank_bg_self]\n      RankText \"" + self + "\"\n      NameText \"" + Play.Record.Name + "\"\n      LevelText \"1\"", shown);
+        Play.Do("click TopUI/ExitBtn", "waitgone TopUI 60");
+    }
+
     // Job 11: the gifts' energy page gives the day's 30 stamina once; then the button waits for its hour. The VIP day
-    // gift and the growth fund need a VIP level, which only a payment gives: refused here.
+    // gift and the growth fund need a VIP level (1), which only a payment gives: refused here.
     [Fact]
     public void DayEnergyAndVipGifts()
     {
@@ -118,7 +132,30 @@ public class EventTests
         Assert.Equal(physical + 30, Play.Record.Physical);
         Assert.Contains("objBtnAward (not clickable)", Play.Do("click objTabBtn[2]", "run 10", "show objPanel"));
         shown = Play.Do("click objTabBtn[3]", "run 10", "click mBuyBtn", "run 5", "show PublicinfoUI");
-        Assert.Contains("The growth fund needs VIP level 10.", shown);
+        Assert.Contains("The growth fund needs VIP level 1.", shown);
+    }
+
+    // Job 11 with a VIP level: 10 Tokens topped up (VIP 1; the test puts them on the record, no payment is made here). The
+    // VIP gift page gives VIP 1's gift (20 Tokens, 1000 Alloy, a supply crate) once a day; the growth fund is bought for
+    // 20 Tokens and its level-1 row (100 Tokens) taken; the level-5 row cannot be taken at level 1.
+    [Fact]
+    public void VipDayGiftAndGrowthFund()
+    {
+        Play.NewPlayerAtHome();
+        StandInServer.PlayerRecord p = Play.Record;
+        lock (Play.Servers.Sync) p.RechargeToken = 10;
+        Play.SignInAgain();
+        uint money = p.Money, tokens = p.Token, crates = p.Items.Find(x => x.Id == 1001).Num;
+        Play.Do("click WonderfulAward", "wait uiEnergy 60", "click uiEnergy", "wait WonderfulAwardUI 300", "run 10", "click objTabBtn[2]", "run 10",
+            "click objBtnAward", "run 10");
+        Assert.Equal(new uint[] { tokens + 20, money + 1000, crates + 1 }, new[] { p.Token, p.Money, p.Items.Find(x => x.Id == 1001).Num });
+        Assert.Contains("objBtnAward (not clickable)", Play.Do("click PublicRewardUI/CloseBtn", "show objPanel"));
+
+        Assert.Contains("Buy the growth fund for 20 Tokens?", Play.Do("click objTabBtn[3]", "run 10", "click mBuyBtn", "wait MoneyUI 60", "show MoneyUI"));
+        Play.Do("click MoneyUI/OKButton", "run 10", "click mChildUI(Clone)[0]/mGetBtn", "run 10");
+        Assert.Equal(tokens + 20 - 20 + 100, p.Token);
+        Assert.Equal(new uint[] { 1, 1 }, new[] { Md(GameMD.MD_GROWUPFUND_FLAG), Md(GameMD.MD_GROWUPFUND_1) });
+        Assert.StartsWith("not clickable", Host.Execute("click mChildUI(Clone)[1]/mGetBtn"));
     }
 
     // Job 12: the gifts' holiday page lists the holiday activities (ActivityOpen 5-11); today 5 (500 Alloy, a Supply
@@ -133,6 +170,22 @@ public class EventTests
         string shown = Play.Do("click panelTemplate(Clone)[0]/imgbtn", "run 10", "click panelTemplate(Clone)[1]/imgbtn", "run 10", "show panelFather");
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(shown, "objGetAwardFlag \\[got\\]").Count);
         Assert.Equal(new uint[] { money + 500, tokens + 50 }, new[] { Play.Record.Money, Play.Record.Token });
+    }
+
+    // Job 12, the events' reward tab: it lists the rewards other areas hold for the player; a new player's arena rank
+    // reward (ArenaReward row of its rank, from the server's arena ranks) is claimed there through the arena's own
+    // RewardMain.ObtainAward, and the entry goes.
+    [Fact]
+    public void ActivityRewardTabHandsTheArenaRewardOver()
+    {
+        Play.NewPlayerAtHome();
+        uint tokens = Play.Record.Token;
+        string shown = Play.Do("click ActivityBtn", "wait ActivityUI 60", "run 10", "click imgbtnTabAward", "wait objFather/objTemplate(Clone) 300", "show objAwardPanel");
+        Assert.Contains("labelName \"Arena rank reward\"", shown);
+        Play.Do("click objTemplate(Clone)/objAward", "run 10");
+        Assert.True(Play.Record.Token > tokens);
+        Assert.Equal(Play.Record.Token, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
+        Play.Do("click PublicRewardUI/CloseBtn", "waitgone objFather/objTemplate(Clone) 60");
     }
 
     // Job 19: the record says today is signed already (signed on another device), the client does not know and signs in:

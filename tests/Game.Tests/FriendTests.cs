@@ -1,3 +1,4 @@
+using StandInServer;
 using Xunit;
 
 // The friends of issue 13 (job 10), played through the start against the stand-in servers.
@@ -53,5 +54,42 @@ public class FriendTests
         Play.Do("click Frined000/objGetPhysical", "run 30");
         Assert.Equal(stamina + 5, Player.PlayerBase.muPhysical);
         lock (Play.Servers.Sync) Assert.Equal(stamina + 5, Play.Record.Physical);
+    }
+
+    // Job 10, visit 5, and issue 11 job 4's duel: B visits its friend A's home from the friends list; the server
+    // sends A's home from its record and it opens as A's (A's buildings; FriendMainUI: name, code; no "Add friend"
+    // for a friend).
+    // B duels A there (BT_LEARNFROM against A's team from the server's records), wins (the duel's result screen) and
+    // is back in A's home, then goes back to its own.
+    [Fact]
+    public void VisitAFriendAndDuel()
+    {
+        Play.NewPlayerAtHome();
+        PlayerRecord a = Play.Record;
+        Play.NewPlayerAtHome();
+        string folderB = Play.Data;
+        lock (Play.Servers.Sync)
+        {
+            PlayerRecord b = Play.Record;
+            b.Level = 10;
+            a.Relations.Add(new RelationRecord { Guid = b.Guid, Type = (sbyte)RelationType.Friend });
+            b.Relations.Add(new RelationRecord { Guid = a.Guid, Type = (sbyte)RelationType.Friend });
+        }
+        SignIn(folderB);
+        string home = Play.Do("click FriendBtn", "wait FriendUI", "wait panelList/Frined000", "click panelList/Frined000", "wait FriendTSUI",
+            "click objBtnVisite", "wait FriendMainUI 900", "run 30", "show FriendMainUI");
+        Assert.Contains("labelName \"" + a.Name + "\"", home);
+        Assert.Contains("labelInviteNum \"" + a.Guid + "\"", home);
+        Assert.Contains("imgBtnFriend [button_friend] (not clickable)", home);
+        Assert.Equal(a.Guid, OtherPlayer.PlayerGuid);
+        Assert.NotEmpty(Home.BuildMap.Keys);
+        Assert.All(Home.BuildMap.Keys, k => Assert.Contains(a.Buildings, x => x.Guid == k));
+
+        string duel = Play.Do("click objBtnDuel", "wait PvpTeamInfoUI 300", "run 10", "click StartBattle", "wait battleBtn 300", "run 10",
+            "click battleBtn", "wait ChallengeUI 5000", "run 30", "show ChallengeUI");
+        Assert.Contains("labelTargetName \"" + a.Name + "\"", duel);
+        Assert.Contains("labelDes \"You beat your friend in the duel.\"", duel);
+        Play.Do("click objBtnClose", "wait FriendMainUI 600", "run 30", "click objBtnReturn", "wait HomeMainUI 900");
+        Assert.True(HomeDataSource.IsInSelfHome());
     }
 }

@@ -38,8 +38,13 @@ public static class Play
         Host.Reset();
         Data = data;
         Host.Boot(Servers.Url, data);
-        // The server list comes over the web while the login screen builds; the start button waits for it.
-        Do("waitstate Login 900", "wait LoginMainUI/StartGameBtn 900", "waittext ServerLabel Local 900");
+        // The server list comes over the web while the login screen builds; the start button does nothing until it is in
+        // (LoginGameState.isRefreshServer). A second sign-in shows the list kept from the first at once, so the label
+        // alone does not tell.
+        Do("waitstate Login 900", "wait LoginMainUI/StartGameBtn 900");
+        for (int i = 0; !LoginGameState.isRefreshServer; i++)
+            if (i == 900 || !Host.Step()) throw new XunitException("the server list did not come in 900 frames");
+        Do("waittext ServerLabel Local 900");
     }
 
     /// <summary>A new account at Home: new data folder, sign in, the opening story skipped.</summary>

@@ -234,4 +234,25 @@ public class ShopTests
         Assert.StartsWith("not clickable", Host.Execute("click mRewardBtn"));
         Assert.Equal(150u, p.Token);
     }
+
+    // Job 2: the VIP screens. A new player (VIP 0) with no stamina and no stamina purchase left today (the test sets the
+    // client's count: the stand-in keeps none) is offered VIP instead of the fight (VIPTSUI); its VIP button opens the
+    // top-up screen, whose VIP page shows the levels (VIPUI, the Recharge rows): VIP 1 and what it gives, then VIP 2.
+    [Fact]
+    public void VipScreensShowTheLevels()
+    {
+        Play.NewPlayerAtHome();
+        Player.PlayerBase.muPhysical = 0;
+        Player.PlayerBase.mLastChangePhysicalTime = Player.GetCurServerTime();
+        Player.PlayerBase.mBuyPhysicalCount = PhysicalInterface.PhysicalBuyCountMax;
+        Player.TargetID = 902;
+        BattleDelegate.BattleStart(new NavigateBattleCommand { Condition = new NavigateBattleCondition() });
+        Assert.Contains("TipInfo \"Become a VIP to buy more stamina today.\"", Play.Do("wait VIPTSUI 60", "show VIPTSUI"));
+        string shown = Play.Do("click VIPInfoBtn", "wait TopUpUI 300", "run 30", "click mLookOnVipRewObj", "wait VIPUI 60", "run 10", "show VIPUI");
+        Assert.Contains("mCurVipLvLabel \"Your VIP level: 0\"", shown);
+        Assert.Contains("mVipLvLabel \"VIP 1\"\n    mRewardLabel \"A daily VIP gift and the growth fund.\"", shown);
+        shown = Play.Do("click mRBtn", "run 60", "show VIPUI");
+        Assert.Contains("mVipLvLabel \"VIP 2\"\n    mRewardLabel \"A bigger daily VIP gift.\"", shown);
+        Play.Do("click objBtnExit", "waitgone VIPUI 60");
+    }
 }

@@ -90,6 +90,43 @@ public class StageTests
         Assert.Null(Play.Record.Items.Find(x => x.Id == 600));
     }
 
+    // Job 8 (the sweep count's reset): a VIP 1 player who has swept the first stage ten times today (the record's
+    // count) gets the reset button instead of the sweep; the reset (20 tokens) is more than the 10 tokens held: refused,
+    // with the offer to buy tokens. With 100 tokens it is paid: ten sweeps again, and the record keeps the count at 0
+    // with one reset.
+    [Fact]
+    public void ResetTheDaysSweeps()
+    {
+        Play.NewPlayerAtHome();
+        ushort today = (ushort)GameTool.GetDayCount(Player.GetCurServerTime());
+        lock (Play.Servers.Sync)
+        {
+            StandInServer.PlayerRecord r = Play.Record;
+            r.Level = 10;
+            r.RechargeToken = 10;
+            r.Token = 10;
+            r.FubenStars[0] = 3;
+            r.FubenMapId = 1002;
+            r.FubenWipes[0] = 10;
+            r.FubenWipeDay = today;
+        }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star105 300", "run 90", "click Star105", "wait StageArriveUI 60");
+        Play.Do("click mComfirmBtn", "wait StoryStageUI 900", "run 30", "click objTemplateNormal", "wait StageBuffUI 60", "run 10");
+        Assert.Contains("labelWipeCount \"Sweeps left today: 0\"", Play.Do("show StageBuffUI"));
+        Assert.Contains("Reset the sweeps for 20 tokens? (1 resets left today)", Play.Do("click objClearWipeCool", "wait AgainToVerifyUI 60", "show AgainToVerifyUI"));
+        Assert.Contains("uiTips \"You need 10 Tokens. Top up now?\"", Play.Do("click OKButton", "wait MoneyShopTSUI 60", "show MoneyShopTSUI"));
+        Play.Do("click uiCancel", "click objBtnExit", "click spaceToHomeBtn", "waitstate Home 300", "wait HomeMainUI 900");
+        lock (Play.Servers.Sync) Play.Record.Token = 100;
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait StoryStageUI 900", "run 30", "click objTemplateNormal", "wait StageBuffUI 60", "run 10");
+        string reset = Play.Do("click objClearWipeCool", "wait AgainToVerifyUI 60", "click OKButton", "run 10", "show StageBuffUI");
+        Assert.Contains("labelWipeCount \"Sweeps left today: 10\"", reset);
+        Assert.Contains("objWipe", reset);
+        Assert.Equal(80u, Play.Record.Token);
+        Assert.Equal(0x10, Play.Record.FubenWipes[0]);
+    }
+
     // Job 9 (the full-star award): with 5 of the chapter's 6 stars the award button is off; with all 6 it pays the
     // chapter's StageEnter award (1000 alloy) once, which the record keeps with the award flag.
     [Fact]

@@ -24,4 +24,26 @@ public class StoryTests
             "wait Star104 600", "run 60", "click Star104", "wait BaseDialog 60", "click transmitBtn", "wait Star201 600", "run 150");
         Assert.DoesNotContain("StoryDescUI", Play.Do("show"));
     }
+
+    // Job 11 (a story fight): entering the outpost's second stage plays story 4 in the Story state: StoryBattleUI replays
+    // the fight of the shipped record file (English/Story/StoryBattle1, saved by BattleManager.SaveBalance from a won
+    // fight against the raiders) without the speed-up button and the clock, as a replay; at its end the client reports
+    // the story and goes back to space, into the stage with its warden.
+    [Fact]
+    public void EnteringTheOutpostCorePlaysAStoryFight()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.FubenStars[0] = 3; Play.Record.FubenMapId = 1002; }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star105 300", "run 90", "click Star105", "wait StageArriveUI 60");
+        Play.Do("click mComfirmBtn", "wait StoryStageUI 900", "run 30", "click objTemplateBoss", "run 10", "click objBtnEnter", "wait StageBuffUI 60", "run 10");
+        string fight = Play.Do("click objEnter", "waitstate Story 600", "wait HpBar(Clone) 900", "run 10", "show");
+        Assert.Contains("StoryBattleUI", fight);
+        Assert.DoesNotContain("accelerateButton", fight);
+        Assert.Equal("Ship/Model/Ship/Vanguard", BattleManager.mShipResDirList[0]);
+        Assert.Contains("labelName \"Outpost Core\"", Play.Do("waitstate Navigate 3000", "wait objBtnAttack 900", "show fubenPanel"));
+        Assert.Equal(4, Player.PlayerBase.mnStoryID);
+        Assert.Equal(4, Play.Record.StoryId);
+        Assert.Equal(1002, Play.Record.MapId);
+    }
 }
