@@ -252,12 +252,17 @@ public static class UICursor
     public static void Clear() { mAtlas = null; mSprite = null; }
 }
 
-/// <summary>Drags a target with the pointer; nothing is dragged without a pointer.</summary>
+/// <summary>Drags a target with the pointer: a drag moves it by the touch's move (a pixel is a unit of the UI root).</summary>
 public class UIDragObject : MonoBehaviour
 {
     public Transform target;
 
     public void OnPress(bool pressed) { }
+
+    void OnDrag(Vector2 delta)
+    {
+        if (enabled && target != null) target.position += Vector3.Scale(new Vector3(delta.x, delta.y, 0f), target.root.localScale);
+    }
 
     /// <summary>Keeps the target where it is (there is no drag to settle).</summary>
     public void FixTargetPosition() { }

@@ -28,7 +28,7 @@ namespace StandInServer
             uint time = w.PopUInt();
             string[] cfg = Row("Gambling", 1);
             string[] open = null;
-            foreach (string[] row in Rows("Share", "FunOpenDate"))
+            foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "FunOpenDate"))
                 if (row[1] == "1" && row[2] == ((int)FunOpenDateField.FunType.eGambling).ToString()) open = row;
             if (cfg == null || open == null) return;
 
@@ -123,7 +123,7 @@ namespace StandInServer
                 rand.SRand(p.RandSeeds[(int)RandomSeedType.eRST_EVERYDAYLOTTERY]);
                 int r = rand.GetRand(1, 1000), sum = 0, point = 0;
                 string[] prize = null;
-                foreach (string[] row in Rows("Share", "EveryDayLottery"))
+                foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "EveryDayLottery"))
                 {
                     sum += int.Parse(row[7]);
                     if (sum < r) continue;
@@ -142,7 +142,7 @@ namespace StandInServer
                 else if (int.Parse(equip[0]) > 0)
                     for (int i = 0; i < int.Parse(equip[1]); i++)
                         p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = uint.Parse(equip[0]), OldTabId = uint.Parse(equip[0]),
-                            Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, uint.Parse(equip[0]))[1]) });
+                            Slot = int.Parse(Row("Equip", uint.Parse(equip[0]))[1]) });
                 p.EdlCount++;
                 p.EdlCurPoint += (uint)point;
                 p.EdlAllPoint += (uint)point;

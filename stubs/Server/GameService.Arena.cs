@@ -22,7 +22,7 @@ namespace StandInServer
         void ArenaReward(Wire w, PlayerRecord p)
         {
             short rank = ArenaRank(p);
-            string[] vip = TableRow(mServers.Settings.ResourcesPath, "VipInfo", 0);
+            string[] vip = Row("VipInfo", 0);
             foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "ArenaReward"))
                 if (rank >= int.Parse(row[1]) && rank <= int.Parse(row[2]))
                 {
@@ -48,7 +48,7 @@ namespace StandInServer
             p.ArenaScore -= uint.Parse(row[4]);
             if (row[1] == "1")
                 p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = id, OldTabId = id,
-                    Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, id)[1]) });
+                    Slot = int.Parse(Row("Equip", id)[1]) });
             else AddItem(p, id, 1);
             Store.Save();
         }
@@ -168,7 +168,7 @@ namespace StandInServer
         {
             int self = ArenaRank(p), other = ArenaRank(rival);
             // A win pays ArenaBattleSorce points times miArenaReward (VipInfo row 0, as ArenaReward reads it), as SCRetBattle adds them.
-            if (win) p.ArenaScore += Config(GameConfigKeys.ArenaBattleSorce) * uint.Parse(TableRow(mServers.Settings.ResourcesPath, "VipInfo", 0)[24]);
+            if (win) p.ArenaScore += Config(GameConfigKeys.ArenaBattleSorce) * uint.Parse(Row("VipInfo", 0)[24]);
             if (win && other < self)
             {
                 Store.ArenaRanks[other] = p.Guid;

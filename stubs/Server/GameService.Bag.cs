@@ -1,7 +1,5 @@
 // Part of the plain stand-in for the game's servers: the bag (items, equipment) requests and their records.
-using System;
 using System.Collections.Generic;
-using System.IO;
 using DataLogicDefine;
 using Logic;
 
@@ -42,15 +40,10 @@ namespace StandInServer
             for (int i = 0; i < StartItems.GetLength(0); i++)
                 p.Items.Add(new CountRecord { Id = StartItems[i, 0], Num = StartItems[i, 1] });
             foreach (uint id in StartEquips)
-            {
-                string[] row = EquipRow(resources, id);
-                if (row == null) continue;
-                p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 32) | ++p.GuidSerial, TabId = id, OldTabId = id, Slot = int.Parse(row[1]) });
-            }
+                foreach (string[] row in NewPlayer.Rows(resources, "Equip"))
+                    if (row[0] == id.ToString())
+                        p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 32) | ++p.GuidSerial, TabId = id, OldTabId = id, Slot = int.Parse(row[1]) });
         }
-
-        /// <summary>The row of the Equip table with this id (columns as EquipField.Parse reads them), or null.</summary>
-        static string[] EquipRow(string resources, uint id) { return TableRow(resources, "Equip", id); }
 
         /// <summary>The ARCH_EQUIP section of SCRetPlayerData: every piece, worn or not, as EquipArchive.Read pops it.</summary>
         public static void WriteEquips(Wire s, PlayerRecord p)
@@ -132,7 +125,7 @@ namespace StandInServer
             if (op == (byte)CSReqSellItem.SellItemType.SELL_ITEM)
             {
                 CountRecord r = p.Items.Find(x => x.Id == (uint)id);
-                string[] row = ItemRow(mServers.Settings.ResourcesPath, (uint)id);
+                string[] row = Row("Item", (uint)id);
                 if (r == null || num <= 0 || r.Num < num || row == null) { ItemResult(w, ItemOperateResult.RESULT_FAILE, (int)id); return; }
                 r.Num -= (uint)num;
                 if (r.Num == 0) p.Items.Remove(r);
@@ -162,7 +155,7 @@ namespace StandInServer
             uint count = w.PopUShort();
             string text = w.PopString();
             CountRecord r = p.Items.Find(x => x.Id == id);
-            string[] rename = TableRow(mServers.Settings.ResourcesPath, "GameConfigInfo", (uint)GameConfigKeys.ChangeNameItemID);
+            string[] rename = Row("GameConfigInfo", (uint)GameConfigKeys.ChangeNameItemID);
             if (r != null && rename != null && rename[1] == id.ToString())
             {
                 // The rename card (GameConfigInfo ChangeNameItemID): the new name, unless another player has it.
@@ -170,7 +163,7 @@ namespace StandInServer
                 p.Name = text;
                 count = 1;
             }
-            string[] row = TableRow(mServers.Settings.ResourcesPath, "UseItem", id);
+            string[] row = Row("UseItem", id);
             if (r == null || count == 0 || r.Num < count || row == null) { ItemResult(w, ItemOperateResult.RESULT_FAILE, (int)id); return; }
             r.Num -= count;
             if (r.Num == 0) p.Items.Remove(r);
@@ -207,24 +200,9 @@ namespace StandInServer
         /// <summary>The piece leaves the bag and its Equip table Money comes back as wafers, as ItemOperate.SellEquip counts it.</summary>
         void SellOrDestroy(PlayerRecord p, EquipRecord e)
         {
-            string[] row = EquipRow(mServers.Settings.ResourcesPath, e.TabId);
+            string[] row = Row("Equip", e.TabId);
             if (row != null) p.Wafer += uint.Parse(row[42]);
             p.Equips.Remove(e);
-        }
-
-        static string[] ItemRow(string resources, uint id) { return TableRow(resources, "Item", id); }
-
-        /// <summary>The row of English/Table/Share/NAME.txt with this id, or null.</summary>
-        static string[] TableRow(string resources, string name, uint id)
-        {
-            string path = Path.Combine(resources, "English", "Table", "Share", name + ".txt");
-            if (!File.Exists(path)) return null;
-            foreach (string line in File.ReadAllText(path).Split(new[] { "\r\n" }, StringSplitOptions.None))
-            {
-                string[] row = line.Split('\t');
-                if (row.Length > 1 && row[0] == id.ToString()) return row;
-            }
-            return null;
         }
 
         static void AddCurrency(PlayerRecord p, CurrencyType type, uint n)

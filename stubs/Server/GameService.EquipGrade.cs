@@ -17,7 +17,7 @@ namespace StandInServer
             if (w.PopByte() != (byte)CGReqEquipPlay.EquipPlayType.UpGrade) return;
             long guid = BagLong(w);
             EquipRecord e = p.Equips.Find(x => x.Guid == guid);
-            string[] row = e == null ? null : TableRow(mServers.Settings.ResourcesPath, "EquipGrade", e.TabId);
+            string[] row = e == null ? null : Row("EquipGrade", e.TabId);
             if (row == null || int.Parse(row[1]) <= 0) return;
             for (int i = 2; i < 8; i += 2)
             {

@@ -107,7 +107,7 @@ namespace StandInServer
         /// <summary>A new player's missions: the main missions (Mission type 0) of its level that come by default (get type 0).</summary>
         void StartMissions(PlayerRecord p)
         {
-            foreach (string[] r in Rows("Share", "Mission"))
+            foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "Mission"))
                 if (r[1] == "0" && int.Parse(r[3]) <= p.Level && (r[10] == "" || r[10] == "0")) p.Missions.Add(Mission(p, r));
         }
 
@@ -219,7 +219,7 @@ namespace StandInServer
         {
             w.PopByte();
             var list = new List<KeyValuePair<int, List<PlayerRecord>>>();
-            foreach (string[] r in Rows("Share", "Achievements"))
+            foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "Achievements"))
             {
                 if (r[3] != "1") continue;
                 List<PlayerRecord> who = Store.Players.FindAll(x => r[4] == "1" ? x.Level >= int.Parse(r[5].Split('|')[0]) : x.Achievements.IsFinish(int.Parse(r[1])));

@@ -40,7 +40,7 @@ namespace StandInServer
             long guid = BagLong(w);
             uint id = w.PopUInt();
             EquipRecord e = p.Equips.Find(x => x.Guid == guid);
-            string[] row = TableRow(mServers.Settings.ResourcesPath, "MagicAdd", id);
+            string[] row = Row("MagicAdd", id);
             if (e == null || row == null) return;
             Pay(p, row[16], row[17]);
             e.MagicAdd = id;
@@ -58,7 +58,7 @@ namespace StandInServer
             w.PopUInt();
             byte up = w.PopByte();
             CountRecord t = p.Technologies.Find(x => x.Id == id / 100);
-            string[] row = TableRow(mServers.Settings.ResourcesPath, "MagicAdd", id);
+            string[] row = Row("MagicAdd", id);
             if (row == null) return;
             if (t == null) p.Technologies.Add(t = new CountRecord { Id = id / 100 });
             Pay(p, row[14], row[15]);
@@ -79,7 +79,7 @@ namespace StandInServer
             uint back = 0;
             for (uint i = 0; i < id % 100; i++)
             {
-                string[] row = TableRow(mServers.Settings.ResourcesPath, "MagicAdd", id / 100 * 100 + i);
+                string[] row = Row("MagicAdd", id / 100 * 100 + i);
                 if (row == null) continue;
                 if (type == -1) type = int.Parse(row[14]);
                 back += (uint)Math.Max(0, int.Parse(row[15]));
@@ -102,7 +102,7 @@ namespace StandInServer
             for (int i = 0; i < 5; i++)
             {
                 uint gem = w.PopUInt();
-                string[] row = gem == 0 ? null : TableRow(mServers.Settings.ResourcesPath, "GemInfo", gem);
+                string[] row = gem == 0 ? null : Row("GemInfo", gem);
                 if (e == null || row == null) continue;
                 if (op == (byte)CGEquipInlay.OPType.OP_Equip_Inlay && e.Gems[i] == 0 && TakeItem(p, gem, 1))
                     e.Gems[i] = gem;
@@ -125,8 +125,8 @@ namespace StandInServer
         {
             uint id = w.PopUInt();
             uint count = w.PopUShort();
-            string[] row = TableRow(mServers.Settings.ResourcesPath, "GemCompose", id);
-            string[] info = TableRow(mServers.Settings.ResourcesPath, "GemInfo", id);
+            string[] row = Row("GemCompose", id);
+            string[] info = Row("GemInfo", id);
             if (row == null || info == null || count == 0) return;
             uint lowerId = uint.Parse(row[1]), need = uint.Parse(row[2]), commonId = uint.Parse(row[3]);
             uint held = p.Items.Find(x => x.Id == lowerId)?.Num ?? 0, surplus = held % need, common = 0;
@@ -155,8 +155,8 @@ namespace StandInServer
         {
             var gems = new uint[3];
             for (int i = 0; i < gems.Length; i++) gems[i] = w.PopUInt();
-            string[] info = TableRow(mServers.Settings.ResourcesPath, "GemInfo", gems[0]);
-            string[] pool = info == null ? null : TableRow(mServers.Settings.ResourcesPath, "GemRandom", uint.Parse(info[13]));
+            string[] info = Row("GemInfo", gems[0]);
+            string[] pool = info == null ? null : Row("GemRandom", uint.Parse(info[13]));
             if (pool == null) return;
             uint made = 0;
             for (int i = 1; i + 1 < pool.Length && made == 0; i += 2)

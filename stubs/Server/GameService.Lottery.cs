@@ -157,7 +157,7 @@ namespace StandInServer
                 if (info[1] == "0") AddCurrency(p, (CurrencyType)what, (int)num);
                 else if (info[1] == "1")
                     p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = what, OldTabId = what,
-                        Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, what)[1]) });
+                        Slot = int.Parse(Row("Equip", what)[1]) });
                 else if (info[1] == "2") AddItem(p, what, num);
             }
         }

@@ -167,7 +167,7 @@ namespace StandInServer
         {
             a[(int)PVPDEFEND_PARAM_TYPE.eStep]++;
             int monsters = 0;
-            foreach (string[] row in Rows("Share", "PvpDefend")) monsters++;
+            foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "PvpDefend")) monsters++;
             if (a[(int)PVPDEFEND_PARAM_TYPE.eStep] / 2 >= monsters) a[(int)PVPDEFEND_PARAM_TYPE.eFightFlag] = 0;
         }
 

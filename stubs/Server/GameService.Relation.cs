@@ -234,7 +234,7 @@ namespace StandInServer
                         CountRecord got = g.Received.Find(x => x.Id == guid);
                         int n = got == null ? 0 : (int)got.Num;
                         int level = 0;   // IntimacyDegreeField.GetTabByIntimacy: the last row whose threshold is reached
-                        foreach (string[] row in Rows("Share", "IntimacyDegree"))
+                        foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "IntimacyDegree"))
                             if (int.Parse(row[1]) <= mine.Intimacy) level = int.Parse(row[2]);
                         p.Physical += (uint)(n * level);
                         g.Taken += (byte)n;

@@ -1,6 +1,5 @@
 // Part of the plain stand-in for the game's servers: the game server's shop requests (time shop, currency use, CRC checks, pay, top up, recharge rewards, black market, experience shop, commander shop).
 using System;
-using System.IO;
 using Logic;
 
 namespace StandInServer
@@ -157,7 +156,7 @@ namespace StandInServer
                         else if (row[2] == "1") AddItem(p, what, n);
                         else if (row[2] == "2")
                             p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = what, OldTabId = what,
-                                Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, what)[1]) });
+                                Slot = int.Parse(Row("Equip", what)[1]) });
                     }
                 }
             }
@@ -225,7 +224,7 @@ namespace StandInServer
             {
                 w.PushSendBuffer((byte)type);
                 var rows = new System.Collections.Generic.List<string[]>();
-                foreach (string[] row in Rows("Client", "TopUpInfo"))
+                foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "TopUpInfo", "Client"))
                     if (row[1] == ((int)type).ToString()) rows.Add(row);
                 w.PushSendBuffer((byte)rows.Count);
                 foreach (string[] row in rows) TopUpAward(w, row);
@@ -329,7 +328,7 @@ namespace StandInServer
                 if (g[4] == "0") AddCurrency(p, (CurrencyType)id, num);
                 else if (g[4] == "1") AddItem(p, id, (uint)num);
                 else p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = id, OldTabId = id,
-                    Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, id)[1]) });
+                    Slot = int.Parse(Row("Equip", id)[1]) });
                 a.SetPlayerParam(buyMd.mIndex, index, 1, 1);
             }
             else
@@ -350,7 +349,7 @@ namespace StandInServer
         System.Collections.Generic.List<string[]> DynamicShopList(ShopType shop, uint seed)
         {
             var rows = new System.Collections.Generic.List<string[]>();
-            foreach (string[] r in Rows("Share", "DynamicShop"))
+            foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "DynamicShop"))
                 if (r[1] == ((int)shop).ToString()) rows.Add(r);
             var rand = new GenRand();
             rand.SRand(seed);
@@ -386,7 +385,7 @@ namespace StandInServer
             p.MD.CopyTo(a.mMD, 0);
             int taken = a.GetPlayerMD(GameMD.MD_RECHARGE_TABID), need = 0;
             string[] row = null, prev = null;
-            foreach (string[] r in Rows("Share", "Recharge"))
+            foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "Recharge"))
             {
                 need += int.Parse(r[2]);
                 if (r[0] == tab.ToString()) { row = r; break; }
@@ -405,7 +404,7 @@ namespace StandInServer
                 for (int i = 9; i <= 10; i++)
                     if (int.Parse(row[i]) > 0)
                         p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = uint.Parse(row[i]), OldTabId = uint.Parse(row[i]),
-                            Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, uint.Parse(row[i]))[1]) });
+                            Slot = int.Parse(Row("Equip", uint.Parse(row[i]))[1]) });
                 a.SetPlayerMD(GameMD.MD_RECHARGE_TABID, tab);
                 a.mMD.CopyTo(p.MD, 0);
                 Store.Save();
@@ -499,21 +498,11 @@ namespace StandInServer
         }
 
         /// <summary>The row of English/Table/FOLDER/NAME.txt whose first column is id; null where none.</summary>
-        string[] Row(string name, int id, string folder = "Share")
+        string[] Row(string name, long id, string folder = "Share")
         {
-            foreach (string[] row in Rows(folder, name))
+            foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, name, folder))
                 if (row[0] == id.ToString()) return row;
             return null;
-        }
-
-        /// <summary>The rows of English/Table/FOLDER/NAME.txt, header skipped; none where there is no such table.</summary>
-        System.Collections.Generic.IEnumerable<string[]> Rows(string folder, string name)
-        {
-            string path = Path.Combine(mServers.Settings.ResourcesPath, "English", "Table", folder, name + ".txt");
-            if (!File.Exists(path)) yield break;
-            string[] lines = File.ReadAllText(path).Split(new[] { "\r\n" }, StringSplitOptions.None);
-            for (int i = 1; i < lines.Length; i++)
-                if (lines[i].Length > 0) yield return lines[i].Split('\t');
         }
     }
 }

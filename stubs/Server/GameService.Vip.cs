@@ -16,7 +16,7 @@ namespace StandInServer
         int VipLevel(PlayerRecord p)
         {
             int level = 0, need = 0;
-            foreach (string[] r in Rows("Share", "Recharge"))
+            foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "Recharge"))
             {
                 need += int.Parse(r[2]);
                 if (p.RechargeToken >= need) level = int.Parse(r[0]);
@@ -44,7 +44,7 @@ namespace StandInServer
             foreach (string e in row[17].Split('|'))
                 if (int.Parse(e) > 0)
                     p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = uint.Parse(e), OldTabId = uint.Parse(e),
-                        Slot = int.Parse(EquipRow(mServers.Settings.ResourcesPath, uint.Parse(e))[1]) });
+                        Slot = int.Parse(Row("Equip", uint.Parse(e))[1]) });
             a.SetPlayerParam(GameMD.MD_VIP_DAY_AWARD, (uint)DayCount());
             a.mMD.CopyTo(p.MD, 0);
             Store.Save();

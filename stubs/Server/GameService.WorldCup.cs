@@ -237,7 +237,7 @@ namespace StandInServer
             WriteCupMemory(w, p);
             for (int i = 0; i < 30; i++) w.PushSendBuffer(i < p.WorldCupTroops.Count ? p.WorldCupTroops[i] : -1);
             int n = 0;
-            foreach (string[] r in Rows("Share", "PvpWorldCupTroops"))
+            foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "PvpWorldCupTroops"))
                 if (n < 6) { w.PushSendBuffer(int.Parse(r[0])); n++; }
             for (; n < 6; n++) w.PushSendBuffer(-1);
             w.PushSendBuffer(p.Guid);

@@ -36,10 +36,10 @@ namespace StandInServer
             return p;
         }
 
-        /// <summary>Rows of English/Table/Share/NAME.txt (tab-separated, CRLF, first line skipped), by id.</summary>
-        internal static IEnumerable<string[]> Rows(string resources, string name)
+        /// <summary>Rows of English/Table/FOLDER/NAME.txt (tab-separated, CRLF, first line and '#' lines skipped), by id; none where there is no such table.</summary>
+        internal static IEnumerable<string[]> Rows(string resources, string name, string folder = "Share")
         {
-            string path = Path.Combine(resources, "English", "Table", "Share", name + ".txt");
+            string path = Path.Combine(resources, "English", "Table", folder, name + ".txt");
             if (!File.Exists(path)) return new string[0][];
             var rows = new List<string[]>();
             string[] lines = File.ReadAllText(path).Split(new[] { "\r\n" }, StringSplitOptions.None);

@@ -96,6 +96,8 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        /// <summary>A trigger reports overlaps (OnTriggerEnter/OnTriggerExit, Physics.Triggers) instead of colliding.</summary>
+        [field: SerializeField] public bool isTrigger { get; set; }
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
     public class BoxCollider : Collider
@@ -104,6 +106,12 @@ namespace UnityEngine
         [field: SerializeField] public Vector3 center { get; set; }
         [field: SerializeField] public Vector3 size { get; set; } = Vector3.one;
         public new Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+    }
+    /// <summary>Moves nothing itself; its colliders (on its object and below) are the moving ones whose overlaps with triggers are reported.</summary>
+    public class Rigidbody : Component
+    {
+        internal static readonly List<Rigidbody> all = new List<Rigidbody>();
+        public Rigidbody() { all.Add(this); }
     }
     public class SphereCollider : Collider
     {

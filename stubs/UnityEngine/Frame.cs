@@ -6,7 +6,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The host's handle on the engine loop. Each Step() runs one frame as Unity does: time moves by Time.deltaTime,
-    /// Start runs for behaviours that have not started, then FixedUpdate and Update, due invokes and coroutines,
+    /// Start runs for behaviours that have not started, then FixedUpdate, the triggers' overlaps (Physics.Triggers) and Update, due invokes and coroutines,
     /// LateUpdate, OnGUI, end-of-frame coroutines, and last the destroys asked for during the frame.
     /// Application.Quit() sets QuitRequested; Step() then returns false.
     /// </summary>
@@ -41,6 +41,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in list)
                 if (!mb.started && mb.Running) { mb.started = true; Messages.Call(mb, "Start"); }
             foreach (MonoBehaviour mb in list) if (mb.started && mb.Running) Messages.Call(mb, "FixedUpdate");
+            Physics.Triggers();
             foreach (MonoBehaviour mb in list) if (mb.started && mb.Running) Messages.Call(mb, "Update");
 
             foreach (InvokeEntry e in invokes.ToArray())

@@ -29,6 +29,7 @@ public class AccountTests
         Run("waitstate Login 900");
         Run("wait LoginMainUI/StartGameBtn 600");
         Run("run 30");   // the platform sign-in answers once the login screen has loaded
+        Play.WaitServerList();
     }
 
     static string NewFolder() { return Path.Combine(Path.GetTempPath(), "account_" + Guid.NewGuid().ToString("N")); }

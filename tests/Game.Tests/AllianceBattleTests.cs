@@ -242,6 +242,36 @@ public class AllianceBattleTests
         Assert.Contains("TeamCount \"1/5\"", Play.Do("click TroopsUI/CloseBtn", "run 30", "show AllianceBattleUI"));
     }
 
+    // Job 5 (a change of place): the leader drags the own ship from the first place onto the member's (the second);
+    // the places' triggers tell TroopsUI where it was dropped, and the two swap places: the screen shows the member
+    // first, and the server keeps the new order (CG_ALLTEM_CHANGEPOS), which the team shows when opened again.
+    [Fact]
+    public void ChangeAPlaceInTheTeam()
+    {
+        StandInServer.AllianceRecord alliance = NewAlliance();
+        lock (Play.Servers.Sync) alliance.Level = 2;
+        string leaderData = Play.Data;
+        StandInServer.PlayerRecord leader = Play.Record;
+        Play.NewPlayerAtHome();
+        string member = Play.Record.Name;
+        lock (Play.Servers.Sync)
+        {
+            alliance.Members.Add(new StandInServer.AllianceMemberRecord { Guid = Play.Record.Guid, Type = 2 });
+            Play.Record.AllianceId = alliance.Id;
+        }
+        Play.SignInAgain();
+        Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30");
+        Play.Do("click ListRoot/" + leader.Guid + "_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "click JoinBtn", "run 30");
+        Play.Boot(leaderData);
+        Play.Do("click StartGameBtn", "waitstate Home 900", "wait HomeMainUI 900");
+        Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30");
+        Play.Do("click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10");
+        string moved = Play.Do("drop DragItemCatcher/DragableItems TroopsUI 200 0", "run 30", "show TroopsUI");
+        Assert.Matches("Names \"" + member + "\"[\\s\\S]*Names \"" + leader.Name + "\"", moved);
+        string again = Play.Do("click TroopsUI/CloseBtn", "run 30", "click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "show TroopsUI");
+        Assert.Matches("Names \"" + member + "\"[\\s\\S]*Names \"" + leader.Name + "\"", again);
+    }
+
     /// <summary>Moves the stand-in server's clock on to the next time of day second (in the server's time zone).</summary>
     static void MoveServerClockTo(int second)
     {

@@ -42,9 +42,15 @@ public static class Play
         // (LoginGameState.isRefreshServer). A second sign-in shows the list kept from the first at once, so the label
         // alone does not tell.
         Do("waitstate Login 900", "wait LoginMainUI/StartGameBtn 900");
+        WaitServerList();
+        Do("waittext ServerLabel Local 900");
+    }
+
+    /// <summary>Runs frames until the login screen has the server list from the web (the start button waits for it).</summary>
+    public static void WaitServerList()
+    {
         for (int i = 0; !LoginGameState.isRefreshServer; i++)
             if (i == 900 || !Host.Step()) throw new XunitException("the server list did not come in 900 frames");
-        Do("waittext ServerLabel Local 900");
     }
 
     /// <summary>A new account at Home: new data folder, sign in, the opening story skipped.</summary>

@@ -23,6 +23,7 @@ public class ShopTests
         Host.Boot(servers.Url, Path.Combine(Path.GetTempPath(), name + "_" + System.Guid.NewGuid().ToString("N")));
         Run("waitstate Login 600");
         Run("run 30");
+        Play.WaitServerList();
         Run("click StartGameBtn");
         Run("wait SkipButtonUI 600");
         Run("click SkipButtonUI");
