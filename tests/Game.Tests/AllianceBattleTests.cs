@@ -217,25 +217,10 @@ public class AllianceBattleTests
     [Fact]
     public void KickAMemberOutOfTheTeam()
     {
-        StandInServer.AllianceRecord alliance = NewAlliance();
-        lock (Play.Servers.Sync) alliance.Level = 2;
-        string leaderData = Play.Data;
-        StandInServer.PlayerRecord leader = Play.Record;
-        Play.NewPlayerAtHome();
-        string member = Play.Record.Name;
-        lock (Play.Servers.Sync)
-        {
-            alliance.Members.Add(new StandInServer.AllianceMemberRecord { Guid = Play.Record.Guid, Type = 2 });
-            Play.Record.AllianceId = alliance.Id;
-        }
-        Play.SignInAgain();
-        Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30");
-        Play.Do("click ListRoot/" + leader.Guid + "_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "click JoinBtn", "run 30");
+        string member = MemberInLeadersTeam(out StandInServer.PlayerRecord leader, out string leaderData);
         Assert.DoesNotContain("[button_kick]", Play.Do("show TroopsUI"));
         Assert.Contains("txtLabel \"Your ship in the team is updated.\"", Play.Do("click UpdateBtn", "run 5", "show PublicinfoUI"));
-        Play.Boot(leaderData);
-        Play.Do("click StartGameBtn", "waitstate Home 900", "wait HomeMainUI 900");
-        Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30");
+        LeaderToBattleTab(leaderData);
         Assert.Contains("TeamCount \"2/5\"", Play.Do("show AllianceBattleUI"));
         Assert.Contains("Names \"" + member + "\"", Play.Do("click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "show TroopsUI"));
         Assert.DoesNotContain("Names \"" + member + "\"", Play.Do("click Btns", "run 30", "show TroopsUI"));
@@ -248,12 +233,23 @@ public class AllianceBattleTests
     [Fact]
     public void ChangeAPlaceInTheTeam()
     {
+        string member = MemberInLeadersTeam(out StandInServer.PlayerRecord leader, out string leaderData);
+        LeaderToBattleTab(leaderData);
+        Play.Do("click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10");
+        string moved = Play.Do("drop DragItemCatcher/DragableItems TroopsUI 200 0", "run 30", "show TroopsUI");
+        Assert.Matches("Names \"" + member + "\"[\\s\\S]*Names \"" + leader.Name + "\"", moved);
+        string again = Play.Do("click TroopsUI/CloseBtn", "run 30", "click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "show TroopsUI");
+        Assert.Matches("Names \"" + member + "\"[\\s\\S]*Names \"" + leader.Name + "\"", again);
+    }
+
+    /// <summary>A new alliance's (level 2) leader gets a new member, who joins the leader's battle team and stays signed in.</summary>
+    static string MemberInLeadersTeam(out StandInServer.PlayerRecord leader, out string leaderData)
+    {
         StandInServer.AllianceRecord alliance = NewAlliance();
         lock (Play.Servers.Sync) alliance.Level = 2;
-        string leaderData = Play.Data;
-        StandInServer.PlayerRecord leader = Play.Record;
+        leaderData = Play.Data;
+        leader = Play.Record;
         Play.NewPlayerAtHome();
-        string member = Play.Record.Name;
         lock (Play.Servers.Sync)
         {
             alliance.Members.Add(new StandInServer.AllianceMemberRecord { Guid = Play.Record.Guid, Type = 2 });
@@ -262,14 +258,15 @@ public class AllianceBattleTests
         Play.SignInAgain();
         Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30");
         Play.Do("click ListRoot/" + leader.Guid + "_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "click JoinBtn", "run 30");
+        return Play.Record.Name;
+    }
+
+    /// <summary>The leader signs in again (its data folder) and opens the alliance's Battle tab.</summary>
+    static void LeaderToBattleTab(string leaderData)
+    {
         Play.Boot(leaderData);
         Play.Do("click StartGameBtn", "waitstate Home 900", "wait HomeMainUI 900");
         Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30");
-        Play.Do("click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10");
-        string moved = Play.Do("drop DragItemCatcher/DragableItems TroopsUI 200 0", "run 30", "show TroopsUI");
-        Assert.Matches("Names \"" + member + "\"[\\s\\S]*Names \"" + leader.Name + "\"", moved);
-        string again = Play.Do("click TroopsUI/CloseBtn", "run 30", "click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "show TroopsUI");
-        Assert.Matches("Names \"" + member + "\"[\\s\\S]*Names \"" + leader.Name + "\"", again);
     }
 
     /// <summary>Moves the stand-in server's clock on to the next time of day second (in the server's time zone).</summary>
