@@ -27,8 +27,7 @@ namespace StandInServer
                 w.PopULong();
                 mainIndex = w.PopByte();
                 for (int i = 0; i < team.Length; i++) team[i] = w.PopUInt();
-                // A world cup team (rented troops, PvpWorldCupManager.GetTeamInfo) is not the player's team.
-                if (type != BattleLogicType.BT_LOGCI_WORLDCUP && type != BattleLogicType.BT_WORLDCUP_SIMULATE)
+                if (!RentedTeam(type))
                 {
                     p.MainShipIndex = mainIndex;
                     team.CopyTo(p.Team, 0);
@@ -104,6 +103,12 @@ namespace StandInServer
             else FubenBattleLost(w, p);
         }
 
+        /// <summary>A world cup team (rented troops as Troops rows, PvpWorldCupManager.GetTeamInfo), not the player's team.</summary>
+        static bool RentedTeam(BattleLogicType type)
+        {
+            return type == BattleLogicType.BT_LOGCI_WORLDCUP || type == BattleLogicType.BT_WORLDCUP_SIMULATE;
+        }
+
         /// <summary>
         /// The player's side: the main ship of the Ship row with its base values and skills, the team as sent (troops as their rows); the
         /// enemy is the deploy's monster team (BATTLE_TYPE_CLIENT.PVE, the client reads it from its tables).
@@ -116,7 +121,7 @@ namespace StandInServer
             BattlePlayerData self = packet.m_SelfData.m_PlayerData;
             // The team as kept holds troop types (CGTeamData); a fight's team holds their Troops rows (BG_TroopBody.Init), as
             // TroopInterface.GetTabIDByTroopType maps them. A world cup team holds rented Troops rows already.
-            bool rented = type == BattleLogicType.BT_LOGCI_WORLDCUP || type == BattleLogicType.BT_WORLDCUP_SIMULATE;
+            bool rented = RentedTeam(type);
             for (int i = 0; i < team.Length; i++)
             {
                 string[] row = rented || i == mainIndex || team[i] == 0 || team[i] == uint.MaxValue ? null : TroopRow(p, team[i]);

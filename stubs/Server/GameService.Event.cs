@@ -93,11 +93,7 @@ namespace StandInServer
                 string[] row = Row("NewServerAward", idx);
                 if (row == null || idx > 7 || a.GetPlayerParam(open.mIndex, open.mStart + idx - 1, 1) == 0
                     || a.GetPlayerParam(taken.mIndex, taken.mStart + idx - 1, 1) == 1) { Synch(w, p); return; }
-                string[] money = row[1].Split('|'), moneyNum = row[2].Split('|'), items = row[3].Split('|'), itemNum = row[4].Split('|');
-                for (int i = 0; i < money.Length; i++)
-                    if (int.Parse(money[i]) >= 0 && int.Parse(moneyNum[i]) > 0) AddCurrency(p, (CurrencyType)int.Parse(money[i]), int.Parse(moneyNum[i]));
-                for (int i = 0; i < items.Length; i++)
-                    if (int.Parse(items[i]) > 0 && int.Parse(itemNum[i]) > 0) AddItem(p, uint.Parse(items[i]), uint.Parse(itemNum[i]));
+                GrantRow(p, row, 1);
                 a.SetPlayerParam(taken.mIndex, taken.mStart + idx - 1, 1, 1);
             }
             a.mMD.CopyTo(p.MD, 0);
@@ -422,14 +418,23 @@ namespace StandInServer
             for (int i = 0; i < start.Length && seg < 0; i++)
                 if (now >= day + int.Parse(start[i]) && now < day + int.Parse(end[i])) seg = i;
             if (seg < 0 || (taken >= day + int.Parse(start[seg]) && taken < day + int.Parse(end[seg]))) { Synch(w, p); return; }
-            string[] money = r[11].Split('|'), moneyNum = r[12].Split('|'), items = r[13].Split('|'), itemNum = r[14].Split('|');
+            GrantRow(p, r, 11);
+            a.SetPlayerMD(info, now);
+            a.mMD.CopyTo(p.MD, 0);
+            Store.Save();
+        }
+
+        /// <summary>
+        /// An award of a table row from column first on: currencies, their counts, items, their counts ('|' lists); a
+        /// currency below 0, an item of 0 or a count of 0 gives nothing.
+        /// </summary>
+        void GrantRow(PlayerRecord p, string[] row, int first)
+        {
+            string[] money = row[first].Split('|'), moneyNum = row[first + 1].Split('|'), items = row[first + 2].Split('|'), itemNum = row[first + 3].Split('|');
             for (int i = 0; i < money.Length; i++)
                 if (int.Parse(money[i]) >= 0 && int.Parse(moneyNum[i]) > 0) AddCurrency(p, (CurrencyType)int.Parse(money[i]), int.Parse(moneyNum[i]));
             for (int i = 0; i < items.Length; i++)
                 if (int.Parse(items[i]) > 0 && int.Parse(itemNum[i]) > 0) AddItem(p, uint.Parse(items[i]), uint.Parse(itemNum[i]));
-            a.SetPlayerMD(info, now);
-            a.mMD.CopyTo(p.MD, 0);
-            Store.Save();
         }
     
         /// <summary>

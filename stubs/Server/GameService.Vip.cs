@@ -36,11 +36,7 @@ namespace StandInServer
             int vip = VipLevel(p);
             string[] row = Row("VipInfo", vip);
             if (vip <= 0 || row == null || a.GetPlayerParam(GameMD.MD_VIP_DAY_AWARD) >= DayCount()) { Synch(w, p); return; }
-            string[] money = row[13].Split('|'), moneyNum = row[14].Split('|'), items = row[15].Split('|'), itemNum = row[16].Split('|');
-            for (int i = 0; i < money.Length; i++)
-                if (int.Parse(money[i]) >= 0 && int.Parse(moneyNum[i]) > 0) AddCurrency(p, (CurrencyType)int.Parse(money[i]), int.Parse(moneyNum[i]));
-            for (int i = 0; i < items.Length; i++)
-                if (int.Parse(items[i]) > 0 && int.Parse(itemNum[i]) > 0) AddItem(p, uint.Parse(items[i]), uint.Parse(itemNum[i]));
+            GrantRow(p, row, 13);
             foreach (string e in row[17].Split('|'))
                 if (int.Parse(e) > 0)
                     p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = uint.Parse(e), OldTabId = uint.Parse(e),
