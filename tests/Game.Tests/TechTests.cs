@@ -96,8 +96,8 @@ public class TechTests
         Assert.Contains("\"Lv:3\"", Play.Do("click tabBtnLv", "run 10", "show panelLvupObj/TechCenterDynUIElem0/conditionLabel"));
     }
 
-    // Job 10: the quick level-up wants VIP level 10 (100 tokens topped up); then Fighters go from level 1 up both
-    // levels open at once (250 Alloy, 130 Crystal, 5 Alloy Plates and 2 tokens for the 30 s of research).
+    // Job 10: the quick level-up wants VIP level 10 (100 tokens topped up, put on the record); then Fighters go from
+    // level 1 up both levels open at once (250 Alloy, 130 Crystal, 5 Alloy Plates and 2 tokens for the 30 s of research).
     [Fact]
     public void QuickLevelUp()
     {
@@ -107,7 +107,10 @@ public class TechTests
         Assert.Contains("Reach VIP level 10 to use this.", Play.Do("click objVipLvUp", "run 5", "show PublicinfoUI"));
         Assert.Empty(Host.Find("QuickUPUI"));
 
-        Player.PlayerBase.muRechargeToken = 100;
+        lock (Play.Servers.Sync) Play.Record.RechargeToken = 100;
+        Play.SignInAgain();
+        OpenTechCenter();
+        Play.Do("click tabBtnLv", "run 10", "click panelLvupObj/TechCenterDynUIElem0", "wait TechLvUpConfirmUI", "run 5");
         string dialog = Play.Do("click objVipLvUp", "wait QuickUPUI", "run 5", "show QuickUPUI");
         Assert.Contains("labelCur \"2\"", dialog);
         Assert.Contains("labelTitleUpLv \"To level 3\"", dialog);
