@@ -126,6 +126,10 @@ namespace StandInServer
                     // TroopFactoryOperator.OnTroopSpeedupUseMoney: everything queued or trained is the player's at once.
                     if (r != null)
                     {
+                        // The skip's tokens (HomeLogic CG_Speed): the time to the queue's end (TroopFactoryOperator.CalFinishTime:
+                        // the current unit's start and the make times of the queue) at the VIP level's troop factory rate.
+                        long left = r.Time + r.Produce.Sum(c => long.Parse(TroopRow(p, c.Id)[12]) * c.Num) - (long)time;
+                        if (left > 0) AddCurrency(p, CurrencyType.TOKEN, -Tokens((int)Math.Ceiling(left * int.Parse(Row("VipInfo", VipLevel(p))[29]) / 100.0)));
                         foreach (CountRecord c in r.Produce.Concat(r.Gain)) AddCount(p.Troops, c.Id, (int)c.Num);
                         p.Produce.Remove(r);
                     }

@@ -67,8 +67,8 @@ public class FactoryTests
     }
 
     // Job 2: of 3 Fighters and 1 Frigate the first Fighter is gathered (a click on the barracks) after its 10 s; with no
-    // tokens the speed-up is refused (the top-up offer declined); with them the rest is done at once; 2 more Fighters
-    // are queued and cancelled, their cost back.
+    // tokens (on the record) the speed-up is refused (the top-up offer declined); with them the rest is done at once for
+    // the token of its time left (under a minute); 2 more Fighters are queued and cancelled, their cost back.
     [Fact]
     public void GatherSpeedUpAndCancel()
     {
@@ -78,14 +78,18 @@ public class FactoryTests
         Play.Do("click uibtEnsure", "run 400", "click TroopFactory1", "run 10");
         ServerHolds("1770 900 troops 1,0 queued 1x2,2x1");
 
-        Player.PlayerBase.SetCurrency(CurrencyType.TOKEN, 0);
+        lock (Play.Servers.Sync) Play.Record.Token = 0;
+        Play.SignInAgain();
         Play.Do("click TroopFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 5");
         Assert.Contains("You do not have enough tokens.", Play.Do("show PublicinfoUI"));
         Play.Do("wait MoneyShopTSUI", "click MoneyShopTSUI/uiCancel", "run 10");
         ServerHolds("1770 900 troops 1,0 queued 1x2,2x1");
-        Player.PlayerBase.SetCurrency(CurrencyType.TOKEN, 100);
-        Play.Do("click TroopFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 30");
+        lock (Play.Servers.Sync) Play.Record.Token = 100;
+        Play.SignInAgain();
+        Assert.Contains("Finish now for 1 tokens?", Play.Do("click TroopFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "show BuildSpeedUI"));
+        Play.Do("click mBtnOk", "run 30");
         ServerHolds("1770 900 troops 3,1 queued ");
+        Assert.Equal(99u, Play.Record.Token);
 
         Play.Do("click TroopFactory1", "run 10", "click FunctionBtn", "wait TroopFactoryUI", "run 30");
         Assert.Contains("\"x3\"", Play.Do("show uiTroopTemplete[0]/uiCurrentCount"));
