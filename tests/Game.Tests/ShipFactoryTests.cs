@@ -64,6 +64,18 @@ public class ShipFactoryTests
         ServerHolds("1500 700 100 ships *101,201 making ");
     }
 
+    // Job 4 at a level 2 yard: the yard's upgrade (300 Alloy, 100 Crystal) is finished at once for 2 tokens; the
+    // Dreadnought (1500 Alloy, 800 Crystal) is then built.
+    [Fact]
+    public void BuildDreadnoughtAtALevel2Yard()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click ShipFactory1", "run 10", "click LevelUpBtn", "wait BuildLevelUpUI 100", "click mBtnOk", "run 30");
+        Play.Do("click ShipFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI 100", "click mBtnOk", "run 30");
+        Play.Do("click ShipBtn", "wait ShipFactoryUI", "run 30", "click mDragRightObj", "run 10", "click mDragRightObj", "run 10", "click uiBtMake", "run 30");
+        ServerHolds("200 100 98 ships *101 making 301");
+    }
+
     // Job 5 (and job 4's skip): the Bastion is built at once for a token, made the flagship and upgraded to Bastion II
     // (200 Alloy, 200 Crystal); the next upgrade (5000 Alloy) is more than held: the exchange dialog, cancelled, spends
     // nothing. The record's flagship is the ship the client names (the server gives a built ship the client's guid).
