@@ -30,7 +30,7 @@ public class MagicAddTAddTech : MonoBehaviour
 
     /// <summary>
     /// The id here is the full row id, whose last two digits are the level; when abFilterStr is
-    /// true the first two characters of each stat name are dropped.
+    /// true the fleet prefix (AllMember) of each stat name is dropped.
     /// </summary>
     public void SetInfo(int aiTechId, MagicAddTAddTech.CallBackFun fun, bool abFilterStr)
     {
@@ -235,8 +235,7 @@ public class MagicAddTAddTech : MonoBehaviour
         }
         if (this.mbFilterStr)
         {
-            // Substring(2) throws if the combined name is shorter than two characters.
-            text = text.Substring(2);
+            text = text.Substring(StrDicField.GetStr(STRDIC_TYPE.AllMember).Length);
         }
         nameLabelArr[idx].text = text;
         valueLabelArr[idx].text = string.Empty + num + text2;

@@ -35,14 +35,15 @@ public class MagicTests
         ServerHolds(() => Tech(11), "1000 0");
     }
 
-    // Job 7: at the workshop's magic tab, the bag's Pulse Cannon takes Overcharge for 200 Alloy; adding the same magic
-    // again is refused.
+    // Job 7: at the workshop's magic tab, the bag's Pulse Cannon takes Overcharge (listed as Attack+) for 200 Alloy;
+    // adding the same magic again is refused.
     [Fact]
     public void MagicOnEquipment()
     {
         Play.NewPlayerAtHome();
         Play.Do("click EquipBtn", "wait EquipUpUI", "run 30", "click uiTabMaigcBtn", "run 30", "click objToUnWear", "run 30");
         Assert.Contains("labelEquipName \"[00FF00]Pulse Cannon\"", Play.Do("show objPanelEquip"));
+        Assert.Contains("labelAttrName \"Attack+\"", Play.Do("show objPanelFather/objPanelTemplate(Clone)[0]"));
         Play.Do("click objPanelFather/objPanelTemplate(Clone)[0]", "run 30", "click objBtnComfirm", "run 30");
         Assert.Contains("labelEquipTechAttrValue \"5\"", Play.Do("show objPanelEquip"));
         Assert.Contains("This equipment already carries that magic.", Play.Do("click objBtnComfirm", "run 5", "show PublicinfoUI"));
