@@ -8,15 +8,21 @@ namespace StandInServer
     partial class GameService
     {
         /// <summary>
-        /// CGReqEquipPlay: play type, then for an upgrade the equipment guid. The client has already taken the
-        /// EquipGrade row's wafers and materials and turned the piece into the next grade; the record follows. No reply.
-        /// The attributes keep their values: the shipped grades have the same maxima. Skill plays are not kept here.
+        /// CGReqEquipPlay: play type, then for an upgrade the equipment guid; for a skill refresh the client time, for a
+        /// skill change the time and the guid, for a skill copy the time, the source's and the target's guid. The client
+        /// has already paid and changed its pieces; the record follows. No reply. An upgrade: the client has taken the
+        /// EquipGrade row's wafers and materials and turned the piece into the next grade. The attributes keep their
+        /// values: the shipped grades have the same maxima.
         /// </summary>
         void EquipPlay(Wire w, PlayerRecord p)
         {
-            if (w.PopByte() != (byte)CGReqEquipPlay.EquipPlayType.UpGrade) return;
+            var play = (CGReqEquipPlay.EquipPlayType)w.PopByte();
+            if (play == CGReqEquipPlay.EquipPlayType.FreshSkill) { FreshSkill(p, w.PopUInt()); return; }
+            if (play != CGReqEquipPlay.EquipPlayType.UpGrade) w.PopUInt();
             long guid = BagLong(w);
             EquipRecord e = p.Equips.Find(x => x.Guid == guid);
+            if (play == CGReqEquipPlay.EquipPlayType.ChangeSkill) { ChangeSkill(p, e); return; }
+            if (play == CGReqEquipPlay.EquipPlayType.InheritSkill) { CopySkill(p, e, BagLong(w)); return; }
             string[] row = e == null ? null : Row("EquipGrade", e.TabId);
             if (row == null || int.Parse(row[1]) <= 0) return;
             for (int i = 2; i < 8; i += 2)
@@ -32,6 +38,79 @@ namespace StandInServer
                 if (r.Num == 0) p.Items.Remove(r);
             }
             e.TabId = uint.Parse(row[1]);
+            Store.Save();
+        }
+
+        /// <summary>
+        /// The skill refresh as SkillChangeFreshUseMoneyEnsure makes it at the click time: the ore refresh while fewer
+        /// than EquipSkillOreTimes were made since the cool-down ran out (the screen clears the count then), else the token
+        /// refresh; the next skill is drawn from that refresh's RandEquipSpell pool with the record's equip-play seed
+        /// (ItemOperate.CalcEquipRandSkillFromPool), and the ore refresh starts the cool-down and counts. A price the record
+        /// cannot pay keeps nothing but the seed.
+        /// </summary>
+        void FreshSkill(PlayerRecord p, uint time)
+        {
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            int next = a.GetPlayerMD(GameMD.MD_EQUIP_SKILL_NEXT_TIME);
+            if (next <= time || next == 0) a.SetPlayerMD(GameMD.MD_EQUIP_SKILL_CHANGE_TIMES, 0);
+            bool ore = a.GetPlayerMD(GameMD.MD_EQUIP_SKILL_CHANGE_TIMES) < Config(GameConfigKeys.EquipSkillOreTimes);
+            string[] pool = Row("RandEquipSpell", Config(ore ? GameConfigKeys.EquipSkillChangeOrePool : GameConfigKeys.EquipSkillChangeTolenPool));
+            if (pool == null) return;
+            var rand = new GenRand();
+            rand.SRand(p.RandSeeds[(int)RandomSeedType.eRST_EQUIP_PLAY]);
+            int roll = rand.GetRand(0, int.Parse(pool[1])), rate = 0, skill = -1;
+            p.RandSeeds[(int)RandomSeedType.eRST_EQUIP_PLAY] = (uint)rand.GetRandSeed();
+            for (int i = 2; i < 2 + GameDefine.MAX_RANDEQUIPSPELL_COUNT; i++)
+            {
+                string[] cell = pool[i].Split('|');
+                if (int.Parse(cell[0]) <= 0 || (rate += int.Parse(cell[0])) < roll) continue;
+                if (Row("EquipSpell", int.Parse(cell[1])) != null) skill = int.Parse(cell[1]);
+                break;
+            }
+            var money = (CurrencyType)Config(ore ? GameConfigKeys.EquipSkillChangeNormalMoneyType : GameConfigKeys.EquipSkillChangeCDMoneyType);
+            int cost = (int)Config(ore ? GameConfigKeys.EquipSkillChangeNormalMoneyCount : GameConfigKeys.EquipSkillChangeCDMoneyCount);
+            if (CurrencyOf(p, money) < cost) { Store.Save(); return; }
+            AddCurrency(p, money, -cost);
+            a.SetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME, a.GetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME) + 1);
+            a.SetPlayerMD(GameMD.MD_EQUIP_SKILL_NEXT_SKILLID, skill);
+            if (ore)
+            {
+                a.SetPlayerMD(GameMD.MD_EQUIP_SKILL_NEXT_TIME, time + Config(GameConfigKeys.EquipSkillChangeCD));
+                a.SetPlayerMD(GameMD.MD_EQUIP_SKILL_CHANGE_TIMES, a.GetPlayerMD(GameMD.MD_EQUIP_SKILL_CHANGE_TIMES) + 1);
+            }
+            a.mMD.CopyTo(p.MD, 0);
+            Store.Save();
+        }
+
+        /// <summary>The skill change (CallBackSkillChangeEnsure): the piece takes the refreshed skill, which is used up.</summary>
+        void ChangeSkill(PlayerRecord p, EquipRecord e)
+        {
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            int skill = a.GetPlayerMD(GameMD.MD_EQUIP_SKILL_NEXT_SKILLID);
+            if (e == null || skill <= 0) return;
+            e.SkillId = skill;
+            a.SetPlayerMD(GameMD.MD_EQUIP_SKILL_NEXT_SKILLID, 0);
+            a.mMD.CopyTo(p.MD, 0);
+            Store.Save();
+        }
+
+        /// <summary>
+        /// The skill copy (CallBackSkillCopyMoneyUse): the target takes the source's skill for the EquipSkillCopyMoneyNumLv
+        /// price of the target's use level (EquipGradeMainUI.SkillCopyGetNeedMoneyCount: up to 10 Lv1, up to 20 Lv2, ...,
+        /// above 60 Lv7). A price the record cannot pay keeps nothing.
+        /// </summary>
+        void CopySkill(PlayerRecord p, EquipRecord from, long guid)
+        {
+            EquipRecord to = p.Equips.Find(x => x.Guid == guid);
+            string[] row = to == null ? null : Row("Equip", to.TabId);
+            if (from == null || row == null) return;
+            var money = (CurrencyType)Config(GameConfigKeys.EquipSkillCopyMoneyType);
+            int cost = (int)Config(GameConfigKeys.EquipSkillCopyMoneyNumLv1 + Math.Min(6, Math.Max(0, (int.Parse(row[39]) - 1) / 10)));
+            if (CurrencyOf(p, money) < cost) return;
+            AddCurrency(p, money, -cost);
+            to.SkillId = from.SkillId;
             Store.Save();
         }
     }

@@ -35,17 +35,18 @@ public class BagTests
         Assert.Contains("ItemPrice \"100\"", Play.Do("click ItemSlotPanel/template(Clone)[0]", "run 30", "show ItemTipsUI"));
     }
 
-    // Job 2: the Plasma Lance is refused at level 1; the Pulse Cannon is worn, taken off, and the Rail Cannon worn.
+    // Job 2: the Plasma Lance is refused at level 1, from its tip and dragged onto the ship; the Pulse Cannon is worn,
+    // taken off, and the Rail Cannon dragged onto the ship.
     [Fact]
     public void WearAndTakeOff()
     {
         OpenBag();
-        Play.Do("click EquipSlotPanel/template(Clone)[2]", "run 30", "click WearEquip", "run 5");
-        Assert.Contains("Your level is too low to wear this.", Play.Do("show PublicinfoUI"));
+        Play.Do("click EquipSlotPanel/template(Clone)[2]", "run 30", "click WearEquip", "run 5", "drop EquipSlotPanel/template(Clone)[2] ShipRTTObj 60 0");
+        Assert.Equal(2, Play.Do("show PublicinfoUI").Split("Your level is too low to wear this.").Length - 1);
         Play.Do("click EquipSlotPanel/template(Clone)[0]", "run 30", "click WearEquip", "run 30");
         Assert.Contains("[equip_pulse]", Play.Do("show ShipEquipSoltFire"));
         Play.Do("click ShipEquipSoltFire", "run 30", "click UnWearEquip", "run 30");
-        Play.Do("click EquipSlotPanel/template(Clone)[1]", "run 30", "click WearEquip", "run 30");
+        Play.Do("drop EquipSlotPanel/template(Clone)[1] ShipRTTObj 60 0", "run 30");
         Assert.Contains("[equip_rail]", Play.Do("show ShipEquipSoltFire"));
         long ship = Player.MainShipGuid.Value;
         Assert.Equal(new[] { 0L, ship, 0L, 0L }, Equips().Select(e => e.Ship));
@@ -139,6 +140,62 @@ public class BagTests
             Assert.Equal(8u, p.Items.Find(x => x.Id == 2001).Num);
         }
         Assert.Equal(new uint[] { 50011, 50003, 50101 }, Equips().Select(e => e.TabId));
+    }
+
+    /// <summary>A new player at level 10 whose bag also holds two Sun Lances (orange) with the skills Salvo Link and Hull Patch, at the workshop.</summary>
+    static void OpenWorkshopWithSkills()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            PlayerRecord p = Play.Record;
+            p.Level = 10;
+            foreach (int skill in new[] { 1, 2 })
+                p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 32) | ++p.GuidSerial, TabId = 50901, OldTabId = 50901, Attack = 300, SkillId = skill });
+        }
+        Play.SignInAgain();
+        Play.Do("click EquipBtn", "wait EquipUpUI", "run 30");
+    }
+
+    // Job 7: at the workshop's skill tab, the Pulse Cannon is refused; the Hull Patch lance cannot change before a
+    // refresh; a second refresh click at once is too fast; the refresh (5 Crystal) draws Salvo Link, which the lance
+    // takes.
+    [Fact]
+    public void RefreshAndChangeSkill()
+    {
+        OpenWorkshopWithSkills();
+        Play.Do("click uiEquipSkillChangeBtn", "run 30", "click PackageRoot/ItemTemplate(Clone)[0]", "run 5");
+        Assert.Contains("Only orange equipment with a skill can change it.", Play.Do("show PublicinfoUI"));
+        Play.Do("click PackageRoot/ItemTemplate(Clone)[5]", "run 30", "click uiEnsureExchangeBtn", "run 5");
+        Assert.Contains("Refresh a new skill first.", Play.Do("show PublicinfoUI"));
+        Play.Do("click uiSkillChangeOreFreshBtn", "click uiSkillChangeOreFreshBtn", "run 30");
+        Assert.Contains("Too fast. Please wait a moment.", Play.Do("show PublicinfoUI"));
+        Assert.Contains("uiNextSkillInfo \"Salvo Link\"", Play.Do("show uiNextSkillInfo"));
+        Play.Do("click uiEnsureExchangeBtn", "run 10", "click AgainToVerifyUI/OKButton", "run 30");
+        Assert.Contains("uiCurSkillInfo \"Salvo Link\"", Play.Do("show uiCurSkillInfo"));
+        lock (Play.Servers.Sync)
+        {
+            Assert.Equal(995u, Play.Record.Ore);
+            Assert.Equal(new[] { 1, 1 }, Play.Record.Equips.Skip(4).Select(e => e.SkillId));
+        }
+    }
+
+    // Job 8: at the workshop's copy tab, the Pulse Cannon is refused; the Salvo Link lance passes its skill to the Hull
+    // Patch lance for 10 Crystal.
+    [Fact]
+    public void CopySkill()
+    {
+        OpenWorkshopWithSkills();
+        Play.Do("click uiEquipSkillCopyBtn", "run 30", "click PackageRoot/ItemTemplate(Clone)[0]", "run 5");
+        Assert.Contains("Only orange equipment with a skill can pass it on.", Play.Do("show PublicinfoUI"));
+        Play.Do("click PackageRoot/ItemTemplate(Clone)[4]", "run 30", "click PackageRoot/ItemTemplate(Clone)[5]", "run 30", "click uiSkillCopyEnsureBtn", "run 10");
+        Assert.Contains("Pay 10 Crystal to copy the skill of Sun Lance onto Sun Lance?", Play.Do("show AgainToVerifyUI"));
+        Assert.Contains("uiSkillCopyNewInfo \"Salvo Link\"", Play.Do("click AgainToVerifyUI/OKButton", "run 30", "show uiSkillCopyNewInfo"));
+        lock (Play.Servers.Sync)
+        {
+            Assert.Equal(990u, Play.Record.Ore);
+            Assert.Equal(new[] { 1, 1 }, Play.Record.Equips.Skip(4).Select(e => e.SkillId));
+        }
     }
 
     // The potential shown on each piece: each rolled attribute as a share of its table maximum (capped at 100), the
