@@ -157,9 +157,9 @@ public class BagTests
         Play.Do("click EquipBtn", "wait EquipUpUI", "run 30");
     }
 
-    // Job 7: at the workshop's skill tab, the Pulse Cannon is refused; the Hull Patch lance cannot change before a
-    // refresh; a second refresh click at once is too fast; the refresh (5 Crystal) draws Salvo Link, which the lance
-    // takes.
+    // Equipment skills (issue 19): at the workshop's skill tab, the Pulse Cannon is refused; the Hull Patch lance cannot
+    // change before a refresh; a second refresh click at once is too fast; the refresh (5 Crystal) draws Salvo Link,
+    // which the lance takes.
     [Fact]
     public void RefreshAndChangeSkill()
     {
@@ -180,8 +180,8 @@ public class BagTests
         }
     }
 
-    // Job 8: at the workshop's copy tab, the Pulse Cannon is refused; the Salvo Link lance passes its skill to the Hull
-    // Patch lance for 10 Crystal.
+    // Equipment skills (issue 19): at the workshop's copy tab, the Pulse Cannon is refused; the Salvo Link lance passes
+    // its skill to the Hull Patch lance for 10 Crystal.
     [Fact]
     public void CopySkill()
     {
