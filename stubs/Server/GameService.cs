@@ -49,7 +49,9 @@ namespace StandInServer
             mHandlers[MsgDef.CGTalentLvUp] = TalentLvUp;
             mHandlers[MsgDef.CGTalentSwith] = TalentSwitch;
             mHandlers[MsgDef.CSReqOperateCommander] = OperateCommander;
-            mHandlers[MsgDef.CSReqRecruitCommander] = mHandlers[MsgDef.CSReqRecuruitList] = mHandlers[MsgDef.CGTalentLvDown] = ClientKept;
+            mHandlers[MsgDef.CSReqRecruitCommander] = RecruitCommander;
+            mHandlers[MsgDef.CSReqRecuruitList] = RecruitList;
+            mHandlers[MsgDef.CGTalentLvDown] = TalentLvDown;
             mHandlers[MsgDef.CSReqCommanderPlay] = CommanderPlay;
             mHandlers[MsgDef.ReqHome] = HomeMsg;
             mHandlers[MsgDef.CSRqCheckBuildGain] = CheckBuildGain;

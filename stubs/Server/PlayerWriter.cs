@@ -51,6 +51,7 @@ namespace StandInServer
             a.TeamData.mMainShipIndex = p.MainShipIndex;
             p.Team.CopyTo(a.TeamData.Troop, 0);
             a.mTalentPoint = p.TalentPoint;
+            a.mRecruitTime = p.RecruitTime;
             p.Talents.CopyTo(a.mTalentArchive.mSkillID, 0);
             p.TopLv.CopyTo(a.mTopLv, 0);
             if (p.RandSeeds != null) p.RandSeeds.CopyTo(a.mRandSeeds, 0);
@@ -143,34 +144,8 @@ namespace StandInServer
             s.PushSendBuffer(a.mTransmitTime);
             s.PushSendBuffer(a.mbyFriendMaxNum);
 
-            for (int i = 0; i < 3; ++i)                 // recruit slots, empty
-            {
-                var r = new CommanderArchive();
-                s.PushSendBuffer(r.muCommanderType);
-                s.PushSendBuffer(r.muLevel);
-                s.PushSendBuffer(r.muExp);
-                s.PushSendBuffer(r.mAttack);
-                s.PushSendBuffer(r.mAttackGrowth);
-                s.PushSendBuffer(r.mDefence);
-                s.PushSendBuffer(r.mDefGrowth);
-                s.PushSendBuffer(r.mShield);
-                s.PushSendBuffer(r.mShieldGrowth);
-                s.PushSendBuffer(r.mCommand);
-                s.PushSendBuffer(r.mCommandGrowth);
-                s.PushSendBuffer(r.mParam);
-                s.PushSendBuffer(r.mUpGradeLv);
-                for (int j = 0; j < 8; ++j)
-                {
-                    s.PushSendBuffer(r.mBattleEyeAttr[j].mAttrID);
-                    s.PushSendBuffer(r.mBattleEyeAttr[j].mValue);
-                }
-                for (int j = 0; j < 10; ++j)
-                {
-                    s.PushSendBuffer(r.mSkillList[j].m_uSkillID);
-                    s.PushSendBuffer(r.mSkillList[j].m_uSkillType);
-                    s.PushSendBuffer(r.mSkillList[j].m_IsActive);
-                }
-            }
+            for (int i = 0; i < 3; ++i)                 // recruit slots
+                GameService.WriteCommanderCore(s, p.Recruits.Find(x => x.mIndex == i) ?? new CommanderArchive());
 
             GameService.WriteFriendGifts(s, p);  // FriendPhysicalGiveArchive.PopRecvBuffer
 

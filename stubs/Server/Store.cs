@@ -88,6 +88,9 @@ namespace StandInServer
         public string InfoTips;
         /// <summary>The player's commanders as the client reads them (CommanderArchive.Read); mParam 1 = the one in office.</summary>
         public List<CommanderArchive> Commanders = new List<CommanderArchive>();
+        /// <summary>The Command Post's recruit offers (mIndex: the slot) and the time of their next due refresh (GameService.RecruitList).</summary>
+        public List<CommanderArchive> Recruits = new List<CommanderArchive>();
+        public uint RecruitTime;
         /// <summary>The levels of the three top-level tracks (experience shop, CGExpShop).</summary>
         public ushort[] TopLv = new ushort[3];
         /// <summary>Commander experience (CurrencyType.CMDEXP), the commander shop's money.</summary>

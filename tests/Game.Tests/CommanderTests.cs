@@ -14,7 +14,8 @@ public class CommanderTests
         Assert.Equal(1, Play.Record.Commanders.Single().mParam);
     }
 
-    // Job 1: the Command Post's recruit page lists the rolled pool; recruiting one pays its price and adds it.
+    // Job 1: the Command Post's recruit page lists the rolled pool; recruiting one pays its price and adds it. The server
+    // rolls the pool again from the same seeds, so the recruit and the offers left are there after signing in again.
     [Fact]
     public void RecruitCommander()
     {
@@ -28,10 +29,12 @@ public class CommanderTests
         Assert.Contains(Player.Commander.Values, x => x.muCommanderType == offer.muCommanderType && x.mParam == 0);
         Assert.Equal(2000u - (uint)price, Player.PlayerBase.muMoney);
         Assert.Contains("Appoint", Play.Do("show CommanderList"));
+        SameAfterSignIn();
     }
 
     // Job 1, the refresh: each paid refresh costs RefurbishCostMoney tokens (after the confirmation); with too few
-    // tokens left the spend opens the top-up page (CurrencyMain: MoneyShopTSUI) instead, and nothing is paid.
+    // tokens left the spend opens the top-up page (CurrencyMain: MoneyShopTSUI) instead, and nothing is paid. The server
+    // takes the same tokens and keeps the last pool.
     [Fact]
     public void RefreshUntilTokensRunOut()
     {
@@ -48,6 +51,7 @@ public class CommanderTests
         System.Threading.Thread.Sleep(1100);
         Play.Do("click RefurbishBtn", "wait MoneyShopTSUI 60");
         Assert.Equal(tokens, Player.PlayerBase.muToken);
+        SameAfterSignIn();
     }
 
     // Job 2: a commander's page opens from its card under My commanders; with too little commander experience in
@@ -64,8 +68,8 @@ public class CommanderTests
         Assert.Equal(1, c.muLevel);
     }
 
-    // Jobs 6 and 2: dismissing a recruit returns commander experience (CommanderDel), which levels the commander in
-    // office up on its page.
+    // Jobs 6 and 2: dismissing a recruit returns commander experience and alloy (CommanderDel), and the experience levels
+    // the commander in office up on its page; the server keeps both.
     [Fact]
     public void DismissRecruitThenLevelUp()
     {
@@ -80,6 +84,7 @@ public class CommanderTests
         Play.Do("click CommanderTemplate(Clone)[0]", "wait BaseAttrPage/LevelUpBtn 300", "run 10", "click LevelUpBtn", "run 30");
         Assert.Equal(2, c.muLevel);
         Assert.Equal(exp - 100, Player.PlayerBase.mCommanderExp);
+        SameAfterSignIn();
     }
 
     // Job 3: the rank-up page (Rank up on the commander's page) refuses a commander below the rank's level (10);
@@ -101,8 +106,21 @@ public class CommanderTests
         Assert.Equal(attack + 20, c.mAttack);
         Assert.Equal(money - 500, Player.PlayerBase.muMoney);
         Assert.Equal(items - 1, ItemOperate.GetItemNumByItemId(2001));
-        Assert.Equal(1, Play.Record.Commanders[0].mUpGradeLv);
-        Assert.Equal(attack + 20, Play.Record.Commanders[0].mAttack);
+        SameAfterSignIn();
+    }
+
+    // What the commander screens showed: the commanders, the recruit offers, commander experience, the currencies and
+    // alloy plates (2001). Signing in again must show the same, as the server kept it (a commander's recruit slot, mIndex,
+    // is not shown).
+    internal static void SameAfterSignIn()
+    {
+        System.Func<string> shown = () => System.Text.RegularExpressions.Regex.Replace(System.Text.Json.JsonSerializer.Serialize(new object[] {
+            Player.Commander.Values.OrderBy(c => c.muCommanderGUID.Value), Player.CommanderRecruit, Player.PlayerBase.mCommanderExp,
+            Player.PlayerBase.muToken, Player.PlayerBase.muMoney, Player.PlayerBase.muSeniorOre, ItemOperate.GetItemNumByItemId(2001) },
+            new System.Text.Json.JsonSerializerOptions { IncludeFields = true }), "\"mIndex\":\\d+", "");
+        string before = shown();
+        Play.SignInAgain();
+        Assert.Equal(before, shown());
     }
 
     static string[] OpenRankUp()
@@ -129,28 +147,36 @@ public class CommanderTests
         Assert.Contains(Table<CommanderField>.GetField(made.muCommanderType).mCommanderName + " joins your fleet.", shown);
         Assert.Equal(3, ItemOperate.GetItemNumByItemId(2101));
         Assert.Equal(3u, Play.Record.Items.Find(i => i.Id == 2101).Num);
+        SameAfterSignIn();
     }
 
     // Job 8: Reset skills on the commander's page rebuilds its skills (the first changed here, as a rank-up's skill swap
-    // would) from CommanderSkillBuild for the table's 1500 alloy; with 500 left the second reset offers to make up the alloy in tokens (CommanderSkillCmd's dialog), and
-    // Cancel pays nothing.
+    // would) from CommanderSkillBuild for the table's 1500 alloy; with 500 left the second reset offers to make up the
+    // alloy in tokens (CommanderSkillCmd's dialog), and Cancel pays nothing; OK pays the 500 and 10 tokens.
     [Fact]
     public void ResetSkills()
     {
         Play.NewPlayerAtHome();
-        CommanderArchive c = Player.Commander.Values.Single();
-        c.mSkillList[0].m_uSkillID = 2;
-        Play.Do("click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click SelfPageBtn", "run 30",
-            "click CommanderTemplate(Clone)[0]", "wait ResetSkillBtn 300", "run 10", "click ResetSkillBtn", "run 10");
-        Assert.Equal(1, c.mSkillList[0].m_uSkillID);
+        lock (Play.Servers.Sync) Play.Record.Commanders[0].mSkillList[0].m_uSkillID = 2;
+        Play.SignInAgain();
+        string[] open = { "click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click SelfPageBtn", "run 30",
+            "click CommanderTemplate(Clone)[0]", "wait ResetSkillBtn 300", "run 10" };
+        Play.Do(open);
+        Play.Do("click ResetSkillBtn", "run 10");
+        Assert.Equal(1, Player.Commander.Values.Single().mSkillList[0].m_uSkillID);
         Assert.Equal(500u, Player.PlayerBase.muMoney);
-        c.mSkillList[0].m_uSkillID = 2;
-        string shown = Play.Do("click ResetSkillBtn", "wait MoneyUI/OKButton 60", "show MoneyUI");
-        Assert.Contains("Spend 10 tokens?", shown);
+        lock (Play.Servers.Sync) Play.Record.Commanders[0].mSkillList[0].m_uSkillID = 2;
+        Play.SignInAgain();
+        Play.Do(open);
+        Assert.Contains("Spend 10 tokens?", Play.Do("click ResetSkillBtn", "wait MoneyUI/OKButton 60", "show MoneyUI"));
         Play.Do("click MoneyUI/CancelButton", "waitgone MoneyUI 60");
-        Assert.Equal(2, c.mSkillList[0].m_uSkillID);
+        Assert.Equal(2, Player.Commander.Values.Single().mSkillList[0].m_uSkillID);
         Assert.Equal(500u, Player.PlayerBase.muMoney);
-        Assert.Equal(100u, Player.PlayerBase.muToken);
+        Play.Do("click ResetSkillBtn", "wait MoneyUI/OKButton 60", "click MoneyUI/OKButton", "waitgone MoneyUI 60", "run 10");
+        Assert.Equal(1, Player.Commander.Values.Single().mSkillList[0].m_uSkillID);
+        Assert.Equal(0u, Player.PlayerBase.muMoney);
+        Assert.Equal(90u, Player.PlayerBase.muToken);
+        SameAfterSignIn();
     }
 
     // Job 4, growth: a growth's + on the commander's page opens CommanderGroupUI; the command growth wants 20 alloy
@@ -171,13 +197,12 @@ public class CommanderTests
         Assert.Equal(60u, c.mAttack);
         Assert.Equal(8, ItemOperate.GetItemNumByItemId(2001));
         Assert.Equal(1800u, Player.PlayerBase.muMoney);
-        Assert.Equal(10, Play.Record.Commanders[0].mAttackGrowth);
-        Assert.Equal(60u, Play.Record.Commanders[0].mAttack);
+        SameAfterSignIn();
     }
 
     // Job 4, battle eyes: below level 4 the Battle eye tab only tips so. At level 4 an eye opens its level-up (EyeLvUpMain):
     // the first (attack 1) takes a plate and 100 alloy to 2, on the server too; the second wants 20 plates and is
-    // refused. Reset (after the confirmation) pays 100 alloy and rolls the eyes again.
+    // refused. Reset (after the confirmation) pays 100 alloy and rolls the eyes again, as the server does from the same seed.
     [Fact]
     public void BattleEyes()
     {
@@ -198,6 +223,7 @@ public class CommanderTests
         Assert.Equal(1800u, Player.PlayerBase.muMoney);
         Assert.All(c.mBattleEyeAttr, e => Assert.InRange(e.mValue, 1, 5));
         Assert.Contains("BattleEyeText \"Shield:", Play.Do("show LineUpPage"));
+        SameAfterSignIn();
     }
 
     static string[] OpenCommander(string tab)

@@ -37,7 +37,8 @@ public class LineupTests
     }
 
     // Job 5: the formation's commander head opens the commander tips, and its head the commander's page, whose
-    // Appoint refuses the commander already in office; a recruit appointed from My commanders takes the fleet.
+    // Appoint refuses the commander already in office; a recruit appointed from My commanders takes the fleet, also
+    // after signing in again.
     [Fact]
     public void AppointCommander()
     {
@@ -56,5 +57,7 @@ public class LineupTests
         string name = Table<CommanderField>.GetField(recruit.muCommanderType).mCommanderName;
         Play.Do("click CommanderRecruitUI/mExitBtn", "waitgone CommanderRecruitUI 300", "run 10", "click DisposeBtn", "wait battleBtn 300", "run 10");
         Assert.Contains("CommanderNameText \"" + name + "(1)\"", Play.Do("show CommanderNameText"));
+        CommanderTests.SameAfterSignIn();
+        Assert.Equal(recruit.muCommanderGUID.Value, Player.CurCommanderGUID);
     }
 }

@@ -6,7 +6,8 @@ public class TalentTests
 {
     // Job 11: at level 20 with 2 talent points, the Talent Hall's screen spends them (the first talent twice), refuses a
     // third level without points, gives one back on a level down (CGTalentLvDown), and Use saves the layout
-    // (CGTalentLvUp op 0). Reset pays 20 tokens and gives back the points of the level ((20 - 20 + 1) * 10, op 1).
+    // (CGTalentLvUp op 0). Reset, refused while nothing is learned, pays 20 tokens and gives back the points of the level
+    // ((20 - 20 + 1) * 10, op 1), on the server too.
     // Layout 2 (kept from the screen's opening: no talents, 2 points) is switched to (CGTalentSwitch: its talents and
     // points become the player's); layout 3 needs a VIP level.
     [Fact]
@@ -16,6 +17,7 @@ public class TalentTests
         lock (Play.Servers.Sync) { Play.Record.Level = 20; Play.Record.TalentPoint = 2; }
         Play.SignInAgain();
         Play.Do("click Talent1", "click FunctionBtn", "wait TalentUI 300", "run 10");
+        Assert.Contains("No talents to reset.", Play.Do("click ResetBtn", "run 5", "show"));
         string shown = Play.Do("click Template(Clone)[0]/LvUpBtn", "click Template(Clone)[0]/LvUpBtn", "click Template(Clone)[1]/LvUpBtn", "run 5", "show");
         Assert.Contains("No talent points left.", shown);
         Assert.Contains("Level \"2/3\"", shown);
@@ -27,6 +29,8 @@ public class TalentTests
         Assert.Equal(80u, Player.PlayerBase.muToken);
         Assert.Equal(10u, Player.PlayerBase.mTalentPoint);
         Assert.All(Play.Record.Talents, t => Assert.Equal(0, t));
+        Assert.Equal(10u, Play.Record.TalentPoint);
+        Assert.Equal(80u, Play.Record.Token);
 
         Play.Do("run 40", "click uiTalentCinfigList[1]", "run 10");
         Assert.Equal(2u, Player.PlayerBase.mTalentPoint);
