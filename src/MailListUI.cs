@@ -50,11 +50,11 @@ public class MailListUI : MonoBehaviour
 
     static MailListUI mSelf = null;
 
-    void Start()
+    void Awake()
     {
         mSelf = this;
-        // Overrides any inspector value, so the count label always shows a limit of 50, matching
-        // the archive cap used in the list builders.
+        // Overrides any inspector value before OnEnable first lists the mail, so the count label
+        // always shows a limit of 50, matching the archive cap used in the list builders.
         nMailMaxCount = 50;
         UIEventListener.Get(AutoReciveMail).onClick = OnClkAutoReciveMail;
     }

@@ -246,7 +246,8 @@ public class MissionChildUI : MonoBehaviour
 
     private void UpdateBar(MissionField tab)
     {
-        if (tab == null)
+        // A row whose mission was just handed in lives on until its destroy at the end of the frame.
+        if (tab == null || MissionData.GetMissionByID((ushort)tab.mIndex) == null)
         {
             return;
         }

@@ -15,6 +15,18 @@ namespace StandInServer
             mHandlers[MsgDef.CGInviteNum] = InviteNum;
             mHandlers[MsgDef.CGMail] = Mail;
             mHandlers[MsgDef.CSReqGuidance] = Guidance;
+            mHandlers[MsgDef.CGPushToggles] = PushToggles;
+        }
+
+        /// <summary>CGPushToggles: the settings' notification switches, kept in the player MD (MD_PUSH_TOGGLE) that the
+        /// next enter brings back (SettingMgr.GetSvrToggle). No reply.</summary>
+        void PushToggles(Wire w, PlayerRecord p)
+        {
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            a.SetPlayerMD(GameMD.MD_PUSH_TOGGLE, w.PopUShort());
+            a.mMD.CopyTo(p.MD, 0);
+            Store.Save();
         }
 
         /// <summary>

@@ -17,10 +17,11 @@ namespace StandInServer
         /// CGGambling.ToBuffer: op (CGGambling.EOpType), client time. The client has drawn or combined and granted
         /// (GamblingLogic); the record follows it. First the event's state rolls over as GamblingLogic.CheckOverTime
         /// does (a new event, by the FunOpenDate end of the player's world, clears the chips and the params; a new day
-        /// the free count). A draw (1 free, 2 one, 3 ten; the tokens came off through CGCurrency CULOGIC_GAMBLING_*)
-        /// is made again from the record's common seed as GetPoolIDs and PlayerInterface.AddAwardPool make it: each
-        /// of the row's once-only pools not yet drawn, then the row's pool. Combining (4, 5: the row's combining 0, 1)
-        /// turns all whole batches of the chips into the target item. No reply.
+        /// the free count). A draw (1 free, 2 one, 3 ten; the client takes a paid draw's tokens itself and sends no
+        /// currency message, so the row's price comes off here) is made again from the record's common seed as
+        /// GetPoolIDs and PlayerInterface.AddAwardPool make it: each of the row's once-only pools not yet drawn, then
+        /// the row's pool. Combining (4, 5: the row's combining 0, 1) turns all whole batches of the chips into the
+        /// target item. No reply.
         /// </summary>
         void Gambling(Wire w, PlayerRecord p)
         {
@@ -73,6 +74,7 @@ namespace StandInServer
                     pools.Add(uint.Parse(once[at]));
                 }
                 while (pools.Count < num) pools.Add(uint.Parse(cfg[5]));
+                if (op != CGGambling.EOpType.eGamblingFree) AddCurrency(p, CurrencyType.TOKEN, -int.Parse(cfg[num == 10 ? 3 : 2]));
                 LotterAwards(p, pools, roll);
                 if (op == CGGambling.EOpType.eGamblingFree)
                     a.SetPlayerMD(GameMD.MD_GAMBLING_FREECOUNT, a.GetPlayerMD(GameMD.MD_GAMBLING_FREECOUNT) + 1);

@@ -337,7 +337,8 @@ public class AccountTests
                 Play.Record.Mail.Add(m);
             }
         Play.SignInAgain();
-        Play.Do("click MailBtn", "wait MailListUI", "click uiSysMailListTemplete(Clone)[2]");   // newest first
+        Assert.Contains("uiMailCount \"3/50\"", Play.Do("click MailBtn", "wait MailListUI", "show uiMailCount"));
+        Play.Do("click uiSysMailListTemplete(Clone)[2]");   // newest first
         Assert.Contains("uiContent \"System notice 1\"", Play.Do("show uiSysMailRead"));
         Play.Do("click CloseBtn", "click uiSysMailListTemplete(Clone)[0]/DelBtn", "wait AgainToVerifyUI", "click CancelButton",
             "click uiSysMailListTemplete(Clone)[1]/DelBtn");
@@ -351,6 +352,60 @@ public class AccountTests
             Assert.Empty(Play.Record.Mail);
             Assert.Equal(had + 2, Play.Record.Items.Find(r => r.Id == 1001).Num);
         }
+    }
+
+    // Job 9: "Receive all" takes every attachment at once: the received screen sums them (4 Supply Chests), the taken
+    // mails leave the mailbox and the server; with nothing left to take, a second press is refused.
+    [Fact]
+    public void ReceiveAllMail()
+    {
+        Play.NewPlayerAtHome();
+        uint had;
+        lock (Play.Servers.Sync)
+        {
+            had = Play.Record.Items.Find(r => r.Id == 1001)?.Num ?? 0;
+            for (uint i = 1; i <= 3; i++)
+            {
+                var m = new StandInServer.MailRecord { Index = i, Type = (byte)eMailType.SysPlayer, Title = "Notice",
+                    Content = "Supplies " + i, State = (byte)eMailState.UnRead, Time = i };
+                if (i != 2) m.Items.Add(new StandInServer.CountRecord { Id = 1001, Num = i });
+                Play.Record.Mail.Add(m);
+            }
+        }
+        Play.SignInAgain();
+        Play.Do("click MailBtn", "wait MailListUI", "click AutoReciveMail", "wait MailallreciveUI");
+        Assert.Contains("Num \"4\"\n      NameTxt \"Supply Chest\"", Play.Do("show MailallreciveUI"));
+        Play.Do("click MailallreciveUI/OkBtn", "waitgone MailallreciveUI", "click AutoReciveMail");
+        Assert.Contains("No mail holds anything to take.", Tip());
+        Assert.Contains("uiMailCount \"1/50\"", Play.Do("run 30", "show uiMailCount"));
+        lock (Play.Servers.Sync)
+        {
+            Assert.Equal(new uint[] { 2 }, Play.Record.Mail.ConvertAll(m => m.Index).ToArray());
+            Assert.Equal(had + 4, Play.Record.Items.Find(r => r.Id == 1001).Num);
+        }
+    }
+
+    // Job 5: the settings' notifications list the server's switches and the push tags; a switch turned on is kept by the
+    // server (MD_PUSH_TOGGLE, sent on the way back to the main panel) and is on again at the next sign-in.
+    [Fact]
+    public void NotificationSwitchesAreKept()
+    {
+        string[] open = { "click SettingBtn", "wait 360SetUI", "click objBtnPush", "run 5" };
+        string troops = "objPanelPush/panel/template(Clone)[1]/open";
+        Play.NewPlayerAtHome();
+        Play.Do(open);
+        string shown = Play.Do("show objPanelPush");
+        Assert.Contains("des \"Troops are ready\"", shown);
+        Assert.Contains("des \"Alliance battle\"", shown);
+        Assert.False(Host.Find(troops)[0].GetComponent<UICheckbox>().isChecked);
+        Play.Do("click " + troops, "click objBtnRetMainPanel1", "click 360SetUI/objBtnExit", "run 30");
+        var a = new PlayerBaseArchive();
+        lock (Play.Servers.Sync) Play.Record.MD.CopyTo(a.mMD, 0);
+        MDInfo md = GameMD.MD_PUSH_TOGGLE;
+        Assert.Equal(1, a.GetPlayerParam(md.mIndex, md.mStart + (int)SettingMgr.SvrToggleType.eTroopsFinish, 1));
+        Play.SignInAgain();
+        Play.Do(open);
+        Assert.True(Host.Find(troops)[0].GetComponent<UICheckbox>().isChecked);
     }
 
     // Job 9: a player's mail is answered from the mailbox: an empty one is refused, a written one reaches its sender.
@@ -406,6 +461,7 @@ public class AccountTests
             Run("click HelpMenuContent10002/ClickBtn");
             Run("run 10");
             Assert.Contains("Build mines and factories", Run("show MenuPage"));
+            Assert.NotNull(Host.Find("MenuPage/ListRoot/Secondary00/Icon")[0].GetComponent<UISprite>().atlas);   // UI/Atlas/Help, a blank placeholder
 
             lock (servers.Sync) servers.Store.PlayerByGuid(Player.PlayerBase.muGUID).Level = 10;
             Start(servers, folder);

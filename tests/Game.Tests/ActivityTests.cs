@@ -5,7 +5,8 @@ public class ActivityTests
 {
     // Job 10: the lucky draw (Events on Home -> Lucky Draw). The day's free draw gives 10 chips of one kind (the row's
     // once-only pools, picked with the seeded random); combining the kind the player has none of is refused (not
-    // enough chips), combining the 10 chips gives the kind's good; the record follows each step.
+    // enough chips), combining the 10 chips gives the kind's good; a paid draw costs the row's 30 tokens; the record
+    // follows each step.
     [Fact]
     public void GamblingDrawsFreeAndCombines()
     {
@@ -32,6 +33,27 @@ public class ActivityTests
         Assert.Contains("labelItemNums \"0/10\"", Play.Do("run 10", "show GamblingUI/Chips1"));
         lock (Play.Servers.Sync)
             Assert.Equal(new uint[] { 0, chests + 1 }, new[] { p.GamblingMoney1, p.Items.Find(x => x.Id == 1001).Num });
+
+        uint tokens = p.Token;
+        Play.Do("click objGambling1", "wait PublicRewardUI", "click PublicRewardUI/CloseBtn", "run 30");
+        lock (Play.Servers.Sync)
+            Assert.Equal(new uint[] { tokens - 30, tokens - 30 }, new[] { p.Token, Player.PlayerBase.muToken });
+    }
+
+    // The events tab lists the web file's events (Activity.txt) with their days, times and levels; the world boss's Go is
+    // refused below level 3 (navigation opens there), the lucky draw's Go, from its detail, opens the draw.
+    [Fact]
+    public void EventsTabListsAndLeads()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click ActivityBtn", "wait ActivityUI 60", "run 10");
+        Host.Execute("click imgbtnTabActivity");   // off where the events came new at sign-in and the tab is open already
+        string shown = Play.Do("run 10", "show objActivityPanel");
+        Assert.Contains("labelName \"Lucky Draw\"\n      labelTime \"[00FF00](Every day)[FFFF00](All day)\"", shown);
+        Assert.Contains("labelLv \"[FF4C4C]Opens at level 3\"", shown);
+        Assert.Contains("Navigation opens at level 3.", Play.Do("click panelTemplate(Clone)[1]/objGo", "run 5", "show PublicinfoUI"));
+        Assert.Contains("labelContent \"Draw chips every day", Play.Do("click panelTemplate(Clone)[0]", "run 5", "show panelDetail"));
+        Play.Do("click panelDetail/objBtnGo", "wait GamblingUI 60", "waitgone ActivityUI");
     }
 
     // Job 9: the everyday lottery (Events on Home -> Daily Lottery). The points reward is shut at 0 of 10 points; the

@@ -40,7 +40,11 @@ public class EventTests
         Assert.DoesNotContain("mObjRewardBtn", shown.Substring(shown.IndexOf("Commander in training")));
         Play.Do("click mMissionPoinBtn", "run 5");
         Assert.Contains("not clickable", Host.Execute("click mPoinUI/mRewardObj"));
+        var thrown = new System.Collections.Generic.List<string>();   // the handed-in row's Update, before its destroy
+        UnityEngine.Application.RegisterLogCallbackThreaded((text, stack, type) => { if (type == UnityEngine.LogType.Exception) thrown.Add(text + stack); });
         shown = Play.Do("click mExitBtn", "click mObjChild(Clone)[0]/mObjComplete/mObjRewardBtn", "wait QuestcompleteUI 60", "run 10", "show QuestUI");
+        UnityEngine.Application.RegisterLogCallbackThreaded(null);
+        Assert.Empty(thrown);
         Assert.Equal(new uint[] { money + 200, tokens + 10 }, new[] { Play.Record.Money, Play.Record.Token });
         Assert.Contains("mLableName \"Ships of the line\"", shown);
         Assert.Equal(new ushort[] { 2, 3 }, Play.Record.Missions.ConvertAll(m => m.Id).ToArray());

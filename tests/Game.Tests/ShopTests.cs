@@ -38,7 +38,6 @@ public class ShopTests
 
     // Job 1: the money shop's resource page; 1000 Crystal (50 tokens) and 1000 Alloy (40) bought after the confirm
     // dialog, then 500 Fuel (60) with the tokens left short: the exchange dialog, its tip, and nothing changes.
-    // Then a cash good (the month card), which the player cannot pay.
     [Fact]
     public void MoneyShopBuysWithTokensAndRefusesWhenShort()
     {
@@ -72,16 +71,6 @@ public class ShopTests
             Assert.Contains("You do not have enough tokens.", Run("show PublicinfoUI"));
             Assert.Equal(new uint[] { 10, fuel }, new[] { p.Token, p.SeniorOre });
             Assert.Equal(10u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
-
-            // The month card on the tokens page costs cash, which is never paid here: refused, nothing comes.
-            Run("click buttons[0]");
-            Run("run 30");
-            Run("click tokenBarTemplate[1]");
-            Run("run 30");
-            Run("click resBuy/buyButton");
-            Run("run 10");
-            Assert.Contains("You do not have enough to buy this.", Run("show PublicinfoUI"));
-            Assert.Equal(10u, p.Token);
             Host.Reset();
         }
     }
@@ -116,11 +105,13 @@ public class ShopTests
     }
 
     // Job 2: the recharge button opens the top-up screen on its tokens page (60 Tokens); the month card page shows
-    // 0 days and its collect button is off, as no card is ever paid here. With a 30-day card the test itself puts on
-    // the record, collecting gives the day's 100 Tokens once.
+    // 0 days and its collect button is off. Its buy button leads to the shop's tokens page, where the card (a cash
+    // good) goes to the platform's pay, which answers unpaid: the server grants nothing. With a 30-day card the test
+    // itself puts on the record, collecting gives the day's 100 Tokens once, and the card is not sold again.
     [Fact]
     public void TopUpShowsItsPagesAndCollectsTheMonthCardOnlyWithACard()
     {
+        string[] buyCard = { "click TopUpUI/PanelUIs/BuyBtn", "wait MoneyShopUI 300", "run 30", "click buttons[0]", "run 30", "click tokenBarTemplate[1]" };
         Play.NewPlayerAtHome();
         string shown = Play.Do("click mRechargeBtn", "wait TopUpUI 300", "run 30", "show TopUpUI");
         Assert.Contains("BtnLabel \"Month card\"", shown);
@@ -128,11 +119,21 @@ public class ShopTests
         Assert.Contains("DayLb \"0\"", Play.Do("click MonthCardTab", "run 30", "show TopUpUI"));
         Assert.StartsWith("not clickable", Host.Execute("click RequestAwardBtn"));
 
+        bool? paid = null;
+        EventMgr.Fun payResult = arg => paid = arg.Get<bool>(0);
+        EventMgr.RegisterEvent(EventEnum.OnCashPaySucess, payResult);
+        Play.Do(buyCard);
+        Play.Do("run 60");
+        EventMgr.UnRegisterEvent(EventEnum.OnCashPaySucess, payResult);
+        Assert.False(paid);
         PlayerRecord p = Play.Record;
         MoneyShopField card = Table<MoneyShopField>.GetField(1002);
+        var a = new PlayerBaseArchive();
+        lock (Play.Servers.Sync) p.MD.CopyTo(a.mMD, 0);
+        Assert.Equal(new uint[] { 100, 0 }, new uint[] { p.Token, (uint)a.GetPlayerMD(card.MoneyShopMD[2]) });
+
         lock (Play.Servers.Sync)
         {
-            var a = new PlayerBaseArchive();
             p.MD.CopyTo(a.mMD, 0);
             a.SetPlayerMD(card.MoneyShopMD[0], 1);
             a.SetPlayerMD(card.MoneyShopMD[1], GameTool.GetDayCount(Player.GetCurServerTime()));
@@ -145,6 +146,8 @@ public class ShopTests
         Assert.Equal(200u, p.Token);
         Assert.Equal(200u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
         Assert.StartsWith("not clickable", Host.Execute("click RequestAwardBtn"));
+        Play.Do(buyCard);
+        Assert.Contains("You cannot buy this any more.", Play.Do("show PublicinfoUI"));
     }
 
     // Job 6: the top levels (experience shop) in the profile: hidden below level 10; at level 10 with 150 experience
