@@ -141,7 +141,7 @@ public class MoneyShopUI : MonoBehaviour
         if (bChecked == false)
             return;
 
-        if (msf.ShopType == (int)MONEYSHOP_TYPE.TOKEN)
+        if (msf.ShopType == (int)MONEYSHOP_TYPE.TOKEN && msf.ConsumeMoneyType != (int)CurrencyType.CASH)
         {
             resBuy.ShowDialog(goodID);
         }

@@ -69,7 +69,7 @@ namespace StandInServer
         /// The client has already paid and granted; the record follows it. The cost comes off the record's
         /// currency (GCCurrency TYPE_NOENOUGH, and no change, where the record holds less). For the money
         /// shop (param = MoneyShop id, param2 = count bought) the good is added as the client adds it. A cash
-        /// price is never paid here: nothing changes and no reply but GCCurrency TYPE_NOENOUGH comes.
+        /// price goes to PayInfo and nothing changes.
         /// </summary>
         void Currency(Wire w, PlayerRecord p)
         {
@@ -109,11 +109,13 @@ namespace StandInServer
         /// <summary>
         /// CGPaySucceed.ToBuffer: result type (CG_PAY_*), then for CG_PAY_DONE the platform's receipt. No payment is
         /// ever made here and no receipt can be checked, so nothing is granted and no GCRecharge comes: the client's
-        /// own unpaid path (OnCashPaySucess false) has already run.
+        /// own unpaid path (OnCashPaySucess false) has already run. SCRetOperate OP_PAY_FINISH (11), OP_PAY_FAILED,
+        /// releases the shop's buying lock.
         /// </summary>
         void PaySucceed(Wire w, PlayerRecord p)
         {
             Console.Error.WriteLine("game: pay result " + w.PopByte() + " for player " + p.Guid + ": unpaid, nothing granted");
+            Operate(w, 11, 0, 0);
         }
 
         /// <summary>The shop requests beyond the money shop's (registered from the constructor).</summary>

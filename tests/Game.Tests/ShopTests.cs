@@ -105,9 +105,10 @@ public class ShopTests
     }
 
     // Job 2: the recharge button opens the top-up screen on its tokens page (60 Tokens); the month card page shows
-    // 0 days and its collect button is off. Its buy button leads to the shop's tokens page, where the card (a cash
-    // good) goes to the platform's pay, which answers unpaid: the server grants nothing. With a 30-day card the test
-    // itself puts on the record, collecting gives the day's 100 Tokens once, and the card is not sold again.
+    // 0 days and its collect button is off. Its buy button leads to the shop's tokens page, where the card and the
+    // token pack (cash goods) go to the platform's pay, which answers unpaid: neither the client nor the server
+    // grants anything. With a 30-day card the test itself puts on the record, collecting gives the day's 100 Tokens
+    // once, and the card is not sold again.
     [Fact]
     public void TopUpShowsItsPagesAndCollectsTheMonthCardOnlyWithACard()
     {
@@ -119,18 +120,20 @@ public class ShopTests
         Assert.Contains("DayLb \"0\"", Play.Do("click MonthCardTab", "run 30", "show TopUpUI"));
         Assert.StartsWith("not clickable", Host.Execute("click RequestAwardBtn"));
 
-        bool? paid = null;
-        EventMgr.Fun payResult = arg => paid = arg.Get<bool>(0);
+        PlayerRecord p = Play.Record;
+        int[] md = (int[])p.MD.Clone();
+        var paid = new System.Collections.Generic.List<bool>();
+        EventMgr.Fun payResult = arg => paid.Add(arg.Get<bool>(0));
         EventMgr.RegisterEvent(EventEnum.OnCashPaySucess, payResult);
         Play.Do(buyCard);
-        Play.Do("run 60");
+        Play.Do("run 60", "click tokenBarTemplate[0]", "run 60");
         EventMgr.UnRegisterEvent(EventEnum.OnCashPaySucess, payResult);
-        Assert.False(paid);
-        PlayerRecord p = Play.Record;
+        Assert.Equal(new[] { false, false }, paid);
         MoneyShopField card = Table<MoneyShopField>.GetField(1002);
+        Assert.Equal(new uint[] { 100, 0 }, new uint[] { Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN), (uint)Player.PlayerBase.GetPlayerMD(card.MoneyShopMD[2]) });
+        Assert.Equal(100u, p.Token);
+        Assert.Equal(md, p.MD);
         var a = new PlayerBaseArchive();
-        lock (Play.Servers.Sync) p.MD.CopyTo(a.mMD, 0);
-        Assert.Equal(new uint[] { 100, 0 }, new uint[] { p.Token, (uint)a.GetPlayerMD(card.MoneyShopMD[2]) });
 
         lock (Play.Servers.Sync)
         {
