@@ -43,6 +43,13 @@ namespace StandInServer
                 }
             }
             p.Commanders.Add(c);
+            HandBook(p, row);
+        }
+
+        /// <summary>A commander that joins registers its handbook entry (the Commander row's HandBookId, none below 0), as CommanderOpeater does.</summary>
+        static void HandBook(PlayerRecord p, string[] row)
+        {
+            if (int.Parse(row[36]) >= 0) p.CommanderHandBook[int.Parse(row[36])] = 1;
         }
 
         /// <summary>The commander's skills from its CommanderSkillBuild row, as CommanderOpeater.BuildCommanderSkill sets them.</summary>
@@ -227,6 +234,7 @@ namespace StandInServer
             c.muCommanderGUID.Value = NextGuid(p);
             p.Recruits.Remove(c);
             p.Commanders.Add(c);
+            HandBook(p, Row("Commander", c.muCommanderType));
             Store.Save();
         }
 
@@ -346,6 +354,7 @@ namespace StandInServer
                 CommanderArchive made = RollCommander(p, uint.Parse(ids[Roll(p, RandomSeedType.eRST_REFRSH_COMMANDER)(0, ids.Length - 1)]));
                 made.muCommanderGUID.Value = NextGuid(p);
                 p.Commanders.Add(made);
+                HandBook(p, Row("Commander", made.muCommanderType));
                 Store.Save();
                 return;
             }

@@ -169,7 +169,7 @@ namespace StandInServer
             for (int i = 0; i < AchievementArchive.ARCHIVE_NUM; i++)
                 s.PushSendBuffer(achievements.mAchievementAward[i]);
             for (int i = 0; i < 100; ++i)
-                s.PushSendBuffer(a.m_CommanderHandBook[i]);
+                s.PushSendBuffer(p.CommanderHandBook[i]);
             for (int i = 0; i < 500; ++i)
                 s.PushSendBuffer(a.m_EquipHandBook[i]);
             EverydayLotteryArchive lottery = a.m_EverydayLotteryArchive;  // EverydayLotteryArchive.Read

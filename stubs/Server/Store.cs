@@ -91,6 +91,8 @@ namespace StandInServer
         /// <summary>The Command Post's recruit offers (mIndex: the slot) and the time of their next due refresh (GameService.RecruitList).</summary>
         public List<CommanderArchive> Recruits = new List<CommanderArchive>();
         public uint RecruitTime;
+        /// <summary>The commander handbook (SCRetEnter m_CommanderHandBook): 1 at the HandBookId of each commander type that has joined.</summary>
+        public byte[] CommanderHandBook = new byte[PlayerHandBookData.maxHandBookLength];
         /// <summary>The levels of the three top-level tracks (experience shop, CGExpShop).</summary>
         public ushort[] TopLv = new ushort[3];
         /// <summary>Commander experience (CurrencyType.CMDEXP), the commander shop's money.</summary>

@@ -109,14 +109,14 @@ public class CommanderTests
         SameAfterSignIn();
     }
 
-    // What the commander screens showed: the commanders, the recruit offers, commander experience, the currencies and
-    // alloy plates (2001). Signing in again must show the same, as the server kept it (a commander's recruit slot, mIndex,
-    // is not shown).
+    // What the commander screens showed: the commanders, the recruit offers, commander experience, the currencies,
+    // alloy plates (2001) and the commander handbook (a dismissed recruit's entry stays). Signing in again must show the
+    // same, as the server kept it (a commander's recruit slot, mIndex, is not shown).
     internal static void SameAfterSignIn()
     {
         System.Func<string> shown = () => System.Text.RegularExpressions.Regex.Replace(System.Text.Json.JsonSerializer.Serialize(new object[] {
             Player.Commander.Values.OrderBy(c => c.muCommanderGUID.Value), Player.CommanderRecruit, Player.PlayerBase.mCommanderExp,
-            Player.PlayerBase.muToken, Player.PlayerBase.muMoney, Player.PlayerBase.muSeniorOre, ItemOperate.GetItemNumByItemId(2001) },
+            Player.PlayerBase.muToken, Player.PlayerBase.muMoney, Player.PlayerBase.muSeniorOre, ItemOperate.GetItemNumByItemId(2001), Player.PlayerBase.m_CommanderHandBook },
             new System.Text.Json.JsonSerializerOptions { IncludeFields = true }), "\"mIndex\":\\d+", "");
         string before = shown();
         Play.SignInAgain();
