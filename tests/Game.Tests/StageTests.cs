@@ -243,10 +243,10 @@ public class StageTests
         finally { Player.FubenData = saved; }
     }
 
-    // Job 7: leaving a stage below level 5 is refused with a tip; both monsters are fought and won, the server ends
-    // the stage (SCFubenFinalResult: its alloy and experience, two stars: the clear and the time), the end screen
-    // shows them, and its Leave button takes the ship back to the outpost, where the chapter opens with the second
-    // stage now open and the record holds the rewards.
+    // Job 7: leaving a stage below level 5 is refused with a tip; both monsters are fought and won (each fight lays out
+    // its eight battle eyes), the server ends the stage (SCFubenFinalResult: its alloy and experience, two stars: the
+    // clear and the time), the end screen shows them, and its Leave button takes the ship back to the outpost, where the
+    // chapter opens with the second stage now open and the record holds the rewards.
     [Fact]
     public void FightThroughAStage()
     {
@@ -257,7 +257,8 @@ public class StageTests
         for (int i = 0; i < 2; i++)
         {
             Play.Do("wait objBtnAttack 900", "click objBtnAttack", "wait battleBtn 300", "run 10", "click battleBtn");
-            Play.Do("wait BattleCalculate 3000", "run 30", "click CloseBtn", "waitgone BattleCalculate 300");
+            Play.Do("wait zhandoubeijing_zhenyan8 300", "wait BattleCalculate 3000", "run 30", "click CloseBtn",
+                "waitgone BattleCalculate 300");
         }
         string end = Play.Do("wait StageEndUI 900", "run 120", "show StageEndUI");
         Assert.Contains("labelMoney \"500\"", end);
