@@ -264,14 +264,15 @@ namespace StandInServer
         }
     
         /// <summary>
-        /// Experience as Player.AddExp takes it: each PlayerLevelUp row's experience reached is a level up, and the level
-        /// reached gets its level-up award (its MD_LVUP_AWARD_FLAG bit, as LvUpAwardMgr.SetAward).
+        /// Experience as Player.AddExp takes it: each PlayerLevelUp row's experience reached is a level up (a row that needs
+        /// none is the top level), and the level reached gets its level-up award (its MD_LVUP_AWARD_FLAG bit, as
+        /// LvUpAwardMgr.SetAward).
         /// </summary>
         void AddExp(PlayerRecord p, uint exp)
         {
             p.Exp += exp;
             ushort was = p.Level;
-            for (string[] r = Row("PlayerLevelUp", p.Level); r != null && p.Exp >= uint.Parse(r[1]); r = Row("PlayerLevelUp", p.Level))
+            for (string[] r = Row("PlayerLevelUp", p.Level); r != null && uint.Parse(r[1]) > 0 && p.Exp >= uint.Parse(r[1]); r = Row("PlayerLevelUp", p.Level))
             {
                 p.Exp -= uint.Parse(r[1]);
                 p.Level++;

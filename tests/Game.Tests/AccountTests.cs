@@ -453,15 +453,18 @@ public class AccountTests
     }
 
     // Job 6: a level that opens a function (NewFuncOpen: level 5, the lottery) announces it once the congratulation is
-    // closed; a level that opens none (2) announces nothing.
+    // closed; a level that opens none (13, above the first ten) announces nothing.
     [Fact]
     public void NewFunctionOpens()
     {
         string[] handIn = { "click mObjMission", "wait QuestUI 300", "run 10", "click mObjChild(Clone)[0]/mObjComplete/mObjRewardBtn",
             "wait GratulationLvUpUI 60", "run 5", "click GratulationLvUpUI/CloseBtn", "run 30" };
         Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 12; Play.Record.Exp = 1100; }
+        Play.SignInAgain();
         Play.Do(handIn);
         Assert.Contains("no active object", Host.Execute("show FunctionOpenUI"));
+        Assert.Equal(13, Play.Record.Level);
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) { Play.Record.Level = 4; Play.Record.Exp = 300; }
         Play.SignInAgain();
