@@ -29,7 +29,8 @@ namespace StandInServer
 
         /// <summary>
         /// CGReqSail.ToBuffer: sail state (MOVE, PAUSE, STOP), the client's time, target deploy id. The voyage is
-        /// kept (target and start time; a pause or stop clears the target, as the client does); GCRetSail 0.
+        /// kept (target and start time; a pause or stop clears the target, as the client does) with the main ship and
+        /// its table speed, which the client reads from the player MD at sign-in to go on with it; GCRetSail 0.
         /// </summary>
         void Sail(Wire w, PlayerRecord p)
         {
@@ -38,6 +39,12 @@ namespace StandInServer
             ushort target = w.PopUShort();
             p.SailStartTime = time;
             p.SailTargetId = state == (byte)CGReqSail.SailState.MOVE ? target : (ushort)0;
+            ShipRecord main = p.Ships.Find(s => s.Guid == p.MainShip);
+            LoadBattleTables();
+            PlayerBaseArchive a = Archive(p);
+            a.SetPlayerMD(GameMD.MD_SAIL_BACK_SPEED, Table<LeadShipField>.GetField((int)main.Type).mSpeed);
+            a.SetPlayerMD(GameMD.MD_SAIL_BACK_SHIPID, (int)main.Type);
+            a.mMD.CopyTo(p.MD, 0);
             Store.Save();
             w.Msg(MsgDef.GCRetSail);
             w.PushSendBuffer((byte)0);

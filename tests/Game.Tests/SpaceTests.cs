@@ -96,6 +96,26 @@ public class SpaceTests
         Assert.Empty(Host.Find("battleBtn"));
     }
 
+    // Job 5: Home's Map button opens the big map; a target above the player's level (Far Beacon, level 30) is refused
+    // with a tip; the Ore Moon's dialog sails there from Home, and the voyage goes on after signing in again (the server
+    // keeps it with the ship's speed): the big map has the ship still on its way (short of the moon's edge at x 510),
+    // and in space the ship arrives and the arrival dialog opens.
+    [Fact]
+    public void SailFromTheBigMapAndArriveAfterSigningInAgain()
+    {
+        PlayerAtLevel(3);
+        Play.Do("click MapBtn", "wait NavigateMap 60", "click Deploy_103", "run 3");
+        Assert.Contains("Reach level 30", Play.Do("show PublicinfoUI"));
+        Play.Do("run 10", "click Deploy_102", "wait BaseDialog 60", "click mComfirmBtn", "run 10");
+        Assert.Contains("TargetName \"Ore Moon\"", Play.Do("show NavigateMap"));
+        Assert.Equal(102, Play.Record.SailTargetId);
+        Play.SignInAgain();
+        Play.Do("click MapBtn", "wait NavigateMap 60");
+        Assert.True(Player.VecPos.x < 500);
+        Play.Do("click CloseBtn", "click NavigateBtn", "waitstate Navigate 300", "wait ArriveResDialog/beginUI 900");
+        Assert.Contains("\"Ore Moon\"", Play.Do("show ArriveResDialog"));
+    }
+
     // The voyage rule the sailing rests on: the ship moves at its saved speed from where the voyage began towards the
     // target (Ore Moon, deploy 102 at (600 0 0), radius 50) and stops at the target's edge once the time is up.
     [Fact]
