@@ -149,6 +149,7 @@ namespace StandInServer
             return packet;
         }
 
+        /// <summary>Every table the game's battle code (BG_*) reads, loaded as Game loads it: the server runs fights on its own.</summary>
         static void LoadBattleTables()
         {
             if (Table<SpellField>.IsHaveField(9001)) return;
@@ -163,6 +164,17 @@ namespace StandInServer
             Table<DeployField>.Load("English/Table/Share/Lineup");
             Table<SkillScaleField>.Load("English/Table/Share/SkillScale");
             Table<GameConfigField>.Load("English/Table/Share/GameConfigInfo");
+            Table<BuffField>.Load("English/Table/Share/Buff");
+            Table<CommanderSkillField>.Load("English/Table/Share/CommanderSkill");
+            Table<EquipField>.Load("English/Table/Share/Equip");
+            Table<EquipSpellField>.Load("English/Table/Share/EquipSpell");
+            Table<GemInfoField>.Load("English/Table/Share/GemInfo");
+            Table<MagicAddField>.Load("English/Table/Share/MagicAdd");
+            Table<TroopStrengthenField>.Load("English/Table/Share/TroopStrengthen");
+            Table<AlliancePropField>.Load("English/Table/Share/AlliancePropLv");
+            Table<ExpShopField>.Load("English/Table/Share/ExpShop");
+            Table<MapConfigField>.Load("English/Table/Share/MapConfig");
+            Table<DropListField>.Load("English/Table/Share/DropList");
         }
 
         /// <summary>BattleDataPacket.Read, step by step.</summary>
