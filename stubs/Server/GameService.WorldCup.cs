@@ -26,7 +26,7 @@ namespace StandInServer
         /// CGPvpWorldCup.ToBuffer: type (PvpWorldCupMsgType), then its body. The phases are the ActivityOpen rows 13-18 on the
         /// server's clock (the cup, the group stage, the four knockout rounds); the players are the signed-up ones the
         /// stand-in knows. CG_WORLDCUP_DATA: GC_WORLDCUP_DATA_SUCC with WorldCupInfo. CG_WORLDCUP_SELECTTROOP: the rented
-        /// troop kept. CG_WORLDCUP_SIGNUP: the record's flag 1, GG_WORLDCUP_SIGNUP_SUCC. CG_WORLDCUPALLENEMY_DATA: the group
+        /// troop kept, its price taken. CG_WORLDCUP_SIGNUP: the record's flag 1, GG_WORLDCUP_SIGNUP_SUCC. CG_WORLDCUPALLENEMY_DATA: the group
         /// (the other signed-up players), or GC_WORLDCUPALLENEMY_DATA_NULL outside the cup, GG_WORLDCUP_NOTJOIN_GROUP when not
         /// signed up. CG_WORLDCUP32ENEMY_DATA: the bracket; CG_WORLDCUP32ENEMYONT_DATA: a rival's round. CG_WORLDCUPBAT_READY /
         /// CANCELREADY: the own round's ready flag (GC_WORLDCUPBAT_NOTREADYTIME / CANCELREADY_FAIL outside the round), the
@@ -48,11 +48,17 @@ namespace StandInServer
             }
             else if (type == PvpWorldCupMsgType.CG_WORLDCUP_SELECTTROOP)
             {
-                // The client has paid (CommonCurrencyCmd, CULOGIC_PVPWORLDCUP_BUYSHIP) and keeps the troop (AddBuyTroop); no reply.
+                // The client has paid (CommonCurrencyCmd, CULOGIC_PVPWORLDCUP_BUYSHIP, through TokenExCommand.UseMoney, which sends
+                // nothing) and keeps the troop (AddBuyTroop); the record takes the PvpWorldCupTroops row's price and keeps the
+                // troop. A troop kept already, or a price the record cannot pay, changes nothing. No reply.
                 w.PopUInt();
                 int troop; w.PopRecvBuffer(out troop);
                 w.PopByte();
-                if (p.WorldCupTroops.Count < 30 && !p.WorldCupTroops.Contains(troop)) p.WorldCupTroops.Add(troop);
+                string[] row = Row("PvpWorldCupTroops", troop);
+                if (row == null || p.WorldCupTroops.Count >= 30 || p.WorldCupTroops.Contains(troop)
+                    || CurrencyOf(p, (CurrencyType)int.Parse(row[3])) < uint.Parse(row[4])) return;
+                p.WorldCupTroops.Add(troop);
+                AddCurrency(p, (CurrencyType)int.Parse(row[3]), -int.Parse(row[4]));
                 Store.Save();
             }
             else if (type == PvpWorldCupMsgType.CG_WORLDCUP_SIGNUP)

@@ -9,9 +9,9 @@ public class WorldCupTests
     // to the world cup (GoTo 3); the server's data opens WorldCupRentUI, whose shop lists the PvpWorldCupTroops rows. Sign
     // up opens WorldCupDisposeUI against the sparring fleet (GameConfig 170, MapDeploy 951). While the cup runs
     // (ActivityOpen row 13, 23:00-24:00 on the server's clock, which the test moves) its Sign up is refused. At noon the
-    // Frigate is rented for 1500 alloy (the Fighter then costs more than is left); the sign-up places it in the team
-    // (CGTeamData op 3), which the server keeps with the sign-up, and the screens offer Save and Arrange instead. Practice
-    // fights the sparring fleet with that team (BT_WORLDCUP_SIMULATE, won by the server's win byte).
+    // Frigate is rented for 1500 alloy, which the server takes too (the Fighter then costs more than is left); the sign-up
+    // places it in the team (CGTeamData op 3), which the server keeps with the sign-up, and the screens offer Save and
+    // Arrange instead. Practice fights the sparring fleet with that team (BT_WORLDCUP_SIMULATE, won by the server's win byte).
     [Fact]
     public void SignUp()
     {
@@ -33,6 +33,7 @@ public class WorldCupTests
             Play.Do(Open());
             shown = Play.Do("click objShopItem(Clone)[1]/objSelBtn", "wait AgainToVerifyUI 60", "run 5", "click OKButton", "run 30", "show WorldCupRentUI");
             Assert.Contains("mCurMoneyLabel \"500\"", shown);
+            Assert.Equal(500u, Play.Record.Money);
             Assert.Contains("objDisposeItem(Clone)", shown);
             shown = Play.Do("click objShopItem(Clone)[0]/objSelBtn", "wait AgainToVerifyUI 60", "run 5", "click OKButton", "wait MoneyUI 60", "run 5", "show MoneyUI");
             Assert.Contains("mLakeRes \"Not enough resources\"", shown);
