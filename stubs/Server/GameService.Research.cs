@@ -1,4 +1,9 @@
 // Part of the plain stand-in for the game's servers: the game server's star research (first exploration, survey, the fights of its events).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Logic;
+
 namespace StandInServer
 {
     partial class GameService
@@ -12,7 +17,8 @@ namespace StandInServer
         /// <summary>
         /// CGStarResearch: op (0 first exploration, 1 survey, 2 the day's init), client time, star. The events are
         /// rolled and paid on the client (StarRsIngUIMain); the server keeps the star's first-exploration flag
-        /// (MapDeploy FirstFlag, in the record's four flag sections). SCStarResearch TYPE_OPEN / TYPE_RESEARCH.
+        /// (MapDeploy FirstFlag, in the record's four flag sections) and repeats the run (StarRsRun), keeping what it
+        /// finds. SCStarResearch TYPE_OPEN / TYPE_RESEARCH.
         /// </summary>
         void StarResearch(Wire w, PlayerRecord p)
         {
@@ -23,12 +29,60 @@ namespace StandInServer
             string[] deploy = Row("MapDeploy", (int)star);
             int flag = deploy == null ? -1 : int.Parse(deploy[10]);
             if (op == 0 && flag >= 0 && flag < 128)
-            {
                 p.StarFlags[flag / 32] |= 1 << (flag % 32);
-                Store.Save();
-            }
+            StarRsRun(p, star, op == 0);
+            Store.Save();
             w.Msg(MsgDef.SCStarResearch);
             w.PushSendBuffer(op == 0 ? (byte)GCStarResearch.RetType.TYPE_OPEN : (byte)GCStarResearch.RetType.TYPE_RESEARCH);
+        }
+
+        /// <summary>
+        /// A research run as StarRsIngUIMain rolls it, on the record's common seed (PlayerInterface.GetStarRsRandom, 0-100): a
+        /// first exploration (Opening) one roll in each of the star's opening pools; a survey (Researching) the four sections
+        /// of StarResearchCfg, each a roll against its GameConfig rate and, when it hits, one in the level pool (the first
+        /// level above the player's). The roll times a pool's total rate over 100 picks its event; the money and items of an
+        /// event are kept, a monster or player event ends the run (its fight follows).
+        /// </summary>
+        void StarRsRun(PlayerRecord p, uint star, bool first)
+        {
+            string[] research = Row("StarReSearch", (int)star);
+            if (research == null) return;
+            string level = "0";
+            for (int i = 4; i + 1 < research.Length; i += 2)
+                if (uint.Parse(research[i]) > p.Level) { level = research[i + 1]; break; }
+            List<string> pools = first ? research[1].Split('|').Where(id => id != "0").ToList() : Enumerable.Repeat(level, 4).ToList();
+            PlayerBaseArchive a = Archive(p);
+            var rand = new GenRand();
+            rand.SRand(p.RandSeeds[(int)RandomSeedType.eRST_COMMEN]);
+            Func<int> roll = () =>
+            {
+                a.SetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME, a.GetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME) + 1);
+                return rand.GetRand(0, 100);
+            };
+            for (int i = 0; i < pools.Count; i++)
+            {
+                if (!first && roll() > Config(GameConfigKeys.StarRsProSection0 + i)) continue;
+                int r = roll(), sum = 0;
+                string[] pool = Row("StarReSearchEventPool", int.Parse(pools[i]));
+                if (pool == null) continue;
+                var rates = new List<int[]>();
+                for (int j = 1; j + 1 < pool.Length; j += 2)
+                    if (pool[j] != "-1" && int.Parse(pool[j + 1]) > 0) rates.Add(new[] { int.Parse(pool[j]), int.Parse(pool[j + 1]) });
+                int pick = r * rates.Sum(x => x[1]) / 100;
+                int[] hit = rates.Find(x => (sum += x[1]) > pick);
+                string[] evt = hit == null ? null : Row("StarReSearchEvent", hit[0]);
+                if (evt == null) continue;
+                var type = (StarRsEventType)int.Parse(evt[1]);
+                if (type == StarRsEventType.STAR_RSEVT_MONSTER || type == StarRsEventType.STAR_RSEVT_PLAYER) break;
+                for (int j = 2; j < 12 && (type == StarRsEventType.STAR_RSEVT_MONEY || type == StarRsEventType.STAR_RSEVT_ITEM); j += 2)
+                    if (evt[j] != "-1" && evt[j + 1] != "0")
+                    {
+                        if (type == StarRsEventType.STAR_RSEVT_MONEY) AddCurrency(p, (CurrencyType)int.Parse(evt[j]), int.Parse(evt[j + 1]));
+                        else AddItem(p, uint.Parse(evt[j]), uint.Parse(evt[j + 1]));
+                    }
+            }
+            p.RandSeeds[(int)RandomSeedType.eRST_COMMEN] = (uint)rand.GetRandSeed();
+            a.mMD.CopyTo(p.MD, 0);
         }
 
         /// <summary>
@@ -95,7 +149,7 @@ namespace StandInServer
         {
             string[] research = Row("StarReSearch", (int)star);
             if (research == null) return null;
-            var pools = new System.Collections.Generic.List<string>(research[1].Split('|'));
+            var pools = new List<string>(research[1].Split('|'));
             for (int i = 5; i < research.Length; i += 2) pools.Add(research[i]);
             foreach (string pool in pools)
             {

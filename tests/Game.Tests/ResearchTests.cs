@@ -5,10 +5,10 @@ public class ResearchTests
 {
     // Job 3: a level-3 player sails to the Ore Moon (deploy 102, not explored yet); its arrival dialog offers the first
     // exploration, which the server keeps (CGStarResearch 0: the star's first flag). The exploration rolls its two
-    // opening pools on the client (StarRsIngUIMain): 500 alloy found, then raiders (the monster event, deploy 901),
-    // fought from the encounter dialog (StarRsBattleCommond, BT_STARRS) and beaten. After signing in again the star
-    // is still explored (its dialog, opened by a click on the star the ship is at, offers the survey), but a survey
-    // without the day's research count is refused.
+    // opening pools on the client (StarRsIngUIMain) and the server alike: 500 alloy found (kept by the server), then
+    // raiders (the monster event, deploy 901), fought from the encounter dialog (StarRsBattleCommond, BT_STARRS) and
+    // beaten. After signing in again the star is still explored (its dialog, opened by a click on the star the ship is
+    // at, offers the survey), but a survey without the day's research count is refused.
     [Fact]
     public void ExploreAStar()
     {
@@ -21,6 +21,7 @@ public class ResearchTests
         uint money = Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY);
         Play.Do("click uiEnsure", "wait ingUI 60", "wait monDlgUI 600", "run 5");
         Assert.Equal(money + 500, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+        Assert.Equal(money + 500, Play.Record.Money);
         Assert.Contains("uiTip \"Hostile ships guard this star.\"", Host.Execute("show monDlgUI"));
         Assert.Equal(2, Play.Record.StarFlags[0]);
         Play.Do("click EnsureBtn", "wait battleBtn 300", "run 10", "click battleBtn");
