@@ -97,6 +97,17 @@ namespace StandInServer
             PlayerRecord owner = Store.Players.Find(q => q.Mine == point && q != p);
             if (owner != null && op == 1)
             {
+                // A raid, won or lost, counts towards the day's raids (MiningManager.OnRobed), a new day's from 0 (StarCaptureArchive.GetRobLeaveTimesToday).
+                PlayerBaseArchive a = Archive(p);
+                if (a.GetPlayerMD(GameMD.MD_CAPTURE_LASTROB) != DayCount())
+                {
+                    a.SetPlayerMD(GameMD.MD_CAPTURE_ROBTIME, 0);
+                    a.SetPlayerMD(GameMD.MD_CAPTURE_LASTROB, DayCount());
+                    a.SetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT, 0);
+                }
+                a.SetPlayerMD(GameMD.MD_CAPTURE_ROBTIME, a.GetPlayerMD(GameMD.MD_CAPTURE_ROBTIME) + 1);
+                a.mMD.CopyTo(p.MD, 0);
+                Store.Save();
                 if (!win)
                 {
                     w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.RobFail);

@@ -42,8 +42,12 @@ public class MiningTests
         Play.Do("click CloseBtn", "waitgone BattleCalculate 300", "run 60");
         Assert.Contains("uiOwnerName \"" + Player.PlayerBase.mszName + "\"", Host.Execute("show StarCaptureMainUI"));
 
-        // Gather: the held pit's stock (1000 alloy) goes to the purse; then there is nothing left to gather.
-        Play.Do("click Pit(Clone)", "wait CaptureUI 300", "run 10", "click GatherBtn", "run 30");
+        // Gather: the held pit (open to attack) shows its stock (1000 alloy), which goes to the purse; then there is nothing
+        // left to gather.
+        string pit = Play.Do("click Pit(Clone)", "wait CaptureUI 300", "run 10", "show CaptureUI");
+        Assert.Contains("uiProtectState \"Open to attack\"", pit);
+        Assert.Contains("uiStock \"1000\"", pit);
+        Play.Do("click GatherBtn", "run 30");
         Assert.Equal(3000u, Play.Record.Money);
         Assert.Equal(3000u, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
         Play.Do("run 60", "click Pit(Clone)", "wait CaptureUI 300", "run 10", "click GatherBtn", "run 5");
@@ -53,7 +57,8 @@ public class MiningTests
     // Job 2, a raid: the first pit is held by another player (the server's records); its dialog names the holder, and
     // a raid fights the holder's team (BT_STAR_CAPTURE op 1, PVP): won with a stronger flagship, the mining result
     // screen (MineFightEndUI) shows a tenth of the pit's 1000 alloy taken, on the client and on the server, and the
-    // holder's stock is down by as much.
+    // holder's stock is down by as much; the raid counts towards the day's five (GameConfig StarRobDayTimesPlayer), on the
+    // server too.
     [Fact]
     public void RaidAPlayersPit()
     {
@@ -67,7 +72,8 @@ public class MiningTests
         }
         AtTheMiningStar(301);
         uint money = Play.Record.Money;
-        Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60");
+        string main = Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60", "show StarCaptureMainUI");
+        Assert.Contains("uiRobTimesNum \"5\"", main);
         Play.Do("click Pit(Clone)", "wait CaptureUI 300", "run 10");
         Assert.Contains("uiOwnerName \"" + holder.Name + "\"", Host.Execute("show CaptureUI"));
         Play.Do("click RobBtn", "wait battleBtn 300", "run 10", "click battleBtn", "wait MineFightEndUI(Clone)/uiRob 5000", "run 30");
@@ -75,6 +81,9 @@ public class MiningTests
         Assert.Equal(money + 100, Play.Record.Money);
         Assert.Equal(money + 100, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
         Assert.Equal(100u, holder.MineGathered);
+        var kept = new PlayerBaseArchive();
+        Play.Record.MD.CopyTo(kept.mMD, 0);
+        Assert.Equal(1, kept.GetPlayerMD(GameMD.MD_CAPTURE_ROBTIME));
         lock (Play.Servers.Sync) holder.Mine = 0;
     }
 
