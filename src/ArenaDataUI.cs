@@ -16,8 +16,7 @@ public class ArenaDataUI : MonoBehaviour {
 
     private ArenaStruct GetData(int nIndex)
     {
-        // Out-of-range indexes give null, so a slot past the end of the list leaves its labels as
-        // they were.
+        // Out-of-range indexes give null: a slot past the end of the list is hidden.
         if (nIndex < 0 || nIndex >= ArenaOpeate.ChallengerList.Count)
         {
             return null;
@@ -34,6 +33,7 @@ public class ArenaDataUI : MonoBehaviour {
     {
         SlotID = nSlotID;
         ArenaStruct data = GetData(nSlotID);
+        gameObject.SetActive(data != null);
         if (data == null)
         {
             return;

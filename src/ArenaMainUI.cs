@@ -283,9 +283,11 @@ public class ArenaMainUI
         int nIndex = 0;
         foreach(UILabel lab in PlayerNameList)
         {
-            // Indexes TopListFive by label position, so it needs at least as many entries as there
-            // are labels.
-            lab.text = ArenaOpeate.TopListFive[nIndex].mszName;
+            // The top list holds as many as the server ranks (five at most); a place without a
+            // player is hidden.
+            TopFiveBtn[nIndex].SetActive(nIndex < ArenaOpeate.TopListFive.Count);
+            if (nIndex < ArenaOpeate.TopListFive.Count)
+                lab.text = ArenaOpeate.TopListFive[nIndex].mszName;
             nIndex++;
         }
 

@@ -380,9 +380,9 @@ public class ArenaOpeate
         int nAllCount = mChallengerAll.Count;
         int nRandSeed = UnityEngine.Random.Range(0, nAllCount);
 
-        // Takes four consecutive entries from a random start with wrap-around; a pool smaller than
-        // four repeats entries, and an empty pool divides by zero.
-        for (int i = 0; i < 4; i++)
+        // Takes four consecutive entries (fewer when the pool is smaller) from a random start with
+        // wrap-around.
+        for (int i = 0; i < 4 && i < nAllCount; i++)
         {
             int nPos = (nRandSeed + i) % nAllCount;
             ChallengerList.Add(mChallengerAll[nPos]);

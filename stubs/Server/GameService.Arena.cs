@@ -71,7 +71,7 @@ namespace StandInServer
             short self = ArenaRank(p);
             var near = new List<PlayerRecord>();
             for (int r = self - 1; r >= 0 && near.Count < 12; r--) near.Add(Store.PlayerByGuid(Store.ArenaRanks[r]));
-            for (int r = self + 1; near.Count == 0 && r < Store.ArenaRanks.Count && r <= self + 12; r++)
+            for (int r = self + 1; self == 0 && r < Store.ArenaRanks.Count && r <= self + 12; r++)
                 near.Add(Store.PlayerByGuid(Store.ArenaRanks[r]));
             w.Msg(MsgDef.SCRetDuelPlayerList);
             for (int tier = 0; tier < 4; tier++)

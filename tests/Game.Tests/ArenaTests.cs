@@ -1,18 +1,26 @@
+using System.Linq;
 using Xunit;
 
 /// <summary>The arena's jobs (issue 11), played through the start from Home against the stand-in servers.</summary>
 public class ArenaTests
 {
-    // Job 4: the arena opens from its building with the duel list the server ranks (every player, in the order made:
-    // four others before this one); the defence team is set; the day's rank reward is taken (not twice); a challenge
-    // of rank 1 fights that rival's team from the server's records and, won with a stronger flagship, swaps the ranks
-    // on the arena result screen; the one challenge of a level-1 arena is then spent: the next challenge is refused.
+    // Job 4: the arena opens from its building with the duel list the server ranks (every player, in the order made):
+    // the first player on the server alone, with no rival and one name on top; a fifth player, four others before it
+    // and four rivals; the defence team is set; the day's rank reward is taken (not twice); a challenge of rank 1 fights
+    // that rival's team from the server's records and, won with a stronger flagship, swaps the ranks on the arena result
+    // screen, and the four ranked below are the rivals then; the one challenge of a level-1 arena is then spent: the
+    // next challenge is refused.
     [Fact]
     public void ChallengeARival()
     {
-        for (int i = 0; i < 5; i++) Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301;
+        Play.NewPlayerAtHome();
         string arena = Play.Do("click Sports1", "click FunctionBtn", "wait ArenaUI 300", "run 60", "show ArenaUI");
+        Assert.Contains("SelfRanking \"1\"", arena);
+        Assert.DoesNotContain("TempLate(Clone)", arena);
+        Assert.Single(Host.Find("PlayerNameList"));
+        for (int i = 0; i < 4; i++) Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301;
+        arena = Play.Do("click Sports1", "click FunctionBtn", "wait ArenaUI 300", "run 60", "show ArenaUI");
         Assert.Contains("SelfRanking \"5\"", arena);
         Assert.Contains("NumberText \"1\"", arena);
         string rival = Play.Servers.Store.Players[0].Name;
@@ -23,9 +31,11 @@ public class ArenaTests
         Play.Do("click AgainToVerifyUI/OKButton", "run 30");
         Assert.Equal(Player.Team.Troop, Play.Record.ArenaTeam);
 
-        // The day's rank reward (ArenaReward row of ranks 2-5: 50 tokens, 2000 alloy), once a day.
-        Play.Do("click ReAwardBtn", "wait RewardUI 300", "run 30");
-        Assert.Contains("SelfRank \"5\"", Host.Execute("show RewardUI"));
+        // The day's rank reward (ArenaReward row of ranks 2-5: 50 tokens, 2000 alloy), once a day (its count down to the
+        // next shows once it is taken).
+        string reward = Play.Do("click ReAwardBtn", "wait RewardUI 300", "run 30", "show RewardUI");
+        Assert.Contains("SelfRank \"5\"", reward);
+        Assert.DoesNotContain("Countdown", reward);
         Play.Do("click ObtainRewardBtn", "run 30");
         Assert.Equal(150u, Play.Record.Token);
         Assert.Equal(150u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
@@ -41,7 +51,9 @@ public class ArenaTests
         Assert.Contains("TargetRank \"5\"", end);
         Assert.Equal(Play.Record.Guid, Play.Servers.Store.ArenaRanks[0]);
 
-        Play.Do("click OverBtn", "wait ArenaUI 600", "run 60", "click ChallengeBtn", "run 5");
+        Play.Do("click OverBtn", "wait ArenaUI 600", "run 60");
+        Assert.Equal(4, Host.Find("TempLate(Clone)").Select(t => t.GetComponent<ArenaDataUI>().PlayerName.text).Distinct().Count());
+        Play.Do("click ChallengeBtn", "run 5");
         Assert.Contains("No challenges left today.", Host.Execute("show"));
         Assert.Empty(Host.Find("battleBtn"));
 
