@@ -97,7 +97,8 @@ namespace StandInServer
             PlayerRecord owner = Store.Players.Find(q => q.Mine == point && q != p);
             if (owner != null && op == 1)
             {
-                // A raid, won or lost, counts towards the day's raids (MiningManager.OnRobed), a new day's from 0 (StarCaptureArchive.GetRobLeaveTimesToday).
+                // A raid, won or lost, counts towards the day's raids (MiningManager.OnRobed); a new day's count starts from 0
+                // (StarCaptureArchive.GetRobLeaveTimesToday).
                 PlayerBaseArchive a = Archive(p);
                 if (a.GetPlayerMD(GameMD.MD_CAPTURE_LASTROB) != DayCount())
                 {

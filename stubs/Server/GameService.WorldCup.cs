@@ -26,8 +26,8 @@ namespace StandInServer
         /// CGPvpWorldCup.ToBuffer: type (PvpWorldCupMsgType), then its body. The phases are the ActivityOpen rows 13-18 on the
         /// server's clock (the cup, the group stage, the four knockout rounds); the players are the signed-up ones the
         /// stand-in knows. CG_WORLDCUP_DATA: GC_WORLDCUP_DATA_SUCC with WorldCupInfo. CG_WORLDCUP_SELECTTROOP: the rented
-        /// troop kept, its price taken. CG_WORLDCUP_SIGNUP: the record's flag 1, GG_WORLDCUP_SIGNUP_SUCC. CG_WORLDCUPALLENEMY_DATA: the group
-        /// (the other signed-up players), or GC_WORLDCUPALLENEMY_DATA_NULL outside the cup, GG_WORLDCUP_NOTJOIN_GROUP when not
+        /// troop kept, its price taken. CG_WORLDCUP_SIGNUP: the record's flag 1, GG_WORLDCUP_SIGNUP_SUCC.
+        /// CG_WORLDCUPALLENEMY_DATA: the group (the other signed-up players), or GC_WORLDCUPALLENEMY_DATA_NULL outside the cup, GG_WORLDCUP_NOTJOIN_GROUP when not
         /// signed up. CG_WORLDCUP32ENEMY_DATA: the bracket; CG_WORLDCUP32ENEMYONT_DATA: a rival's round. CG_WORLDCUPBAT_READY /
         /// CANCELREADY: the own round's ready flag (GC_WORLDCUPBAT_NOTREADYTIME / CANCELREADY_FAIL outside the round), the
         /// fight starting 3 s after both are ready. CG_WORLDCUPBAT_ENEMYREADY: the rival's round when ready, else
