@@ -1,5 +1,6 @@
 // Part of the plain stand-in for the game's servers: the game server's battles (CSReqBattle -> SCRetBattle).
 using System;
+using Logic;
 
 namespace StandInServer
 {
@@ -9,10 +10,11 @@ namespace StandInServer
 
         /// <summary>
         /// CSReqBattle.ToBuffer: logic type, deploy id, client time, team flag (then main ship GUID, its index and
-        /// the 8 team slots), then a tail by type. BT_BAT_UPDATE_PHY only tells the server the client has charged
-        /// stamina: no reply. A fight is answered with SCRetBattle: the teams and a seed (BattleDataPacket, as
-        /// EmulatorInfo.GeneratePlayerData builds one for a PvE fight), who died (the game's own BG_* code runs the
-        /// fight here, as the client will run it again) and the damage sum the client compares.
+        /// the 8 team slots), then a tail by type. BT_BAT_UPDATE_PHY only tells the server a fight's playback has
+        /// ended (its stamina went with the fight: FightAward): no reply. A fight is answered with SCRetBattle: the
+        /// teams and a seed (BattleDataPacket, as EmulatorInfo.GeneratePlayerData builds one for a PvE fight), who died
+        /// (the game's own BG_* code runs the fight here, as the client will run it again) and the damage sum the client
+        /// compares.
         /// </summary>
         void Battle(Wire w, PlayerRecord p)
         {
@@ -49,7 +51,7 @@ namespace StandInServer
             byte cupState = 0;
             PlayerRecord cupRival = type == BattleLogicType.BT_LOGCI_WORLDCUP ? WorldCupEnemy(w, p, packet, out cupState) : null;
             uint allianceRival = type == BattleLogicType.BT_ALLIANCE ? AllianceBatPacket(w, p, packet) : 0;
-            uint crc = 0, damage, cost;
+            uint crc = 0, damage, cost, extraExp;
             bool win;
             lock (sBattleLock)
             {
@@ -70,6 +72,8 @@ namespace StandInServer
                 manager.ReCalculateValuate(packet.m_DieFlag);
                 win = manager.Valuate.mbFriendWin;
                 cost = manager.Valuate.mCostTime;
+                CommanderArchive c = p.Commanders.Find(x => x.mParam == 1);
+                extraExp = c == null ? 0 : manager.GetCommanderSKillEffect(c.mSkillList, CommanderSkillLogicID.CSL_EXP);
                 manager.Clean();
             }
             // A troop ship (not the main ship) that died in the fight is lost (in a duel none is).
@@ -99,8 +103,90 @@ namespace StandInServer
             if (type == BattleLogicType.BT_LOGIC_ALLIANCEPVE) AllianceBatPveFought(w, p, win);
             if (allianceRival != 0) AllianceBatFought(p, allianceRival, packet, win);
             if (minePoint != 0) KeepMiningRecords(p, mineOwner, minePoint, mineOp, mineOwner == null ? 0 : mineOwner.MineGathered - ownerGathered, packet, win);
-            if (win) FubenBattleWon(w, p, deploy);
+            FightAward(w, p, type, packet, win, extraExp);
+            if (win) FubenBattleWon(w, p, deploy, cost, packet);
             else FubenBattleLost(w, p);
+        }
+
+        /// <summary>
+        /// The award of a fight: what the client's SCRetBattle gives itself (BattleMsgOperator.HandleBattleResult:
+        /// BG_BattleManager.CalAwardAddToPlayer) after a story, space, star (against monsters) or world boss fight: nine
+        /// draws of the common random seed for the shiny enemies (the monsters' rows drop nothing), and on a win the
+        /// MonsterTeam row's experience (at the fight's rate, 100) and commander experience, each raised by the commander in
+        /// office's CSL_EXP skills; a won story or space fight costs its BattleCost stamina (BattleMsgOperator.CountPhy).
+        /// An alliance stage or world cup sparring win shows the same award (BattleVictoryPanel) and gives none itself:
+        /// GCBattleAward brings it. The record keeps them all.
+        /// </summary>
+        void FightAward(Wire w, PlayerRecord p, BattleLogicType type, BattleDataPacket packet, bool win, uint extraExp)
+        {
+            bool phy = type == BattleLogicType.BT_COMMON || type == BattleLogicType.BT_NAVIGATE;
+            bool pve = packet.m_EnemyData.BattleType == BATTLE_TYPE_CLIENT.PVE && (type == BattleLogicType.BT_STARRS || type == BattleLogicType.BT_STAR_CAPTURE);
+            bool sent = type == BattleLogicType.BT_ALLIANCE_FUBEN || type == BattleLogicType.BT_WORLDCUP_SIMULATE;
+            if (!phy && !pve && !sent && type != BattleLogicType.BT_WORLDBOSS) return;
+            if (!sent)
+            {
+                var rand = new GenRand();
+                rand.SRand(p.RandSeeds[(int)RandomSeedType.eRST_COMMEN]);
+                for (int i = 0; i < 9; i++) rand.GetRand(0, 100);
+                p.RandSeeds[(int)RandomSeedType.eRST_COMMEN] = (uint)rand.GetRandSeed();
+                PlayerBaseArchive a = Archive(p);
+                a.SetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME, a.GetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME) + 9);
+                a.mMD.CopyTo(p.MD, 0);
+            }
+            MapDeployField deploy = Table<MapDeployField>.GetField((int)packet.m_DeployID);
+            MonsterTeamField team = deploy == null ? null : Table<MonsterTeamField>.GetField((int)deploy.MonsterTeamID);
+            if (win && team != null)
+            {
+                uint exp = (uint)(team.Exp + team.Exp * extraExp / 100), cmdExp = (uint)(team.CommanderExp + team.CommanderExp * extraExp / 100);
+                AddExp(p, exp);
+                p.CmdExp += cmdExp;
+                if (sent)
+                {
+                    w.Msg(MsgDef.GCBattleAward);
+                    w.PushSendBuffer((byte)0);                  // no equipment
+                    w.PushSendBuffer((byte)2);
+                    w.PushSendBuffer((byte)AwardStaticData.AwardType.AWARD_EXP);
+                    w.PushSendBuffer((byte)0);
+                    w.PushSendBuffer(exp);
+                    w.PushSendBuffer((byte)AwardStaticData.AwardType.AWARD_COMMANDER_EXP);
+                    w.PushSendBuffer((byte)0);
+                    w.PushSendBuffer(cmdExp);
+                }
+            }
+            if (win && phy) SpendPhysical(p, Table<BattleCostField>.GetField((int)packet.m_DeployID).CostPhysics);
+            Store.Save();
+        }
+
+        /// <summary>PhysicalInterface.UpdatePhy on the record: a point each PhysicalInterval seconds since its last change, up to the maximum.</summary>
+        void UpdatePhysical(PlayerRecord p)
+        {
+            uint now = Servers.Now(), interval = Config(GameConfigKeys.PhysicalInterval);
+            if (p.Physical < p.PhysicalMax)
+            {
+                uint n = (now - p.PhysicalTime) / interval;
+                p.Physical = Math.Min(p.PhysicalMax, p.Physical + n);
+                p.PhysicalTime += n * interval;
+            }
+            if (p.Physical >= p.PhysicalMax) p.PhysicalTime = now;
+        }
+
+        /// <summary>
+        /// PhysicalInterface.ReducePhyAtTime on the record: the cost where it holds enough; from full the refill starts now
+        /// (by the server's clock, which the client's takes again at the next sign-in).
+        /// </summary>
+        void SpendPhysical(PlayerRecord p, uint cost)
+        {
+            UpdatePhysical(p);
+            if (p.Physical < cost) return;
+            p.Physical -= cost;
+        }
+
+        /// <summary>The stamina bought today (PhysicalInterface.CheckBuyCount): none on a new day.</summary>
+        static void PhysicalDay(PlayerRecord p)
+        {
+            if (DayCount(p.BuyPhysicalTime) == DayCount()) return;
+            p.BuyPhysicalCount = 0;
+            p.BuyPhysicalTime = Servers.Now();
         }
 
         /// <summary>A world cup team (rented troops as Troops rows, PvpWorldCupManager.GetTeamInfo), not the player's team.</summary>
@@ -163,6 +249,8 @@ namespace StandInServer
             Table<DeployField>.Load("English/Table/Share/Lineup");
             Table<SkillScaleField>.Load("English/Table/Share/SkillScale");
             Table<GameConfigField>.Load("English/Table/Share/GameConfigInfo");
+            Table<BattleCostField>.Load("English/Table/Share/BattleCost");
+            Table<CommanderSkillField>.Load("English/Table/Share/CommanderSkill");
         }
 
         /// <summary>BattleDataPacket.Read, step by step.</summary>

@@ -9,6 +9,8 @@ namespace StandInServer
     {
         /// <summary>The monsters still alive in the stage each player is in (deploy ids, by player GUID).</summary>
         readonly Dictionary<ulong, List<int>> mFubenLive = new Dictionary<ulong, List<int>>();
+        /// <summary>The fights won in that stage: milliseconds, ships lost, ships sent.</summary>
+        readonly Dictionary<ulong, uint[]> mFubenFought = new Dictionary<ulong, uint[]>();
 
         void RegisterFuben()
         {
@@ -41,27 +43,39 @@ namespace StandInServer
                 }
             }
             mFubenLive[p.Guid] = live;
+            mFubenFought[p.Guid] = new uint[3];
         }
 
         /// <summary>
         /// Called after a won fight: a monster of the player's stage dies (SCNpcInfo Delete with its deploy id); the
-        /// last one ends the stage with SCFubenFinalResult: a win, its stars, the stage's currencies and experience, which
-        /// the record keeps with the stars and the story's progress.
+        /// last one ends the stage with SCFubenFinalResult: a win, the time of the stage's won fights and the share of
+        /// the fleet they lost (per mille), its stars, the stage's currencies and experience, which the record keeps with
+        /// the stars and the story's progress; a boss, trial or seal run ends (FubenMgr.CheckOnEndLimitFuben).
         /// </summary>
-        void FubenBattleWon(Wire w, PlayerRecord p, uint deploy)
+        void FubenBattleWon(Wire w, PlayerRecord p, uint deploy, uint time, BattleDataPacket packet)
         {
             List<int> live;
             if (!mFubenLive.TryGetValue(p.Guid, out live) || !live.Remove((int)deploy)) return;
+            uint[] fought = mFubenFought[p.Guid];
+            fought[0] += time;
+            for (int i = 0; i < 8; i++)
+            {
+                uint ship = packet.m_SelfData.m_PlayerData.mTeamData.Troop[i];
+                if (ship != 0 && ship != uint.MaxValue) fought[2]++;
+                if (packet.m_LostFlag.IsSetBit(i)) fought[1]++;
+            }
             w.Msg(MsgDef.SCNPCInfo);
             w.PushSendBuffer((byte)SCNpcInfo.CtrlType.Delete);
             w.PushSendBuffer((ushort)deploy);
             if (live.Count > 0) return;
             FubenConfigField stage = Table<FubenConfigField>.GetField(p.MapId);
-            // A star for the clear and one for each condition of the stage that a fight without losses meets in no time.
-            int stars = 1 + (stage.miNormTime > 0 ? 1 : 0) + (stage.miTroopLost > 0 ? 1 : 0);
+            byte seconds = (byte)Math.Min(fought[0] / 1000, 255), lost = (byte)Math.Min(fought[1] * 1000 / Math.Max(fought[2], 1), 255);
+            // A star for the clear and one for each condition of the stage that the fights meet, as StageEndUI checks them
+            // (no active skill is used in a fight here).
+            int stars = 1 + (stage.miNormTime > 0 && stage.miNormTime >= seconds ? 1 : 0) + (stage.miTroopLost > 0 && stage.miTroopLost >= lost ? 1 : 0);
             w.Msg(MsgDef.SCFubenFinalResult);
             w.PushSendBuffer((byte)FubenMgr.FubenResult.RetCodeType.Win);
-            w.PushSendBuffer((byte)0);                          // battle time
+            w.PushSendBuffer(seconds);
             for (int i = 0; i < stage.marrAwardMoneyType.Length; i++)
             {
                 int type = stage.marrAwardMoneyType[i], n = stage.marrAwardMoney[i];
@@ -71,10 +85,10 @@ namespace StandInServer
             }
             w.PushSendBuffer(stage.miExp);
             w.PushSendBuffer((byte)stars);
-            w.PushSendBuffer((byte)0);                          // troops lost
+            w.PushSendBuffer(lost);
             w.PushSendBuffer((byte)0);                          // active skills used
             w.PushSendBuffer((ushort)100);                      // system currency rate
-            p.Exp += (uint)stage.miExp;
+            AddExp(p, (uint)stage.miExp);
             // The stars are kept (the full-star award flag in bit 7 stays) and the story moves on to the next stage.
             int idx = stage.miSaveIdx;
             p.FubenStars[idx] = (byte)((p.FubenStars[idx] & 0x80) | Math.Max(p.FubenStars[idx] & 0x7F, stars));
@@ -84,18 +98,52 @@ namespace StandInServer
             // The tower goes on to its next floor, and from the top floor back to the first (FubenMgr.CalcNextTowerFubenMapID).
             else if (kind == FubenType.FB_TOWER && stage.ID >= p.TowerMapId)
                 p.TowerMapId = (short)NextStage(stage.ID, kind, 0);
+            if (kind == FubenType.FB_BOSS || kind == FubenType.FB_TRIAL || kind == FubenType.FB_SEAL) p.FubenFlags[idx] &= 0x7F;
             Store.Save();
         }
 
         /// <summary>
         /// Called after a lost fight: in a seal stage the loss is a death (SCFubenFinalResult with no win: FubenMgr.DealSealFail),
-        /// which the player may buy back (CSFubenRqOperate eBuyDieCount).
+        /// which the record counts and the player may buy back (CSFubenRqOperate eBuyDieCount).
         /// </summary>
         void FubenBattleLost(Wire w, PlayerRecord p)
         {
             if (!mFubenLive.ContainsKey(p.Guid) || FubenMgr.GetFubenTypeByMapID(p.MapId) != FubenType.FB_SEAL) return;
+            p.FubenDieFlag = 1;
+            p.FubenDieCount = (byte)Math.Min(p.FubenDieCount + 1, 255);
+            Store.Save();
             w.Msg(MsgDef.SCFubenFinalResult);
             w.PushSendBuffer((byte)FubenMgr.FubenResult.RetCodeType.Fail);
+        }
+
+        /// <summary>
+        /// An entry into a boss, trial or seal stage (FubenMgr.CheckOnStartLimitFuben): counted once a run (the stage's
+        /// flag bit 7) in the day's and week's entries of its StageEnter save index, which a new week or day starts again
+        /// (FubenMgr.GetCurCountInfoByFubenID, which also ends a run of an earlier day); a seal run starts with no deaths.
+        /// </summary>
+        void FubenEntered(PlayerRecord p, int map)
+        {
+            LoadFubenTables();
+            FubenType kind = FubenMgr.GetFubenTypeByMapID(map);
+            if (kind != FubenType.FB_BOSS && kind != FubenType.FB_TRIAL && kind != FubenType.FB_SEAL) return;
+            FubenConfigField stage = Table<FubenConfigField>.GetField(map);
+            int save = Table<StageEnterField>.GetField(stage.miFubenID).miSaveDataIdx, day = DayCount();
+            FubenLimitData limit = p.FubenLimits[save] ?? (p.FubenLimits[save] = new FubenLimitData());
+            ushort week = (ushort)((day - 1) / 7 + 1);
+            byte weekday = (byte)(DateTime.Now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)DateTime.Now.DayOfWeek);
+            if (limit.muWeek != week || limit.mbyDay != weekday)
+            {
+                if (limit.muWeek != week) limit.mbyWeekCount = 0;
+                limit.muWeek = week;
+                limit.mbyDay = weekday;
+                limit.mbyDayCount = 0;
+                p.FubenFlags[stage.miSaveIdx] &= 0x7F;
+            }
+            if ((p.FubenFlags[stage.miSaveIdx] & 0x80) != 0) return;
+            limit.mbyDayCount++;
+            limit.mbyWeekCount++;
+            p.FubenFlags[stage.miSaveIdx] |= 0x80;
+            if (kind == FubenType.FB_SEAL) p.FubenDieFlag = p.FubenDieCount = 0;
         }
 
         /// <summary>The first stage of the type after the given map in table order, or the fallback.</summary>
@@ -113,7 +161,7 @@ namespace StandInServer
 
         /// <summary>
         /// CSExitFuben (no body): back to the map and place of the stage's transfer, aimed at the stage's entrance
-        /// (StageEnter miDeployID): SCRetEnterMap OK.
+        /// (StageEnter miDeployID): SCRetEnterMap OK. A seal run ends with its deaths (FubenMgr.ClearSealDataOnExitFuben).
         /// </summary>
         void ExitFuben(Wire w, PlayerRecord p)
         {
@@ -128,6 +176,11 @@ namespace StandInServer
             MapTransferField tf = Table<MapTransferField>.GetField(stage.miTransferID);
             StageEnterField entry = Table<StageEnterField>.GetField(stage.miFubenID);
             mFubenLive.Remove(p.Guid);
+            if (FubenMgr.GetFubenTypeByMapID(p.MapId) == FubenType.FB_SEAL)
+            {
+                p.FubenFlags[stage.miSaveIdx] &= 0x7F;      // FubenMgr.ClearSealDataOnExitFuben
+                p.FubenDieFlag = p.FubenDieCount = 0;
+            }
             p.MapId = (short)tf.SrcMapID;
             p.SailTargetId = (ushort)entry.miDeployID;
             Store.Save();
@@ -141,24 +194,35 @@ namespace StandInServer
 
         /// <summary>
         /// CSFubenRqOperate.ToBuffer: the operation, then its tail (a buff index; a stage id; a stage id and the client
-        /// time). The client applies each operation itself and no reply comes. The record keeps the full-star award, and
-        /// of a sweep (FubenMgr.StartWipe) the sweep card (item 600) it takes, the stage's currencies (its drops and
-        /// experience are rolled on the client) and the day's sweep count; a reset of the count (FubenMgr.ResetFubenWipe)
-        /// its tokens.
+        /// time). The client applies each operation itself and no reply comes. The record keeps the full-star award; the
+        /// price of a stage buff (StageBuffUIBuyTemplete: the static buff of BuffLotter row 1 at the index); a seal death
+        /// bought back (FubenMgr.BuyDieCount: SealFubenBuyDieCountMoney tokens a death); a trial's reset (FubenMgr.
+        /// ResetTrailStep) ends its run; of a sweep (FubenMgr.StartWipe) the sweep card (item 600) it takes, its stamina,
+        /// the stage's currencies (its drops and experience are rolled on the client), the day's sweep count and the
+        /// cooldown's end (FubenMgr.GetFubenWipeMaxCoolTime); the cooldown's clearing (FubenMgr.ClearFubenWipeCoolTime) the
+        /// tokens of the time left at the client's time; a reset of the count (FubenMgr.ResetFubenWipe) its tokens.
         /// </summary>
         void FubenOperate(Wire w, PlayerRecord p)
         {
             var op = (CSFubenRqOperate.FubenOpType)w.PopByte();
+            LoadFubenTables();
             if (op == CSFubenRqOperate.FubenOpType.eResetTower) ResetTower(p);
-            else if (op == CSFubenRqOperate.FubenOpType.eFubenBuff) w.PopByte();
+            else if (op == CSFubenRqOperate.FubenOpType.eFubenBuff)
+            {
+                BuffLotterCost price = Table<BuffLotterField>.GetField(1).mStaticLotter[w.PopByte()].mCostList[0];
+                Pay(p, (CurrencyType)price.mType, price.mCount);
+            }
             else if (op == CSFubenRqOperate.FubenOpType.eGetAward) FubenStarAward(p, (int)w.PopUInt());
-            else if (op == CSFubenRqOperate.FubenOpType.eResetFubenStep) w.PopUInt();
+            else if (op == CSFubenRqOperate.FubenOpType.eBuyDieCount && p.FubenDieFlag != 0
+                && Pay(p, CurrencyType.TOKEN, Config(GameConfigKeys.SealFubenBuyDieCountMoney) * p.FubenDieCount))
+                p.FubenDieFlag = 0;
+            else if (op == CSFubenRqOperate.FubenOpType.eResetFubenStep)
+                p.FubenFlags[Table<FubenConfigField>.GetField((int)w.PopUInt()).miSaveIdx] &= 0x7F;
             else if (op == CSFubenRqOperate.FubenOpType.eWipeFuben || op == CSFubenRqOperate.FubenOpType.eClearWipeCool
                 || op == CSFubenRqOperate.FubenOpType.eResetWipeCount)
             {
                 int map = (int)w.PopUInt();
-                w.PopUInt();
-                LoadFubenTables();
+                uint time = w.PopUInt();
                 FubenConfigField stage = Table<FubenConfigField>.GetField(map);
                 if (stage == null) return;
                 if (p.FubenWipeDay != DayCount())
@@ -167,15 +231,29 @@ namespace StandInServer
                     p.FubenWipeDay = (ushort)DayCount();
                 }
                 if (op == CSFubenRqOperate.FubenOpType.eResetWipeCount) ResetWipes(p, stage.miSaveIdx);
+                if (op == CSFubenRqOperate.FubenOpType.eClearWipeCool && time <= p.FubenWipeCool[stage.miSaveIdx]
+                    && Pay(p, CurrencyType.TOKEN, (uint)CurrencyExProxy.GetCurrencyExCount((uint)CurrencyType.TIME, p.FubenWipeCool[stage.miSaveIdx] - time)))
+                    p.FubenWipeCool[stage.miSaveIdx] = 0;
                 CountRecord card = p.Items.Find(x => x.Id == 600);
-                if (op != CSFubenRqOperate.FubenOpType.eWipeFuben || card == null) return;
+                if (op != CSFubenRqOperate.FubenOpType.eWipeFuben || card == null) { Store.Save(); return; }
                 if (--card.Num == 0) p.Items.Remove(card);
                 p.FubenWipes[stage.miSaveIdx]++;
+                int vip = VipLevel(p);
+                p.FubenWipeCool[stage.miSaveIdx] = time + 60 * (vip > 0 ? uint.Parse(Row("VipInfo", vip)[2]) : Config(GameConfigKeys.eFubenWipeCoolTime));
+                SpendPhysical(p, (uint)FubenMgr.GetFubenNeedPhysical(map));
                 for (int i = 0; i < stage.marrAwardMoneyType.Length; i++)
                     if (stage.marrAwardMoneyType[i] >= 0 && stage.marrAwardMoney[i] > 0)
                         AddCurrency(p, (CurrencyType)stage.marrAwardMoneyType[i], stage.marrAwardMoney[i]);
-                Store.Save();
             }
+            Store.Save();
+        }
+
+        /// <summary>A price the record pays where it holds enough.</summary>
+        bool Pay(PlayerRecord p, CurrencyType type, uint count)
+        {
+            if (CurrencyOf(p, type) < count) return false;
+            AddCurrency(p, type, -(int)count);
+            return true;
         }
 
         /// <summary>
@@ -234,10 +312,12 @@ namespace StandInServer
         static void LoadFubenTables()
         {
             LoadSpaceTables();
+            LoadBattleTables();
             if (!Table<FubenConfigField>.IsHaveField(1001)) Table<FubenConfigField>.Load("English/Table/Share/FubenConfig");
             if (Table<MonsterPoolField>.IsHaveField(1)) return;
             Table<MonsterPoolField>.Load("English/Table/Share/MonsterPool");
             Table<StageEnterField>.Load("English/Table/Share/StageEnter");
+            Table<BuffLotterField>.Load("English/Table/Share/BuffLotter");
         }
     }
 }

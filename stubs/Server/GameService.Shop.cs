@@ -69,7 +69,8 @@ namespace StandInServer
         /// The client has already paid and granted; the record follows it. The cost comes off the record's
         /// currency (GCCurrency TYPE_NOENOUGH, and no change, where the record holds less). For the money
         /// shop (param = MoneyShop id, param2 = count bought) the good is added as the client adds it. A cash
-        /// price is never paid here: nothing changes and no reply but GCCurrency TYPE_NOENOUGH comes.
+        /// price is never paid here: nothing changes and no reply but GCCurrency TYPE_NOENOUGH comes. Bought stamina
+        /// (BattlePhCurrencyCmd) is the maximum on top of the refilled stamina, one more purchase of the day.
         /// </summary>
         void Currency(Wire w, PlayerRecord p)
         {
@@ -91,6 +92,13 @@ namespace StandInServer
                 AddCurrency(p, type, -count);
             if (paid && logic == CurrencyLogicType.CULOGIC_MONEYSHOP)
                 MoneyShopGood(p, param, param2);
+            if (paid && logic == CurrencyLogicType.CULOGIC_BATTLECOST)
+            {
+                PhysicalDay(p);
+                p.BuyPhysicalCount++;
+                UpdatePhysical(p);
+                p.Physical += p.PhysicalMax;
+            }
             w.PushSendBuffer(CurrencyOf(p, type));
             Store.Save();
         }

@@ -1,5 +1,6 @@
 // Part of the plain stand-in for the game's servers: the game server's space travel, stage and endless march requests.
 using System;
+using Logic;
 using UnityEngine;
 
 namespace StandInServer
@@ -48,7 +49,8 @@ namespace StandInServer
         /// CSRequestChangeMap.ToBuffer: map, transfer id, difficulty, target deploy, time. A transfer of MapTransfer
         /// leads to its destination map and position (no target there); without one the ship jumps to the target
         /// on the given map. SCRetEnterMap OK with the map, the position and the target, or IDInvalid for a map
-        /// or transfer that the tables don't hold.
+        /// or transfer that the tables don't hold. A stage is entered with map -1; any other map is a jump (Jump), or
+        /// NoMoney where the record cannot pay it.
         /// </summary>
         void ChangeMap(Wire w, PlayerRecord p)
         {
@@ -58,6 +60,7 @@ namespace StandInServer
             w.PopByte();
             uint target = w.PopUInt();
             w.PopUInt();
+            bool jump = map >= 0;
             LoadSpaceTables();
             MapTransferField tf = transfer > 0 ? Table<MapTransferField>.GetField(transfer) : null;
             MapDeployField df = Table<MapDeployField>.GetField((int)target);
@@ -68,8 +71,14 @@ namespace StandInServer
                 w.PushSendBuffer((byte)SCRetEnterMap.RetType.IDInvalid);
                 return;
             }
+            if (jump && !Jump(p))
+            {
+                w.PushSendBuffer((byte)SCRetEnterMap.RetType.NoMoney);
+                return;
+            }
             Vector3 pos = tf != null ? tf.DstPos : df != null ? df.pos : Vector3.zero;
             p.MapId = map;
+            FubenEntered(p, map);
             p.SailTargetId = (ushort)target;
             Store.Save();
             w.PushSendBuffer((byte)SCRetEnterMap.RetType.OK);
@@ -80,12 +89,31 @@ namespace StandInServer
             w.PushSendBuffer(target);
         }
 
+        /// <summary>
+        /// A jump (Player.CheckTransformCount, then TransferBtnScript.Transmit): the free jumps come back on a new day from
+        /// its eTransmitUpdateTime hour; one is used, or where none is left Currency row 6's price in tokens.
+        /// </summary>
+        bool Jump(PlayerRecord p)
+        {
+            if (DayCount() > p.TransmitTime && DateTime.Now.Hour >= Config(GameConfigKeys.eTransmitUpdateTime))
+            {
+                p.TransmitCount = (byte)Config(GameConfigKeys.MaxTransmitCount);
+                p.TransmitTime = (uint)DayCount();
+            }
+            int price = CurrencyExProxy.GetCurrencyExCount((uint)CurrencyType.TRANSMITCOUNT, 1);
+            if (p.TransmitCount > 0) p.TransmitCount--;
+            else if (p.Token >= price) AddCurrency(p, CurrencyType.TOKEN, -price);
+            else return false;
+            return true;
+        }
+
         static void LoadSpaceTables()
         {
             if (Table<MapTransferField>.IsHaveField(1)) return;
             Table<MapConfigField>.Load("English/Table/Share/MapConfig");
             Table<MapDeployField>.Load("English/Table/Share/MapDeploy");
             Table<MapTransferField>.Load("English/Table/Share/MapTransfer");
+            Table<CurrencyField>.Load("English/Table/Share/Currency");
         }
     }
 }

@@ -132,6 +132,7 @@ namespace StandInServer
         {
             p.SessionId = (uint)mRandom.Next(1, int.MaxValue);
             if (p.CheckDay == 0) p.CheckDay = Today();
+            PhysicalDay(p);
             Store.Save();
             PlayerWriter.Enter(w, p, Store.OpenTime);
             // The sections the client never asks for (its bag, commanders, troops, missions), sent with the enter as a server pushes them.

@@ -47,6 +47,11 @@ namespace StandInServer
             a.muAllianceID = p.AllianceId;
             if (p.AlliancePropExp != null) p.AlliancePropExp.CopyTo(a.m_AlliancePropExp, 0);
             a.muStoragePhysicalCount = p.StoragePhysical;
+            a.mLastChangePhysicalTime = p.PhysicalTime;
+            a.mBuyPhysicalTime = p.BuyPhysicalTime;
+            a.mBuyPhysicalCount = p.BuyPhysicalCount;
+            a.mTransmitCount = p.TransmitCount;
+            a.mTransmitTime = p.TransmitTime;
             a.muRechargeToken = p.RechargeToken;
             a.TeamData.mMainShipIndex = p.MainShipIndex;
             p.Team.CopyTo(a.TeamData.Troop, 0);
@@ -258,24 +263,25 @@ namespace StandInServer
             fuben.miTowerMapId = p.TowerMapId;
             fuben.miTowerRefreshCount = p.TowerResets;
             fuben.miTowerRefreshTime = p.TowerResetDay;
+            fuben.miDieFlag = p.FubenDieFlag;
+            fuben.miDieCount = p.FubenDieCount;
             s.PushSendBuffer(fuben.miFubenMapId);
             s.PushSendBuffer(fuben.miTowerMapId);
             s.PushSendBuffer(fuben.miTowerRefreshCount);
             s.PushSendBuffer(fuben.miTowerRefreshTime);
             s.PushSendBuffer(fuben.miDieFlag);
             s.PushSendBuffer(fuben.miDieCount);
-            var sub = new FubenSubData();
             for (int i = 0; i < 300; i++)
             {
-                s.PushSendBuffer(sub.mbyData);
+                s.PushSendBuffer(p.FubenFlags[i]);
                 s.PushSendBuffer(p.FubenStars[i]);
-                s.PushSendBuffer(sub.muWipeCoolTime);
+                s.PushSendBuffer(p.FubenWipeCool[i]);
                 s.PushSendBuffer(p.FubenWipes[i]);
                 s.PushSendBuffer(p.FubenWipeDay);
             }
-            var limit = new FubenLimitData();
             for (int i = 0; i < 20; ++i)
             {
+                FubenLimitData limit = p.FubenLimits[i] ?? new FubenLimitData();
                 s.PushSendBuffer(limit.muOverTime);
                 s.PushSendBuffer(limit.muWeek);
                 s.PushSendBuffer(limit.mbyDay);

@@ -66,6 +66,12 @@ namespace StandInServer
         public List<EquipRecord> Equips = new List<EquipRecord>();
         public uint Wafer;
         public ushort StoragePhysical;
+        /// <summary>Stamina's last change, from which it refills (mLastChangePhysicalTime), and the stamina bought on the day of BuyPhysicalTime (GameService.Battle).</summary>
+        public uint PhysicalTime, BuyPhysicalTime;
+        public byte BuyPhysicalCount;
+        /// <summary>The free jumps left and the day count they were last refilled on (Player.CheckTransformCount; GameService.Space).</summary>
+        public byte TransmitCount;
+        public uint TransmitTime;
         public byte MainShipIndex;
         public uint[] Team = new uint[PlayerTeamData.MAX_PLAYER_FIGHTING_NUM];
         public uint TalentPoint;
@@ -76,6 +82,12 @@ namespace StandInServer
         /// <summary>Each stage's sweeps and sweep resets (FubenSubData.mbyWipeCount) on the day FubenWipeDay (GameTool.GetDayCount; GameService.Fuben).</summary>
         public byte[] FubenWipes = new byte[300];
         public ushort FubenWipeDay;
+        /// <summary>Each stage's flags (FubenSubData.mbyData; bit 7: a boss, trial or seal stage entered and not ended) and sweep cooldown's end, the
+        /// limited stages' entries by StageEnter save index (FubenLimitData), and a seal run's deaths and whether the last is unpaid (GameService.Fuben).</summary>
+        public byte[] FubenFlags = new byte[300];
+        public uint[] FubenWipeCool = new uint[300];
+        public FubenLimitData[] FubenLimits = new FubenLimitData[20];
+        public byte FubenDieFlag, FubenDieCount;
         /// <summary>The tower's newest floor (map id, 0: the first) and its resets on the day TowerResetDay (GameService.Fuben).</summary>
         public short TowerMapId;
         public byte TowerResets;

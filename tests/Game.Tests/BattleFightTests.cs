@@ -5,9 +5,11 @@ using Xunit;
 public class BattleFightTests
 {
     // Job 1: a fight against deploy 902 (lost: the fail screen with its tip and the BattleFail rows of the player's
-    // level) and 901 (won: BattleCalculate with the enemy's name and the rewards), from the formation screen through
-    // the server's SCRetBattle and the playback; the win's 100 stamina leave 20, too little for 902's 30: no formation screen,
-    // the offer to buy stamina instead.
+    // level; it costs and gives nothing) and 901 (won: BattleCalculate with the enemy's name and the rewards, 21
+    // experience and 5 commander experience), from the formation screen through the server's SCRetBattle and the
+    // playback; the win's 100 stamina leave 20, which the record keeps with the rewards, as signing in again shows. 20 is
+    // too little for 902's 30: no formation screen, the offer to buy stamina (50 tokens, Currency row 5) instead, which
+    // the record keeps when paid.
     [Fact]
     public void FightLoseWinAndTooLittleStamina()
     {
@@ -18,17 +20,24 @@ public class BattleFightTests
         Assert.Contains("uiTitle \"Upgrade your ship\"", lost);
         Assert.Contains("uiTitle \"Train your commander\"", lost);
         Play.Do("click uiOverBtn", "waitgone Failed_NewUI 300", "run 60");
+        Assert.Equal(new uint[] { 120, 0 }, new[] { Play.Record.Physical, Play.Record.Exp });
 
         Fight(901);
         string won = Play.Do("wait BattleCalculate 3000", "run 30", "show BattleCalculate");
         Assert.Contains("mEnemyName \"Raiders\"", won);
+        Assert.Contains("moneyCount \"21\"", won);
         Play.Do("click CloseBtn", "waitgone BattleCalculate 300", "run 60");
+        Assert.Equal(new uint[] { 20, 21, 5 }, new[] { Play.Record.Physical, Play.Record.Exp, Play.Record.CmdExp });
+        Play.SignInAgain();
         Assert.Equal(20, PhysicalInterface.GetPhy());
+        Assert.Equal(new uint[] { 21, 5 }, new[] { Player.PlayerBase.muExp, Player.PlayerBase.mCommanderExp });
 
         Player.TargetID = 902;
         BattleDelegate.BattleStart(new NavigateBattleCommand { Condition = new NavigateBattleCondition() });
-        Assert.Contains("Not enough stamina.", Play.Do("run 60", "show"));
+        Assert.Contains("mTipsInfo \"Not enough stamina. Buy more for 50 tokens?\"", Play.Do("run 60", "show"));
         Assert.Empty(Host.Find("battleBtn"));
+        Play.Do("click MoneyUI/OKButton", "run 10");
+        Assert.Equal(new uint[] { 140, 50, 1 }, new[] { Play.Record.Physical, Play.Record.Token, Play.Record.BuyPhysicalCount });
     }
 
     // Job 2: after a win, the result screen's loss button opens the statistics (DpsUI) with each ship's damage and

@@ -236,16 +236,20 @@ public class ShopTests
         Assert.Equal(150u, p.Token);
     }
 
-    // Job 2: the VIP screens. A new player (VIP 0) with no stamina and no stamina purchase left today (the test sets the
-    // client's count: the stand-in keeps none) is offered VIP instead of the fight (VIPTSUI); its VIP button opens the
-    // top-up screen, whose VIP page shows the levels (VIPUI, the Recharge rows): VIP 1 and what it gives, then VIP 2.
+    // Job 2: the VIP screens. A new player (VIP 0) with no stamina and no stamina purchase left today (the record's) is
+    // offered VIP instead of the fight (VIPTSUI); its VIP button opens the top-up screen, whose VIP page shows the levels
+    // (VIPUI, the Recharge rows): VIP 1 and what it gives, then VIP 2.
     [Fact]
     public void VipScreensShowTheLevels()
     {
         Play.NewPlayerAtHome();
-        Player.PlayerBase.muPhysical = 0;
-        Player.PlayerBase.mLastChangePhysicalTime = Player.GetCurServerTime();
-        Player.PlayerBase.mBuyPhysicalCount = PhysicalInterface.PhysicalBuyCountMax;
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Physical = 0;
+            Play.Record.PhysicalTime = Play.Record.BuyPhysicalTime = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Play.Record.BuyPhysicalCount = PhysicalInterface.PhysicalBuyCountMax;
+        }
+        Play.SignInAgain();
         Player.TargetID = 902;
         BattleDelegate.BattleStart(new NavigateBattleCommand { Condition = new NavigateBattleCondition() });
         Assert.Contains("TipInfo \"Become a VIP to buy more stamina today.\"", Play.Do("wait VIPTSUI 60", "show VIPTSUI"));

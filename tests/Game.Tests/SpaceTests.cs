@@ -46,26 +46,37 @@ public class SpaceTests
         Play.Do("click spaceToHomeBtn", "waitstate Home 300");
     }
 
-    // Job 3: the jump gate takes the ship to the other map and back, a free jump each time (five a day); with none
-    // left and no tokens the jump is refused with a tip and the ship stays where it is.
+    // Job 3: the jump gate takes the ship from the other map (where the record has it) to the first and back. With one
+    // free jump left today (the record's) the jump is free; the next costs Currency row 6's 10 tokens, asked for in the
+    // dialog and paid; the record keeps the count and the tokens, so signing in again shows no free jump, and with no
+    // tokens the jump is refused with a tip and the ship stays where it is.
     [Fact]
     public void JumpThroughTheGateUntilNoFreeJumpIsLeft()
     {
         Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.Token = 0; }
-        Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300");
-        for (int i = 0; i < 5; i++)
+        lock (Play.Servers.Sync)
         {
-            string gate = i % 2 == 0 ? "Star104" : "Star201";
-            Play.Do("wait " + gate + " 600", "run 90", "click " + gate, "wait BaseDialog 60");
-            Assert.Contains("tokenNum \"(" + (5 - i) + ")\"", Play.Do("show BaseDialog/transmitBtn"));
-            Play.Do("click transmitBtn", "waitgone " + gate + " 600");
-            Assert.Equal(i % 2 == 0 ? 2 : 1, Play.Record.MapId);
+            Play.Record.Level = 3;
+            Play.Record.MapId = 2;
+            Play.Record.Token = 10;
+            Play.Record.TransmitCount = 1;
+            Play.Record.TransmitTime = (uint)GameTool.GetDayCount(Player.GetCurServerTime());
         }
-        Play.Do("wait Star201 600", "run 90");
-        Assert.Contains("\"Ice Moon\"", Play.Do("show naviInfoPanel"));
-        Play.Do("click Star201", "wait BaseDialog 60", "click transmitBtn");
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star201 600", "run 90", "click Star201", "wait BaseDialog 60");
+        Assert.Contains("tokenNum \"(1)\"", Play.Do("show BaseDialog/transmitBtn"));
+        Play.Do("click transmitBtn", "waitgone Star201 600");
+        Assert.Equal(new[] { 1, 0 }, new int[] { Play.Record.MapId, Play.Record.TransmitCount });
+        Play.Do("wait Star104 600", "run 90", "click Star104", "wait BaseDialog 60");
+        Assert.Contains("tokenIcon [icon_token]", Play.Do("show BaseDialog/transmitBtn"));
+        Assert.Contains("mTipsInfo \"Jump through the gate for 10 tokens?\"", Play.Do("click transmitBtn", "wait MoneyUI 60", "show MoneyUI"));
+        Play.Do("click MoneyUI/OKButton", "waitgone Star104 600");
+        Assert.Equal(new[] { 2, 0 }, new int[] { Play.Record.MapId, (int)Play.Record.Token });
+        Play.Do("click spaceToHomeBtn", "waitstate Home 300");
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star201 600", "run 90", "click Star201", "wait BaseDialog 60");
+        Assert.Contains("tokenIcon [icon_token]", Play.Do("show BaseDialog/transmitBtn"));
+        Play.Do("click transmitBtn");
         Assert.Contains("Not enough tokens.", Play.Do("show PublicinfoUI"));
         Play.Do("run 90");
         Assert.Equal(2, Play.Record.MapId);

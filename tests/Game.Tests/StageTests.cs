@@ -37,7 +37,7 @@ public class StageTests
 
     // Job 6: a stage buff is bought for tokens (20 of the new player's 100); a second one replaces it after the
     // confirmation (60); a third (50) is more than the 20 tokens left: refused, with the offer to buy tokens. The stage
-    // shows the buff bought.
+    // shows the buff bought; the record has paid for both.
     [Fact]
     public void BuyAStageBuff()
     {
@@ -54,12 +54,14 @@ public class StageTests
         Assert.Contains("uiTokenCount \"20\"", refused);
         Assert.Contains("uiTips \"You need 30 Tokens. Top up now?\"", refused);
         Assert.Contains("uiFubenBuffLabel \"Speed +10% in this stage.\"", Play.Do("click uiCancel", "click objEnter", "wait objBtnAttack 900", "show fubenPanel"));
+        Assert.Equal(20u, Play.Record.Token);
     }
 
     // Job 8: a player of level 10 and VIP 1 (10 tokens bought before) who has won the first stage with three stars
     // sweeps it with a sweep card: the sweep screen shows the two monsters beaten and the rewards. A second sweep
     // is refused while the sweep cools down, with the offer to clear the cooldown for tokens (FubenMgr.
-    // ClearFubenWipeCoolTime); paid, the stage sweeps again with the second card.
+    // ClearFubenWipeCoolTime); paid, the stage sweeps again with the second card. The record keeps each sweep's
+    // stamina (20), the cooldown and its tokens.
     [Fact]
     public void SweepAStageAndClearTheCooldown()
     {
@@ -82,12 +84,14 @@ public class StageTests
         Assert.Contains("labelMoneyLabel \"500\"", swept);
         Assert.Equal(2, Host.Find("objMosnterKills").Count);
         Assert.Equal(money + 500, Play.Record.Money);
+        Assert.True(Play.Record.FubenWipeCool[0] > Player.GetCurServerTime());
         string cooling = Play.Do("click objReturn", "run 10", "click objWipe", "wait MoneyUI 60", "show");
         Assert.Contains("The sweep is cooling down.", cooling);
         Assert.Contains("mTipsInfo \"Spend 10 Tokens?\"", cooling);
         Play.Do("click MoneyUI/OKButton", "run 10", "click objWipe", "wait StageSweepUI 60", "wait objFinal 3000");
         Assert.Contains("labelWipeItemCount \"Sweep cards: 0\"", Play.Do("show StageBuffUI"));
         Assert.Null(Play.Record.Items.Find(x => x.Id == 600));
+        Assert.Equal(new uint[] { tokens - 10, 80 }, new[] { Play.Record.Token, Play.Record.Physical });
     }
 
     // Job 8 (the sweep count's reset): a VIP 1 player who has swept the first stage ten times today (the record's
@@ -176,7 +180,8 @@ public class StageTests
 
     // Job 9 (the trial reset): a level 5 player enters the fire trial from the proving grounds (one of its three
     // entries a day) and leaves it unfinished; back at the trials, the ice trial, never entered, needs no reset, and
-    // the fire trial's reset (after the confirmation) ends the entry, leaving two.
+    // the fire trial's reset (after the confirmation) ends the entry, leaving two; the record keeps the entry and its
+    // end, as signing in again shows.
     [Fact]
     public void ResetATrial()
     {
@@ -191,12 +196,17 @@ public class StageTests
         Assert.Contains("This trial needs no reset.", Play.Do("click Ice/objResets", "run 5", "show PublicinfoUI"));
         Play.Do("click Fire/objResets", "wait AgainToVerifyUI 60", "click OKButton", "run 10");
         Assert.Contains("labelCount \"2\"", Play.Do("show Fire"));
+        Play.Do("click objExit", "click spaceToHomeBtn", "waitstate Home 300");
+        Play.SignInAgain();
+        int day, week;
+        FubenMgr.GetCurCountInfoByFubenID(3, 1, out day, out week);
+        Assert.Equal(new[] { 1, 1 }, new[] { day, week });
         Assert.False(FubenMgr.IsBattleFlag(4001));
     }
 
     // Job 9 (a death bought back in a seal stage): the sealed vault takes a Repair Kit to enter; its keeper beats the
-    // fleet, the death is offered back for 5 tokens and bought; beaten again, the second death costs 10, more than the
-    // 3 tokens left: refused, with the offer to buy tokens.
+    // fleet, the death is offered back for 5 tokens and bought (the record pays); beaten again, the second death costs
+    // 10, more than the 3 tokens left: refused, with the offer to buy tokens.
     [Fact]
     public void BuyBackADeathInASealStage()
     {
@@ -209,7 +219,7 @@ public class StageTests
         Assert.Equal(4, ItemOperate.GetItemNumByItemId(1002));
         Assert.Contains("labelCost \"You were beaten. Spend 5 Tokens to fight on?\"", LoseAFight());
         Play.Do("click objContinue", "run 10");
-        Assert.Equal(3u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
+        Assert.Equal(new uint[] { 3, 3 }, new[] { Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN), Play.Record.Token });
         Assert.Contains("labelCost \"You were beaten. Spend 10 Tokens to fight on?\"", LoseAFight());
         Assert.Contains("MoneyShopTSUI", Play.Do("click objContinue", "wait MoneyShopTSUI 60", "show"));
     }
@@ -244,9 +254,10 @@ public class StageTests
     }
 
     // Job 7: leaving a stage below level 5 is refused with a tip; both monsters are fought and won, the server ends
-    // the stage (SCFubenFinalResult: its alloy and experience, two stars: the clear and the time), the end screen
-    // shows them, and its Leave button takes the ship back to the outpost, where the chapter opens with the second
-    // stage now open and the record holds the rewards.
+    // the stage (SCFubenFinalResult: its alloy and experience, the fights' 65 s, one star: the clear, not the time), the
+    // end screen shows them, and its Leave button takes the ship back to the outpost, where the chapter opens with the
+    // second stage now open and the record holds the rewards (the stage's 50 experience and each fight's 21) and the
+    // fights' stamina (10 each).
     [Fact]
     public void FightThroughAStage()
     {
@@ -261,15 +272,15 @@ public class StageTests
         }
         string end = Play.Do("wait StageEndUI 900", "run 120", "show StageEndUI");
         Assert.Contains("labelMoney \"500\"", end);
-        Assert.Contains("Text \"Clear within 60 s (took 0 s)\"", end);
-        Assert.Contains("objStar [stars_2]", end);
-        Assert.Equal(2, FubenMgr.GetStarByFubenMapID(1001));
+        Assert.Contains("Text \"Clear within 60 s (took 65 s)\"", end);
+        Assert.Contains("objStar [stars_1]", end);
+        Assert.Equal(1, FubenMgr.GetStarByFubenMapID(1001));
         Play.Do("animevent objStar FinishEvent", "click objExitBtn", "wait StoryStageUI 900", "run 30");
         Assert.DoesNotContain("not clickable", Play.Do("show objTemplateBoss"));
         Assert.Equal(1, Play.Record.MapId);
         Assert.Equal(money + 500, Play.Record.Money);
-        Assert.Equal(exp + 50, Play.Record.Exp);
-        Assert.Equal(2, Play.Record.FubenStars[0]);
+        Assert.Equal(new uint[] { exp + 50 + 2 * 21, 100 }, new[] { Play.Record.Exp, Play.Record.Physical });
+        Assert.Equal(1, Play.Record.FubenStars[0]);
         Assert.Equal(1002, Play.Record.FubenMapId);
     }
 }

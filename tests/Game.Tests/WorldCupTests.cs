@@ -11,7 +11,8 @@ public class WorldCupTests
     // (ActivityOpen row 13, 23:00-24:00 on the server's clock, which the test moves) its Sign up is refused. At noon the
     // Frigate is rented for 1500 alloy (the Fighter then costs more than is left); the sign-up places it in the team
     // (CGTeamData op 3), which the server keeps with the sign-up, and the screens offer Save and Arrange instead. Practice
-    // fights the sparring fleet with that team (BT_WORLDCUP_SIMULATE, won by the server's win byte).
+    // fights the sparring fleet with that team (BT_WORLDCUP_SIMULATE, won by the server's win byte); the experience its
+    // result screen shows comes with GCBattleAward, and the record keeps it.
     [Fact]
     public void SignUp()
     {
@@ -44,8 +45,11 @@ public class WorldCupTests
             Assert.Contains("objDisposeBtn []", Play.Do("show WorldCupRentUI"));
             Assert.Equal(1, Play.Record.WorldCupFlag);
             Assert.Contains(201u, Play.Record.WorldCupTeam);
+            uint exp = Play.Record.Exp;
             shown = Play.Do("click objSimulateBattle", "wait BattleCalculate 6000", "run 10", "show BattleCalculate");
             Assert.Contains("mEnemyName \"Sparring Fleet\"", shown);
+            Assert.Contains("moneyCount \"21\"", shown);
+            Assert.Equal(new[] { exp + 21, exp + 21 }, new[] { Play.Record.Exp, Player.PlayerBase.muExp });
             Play.Do("click CloseBtn", "waitgone BattleCalculate 300", "wait HomeMainUI 300");
         }
         finally { StandInServer.Servers.ClockOffset = 0; }
