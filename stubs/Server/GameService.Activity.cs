@@ -143,8 +143,7 @@ namespace StandInServer
                 else if (int.Parse(item[0]) > 0 && int.Parse(item[1]) > 0) AddItem(p, uint.Parse(item[0]), uint.Parse(item[1]));
                 else if (int.Parse(equip[0]) > 0)
                     for (int i = 0; i < int.Parse(equip[1]); i++)
-                        p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = uint.Parse(equip[0]), OldTabId = uint.Parse(equip[0]),
-                            Slot = int.Parse(Row("Equip", uint.Parse(equip[0]))[1]) });
+                        NewEquip(p, Row("Equip", uint.Parse(equip[0])));
                 p.EdlCount++;
                 p.EdlCurPoint += (uint)point;
                 p.EdlAllPoint += (uint)point;

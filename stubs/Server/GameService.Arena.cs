@@ -47,8 +47,7 @@ namespace StandInServer
             if (row == null || p.ArenaScore < uint.Parse(row[4])) return;
             p.ArenaScore -= uint.Parse(row[4]);
             if (row[1] == "1")
-                p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = id, OldTabId = id,
-                    Slot = int.Parse(Row("Equip", id)[1]) });
+                NewEquip(p, Row("Equip", id));
             else AddItem(p, id, 1);
             Store.Save();
         }

@@ -42,7 +42,20 @@ namespace StandInServer
             foreach (uint id in StartEquips)
                 foreach (string[] row in NewPlayer.Rows(resources, "Equip"))
                     if (row[0] == id.ToString())
-                        p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 32) | ++p.GuidSerial, TabId = id, OldTabId = id, Slot = int.Parse(row[1]) });
+                        NewEquip(p, row);
+        }
+
+        /// <summary>A piece of its Equip row added to the player, with the next GUID serial (as ItemOperate.CreateEquip numbers it).</summary>
+        static void NewEquip(PlayerRecord p, string[] row)
+        {
+            p.Equips.Add(new EquipRecord { Guid = NextGuid(p), TabId = uint.Parse(row[0]), OldTabId = uint.Parse(row[0]), Slot = int.Parse(row[1]) });
+            EquipHandBook(p, row);
+        }
+
+        /// <summary>A piece added or upgraded into registers its handbook entry (the Equip row's HandBookId, none below 0), as ItemOperate does.</summary>
+        static void EquipHandBook(PlayerRecord p, string[] row)
+        {
+            if (int.Parse(row[56]) >= 0) p.EquipHandBook[int.Parse(row[56])] = 1;
         }
 
         /// <summary>The ARCH_EQUIP section of SCRetPlayerData: every piece, worn or not, as EquipArchive.Read pops it.</summary>

@@ -11,8 +11,8 @@ namespace StandInServer
         /// CGReqEquipPlay: play type, then for an upgrade the equipment guid; for a skill refresh the client time, for a
         /// skill change the time and the guid, for a skill copy the time, the source's and the target's guid. The client
         /// has already paid and changed its pieces; the record follows. No reply. An upgrade: the client has taken the
-        /// EquipGrade row's wafers and materials and turned the piece into the next grade. The attributes keep their
-        /// values: the shipped grades have the same maxima.
+        /// EquipGrade row's wafers and materials and turned the piece into the next grade, whose handbook entry it
+        /// registers. The attributes keep their values: the shipped grades have the same maxima.
         /// </summary>
         void EquipPlay(Wire w, PlayerRecord p)
         {
@@ -38,6 +38,7 @@ namespace StandInServer
                 if (r.Num == 0) p.Items.Remove(r);
             }
             e.TabId = uint.Parse(row[1]);
+            EquipHandBook(p, Row("Equip", e.TabId));
             Store.Save();
         }
 

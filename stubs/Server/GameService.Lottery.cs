@@ -156,8 +156,7 @@ namespace StandInServer
                 uint what = uint.Parse(info[2]), num = uint.Parse(info[3]);
                 if (info[1] == "0") AddCurrency(p, (CurrencyType)what, (int)num);
                 else if (info[1] == "1")
-                    p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = what, OldTabId = what,
-                        Slot = int.Parse(Row("Equip", what)[1]) });
+                    NewEquip(p, Row("Equip", what));
                 else if (info[1] == "2") AddItem(p, what, num);
             }
         }

@@ -165,8 +165,7 @@ namespace StandInServer
                         if (row[2] == "0") AddCurrency(p, (CurrencyType)what, (int)n);
                         else if (row[2] == "1") AddItem(p, what, n);
                         else if (row[2] == "2")
-                            p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = what, OldTabId = what,
-                                Slot = int.Parse(Row("Equip", what)[1]) });
+                            NewEquip(p, Row("Equip", what));
                     }
                 }
             }
@@ -337,8 +336,7 @@ namespace StandInServer
                 AddCurrency(p, money, -price);
                 if (g[4] == "0") AddCurrency(p, (CurrencyType)id, num);
                 else if (g[4] == "1") AddItem(p, id, (uint)num);
-                else p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = id, OldTabId = id,
-                    Slot = int.Parse(Row("Equip", id)[1]) });
+                else NewEquip(p, Row("Equip", id));
                 a.SetPlayerParam(buyMd.mIndex, index, 1, 1);
             }
             else
@@ -413,8 +411,7 @@ namespace StandInServer
                 }
                 for (int i = 9; i <= 10; i++)
                     if (int.Parse(row[i]) > 0)
-                        p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = uint.Parse(row[i]), OldTabId = uint.Parse(row[i]),
-                            Slot = int.Parse(Row("Equip", uint.Parse(row[i]))[1]) });
+                        NewEquip(p, Row("Equip", uint.Parse(row[i])));
                 a.SetPlayerMD(GameMD.MD_RECHARGE_TABID, tab);
                 a.mMD.CopyTo(p.MD, 0);
                 Store.Save();

@@ -39,8 +39,7 @@ namespace StandInServer
             GrantRow(p, row, 13);
             foreach (string e in row[17].Split('|'))
                 if (int.Parse(e) > 0)
-                    p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = uint.Parse(e), OldTabId = uint.Parse(e),
-                        Slot = int.Parse(Row("Equip", uint.Parse(e))[1]) });
+                    NewEquip(p, Row("Equip", uint.Parse(e)));
             a.SetPlayerParam(GameMD.MD_VIP_DAY_AWARD, (uint)DayCount());
             a.mMD.CopyTo(p.MD, 0);
             Store.Save();

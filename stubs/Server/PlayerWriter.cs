@@ -176,7 +176,7 @@ namespace StandInServer
             for (int i = 0; i < 100; ++i)
                 s.PushSendBuffer(p.CommanderHandBook[i]);
             for (int i = 0; i < 500; ++i)
-                s.PushSendBuffer(a.m_EquipHandBook[i]);
+                s.PushSendBuffer(p.EquipHandBook[i]);
             EverydayLotteryArchive lottery = a.m_EverydayLotteryArchive;  // EverydayLotteryArchive.Read
             lottery.SetTime(p.EdlTime);
             lottery.SetCount(p.EdlCount);

@@ -105,6 +105,8 @@ namespace StandInServer
         public uint RecruitTime;
         /// <summary>The commander handbook (SCRetEnter m_CommanderHandBook): 1 at the HandBookId of each commander type that has joined.</summary>
         public byte[] CommanderHandBook = new byte[PlayerHandBookData.maxHandBookLength];
+        /// <summary>The equipment handbook (SCRetEnter m_EquipHandBook): 1 at the HandBookId of each piece added or upgraded into (GameService.NewEquip).</summary>
+        public byte[] EquipHandBook = new byte[PlayerHandBookData.maxEquipLength];
         /// <summary>The levels of the three top-level tracks (experience shop, CGExpShop).</summary>
         public ushort[] TopLv = new ushort[3];
         /// <summary>Commander experience (CurrencyType.CMDEXP), the commander shop's money.</summary>

@@ -118,7 +118,8 @@ public class BagTests
 
     // Job 6: at the workshop, upgrading with nothing chosen, changing skills below level 10 and upgrading without the
     // 10 wafers only say so; after the Rail Cannon is sold for 15 wafers, the Pulse Cannon becomes the Pulse Cannon II
-    // for 10 wafers and two Alloy Plates.
+    // for 10 wafers and two Alloy Plates. Signing in again shows the equipment handbook as left: the four starting
+    // pieces and the Pulse Cannon II (handbook ids 0 to 4) marked, the Sun Lance and Cup Ensign (5, 6) not.
     [Fact]
     public void GradeEquipment()
     {
@@ -140,6 +141,10 @@ public class BagTests
             Assert.Equal(8u, p.Items.Find(x => x.Id == 2001).Num);
         }
         Assert.Equal(new uint[] { 50011, 50003, 50101 }, Equips().Select(e => e.TabId));
+        byte[] handbook = (byte[])Player.PlayerBase.m_EquipHandBook.Clone();
+        Play.SignInAgain();
+        Assert.Equal(handbook, Player.PlayerBase.m_EquipHandBook);
+        Assert.Equal(new byte[] { 1, 1, 1, 1, 1, 0, 0 }, handbook.Take(7));
     }
 
     /// <summary>A new player at level 10 whose bag also holds two Sun Lances (orange) with the skills Salvo Link and Hull Patch, at the workshop.</summary>
