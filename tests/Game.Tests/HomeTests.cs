@@ -206,7 +206,8 @@ public class HomeTests
     }
 }
 
-/// <summary>Job 2 in a process of its own: the finish icons are counted from a fresh home.</summary>
+/// <summary>Job 2 in a process of its own: the finish icons are counted from a fresh home (six, the Tech Center's research
+/// hint among them, before the new mine's).</summary>
 public class HomeFinishTests
 {
     // Job 2: while the build runs its icon shows the time left and no button; once the time is over the icon is a
@@ -216,11 +217,11 @@ public class HomeFinishTests
     {
         BuildingRecord b = HomeTests.BuildCrystalMine();
         // The clock runs in real time while the reply comes, so a second or two may be gone already (or none yet).
-        Assert.Matches("\"00:(00:5[0-9]|01:00)\"", Play.Do("show mFinishList[5]"));
+        Assert.Matches("\"00:(00:5[0-9]|01:00)\"", Play.Do("show mFinishList[6]"));
         Host.Speed = 0;
         Play.Do("run 1800");
         Host.Speed = 4;
-        Play.Do("click mFinishList[5]/mBtn", "run 30");
+        Play.Do("click mFinishList[6]/mBtn", "run 30");
         Assert.Equal(0, Play.Record.Buildings.Find(x => x.Guid == b.Guid).State);
         Assert.Contains("\"Builds 0/1\"", Play.Do("show HomeMainUI/mBuildQueueLab"));
     }
