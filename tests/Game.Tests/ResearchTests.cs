@@ -8,7 +8,9 @@ public class ResearchTests
     // opening pools on the client (StarRsIngUIMain) and the server alike: 500 alloy found (kept by the server), then
     // raiders (the monster event, deploy 901), fought from the encounter dialog (StarRsBattleCommond, BT_STARRS) and
     // beaten. After signing in again the star is still explored (its dialog, opened by a click on the star the ship is
-    // at, offers the survey), but a survey without the day's research count is refused.
+    // at, offers the survey) and has the day's research count (one an hour from 00:04, GameConfig StarRsFreshTime and
+    // StarRsFreshGap; the server's clock is put past 01:04). The survey rolls its four sections on the client and the
+    // server alike and uses the count up: a second survey is refused.
     [Fact]
     public void ExploreAStar()
     {
@@ -28,12 +30,23 @@ public class ResearchTests
         Assert.Contains("mEnemyName \"Raiders\"", Play.Do("wait BattleCalculate 3000", "run 30", "show BattleCalculate"));
         Play.Do("click CloseBtn", "waitgone BattleCalculate 300", "waitstate Navigate 600", "run 60", "click spaceToHomeBtn", "waitstate Home 300");
 
-        Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star102 300", "run 90", "click Star102", "wait ArriveResDialog 60", "run 10");
-        Assert.Contains("uiResearch \"Resource survey\"", Host.Execute("show ArriveResDialog"));
-        Play.Do("click uiEnsure", "run 5");
-        Assert.Contains("No more surveys here today.", Host.Execute("show"));
-        Assert.Empty(Host.Find("monDlgUI"));
+        try
+        {
+            if (System.DateTime.Now.TimeOfDay.TotalMinutes < 65) StandInServer.Servers.ClockOffset = 7200;
+            Play.SignInAgain();
+            Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star102 300", "run 90", "click Star102", "wait ArriveResDialog 60", "run 10");
+            Assert.Contains("uiResearch \"Resource survey\"\n    uiCanRsState", Host.Execute("show ArriveResDialog"));
+            Play.Do("click uiEnsure", "wait uiBtEndResearch 600", "run 5");
+            lock (Play.Servers.Sync)
+            {
+                Assert.Equal(Player.PlayerBase.mRandSeeds, Play.Record.RandSeeds);
+                Assert.Equal(Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY), Play.Record.Money);
+            }
+            Play.Do("click uiBtEndResearch", "run 30", "click Star102", "wait ArriveResDialog 60", "run 10", "click uiEnsure", "run 5");
+            Assert.Contains("No more surveys here today.", Host.Execute("show"));
+            Assert.Empty(Host.Find("monDlgUI"));
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
     // Job 3, a player event: the Dust Belt's (deploy 120) one opening pool meets another captain: the client asks the
