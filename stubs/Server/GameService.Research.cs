@@ -18,14 +18,21 @@ namespace StandInServer
         /// CGStarResearch: op (0 first exploration, 1 survey, 2 the day's init), client time, star. The events are
         /// rolled and paid on the client (StarRsIngUIMain); the server keeps the star's first-exploration flag
         /// (MapDeploy FirstFlag, in the record's four flag sections) and repeats the run (StarRsRun), keeping what it
-        /// finds. SCStarResearch TYPE_OPEN / TYPE_RESEARCH.
+        /// finds; it keeps the day's research counts the client hands out (op 2, no reply) and, as a survey does
+        /// (PlayerInterface.ClearStarResearchCount), drops the star's. SCStarResearch TYPE_OPEN / TYPE_RESEARCH.
         /// </summary>
         void StarResearch(Wire w, PlayerRecord p)
         {
             byte op = w.PopByte();
-            w.PopUInt();
+            uint time = w.PopUInt();
             uint star = w.PopUInt();
-            if (op == 2) return;
+            if (op == 2)
+            {
+                StarRsHandOut(p, time);
+                Store.Save();
+                return;
+            }
+            if (op == 1) p.StarResearchTimes.Remove(star);
             string[] deploy = Row("MapDeploy", (int)star);
             int flag = deploy == null ? -1 : int.Parse(deploy[10]);
             if (op == 0 && flag >= 0 && flag < 128)
@@ -34,6 +41,36 @@ namespace StandInServer
             Store.Save();
             w.Msg(MsgDef.SCStarResearch);
             w.PushSendBuffer(op == 0 ? (byte)GCStarResearch.RetType.TYPE_OPEN : (byte)GCStarResearch.RetType.TYPE_RESEARCH);
+        }
+
+        /// <summary>
+        /// The research counts PlayerInterface.InitSearchStar hands out at the request's time (its reading of the server's
+        /// clock and the seed of its draws): a later day's counts start anew from minute StarRsFreshTime; each
+        /// StarRsFreshGap minutes since then give one to an explored star (MapDeploy FirstFlag), drawn with the game's random.
+        /// </summary>
+        void StarRsHandOut(PlayerRecord p, uint time)
+        {
+            LoadBattleTables();
+            DateTime t = GameTool.ConvertTime(time, (sbyte)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
+            uint minute = (uint)(t.Hour * 60 + t.Minute), fresh = StarResearchCfg.GetEvtFreshTime();
+            int day = DayCount(time), index = p.StarTodayIndex;
+            if (day > p.StarResearchDay && minute < fresh) minute += 1440;
+            else if (day > p.StarResearchDay)
+            {
+                index = 0;
+                p.StarResearchTimes.Clear();
+                p.StarResearchDay = day;
+            }
+            var stars = new List<uint>();
+            for (int i = 0; i < 128; ++i)
+                if ((p.StarFlags[i / 32] >> i % 32 & 1) != 0 && PlayerInterface.FirstFlags.ContainsKey(i)) stars.Add((uint)PlayerInterface.FirstFlags[i]);
+            if (stars.Count == 0) return;
+            var rand = new GenRand();
+            rand.SRand(time);
+            p.StarTodayIndex = (int)((minute - fresh) / StarResearchCfg.GetEvtGaps());
+            var archive = new StarResearchArchive { mResearchTimes = p.StarResearchTimes };
+            for (int i = index; i < p.StarTodayIndex; ++i)
+                archive.AddTimes(stars[rand.GetRand(0, stars.Count - 1)]);
         }
 
         /// <summary>

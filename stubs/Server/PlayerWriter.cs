@@ -132,12 +132,13 @@ namespace StandInServer
             s.PushSendBuffer(a.muFubenBuffID);
             for (int i = 0; i < 4; ++i)
                 s.PushSendBuffer(p.StarFlags[i]);       // star research first-flag sections (GameService.Research)
-            s.PushSendBuffer(a.mStarResearch.mTodayIndex);
-            s.PushSendBuffer(a.mStarResearch.mResearchDay);
+            s.PushSendBuffer(p.StarTodayIndex);
+            s.PushSendBuffer(p.StarResearchDay);
+            var times = new List<KeyValuePair<uint, int>>(p.StarResearchTimes);
             for (int i = 0; i < 24; ++i)
             {
-                s.PushSendBuffer(UInt32.MaxValue);      // research times: key, value (none)
-                s.PushSendBuffer((int)0);
+                s.PushSendBuffer(i < times.Count ? times[i].Key : UInt32.MaxValue);  // research times: star, count
+                s.PushSendBuffer(i < times.Count ? times[i].Value : 0);
             }
             s.PushSendBuffer(a.mCapture.mCaptureMining);
             s.PushSendBuffer(a.mBuyPhysicalTime);

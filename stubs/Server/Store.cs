@@ -143,6 +143,9 @@ namespace StandInServer
         public uint MineGathered;
         /// <summary>The stars explored (GameService.Research): the four first-flag sections, bit MapDeploy FirstFlag.</summary>
         public int[] StarFlags = new int[4];
+        /// <summary>The star research counts (StarResearchArchive; GameService.Research): the day, its slots handed out, the surveys left by star.</summary>
+        public int StarResearchDay, StarTodayIndex;
+        public Dictionary<uint, int> StarResearchTimes = new Dictionary<uint, int>();
         /// <summary>The achievements finished and awarded (GameService.Event: CGAchievementAward).</summary>
         public AchievementArchive Achievements = new AchievementArchive();
         /// <summary>The everyday lottery (EverydayLotteryArchive; GameService.Activity): day's first spin time, spins, points of the period and in all, tokens spent, point reward.</summary>

@@ -10,7 +10,8 @@ public class ResearchTests
     // beaten. After signing in again the star is still explored (its dialog, opened by a click on the star the ship is
     // at, offers the survey) and has the day's research count (one an hour from 00:04, GameConfig StarRsFreshTime and
     // StarRsFreshGap; the server's clock is put past 01:04). The survey rolls its four sections on the client and the
-    // server alike and uses the count up: a second survey is refused.
+    // server alike and uses the count up: a second survey is refused, also after signing in again (the server keeps the
+    // day's counts as the client hands them out, CGStarResearch 2, and uses them up).
     [Fact]
     public void ExploreAStar()
     {
@@ -45,6 +46,10 @@ public class ResearchTests
             Play.Do("click uiBtEndResearch", "run 30", "click Star102", "wait ArriveResDialog 60", "run 10", "click uiEnsure", "run 5");
             Assert.Contains("No more surveys here today.", Host.Execute("show"));
             Assert.Empty(Host.Find("monDlgUI"));
+            Play.Do("run 60", "click spaceToHomeBtn", "waitstate Home 300");
+            Play.SignInAgain();
+            Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait ArriveResDialog 900", "run 10");
+            Assert.Contains("uiResearch \"Resource survey\"\n    uiCanotRsState", Host.Execute("show ArriveResDialog"));
         }
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
