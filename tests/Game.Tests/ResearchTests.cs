@@ -9,12 +9,17 @@ public class ResearchTests
     // raiders (the monster event, deploy 901), fought from the encounter dialog (StarRsBattleCommond, BT_STARRS) and
     // beaten. After signing in again the star is still explored (its dialog, opened by a click on the star the ship is
     // at, offers the survey) and has the day's research count (one an hour from 00:04, GameConfig StarRsFreshTime and
-    // StarRsFreshGap; the server's clock is put past 01:04). The survey rolls its four sections on the client and the
-    // server alike and uses the count up: a second survey is refused, also after signing in again (the server keeps the
-    // day's counts as the client hands them out, CGStarResearch 2, and uses them up).
+    // StarRsFreshGap). The survey rolls its four sections on the client and the server alike and uses the count up: a
+    // second survey is refused, also after signing in again (the server keeps the day's counts as the client hands them
+    // out, CGStarResearch 2, and uses them up).
     [Fact]
     public void ExploreAStar()
     {
+        // The server's clock goes to the next half hour past 01:05, away from the hourly hand-out at minute 4.
+        long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), half = now - now % 3600 + 1800;
+        if (half < now) half += 3600;
+        if (half % 86400 < 3900) half += 7200;
+        StandInServer.Servers.ClockOffset = half - now;
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) Play.Record.Level = 3;
         Play.SignInAgain();
@@ -33,7 +38,6 @@ public class ResearchTests
 
         try
         {
-            if (System.DateTime.Now.TimeOfDay.TotalMinutes < 65) StandInServer.Servers.ClockOffset = 7200;
             Play.SignInAgain();
             Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star102 300", "run 90", "click Star102", "wait ArriveResDialog 60", "run 10");
             Assert.Contains("uiResearch \"Resource survey\"\n    uiCanRsState", Host.Execute("show ArriveResDialog"));
