@@ -180,6 +180,7 @@ namespace StandInServer
             if (r == null || count == 0 || r.Num < count || row == null) { ItemResult(w, ItemOperateResult.RESULT_FAILE, (int)id); return; }
             r.Num -= count;
             if (r.Num == 0) p.Items.Remove(r);
+            MiningItem(p, id, count);
             string[] money = row[2].Split('|');
             for (int i = 0; i < money.Length; i++)
                 AddCurrency(p, (CurrencyType)i, uint.Parse(money[i]) * count);

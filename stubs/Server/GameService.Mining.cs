@@ -1,6 +1,8 @@
 // Part of the plain stand-in for the game's servers: the game server's mining stars (CGStarCapture -> GCStarCapture).
 using System;
 using System.Collections.Generic;
+using DataLogicDefine;
+using Logic;
 
 namespace StandInServer
 {
@@ -15,8 +17,8 @@ namespace StandInServer
         /// CGStarCapture.ToBuffer: the type (MsgSendType), then ReqEnter/ReqSec: star id, page; ReqPoint: point id;
         /// Gather: point id, count. Gather takes (up to) the count of the stock of the pit the player holds into its purse
         /// (GCStarCapture Gathered). Enter and paging are answered with GCStarCapture EnterRet (enter type 0 for
-        /// ReqEnter, 1 for a page): the star's points of MiningPoint (nine a page), each held by its monsters with its
-        /// full stock; a point with ReqUpdatePoint.
+        /// ReqEnter, 1 for a page): the pit the player holds first (MiningManager.JumpPoint draws only its second
+        /// copy) with a page of the star's points of MiningPoint (nine a page); a point with ReqUpdatePoint.
         /// </summary>
         void StarCapture(Wire w, PlayerRecord p)
         {
@@ -26,15 +28,21 @@ namespace StandInServer
                 int star = (int)w.PopUInt();
                 ushort page = w.PopUShort();
                 var points = new List<string[]>();
+                string[] held = null;
                 foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "MiningPoint"))
+                {
                     if (row[19] == star.ToString()) points.Add(row);
+                    if (row[0] == p.Mine.ToString()) held = row;
+                }
                 int first = Math.Min(page * 9, points.Count), n = Math.Min(9, points.Count - first);
+                if (n == 0) held = null;                // a page past the last is empty (GCStarCapture: paging stops)
                 w.Msg(MsgDef.GCStarCapture);
                 w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.EnterRet);
                 w.PushSendBuffer((byte)(type == CGStarCapture.MsgSendType.ReqEnter ? 0 : 1));
                 w.PushSendBuffer(Servers.Now());        // balance time
                 w.PushSendBuffer(0u);                   // double output until
-                w.PushSendBuffer(n);
+                w.PushSendBuffer(held == null ? n : n + 1);
+                if (held != null) WriteMiningPoint(w, held);
                 for (int i = first; i < first + n; i++) WriteMiningPoint(w, points[i]);
             }
             else if (type == CGStarCapture.MsgSendType.Gather)
@@ -89,23 +97,18 @@ namespace StandInServer
         /// <summary>
         /// After the fight: won, the player holds the point (GCStarCapture CaptureOk with it; a player holding it loses
         /// it); lost, CaptureFial. A raid (op 1) of a player's point instead takes a tenth of its stock (the stand-in's
-        /// share) into the raider's purse (RobOk: currency, count, point) or fails (RobFail).
+        /// share) into the raider's purse (RobOk: currency, count, point) or fails (RobFail). Attacking ends the
+        /// protection of the player's own pit (StarCaptureDlg.CaptureEnsure/RobEnsure).
         /// </summary>
         void MiningResult(Wire w, PlayerRecord p, uint point, byte op, bool win)
         {
             w.Msg(MsgDef.GCStarCapture);
+            p.MineProtect = 0;
             PlayerRecord owner = Store.Players.Find(q => q.Mine == point && q != p);
             if (owner != null && op == 1)
             {
-                // A raid, won or lost, counts towards the day's raids (MiningManager.OnRobed); a new day's count starts from 0
-                // (StarCaptureArchive.GetRobLeaveTimesToday).
-                PlayerBaseArchive a = Archive(p);
-                if (a.GetPlayerMD(GameMD.MD_CAPTURE_LASTROB) != DayCount())
-                {
-                    a.SetPlayerMD(GameMD.MD_CAPTURE_ROBTIME, 0);
-                    a.SetPlayerMD(GameMD.MD_CAPTURE_LASTROB, DayCount());
-                    a.SetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT, 0);
-                }
+                // A raid, won or lost, counts towards the day's raids (MiningManager.OnRobed).
+                PlayerBaseArchive a = RobDay(p);
                 a.SetPlayerMD(GameMD.MD_CAPTURE_ROBTIME, a.GetPlayerMD(GameMD.MD_CAPTURE_ROBTIME) + 1);
                 a.mMD.CopyTo(p.MD, 0);
                 Store.Save();
@@ -142,6 +145,39 @@ namespace StandInServer
                 if (row[0] == point.ToString()) WriteMiningPoint(w, row);
         }
 
+        /// <summary>The player's day counts of raids; a new day's counts start from 0 (StarCaptureArchive.GetRobLeaveTimesToday).</summary>
+        static PlayerBaseArchive RobDay(PlayerRecord p)
+        {
+            PlayerBaseArchive a = Archive(p);
+            if (a.GetPlayerMD(GameMD.MD_CAPTURE_LASTROB) != DayCount())
+            {
+                a.SetPlayerMD(GameMD.MD_CAPTURE_ROBTIME, 0);
+                a.SetPlayerMD(GameMD.MD_CAPTURE_LASTROB, DayCount());
+                a.SetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT, 0);
+            }
+            return a;
+        }
+
+        /// <summary>
+        /// CSReqUseItem of a mining item (its Item LogicType, as UseItemOpearte.UseItem branches): the extra-raid item adds
+        /// its count to the day's raids (MD_ROB_ITEM_USE_COUNT, PlayerInterface.AddDayRobItemUseCount); the protection item
+        /// an hour each to the held pit's protection, from now or its later end, at most CapturemMaxProtectTime hours from
+        /// now (StarCaptureDlg.UseAddProtectCallBack).
+        /// </summary>
+        void MiningItem(PlayerRecord p, uint id, uint count)
+        {
+            var type = (ItemLogicType)int.Parse(Row("Item", id)[13]);
+            if (type == ItemLogicType.eAddRobe)
+            {
+                PlayerBaseArchive a = RobDay(p);
+                a.SetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT, a.GetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT) + (int)count);
+                a.mMD.CopyTo(p.MD, 0);
+            }
+            else if (type == ItemLogicType.eAddProtect)
+                p.MineProtect = Math.Min(Math.Max(Servers.Now(), p.MineProtect) + count * 3600,
+                    Servers.Now() + Config(GameConfigKeys.CapturemMaxProtectTime) * 3600);
+        }
+
         /// <summary>
         /// A point as GCStarCapture reads it: id, owner state (0 monsters, 1 a player), stock, output %, times, raids,
         /// double, volume, restore; a player's point then its owner (guid, name, level, battle value) and team
@@ -156,7 +192,7 @@ namespace StandInServer
             w.PushSendBuffer(owner == null ? all : all - owner.MineGathered);   // stock
             w.PushSendBuffer(100u);                     // output percent
             w.PushSendBuffer(0u);                       // invade time
-            w.PushSendBuffer(0u);                       // protect time
+            w.PushSendBuffer(owner == null ? 0u : owner.MineProtect);   // protect time
             w.PushSendBuffer(0u);                       // rob count
             w.PushSendBuffer((byte)0);                  // no double output
             w.PushSendBuffer(all);                      // volume

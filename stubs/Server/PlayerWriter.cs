@@ -39,6 +39,7 @@ namespace StandInServer
             a.muGamblingMoney2 = p.GamblingMoney2;
             a.mCreateTime = p.CreateTime;
             p.MD.CopyTo(a.mMD, 0);
+            if (p.Mine != 0) a.mCapture.mCaptureMining = p.Mine;
             a.muGUIDSerial = p.GuidSerial;
             a.mArenaScore = p.ArenaScore;
             a.m_bResetName = p.ResetName;

@@ -1,3 +1,5 @@
+using System;
+using StandInServer;
 using Xunit;
 
 /// <summary>The mining star's jobs (issue 11), played through the start against the stand-in servers.</summary>
@@ -63,7 +65,7 @@ public class MiningTests
     public void RaidAPlayersPit()
     {
         Play.NewPlayerAtHome();
-        StandInServer.PlayerRecord holder = Play.Record;
+        PlayerRecord holder = Play.Record;
         lock (Play.Servers.Sync)
         {
             Play.Servers.Store.Players.ForEach(q => { if (q.Mine == 1) q.Mine = 0; });
@@ -87,15 +89,80 @@ public class MiningTests
         lock (Play.Servers.Sync) holder.Mine = 0;
     }
 
-    // A level-3 player (with the given flagship type) sails to the mining star 701 (its sail dialog, then its arrival
-    // dialog on arriving).
-    static string AtTheMiningStar(uint flagship = 0)
+    // Job 2, a player's pit captured: the first pit's holder (the server's records) has it protected, so Capture is
+    // refused; once the protection is over, a capture with a stronger flagship wins the pit from the holder, on the server
+    // too, and the mining result screen (MineBattleCaptureUI) tells of it.
+    [Fact]
+    public void CaptureAPlayersPit()
+    {
+        Play.NewPlayerAtHome();
+        PlayerRecord holder = Play.Record;
+        lock (Play.Servers.Sync)
+        {
+            Play.Servers.Store.Players.ForEach(q => q.Mine = 0);
+            holder.Mine = 1;
+            holder.MineProtect = Player.GetCurServerTime() + 3600;
+        }
+        AtTheMiningStar(301);
+        Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60", "click Pit(Clone)", "wait CaptureUI 300", "run 10", "click CaptureBtn", "run 5");
+        Assert.Contains("This pit is protected.", Host.Execute("show"));
+        lock (Play.Servers.Sync) holder.MineProtect = 0;
+        Play.Do("click CaptureUI/CloseBtn", "run 60", "click Pit(Clone)", "wait CaptureUI 300", "run 10",
+            "click CaptureBtn", "wait battleBtn 300", "run 10", "click battleBtn", "wait MineFightEndUI(Clone)/uiCapture 5000", "run 30");
+        Assert.Contains("uiWinTip \"You hold a pit in Core Field now.\"", Host.Execute("show uiCapture"));
+        Assert.Equal(1u, Play.Record.Mine);
+        Assert.Equal(0u, holder.Mine);
+    }
+
+    // Job 2, more raids: the holder of a pit uses a raid card (GameConfig CaptureAddRobCountItemID, the server's record)
+    // from the capture screen's picker: a sixth raid today, on the server too, which takes the card; pressed again with no
+    // card left, the button says so.
+    [Fact]
+    public void AddARaid()
+    {
+        AtTheMiningStar(0, r => r.Items.Add(new CountRecord { Id = 1301, Num = 1 }));
+        Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60",
+            "click uiUseAddRobCount", "wait AdjustUI 300", "click AdjustUI/OKButton", "run 30");
+        Assert.Equal(6u, Player.PlayerBase.mCapture.GetRobLeaveTimesToday());
+        var kept = new PlayerBaseArchive();
+        Play.Record.MD.CopyTo(kept.mMD, 0);
+        Assert.Equal(1, kept.GetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT));
+        Assert.DoesNotContain(Play.Record.Items, i => i.Id == 1301);
+        Play.Do("click uiUseAddRobCount", "run 5");
+        Assert.Contains("You have no Raid Card.", Host.Execute("show"));
+    }
+
+    // Job 2, protection: the holder of a pit (shown at signing in: the server sends it first, then its page) uses a peace
+    // token (GameConfig CaptureAddProtectItemID) from the pit's dialog: an hour's protection, kept by the server, which
+    // takes the token; pressed again with none left, the button says so.
+    [Fact]
+    public void ProtectAPit()
+    {
+        AtTheMiningStar(0, r => r.Items.Add(new CountRecord { Id = 1302, Num = 1 }));
+        Assert.Contains("uiSelfName", Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60",
+            "click Pit(Clone)", "wait CaptureUI 300", "run 10", "show CaptureUI"));
+        Play.Do("click uiAddProtect", "wait AdjustUI 300", "click AdjustUI/OKButton", "run 30");
+        Assert.InRange(Play.Record.MineProtect, Player.GetCurServerTime() + 3500, Player.GetCurServerTime() + 3700);
+        Assert.DoesNotContain(Play.Record.Items, i => i.Id == 1302);
+        Play.Do("click uiAddProtect", "run 5");
+        Assert.Contains("You have no Peace Token.", Host.Execute("show"));
+    }
+
+    // A level-3 player (with the given flagship type; holding the first pit, with what set writes on the record) sails to
+    // the mining star 701 (its sail dialog, then its arrival dialog on arriving).
+    static string AtTheMiningStar(uint flagship = 0, Action<PlayerRecord> set = null)
     {
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync)
         {
             Play.Record.Level = 3;
             if (flagship != 0) Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = flagship;
+            if (set != null)
+            {
+                Play.Servers.Store.Players.ForEach(q => q.Mine = 0);
+                Play.Record.Mine = 1;
+                set(Play.Record);
+            }
         }
         Play.SignInAgain();
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star701 300", "run 90", "click Star701", "wait BeginMineUI 60");
