@@ -158,8 +158,8 @@ namespace StandInServer
 
         /// <summary>
         /// CSReqUseItem: item id, time, count, text. The client has already applied the item's fixed contents (UseItem
-        /// table: currencies by CurrencyType, items and their counts); the record follows. Items drawn from award pools
-        /// or equipment in the contents are not kept here.
+        /// table: currencies by CurrencyType, equipment, items and their counts); the record follows. Items drawn from award
+        /// pools are not kept here.
         /// </summary>
         void UseItem(Wire w, PlayerRecord p)
         {
@@ -183,6 +183,8 @@ namespace StandInServer
             string[] money = row[2].Split('|');
             for (int i = 0; i < money.Length; i++)
                 AddCurrency(p, (CurrencyType)i, uint.Parse(money[i]) * count);
+            foreach (string equip in row[3].Split('|'))
+                for (int i = 0; i < count && equip != "0"; i++) NewEquip(p, Row("Equip", uint.Parse(equip)));
             string[] items = row[4].Split('|'), counts = row[5].Split('|');
             for (int i = 0; i < items.Length && i < counts.Length; i++)
             {

@@ -12,7 +12,9 @@ namespace StandInServer
         /// skill change the time and the guid, for a skill copy the time, the source's and the target's guid. The client
         /// has already paid and changed its pieces; the record follows. No reply. An upgrade: the client has taken the
         /// EquipGrade row's wafers and materials and turned the piece into the next grade, whose handbook entry it
-        /// registers. The attributes keep their values: the shipped grades have the same maxima.
+        /// registers, and drawn its skill from the next grade's RandEquipSpell pool (SkillPool; none without one) with the
+        /// common seed (ItemOperate.CalcEquipRandSkill), which the record's seed repeats. The attributes keep their values:
+        /// the server's pieces hold none (their rolls are the client's alone), and ItemOperate.EquipGrade keeps a 0 at 0.
         /// </summary>
         void EquipPlay(Wire w, PlayerRecord p)
         {
@@ -38,7 +40,9 @@ namespace StandInServer
                 if (r.Num == 0) p.Items.Remove(r);
             }
             e.TabId = uint.Parse(row[1]);
-            EquipHandBook(p, Row("Equip", e.TabId));
+            string[] next = Row("Equip", e.TabId), pool = Row("RandEquipSpell", int.Parse(next[45]));
+            e.SkillId = pool == null ? -1 : PoolSkill(pool, Roll(p, RandomSeedType.eRST_COMMEN));
+            EquipHandBook(p, next);
             Store.Save();
         }
 
@@ -60,15 +64,8 @@ namespace StandInServer
             if (pool == null) return;
             var rand = new GenRand();
             rand.SRand(p.RandSeeds[(int)RandomSeedType.eRST_EQUIP_PLAY]);
-            int roll = rand.GetRand(0, int.Parse(pool[1])), rate = 0, skill = -1;
+            int skill = PoolSkill(pool, rand.GetRand);
             p.RandSeeds[(int)RandomSeedType.eRST_EQUIP_PLAY] = (uint)rand.GetRandSeed();
-            for (int i = 2; i < 2 + GameDefine.MAX_RANDEQUIPSPELL_COUNT; i++)
-            {
-                string[] cell = pool[i].Split('|');
-                if (int.Parse(cell[0]) <= 0 || (rate += int.Parse(cell[0])) < roll) continue;
-                if (Row("EquipSpell", int.Parse(cell[1])) != null) skill = int.Parse(cell[1]);
-                break;
-            }
             var money = (CurrencyType)Config(ore ? GameConfigKeys.EquipSkillChangeNormalMoneyType : GameConfigKeys.EquipSkillChangeCDMoneyType);
             int cost = (int)Config(ore ? GameConfigKeys.EquipSkillChangeNormalMoneyCount : GameConfigKeys.EquipSkillChangeCDMoneyCount);
             if (CurrencyOf(p, money) < cost) { Store.Save(); return; }
@@ -82,6 +79,19 @@ namespace StandInServer
             }
             a.mMD.CopyTo(p.MD, 0);
             Store.Save();
+        }
+
+        /// <summary>The skill a RandEquipSpell row gives on one roll (ItemOperate.CalcEquipRandSkillFromPool): -1 where the slot's skill has no EquipSpell row.</summary>
+        int PoolSkill(string[] pool, Func<int, int, int> roll)
+        {
+            int draw = roll(0, int.Parse(pool[1])), rate = 0;
+            for (int i = 2; i < 2 + GameDefine.MAX_RANDEQUIPSPELL_COUNT; i++)
+            {
+                string[] cell = pool[i].Split('|');
+                if (int.Parse(cell[0]) <= 0 || (rate += int.Parse(cell[0])) < draw) continue;
+                return Row("EquipSpell", int.Parse(cell[1])) != null ? int.Parse(cell[1]) : -1;
+            }
+            return -1;
         }
 
         /// <summary>The skill change (CallBackSkillChangeEnsure): the piece takes the refreshed skill, which is used up.</summary>

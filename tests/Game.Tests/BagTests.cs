@@ -147,7 +147,7 @@ public class BagTests
         Assert.Equal(new byte[] { 1, 1, 1, 1, 1, 0, 0 }, handbook.Take(7));
     }
 
-    /// <summary>A new player at level 10 whose bag also holds two Sun Lances (orange) with the skills Salvo Link and Hull Patch, at the workshop.</summary>
+    /// <summary>A new player at level 10 with 30 wafers whose bag also holds a Sun Lance (orange) with the skill Hull Patch, at the workshop.</summary>
     static void OpenWorkshopWithSkills()
     {
         Play.NewPlayerAtHome();
@@ -155,8 +155,8 @@ public class BagTests
         {
             PlayerRecord p = Play.Record;
             p.Level = 10;
-            foreach (int skill in new[] { 1, 2 })
-                p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 32) | ++p.GuidSerial, TabId = 50901, OldTabId = 50901, Attack = 300, SkillId = skill });
+            p.Wafer = 30;
+            p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 32) | ++p.GuidSerial, TabId = 50901, OldTabId = 50901, Attack = 300, SkillId = 2 });
         }
         Play.SignInAgain();
         Play.Do("click EquipBtn", "wait EquipUpUI", "run 30");
@@ -171,7 +171,7 @@ public class BagTests
         OpenWorkshopWithSkills();
         Play.Do("click uiEquipSkillChangeBtn", "run 30", "click PackageRoot/ItemTemplate(Clone)[0]", "run 5");
         Assert.Contains("Only orange equipment with a skill can change it.", Play.Do("show PublicinfoUI"));
-        Play.Do("click PackageRoot/ItemTemplate(Clone)[5]", "run 30", "click uiEnsureExchangeBtn", "run 5");
+        Play.Do("click PackageRoot/ItemTemplate(Clone)[4]", "run 30", "click uiEnsureExchangeBtn", "run 5");
         Assert.Contains("Refresh a new skill first.", Play.Do("show PublicinfoUI"));
         Play.Do("click uiSkillChangeOreFreshBtn", "click uiSkillChangeOreFreshBtn", "run 30");
         Assert.Contains("Too fast. Please wait a moment.", Play.Do("show PublicinfoUI"));
@@ -181,25 +181,29 @@ public class BagTests
         lock (Play.Servers.Sync)
         {
             Assert.Equal(995u, Play.Record.Ore);
-            Assert.Equal(new[] { 1, 1 }, Play.Record.Equips.Skip(4).Select(e => e.SkillId));
+            Assert.Equal(1, Play.Record.Equips[4].SkillId);
         }
     }
 
-    // Equipment skills (issue 19): at the workshop's copy tab, the Pulse Cannon is refused; the Salvo Link lance passes
-    // its skill to the Hull Patch lance for 10 Crystal.
+    // Equipment skills (issue 19): the Pulse Cannon II is forged into a Sun Lance (20 wafers, four Alloy Plates), which
+    // draws Salvo Link from its skill pool (RandEquipSpell 1) as the server does; at the copy tab the Rail Cannon is
+    // refused; the forged lance passes its skill to the Hull Patch lance for 10 Crystal.
     [Fact]
     public void CopySkill()
     {
         OpenWorkshopWithSkills();
-        Play.Do("click uiEquipSkillCopyBtn", "run 30", "click PackageRoot/ItemTemplate(Clone)[0]", "run 5");
+        Play.Do("click PackageRoot/ItemTemplate(Clone)[0]", "run 30", "click EquipGrade", "run 30", "click EquipGrade", "run 30");
+        Play.Do("click uiEquipSkillCopyBtn", "run 30", "click PackageRoot/ItemTemplate(Clone)[1]", "run 5");
         Assert.Contains("Only orange equipment with a skill can pass it on.", Play.Do("show PublicinfoUI"));
-        Play.Do("click PackageRoot/ItemTemplate(Clone)[4]", "run 30", "click PackageRoot/ItemTemplate(Clone)[5]", "run 30", "click uiSkillCopyEnsureBtn", "run 10");
+        Play.Do("click PackageRoot/ItemTemplate(Clone)[0]", "run 30", "click PackageRoot/ItemTemplate(Clone)[4]", "run 30", "click uiSkillCopyEnsureBtn", "run 10");
         Assert.Contains("Pay 10 Crystal to copy the skill of Sun Lance onto Sun Lance?", Play.Do("show AgainToVerifyUI"));
         Assert.Contains("uiSkillCopyNewInfo \"Salvo Link\"", Play.Do("click AgainToVerifyUI/OKButton", "run 30", "show uiSkillCopyNewInfo"));
         lock (Play.Servers.Sync)
         {
-            Assert.Equal(990u, Play.Record.Ore);
-            Assert.Equal(new[] { 1, 1 }, Play.Record.Equips.Skip(4).Select(e => e.SkillId));
+            PlayerRecord p = Play.Record;
+            Assert.Equal(new uint[] { 990, 0, 4 }, new[] { p.Ore, p.Wafer, p.Items.Find(x => x.Id == 2001).Num });
+            Assert.Equal(new[] { 50901u, 50901u }, new[] { p.Equips[0].TabId, p.Equips[4].TabId });
+            Assert.Equal(new[] { 1, 1 }, new[] { p.Equips[0].SkillId, p.Equips[4].SkillId });
         }
     }
 

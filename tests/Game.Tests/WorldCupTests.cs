@@ -131,7 +131,8 @@ public class WorldCupTests
     }
 
     // Job 7, the rewards: the champion's row of WorldCupRewardUI (table WorldCupReward) can be claimed while the cup runs
-    // only: at noon it is refused; at 23:55 it adds its items and tokens, which the server keeps, and shows as claimed.
+    // only: at noon it is refused; at 23:55 it adds its items (the Champion's Case among them) and tokens, which the server
+    // keeps, and shows as claimed. The case, opened in the bag, gives the Cup Ensign.
     [Fact]
     public void Rewards()
     {
@@ -148,14 +149,17 @@ public class WorldCupTests
             MoveServerClockTo(23 * 3600 + 55 * 60);
             Play.SignInAgain();
             Play.Do(Open());
-            uint tokens = Play.Record.Token, items = Ensigns();
+            uint tokens = Play.Record.Token, chests = Count(1001);
             string shown = Play.Do("click imgBtnTabs[2]", "wait mList1 300", "run 10", "show mRankLabel", "click objAward", "wait WorldCupRewardUI 300", "run 10",
                 "click itemScipts[0]/imgGetAwardBtn", "run 30", "show WorldCupRewardUI");
             Assert.Contains("mRankLabel \"Rank: Champion\"", shown);
             Assert.Contains("objGetAwardFlag [icon_done]", shown);
             Assert.Equal(1, Play.Record.WorldCupAward);
             Assert.Equal(tokens + 200, Play.Record.Token);
-            Assert.Equal(items + 5, Ensigns());
+            Assert.Equal(new[] { chests + 5, 1u }, new[] { Count(1001), Count(1005) });
+            Play.Do("click PackageBtn", "wait PackageMainUI", "run 60", "click CommonItemButton", "run 30", "click ItemSlotPanel/template(Clone)[4]", "run 30", "click UseButton", "run 30");
+            Assert.Contains("Cup Ensign", Play.Do("show PublicinfoUI"));
+            Assert.Contains(Play.Record.Equips, e => e.TabId == 50902);
         }
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
@@ -185,9 +189,9 @@ public class WorldCupTests
         finally { PvpWorldCupManager.Data = kept; }
     }
 
-    static uint Ensigns()
+    static uint Count(uint id)
     {
-        CountRecord r = Play.Record.Items.Find(i => i.Id == 1001);
+        CountRecord r = Play.Record.Items.Find(i => i.Id == id);
         return r == null ? 0 : r.Num;
     }
 
