@@ -98,7 +98,9 @@ namespace StandInServer
         /// After the fight: won, the player holds the point (GCStarCapture CaptureOk with it; a player holding it loses
         /// it); lost, CaptureFial. A raid (op 1) of a player's point instead takes a tenth of its stock (the stand-in's
         /// share) into the raider's purse (RobOk: currency, count, point) or fails (RobFail). Attacking ends the
-        /// protection of the player's own pit (StarCaptureDlg.CaptureEnsure/RobEnsure).
+        /// protection of the player's own pit (StarCaptureDlg.CaptureEnsure/RobEnsure). A captured pit is protected for
+        /// StarCaptureProtectTime minutes (MineBattleCaptureUI's tip), and the capture's time starts the player's
+        /// capture cooldown (MD_CAPTURE_MINIT_TIME, StarCaptureArchive.CaptureMining).
         /// </summary>
         void MiningResult(Wire w, PlayerRecord p, uint point, byte op, bool win)
         {
@@ -139,6 +141,10 @@ namespace StandInServer
             if (owner != null) owner.Mine = 0;
             p.Mine = point;
             p.MineGathered = 0;
+            p.MineProtect = Servers.Now() + Config(GameConfigKeys.StarCaptureProtectTime) * 60;
+            PlayerBaseArchive cd = Archive(p);
+            cd.SetPlayerMD(GameMD.MD_CAPTURE_MINIT_TIME, Servers.Now());
+            cd.mMD.CopyTo(p.MD, 0);
             Store.Save();
             w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.CaptureOk);
             foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "MiningPoint"))

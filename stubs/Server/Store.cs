@@ -141,7 +141,7 @@ namespace StandInServer
         public uint Mine;
         /// <summary>How much of the held pit's stock the player has gathered.</summary>
         public uint MineGathered;
-        /// <summary>The server time the held pit's protection ends (the protection item; an attack of the player's ends it).</summary>
+        /// <summary>The server time the held pit's protection ends (its capture, the protection item; an attack of the player's ends it).</summary>
         public uint MineProtect;
         /// <summary>The stars explored (GameService.Research): the four first-flag sections, bit MapDeploy FirstFlag.</summary>
         public int[] StarFlags = new int[4];

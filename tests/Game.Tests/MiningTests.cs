@@ -44,10 +44,10 @@ public class MiningTests
         Play.Do("click CloseBtn", "waitgone BattleCalculate 300", "run 60");
         Assert.Contains("uiOwnerName \"" + Player.PlayerBase.mszName + "\"", Host.Execute("show StarCaptureMainUI"));
 
-        // Gather: the held pit (open to attack) shows its stock (1000 alloy), which goes to the purse; then there is nothing
-        // left to gather.
+        // Gather: the held pit (protected since its capture) shows its stock (1000 alloy), which goes to the purse; then
+        // there is nothing left to gather.
         string pit = Play.Do("click Pit(Clone)", "wait CaptureUI 300", "run 10", "show CaptureUI");
-        Assert.Contains("uiProtectState \"Open to attack\"", pit);
+        Assert.Contains("uiProtectState \"Protected\"", pit);
         Assert.Contains("uiStock \"1000\"", pit);
         Play.Do("click GatherBtn", "run 30");
         Assert.Equal(3000u, Play.Record.Money);
@@ -89,9 +89,11 @@ public class MiningTests
         lock (Play.Servers.Sync) holder.Mine = 0;
     }
 
-    // Job 2, a player's pit captured: the first pit's holder (the server's records) has it protected, so Capture is
-    // refused; once the protection is over, a capture with a stronger flagship wins the pit from the holder, on the server
-    // too, and the mining result screen (MineBattleCaptureUI) tells of it.
+    // Job 2, a player's pit captured: the first pit's holder is the server's record; a capture with a stronger flagship
+    // wins the pit from the holder, on the server too, and the mining result screen (MineBattleCaptureUI) tells of it and
+    // of the pit's protection (GameConfig StarCaptureProtectTime, 60 minutes), which the server keeps with the capture's
+    // time (the capture cooldown, StarCapturePlayerCD): signing in again (in space) shows the same cooldown. A third player's
+    // Capture of the protected pit is refused.
     [Fact]
     public void CaptureAPlayersPit()
     {
@@ -101,26 +103,38 @@ public class MiningTests
         {
             Play.Servers.Store.Players.ForEach(q => q.Mine = 0);
             holder.Mine = 1;
-            holder.MineProtect = Player.GetCurServerTime() + 3600;
         }
         AtTheMiningStar(301);
-        Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60", "click Pit(Clone)", "wait CaptureUI 300", "run 10", "click CaptureBtn", "run 5");
-        Assert.Contains("This pit is protected.", Host.Execute("show"));
-        lock (Play.Servers.Sync) holder.MineProtect = 0;
-        Play.Do("click CaptureUI/CloseBtn", "run 60", "click Pit(Clone)", "wait CaptureUI 300", "run 10",
+        Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60", "click Pit(Clone)", "wait CaptureUI 300", "run 10",
             "click CaptureBtn", "wait battleBtn 300", "run 10", "click battleBtn", "wait MineFightEndUI(Clone)/uiCapture 5000", "run 30");
-        Assert.Contains("uiWinTip \"You hold a pit in Core Field now.\"", Host.Execute("show uiCapture"));
+        string shown = Host.Execute("show uiCapture");
+        Assert.Contains("uiWinTip \"You hold a pit in Core Field now.\"", shown);
+        Assert.Contains("uiProtectTip \"A captured pit is protected for 60 minutes.\"", shown);
         Assert.Equal(1u, Play.Record.Mine);
         Assert.Equal(0u, holder.Mine);
+        var kept = new PlayerBaseArchive();
+        Play.Record.MD.CopyTo(kept.mMD, 0);
+        uint captured = (uint)kept.GetPlayerMD(GameMD.MD_CAPTURE_MINIT_TIME);
+        Assert.InRange(captured, Player.GetCurServerTime() - 600, Player.GetCurServerTime());
+        Assert.Equal(captured + 3600, Play.Record.MineProtect);
+        Play.Boot(Play.Data);
+        Play.Do("click StartGameBtn", "waitstate Navigate 900");
+        Assert.Equal(captured, Player.PlayerBase.mCapture.GetLastCaptureTime());
+
+        AtTheMiningStar();
+        Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60", "click Pit(Clone)", "wait CaptureUI 300", "run 10", "click CaptureBtn", "run 5");
+        Assert.Contains("This pit is protected.", Host.Execute("show"));
     }
 
-    // Job 2, more raids: the holder of a pit uses a raid card (GameConfig CaptureAddRobCountItemID, the server's record)
-    // from the capture screen's picker: a sixth raid today, on the server too, which takes the card; pressed again with no
-    // card left, the button says so.
+    // Job 2, more raids: the holder of a pit buys a raid card (GameConfig CaptureAddRobCountItemID) for 20 tokens on the
+    // money shop's Items page, then uses it from the capture screen's picker: a sixth raid today, on the server too, which
+    // takes the card; pressed again with no card left, the button says so.
     [Fact]
     public void AddARaid()
     {
-        AtTheMiningStar(0, r => r.Items.Add(new CountRecord { Id = 1301, Num = 1 }));
+        AtTheMiningStar(0, r => { }, "click moneyShopBtn", "wait MoneyShopUI 300", "run 30", "click buttons[2]", "run 30",
+            "click itemBarTemplate[0]", "wait AdjustUI 300", "run 10", "click AdjustUI/OKButton", "run 30", "click MoneyShopUI/closeBtn", "run 10");
+        Assert.Equal(80u, Play.Record.Token);
         Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60",
             "click uiUseAddRobCount", "wait AdjustUI 300", "click AdjustUI/OKButton", "run 30");
         Assert.Equal(6u, Player.PlayerBase.mCapture.GetRobLeaveTimesToday());
@@ -148,9 +162,9 @@ public class MiningTests
         Assert.Contains("You have no Peace Token.", Host.Execute("show"));
     }
 
-    // A level-3 player (with the given flagship type; holding the first pit, with what set writes on the record) sails to
-    // the mining star 701 (its sail dialog, then its arrival dialog on arriving).
-    static string AtTheMiningStar(uint flagship = 0, Action<PlayerRecord> set = null)
+    // A level-3 player (with the given flagship type; holding the first pit, with what set writes on the record; first
+    // doing the home commands) sails to the mining star 701 (its sail dialog, then its arrival dialog on arriving).
+    static string AtTheMiningStar(uint flagship = 0, Action<PlayerRecord> set = null, params string[] home)
     {
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync)
@@ -165,6 +179,7 @@ public class MiningTests
             }
         }
         Play.SignInAgain();
+        Play.Do(home);
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star701 300", "run 90", "click Star701", "wait BeginMineUI 60");
         return Play.Do("click BeginMineUI/SailBtn", "wait MineUI 3000", "run 10", "show MineUI");
     }

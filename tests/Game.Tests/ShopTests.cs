@@ -184,7 +184,7 @@ public class ShopTests
         Play.NewPlayerAtHome();
         PlayerRecord p = Play.Record;
         uint crates = p.Items.Find(x => x.Id == 1001).Num, kits = p.Items.Find(x => x.Id == 1002).Num;
-        string shown = Play.Do("click moneyShopBtn", "wait MoneyShopUI 300", "run 30", "click buttons[2]", "run 30", "show itemList");
+        string shown = Play.Do("click moneyShopBtn", "wait MoneyShopUI 300", "run 30", "click buttons[3]", "run 30", "show itemList");
         Assert.Contains("goodName \"Repair Kit\"\n    costMoney \"200\"", shown);
         shown = Play.Do("click timeShopBarTemplate[0]", "run 30", "click AdjustUI/OKButton", "run 30", "show PublicinfoUI");
         Assert.Contains("You got Supply Chestx1", shown);
