@@ -47,7 +47,7 @@ public class AllianceBattleTests
     [Fact]
     public void ChooseTheAllianceBattleStar()
     {
-        MoveServerClockTo(12 * 3600);
+        Play.MoveServerClockTo(12 * 3600);
         try
         {
             StandInServer.AllianceRecord alliance = NewAlliance();
@@ -77,13 +77,13 @@ public class AllianceBattleTests
     {
         try
         {
-            MoveServerClockTo(12 * 3600);
+            Play.MoveServerClockTo(12 * 3600);
             StandInServer.AllianceRecord alliance = NewAlliance();
             lock (Play.Servers.Sync) alliance.Level = 2;
             Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star113 300", "run 90", "click Star113", "wait FormationBeginUI 120", "run 5");
             Play.Do("click AttackBtn", "wait AgainToVerifyUI 60", "click OKButton", "run 10");
             Assert.False(AllianceBattleMgr.Instance.CheckIsFighting());
-            MoveServerClockTo(21 * 3600);
+            Play.MoveServerClockTo(21 * 3600);
             Play.Boot(Play.Data);
             Play.Do("click StartGameBtn", "waitstate Navigate 900", "wait Star113 300", "run 90", "click Star113", "wait FormationBeginUI 120", "run 5");
             Play.Do("click GoBtn", "run 1500", "click Star113", "wait FormationFightUI 300", "run 30");
@@ -96,7 +96,7 @@ public class AllianceBattleTests
             Assert.Contains("Fighted \"Fought\"", after);
             Assert.Equal(money + 150, Play.Record.Money);
             Assert.Contains("txtLabel \"No attacks left in this battle.\"", Play.Do("click mMonster/AttackBtn", "run 5", "show PublicinfoUI"));
-            MoveServerClockTo(22 * 3600 + 5);
+            Play.MoveServerClockTo(22 * 3600 + 5);
             Play.Boot(Play.Data);
             Play.Do("click StartGameBtn", "waitstate Navigate 900", "waittext txtLabel took 300", "wait Star113 300");
         }
@@ -155,7 +155,7 @@ public class AllianceBattleTests
     {
         try
         {
-            MoveServerClockTo(12 * 3600);
+            Play.MoveServerClockTo(12 * 3600);
             StandInServer.AllianceRecord holder = NewAlliance();
             StandInServer.PlayerRecord defender = Play.Record;
             lock (Play.Servers.Sync) holder.Star = 113;
@@ -166,7 +166,7 @@ public class AllianceBattleTests
             Play.Do("click AttackBtn", "wait AgainToVerifyUI 60", "click OKButton", "run 10", "click FormationBeginUI/CloseBtn", "run 10");
             Play.Do("click spaceToHomeBtn", "waitstate Home 300", "wait HomeMainUI 900");
             Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30");
-            MoveServerClockTo(21 * 3600);
+            Play.MoveServerClockTo(21 * 3600);
             Play.Boot(Play.Data);
             Play.Do("click StartGameBtn", "waitstate Home 900", "wait HomeMainUI 900", "click NavigateBtn", "waitstate Navigate 300", "wait Star113 300", "run 90", "click Star113", "wait FormationBeginUI 120", "run 5");
             Play.Do("click GoBtn", "run 1500", "click Star113", "wait FormationFightUI 300", "run 30");
@@ -193,7 +193,7 @@ public class AllianceBattleTests
             Assert.Contains("Info \"" + alliance.Name + " beat " + defender.Name + "'s team of " + holder.Name + ".\"", Play.Do("show FormationavUI"));
             Play.Do("click Bars/PlayBtn", "waitgone FormationavUI 300", "wait FormationavUI 3000");
             Assert.Equal(BattleLogicType.BT_ALLIANCE, BattleManager.BattleLogicType);
-            MoveServerClockTo(22 * 3600 + 5);
+            Play.MoveServerClockTo(22 * 3600 + 5);
             Play.SignInAgain();
             Play.Do("waittext txtLabel Contested 600");
             Assert.Equal(113, alliance.Star);
@@ -267,14 +267,5 @@ public class AllianceBattleTests
         Play.Boot(leaderData);
         Play.Do("click StartGameBtn", "waitstate Home 900", "wait HomeMainUI 900");
         Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30");
-    }
-
-    /// <summary>Moves the stand-in server's clock on to the next time of day second (in the server's time zone).</summary>
-    static void MoveServerClockTo(int second)
-    {
-        DateTime now = DateTime.UtcNow.AddSeconds(StandInServer.Servers.ClockOffset).AddHours(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
-        DateTime at = now.Date.AddSeconds(second);
-        if (at <= now) at = at.AddDays(1);
-        StandInServer.Servers.ClockOffset += (long)(at - now).TotalSeconds;
     }
 }

@@ -121,22 +121,28 @@ public class EventTests
         Play.Do("click TopUI/ExitBtn", "waitgone TopUI 60");
     }
 
-    // Job 11: the gifts' energy page gives the day's 30 stamina once; then the button waits for its hour. The VIP day
-    // gift and the growth fund need a VIP level (1), which only a payment gives: refused here.
+    // Job 11: the gifts' energy page gives the day's 30 stamina once; then the button waits for its hour (at noon: late
+    // in the day the wait runs past midnight and the page tells of the next day instead). The VIP day gift and the
+    // growth fund need a VIP level (1), which only a payment gives: refused here.
     [Fact]
     public void DayEnergyAndVipGifts()
     {
-        Play.NewPlayerAtHome();
-        uint physical = Play.Record.Physical;
-        string shown = Play.Do("click WonderfulAward", "wait uiEnergy 60", "click uiEnergy", "wait WonderfulAwardUI 300", "run 10", "show objPanel");
-        Assert.Contains("uiEnergyTimeShow \"(0/2)\"\n  numberLb \"+30\"", shown);
-        shown = Play.Do("click GetAwardBtn", "run 10", "show objPanel");
-        Assert.Contains("uiEnertyLabel \"More energy in ", shown);
-        Assert.Contains("GetAwardBtn (not clickable)", shown);
-        Assert.Equal(physical + 30, Play.Record.Physical);
-        Assert.Contains("objBtnAward (not clickable)", Play.Do("click objTabBtn[2]", "run 10", "show objPanel"));
-        shown = Play.Do("click objTabBtn[3]", "run 10", "click mBuyBtn", "run 5", "show PublicinfoUI");
-        Assert.Contains("The growth fund needs VIP level 1.", shown);
+        Play.MoveServerClockTo(12 * 3600);
+        try
+        {
+            Play.NewPlayerAtHome();
+            uint physical = Play.Record.Physical;
+            string shown = Play.Do("click WonderfulAward", "wait uiEnergy 60", "click uiEnergy", "wait WonderfulAwardUI 300", "run 10", "show objPanel");
+            Assert.Contains("uiEnergyTimeShow \"(0/2)\"\n  numberLb \"+30\"", shown);
+            shown = Play.Do("click GetAwardBtn", "run 10", "show objPanel");
+            Assert.Contains("uiEnertyLabel \"More energy in ", shown);
+            Assert.Contains("GetAwardBtn (not clickable)", shown);
+            Assert.Equal(physical + 30, Play.Record.Physical);
+            Assert.Contains("objBtnAward (not clickable)", Play.Do("click objTabBtn[2]", "run 10", "show objPanel"));
+            shown = Play.Do("click objTabBtn[3]", "run 10", "click mBuyBtn", "run 5", "show PublicinfoUI");
+            Assert.Contains("The growth fund needs VIP level 1.", shown);
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
     // Job 11 with a VIP level: 10 Tokens topped up (VIP 1; the test puts them on the record, no payment is made here). The

@@ -87,4 +87,13 @@ public static class Play
     {
         get { lock (Servers.Sync) return Servers.Store.PlayerByGuid(Player.PlayerBase.muGUID); }
     }
+
+    /// <summary>Moves the stand-in server's clock on to the next time of day second (in the server's time zone).</summary>
+    public static void MoveServerClockTo(int second)
+    {
+        DateTime now = DateTime.UtcNow.AddSeconds(StandInServer.Servers.ClockOffset).AddHours(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
+        DateTime at = now.Date.AddSeconds(second);
+        if (at <= now) at = at.AddDays(1);
+        StandInServer.Servers.ClockOffset += (long)(at - now).TotalSeconds;
+    }
 }

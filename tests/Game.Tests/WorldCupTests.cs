@@ -18,7 +18,7 @@ public class WorldCupTests
     {
         try
         {
-            MoveServerClockTo(23 * 3600 + 1800);
+            Play.MoveServerClockTo(23 * 3600 + 1800);
             Play.NewPlayerAtHome();
             string shown = Play.Do(Open());
             Assert.Contains("labelName \"Frigate\"", shown);
@@ -29,7 +29,7 @@ public class WorldCupTests
             Assert.Contains("txtLabel \"Sign-up for the World Cup is closed.\"", Play.Do("show PublicinfoUI"));
             Assert.Equal(0, Play.Record.WorldCupFlag);
 
-            MoveServerClockTo(12 * 3600);
+            Play.MoveServerClockTo(12 * 3600);
             Play.SignInAgain();
             Play.Do(Open());
             shown = Play.Do("click objShopItem(Clone)[1]/objSelBtn", "wait AgainToVerifyUI 60", "run 5", "click OKButton", "run 30", "show WorldCupRentUI");
@@ -68,13 +68,13 @@ public class WorldCupTests
         {
             string rival = TwoSignedUp();
             PlayerRecord rec = Play.Record;
-            MoveServerClockTo(23 * 3600 + 25 * 60);
+            Play.MoveServerClockTo(23 * 3600 + 25 * 60);
             Play.SignInAgain();
             Play.Do(Open());
             Play.Do("click imgBtnTabs[1]", "wait mChildObj(Clone) 300", "run 10", "click mChildObj(Clone)/mAttObj", "run 10");
             Assert.Contains("txtLabel \"The group stage is over.\"", Play.Do("show PublicinfoUI"));
 
-            MoveServerClockTo(23 * 3600 + 5 * 60);
+            Play.MoveServerClockTo(23 * 3600 + 5 * 60);
             Play.SignInAgain();
             Play.Do(Open());
             string shown = Play.Do("click imgBtnTabs[1]", "wait mChildObj(Clone) 300", "run 10", "click mChildObj(Clone)/mAttObj", "wait WorldCupDisposeUI 300", "run 10", "show WorldCupDisposeUI");
@@ -139,14 +139,14 @@ public class WorldCupTests
         try
         {
             ToTheFinal(false);
-            MoveServerClockTo(12 * 3600);
+            Play.MoveServerClockTo(12 * 3600);
             Play.SignInAgain();
             Play.Do(Open());
             Play.Do("click imgBtnTabs[2]", "wait mList1 300", "run 10", "click objAward", "wait WorldCupRewardUI 300", "run 10", "click itemScipts[0]/imgGetAwardBtn", "run 10");
             Assert.Contains("txtLabel \"World Cup rewards can be claimed only while the cup runs.\"", Play.Do("show PublicinfoUI"));
             Assert.Equal(0, Play.Record.WorldCupAward);
 
-            MoveServerClockTo(23 * 3600 + 55 * 60);
+            Play.MoveServerClockTo(23 * 3600 + 55 * 60);
             Play.SignInAgain();
             Play.Do(Open());
             uint tokens = Play.Record.Token, chests = Count(1001);
@@ -204,7 +204,7 @@ public class WorldCupTests
         string rival = TwoSignedUp();
         string player = Play.Data;
         PlayerRecord other = Play.Servers.Store.Players.Find(q => q.Name == rival);
-        MoveServerClockTo(23 * 3600 + 55 * 60);
+        Play.MoveServerClockTo(23 * 3600 + 55 * 60);
         SignIn(sRival);
         Play.Do(Open());
         Play.Do(FinalMatch());
@@ -244,7 +244,7 @@ public class WorldCupTests
     static string TwoSignedUp()
     {
         lock (Play.Servers.Sync) Play.Servers.Store.Players.ForEach(q => q.WorldCupFlag = 0);
-        MoveServerClockTo(12 * 3600);
+        Play.MoveServerClockTo(12 * 3600);
         Play.NewPlayerAtHome();
         string rival = Play.Record.Name;
         sRival = Play.Data;
@@ -263,14 +263,5 @@ public class WorldCupTests
     {
         return new[] { "click StrongerBtn", "wait StrongerUI 300", "run 10", "click EquipHelpBtn", "run 10", "click mTechnologyBtn", "run 10",
             "click mChildUI(Clone)[0]", "wait EquiphandbookUI 300", "run 10", "click mGotoBtn", "wait WorldCupRentUI 300", "run 10", "show WorldCupRentUI" };
-    }
-
-    /// <summary>Moves the stand-in server's clock on to the next time of day second (in the server's time zone).</summary>
-    static void MoveServerClockTo(int second)
-    {
-        DateTime now = DateTime.UtcNow.AddSeconds(StandInServer.Servers.ClockOffset).AddHours(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
-        DateTime at = now.Date.AddSeconds(second);
-        if (at <= now) at = at.AddDays(1);
-        StandInServer.Servers.ClockOffset += (long)(at - now).TotalSeconds;
     }
 }
