@@ -73,8 +73,10 @@ public class BattleRecordTests
         Assert.DoesNotContain("RankObj", list);
         Play.Do("click ReplayBtn", "wait BattleMainPanel 600", "wait HistoryUI 5000");
 
-        // Another player with a stronger flagship raids the pit: kept for both (the holder's "raided" record too).
+        // Another player with a stronger flagship raids the pit once its capture's protection is over: kept for both
+        // (the holder's "raided" record too).
         PlayerRecord holder = Play.Record;
+        lock (Play.Servers.Sync) holder.MineProtect = 0;
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301; }
         Play.SignInAgain();
