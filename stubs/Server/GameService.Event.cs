@@ -28,7 +28,7 @@ namespace StandInServer
         }
 
         /// <summary>GameTool.GetDayCount of a time (now where none is given), with the time zone the server sends (PlayerWriter): days since 2013-09-23, from 1.</summary>
-        static int DayCount() { return DayCount(Servers.Now()); }
+        internal static int DayCount() { return DayCount(Servers.Now()); }
 
         static int DayCount(uint time)
         {

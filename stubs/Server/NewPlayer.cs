@@ -10,7 +10,7 @@ namespace StandInServer
         /// <summary>
         /// Level 1, story 0 (the client then plays the opening story), on the first plain map of MapConfig
         /// (DeployType 0) and with the first level-1 ship of Ship as its main ship, a small purse and a base with
-        /// its main buildings (GameService.StartBase) and a commander in office (GameService.StartCommander), the first technologies (GameService.StartTechnology). Tables
+        /// its main buildings (GameService.StartBase) and a commander in office (GameService.StartCommander), the first technologies (GameService.StartTechnology), the day's free jumps. Tables
         /// that are missing leave those parts out.
         /// </summary>
         public static PlayerRecord Make(string resources, ulong accountId, uint guid, string name, byte head)
@@ -28,7 +28,11 @@ namespace StandInServer
             GameService.StartBag(resources, p);
             p.Money = 2000; p.Ore = 1000; p.Token = 100;
             foreach (string[] row in Rows(resources, "GameConfigInfo"))
+            {
                 if (row[0] == ((int)Logic.GameConfigKeys.eMaxPhysical).ToString()) p.Physical = p.PhysicalMax = uint.Parse(row[1]);
+                // The day's free jumps come with the new player (later days' refill: GameService.Jump).
+                if (row[0] == ((int)Logic.GameConfigKeys.MaxTransmitCount).ToString()) { p.TransmitCount = byte.Parse(row[1]); p.TransmitTime = (uint)GameService.DayCount(); }
+            }
             GameService.StartBase(resources, p);
             GameService.StartMagic(resources, p);
             GameService.StartCommander(resources, p);
