@@ -125,13 +125,8 @@ namespace StandInServer
             if (!phy && !pve && !sent && type != BattleLogicType.BT_WORLDBOSS) return;
             if (!sent)
             {
-                var rand = new GenRand();
-                rand.SRand(p.RandSeeds[(int)RandomSeedType.eRST_COMMEN]);
-                for (int i = 0; i < 9; i++) rand.GetRand(0, 100);
-                p.RandSeeds[(int)RandomSeedType.eRST_COMMEN] = (uint)rand.GetRandSeed();
-                PlayerBaseArchive a = Archive(p);
-                a.SetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME, a.GetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME) + 9);
-                a.mMD.CopyTo(p.MD, 0);
+                Func<int, int, int> roll = Roll(p, RandomSeedType.eRST_COMMEN);
+                for (int i = 0; i < 9; i++) roll(0, 100);
             }
             MapDeployField deploy = Table<MapDeployField>.GetField((int)packet.m_DeployID);
             MonsterTeamField team = deploy == null ? null : Table<MonsterTeamField>.GetField((int)deploy.MonsterTeamID);

@@ -88,14 +88,8 @@ namespace StandInServer
             for (int i = 4; i + 1 < research.Length; i += 2)
                 if (uint.Parse(research[i]) > p.Level) { level = research[i + 1]; break; }
             List<string> pools = first ? research[1].Split('|').Where(id => id != "0").ToList() : Enumerable.Repeat(level, 4).ToList();
-            PlayerBaseArchive a = Archive(p);
-            var rand = new GenRand();
-            rand.SRand(p.RandSeeds[(int)RandomSeedType.eRST_COMMEN]);
-            Func<int> roll = () =>
-            {
-                a.SetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME, a.GetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME) + 1);
-                return rand.GetRand(0, 100);
-            };
+            Func<int, int, int> draw = Roll(p, RandomSeedType.eRST_COMMEN);
+            Func<int> roll = () => draw(0, 100);
             for (int i = 0; i < pools.Count; i++)
             {
                 if (!first && roll() > Config(GameConfigKeys.StarRsProSection0 + i)) continue;
@@ -118,8 +112,6 @@ namespace StandInServer
                         else AddItem(p, uint.Parse(evt[j]), uint.Parse(evt[j + 1]));
                     }
             }
-            p.RandSeeds[(int)RandomSeedType.eRST_COMMEN] = (uint)rand.GetRandSeed();
-            a.mMD.CopyTo(p.MD, 0);
         }
 
         /// <summary>

@@ -109,8 +109,7 @@ namespace StandInServer
             }
             int price = CurrencyExProxy.GetCurrencyExCount((uint)CurrencyType.TRANSMITCOUNT, 1);
             if (p.TransmitCount > 0) p.TransmitCount--;
-            else if (p.Token >= price) AddCurrency(p, CurrencyType.TOKEN, -price);
-            else return false;
+            else if (!Pay(p, CurrencyType.TOKEN, (uint)price)) return false;
             return true;
         }
 

@@ -56,9 +56,8 @@ namespace StandInServer
                 w.PopByte();
                 string[] row = Row("PvpWorldCupTroops", troop);
                 if (row == null || p.WorldCupTroops.Count >= 30 || p.WorldCupTroops.Contains(troop)
-                    || CurrencyOf(p, (CurrencyType)int.Parse(row[3])) < uint.Parse(row[4])) return;
+                    || !Pay(p, (CurrencyType)int.Parse(row[3]), uint.Parse(row[4]))) return;
                 p.WorldCupTroops.Add(troop);
-                AddCurrency(p, (CurrencyType)int.Parse(row[3]), -int.Parse(row[4]));
                 Store.Save();
             }
             else if (type == PvpWorldCupMsgType.CG_WORLDCUP_SIGNUP)

@@ -15,11 +15,8 @@ public class ResearchTests
     [Fact]
     public void ExploreAStar()
     {
-        // The server's clock goes to the next half hour past 01:05, away from the hourly hand-out at minute 4.
-        long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), half = now - now % 3600 + 1800;
-        if (half < now) half += 3600;
-        if (half % 86400 < 3900) half += 7200;
-        StandInServer.Servers.ClockOffset = half - now;
+        // The server's clock goes to the next 01:30, away from the hourly hand-out at minute 4.
+        Play.MoveServerClockTo(3600 + 1800);
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) Play.Record.Level = 3;
         Play.SignInAgain();
