@@ -68,8 +68,7 @@ namespace StandInServer
             p.RandSeeds[(int)RandomSeedType.eRST_EQUIP_PLAY] = (uint)rand.GetRandSeed();
             var money = (CurrencyType)Config(ore ? GameConfigKeys.EquipSkillChangeNormalMoneyType : GameConfigKeys.EquipSkillChangeCDMoneyType);
             int cost = (int)Config(ore ? GameConfigKeys.EquipSkillChangeNormalMoneyCount : GameConfigKeys.EquipSkillChangeCDMoneyCount);
-            if (CurrencyOf(p, money) < cost) { Store.Save(); return; }
-            AddCurrency(p, money, -cost);
+            if (!Pay(p, money, (uint)cost)) { Store.Save(); return; }
             a.SetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME, a.GetPlayerMD(GameMD.MD_RANDOM_SEED_USE_TIME) + 1);
             a.SetPlayerMD(GameMD.MD_EQUIP_SKILL_NEXT_SKILLID, skill);
             if (ore)
@@ -119,8 +118,7 @@ namespace StandInServer
             if (from == null || row == null) return;
             var money = (CurrencyType)Config(GameConfigKeys.EquipSkillCopyMoneyType);
             int cost = (int)Config(GameConfigKeys.EquipSkillCopyMoneyNumLv1 + Math.Min(6, Math.Max(0, (int.Parse(row[39]) - 1) / 10)));
-            if (CurrencyOf(p, money) < cost) return;
-            AddCurrency(p, money, -cost);
+            if (!Pay(p, money, (uint)cost)) return;
             to.SkillId = from.SkillId;
             Store.Save();
         }
