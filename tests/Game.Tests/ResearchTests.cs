@@ -80,4 +80,32 @@ public class ResearchTests
         Assert.Equal(money + 300, Play.Record.Money);
         Assert.Equal(money + 300, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
     }
+
+    // Issue 25: at level 20 the space screen's research button opens the star research list: unexplored stars and
+    // explored ones with surveys left today first, then the rest, grey and not to be chosen (the Ore Moon, explored, its
+    // surveys used up today: "3/4"). Choosing the Dust Belt sails there as the sail dialog does (the server keeps the
+    // target), and arrival opens its dialog.
+    [Fact]
+    public void SailToAStarFromTheResearchList()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            var r = Play.Record;
+            r.Level = 20;
+            r.StarFlags[0] = 2;
+            r.StarResearchDay = GameTool.GetDayCount(Player.GetCurServerTime());
+            r.StarTodayIndex = 24;
+        }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait naviInfoPanel 300", "run 90", "click InvestigateBtn", "wait InvestigateAssistUI 10", "run 5");
+        string list = Host.Execute("show InvestigateAssistUI");
+        Assert.Contains("InvestigateCount \"3/4\"", list);
+        Assert.Contains("\"Ore Moon\"\n        InvestigateBtn (not clickable)", list);
+        Assert.StartsWith("not clickable", Host.Execute("click StarListPanel/TempLate[3]/InvestigateBtn"));
+        Play.Do("click StarListPanel/TempLate[2]/InvestigateBtn", "waitgone InvestigateAssistUI 10", "run 5");
+        Assert.Equal(120, Play.Record.SailTargetId);
+        Play.Do("wait ArriveResDialog 3000", "run 10");
+        Assert.Contains("uiStarName \"Dust Belt\"", Host.Execute("show ArriveResDialog"));
+    }
 }
