@@ -1,5 +1,7 @@
 // Part of the plain stand-in for the game's servers: the bag (items, equipment) requests and their records.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using DataLogicDefine;
 using Logic;
 
@@ -158,8 +160,9 @@ namespace StandInServer
 
         /// <summary>
         /// CSReqUseItem: item id, time, count, text. The client has already applied the item's fixed contents (UseItem
-        /// table: currencies by CurrencyType, equipment, items and their counts); the record follows. Items drawn from award
-        /// pools are not kept here.
+        /// table: currencies by CurrencyType, equipment, items and their counts); the record follows. The row's award pools
+        /// (a box's, GainItemMainUI opening it count times) are drawn again from the record's use-item seed, as
+        /// PlayerInterface.AddAwardPool draws them once a use.
         /// </summary>
         void UseItem(Wire w, PlayerRecord p)
         {
@@ -195,6 +198,9 @@ namespace StandInServer
                 if (have != null) have.Num += n;
                 else p.Items.Add(new CountRecord { Id = item, Num = n });
             }
+            List<uint> pools = row[7].Split('|').Select(uint.Parse).Where(x => x > 0).ToList();
+            Func<int, int, int> roll = Roll(p, RandomSeedType.eRST_USEITEM);
+            for (int i = 0; i < count && pools.Count > 0; i++) LotterAwards(p, new List<uint>(pools), roll);
             Store.Save();
             ItemResult(w, ItemOperateResult.RESULT_USE_ITEM_SUCCEED, (int)id);
         }

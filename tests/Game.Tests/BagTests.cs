@@ -76,8 +76,9 @@ public class BagTests
         }
     }
 
-    // Job 4: two Supply Chests opened (500 Alloy and two Alloy Plates each); the Fleet Beacon is refused at level 1; the
-    // Rename Card asks for a name (refused empty) and renames the commander.
+    // Job 4: two Supply Chests opened on the loot screen (GainItemUI: 500 Alloy and two Alloy Plates each, one a second,
+    // then OK), the server drawing the boxes' pools again; the Fleet Beacon is refused at level 1; the Rename Card asks
+    // for a name (refused empty) and renames the commander.
     [Fact]
     public void UseItems()
     {
@@ -85,8 +86,9 @@ public class BagTests
         uint money;
         lock (Play.Servers.Sync) money = Play.Record.Money;
         Play.Do("click CommonItemButton", "run 30", "click ItemSlotPanel/template(Clone)[0]", "run 30", "click UseButton", "run 30");
-        Play.Do("click AddButton", "click OKButton", "run 30");
-        Assert.Contains("Alloy Platex4", Play.Do("show PublicinfoUI"));
+        Play.Do("click AddButton", "click OKButton", "waittext GainItemUI/CountText \"All boxes opened.\" 150");
+        Assert.Equal(2, Play.Do("show GainItemUI/DragPenel/Root").Split("Num \"500\"\n    NameTxt \"Alloy\"").Length - 1);
+        Play.Do("click GainItemUI/OkBtn", "waitgone GainItemUI 5");
         Play.Do("click ItemSlotPanel/template(Clone)[2]", "run 30", "click UseButton", "run 5");
         Assert.Contains("Your level is too low to use this.", Play.Do("show PublicinfoUI"));
         Play.Do("click ItemSlotPanel/template(Clone)[3]", "run 30", "click UseButton", "run 30", "click ConfirmBtn", "run 5");
