@@ -128,6 +128,33 @@ public class HomeTests
         Play.Do("click ResFactory1", "run 10", "click FunctionBtn", "wait ResMineUI 100");
     }
 
+    // Issue 25: a new player has no Fuel, so the resource bar blinks; a tap shows the resources tip (Moneytips) and
+    // stops the blink; the tip closes, and its shop button opens the money shop.
+    [Fact]
+    public void ResourceBarTipOpensTheShop()
+    {
+        Play.NewPlayerAtHome();
+        SimpleBlinkBtn blink = Host.Find("mMoneyBlink")[0].GetComponent<SimpleBlinkBtn>();
+        Assert.True(blink.toggle);
+        Play.Do("click mResourceInfoBar", "wait Moneytips 30", "click Moneytips/closeBtn", "waitgone Moneytips 5");
+        Assert.False(blink.toggle);
+        Play.Do("click mResourceInfoBar", "wait Moneytips 30", "click Moneytips/shopBtn", "wait MoneyShopUI 60", "waitgone Moneytips 5");
+    }
+
+    // Issue 25: the Tech Center's Fighter level-up needs Alloy Plates; a tap on their icon lists where they come from
+    // (StuffUI: Stages) and its close button hides the list after its tween.
+    [Fact]
+    public void TechCenterShowsWhereAnItemComesFrom()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click TechCenter1", "run 10");
+        if (Host.Find("TechnologyUI").Count == 0) Play.Do("click FunctionBtn");
+        Play.Do("wait TechnologyUI", "run 30", "click tabBtnLv", "run 10");
+        string list = Play.Do("click panelLvupObj/TechCenterDynUIElem0/imgItemIcon", "wait StuffUI 30", "show StuffUI");
+        Assert.Contains("uiName \"Alloy Plate\"\n      uiBirthTips \"Stages\"", list);
+        Play.Do("click StuffUI/uiClose", "waitgone StuffUI 60");
+    }
+
     // Job 6: the Crystal Mine (top-left cell 12), selected and dragged down onto another building's cells, stays there
     // unplaced and nothing is sent; dragged on to free ground (cell 212) it is placed, on both sides.
     [Fact]
