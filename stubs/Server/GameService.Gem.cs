@@ -50,7 +50,8 @@ namespace StandInServer
         /// <summary>
         /// CGEquipMagicLvUp: MagicAdd row id (technology * 100 + level), time, levels gained (0 when the roll failed).
         /// The client has already taken the row's price (miLvUpMoneyType, miLvUpMoney) and raised its technology, which it
-        /// may have opened itself when its workshop was built (TechCenterDelegate.OnBuildChg_CheckTech). No reply.
+        /// may have opened itself when its workshop was built (TechCenterDelegate.OnBuildChg_CheckTech). Its roll of the
+        /// levels (MagicAddLogic.MagicAddTechLvUpCallBack, on the common seed) moves the record's seed too. No reply.
         /// </summary>
         void MagicLvUp(Wire w, PlayerRecord p)
         {
@@ -62,6 +63,7 @@ namespace StandInServer
             if (row == null) return;
             if (t == null) p.Technologies.Add(t = new CountRecord { Id = id / 100 });
             Pay(p, row[14], row[15]);
+            Roll(p, RandomSeedType.eRST_COMMEN)(0, 100);
             t.Num += up;
             Store.Save();
         }

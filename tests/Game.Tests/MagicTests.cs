@@ -3,7 +3,8 @@ using Xunit;
 
 /// <summary>
 /// Magic on equipment (issue 8, jobs 7-8), played from Home by a new player (Alloy 2000, Crystal 1000), whose Exchange
-/// Workshop opens the weapon technologies Overcharge and Focus Lens at level 0 (level-up 600 Crystal, always one level).
+/// Workshop opens the weapon technologies Overcharge and Focus Lens at level 0 (level-up 600 Crystal, one level; from
+/// Overcharge level 1 an even chance).
 /// </summary>
 public class MagicTests
 {
@@ -48,6 +49,23 @@ public class MagicTests
         Assert.Contains("labelEquipTechAttrValue \"5\"", Play.Do("show objPanelEquip"));
         Assert.Contains("This equipment already carries that magic.", Play.Do("click objBtnComfirm", "run 5", "show PublicinfoUI"));
         ServerHolds(() => { lock (Play.Servers.Sync) return Play.Record.Money + " " + Play.Record.Equips[0].MagicAdd; }, "1800 1100");
+    }
+
+    // Issue 25: Overcharge at level 1, on a common seed whose roll misses the even chance, fails its level-up: the 600
+    // Crystal are gone, the level stays, and the failure screen (FailedUI) closes by itself.
+    [Fact]
+    public void TechnologyLevelUpFails()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Technologies.Find(t => t.Id == 11).Num = 1;
+            Play.Record.RandSeeds[(int)RandomSeedType.eRST_COMMEN] = 100000;
+        }
+        Play.SignInAgain();
+        Play.Do("click ChangeFactory1", "run 10", "click FunctionBtn", "wait MagicUppUI", "run 30", "click objLvUpBtn", "wait FailedUI 30");
+        Play.Do("waitgone FailedUI 60");
+        ServerHolds(() => Tech(11), "400 1");
     }
 
     // Going down to level 0 gives back the level-up price of each level below the current one, in the currency of the
