@@ -6,8 +6,8 @@ public class TalentTests
 {
     // Job 11: at level 20 with 2 talent points, the Talent Hall's screen spends them (the first talent twice), refuses a
     // third level without points, gives one back on a level down (CGTalentLvDown), and Use saves the layout
-    // (CGTalentLvUp op 0). Reset, refused while nothing is learned, pays 20 tokens and gives back the points of the level
-    // ((20 - 20 + 1) * 10, op 1), on the server too.
+    // (CGTalentLvUp op 0). Reset, refused while nothing is learned, asks for and pays 20 tokens and gives back the points
+    // of the level ((20 - 20 + 1) * 10, op 1), on the server too.
     // Layout 2 (kept from the screen's opening: no talents, 2 points) is switched to (CGTalentSwitch: its talents and
     // points become the player's); layout 3 needs a VIP level.
     [Fact]
@@ -25,7 +25,8 @@ public class TalentTests
         Assert.Equal(new ushort[] { 101, 201 }, Play.Record.Talents.Where(t => t > 0).OrderBy(t => t));
         Assert.Equal(0u, Play.Record.TalentPoint);
 
-        Play.Do("click ResetBtn", "wait MoneyUI/OKButton 60", "click MoneyUI/OKButton", "run 10");
+        Assert.Contains("mTipsInfo \"Spend 20 tokens to reset your talents?\"", Play.Do("click ResetBtn", "wait MoneyUI/OKButton 60", "show MoneyUI"));
+        Play.Do("click MoneyUI/OKButton", "run 10");
         Assert.Equal(80u, Player.PlayerBase.muToken);
         Assert.Equal(10u, Player.PlayerBase.mTalentPoint);
         Assert.All(Play.Record.Talents, t => Assert.Equal(0, t));
