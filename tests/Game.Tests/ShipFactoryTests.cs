@@ -130,4 +130,23 @@ public class ShipFactoryTests
     {
         lock (Play.Servers.Sync) return string.Join(",", Play.Record.Ships[0].Skills);
     }
+
+    // Job 5 for the Dreadnought (written onto the record, with 3000 Alloy): its upgrade (3000 Alloy, 1000 Crystal) makes
+    // it Dreadnought II, its top level; signed in again, the yard shows Dreadnought II.
+    [Fact]
+    public void UpgradeDreadnoughtKept()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { PlayerRecord p = Play.Record; p.Money = 3000; p.Ships.Add(new ShipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, Type = 301 }); }
+        Play.SignInAgain();
+        OpenShipyard();
+        Play.Do("click mDragRightObj", "run 10", "click mDragRightObj", "run 10", "click uiBtUpGrade", "run 40");
+        ServerHolds("0 0 100 ships *101,302 making ");
+
+        Play.SignInAgain();
+        OpenShipyard();
+        string shown = Play.Do("click mDragRightObj", "run 10", "click mDragRightObj", "run 10", "show");
+        Assert.Contains("uiShipName \"Dreadnought II\"", shown);
+        Assert.Contains("The ship is at its top level.", shown);
+    }
 }
