@@ -161,4 +161,21 @@ public class TechTests
         Play.Do("run 700", "click TechCenter1", "run 30");
         ServerHolds("1900 950 0 100 plates 8 tech 1:2,2:1 research  strengthened 2:0,3,0,1");
     }
+
+    // The Info button of a building's list: the shipyard's opens the plain info panel (BuildLookOnUI, which has no script
+    // in src/); the tech center's, while Fighters go to level 2, shows the research under way and its time left, closed
+    // by its exit button.
+    [Fact]
+    public void LookOnResearch()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click ShipFactory1", "run 10", "click LookUpBtn", "wait BuildLookOnUI 100");
+        OpenTechCenter();
+        Play.Do("click tabBtnLv", "run 10", "click panelLvupObj/TechCenterDynUIElem0", "wait TechLvUpConfirmUI", "click objBtnConfirm", "run 30");
+        string shown = Play.Do("click TechnologyUI/CloseBtn", "run 10", "click TechCenter1", "run 10", "click LookUpBtn", "wait TechlvupLookOnUI 100", "run 40", "show TechlvupLookOnUI");
+        Assert.Contains("labelName \"Fighter\"", shown);
+        Assert.Contains("labelTip \"Upgrading to level 2.\"", shown);
+        Assert.Contains("labelTime \"00:00:", shown);
+        Play.Do("click objBtnExit", "waitgone TechlvupLookOnUI 100");
+    }
 }
