@@ -17,7 +17,8 @@ namespace StandInServer
 
         /// <summary>
         /// CSReqArenaReward (no fields): the day's rank reward, which the client has added (RewardMain.ObtainAward):
-        /// the currencies of the ArenaReward row of the player's rank, alloy times the VIP level's miArenaReward. No reply.
+        /// the currencies of the ArenaReward row of the player's rank, alloy times the VIP level's miArenaReward; it is
+        /// taken at this hour of the server's zone. No reply.
         /// </summary>
         void ArenaReward(Wire w, PlayerRecord p)
         {
@@ -30,9 +31,20 @@ namespace StandInServer
                         if (row[i] != "-1")
                             AddCurrency(p, (CurrencyType)int.Parse(row[i]),
                                 uint.Parse(row[i + 1]) * (row[i] == "1" ? uint.Parse(vip[24]) : 1));
+                    ArenaRewardTaken(p, (uint)GameTool.ConvertTime(Servers.Now(), (sbyte)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours).Hour);
                     Store.Save();
                     break;
                 }
+        }
+
+        /// <summary>The day's rank reward marked taken today at the hour (MD_ARENA_REWARD, _DAY, _HOUR), as the client does.</summary>
+        static void ArenaRewardTaken(PlayerRecord p, uint hour)
+        {
+            PlayerBaseArchive a = Archive(p);
+            a.SetPlayerParam(GameMD.MD_ARENA_REWARD, 1);
+            a.SetPlayerParam(GameMD.MD_ARENA_REWARD_DAY, (uint)DayCount());
+            a.SetPlayerParam(GameMD.MD_ARENA_REWARD_HOUR, hour);
+            a.mMD.CopyTo(p.MD, 0);
         }
 
         /// <summary>
@@ -162,9 +174,13 @@ namespace StandInServer
             if (other != null) PvpEnemy(p, packet, other);
         }
 
-        /// <summary>A won arena fight pays arena points and, against a better rank, swaps the two ranks; the new duel list follows the result.</summary>
+        /// <summary>
+        /// A won arena fight pays arena points and, against a better rank, swaps the two ranks; the new duel list follows
+        /// the result. A player's first arena fight marks the day's reward taken at ArenaRewardBeginTime (ArenaEnd.Start).
+        /// </summary>
         void ArenaResult(Wire w, PlayerRecord p, PlayerRecord rival, bool win)
         {
+            if (Archive(p).GetPlayerParam(GameMD.MD_ARENA_REWARD_DAY) == 0) ArenaRewardTaken(p, Config(GameConfigKeys.ArenaRewardBeginTime));
             int self = ArenaRank(p), other = ArenaRank(rival);
             // A win pays ArenaBattleSorce points times miArenaReward (VipInfo row 0, as ArenaReward reads it), as SCRetBattle adds them.
             if (win) p.ArenaScore += Config(GameConfigKeys.ArenaBattleSorce) * uint.Parse(Row("VipInfo", 0)[24]);

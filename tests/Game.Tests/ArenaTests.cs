@@ -6,7 +6,8 @@ public class ArenaTests
 {
     // Job 4: the arena opens from its building with the duel list the server ranks (every player, in the order made):
     // the first player on the server alone, with no rival and one name on top; a fifth player, four others before it
-    // and four rivals; the defence team is set; the day's rank reward is taken (not twice); a challenge of rank 1 fights
+    // and four rivals; the defence team is set; the day's rank reward is taken (not twice, nor after signing in again the
+    // same day: the record keeps it taken); a challenge of rank 1 fights
     // that rival's team from the server's records and, won with a stronger flagship, swaps the ranks on the arena result
     // screen, and the four ranked below are the rivals then; the one challenge of a level-1 arena is then spent: the
     // next challenge is refused.
@@ -39,6 +40,9 @@ public class ArenaTests
         Play.Do("click ObtainRewardBtn", "run 30");
         Assert.Equal(150u, Play.Record.Token);
         Assert.Equal(150u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
+        Play.SignInAgain();
+        Play.Do("click Sports1", "click FunctionBtn", "wait ArenaUI 300", "run 60", "click ReAwardBtn", "wait RewardUI 300", "run 30");
+        Assert.Contains("alreadyDraw \"Taken today\"", Play.Do("show RewardUI"));
         Play.Do("click ObtainRewardBtn", "run 5");
         Assert.Contains("You have already taken today's arena reward.", Host.Execute("show"));
         Assert.Equal(150u, Play.Record.Token);
