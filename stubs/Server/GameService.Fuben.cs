@@ -1,6 +1,7 @@
 // Part of the plain stand-in for the game's servers: the game server's stages (fuben): their monsters, results and exit.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Logic;
 
 namespace StandInServer
@@ -119,7 +120,8 @@ namespace StandInServer
         /// <summary>
         /// An entry into a boss, trial or seal stage (FubenMgr.CheckOnStartLimitFuben): counted once a run (the stage's
         /// flag bit 7) in the day's and week's entries of its StageEnter save index, which a new week or day starts again
-        /// (FubenMgr.GetCurCountInfoByFubenID, which also ends a run of an earlier day); a seal run starts with no deaths.
+        /// (FubenMgr.GetCurCountInfoByFubenID, which also ends a run of an earlier day); a seal run starts with no deaths
+        /// and takes its EnterFubenCost item.
         /// </summary>
         void FubenEntered(PlayerRecord p, int map)
         {
@@ -143,7 +145,10 @@ namespace StandInServer
             limit.mbyDayCount++;
             limit.mbyWeekCount++;
             p.FubenFlags[stage.miSaveIdx] |= 0x80;
-            if (kind == FubenType.FB_SEAL) p.FubenDieFlag = p.FubenDieCount = 0;
+            if (kind != FubenType.FB_SEAL) return;
+            p.FubenDieFlag = p.FubenDieCount = 0;
+            string[] cost = Row("EnterFubenCost", map);        // the entry's item (StageBuffUIMain.EnterSealFuben)
+            if (cost != null && int.Parse(cost[1]) > 0) TakeItem(p, uint.Parse(cost[1]), uint.Parse(cost[2]));
         }
 
         /// <summary>The first stage of the type after the given map in table order, or the fallback.</summary>
@@ -198,8 +203,8 @@ namespace StandInServer
         /// price of a stage buff (StageBuffUIBuyTemplete: the static buff of BuffLotter row 1 at the index); a seal death
         /// bought back (FubenMgr.BuyDieCount: SealFubenBuyDieCountMoney tokens a death); a trial's reset (FubenMgr.
         /// ResetTrailStep) ends its run; of a sweep (FubenMgr.StartWipe) the sweep card (item 600) it takes, its stamina,
-        /// the stage's currencies (its drops and experience are rolled on the client), the day's sweep count and the
-        /// cooldown's end (FubenMgr.GetFubenWipeMaxCoolTime); the cooldown's clearing (FubenMgr.ClearFubenWipeCoolTime) the
+        /// the stage's currencies, its experience (SweepExp; its drops are rolled on the client), the day's sweep count
+        /// and the cooldown's end (FubenMgr.GetFubenWipeMaxCoolTime); the cooldown's clearing (FubenMgr.ClearFubenWipeCoolTime) the
         /// tokens of the time left at the client's time; a reset of the count (FubenMgr.ResetFubenWipe) its tokens.
         /// </summary>
         void FubenOperate(Wire w, PlayerRecord p)
@@ -244,8 +249,44 @@ namespace StandInServer
                 for (int i = 0; i < stage.marrAwardMoneyType.Length; i++)
                     if (stage.marrAwardMoneyType[i] >= 0 && stage.marrAwardMoney[i] > 0)
                         AddCurrency(p, (CurrencyType)stage.marrAwardMoneyType[i], stage.marrAwardMoney[i]);
+                SweepExp(p, stage);
             }
             Store.Save();
+        }
+
+        /// <summary>
+        /// A sweep's experience and commander experience as FubenWipeDelegate.GenerateWipeInfo draws them on the common
+        /// seed: a monster of each MonsterPool of the stage, then each monster's nine shiny draws (BG_BattleManager.
+        /// SimulateCalcKillMonsterAward; the monsters' rows drop nothing); their MonsterTeam experience and commander
+        /// experience, raised by the commander in office's CSL_EXP skills (CommanderOpeater.GetCommanderSKillEffect),
+        /// and the stage's experience.
+        /// </summary>
+        void SweepExp(PlayerRecord p, FubenConfigField stage)
+        {
+            Func<int, int, int> roll = Roll(p, RandomSeedType.eRST_COMMEN);
+            var teams = new List<MonsterTeamField>();
+            foreach (int pool in stage.marrPools)
+            {
+                if (pool <= 0) continue;
+                var rows = new List<MonsterPoolField>(Table<MonsterPoolField>.GetElemAt()).FindAll(x => x.miPoolID == pool);
+                int r = roll(0, rows.Sum(x => x.miRate));
+                MonsterPoolField pick = rows.Find(x => (r -= x.miRate) <= 0) ?? rows[0];
+                teams.Add(Table<MonsterTeamField>.GetField((int)Table<MapDeployField>.GetField(pick.miDeployID).MonsterTeamID));
+            }
+            for (int i = 0; i < teams.Count * 9; i++) roll(0, 100);
+            CommanderArchive c = p.Commanders.Find(x => x.mParam == 1);
+            uint extra = 0, exp = (uint)Math.Max(stage.miExp, 0), cmdExp = 0;
+            if (c != null)
+                foreach (CommanderSkill s in c.mSkillList)
+                    if (s.m_uSkillType == 2 && Table<CommanderSkillField>.GetField(s.m_uSkillID).mLogicID == (int)CommanderSkillLogicID.CSL_EXP)
+                        extra += Table<CommanderSkillField>.GetField(s.m_uSkillID).mValue;
+            foreach (MonsterTeamField t in teams)
+            {
+                if (t.Exp > 0) exp += (uint)(t.Exp + t.Exp * extra / 100);
+                if (t.CommanderExp > 0) cmdExp += (uint)(t.CommanderExp + t.CommanderExp * extra / 100);
+            }
+            AddExp(p, exp);
+            p.CmdExp += cmdExp;
         }
 
         /// <summary>A price the record pays where it holds enough.</summary>

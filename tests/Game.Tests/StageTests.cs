@@ -61,7 +61,7 @@ public class StageTests
     // sweeps it with a sweep card: the sweep screen shows the two monsters beaten and the rewards. A second sweep
     // is refused while the sweep cools down, with the offer to clear the cooldown for tokens (FubenMgr.
     // ClearFubenWipeCoolTime); paid, the stage sweeps again with the second card. The record keeps each sweep's
-    // stamina (20), the cooldown and its tokens.
+    // stamina (20), experience, the cooldown and its tokens.
     [Fact]
     public void SweepAStageAndClearTheCooldown()
     {
@@ -92,6 +92,13 @@ public class StageTests
         Assert.Contains("labelWipeItemCount \"Sweep cards: 0\"", Play.Do("show StageBuffUI"));
         Assert.Null(Play.Record.Items.Find(x => x.Id == 600));
         Assert.Equal(new uint[] { tokens - 10, 80 }, new[] { Play.Record.Token, Play.Record.Physical });
+        // Each sweep's experience (the stage's 50 and 21 a monster) and commander experience (5 a monster), drawn on the
+        // common seed as the client draws them, are kept: signing in again shows them.
+        Assert.Equal(new uint[] { 2 * 92, 2 * 10 }, new[] { Play.Record.Exp, Play.Record.CmdExp });
+        Assert.Equal(Player.PlayerBase.mRandSeeds[0], Play.Record.RandSeeds[0]);
+        Play.Do("click objReturn", "run 10", "click objBtnExit", "click spaceToHomeBtn", "waitstate Home 300");
+        Play.SignInAgain();
+        Assert.Equal(new uint[] { 2 * 92, 2 * 10 }, new[] { Player.PlayerBase.muExp, Player.PlayerBase.mCommanderExp });
     }
 
     // Job 8 (the sweep count's reset): a VIP 1 player who has swept the first stage ten times today (the record's
@@ -222,6 +229,24 @@ public class StageTests
         Assert.Equal(new uint[] { 3, 3 }, new[] { Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN), Play.Record.Token });
         Assert.Contains("labelCost \"You were beaten. Spend 10 Tokens to fight on?\"", LoseAFight());
         Assert.Contains("MoneyShopTSUI", Play.Do("click objContinue", "wait MoneyShopTSUI 60", "show"));
+    }
+
+    // Job 9 (the seal vault's entry): the Repair Kit the entry takes (5 to 4) is taken from the server's record too, so
+    // that the bag holds 4 after signing in again.
+    [Fact]
+    public void EnterTheSealVault()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Level = 5;
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star108 300", "run 90", "click Star108", "wait StageArriveUI 60");
+        Play.Do("click mComfirmBtn", "wait SealStageUI 900", "run 30", "click sealItemScript/objEnter", "wait StageBuffUI 60", "run 10");
+        Play.Do("click StageBuffUI/objEnter", "wait objBtnAttack 900");
+        Assert.Equal(4u, Play.Record.Items.Find(x => x.Id == 1002).Num);
+        Play.Do("click objBtnExit", "wait AgainToVerifyUI 60", "click AgainToVerifyUI/OKButton", "wait SealStageUI 900", "run 90");
+        Play.Do("click SealStageUI/objExit", "click spaceToHomeBtn", "waitstate Home 300");
+        Play.SignInAgain();
+        Assert.Equal(4, ItemOperate.GetItemNumByItemId(1002));
     }
 
     static string LoseAFight()
