@@ -182,7 +182,7 @@ public class BattleDispose : MonoBehaviour
         GameObject goMyShipTip = UIMgr.GetInstence().GetUIObject(PathConfig.ShipTips);
         if (null != goMyShipTip)
         {
-            goMyShipTip.GetComponent<MyShipTipsUI>().ShowTip(tabID, mainShip, Index, needNumber);
+            goMyShipTip.GetComponent<FormationTip>().ShowTip(tabID, mainShip, Index, needNumber);
         }
         else
         {
