@@ -17,6 +17,29 @@ public class LineupTests
         Play.SignInAgain();
     }
 
+    // Issue 25: the formation's flagship slot opens the own ship tip (the Vanguard's values as the tip works them out,
+    // its set skill Cannon, put on the record); the skill opens the skill tip; a click closes each. A troop of the bar
+    // opens the troop tip (ShipTips), a click on it closes it.
+    [Fact]
+    public void ShipTips()
+    {
+        PlayerWithTroops();
+        lock (Play.Servers.Sync) Play.Record.Ships[0].Skills[0] = 9001;
+        Play.SignInAgain();
+        Play.Do("click DisposeBtn", "wait battleBtn 300", "run 10", "click Slot0", "wait MYShipTipsUI", "run 5");
+        string tip = Play.Do("show MYShipTipsUI");
+        Assert.Contains("mName \"Vanguard\"", tip);
+        Assert.Contains("mAtkNum \"100\"", tip);
+        Assert.Contains("mCrtDmgNum \"150%\"", tip);
+        Assert.Contains("mShipSpellLabel \"Cannon\"", tip);
+        string spell = Play.Do("click mShipSpellSp[0]", "wait ShipSpellTips", "run 5", "show ShipSpellTips");
+        Assert.Contains("mName \"Cannon\"", spell);
+        Assert.Contains("mCDLabel \"CD: 1s\"", spell);
+        Play.Do("click ShipSpellTips", "waitgone ShipSpellTips 10", "click MYShipTipsUI/CloseBtn", "waitgone MYShipTipsUI 10");
+        Assert.Contains("mSkill_Name \"Strafe\"", Play.Do("click TroopBar_7_1", "wait ShipTips", "run 5", "show ShipTips"));
+        Play.Do("click ShipTips", "waitgone ShipTips 10");
+    }
+
     // Job 10: Fleet (HomeMainDispose) opens the formation; a fighter (command 10) and a frigate (20) fill, with the main ship (10), the
     // commander's 40; a second fighter is refused; Save sends CGTeamData, which the server keeps for the next sign-in.
     [Fact]

@@ -40,6 +40,24 @@ public class ShipFactoryTests
         Assert.Equal(want, got);
     }
 
+    // Issue 25: a troop's info button in the barracks opens its tip with the values the tip works out; its close button
+    // closes it. The yard's skill list opens a skill's tip.
+    [Fact]
+    public void TroopAndSkillTips()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click TroopFactory1", "run 10", "click FunctionBtn", "wait TroopFactoryUI", "run 30");
+        string tip = Play.Do("click uiTroopTemplete[0]/shipInfo", "wait ShipTips", "run 5", "show ShipTips");
+        Assert.Contains("mName \"Fighter\"", tip);
+        Assert.Contains("mHitNum \"8%\"", tip);
+        Assert.Contains("mSkill_CD \"CD: 1.2s\"", tip);
+        Play.Do("click ShipTips/CloseBtn", "waitgone ShipTips 10", "click TroopFactoryUI/CloseBtn", "waitgone TroopFactoryUI 30");
+        OpenShipyard();
+        string spell = Play.Do("click mShipSkillBtn", "run 30", "click mSpellTemp[1]/mSprite", "wait ShipSpellTips", "run 5", "show ShipSpellTips");
+        Assert.Contains("mName \"Broadside\"", spell);
+        Play.Do("click ShipSpellTips", "waitgone ShipSpellTips 10");
+    }
+
     // Job 4: the Dreadnought needs a level 2 yard (no build button); the Bastion is built, cancelled (its cost back),
     // built again and gathered (a click on the yard) once its 5 s are up.
     [Fact]
