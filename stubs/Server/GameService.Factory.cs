@@ -160,10 +160,18 @@ namespace StandInServer
                     }
                 case BuildFunCtrlEnum.ShipUpgrade:
                     {
-                        // ShipFactoryOperator.UpGradeShip / OnUpgreade: the row's upgrade cost, the next level's type.
+                        // ShipFactoryOperator.UpGradeShip / OnUpgreade: the row's upgrade cost, the next level's type; a
+                        // stage row (IsStageLv, column 36) also takes its stage items (columns 37-41, "id|count").
                         long ship = (long)w.PopULong();
                         ShipRecord s = p.Ships.Find(x => x.Guid == ship);
-                        if (s != null && PayShip(p, s.Type, 21, -1) != null) s.Type++;
+                        string[] row = s == null ? null : PayShip(p, s.Type, 21, -1);
+                        if (row != null && row[36] == "1")
+                            for (int i = 37; i < 42; i++)
+                            {
+                                string[] item = row[i].Split('|');
+                                if (int.Parse(item[0]) > 0 && int.Parse(item[1]) > 0) AddCount(p.Items, uint.Parse(item[0]), -int.Parse(item[1]));
+                            }
+                        if (row != null) s.Type++;
                         ret = GCRetBuildingProduce.RetType.UpGradeShipOK;
                         break;
                     }
