@@ -149,4 +149,23 @@ public class ShipFactoryTests
         Assert.Contains("uiShipName \"Dreadnought II\"", shown);
         Assert.Contains("The ship is at its top level.", shown);
     }
+
+    // The Stage page: Vanguard II (the Vanguard upgraded, 200 Alloy, 200 Crystal) raises its stage (Ship 102, a stage
+    // row: 5 Alloy Plates and its upgrade cost, 200 Alloy, 200 Crystal) to stage +1 (Ship 103), its top stage; signed
+    // in again, the page shows the top stage.
+    [Fact]
+    public void RaiseFlagshipStage()
+    {
+        Play.NewPlayerAtHome();
+        OpenShipyard();
+        Play.Do("click uiBtUpGrade", "run 40");
+        Assert.Contains("Num \"10/5\"", Play.Do("click mStageBtn", "run 10", "show mStageObj"));
+        Play.Do("click mStageBtnObj", "run 40");
+        ServerHolds("1600 600 100 ships *103 making ");
+        lock (Play.Servers.Sync) Assert.Equal(5u, Play.Record.Items.Find(i => i.Id == 2001).Num);
+
+        Play.SignInAgain();
+        OpenShipyard();
+        Assert.Contains("mStageLvFull \"The ship is at its top stage.\"", Play.Do("click mStageBtn", "run 10", "show mStageObj"));
+    }
 }
