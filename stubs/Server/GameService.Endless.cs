@@ -107,6 +107,7 @@ namespace StandInServer
                 if (d.MapID == tf.SrcMapID && d.DeployType == (byte)DEPLOY_TYPE.EndlessMarch) star = d.ID;
             p.MapId = (short)tf.SrcMapID;
             p.SailTargetId = (ushort)star;
+            p.SailStartTime = 0;                            // SCRetEnterMap clears the sail times
             w.PushSendBuffer((byte)SCRetEnterMap.RetType.OK);
             w.PushSendBuffer(p.MapId);
             w.PushSendBuffer(tf.SrcPosX);

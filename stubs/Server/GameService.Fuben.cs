@@ -188,6 +188,7 @@ namespace StandInServer
             }
             p.MapId = (short)tf.SrcMapID;
             p.SailTargetId = (ushort)entry.miDeployID;
+            p.SailStartTime = 0;                            // SCRetEnterMap clears the sail times
             Store.Save();
             w.PushSendBuffer((byte)SCRetEnterMap.RetType.OK);
             w.PushSendBuffer(p.MapId);

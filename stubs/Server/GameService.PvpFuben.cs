@@ -118,6 +118,7 @@ namespace StandInServer
                 if (d.MapID == tf.SrcMapID && d.DeployType == (byte)DEPLOY_TYPE.PvpFuben) deploy = (uint)d.ID;
             p.MapId = (short)tf.SrcMapID;
             p.SailTargetId = (ushort)deploy;
+            p.SailStartTime = 0;                            // SCRetEnterMap clears the sail times
             Store.Save();
             w.Msg(MsgDef.SCRetEnterMap);
             w.PushSendBuffer((byte)SCRetEnterMap.RetType.OK);

@@ -87,6 +87,7 @@ namespace StandInServer
             p.MapId = map;
             FubenEntered(p, map);
             p.SailTargetId = (ushort)target;
+            p.SailStartTime = 0;                            // SCRetEnterMap clears the sail times
             Store.Save();
             w.PushSendBuffer((byte)SCRetEnterMap.RetType.OK);
             w.PushSendBuffer(map);

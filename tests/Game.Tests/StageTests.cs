@@ -232,7 +232,7 @@ public class StageTests
     }
 
     // Job 9 (the seal vault's entry): the Repair Kit the entry takes (5 to 4) is taken from the server's record too, so
-    // that the bag holds 4 after signing in again.
+    // that the bag holds 4 after signing in again; the ship, back at the vault, opens it again at a click.
     [Fact]
     public void EnterTheSealVault()
     {
@@ -247,6 +247,7 @@ public class StageTests
         Play.Do("click SealStageUI/objExit", "click spaceToHomeBtn", "waitstate Home 300");
         Play.SignInAgain();
         Assert.Equal(4, ItemOperate.GetItemNumByItemId(1002));
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star108 300", "run 90", "click Star108", "wait SealStageUI 60");
     }
 
     static string LoseAFight()
