@@ -231,4 +231,23 @@ public class CommanderTests
         return new[] { "click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click SelfPageBtn", "run 30",
             "click CommanderTemplate(Clone)[0]", "wait BaseAttrPage/LevelUpBtn 300", "run 10", "click " + tab, "run 10", "show" };
     }
+
+    // Job 1, a recruit's details: a tap on an offer's card opens them (CommanderInfoUI) with the offer's name, attack and
+    // price; recruiting there closes them and recruits as the card's button does.
+    [Fact]
+    public void RecruitFromDetails()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click CommanderTemplate(Clone)[2]",
+            "wait CommanderInfoUI 60", "run 5");
+        CommanderArchive offer = CommanderOpeater.GetRecruitPoolCommander(2);
+        string shown = Play.Do("show CommanderInfoUI");
+        Assert.Contains("Name \"" + Table<CommanderField>.GetField(offer.muCommanderType).mCommanderName + "\"", shown);
+        Assert.Contains("Attack \"" + offer.mAttack + "\"", shown);
+        Assert.Contains("CostMoney \"" + Table<CommanderRecruitField>.GetField(offer.muCommanderType).mCostMoney + "\"", shown);
+        Play.Do("click CommanderInfoUI/RecruitButton", "waitgone CommanderInfoUI 30", "wait AgainToVerifyUI/OKButton 60",
+            "click AgainToVerifyUI/OKButton", "run 30");
+        Assert.Contains(Player.Commander.Values, x => x.muCommanderType == offer.muCommanderType && x.mParam == 0);
+        SameAfterSignIn();
+    }
 }
