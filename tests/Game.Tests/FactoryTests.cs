@@ -117,5 +117,21 @@ public class FactoryTests
         Assert.Contains("mCountLabel \"x1\"", Play.Do("show mImagObj[0]"));
         ServerHolds("1950 980 troops 1,0 queued ");
     }
+
+    // Job 1, the barracks' info: while troops train, Info lists the queue (TroopLookOnUI) in six slots, each troop with
+    // its count and time (the Frigate waits behind the Fighters: its whole 20 s); its close button shuts it.
+    [Fact]
+    public void LookAtTraining()
+    {
+        OpenBarracks();
+        Queue(0, 3);
+        Queue(2, 1);
+        Play.Do("click uibtEnsure", "run 30", "click TroopFactory1", "run 10", "click LookUpBtn", "wait TroopLookOnUI 60", "run 5");
+        string shown = Play.Do("show uiMakePanel");
+        Assert.Equal(6, shown.Split("uiMakeTemplete(Clone)").Length - 1);
+        Assert.Contains("uiName \"Fighter\"\n    uiCount \"x3\"", shown);
+        Assert.Contains("uiName \"Frigate\"\n    uiCount \"x1\"\n    uiTime \"00:00:20\"", shown);
+        Play.Do("click TroopLookOnUI/CloseBtn", "waitgone TroopLookOnUI 30");
+    }
 }
 
