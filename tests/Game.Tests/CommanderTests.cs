@@ -250,4 +250,18 @@ public class CommanderTests
         Assert.Contains(Player.Commander.Values, x => x.muCommanderType == offer.muCommanderType && x.mParam == 0);
         SameAfterSignIn();
     }
+
+    // The fleet formation's team info (BattleDisposeTeamInfo; in this class, as BattleJobTests' emulator test needs the
+    // first boot of its process): its button (FormationIntroductionBtn) opens it; the close button shuts it, and so
+    // does a tap on the panel.
+    [Fact]
+    public void FormationTeamInfo()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Level = 10;
+        Play.SignInAgain();
+        Play.Do("click DisposeBtn", "wait battleBtn 300", "run 10", "click IntroductionBtn", "wait BattleDisposeTeamInfo 60",
+            "click BattleDisposeTeamInfo/CloseBtn", "waitgone BattleDisposeTeamInfo 30", "click IntroductionBtn",
+            "wait BattleDisposeTeamInfo 60", "click BattleDisposeTeamInfo", "waitgone BattleDisposeTeamInfo 30");
+    }
 }
