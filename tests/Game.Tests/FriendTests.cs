@@ -92,4 +92,17 @@ public class FriendTests
         Play.Do("click objBtnClose", "wait FriendMainUI 600", "run 30", "click objBtnReturn", "wait HomeMainUI 900");
         Assert.True(HomeDataSource.IsInSelfHome());
     }
+
+    // The system chat pop-up: at Home, when the server's day turns (the Bastion's reset, GameConfig 95: minute 0), the
+    // reset line goes to the system channel and scrolls by in PublicChatUI, which closes when it has passed.
+    [Fact]
+    public void SystemLinePopsUpAtHome()
+    {
+        Play.NewPlayerAtHome();
+        Play.MoveServerClockTo(24 * 3600 - 20);
+        Play.SignInAgain();
+        Play.Do("wait PublicChatUI 1800", "run 60");
+        Assert.Contains("label \"The Bastion has been reset for a new day.\"", Play.Do("show PublicChatUI"));
+        Play.Do("waitgone PublicChatUI 900");
+    }
 }
