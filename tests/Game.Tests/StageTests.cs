@@ -4,14 +4,20 @@ using Xunit;
 /// <summary>The stages' jobs (issue 10), played through the start from space against the stand-in servers.</summary>
 public class StageTests
 {
-    // A new player of the given level sails to the raider outpost (deploy 105), whose arrival opens the story
-    // stage screen of its chapter.
-    static void ToTheOutpost(ushort level)
+    // A new player of the given level sails to the star (a deploy of map 1) and is asked to confirm the arrival.
+    static void SailTo(ushort level, int star)
     {
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) Play.Record.Level = level;
         Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star105 300", "run 90", "click Star105", "wait StageArriveUI 60");
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star" + star + " 300", "run 90", "click Star" + star, "wait StageArriveUI 60");
+    }
+
+    // A new player of the given level sails to the raider outpost (deploy 105), whose arrival opens the story
+    // stage screen of its chapter.
+    static void ToTheOutpost(ushort level)
+    {
+        SailTo(level, 105);
         Play.Do("click mComfirmBtn", "wait StoryStageUI 900", "run 30");
     }
 
@@ -192,10 +198,7 @@ public class StageTests
     [Fact]
     public void ResetATrial()
     {
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 5;
-        Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star107 300", "run 90", "click Star107", "wait StageArriveUI 60");
+        SailTo(5, 107);
         Assert.Contains("labelCount \"3\"", Play.Do("click mComfirmBtn", "wait TrialStageUI 900", "run 30", "show Fire"));
         Play.Do("click Fire/objEnters", "wait StageBuffUI 60", "run 10", "click objEnter", "wait objBtnAttack 900");
         Assert.Equal(4001, Play.Record.MapId);
@@ -236,10 +239,7 @@ public class StageTests
     [Fact]
     public void EnterTheSealVault()
     {
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 5;
-        Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star108 300", "run 90", "click Star108", "wait StageArriveUI 60");
+        SailTo(5, 108);
         Play.Do("click mComfirmBtn", "wait SealStageUI 900", "run 30", "click sealItemScript/objEnter", "wait StageBuffUI 60", "run 10");
         Play.Do("click StageBuffUI/objEnter", "wait objBtnAttack 900");
         Assert.Equal(4u, Play.Record.Items.Find(x => x.Id == 1002).Num);
