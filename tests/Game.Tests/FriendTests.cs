@@ -100,9 +100,13 @@ public class FriendTests
     {
         Play.NewPlayerAtHome();
         Play.MoveServerClockTo(24 * 3600 - 20);
-        Play.SignInAgain();
-        Play.Do("wait PublicChatUI 1800", "run 60");
-        Assert.Contains("label \"The Bastion has been reset for a new day.\"", Play.Do("show PublicChatUI"));
-        Play.Do("waitgone PublicChatUI 900");
+        try
+        {
+            Play.SignInAgain();
+            Play.Do("wait PublicChatUI 1800", "run 60");
+            Assert.Contains("label \"The Bastion has been reset for a new day.\"", Play.Do("show PublicChatUI"));
+            Play.Do("waitgone PublicChatUI 900");
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
     }
 }
