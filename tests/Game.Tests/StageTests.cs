@@ -10,7 +10,13 @@ public class StageTests
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) Play.Record.Level = level;
         Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star" + star + " 300", "run 90", "click Star" + star, "wait StageArriveUI 60");
+        ClickStar(star, "StageArriveUI");
+    }
+
+    // From Home, the star is clicked in space and opens the screen.
+    static void ClickStar(int star, string screen)
+    {
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star" + star + " 300", "run 90", "click Star" + star, "wait " + screen + " 60");
     }
 
     // A new player of the given level sails to the raider outpost (deploy 105), whose arrival opens the story
@@ -82,7 +88,7 @@ public class StageTests
             r.Items.Add(new StandInServer.CountRecord { Id = 600, Num = 2 });
         }
         Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star105 300", "run 90", "click Star105", "wait StageArriveUI 60");
+        ClickStar(105, "StageArriveUI");
         Play.Do("click mComfirmBtn", "wait StoryStageUI 900", "run 30", "click objTemplateNormal", "wait StageBuffUI 60", "run 10");
         uint money = Play.Record.Money, tokens = Play.Record.Token;
         string swept = Play.Do("click objWipe", "wait StageSweepUI 60", "wait objFinal 3000", "show StageSweepUI");
@@ -128,7 +134,7 @@ public class StageTests
             r.FubenWipeDay = today;
         }
         Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star105 300", "run 90", "click Star105", "wait StageArriveUI 60");
+        ClickStar(105, "StageArriveUI");
         Play.Do("click mComfirmBtn", "wait StoryStageUI 900", "run 30", "click objTemplateNormal", "wait StageBuffUI 60", "run 10");
         Assert.Contains("labelWipeCount \"Sweeps left today: 0\"", Play.Do("show StageBuffUI"));
         Assert.Contains("Reset the sweeps for 20 tokens? (1 resets left today)", Play.Do("click objClearWipeCool", "wait AgainToVerifyUI 60", "show AgainToVerifyUI"));
@@ -152,7 +158,7 @@ public class StageTests
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.FubenStars[0] = 3; Play.Record.FubenStars[1] = 2; Play.Record.FubenMapId = 1002; }
         Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star105 300", "run 90", "click Star105", "wait StageArriveUI 60");
+        ClickStar(105, "StageArriveUI");
         Assert.Contains("labelStart \"5/6\"", Play.Do("click mComfirmBtn", "wait StoryStageUI 900", "run 30", "show StoryStageUI"));
         Assert.StartsWith("not clickable", Host.Execute("click imgBtnAward"));
         Play.Do("click objBtnExit", "click spaceToHomeBtn", "waitstate Home 300", "wait HomeMainUI 900");
@@ -175,7 +181,7 @@ public class StageTests
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.TowerMapId = 2002; }
         Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star106 300", "run 90", "click Star106", "wait StageArriveUI 60");
+        ClickStar(106, "StageArriveUI");
         string tower = Play.Do("click mComfirmBtn", "wait TowerStageUI 900", "run 30", "show TowerStageUI");
         Assert.Contains("labelFloor \"Floor 2/2\"", tower);
         Assert.Contains("labeldaycount \"Resets left today: 5/5\"", tower);
@@ -223,7 +229,7 @@ public class StageTests
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) { Play.Record.Level = 5; Play.Record.Token = 8; }
         Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star108 300", "run 90", "click Star108", "wait StageArriveUI 60");
+        ClickStar(108, "StageArriveUI");
         Assert.Contains("labelCount \"5/1\"", Play.Do("click mComfirmBtn", "wait SealStageUI 900", "run 30", "show sealItemScript"));
         Play.Do("click sealItemScript/objEnter", "wait StageBuffUI 60", "run 10", "click StageBuffUI/objEnter", "wait objBtnAttack 900");
         Assert.Equal(4, ItemOperate.GetItemNumByItemId(1002));
@@ -247,7 +253,7 @@ public class StageTests
         Play.Do("click SealStageUI/objExit", "click spaceToHomeBtn", "waitstate Home 300");
         Play.SignInAgain();
         Assert.Equal(4, ItemOperate.GetItemNumByItemId(1002));
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star108 300", "run 90", "click Star108", "wait SealStageUI 60");
+        ClickStar(108, "SealStageUI");
     }
 
     static string LoseAFight()
