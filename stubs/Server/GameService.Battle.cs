@@ -79,6 +79,14 @@ namespace StandInServer
             // A troop ship (not the main ship) that died in the fight is lost (in a duel none is).
             for (int i = 0; i < 8; i++)
                 if (i != mainIndex && packet.m_DieFlag.IsSetBit(i) && type != BattleLogicType.BT_LEARNFROM) packet.m_LostFlag.SetBit(i, true);
+            // SCRetBattle takes a lost troop ship off the player's troops and its slot of the team (not after a Bastion
+            // defence or an alliance battle PvE fight); the record does the same.
+            for (int i = 0; i < 8; i++)
+                if (packet.m_LostFlag.IsSetBit(i) && i != p.MainShipIndex && type != BattleLogicType.BT_PVPDEFEND && type != BattleLogicType.BT_LOGIC_ALLIANCEPVE)
+                {
+                    AddCount(p.Troops, p.Team[i], -1);
+                    p.Team[i] = uint.MaxValue;
+                }
             Store.Save();
 
             w.Msg(MsgDef.RetBattle);

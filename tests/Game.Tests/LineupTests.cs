@@ -59,6 +59,26 @@ public class LineupTests
         Assert.Equal(Play.Record.Team, Player.Team.Troop);
     }
 
+    // Issue 28: a fight lost (deploy 902) with a fighter in the fleet loses it, on the server too; the layout opened after
+    // it flies a spare fighter into its slot (FlyToTarget), and Auto fills the open slots as the command allows (two more
+    // fighters); Save keeps the team for the next sign-in.
+    [Fact]
+    public void LayoutAfterLosingATroop()
+    {
+        PlayerWithTroops();
+        Player.TargetID = 902;
+        BattleDelegate.BattleStart(new NavigateBattleCommand { Condition = new NavigateBattleCondition() });
+        Play.Do("wait battleBtn 300", "run 10", "drop TroopBar_7_1 Slot1 0 100", "run 5", "click battleBtn",
+            "wait Failed_NewUI 3000", "run 30", "click uiOverBtn", "waitgone Failed_NewUI 300", "run 60");
+        Assert.Equal(4u, Play.Record.Troops.Find(t => t.Id == 1).Num);
+        Assert.Contains("mSlotSign [fighter]", Play.Do("click DisposeBtn", "wait saveBtn 300", "run 30", "show Slot1"));
+        Play.Do("click AutoBtnShine", "run 5", "click saveBtn", "waitgone BattleDispose 300", "run 10");
+        Assert.Equal(new uint[] { 1, 1, 1, uint.MaxValue }, Play.Record.Team.Skip(1).Take(4));
+        Play.SignInAgain();
+        Assert.Equal(Play.Record.Team, Player.Team.Troop);
+        Assert.Equal(4u, Player.Troops.Single(t => t.muTroopsType == 1).muTroopsNum);
+    }
+
     // Job 5: the formation's commander head opens the commander tips, and its head the commander's page, whose
     // Appoint refuses the commander already in office; a recruit appointed from My commanders takes the fleet, also
     // after signing in again.
