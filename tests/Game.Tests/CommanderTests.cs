@@ -226,6 +226,35 @@ public class CommanderTests
         SameAfterSignIn();
     }
 
+    // Issue 28, battle-eye locks: an eye's open lock locks it after the confirmation (EyeCost row 1: 50 tokens more a
+    // reset), and a reset pays 100 alloy and the 50 tokens and rolls the other eyes; the server keeps the lock with it. A
+    // second lock makes the reset cost 100 tokens, more than the 50 left: the spend opens, then the top-up page, and
+    // nothing is paid. Unlocked again, the second lock is gone as it came, on the client alone.
+    [Fact]
+    public void LockABattleEye()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Level = 4;
+        Play.SignInAgain();
+        CommanderArchive c = Player.Commander.Values.Single();
+        Play.Do(OpenCommander("LineupButton"));
+        Assert.Contains("With 1 locked, each reset costs 50 more Tokens",
+            Play.Do("click UnLockButton[0]", "wait AgainToVerifyUI/OKButton 60", "show AgainToVerifyUI"));
+        string kept = c.mBattleEyeAttr[0].mAttrID + ":" + c.mBattleEyeAttr[0].mValue;
+        Play.Do("click AgainToVerifyUI/OKButton", "run 10", "click ResetEyeBtn", "wait AgainToVerifyUI/OKButton 60", "click AgainToVerifyUI/OKButton", "run 10");
+        Assert.Equal(new uint[] { 50, 1900 }, new[] { Player.PlayerBase.muToken, Player.PlayerBase.muMoney });
+        AttrValue eye = Play.Record.Commanders[0].mBattleEyeAttr[0];
+        Assert.Equal(kept, eye.mAttrID + ":" + eye.mValue);
+        Assert.Equal(1, Play.Record.Commanders[0].mEyeLock);
+        Play.Do("run 30", "click UnLockButton[0]", "wait AgainToVerifyUI/OKButton 60", "click AgainToVerifyUI/OKButton", "run 10");
+        Assert.Contains("mTipsInfo \"Keep the locked eyes (2) for 100 Tokens\"",
+            Play.Do("click ResetEyeBtn", "wait MoneyUI 60", "run 5", "show MoneyUI"));
+        Play.Do("click MoneyUI/OKButton", "wait MoneyShopTSUI 60",
+            "click LockButton[1]", "wait AgainToVerifyUI/OKButton 60", "click AgainToVerifyUI/OKButton", "run 10");
+        Assert.Equal(new uint[] { 50, 1 }, new uint[] { Player.PlayerBase.muToken, c.mEyeLock });
+        SameAfterSignIn();
+    }
+
     static string[] OpenCommander(string tab)
     {
         return new[] { "click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click SelfPageBtn", "run 30",
