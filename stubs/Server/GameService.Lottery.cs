@@ -101,14 +101,17 @@ namespace StandInServer
                 a.SetPlayerMD(gatherMd, gathered ? 0 : gather + 1);
             }
             bool paid = CurrencyOf(p, costType) >= cost;
-            LotterAwards(paid ? p : new PlayerRecord(), pools, roll);
             if (!paid)
             {
                 Console.Error.WriteLine("game: lottery draw of player " + p.Guid + " costs " + cost + " " + costType + ", more than the record holds: not kept");
+                LotterAwards(new PlayerRecord(), pools, roll);
                 return;
             }
             AddCurrency(p, costType, -cost);
+            // From here the draws count on the record's own MD, where a commander the awards make also counts its draws.
             a.mMD.CopyTo(p.MD, 0);
+            a.mMD = p.MD;
+            LotterAwards(p, pools, roll);
             Store.Save();
         }
 
@@ -132,7 +135,9 @@ namespace StandInServer
         /// Grants one award of each pool as PlayerInterface.AddAwardPool draws them: a random pool after the first is
         /// swapped to the front, then each pool gives its award (PlayerInterface.GetAwardField: a pool of pools picks
         /// a pool first; a static pool its first award, a random one by weight). Currencies, items and equipment are
-        /// granted; the commander-piece limit is not followed here (the lottery's pools hold no commander pieces).
+        /// granted, a commander card's commander as CardCommander makes it. The commander cap's search for another award
+        /// (a card beyond the draw's cap) is not repeated: the shipped pools hold a card only in the alloy draw's first
+        /// award, a single draw.
         /// </summary>
         void LotterAwards(PlayerRecord p, List<uint> pools, Func<int, int, int> roll)
         {
@@ -157,8 +162,43 @@ namespace StandInServer
                 if (info[1] == "0") AddCurrency(p, (CurrencyType)what, (int)num);
                 else if (info[1] == "1")
                     NewEquip(p, Row("Equip", what));
-                else if (info[1] == "2") AddItem(p, what, num);
+                else if (info[1] == "2" && !CardCommander(p, what)) AddItem(p, what, num);
             }
+        }
+
+        /// <summary>
+        /// A commander card (an Item row relying on a commander, RelyType 1) adds its commander as PlayerInterface.AddAwardPool
+        /// does: while MD_FIRST_GET_COMMANDER is 0 the commander made (RollCommander) takes the place of the first one
+        /// (CommanderOpeater.ReplaceCommander: its GUID, office and what was spent on it stay) and the flag is set; after
+        /// that it joins with the next GUID, up to 10 commanders. False where none was made: the card is then an item.
+        /// </summary>
+        bool CardCommander(PlayerRecord p, uint item)
+        {
+            string[] row = Row("Item", item);
+            if (row == null || row[10] != ((int)DataLogicDefine.ItemRelyType.RelyCommander).ToString()) return false;
+            PlayerBaseArchive a = Archive(p);
+            bool first = a.GetPlayerMD(GameMD.MD_FIRST_GET_COMMANDER) == 0;
+            if (!first && p.Commanders.Count >= 10) return false;
+            CommanderArchive made = RollCommander(p, uint.Parse(row[11]));
+            if (first && p.Commanders.Count == 0) return false;
+            if (first)
+            {
+                CommanderArchive c = p.Commanders[0];
+                made.muCommanderGUID = c.muCommanderGUID; made.muWorld = c.muWorld; made.mParam = c.mParam; made.mIndex = c.mIndex;
+                made.mEyeLock = c.mEyeLock; made.mCostItem = c.mCostItem; made.mCostMoney = c.mCostMoney;
+                made.mGrowFullItemID = c.mGrowFullItemID; made.mGrowFUllItemCnt = c.mGrowFUllItemCnt;
+                p.Commanders[0] = made;
+                a = Archive(p);
+                a.SetPlayerMD(GameMD.MD_FIRST_GET_COMMANDER, 1);
+                a.mMD.CopyTo(p.MD, 0);
+            }
+            else
+            {
+                made.muCommanderGUID.Value = NextGuid(p);
+                p.Commanders.Add(made);
+            }
+            HandBook(p, Row("Commander", made.muCommanderType));
+            return true;
         }
 
         /// <summary>An AwardPool row's awards and weights as AwardPoolField.Parse reads them (no weights or one: 1 each).</summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using StandInServer;
 using Xunit;
 
@@ -45,5 +46,45 @@ public class LotteryTests
         Play.Do("click MoneyShopTSUI/uiCancel", "run 10");
         Assert.Equal(new uint[] { 0, (uint)kits }, new[] { p.Token, p.Items.Find(x => x.Id == 1002).Num });
         Assert.Contains("uiCanOpenNum \"1\"", Play.Do("click uiClose", "run 10", "show LotterBoxBtn"));
+    }
+
+    // A commander from a supply draw: the alloy draw's first award is Marcus Hale's card. At level 5 (the test puts it on
+    // the record) a new player's first draw (free) makes him, shown on the draw's commander panel, whose OK brings the
+    // box back; as the first commander gained (MD_FIRST_GET_COMMANDER) he takes the place of the one in office. The
+    // record follows with the same commander, and keeps him after signing in again. With the alloy draw's first award
+    // due again (its counts cleared on the record), the next card's commander joins with a new GUID.
+    [Fact]
+    public void AlloyDrawGivesACommander()
+    {
+        Play.NewPlayerAtHome();
+        PlayerRecord p = Play.Record;
+        long guid = p.Commanders[0].muCommanderGUID.Value;
+        lock (Play.Servers.Sync) p.Level = 5;
+        Play.SignInAgain();
+        string[] draw = { "click LotterBoxBtn", "wait LotteryDrawUI 300", "run 30", "click uiPoorLook/uiLookDetails", "run 30",
+            "click uiPoorBuy/uiBuyOne", "wait uiAdvance/uiInfo/uiEnsure 300" };
+        string shown = Play.Do(draw) + Play.Do("show uiAdvance");
+        Assert.Contains("uiArchiveCmdName \"Marcus Hale\"", shown);
+        shown = Play.Do("click uiAdvance/uiInfo/uiEnsure", "waitgone uiAdvance 30", "wait uiPoorOpen/uiInfoObj/uiEnsure 60", "show uiPoorOpen");
+        Assert.Contains("uiExTips \"Marcus Hale has joined your fleet!\"", shown);
+        CommanderArchive c = Player.Commander.Values.Single(), kept = p.Commanders.Single();
+        Assert.Equal(new object[] { 2u, guid, (ushort)1, c.mAttack, c.mCommandGrowth, c.mBattleEyeAttr[0].mValue },
+            new object[] { kept.muCommanderType, kept.muCommanderGUID.Value, kept.mParam, kept.mAttack, kept.mCommandGrowth, kept.mBattleEyeAttr[0].mValue });
+        Assert.Equal(Player.PlayerBase.mRandSeeds, p.RandSeeds);
+
+        lock (Play.Servers.Sync)
+        {
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            a.SetPlayerMD(GameMD.MD_LOTTER_POOR_FREE_SECT, 0);
+            a.SetPlayerMD(GameMD.MD_LOTTER_POOR_LAST_TIME, 0);
+            a.mMD.CopyTo(p.MD, 0);
+        }
+        Play.SignInAgain();
+        Assert.Equal(2u, Player.Commander.Values.Single().muCommanderType);
+        Play.Do(draw);
+        Assert.Equal(2, p.Commanders.Count);
+        Assert.Equal(Player.Commander.Keys.Order(), p.Commanders.Select(x => x.muCommanderGUID.Value).Order());
+        Assert.Equal(Player.Commander.Values.Last().mAttack, p.Commanders[1].mAttack);
     }
 }
