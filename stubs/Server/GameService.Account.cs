@@ -42,6 +42,7 @@ namespace StandInServer
             a.SetPlayerMD(GameMD.MD_CAPTURE_ROBTIME, 0);
             a.SetPlayerMD(GameMD.MD_ALN_DAILY_GIFT, 0);
             a.SetPlayerMD(GameMD.MD_TIMESHOP_DAY_OPEN, 0);
+            TopUpNewDay(a);
             a.mMD.CopyTo(p.MD, 0);
             Store.Save();
         }

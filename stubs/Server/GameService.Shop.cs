@@ -199,16 +199,32 @@ namespace StandInServer
             return true;
         }
 
-        /// <summary>The top-up pages open here (TopUpMgr.CheckFunOpen bits): the tokens page, the month card, the VIP page (RechargeUI).</summary>
-        static readonly TopUpType[] TopUpOpen = { TopUpType.eAccountOnce, TopUpType.eMonthsCard, TopUpType.eVIP };
+        /// <summary>The top-up pages open here (TopUpMgr.CheckFunOpen bits): the tokens page, the month card, the promotions (top-up total, single top-up, daily first top-up), the VIP page (RechargeUI).</summary>
+        static readonly TopUpType[] TopUpOpen = { TopUpType.eAccountOnce, TopUpType.eMonthsCard, TopUpType.eAddUp, TopUpType.eOneSpend, TopUpType.eDailyFirst, TopUpType.eVIP };
+
+        /// <summary>
+        /// The top-up promotions this server runs, by TopUpInfo row: what the tier asks (for the top-up total the cash
+        /// topped up during the event, MD_TOPUP_ADDON_COUNT's unit; for the single top-up the times it pays; nothing for
+        /// the daily first top-up), then its awards (TopUpAwardType, currency or item id, count).
+        /// </summary>
+        static readonly uint[][] TopUpTiers =
+        {
+            new uint[] { 101, 600, 1, 0, 50, 2, 1001, 2 },
+            new uint[] { 102, 3000, 1, 0, 200, 2, 1002, 5 },
+            new uint[] { 201, 3, 1, 0, 30, 2, 1002, 1 },
+            new uint[] { 300, 0, 1, 0, 20, 2, 1001, 1 },
+        };
 
         /// <summary>
         /// CGTopUp (TopUpMsgCS.Write): request type, logic type (TopUpType), request index (TopUpInfo row), client
-        /// time. eOpenState answers the open pages (no time limits, versions 0) and, as TopUpMgr waits for a data
-        /// reply before it opens TopUpUI, the first page's data; eData answers the page of TopUpInfo rows of that
-        /// type, each row's award what its MoneyShop good gives (the month card: its daily LongPayNum of
-        /// LongPayType). eAward grants the month card's day where the record holds a card (MoneyShopMD[0]) whose
-        /// day is not yet taken (the row's MD) and marks it; otherwise it fails (result 0).
+        /// time. eOpenState answers the open pages (the promotions from an hour ago to a week on, versions 0) and, as
+        /// TopUpMgr waits for a data reply before it opens TopUpUI, the first page's data; eData answers the page of
+        /// TopUpInfo rows of that type (TopUpAward). eAward grants a row of the type asked, marked on the row's MD as the
+        /// client marks it (TopUpMgr.AwardDone), where the record holds what it asks: the month card's day (its MoneyShop
+        /// pay) where the record holds a card (MoneyShopMD[0]) whose day is not yet taken; a top-up total tier not taken
+        /// whose cash MD_TOPUP_ADDON_COUNT reaches; a single top-up with rewards left to take (the row's MD; the second
+        /// counts those taken); the daily first top-up where the day's is ready (1; 2 once taken). No payment is ever
+        /// made here, so only a state written on the record reaches them. Otherwise it fails (result 0).
         /// </summary>
         void TopUp(Wire w, PlayerRecord p)
         {
@@ -222,7 +238,11 @@ namespace StandInServer
                 byte flag = 0;
                 foreach (TopUpType t in TopUpOpen) flag |= (byte)(1 << (int)t);
                 w.PushSendBuffer(flag);
-                for (int i = 0; i < 6; i++) w.PushSendBuffer(0u);
+                for (int i = 0; i < 3; i++)
+                {
+                    w.PushSendBuffer(Servers.Now() - 3600);
+                    w.PushSendBuffer(Servers.Now() + 7 * 86400);
+                }
                 for (int i = 0; i < TopUpOpenStateMsgBody.TOPUP_VERSION_PARAM_COUNT; i++) w.PushSendBuffer((byte)0);
                 type = TopUpOpen[0];
                 w.Msg(MsgDef.GCTopUp);
@@ -239,33 +259,78 @@ namespace StandInServer
                 foreach (string[] row in rows) TopUpAward(w, row);
                 return;
             }
-            var a = new PlayerBaseArchive();
-            p.MD.CopyTo(a.mMD, 0);
+            PlayerBaseArchive a = Archive(p);
             w.PushSendBuffer((byte)type);
             w.PushSendBuffer(index);
             string[] top = Row("TopUpInfo", (int)index, "Client");
-            bool ok = type == TopUpType.eMonthsCard && top != null;
-            if (ok)
+            uint[] tier = Array.Find(TopUpTiers, t => t[0] == index);
+            bool ok = top != null && top[1] == ((int)type).ToString();
+            MDInfo md = ok ? TopUpMD(top[3]) : null;
+            int have = ok ? a.GetPlayerParam(md) : 0;
+            if (ok && type == TopUpType.eMonthsCard)
             {
                 string[] shop = Row("MoneyShop", int.Parse(top[2]));
-                string[] card = shop[15].Split('|'), flag = top[3].Split('|');
-                ok = a.GetPlayerParam(int.Parse(card[0]), int.Parse(card[1]), int.Parse(card[2])) > 0
-                    && a.GetPlayerParam(int.Parse(flag[0]), int.Parse(flag[1]), int.Parse(flag[2])) == 0;
-                if (ok)
-                {
-                    a.SetPlayerParam(int.Parse(flag[0]), int.Parse(flag[1]), int.Parse(flag[2]), 1);
-                    AddCurrency(p, (CurrencyType)int.Parse(shop[10]), int.Parse(shop[11]));
-                    a.mMD.CopyTo(p.MD, 0);
-                    Store.Save();
-                }
+                ok = a.GetPlayerParam(TopUpMD(shop[15])) > 0 && have == 0;
+                if (ok) AddCurrency(p, (CurrencyType)int.Parse(shop[10]), int.Parse(shop[11]));
+                have = 1;
+            }
+            else if (ok && tier != null && type == TopUpType.eAddUp)
+            {
+                ok = have == 0 && a.GetPlayerParam(GameMD.MD_TOPUP_ADDON_COUNT) >= tier[1];
+                have = 1;
+            }
+            else if (ok && tier != null && type == TopUpType.eOneSpend)
+            {
+                ok = have > 0;
+                if (ok) a.SetPlayerParam(TopUpMD(top[4]), (uint)a.GetPlayerParam(TopUpMD(top[4])) + 1);
+                have--;
+            }
+            else if (ok && tier != null && type == TopUpType.eDailyFirst)
+            {
+                ok = have == 1;
+                have = 2;
+            }
+            else ok = false;
+            if (ok)
+            {
+                a.SetPlayerParam(md, (uint)have);
+                for (int i = 2; tier != null && i < tier.Length; i += 3)
+                    if (tier[i] == (uint)TopUpAwardType.eMoney) AddCurrency(p, (CurrencyType)tier[i + 1], (int)tier[i + 2]);
+                    else AddItem(p, tier[i + 1], tier[i + 2]);
+                a.mMD.CopyTo(p.MD, 0);
+                Store.Save();
             }
             w.PushSendBuffer((byte)(ok ? 1 : 0));
             if (ok) TopUpAward(w, top);
         }
 
-        /// <summary>TopUpAwardArray of a TopUpInfo row: the one award its MoneyShop good gives (a card: its day's pay).</summary>
+        /// <summary>An MD of a TopUpInfo or MoneyShop cell ("index|start|length|..."), from its at-th value on.</summary>
+        static MDInfo TopUpMD(string cell, int at = 0)
+        {
+            string[] v = cell.Split('|');
+            return new MDInfo(int.Parse(v[at]), int.Parse(v[at + 1]), int.Parse(v[at + 2]));
+        }
+
+        /// <summary>
+        /// TopUpAwardArray of a TopUpInfo row: a promotion's (TopUpTiers: what it asks, its awards), else the one award
+        /// its MoneyShop good gives (a card: its day's pay).
+        /// </summary>
         void TopUpAward(Wire w, string[] top)
         {
+            uint[] tier = Array.Find(TopUpTiers, t => t[0].ToString() == top[0]);
+            if (tier != null)
+            {
+                w.PushSendBuffer((byte)((tier.Length - 2) / 3));
+                w.PushSendBuffer(tier[1]);
+                w.PushSendBuffer(tier[0]);
+                for (int i = 2; i < tier.Length; i += 3)
+                {
+                    w.PushSendBuffer((byte)tier[i]);
+                    w.PushSendBuffer(tier[i + 1]);
+                    w.PushSendBuffer(tier[i + 2]);
+                }
+                return;
+            }
             string[] shop = Row("MoneyShop", int.Parse(top[2]));
             bool card = int.Parse(shop[9]) > 0;
             w.PushSendBuffer((byte)1);
@@ -274,6 +339,29 @@ namespace StandInServer
             w.PushSendBuffer((byte)TopUpAwardType.eMoney);
             w.PushSendBuffer(uint.Parse(card ? shop[10] : shop[2]));
             w.PushSendBuffer(uint.Parse(card ? shop[11] : shop[3]));
+        }
+
+        /// <summary>
+        /// TopUpMgr.CheckDailyFlags on the record, as the client runs it on a new day (GCCheckDay): where the day kept
+        /// (MD_TOPUP_UPDATETIME) is not today, the daily first top-up's and the month card's taken marks (TopUpInfo 300,
+        /// 2) are cleared, and the month card's days left (MoneyShop 1002) count down by the days since they were last counted.
+        /// </summary>
+        void TopUpNewDay(PlayerBaseArchive a)
+        {
+            int today = DayCount();
+            if (a.GetPlayerParam(GameMD.MD_TOPUP_UPDATETIME) == today) return;
+            foreach (int id in new[] { GameDefine.TOPUP_DAILYRECHARGEID, GameDefine.TOPUP_MONTHSCARDID })
+                a.SetPlayerParam(TopUpMD(Row("TopUpInfo", id, "Client")[3]), 0);
+            a.SetPlayerParam(GameMD.MD_TOPUP_UPDATETIME, (uint)today);
+            string cell = Row("MoneyShop", 1002)[15];
+            MDInfo counted = TopUpMD(cell, 3), left = TopUpMD(cell, 6);
+            int gap = today - a.GetPlayerMD(counted), days = a.GetPlayerMD(left);
+            if (gap > days) a.SetPlayerMD(left, 0);
+            else if (gap > 0)
+            {
+                a.SetPlayerMD(left, days - gap);
+                a.SetPlayerMD(counted, today);
+            }
         }
 
         /// <summary>

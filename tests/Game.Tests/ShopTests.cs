@@ -153,6 +153,68 @@ public class ShopTests
         Assert.Contains("You cannot buy this any more.", Play.Do("show PublicinfoUI"));
     }
 
+    // Top-up promotions: the top-up total, single top-up and daily top-up pages list their tiers and awards. With no
+    // top-up (none is ever paid here) their Collect buttons are off, and the server refuses a tier asked for all the
+    // same. With 6 USD topped up, a single top-up of 6 USD to reward and the day's first top-up made (the test writes
+    // them on the record), each pays once: the 6 USD total (50 Tokens, 2 chests), the single top-up (30 Tokens, a kit)
+    // and the daily one (20 Tokens, a chest); the 30 USD total is refused. Signing in again shows them taken; a new day
+    // clears the daily one's mark.
+    [Fact]
+    public void TopUpPromotionsPayEarnedTiersOnce()
+    {
+        string[] open = { "click mRechargeBtn", "wait TopUpUI 300", "run 30" };
+        Play.NewPlayerAtHome();
+        PlayerRecord p = Play.Record;
+        string shown = Play.Do(open) + Play.Do("click AddUpTab", "run 30", "show TopUpUI/PanelUIs");
+        Assert.Contains("NeedCountLb \"6 USD\"", shown);
+        Assert.Contains("NeedCountLb \"30 USD\"", shown);
+        Assert.StartsWith("not clickable", Host.Execute("click ListModel[0]/AddonAwardBtn"));
+        Singleton<TopUpMgr>.Ins.RequestAward(TopUpType.eAddUp, 101);
+        Play.Do("run 30");
+        Assert.Equal(100u, p.Token);
+        Assert.Contains("MaxCountLb \"3\"", Play.Do("click OnceTab", "run 30", "show TopUpUI/PanelUIs"));
+        Assert.StartsWith("not clickable", Host.Execute("click ListModel[0]/AddonAwardBtn"));
+        Assert.Contains("NameTxt \"Supply Chest\"", Play.Do("click DailyFirstTab", "run 30", "show TopUpUI/PanelUIs"));
+        Assert.StartsWith("not clickable", Host.Execute("click TopUpUI/PanelUIs/AwardBtn"));
+
+        uint chests = p.Items.Find(x => x.Id == 1001).Num, kits = p.Items.Find(x => x.Id == 1002).Num;
+        var a = new PlayerBaseArchive();
+        lock (Play.Servers.Sync)
+        {
+            p.MD.CopyTo(a.mMD, 0);
+            a.SetPlayerMD(GameMD.MD_TOPUP_ADDON_COUNT, 600);
+            a.SetPlayerMD(Table<TopUpField>.GetField(201).mMD, 1);
+            a.SetPlayerMD(Table<TopUpField>.GetField(300).mMD, 1);
+            a.mMD.CopyTo(p.MD, 0);
+        }
+        Play.SignInAgain();
+        Play.Do(open);
+        Play.Do("click AddUpTab", "run 30", "click ListModel[0]/AddonAwardBtn", "run 30", "click OnceTab", "run 30",
+            "click ListModel[0]/AddonAwardBtn", "run 30", "click DailyFirstTab", "run 30", "click TopUpUI/PanelUIs/AwardBtn", "run 30");
+        Assert.Equal(new uint[] { 200, chests + 3, kits + 1 }, new[] { p.Token, p.Items.Find(x => x.Id == 1001).Num, p.Items.Find(x => x.Id == 1002).Num });
+        Assert.StartsWith("not clickable", Host.Execute("click TopUpUI/PanelUIs/AwardBtn"));
+        Singleton<TopUpMgr>.Ins.RequestAward(TopUpType.eAddUp, 101);
+        Singleton<TopUpMgr>.Ins.RequestAward(TopUpType.eAddUp, 102);
+        Play.Do("run 30");
+        Assert.Equal(200u, p.Token);
+        Assert.Equal(200u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
+
+        Play.SignInAgain();
+        Assert.Contains("AwardDone [done]", Play.Do(open) + Play.Do("click AddUpTab", "run 30", "show ListModel[0]"));
+        Assert.Contains("DoneCountLb \"1\"", Play.Do("click OnceTab", "run 30", "show ListModel[0]"));
+        Assert.StartsWith("not clickable", Host.Execute("click ListModel[0]/AddonAwardBtn"));
+
+        // A new day (the record's last day check put back a day) clears the daily top-up taken on both sides.
+        MDInfo daily = Table<TopUpField>.GetField(300).mMD;
+        lock (Play.Servers.Sync) p.CheckDay--;
+        for (int i = 0; i < 20 && a.GetPlayerMD(daily) != 0; i++)
+        {
+            Play.Do("run 30");
+            lock (Play.Servers.Sync) p.MD.CopyTo(a.mMD, 0);
+        }
+        Assert.Equal(new[] { 0, 0 }, new[] { Player.PlayerBase.GetPlayerMD(daily), a.GetPlayerMD(daily) });
+    }
+
     // Job 6: the top levels (experience shop) in the profile: hidden below level 10; at level 10 with 150 experience
     // (the test puts both on the record) the first track goes up a level for 100 experience and a supply crate; the
     // second then asks 100 experience more than is left: refused, nothing changes.
