@@ -18,11 +18,20 @@ namespace StandInServer
         /// Gather: point id, count. Gather takes (up to) the count of the stock of the pit the player holds into its purse
         /// (GCStarCapture Gathered). Enter and paging are answered with GCStarCapture EnterRet (enter type 0 for
         /// ReqEnter, 1 for a page): the pit the player holds first (MiningManager.JumpPoint draws only its second
-        /// copy) with a page of the star's points of MiningPoint (nine a page); a point with ReqUpdatePoint.
+        /// copy) with a page of the star's points of MiningPoint (nine a page); a point with ReqUpdatePoint. Once the day
+        /// the player entered on is over, any other request of the mining screen (its hourly page among them) is answered
+        /// with GCStarCapture TimeOver, which sends the screen back to space.
         /// </summary>
         void StarCapture(Wire w, PlayerRecord p)
         {
             var type = (CGStarCapture.MsgSendType)w.PopByte();
+            if (type == CGStarCapture.MsgSendType.ReqEnter) p.MineDay = DayCount();
+            else if (p.MineDay != DayCount())
+            {
+                w.Msg(MsgDef.GCStarCapture);
+                w.PushSendBuffer((byte)GCStarCapture.CaptureRetType.TimeOver);
+                return;
+            }
             if (type == CGStarCapture.MsgSendType.ReqEnter || type == CGStarCapture.MsgSendType.ReqSec)
             {
                 int star = (int)w.PopUInt();

@@ -143,6 +143,8 @@ namespace StandInServer
         public uint MineGathered;
         /// <summary>The server time the held pit's protection ends (its capture, the protection item; an attack of the player's ends it).</summary>
         public uint MineProtect;
+        /// <summary>The day count the player last entered a mining star on (CGStarCapture ReqEnter; GameService.Mining).</summary>
+        [System.Text.Json.Serialization.JsonIgnore] public int MineDay;
         /// <summary>The stars explored (GameService.Research): the four first-flag sections, bit MapDeploy FirstFlag.</summary>
         public int[] StarFlags = new int[4];
         /// <summary>The star research counts (StarResearchArchive; GameService.Research): the day, its slots handed out, the surveys left by star.</summary>

@@ -162,6 +162,24 @@ public class MiningTests
         Assert.Contains("You have no Peace Token.", Host.Execute("show"));
     }
 
+    // Issue 28: the mining screen's Leave button goes back to space (StarCaptureMainUILeaveOut). Once the day the player
+    // entered on is over, the screen's next request (a page) is answered with GCStarCapture TimeOver, which tells so
+    // and goes back to space too.
+    [Fact]
+    public void LeaveTheMiningScreen()
+    {
+        AtTheMiningStar();
+        Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60", "click LeaveBtn", "waitstate Navigate 600",
+            "wait Star701 300", "run 90", "click Star701", "wait MineUI 60", "click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60");
+        try
+        {
+            Play.MoveServerClockTo(60);
+            Play.Do("click NextPageBtn", "waitstate Navigate 600");
+            Assert.Contains("The mining day is over", Host.Execute("show PublicinfoUI"));
+        }
+        finally { Servers.ClockOffset = 0; }
+    }
+
     // A level-3 player (with the given flagship type; holding the first pit, with what set writes on the record; first
     // doing the home commands) sails to the mining star 701 (its sail dialog, then its arrival dialog on arriving).
     static string AtTheMiningStar(uint flagship = 0, Action<PlayerRecord> set = null, params string[] home)
