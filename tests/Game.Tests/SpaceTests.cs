@@ -107,6 +107,21 @@ public class SpaceTests
         Assert.Empty(Host.Find("battleBtn"));
     }
 
+    // Issue 28: the raiders' arrival dialog closes (MonsterBattleClose): the raiders, stopped while the ship is at them,
+    // move on.
+    [Fact]
+    public void CloseTheRaidersDialogAndTheyMoveOn()
+    {
+        PlayerAtLevel(3);
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Monster901 300", "run 90", "click Monster901", "wait MonsterDialog 60",
+            "click SailBtn", "wait ArriveMonsterDialog 900", "run 10");
+        Vector3 at = Host.Find("Monster901")[0].transform.position;
+        Play.Do("run 30");
+        Assert.Equal(at, Host.Find("Monster901")[0].transform.position);
+        Play.Do("click ArriveMonsterDialog/CloseBtn", "waitgone ArriveMonsterDialog 60", "run 30");
+        Assert.NotEqual(at, Host.Find("Monster901")[0].transform.position);
+    }
+
     // Job 5: Home's Map button opens the big map; a target above the player's level (Far Beacon, level 30) is refused
     // with a tip; the Ore Moon's dialog sails there from Home, and the voyage goes on after signing in again (the server
     // keeps it with the ship's speed): the big map has the ship still on its way (short of the moon's edge at x 510),
