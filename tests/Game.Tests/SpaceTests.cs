@@ -53,18 +53,7 @@ public class SpaceTests
     [Fact]
     public void JumpThroughTheGateUntilNoFreeJumpIsLeft()
     {
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync)
-        {
-            Play.Record.Level = 3;
-            Play.Record.MapId = 2;
-            Play.Record.Token = 10;
-            Play.Record.TransmitCount = 1;
-            Play.Record.TransmitTime = (uint)GameTool.GetDayCount(Player.GetCurServerTime());
-        }
-        Play.SignInAgain();
-        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star201 600", "run 90", "click Star201", "wait BaseDialog 60");
-        Assert.Contains("tokenNum \"(1)\"", Play.Do("show BaseDialog/transmitBtn"));
+        OneFreeJumpAt(2, "Star201", "BaseDialog");
         Play.Do("click transmitBtn", "waitgone Star201 600");
         Assert.Equal(new[] { 1, 0 }, new int[] { Play.Record.MapId, Play.Record.TransmitCount });
         Play.Do("wait Star104 600", "run 90", "click Star104", "wait BaseDialog 60");
@@ -81,6 +70,41 @@ public class SpaceTests
         Play.Do("run 90");
         Assert.Equal(2, Play.Record.MapId);
         Play.Do("click spaceToHomeBtn", "waitstate Home 300");
+    }
+
+    // Issue 28: the mining star's sail dialog jumps (SailConfrimToMineDialogTrans) as the others do: the free jump first;
+    // the ship is at the star at once, where a click opens its arrival dialog. Signing in again away from it (no target on
+    // the record), the dialog shows the token price instead and the jump is paid with 10 tokens, kept by the server.
+    [Fact]
+    public void JumpToTheMiningStar()
+    {
+        OneFreeJumpAt(1, "Star701", "BeginMineUI");
+        Play.Do("click BeginMineUI/transmitBtn", "waitgone BeginMineUI 60", "run 150", "click Star701", "wait MineUI 60");
+        Assert.Equal(new[] { 0, 701 }, new int[] { Play.Record.TransmitCount, Play.Record.SailTargetId });
+        lock (Play.Servers.Sync) Play.Record.SailTargetId = 0;
+        Play.Boot(Play.Data);
+        Play.Do("click StartGameBtn", "waitstate Navigate 900", "wait Star701 300", "run 90", "click Star701", "wait BeginMineUI 60");
+        Assert.Contains("tokenIcon [icon_token]", Play.Do("show BeginMineUI/transmitBtn"));
+        Play.Do("click BeginMineUI/transmitBtn", "wait MoneyUI 60", "click MoneyUI/OKButton", "run 150", "click Star701", "wait MineUI 60");
+        Assert.Equal(new[] { 0, 701 }, new int[] { (int)Play.Record.Token, Play.Record.SailTargetId });
+    }
+
+    // A level-3 player on the map with one free jump left today (the record's) and 10 tokens: in space, a click on the
+    // star opens its sail dialog, whose jump button shows the free jump.
+    static void OneFreeJumpAt(short map, string star, string dialog)
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Level = 3;
+            Play.Record.MapId = map;
+            Play.Record.Token = 10;
+            Play.Record.TransmitCount = 1;
+            Play.Record.TransmitTime = (uint)GameTool.GetDayCount(Player.GetCurServerTime());
+        }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait " + star + " 600", "run 90", "click " + star, "wait " + dialog + " 60");
+        Assert.Contains("tokenNum \"(1)\"", Play.Do("show " + dialog + "/transmitBtn"));
     }
 
     // Job 4: the raiders (deploy 901) patrol in space; a click opens the sail dialog with their force, the stamina the
