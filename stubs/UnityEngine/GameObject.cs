@@ -187,10 +187,18 @@ namespace UnityEngine
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
 
+        void Die()
+        {
+            foreach (Component c in components.ToArray()) if (c is MonoBehaviour mb && !mb.destroyed) mb.Die();
+            foreach (Transform ch in mTransform.ChildrenCopy()) ch.gameObject.Die();
+        }
+
         internal override void DestroyNow()
         {
             if (destroyed) return;
+            // As in Unity: OnDisable on the whole tree, then OnDestroy parent before child, the tree still whole.
             Sleep();
+            Die();
             foreach (Transform ch in mTransform.ChildrenCopy()) ch.gameObject.DestroyNow();
             foreach (Component c in components.ToArray()) if (!(c is Transform)) c.DestroyNow();
             mTransform.Detach();

@@ -7,7 +7,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started, onEnableCalled;
+        internal bool awoken, started, onEnableCalled, dead;
 
         public static void print(object message) { Debug.Log(message); }
 
@@ -28,6 +28,8 @@ namespace UnityEngine
         }
         internal void Die()
         {
+            if (dead) return;
+            dead = true;
             GoToSleep(true);
             CancelInvoke();
             if (awoken) Messages.Call(this, "OnDestroy");

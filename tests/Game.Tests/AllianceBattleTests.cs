@@ -140,6 +140,24 @@ public class AllianceBattleTests
         Assert.StartsWith("no active object", Host.Execute("show TroopsUI"));
     }
 
+    // Issue 28: the alliance window closes after its Battle tab. Its OnDestroy reads the tab's FormationUI, a child
+    // still whole then (OnDestroy runs parent before child), and gives the scene's input back to the home camera.
+    [Fact]
+    public void CloseTheAllianceWindowAfterItsBattleTab()
+    {
+        StandInServer.AllianceRecord alliance = NewAlliance();
+        lock (Play.Servers.Sync) alliance.Level = 2;
+        Play.SignInAgain();
+        Play.Do("click AllianceBtn", "wait mAllianceUI", "click mAllianceBattleBtn", "wait AllianceBattleUI 60", "run 30");
+        Assert.Null(GameInputEx.moveListener);
+        var thrown = new System.Collections.Generic.List<string>();
+        UnityEngine.Application.RegisterLogCallbackThreaded((text, stack, type) => { if (type == UnityEngine.LogType.Exception) thrown.Add(text + stack); });
+        Play.Do("click mCloseBtnObj", "waitgone AllianceUI 60");
+        UnityEngine.Application.RegisterLogCallbackThreaded(null);
+        Assert.Empty(thrown);
+        Assert.NotNull(GameInputEx.moveListener);
+    }
+
     // Job 5 (the attack on enemy teams): a second alliance holds the moon with its leader's team. The leader of the
     // first chooses the moon at noon and opens the Battle tab (the leader's own team); in the window, at the moon, the
     // fight screen lists the holder's team. Attack, confirmed as the battle's kind of fight, fights the team (BT_ALLIANCE,
