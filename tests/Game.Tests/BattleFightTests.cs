@@ -90,6 +90,37 @@ public class BattleFightTests
         Assert.True(BattleManager.GetMaxHpPro(1) > 0 && BattleManager.GetMaxHpPro(2) > 0);
     }
 
+    // Issue 28: the battle's speed button. At level 1 a tap only tells the level it needs (StrDic 268). At level 3 with
+    // VIP 0 it steps from normal speed to VipInfo 0's double speed and back; the speed a fight ends at is kept for the
+    // next. With VIP 1 (on the server's record) the next fight starts at double speed and steps on to VipInfo 1's triple
+    // speed, then back to normal.
+    [Fact]
+    public void SpeedButtonStepsThroughTheSpeedsTheVipLevelAllows()
+    {
+        Play.NewPlayerAtHome();
+        Fight(901);
+        Assert.Contains("txtLabel \"Reach level 2 to open this.\"", Play.Do("wait accelerateButton 300", "run 30", "click accelerateButton", "show PublicinfoUI"));
+        Assert.Equal(1f, BattlePlayer.RealPlaySpeed);
+        lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.Physical = 120; }
+        Play.Do("wait BattleCalculate 3000", "run 30", "click CloseBtn", "waitgone BattleCalculate 300", "run 60");
+        Play.SignInAgain();
+        Fight(901);
+        Assert.Equal(new[] { 2f, 1f, 2f }, new[] { Speed(), Speed(), Speed() });
+        Play.Do("wait BattleCalculate 3000", "run 30", "click CloseBtn", "waitgone BattleCalculate 300", "run 60");
+        lock (Play.Servers.Sync) { Play.Record.RechargeToken = 10; Play.Record.Physical = 120; }
+        Play.SignInAgain();
+        Fight(901);
+        Assert.Contains("accelerateButton [button_speed2]", Play.Do("wait accelerateButton 300", "run 30", "show accelerateButton"));
+        Assert.Equal(new[] { 3f, 1f }, new[] { Speed(), Speed() });
+    }
+
+    /// <summary>Taps the battle's speed button, once the fight has loaded, and returns the speed it sets.</summary>
+    static float Speed()
+    {
+        Play.Do("wait accelerateButton 300", "run 30", "click accelerateButton");
+        return BattlePlayer.RealPlaySpeed;
+    }
+
     static void Fight(int deploy)
     {
         Player.TargetID = deploy;
