@@ -20,6 +20,9 @@ public static class Host
     public const string Help =
 @"Commands (one a line; blank lines and lines starting with # are skipped):
   click <path>               press and click an object (OnPress, OnClick, as NGUI delivers a tap), then one frame
+  press <path>               press an object and hold it (OnPress(true)), then one frame
+  release                    let go of the held object (OnPress(false), OnClick, as NGUI delivers the end of a
+                             touch that did not move), then one frame
   drag <path> <dx> <dy>      press an object of the scene where the main camera shows it, move the touch by dx, dy
                              pixels in 10 steps (OnDrag, a frame each), release (OnPress(false), OnDrop), as the
                              game's scene input (GameInput) delivers a drag, then one frame
@@ -126,17 +129,24 @@ that name. Only objects active in the hierarchy are found.";
                 o.AppendLine(Help);
                 break;
             case "click":
+            case "press":
                 {
-                    if (words.Count < 2) { o.AppendLine("click <path>"); break; }
+                    if (words.Count < 2) { o.AppendLine(cmd + " <path>"); break; }
                     GameObject go = FindOne(words[1], o);
                     if (go == null) break;
                     Collider col = go.GetComponent<Collider>();
                     if (col != null && !col.enabled) { o.AppendLine("not clickable (its collider is off): " + PathOf(go)); break; }
-                    o.AppendLine("clicked " + PathOf(go));
-                    Click(go);
+                    o.AppendLine(cmd + "ed " + PathOf(go));
+                    if (cmd == "click") Click(go); else Press(go);
                     Step();
                     break;
                 }
+            case "release":
+                if (sPressed == null) { o.AppendLine("nothing is pressed"); break; }
+                o.AppendLine("released " + PathOf(sPressed));
+                Release();
+                Step();
+                break;
             case "drag":
                 {
                     float dx, dy;
@@ -435,16 +445,38 @@ that name. Only objects active in the hierarchy are found.";
 
     // ---------------------------------------------------------------- input
 
+    static GameObject sPressed;
+    static UICamera.MouseOrTouch sTouch;
+
     /// <summary>As NGUI delivers a tap on an object: OnPress(true), OnPress(false), OnClick, each also to the generic event handler.</summary>
     public static void Click(GameObject go)
     {
-        UICamera.currentTouch = new UICamera.MouseOrTouch();
-        try
-        {
-            Send(go, "OnPress", true);
-            Send(go, "OnPress", false);
-            Send(go, "OnClick", null);
-        }
+        Press(go);
+        Release();
+    }
+
+    /// <summary>A touch goes down on the object: OnPress(true), also to the generic event handler.</summary>
+    static void Press(GameObject go)
+    {
+        sPressed = go;
+        sTouch = new UICamera.MouseOrTouch();
+        Deliver(go, "OnPress", true);
+    }
+
+    /// <summary>The touch on the pressed object ends where it began: OnPress(false), OnClick.</summary>
+    static void Release()
+    {
+        GameObject go = sPressed;
+        sPressed = null;
+        Deliver(go, "OnPress", false);
+        Deliver(go, "OnClick", null);
+        sTouch = null;
+    }
+
+    static void Deliver(GameObject go, string method, object value)
+    {
+        UICamera.currentTouch = sTouch;
+        try { Send(go, method, value); }
         finally { UICamera.currentTouch = null; }
     }
 

@@ -18,8 +18,9 @@ public class LineupTests
     }
 
     // Issue 25: the formation's flagship slot opens the own ship tip (the Vanguard's values as the tip works them out,
-    // its set skill Cannon, put on the record); the skill opens the skill tip; a click closes each. A troop of the bar
-    // opens the troop tip (ShipTips), a click on it closes it.
+    // its set skill Cannon, put on the record); the skill opens the skill tip; a click closes each. A stat held (issue 28)
+    // shows how it is made up (table value + bonus) until let go. A troop of the bar opens the troop tip (ShipTips), a
+    // click on it closes it.
     [Fact]
     public void ShipTips()
     {
@@ -35,7 +36,11 @@ public class LineupTests
         string spell = Play.Do("click mShipSpellSp[0]", "wait ShipSpellTips", "run 5", "show ShipSpellTips");
         Assert.Contains("mName \"Cannon\"", spell);
         Assert.Contains("mCDLabel \"CD: 1s\"", spell);
-        Play.Do("click ShipSpellTips", "waitgone ShipSpellTips 10", "click MYShipTipsUI/CloseBtn", "waitgone MYShipTipsUI 10");
+        Play.Do("click ShipSpellTips", "waitgone ShipSpellTips 10");
+        Assert.Contains("mDetailLabel \"100 + 0\"", Play.Do("press AtkDetailBtn", "show MYShipTipsUI"));
+        Assert.Contains("mDetailLabel \"1000 + 0\"", Play.Do("release", "press SldDetailBtn", "show MYShipTipsUI"));
+        Assert.DoesNotContain("mDetailLabel", Play.Do("release", "show MYShipTipsUI"));
+        Play.Do("click MYShipTipsUI/CloseBtn", "waitgone MYShipTipsUI 10");
         Assert.Contains("mSkill_Name \"Strafe\"", Play.Do("click TroopBar_7_1", "wait ShipTips", "run 5", "show ShipTips"));
         Play.Do("click ShipTips", "waitgone ShipTips 10");
     }
