@@ -109,4 +109,20 @@ public class FriendTests
         }
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
+
+    // Issue 28: the friends screen's closeness panel (its help button) lists the IntimacyDegree levels, each with its
+    // range and the stamina a gift gives over the first level's; OK is ignored while the rows load, then closes it.
+    [Fact]
+    public void ClosenessPanelListsItsLevels()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Level = 10;
+        Play.SignInAgain();
+        Play.Do("click FriendBtn", "wait FriendUI", "run 10", "click objBtnIntimacyDes", "click objBtnOk", "run 10");
+        string levels = Play.Do("show objPanelIntimacy");
+        Assert.Equal(3, Host.Find("objPanelFather/objPanelTemplate").Count);
+        Assert.Contains("labelName \"Acquaintance\"\n      labelIntimacy \"0~99\"\n      labelPhysical \"5 stamina\"", levels);
+        Assert.Contains("labelName \"Close friend\"\n      labelIntimacy \"300 and above\"\n      objPhysicalFlag [arrow_up]\n      labelPhysical \"+10 stamina\"", levels);
+        Play.Do("click objBtnOk", "waitgone objPanelIntimacy 10");
+    }
 }
