@@ -46,4 +46,32 @@ public class StoryTests
         Assert.Equal(4, Play.Record.StoryId);
         Assert.Equal(1002, Play.Record.MapId);
     }
+
+    // Issue 29 (a story dialog in a stage's fight): the won fight against the Outpost Core's warden plays Story 5 through
+    // StoryManager.StoryEnterBattle (map 1002, one monster down) a second after it begins: StoryDialogUI pauses the fight
+    // and its lines come in turn, the warden's on the right, the player's (its head icon) on the left. A click while a
+    // portrait slides in is ignored; the last line's click closes the dialog, the fight goes on to its end, and the
+    // client reports the story, as signing in again shows.
+    [Fact]
+    public void TheWardensFightPlaysADialog()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.FubenStars[0] = 3; Play.Record.FubenMapId = 1002; Play.Record.StoryId = 4; }
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star105 300", "run 90", "click Star105", "wait StageArriveUI 60",
+            "click mComfirmBtn", "wait StoryStageUI 900", "run 30", "click objTemplateBoss", "run 10", "click objBtnEnter", "wait StageBuffUI 60",
+            "run 10", "click objEnter", "wait objBtnAttack 900", "click objBtnAttack", "wait battleBtn 300", "run 10", "click battleBtn",
+            "wait StoryDialogUI 600", "click StoryDialogUI");
+        string warden = Play.Do("wait StoryDialogUI/EndObj 300", "show StoryDialogUI");
+        Assert.Contains("HeadRight [warden]\n  DialogText \"Another ship from the Reach.", warden);
+        Assert.Equal(0f, BattlePlayer.PlaySpeed);
+        string player = Play.Do("click StoryDialogUI", "wait LeftObj/HeadLeft 300", "wait StoryDialogUI/EndObj 300", "show StoryDialogUI");
+        Assert.Contains("HeadLeft [head_m1_big]\n  RightObj\n  DialogText \"The colonies went silent", player);
+        Play.Do("click StoryDialogUI", "wait RightObj/HeadRight 300", "wait StoryDialogUI/EndObj 300", "click StoryDialogUI",
+            "waitgone StoryDialogUI 300", "wait BattleCalculate 3000");
+        Assert.Equal(5, Play.Record.StoryId);
+        Play.Boot(Play.Data);
+        Play.Do("click StartGameBtn", "waitstate Navigate 900");
+        Assert.Equal(5, Player.PlayerBase.mnStoryID);
+    }
 }
