@@ -141,6 +141,23 @@ public class HomeTests
         Play.Do("click mResourceInfoBar", "wait Moneytips 30", "click Moneytips/shopBtn", "wait MoneyShopUI 60", "waitgone Moneytips 5");
     }
 
+    // Issue 28: the resource bar shows the stamina: a new player's is full, with no refill time; 20 points short and
+    // 100 s into the 300 s refill (on the record), it shows 100/120 and the time to the next point.
+    [Fact]
+    public void ResourceBarShowsStaminaAndItsRefillTime()
+    {
+        Play.NewPlayerAtHome();
+        Assert.DoesNotContain("physicalTime", Play.Do("run 30", "show mPhysicalLab"));
+        Assert.Equal("120/120", Host.Find("mPhysicalLab")[0].GetComponent<UILabel>().text);
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Physical = 100;
+            Play.Record.PhysicalTime = Player.GetCurServerTime() - 100;
+        }
+        Play.SignInAgain();
+        Assert.Matches("mPhysicalLab \"100/120\"\n  physicalTime \"3:[12][0-9]\"", Play.Do("run 30", "show mPhysicalLab"));
+    }
+
     // Issue 25: the Tech Center's Fighter level-up needs Alloy Plates; a tap on their icon lists where they come from
     // (StuffUI: Stages) and its close button hides the list after its tween.
     [Fact]
