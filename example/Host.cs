@@ -355,6 +355,9 @@ that name. Only objects active in the hierarchy are found.";
         uiCamera.transform.parent = uiRoot.transform;
         uiCamera.AddComponent<Camera>();
         uiCamera.AddComponent<UICamera>();
+        // The scene input: a copy of every UI event (UICamera.genericEventHandler) goes on to the listeners that the
+        // cameras and the home screen's state panel set.
+        uiCamera.AddComponent<GameInputEx>();
         GameObject uiMgrObj = new GameObject("UIMgr");
         uiMgrObj.transform.parent = uiCamera.transform;
         GameObject fullCollide = new GameObject("FullCollideUI");
@@ -377,6 +380,9 @@ that name. Only objects active in the hierarchy are found.";
             new FontArray { langType = Language.English },
             new FontArray { langType = Language.Russian },
         };
+        // The fonts (art) the scrolling texts read (UILabel.UIFonts): one blank font in each slot of the English list.
+        UIFont font = Inactive("Font").AddComponent<UIFont>();
+        for (int i = 0; i < game.fontList[1].fontArray.Length; i++) game.fontList[1].fontArray[i] = font;
 
         // Background music and UI sounds: blank clips, one for each kind the game plays.
         AudioSource source = sound.AddComponent<AudioSource>();
