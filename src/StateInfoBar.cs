@@ -129,6 +129,7 @@ public class StateInfoBar : MonoBehaviour
 
         m_bFolded = false;
         m_bUnFolding = false;
+        StatesInfoPanel.InfoBarShowEnd(this);
     }
 
     //开启关闭动作的时候，自屏蔽按钮，防止2次点击产生冲突

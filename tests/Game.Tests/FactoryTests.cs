@@ -100,6 +100,23 @@ public class FactoryTests
         ServerHolds("1770 900 troops 3,1 queued ");
     }
 
+    // Issue 28: the home screen's state panel. With no troops in training its troop bar shows the speed-up guide (the
+    // guidance step StatesInfoPanel.EventStoryID, 0, is a new player's), which closes; with 3 Fighters queued it
+    // finishes every troop order at once for the token of its time left, on both sides.
+    [Fact]
+    public void StatePanelFinishesAllTroopOrders()
+    {
+        Play.NewPlayerAtHome();
+        Play.Do("click mTriBtn", "run 60", "click infoBars[1]/SpeedUpBtn", "wait MoneyGuidUI 30", "click MoneyGuidUI/OkBtn", "waitgone MoneyGuidUI 30");
+        Play.Do("click TroopFactory1", "run 10", "click FunctionBtn", "wait TroopFactoryUI", "run 30");
+        Queue(0, 3);
+        Assert.Contains("\"Barracks training troops: 00:00:", Play.Do("click uibtEnsure", "run 30", "click mTriBtn", "run 60", "show infoBars[1]"));
+        Assert.Contains("Finish all troop training now for 1 tokens?", Play.Do("click infoBars[1]/SpeedUpBtn", "wait MoneyUI 30", "show MoneyUI"));
+        Play.Do("click MoneyUI/OKButton", "run 30");
+        ServerHolds("1850 940 troops 3,0 queued ");
+        Assert.Equal(99u, Play.Record.Token);
+    }
+
     // Job 3: 3 Fighters trained (and sped up); at the star hinge dismissing Frigates (none held) only says so, 2
     // Fighters are dismissed for their cost back, the plus button stopping at the 3 held.
     [Fact]

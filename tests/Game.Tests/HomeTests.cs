@@ -158,6 +158,50 @@ public class HomeTests
         Assert.Matches("mPhysicalLab \"100/120\"\n  physicalTime \"3:[12][0-9]\"", Play.Do("run 30", "show mPhysicalLab"));
     }
 
+    // Issue 28: the state panel (the open button's bars) lists the Crystal Mine under construction. With no tokens (on
+    // the record) its building bar's speed-up is refused with the top-up offer; with them all buildings under way are
+    // finished for their token, on both sides, and signing in again shows the queue free.
+    [Fact]
+    public void StatePanelFinishesAllBuildingsForTokens()
+    {
+        ulong guid = BuildCrystalMine().Guid;
+        lock (Play.Servers.Sync) Play.Record.Token = 0;
+        Play.SignInAgain();
+        Assert.Contains("\"Crystal Mine under construction: 00:00:", Play.Do("click mTriBtn", "run 60", "show infoBars[0]"));
+        Play.Do("click infoBars[0]/SpeedUpBtn", "wait MoneyUI 30", "click MoneyUI/OKButton", "wait MoneyShopTSUI 30", "click MoneyShopTSUI/uiCancel", "run 10");
+        Assert.Equal(2, Play.Record.Buildings.Find(x => x.Guid == guid).State);
+
+        lock (Play.Servers.Sync) Play.Record.Token = 100;
+        Play.SignInAgain();
+        Play.Do("click mTriBtn", "run 60");
+        Assert.Contains("mTipsInfo \"Finish all buildings now for 1 tokens?\"", Play.Do("click infoBars[0]/SpeedUpBtn", "wait MoneyUI 30", "show MoneyUI"));
+        Play.Do("click MoneyUI/OKButton", "run 30");
+        Assert.Equal(0, Play.Record.Buildings.Find(x => x.Guid == guid).State);
+        Assert.Equal(99u, Play.Record.Token);
+        Play.SignInAgain();
+        Assert.Contains("\"Builds 0/1 ", Play.Do("click mTriBtn", "run 60", "show infoBars[0]"));
+    }
+
+    // Issue 28: the state panel's voyage bar (level 3, sailing from the big map): the Ore Moon, a star not yet open,
+    // cannot be jumped to (a tip); the voyage to the raider outpost jumps there at once for one of the day's free jumps,
+    // which the server takes, keeping the ship at the outpost.
+    [Fact]
+    public void StatePanelJumpsAVoyageUnderWay()
+    {
+        Play.NewPlayerAtHome();
+        byte jumps = Play.Record.TransmitCount;
+        lock (Play.Servers.Sync) Play.Record.Level = 3;
+        Play.SignInAgain();
+        Play.Do("click MapBtn", "wait NavigateMap 60", "click Deploy_102", "wait BaseDialog 60", "click mComfirmBtn", "run 10", "click CloseBtn", "run 10");
+        Assert.Contains("\"Sailing: 00:00:", Play.Do("click mTriBtn", "run 60", "show infoBars[3]"));
+        Assert.Contains("This destination cannot be jumped to.", Play.Do("click infoBars[3]/SpeedUpBtn", "run 5", "show PublicinfoUI"));
+
+        Play.Do("click MapBtn", "wait NavigateMap 60", "click Deploy_105", "wait StageArriveUI 60", "click mComfirmBtn", "run 10", "click CloseBtn", "run 10");
+        Assert.Contains("\"Use 1 free jump to get there at once?\"", Play.Do("click mTriBtn", "run 60", "click infoBars[3]/SpeedUpBtn", "wait MoneyUI 30", "show MoneyUI"));
+        Play.Do("click MoneyUI/OKButton", "run 30");
+        Assert.Equal(new[] { jumps - 1, 105, 0 }, new[] { Play.Record.TransmitCount, Play.Record.SailTargetId, (int)Play.Record.SailStartTime });
+    }
+
     // Issue 25: the Tech Center's Fighter level-up needs Alloy Plates; a tap on their icon lists where they come from
     // (StuffUI: Stages) and its close button hides the list after its tween.
     [Fact]

@@ -96,6 +96,20 @@ public class TechTests
         Assert.Contains("\"Lv:3\"", Play.Do("click tabBtnLv", "run 10", "show panelLvupObj/TechCenterDynUIElem0/conditionLabel"));
     }
 
+    // Issue 28: the state panel's tech bar lists the Fighter's research (level 1 to 2, 10 s) and finishes all research
+    // at once for its token, on both sides.
+    [Fact]
+    public void StatePanelFinishesAllResearch()
+    {
+        Play.NewPlayerAtHome();
+        OpenTechCenter();
+        Play.Do("click tabBtnLv", "run 10", "click panelLvupObj/TechCenterDynUIElem0", "wait TechLvUpConfirmUI", "click objBtnConfirm", "run 30", "click TechnologyUI/CloseBtn", "run 10");
+        Assert.Contains("\"Fighter to level 2: 00:00:0", Play.Do("click mTriBtn", "run 60", "show infoBars[2]"));
+        Assert.Contains("Finish all research now for 1 tokens?", Play.Do("click infoBars[2]/SpeedUpBtn", "wait MoneyUI 30", "show MoneyUI"));
+        Play.Do("click MoneyUI/OKButton", "run 30");
+        ServerHolds("1900 950 0 99 plates 8 tech 1:2,2:1 research  strengthened ");
+    }
+
     // Job 10: the quick level-up wants VIP level 10 (100 tokens topped up, put on the record); then Fighters go from
     // level 1 up both levels open at once (250 Alloy, 130 Crystal, 5 Alloy Plates and 2 tokens for the 30 s of research).
     [Fact]
