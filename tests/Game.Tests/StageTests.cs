@@ -69,6 +69,16 @@ public class StageTests
         Assert.Equal(20u, Play.Record.Token);
     }
 
+    // Issue 28: the stage buff screen's close button hides it, the stage not entered; the chapter's Enter opens it again.
+    [Fact]
+    public void CloseTheStageBuffScreen()
+    {
+        ToTheOutpost(3);
+        Play.Do("click objBtnEnter", "wait StageBuffUI 60", "run 10", "click StageBuffUI/objClose", "waitgone StageBuffUI 60");
+        Assert.Equal(1, Play.Record.MapId);
+        Play.Do("click objBtnEnter", "wait StageBuffUI 60");
+    }
+
     // Job 8: a player of level 10 and VIP 1 (10 tokens bought before) who has won the first stage with three stars
     // sweeps it with a sweep card: the sweep screen shows the two monsters beaten and the rewards. A second sweep
     // is refused while the sweep cools down, with the offer to clear the cooldown for tokens (FubenMgr.
