@@ -326,4 +326,75 @@ public class StageTests
         Assert.Equal(1, Play.Record.FubenStars[0]);
         Assert.Equal(1002, Play.Record.FubenMapId);
     }
+
+    // Issue 29 (the boss stage): the Corsair Den's arrival opens its screen: the boss's model, the full-star award (1500
+    // alloy, 0 of 3 stars: off), two entries left today and none used this week, and the info panel. Challenge opens the
+    // stage buff screen and its Enter the stage (map 3001), whose boss is fought and won: two stars (the clear and the
+    // time), the stage's 300 alloy. Signing in again, the screen shows the entry counted and the stars kept.
+    [Fact]
+    public void FightABossStage()
+    {
+        SailTo(3, 114);
+        string boss = Play.Do("click mComfirmBtn", "wait BossStageUI 1500", "run 30", "show BossStageUI");
+        Assert.Contains("objAwardMoneyNum \"1500\"", boss);
+        Assert.Contains("labelDay \"Left today: 2/2\"", boss);
+        Assert.Contains("labelWeek \"Entered this week: 0/10\"", boss);
+        Assert.Contains("labelStart \"0/3\"", boss);
+        Assert.StartsWith("not clickable", Host.Execute("click imgBtnAward"));
+        Assert.Equal("Ship/Model/Monster/Raider", Host.Find("scriptUIModel")[0].GetComponent<UIModelLoader>().ShipPath);
+        Assert.Contains("labelName \"Corsair Den\"", Play.Do("click objBtnInfo", "run 5", "show objPanelInfo"));
+        Play.Do("click objPanelInfo/objExitBtn", "waitgone objPanelInfo 30");
+        Assert.Contains("labelNum \"Enemies: 1\"", Play.Do("click objBtnRester", "wait StageBuffUI 60", "run 10", "show objFubenPanel"));
+        uint money = Play.Record.Money;
+        Play.Do("click StageBuffUI/objEnter", "wait objBtnAttack 900");
+        Assert.Equal(3001, Play.Record.MapId);
+        Play.Do("click objBtnAttack", "wait battleBtn 300", "run 10", "click battleBtn", "wait BattleCalculate 3000", "run 30",
+            "click CloseBtn", "waitgone BattleCalculate 300");
+        Assert.Contains("objStar [stars_2]", Play.Do("wait StageEndUI 900", "run 120", "show StageEndUI"));
+        Play.Do("animevent objStar FinishEvent", "click objExitBtn", "waitstate Navigate 300", "run 60");
+        Assert.Equal(new uint[] { 1, 2, money + 300 }, new uint[] { (uint)Play.Record.MapId, Play.Record.FubenStars[7], Play.Record.Money });
+        Play.Do("click spaceToHomeBtn", "waitstate Home 300");
+        Play.SignInAgain();
+        ClickStar(114, "BossStageUI");
+        string again = Play.Do("run 30", "show BossStageUI");
+        Assert.Contains("labelDay \"Left today: 1/2\"", again);
+        Assert.Contains("labelWeek \"Entered this week: 1/10\"", again);
+        Assert.Contains("labelStart \"2/3\"", again);
+    }
+
+    // Issue 29 (the boss stage's limits and award): with both of the day's entries used (the record's), Enter is refused
+    // with a tip; with its three stars the full-star award pays the 1500 alloy once, which the record keeps with the flag.
+    // As VIP 1 (10 tokens bought), the day allows three entries (VipInfo BossFuBenCount): one is left, and Enter opens
+    // the stage buff screen.
+    [Fact]
+    public void ReachTheBossStagesLimitAndTakeItsAward()
+    {
+        Play.NewPlayerAtHome();
+        uint now = Player.GetCurServerTime();
+        int weekday = (int)GameTool.ConvertTime(now, Player.GetCurServerTimeZone()).DayOfWeek;
+        lock (Play.Servers.Sync)
+        {
+            StandInServer.PlayerRecord r = Play.Record;
+            r.Level = 3;
+            r.FubenStars[7] = 3;
+            r.FubenLimits[5] = new FubenLimitData { muWeek = (ushort)GameTool.GetWeekCount(now), mbyDay = (byte)(weekday == 0 ? 7 : weekday), mbyDayCount = 2, mbyWeekCount = 2 };
+        }
+        Play.SignInAgain();
+        ClickStar(114, "StageArriveUI");
+        Assert.Contains("labelDay \"Left today: 0/2\"", Play.Do("click mComfirmBtn", "wait BossStageUI 1500", "run 30", "show BossStageUI"));
+        Assert.Contains("No entries left today.", Play.Do("click objBtnEnter", "run 5", "show PublicinfoUI"));
+        Assert.Empty(Host.Find("StageBuffUI"));
+        uint money = Play.Record.Money;
+        Assert.Contains("MoneyLabel \"1500\"", Play.Do("click imgBtnAward", "wait QuestcompleteUI 60", "show QuestcompleteUI"));
+        Assert.StartsWith("not clickable", Host.Execute("click imgBtnAward"));
+        Assert.Equal(new uint[] { money + 1500, 0x83 }, new uint[] { Play.Record.Money, Play.Record.FubenStars[7] });
+        Play.Do("click QuestcompleteUI/objExit", "click BossStageUI/objBtnExit", "click spaceToHomeBtn", "waitstate Home 300");
+        lock (Play.Servers.Sync) Play.Record.RechargeToken = 10;
+        Play.SignInAgain();
+        string vip = Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait BossStageUI 1500", "run 30", "show BossStageUI");
+        Assert.Contains("labelDay \"Left today: 1/3\"", vip);
+        Assert.DoesNotContain("labelStart", vip);
+        Assert.StartsWith("not clickable", Host.Execute("click imgBtnAward"));
+        Play.Do("click objBtnEnter", "wait StageBuffUI 60");
+    }
 }
