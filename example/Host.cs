@@ -403,17 +403,17 @@ that name. Only objects active in the hierarchy are found.";
     }
 
     /// <summary>
-    /// The battle emulator (BattleEmulator) with its inspector values: the main ship (Ship 101 with its skill 9001) alone
+    /// The battle emulator (BattleEmulator) with its inspector values: the main ship (Ship 10101 with its skill 9001) alone
     /// in slot 0 against deploy 901's raiders, a commander of level 1 with no battle eyes; its button runs rounds fights.
     /// </summary>
     static void PlaceBattleEmulator(int rounds)
     {
         BattleEmulator emulator = new GameObject("BattleEmulator").AddComponent<BattleEmulator>();
         emulator.round = rounds;
-        emulator.headLine = "Ship 101 against deploy 901, " + rounds + " rounds";
+        emulator.headLine = "Ship 10101 against deploy 901, " + rounds + " rounds";
         EmulatorInfo info = emulator.emulatorInfo;
         info.monsterDeploy = 901;
-        info.mainShip = new EmulatorMainShipInfo { ShipType = 101, Attack = 80, Defence = 10, Shoot = 100, Speed = 100, Skills = new List<int> { 9001 } };
+        info.mainShip = new EmulatorMainShipInfo { ShipType = 10101, Attack = 80, Defence = 10, Shoot = 100, Speed = 100, Skills = new List<int> { 9001 } };
         for (int i = 0; i < info.troopID.Length; i++) info.troopID[i] = -1;
         info.eCommander = new EmulatorCommander { Level = 1, mSkillList = new List<EmulatorCommanderSkill>() };
         for (int i = 0; i < info.eCommander.eyes.Length; i++) info.eCommander.eyes[i] = new EmulatorBatEyeInfo();

@@ -20,7 +20,7 @@ public class ArenaTests
         Assert.DoesNotContain("TempLate(Clone)", arena);
         Assert.Single(Host.Find("PlayerNameList"));
         for (int i = 0; i < 4; i++) Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301;
+        lock (Play.Servers.Sync) Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 10301;
         arena = Play.Do("click Sports1", "click FunctionBtn", "wait ArenaUI 300", "run 60", "show ArenaUI");
         Assert.Contains("SelfRanking \"5\"", arena);
         Assert.Contains("NumberText \"1\"", arena);

@@ -17,21 +17,21 @@ public class BattleJobTests
         Table<GameConfigField>.Load("English/Table/Share/GameConfigInfo");
     }
 
-    // A PvE fight as the server sends it: the main ship (Ship 101, skill Cannon) against the raiders of deploy 901.
+    // A PvE fight as the server sends it: the main ship (Ship 10101, skill Cannon) against the raiders of deploy 901.
     static BattleDataPacket Packet(uint seed)
     {
         BattleDataPacket p = new BattleDataPacket { LogicType = BattleLogicType.BT_NAVIGATE, m_DeployID = 901, mRandSeed = seed };
         p.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVE;
         p.m_SelfData.m_BattleType = (byte)BattleSelfResult.BattleType.BTTYPE_PVE_PVP;
         BattlePlayerData self = p.m_SelfData.m_PlayerData;
-        self.mShipMemory.m_Type = 101;
+        self.mShipMemory.m_Type = 10101;
         self.mShipMemory.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_ATTACK, 80);
         self.mShipMemory.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_MAX_HP, 1000);
         self.mShipMemory.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_HIT, 100);
         self.mShipMemory.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_SPEED, 100);
         self.mShipMemory.m_Skill[0] = 9001;
         for (int i = 0; i < 8; i++) self.mTeamData.Troop[i] = uint.MaxValue;
-        self.mTeamData.Troop[0] = 101;
+        self.mTeamData.Troop[0] = 10101;
         return p;
     }
 
@@ -68,7 +68,7 @@ public class BattleJobTests
         Assert.Contains("[测试开始]", Host.Execute("gui"));
         Assert.DoesNotContain("Cannon", Host.Execute("gui 10 10"));
         string report = Host.Execute("gui 640 20");
-        Assert.Contains("Main\t101\tVanguard\n", report);
+        Assert.Contains("Main\t10101\tVanguard\n", report);
         Assert.Contains("9001\tCannon\t", report);
         Assert.Contains("Monster\t9001\tRaider\n", report);
     }

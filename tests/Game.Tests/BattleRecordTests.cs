@@ -78,7 +78,7 @@ public class BattleRecordTests
         PlayerRecord holder = Play.Record;
         lock (Play.Servers.Sync) holder.MineProtect = 0;
         Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301; }
+        lock (Play.Servers.Sync) { Play.Record.Level = 3; Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 10301; }
         Play.SignInAgain();
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait naviInfoPanel 300", "run 30");
         Player.TargetID = 701;
@@ -107,8 +107,8 @@ public class BattleRecordTests
         BattleRecordOperator.BtMiningRecord.Clear();
     }
 
-    // Two new players ranked first and second in the arena; the second, with a far stronger flagship (Ship 301 against
-    // the rival's 901), challenges and beats the first (its name is returned) and sees the arena result screen.
+    // Two new players ranked first and second in the arena; the second, with a far stronger flagship (Ship 10301 against
+    // the rival's 10901), challenges and beats the first (its name is returned) and sees the arena result screen.
     static string ChallengeANewRival()
     {
         Play.NewPlayerAtHome();
@@ -116,8 +116,8 @@ public class BattleRecordTests
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync)
         {
-            Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301;
-            rival.Ships.Find(s => s.Guid == rival.MainShip).Type = 901;
+            Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 10301;
+            rival.Ships.Find(s => s.Guid == rival.MainShip).Type = 10901;
             Play.Servers.Store.ArenaRanks.RemoveAll(g => g == rival.Guid || g == Play.Record.Guid);
             Play.Servers.Store.ArenaRanks.InsertRange(0, new[] { rival.Guid, Play.Record.Guid });
         }

@@ -17,7 +17,7 @@ public class EndlessTests
         lock (Play.Servers.Sync)
         {
             Play.Record.Level = 3;
-            rival.Ships.Find(x => x.Guid == rival.MainShip).Type = 901;
+            rival.Ships.Find(x => x.Guid == rival.MainShip).Type = 10901;
         }
         Play.SignInAgain();
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star111 300", "run 90", "click Star111", "wait StageArriveUI 60");

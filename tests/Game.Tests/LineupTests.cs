@@ -19,12 +19,17 @@ public class LineupTests
 
     // Issue 25: the formation's flagship slot opens the own ship tip (the Vanguard's values as the tip works them out,
     // its set skill Cannon, put on the record); the skill opens the skill tip; a click closes each. A troop of the bar
-    // opens the troop tip (ShipTips), a click on it closes it.
+    // opens the troop tip (ShipTips), a click on it closes it. Issue 29: with the Fighters' attack strengthened once (on
+    // the record) the Fighter's tip shows it (20, +5 a level as TroopStrengthen 1 gives), the Vanguard's tip its own.
     [Fact]
     public void ShipTips()
     {
         PlayerWithTroops();
-        lock (Play.Servers.Sync) Play.Record.Ships[0].Skills[0] = 9001;
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Ships[0].Skills[0] = 9001;
+            Play.Record.TroopStrengthen.Add(new StandInServer.StrengthenRecord { Troop = 1, Levels = new ushort[] { 1, 0, 0, 0 } });
+        }
         Play.SignInAgain();
         Play.Do("click DisposeBtn", "wait battleBtn 300", "run 10", "click Slot0", "wait MYShipTipsUI", "run 5");
         string tip = Play.Do("show MYShipTipsUI");
@@ -36,7 +41,9 @@ public class LineupTests
         Assert.Contains("mName \"Cannon\"", spell);
         Assert.Contains("mCDLabel \"CD: 1s\"", spell);
         Play.Do("click ShipSpellTips", "waitgone ShipSpellTips 10", "click MYShipTipsUI/CloseBtn", "waitgone MYShipTipsUI 10");
-        Assert.Contains("mSkill_Name \"Strafe\"", Play.Do("click TroopBar_7_1", "wait ShipTips", "run 5", "show ShipTips"));
+        string troop = Play.Do("click TroopBar_7_1", "wait ShipTips", "run 5", "show ShipTips");
+        Assert.Contains("mSkill_Name \"Strafe\"", troop);
+        Assert.Contains("mAtkNum \"25\"", troop);
         Play.Do("click ShipTips", "waitgone ShipTips 10");
     }
 

@@ -72,7 +72,7 @@ public class MiningTests
             holder.Mine = 1;
             holder.MineGathered = 0;
         }
-        AtTheMiningStar(301);
+        AtTheMiningStar(10301);
         uint money = Play.Record.Money;
         string main = Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60", "show StarCaptureMainUI");
         Assert.Contains("uiRobTimesNum \"5\"", main);
@@ -104,7 +104,7 @@ public class MiningTests
             Play.Servers.Store.Players.ForEach(q => q.Mine = 0);
             holder.Mine = 1;
         }
-        AtTheMiningStar(301);
+        AtTheMiningStar(10301);
         Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60", "click Pit(Clone)", "wait CaptureUI 300", "run 10",
             "click CaptureBtn", "wait battleBtn 300", "run 10", "click battleBtn", "wait MineFightEndUI(Clone)/uiCapture 5000", "run 30");
         string shown = Host.Execute("show uiCapture");

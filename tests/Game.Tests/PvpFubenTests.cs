@@ -13,15 +13,15 @@ public class PvpFubenTests
     [Fact]
     public void DefendTheBastion()
     {
-        // The rival: another player, whose defence team is its flagship alone, a raider hull (Ship 901).
+        // The rival: another player, whose defence team is its flagship alone, a raider hull (Ship 10901).
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync)
         {
             StandInServer.PlayerRecord r = Play.Record;
-            r.Ships.Find(x => x.Guid == r.MainShip).Type = 901;
+            r.Ships.Find(x => x.Guid == r.MainShip).Type = 10901;
             r.ArenaMainIndex = r.MainShipIndex;
             r.ArenaTeam = new uint[8];
-            for (int i = 0; i < 8; i++) r.ArenaTeam[i] = i == r.MainShipIndex ? 901 : uint.MaxValue;
+            for (int i = 0; i < 8; i++) r.ArenaTeam[i] = i == r.MainShipIndex ? 10901 : uint.MaxValue;
         }
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) Play.Record.Level = 3;

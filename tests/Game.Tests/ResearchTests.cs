@@ -68,7 +68,7 @@ public class ResearchTests
         lock (Play.Servers.Sync)
         {
             Play.Record.Level = 3;
-            Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301;
+            Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 10301;
         }
         Play.SignInAgain();
         uint money = Play.Record.Money;

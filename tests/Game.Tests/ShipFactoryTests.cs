@@ -4,8 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The shipyard (issue 6 jobs 4-6), played from Home by a new player (Money 2000, Ore 1000, Token 100; flagship
-/// Vanguard 101). The yard (Build 101, level 1) lists Vanguard, Bastion (201: 500 Alloy, 300 Crystal, 5 s) and
-/// Dreadnought (301, needs a level 2 yard).
+/// Vanguard 10101). The yard (Build 101, level 1) lists Vanguard, Bastion (10201: 500 Alloy, 300 Crystal, 5 s) and
+/// Dreadnought (10301, needs a level 2 yard).
 /// </summary>
 public class ShipFactoryTests
 {
@@ -70,16 +70,16 @@ public class ShipFactoryTests
         Assert.DoesNotContain("uiBtMake", dread);
         Play.Do("click mDragLeftObj", "run 10", "click uiBtMake", "run 30");
         Assert.Contains("mMoneyLabel \"1500\"", Play.Do("show mResourceInfoBar"));
-        ServerHolds("1500 700 100 ships *101 making 201");
+        ServerHolds("1500 700 100 ships *10101 making 10201");
 
         Play.Do("click ShipFactory1", "run 10", "click CancelBtn", "wait BuildCancelLevel", "click mBtnOk", "run 30");
         Assert.Contains("mMoneyLabel \"2000\"", Play.Do("show mResourceInfoBar"));
-        ServerHolds("2000 1000 100 ships *101 making ");
+        ServerHolds("2000 1000 100 ships *10101 making ");
 
         BuildBastion();
         Play.Do("run 200", "click ShipFactory1", "run 10");
-        Assert.Equal(new uint[] { 101, 201 }, Player.Ships.Select(s => s.muShipType));
-        ServerHolds("1500 700 100 ships *101,201 making ");
+        Assert.Equal(new uint[] { 10101, 10201 }, Player.Ships.Select(s => s.muShipType));
+        ServerHolds("1500 700 100 ships *10101,10201 making ");
     }
 
     // Job 4 at a level 2 yard: the yard's upgrade (300 Alloy, 100 Crystal) is finished at once for 2 tokens; the
@@ -91,7 +91,7 @@ public class ShipFactoryTests
         Play.Do("click ShipFactory1", "run 10", "click LevelUpBtn", "wait BuildLevelUpUI 100", "click mBtnOk", "run 30");
         Play.Do("click ShipFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI 100", "click mBtnOk", "run 30");
         Play.Do("click ShipBtn", "wait ShipFactoryUI", "run 30", "click mDragRightObj", "run 10", "click mDragRightObj", "run 10", "click uiBtMake", "run 30");
-        ServerHolds("200 100 98 ships *101 making 301");
+        ServerHolds("200 100 98 ships *10101 making 10301");
     }
 
     // Job 5 (and job 4's skip): the Bastion is built at once for a token, made the flagship and upgraded to Bastion II
@@ -103,17 +103,17 @@ public class ShipFactoryTests
         Play.NewPlayerAtHome();
         BuildBastion();
         Play.Do("click ShipFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 30");
-        ServerHolds("1500 700 99 ships *101,201 making ");
+        ServerHolds("1500 700 99 ships *10101,10201 making ");
 
         OpenShipyard();
         Play.Do("click mDragRightObj", "run 10", "click uiBtChange", "run 10");
-        Assert.Equal(201, Player.MainShipTabID);
+        Assert.Equal(10201, Player.MainShipTabID);
         Play.Do("click uiBtUpGrade", "run 40");
         Assert.Contains("uiShipName \"Bastion II\"", Play.Do("show uiShipName"));
-        ServerHolds("1300 500 99 ships 101,*202 making ");
+        ServerHolds("1300 500 99 ships 10101,*10202 making ");
         Assert.Contains("Not enough resources", Play.Do("click uiBtUpGrade", "wait MoneyUI", "show MoneyUI"));
         Play.Do("click MoneyUI/CancelButton", "run 30");
-        ServerHolds("1300 500 99 ships 101,*202 making ");
+        ServerHolds("1300 500 99 ships 10101,*10202 making ");
     }
 
     // Job 6: of the Vanguard's two skills, Cannon is set in the first slot; the second slot opens at level 10, so
@@ -155,11 +155,11 @@ public class ShipFactoryTests
     public void UpgradeDreadnoughtKept()
     {
         Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) { PlayerRecord p = Play.Record; p.Money = 3000; p.Ships.Add(new ShipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, Type = 301 }); }
+        lock (Play.Servers.Sync) { PlayerRecord p = Play.Record; p.Money = 3000; p.Ships.Add(new ShipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, Type = 10301 }); }
         Play.SignInAgain();
         OpenShipyard();
         Play.Do("click mDragRightObj", "run 10", "click mDragRightObj", "run 10", "click uiBtUpGrade", "run 40");
-        ServerHolds("0 0 100 ships *101,302 making ");
+        ServerHolds("0 0 100 ships *10101,10302 making ");
 
         Play.SignInAgain();
         OpenShipyard();
@@ -168,8 +168,8 @@ public class ShipFactoryTests
         Assert.Contains("The ship is at its top level.", shown);
     }
 
-    // The Stage page: Vanguard II (the Vanguard upgraded, 200 Alloy, 200 Crystal) raises its stage (Ship 102, a stage
-    // row: 5 Alloy Plates and its upgrade cost, 200 Alloy, 200 Crystal) to stage +1 (Ship 103), its top stage; signed
+    // The Stage page: Vanguard II (the Vanguard upgraded, 200 Alloy, 200 Crystal) raises its stage (Ship 10102, a stage
+    // row: 5 Alloy Plates and its upgrade cost, 200 Alloy, 200 Crystal) to stage +1 (Ship 10103), its top stage; signed
     // in again, the page shows the top stage.
     [Fact]
     public void RaiseFlagshipStage()
@@ -179,7 +179,7 @@ public class ShipFactoryTests
         Play.Do("click uiBtUpGrade", "run 40");
         Assert.Contains("Num \"10/5\"", Play.Do("click mStageBtn", "run 10", "show mStageObj"));
         Play.Do("click mStageBtnObj", "run 40");
-        ServerHolds("1600 600 100 ships *103 making ");
+        ServerHolds("1600 600 100 ships *10103 making ");
         lock (Play.Servers.Sync) Assert.Equal(5u, Play.Record.Items.Find(i => i.Id == 2001).Num);
 
         Play.SignInAgain();

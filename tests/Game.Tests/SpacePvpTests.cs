@@ -26,7 +26,7 @@ public class SpacePvpTests
         lock (Play.Servers.Sync)
         {
             Play.Record.Level = 5;
-            Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 301;
+            Play.Record.Ships.Find(s => s.Guid == Play.Record.MainShip).Type = 10301;
         }
         Play.SignInAgain();
         uint money = Play.Record.Money, ore = Play.Record.SeniorOre;
