@@ -12,6 +12,9 @@ namespace StandInServer
         readonly Dictionary<ulong, List<int>> mFubenLive = new Dictionary<ulong, List<int>>();
         /// <summary>The fights won in that stage: milliseconds, ships lost, ships sent.</summary>
         readonly Dictionary<ulong, uint[]> mFubenFought = new Dictionary<ulong, uint[]>();
+        /// <summary>The AwardPool row of a stage's card draw (StageEndUI's cards after a three-star clear), by map id: the
+        /// tables name none.</summary>
+        static readonly int[][] StageCardPools = { new[] { 3001, 3001 } };
 
         void RegisterFuben()
         {
@@ -100,7 +103,25 @@ namespace StandInServer
             else if (kind == FubenType.FB_TOWER && stage.ID >= p.TowerMapId)
                 p.TowerMapId = (short)NextStage(stage.ID, kind, 0);
             if (kind == FubenType.FB_BOSS || kind == FubenType.FB_TRIAL || kind == FubenType.FB_SEAL) p.FubenFlags[idx] &= 0x7F;
+            if (stars == 3) CardDraw(w, p, stage.ID);
             Store.Save();
+        }
+
+        /// <summary>
+        /// A three-star clear's card draw: an award of the stage's pool (StageCardPools), drawn by weight, goes on the
+        /// record and to the client with GCRandAward, which RandAwardMgr.OnRecvRandAward gives there at once; the end
+        /// screen's cards (StageEndUI.ShowRandAward) show it when one is picked.
+        /// </summary>
+        void CardDraw(Wire w, PlayerRecord p, int map)
+        {
+            int[] entry = Array.Find(StageCardPools, e => e[0] == map);
+            string[] pool = entry == null ? null : Row("AwardPool", entry[1]);
+            if (pool == null) return;
+            int award = AwardOfPool(pool, mRandom.Next(1, PoolWeights(pool).Values.Sum() + 1));
+            GiveAward(p, Row("AwardInfo", award));
+            w.Msg(MsgDef.GCRandAward);
+            w.PushSendBuffer((uint)entry[1]);
+            w.PushSendBuffer((uint)award);
         }
 
         /// <summary>

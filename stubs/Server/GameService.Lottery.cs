@@ -156,14 +156,19 @@ namespace StandInServer
                 if (pool == null || pool[1] == ((int)AwardPoolType.AwardPool).ToString()) continue;
                 int award = pool[1] == ((int)AwardPoolType.AwardStatic).ToString()
                     ? int.Parse(pool[2].Split('|')[0]) : AwardOfPool(pool, roll(0, PoolWeights(pool).Values.Sum()));
-                string[] info = Row("AwardInfo", award);
-                if (info == null) continue;
-                uint what = uint.Parse(info[2]), num = uint.Parse(info[3]);
-                if (info[1] == "0") AddCurrency(p, (CurrencyType)what, (int)num);
-                else if (info[1] == "1")
-                    NewEquip(p, Row("Equip", what));
-                else if (info[1] == "2" && !CardCommander(p, what)) AddItem(p, what, num);
+                GiveAward(p, Row("AwardInfo", award));
             }
+        }
+
+        /// <summary>An AwardInfo row on the record: currency, equipment, or an item (a commander card's commander).</summary>
+        void GiveAward(PlayerRecord p, string[] info)
+        {
+            if (info == null) return;
+            uint what = uint.Parse(info[2]), num = uint.Parse(info[3]);
+            if (info[1] == "0") AddCurrency(p, (CurrencyType)what, (int)num);
+            else if (info[1] == "1")
+                NewEquip(p, Row("Equip", what));
+            else if (info[1] == "2" && !CardCommander(p, what)) AddItem(p, what, num);
         }
 
         /// <summary>
