@@ -4,11 +4,17 @@ using Xunit;
 /// <summary>The stages' jobs (issue 10), played through the start from space against the stand-in servers.</summary>
 public class StageTests
 {
-    // A new player of the given level sails to the star (a deploy of map 1) and is asked to confirm the arrival.
-    static void SailTo(ushort level, int star)
+    // A new player of the given level, with fighters in the fleet's first troop slots, sails to the star (a deploy of
+    // map 1) and is asked to confirm the arrival.
+    static void SailTo(ushort level, int star, int fighters = 0)
     {
         Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = level;
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Level = level;
+            if (fighters > 0) Play.Record.Troops.Add(new StandInServer.CountRecord { Id = 1, Num = (uint)fighters });
+            for (int i = 1; i <= fighters; i++) Play.Record.Team[i] = 1;
+        }
         Play.SignInAgain();
         ClickStar(star, "StageArriveUI");
     }
@@ -329,12 +335,13 @@ public class StageTests
 
     // Issue 29 (the boss stage): the Corsair Den's arrival opens its screen: the boss's model, the full-star award (1500
     // alloy, 0 of 3 stars: off), two entries left today and none used this week, and the info panel. Challenge opens the
-    // stage buff screen and its Enter the stage (map 3001), whose boss is fought and won: two stars (the clear and the
-    // time), the stage's 300 alloy. Signing in again, the screen shows the entry counted and the stars kept.
+    // stage buff screen and its Enter the stage (map 3001), whose boss is fought and won with three fighters in the
+    // fleet, one of which is lost (250/1000 of the fleet, over the 200 the stage allows): two stars (the clear and the
+    // time), no card draw, the stage's 300 alloy. Signing in again, the screen shows the entry counted and the stars kept.
     [Fact]
     public void FightABossStage()
     {
-        SailTo(3, 114);
+        SailTo(10, 114, 3);
         string boss = Play.Do("click mComfirmBtn", "wait BossStageUI 1500", "run 30", "show BossStageUI");
         Assert.Contains("objAwardMoneyNum \"1500\"", boss);
         Assert.Contains("labelDay \"Left today: 2/2\"", boss);
@@ -350,8 +357,12 @@ public class StageTests
         Assert.Equal(3001, Play.Record.MapId);
         Play.Do("click objBtnAttack", "wait battleBtn 300", "run 10", "click battleBtn", "wait BattleCalculate 3000", "run 30",
             "click CloseBtn", "waitgone BattleCalculate 300");
-        Assert.Contains("objStar [stars_2]", Play.Do("wait StageEndUI 900", "run 120", "show StageEndUI"));
-        Play.Do("animevent objStar FinishEvent", "click objExitBtn", "waitstate Navigate 300", "run 60");
+        string end = Play.Do("wait StageEndUI 900", "run 120", "show StageEndUI");
+        Assert.Contains("Text \"Lose at most 200/1000 of the fleet (lost 250/1000)\"", end);
+        Assert.Contains("objStar [stars_2]", end);
+        Play.Do("animevent objStar FinishEvent", "run 5");
+        Assert.Empty(Host.Find("objRandAwardPanel"));
+        Play.Do("click objExitBtn", "waitstate Navigate 300", "run 60");
         Assert.Equal(new uint[] { 1, 2, money + 300 }, new uint[] { (uint)Play.Record.MapId, Play.Record.FubenStars[7], Play.Record.Money });
         Play.Do("click spaceToHomeBtn", "waitstate Home 300");
         Play.SignInAgain();
@@ -360,6 +371,37 @@ public class StageTests
         Assert.Contains("labelDay \"Left today: 1/2\"", again);
         Assert.Contains("labelWeek \"Entered this week: 1/10\"", again);
         Assert.Contains("labelStart \"2/3\"", again);
+    }
+
+    // Issue 29 (the boss stage's stars): the Corsair Den won with the lead ship alone loses none of the fleet: three
+    // stars, and the end screen's card draw. A card picked turns to the award the server drew from the stage's pool
+    // (AwardPool 3001: 1000 alloy, 800 crystal or 3 Alloy Plates) and gave on the record with GCRandAward; the others
+    // show awards of the pool. Leave goes back to space. Signing in again, the player holds the award beside the stage's
+    // 300 alloy, and the boss screen shows the three stars with its full-star award on.
+    [Fact]
+    public void ClearTheBossStageWithThreeStarsAndDrawACard()
+    {
+        SailTo(3, 114);
+        Play.Do("click mComfirmBtn", "wait BossStageUI 1500", "run 30", "click objBtnRester", "wait StageBuffUI 60", "run 10",
+            "click StageBuffUI/objEnter", "wait objBtnAttack 900");
+        uint[] had = { Play.Record.Money, Play.Record.Ore, (uint)ItemOperate.GetItemNumByItemId(2001) };
+        Play.Do("click objBtnAttack", "wait battleBtn 300", "run 10", "click battleBtn", "wait BattleCalculate 3000", "run 30",
+            "click CloseBtn", "waitgone BattleCalculate 300");
+        string end = Play.Do("wait StageEndUI 900", "run 120", "show StageEndUI");
+        Assert.Contains("Text \"Lose at most 200/1000 of the fleet (lost 0/1000)\"", end);
+        Assert.Contains("objStar [stars_3]", end);
+        Assert.Empty(Host.Find("objExitBtn"));
+        string cards = Play.Do("animevent objStar FinishEvent", "click objRandAward[1]", "run 30", "show objRandAwardPanel");
+        Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(cards, "labelNum \"(1K|800|3)\"").Count);
+        string picked = Host.Find("selobj")[0].transform.parent.GetComponentInChildren<UILabel>().text;
+        uint[] award = picked == "1K" ? new uint[] { 1000, 0, 0 } : picked == "800" ? new uint[] { 0, 800, 0 } : new uint[] { 0, 0, 3 };
+        Play.Do("click objCloseAward", "run 40", "click objExitBtn", "waitstate Navigate 300", "run 60", "click spaceToHomeBtn", "waitstate Home 300");
+        Play.SignInAgain();
+        Assert.Equal(new[] { had[0] + 300 + award[0], had[1] + award[1], had[2] + award[2] }, new[] { PlayerBaseInfoInterface.GetCurrency(CurrencyType.MONEY),
+            PlayerBaseInfoInterface.GetCurrency(CurrencyType.ORE), (uint)ItemOperate.GetItemNumByItemId(2001) });
+        ClickStar(114, "BossStageUI");
+        Assert.Contains("labelStart \"3/3\"", Play.Do("run 30", "show BossStageUI"));
+        Assert.DoesNotContain("not clickable", Play.Do("show imgBtnAward"));
     }
 
     // Issue 29 (the boss stage's limits and award): with both of the day's entries used (the record's), Enter is refused
