@@ -58,9 +58,7 @@ public class BattleRecordTests
     [Fact]
     public void MiningRecords()
     {
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 3;
-        Play.SignInAgain();
+        Play.NewPlayerAtLevel(3);
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait naviInfoPanel 300", "run 30");
         Player.TargetID = 701;
         UIMgr.GetInstence().ShowUI(PathConfig.SpaceFlight_ArriveMiningDlg);

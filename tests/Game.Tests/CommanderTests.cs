@@ -233,9 +233,7 @@ public class CommanderTests
     [Fact]
     public void LockABattleEye()
     {
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 4;
-        Play.SignInAgain();
+        Play.NewPlayerAtLevel(4);
         CommanderArchive c = Player.Commander.Values.Single();
         Play.Do(OpenCommander("LineupButton"));
         Assert.Contains("With 1 locked, each reset costs 50 more Tokens",
@@ -286,9 +284,7 @@ public class CommanderTests
     [Fact]
     public void FormationTeamInfo()
     {
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 10;
-        Play.SignInAgain();
+        Play.NewPlayerAtLevel(10);
         Play.Do("click DisposeBtn", "wait battleBtn 300", "run 10", "click IntroductionBtn", "wait BattleDisposeTeamInfo 60",
             "click BattleDisposeTeamInfo/CloseBtn", "waitgone BattleDisposeTeamInfo 30", "click IntroductionBtn",
             "wait BattleDisposeTeamInfo 60", "click BattleDisposeTeamInfo", "waitgone BattleDisposeTeamInfo 30");

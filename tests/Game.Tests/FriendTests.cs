@@ -115,9 +115,7 @@ public class FriendTests
     [Fact]
     public void ClosenessPanelListsItsLevels()
     {
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 10;
-        Play.SignInAgain();
+        Play.NewPlayerAtLevel(10);
         Play.Do("click FriendBtn", "wait FriendUI", "run 10", "click objBtnIntimacyDes", "click objBtnOk", "run 10");
         string levels = Play.Do("show objPanelIntimacy");
         Assert.Equal(3, Host.Find("objPanelFather/objPanelTemplate").Count);

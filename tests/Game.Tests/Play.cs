@@ -60,6 +60,15 @@ public static class Play
         Do("click StartGameBtn", "waitstate Story 900", "wait SkipButtonUI", "click SkipButtonUI", "waitstate Home 900", "wait HomeMainUI 900");
     }
 
+    /// <summary>A new account at Home with the level that earlier fights and missions would have given (on the record,
+    /// read at the next sign-in).</summary>
+    public static void NewPlayerAtLevel(ushort level)
+    {
+        NewPlayerAtHome();
+        lock (Servers.Sync) Record.Level = level;
+        SignInAgain();
+    }
+
     /// <summary>The account of the current data folder signs in again and comes to Home.</summary>
     public static void SignInAgain()
     {

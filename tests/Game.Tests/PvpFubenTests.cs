@@ -23,9 +23,7 @@ public class PvpFubenTests
             r.ArenaTeam = new uint[8];
             for (int i = 0; i < 8; i++) r.ArenaTeam[i] = i == r.MainShipIndex ? 10901 : uint.MaxValue;
         }
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 3;
-        Play.SignInAgain();
+        Play.NewPlayerAtLevel(3);
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star112 300", "run 90", "click Star112", "wait StageArriveUI 60");
         Assert.Contains("labelCount \"1\"", Play.Do("click mComfirmBtn", "wait TimeStageUI 3000", "run 30", "show TimeStageUI"));
         Play.Do("click objBtnEnter", "wait StageBuffUI 60", "run 10", "click objEnter", "wait fubenPanel 900", "run 60");

@@ -17,9 +17,7 @@ public class ResearchTests
     {
         // The server's clock goes to the next 01:30, away from the hourly hand-out at minute 4.
         Play.MoveServerClockTo(3600 + 1800);
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 3;
-        Play.SignInAgain();
+        Play.NewPlayerAtLevel(3);
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star102 300", "run 90", "click Star102", "wait BaseDialog 60");
         Play.Do("click mComfirmBtn", "wait ArriveResDialog 900", "run 10");
         Assert.Contains("uiFirstTimeExplore \"First exploration\"", Host.Execute("show ArriveResDialog"));

@@ -15,9 +15,7 @@ public class SpacePvpTests
         Play.NewPlayerAtHome();
         Play.NewPlayerAtHome();
         string rival = Play.Record.Name;
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 3;
-        Play.SignInAgain();
+        Play.NewPlayerAtLevel(3);
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Deploy_SpacePlayer_1501 300", "run 90", "click Deploy_SpacePlayer_1501", "run 5");
         Assert.Contains("Reach level 5 to sail to this target.", Host.Execute("show"));
         Assert.Empty(Host.Find("PlayerDialog"));

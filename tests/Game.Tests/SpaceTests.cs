@@ -3,14 +3,6 @@ using Xunit;
 
 public class SpaceTests
 {
-    // A new player at Home with the level that earlier fights and missions would have given (read at the next enter).
-    static void PlayerAtLevel(ushort level)
-    {
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = level;
-        Play.SignInAgain();
-    }
-
     // Job 1: space opens from Home at level 3 (refused at level 1), shows the map's deploys, and goes back home.
     [Fact]
     public void ToSpaceAndBackHome()
@@ -30,7 +22,7 @@ public class SpaceTests
     [Fact]
     public void SailPauseResumeAndArrive()
     {
-        PlayerAtLevel(3);
+        Play.NewPlayerAtLevel(3);
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star102 300", "run 90", "click Star103", "wait PublicinfoUI 60");
         Assert.Contains("Reach level 30", Play.Do("show PublicinfoUI"));
         Play.Do("run 10", "click Star102", "wait BaseDialog 60");
@@ -114,7 +106,7 @@ public class SpaceTests
     [Fact]
     public void SailToTheRaidersAndFightThem()
     {
-        PlayerAtLevel(3);
+        Play.NewPlayerAtLevel(3);
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Monster901 300", "run 90", "click Monster901", "wait MonsterDialog 60");
         string dlg = Play.Do("show MonsterDialog");
         Assert.Contains("title \"Raiders\"", dlg);
@@ -136,7 +128,7 @@ public class SpaceTests
     [Fact]
     public void CloseTheRaidersDialogAndTheyMoveOn()
     {
-        PlayerAtLevel(3);
+        Play.NewPlayerAtLevel(3);
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Monster901 300", "run 90", "click Monster901", "wait MonsterDialog 60",
             "click SailBtn", "wait ArriveMonsterDialog 900", "run 10");
         Vector3 at = Host.Find("Monster901")[0].transform.position;
@@ -153,7 +145,7 @@ public class SpaceTests
     [Fact]
     public void SailFromTheBigMapAndArriveAfterSigningInAgain()
     {
-        PlayerAtLevel(3);
+        Play.NewPlayerAtLevel(3);
         Play.Do("click MapBtn", "wait NavigateMap 60", "click Deploy_103", "run 3");
         Assert.Contains("Reach level 30", Play.Do("show PublicinfoUI"));
         Play.Do("run 10", "click Deploy_102", "wait BaseDialog 60", "click mComfirmBtn", "run 10");

@@ -8,9 +8,7 @@ public class StoryTests
     [Fact]
     public void ArrivingAtTheIceMoonPlaysItsStoryChainOnce()
     {
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 3;
-        Play.SignInAgain();
+        Play.NewPlayerAtLevel(3);
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star104 600", "run 90", "click Star104", "wait BaseDialog 60",
             "click transmitBtn", "wait StoryDescUI 600", "run 150");
         Assert.Contains("The Ice Moon.", Play.Do("show StoryDescUI"));

@@ -11,9 +11,7 @@ public class WorldBossTests
     [Fact]
     public void StrikeTheWorldBoss()
     {
-        Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) Play.Record.Level = 3;
-        Play.SignInAgain();
+        Play.NewPlayerAtLevel(3);
         Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait Star109 300", "run 90", "click Star109", "wait WorldBossBeginUI 60");
         Play.Do("click objBtnGo", "wait WorldBossUI 900", "run 30");
         Assert.Contains("labelCount \"0/1\"", Host.Execute("show WorldBossUI"));
