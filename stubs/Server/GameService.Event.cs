@@ -412,8 +412,8 @@ namespace StandInServer
             w.PushSendBuffer((byte)0);
             if (r == null || r[10].Length == 0) { Synch(w, p); return; }
             PlayerBaseArchive a = Archive(p);
-            string[] md = r[10].Split('|'), start = r[5].Split('|'), end = r[6].Split('|');
-            var info = new MDInfo(int.Parse(md[0]), int.Parse(md[1]), int.Parse(md[2]));
+            string[] start = r[5].Split('|'), end = r[6].Split('|');
+            MDInfo info = CellMD(r[10]);
             int day = (DayCount() - 1) * 24 * 60, now = day + DateTime.Now.Hour * 60 + DateTime.Now.Minute, taken = a.GetPlayerMD(info);
             int seg = -1;
             for (int i = 0; i < start.Length && seg < 0; i++)

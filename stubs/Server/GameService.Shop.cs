@@ -265,12 +265,12 @@ namespace StandInServer
             string[] top = Row("TopUpInfo", (int)index, "Client");
             uint[] tier = Array.Find(TopUpTiers, t => t[0] == index);
             bool ok = top != null && top[1] == ((int)type).ToString();
-            MDInfo md = ok ? TopUpMD(top[3]) : null;
+            MDInfo md = ok ? CellMD(top[3]) : null;
             int have = ok ? a.GetPlayerParam(md) : 0;
             if (ok && type == TopUpType.eMonthsCard)
             {
                 string[] shop = Row("MoneyShop", int.Parse(top[2]));
-                ok = a.GetPlayerParam(TopUpMD(shop[15])) > 0 && have == 0;
+                ok = a.GetPlayerParam(CellMD(shop[15])) > 0 && have == 0;
                 if (ok) AddCurrency(p, (CurrencyType)int.Parse(shop[10]), int.Parse(shop[11]));
                 have = 1;
             }
@@ -282,7 +282,7 @@ namespace StandInServer
             else if (ok && tier != null && type == TopUpType.eOneSpend)
             {
                 ok = have > 0;
-                if (ok) a.SetPlayerParam(TopUpMD(top[4]), (uint)a.GetPlayerParam(TopUpMD(top[4])) + 1);
+                if (ok) a.SetPlayerParam(CellMD(top[4]), (uint)a.GetPlayerParam(CellMD(top[4])) + 1);
                 have--;
             }
             else if (ok && tier != null && type == TopUpType.eDailyFirst)
@@ -304,8 +304,8 @@ namespace StandInServer
             if (ok) TopUpAward(w, top);
         }
 
-        /// <summary>An MD of a TopUpInfo or MoneyShop cell ("index|start|length|..."), from its at-th value on.</summary>
-        static MDInfo TopUpMD(string cell, int at = 0)
+        /// <summary>An MD of a table cell (TopUpInfo, MoneyShop, ActivityOpen: "index|start|length|..."), from its at-th value on.</summary>
+        static MDInfo CellMD(string cell, int at = 0)
         {
             string[] v = cell.Split('|');
             return new MDInfo(int.Parse(v[at]), int.Parse(v[at + 1]), int.Parse(v[at + 2]));
@@ -351,10 +351,10 @@ namespace StandInServer
             int today = DayCount();
             if (a.GetPlayerParam(GameMD.MD_TOPUP_UPDATETIME) == today) return;
             foreach (int id in new[] { GameDefine.TOPUP_DAILYRECHARGEID, GameDefine.TOPUP_MONTHSCARDID })
-                a.SetPlayerParam(TopUpMD(Row("TopUpInfo", id, "Client")[3]), 0);
+                a.SetPlayerParam(CellMD(Row("TopUpInfo", id, "Client")[3]), 0);
             a.SetPlayerParam(GameMD.MD_TOPUP_UPDATETIME, (uint)today);
             string cell = Row("MoneyShop", 1002)[15];
-            MDInfo counted = TopUpMD(cell, 3), left = TopUpMD(cell, 6);
+            MDInfo counted = CellMD(cell, 3), left = CellMD(cell, 6);
             int gap = today - a.GetPlayerMD(counted), days = a.GetPlayerMD(left);
             if (gap > days) a.SetPlayerMD(left, 0);
             else if (gap > 0)
