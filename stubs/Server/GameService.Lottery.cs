@@ -21,8 +21,8 @@ namespace StandInServer
         /// the client makes it, the price is taken and the awards granted, and a single draw keeps the tier's counts as
         /// the client keeps them: free by the tier's timer (and, for the money tier, the day's free count), it costs
         /// nothing and sets the free time, the day's count and the free round; it counts towards the fixed award, or
-        /// clears that count when it was the fixed award. A price the record cannot pay (a shortfall the client made up
-        /// with tokens) keeps nothing but the seed. GCLotter answers (no body).
+        /// clears that count when it was the fixed award. The price is taken as TokenExCommand.UseMoney takes it (Spend: a
+        /// shortfall of alloy in tokens); one the record cannot pay even so keeps nothing but the seed. GCLotter answers (no body).
         /// </summary>
         void Lotter(Wire w, PlayerRecord p)
         {
@@ -100,14 +100,18 @@ namespace StandInServer
                 }
                 a.SetPlayerMD(gatherMd, gathered ? 0 : gather + 1);
             }
-            bool paid = CurrencyOf(p, costType) >= cost;
-            if (!paid)
+            // The price is taken as Spend takes it (a shortfall the client made up with tokens, in tokens), first on a bill
+            // of the record's balances: where a balance would pass below 0 the record cannot pay.
+            var bill = new PlayerRecord { Token = p.Token };
+            if (costType != CurrencyType.TOKEN) AddCurrency(bill, costType, (int)CurrencyOf(p, costType));
+            Spend(bill, costType, cost);
+            if (bill.Token > p.Token || CurrencyOf(bill, costType) > CurrencyOf(p, costType))
             {
-                Console.Error.WriteLine("game: lottery draw of player " + p.Guid + " costs " + cost + " " + costType + ", more than the record holds: not kept");
+                Console.Error.WriteLine("game: lottery draw of player " + p.Guid + " costs " + cost + " " + costType + ", more than the record holds with its tokens: not kept");
                 LotterAwards(new PlayerRecord(), pools, roll);
                 return;
             }
-            AddCurrency(p, costType, -cost);
+            Spend(p, costType, cost);
             // From here the draws count on the record's own MD, where a commander the awards make also counts its draws.
             a.mMD.CopyTo(p.MD, 0);
             a.mMD = p.MD;
