@@ -54,7 +54,7 @@ public class LotteryDrawUIMain : MonoBehaviour
         uiPoorLook.ShowUIFirst();
         uiRichLook.ShowUIFirst();
 
-        // Balances refresh only on change events; nothing here fills them in on open.
+        ShowMoney();
         EventMgr.RegisterEvent(EventEnum.OnMoneyChange, OnMoneyChange);
 
         if (transform.GetComponent<PanelLoader>() == null)
