@@ -87,4 +87,41 @@ public class LotteryTests
         Assert.Equal(Player.Commander.Keys.Order(), p.Commanders.Select(x => x.muCommanderGUID.Value).Order());
         Assert.Equal(Player.Commander.Values.Last().mAttack, p.Commanders[1].mAttack);
     }
+
+    // An alloy draw short of alloy: at level 5 with 500 Alloy and 100 Tokens, the free draw just used and the first
+    // award taken (the test puts these on the record), the draw screen opens with its balances; a draw (1000 Alloy)
+    // offers to make up the 500 short with 5 Tokens, and the draw is made: its award, 5 Repair Kits, is shown. The record
+    // takes the alloy and the tokens and keeps the draw (its count towards the fixed award) after signing in again.
+    [Fact]
+    public void AlloyDrawShortOfAlloyIsPaidInTokens()
+    {
+        Play.NewPlayerAtHome();
+        PlayerRecord p = Play.Record;
+        uint kits = p.Items.Find(x => x.Id == 1002).Num;
+        lock (Play.Servers.Sync)
+        {
+            p.Level = 5;
+            p.Money = 500;
+            var a = new PlayerBaseArchive();
+            p.MD.CopyTo(a.mMD, 0);
+            a.SetPlayerMD(GameMD.MD_LOTTER_POOR_FREE_SECT, 1);
+            a.SetPlayerMD(GameMD.MD_LOTTER_POOR_LAST_TIME, (int)(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Servers.ClockOffset));
+            a.mMD.CopyTo(p.MD, 0);
+        }
+        Play.SignInAgain();
+        string shown = Play.Do("click LotterBoxBtn", "wait LotteryDrawUI 300", "run 30", "show LotteryDrawUI");
+        Assert.Contains("uiMoneyCount \"500\"\n  uiOreCount \"1000\"\n  uiSinOreCount \"0\"\n  uiTokenCount \"100\"", shown);
+
+        shown = Play.Do("click uiPoorLook/uiLookDetails", "run 30", "click uiPoorBuy/uiBuyOne", "wait MoneyUI/OKButton 60", "show MoneyUI");
+        Assert.Contains("mTipsInfo \"Spend 5 tokens?\"", shown);
+        shown = Play.Do("click MoneyUI/OKButton", "run 200", "show uiPoorOpen/uiOnceResObj", "show uiPoorOpen/uiName", "show LotteryDrawUI/uiTokenCount");
+        Assert.Contains("uiOnecResIcon [item_repair]\n  uiOnceResNum \"5\"\n> show uiPoorOpen/uiName\nuiName \"Repair Kit\"\n> show LotteryDrawUI/uiTokenCount\nuiTokenCount \"95\"", shown);
+        Assert.Equal(new uint[] { 95, 0, kits + 5 }, new[] { p.Token, p.Money, p.Items.Find(x => x.Id == 1002).Num });
+
+        Play.SignInAgain();
+        shown = Play.Do("click LotterBoxBtn", "wait LotteryDrawUI 300", "run 30", "click uiPoorLook/uiLookDetails", "run 30", "show LotteryDrawUI");
+        Assert.Contains("uiMoneyCount \"0\"\n  uiOreCount \"1000\"\n  uiSinOreCount \"0\"\n  uiTokenCount \"95\"", shown);
+        Assert.Contains("uiLeaveGetAward \"9 more draws to the guaranteed award\"", shown);
+        Assert.Equal((int)kits + 5, ItemOperate.GetItemNumByItemId(1002));
+    }
 }
