@@ -458,7 +458,11 @@ namespace StandInServer
         /// </summary>
         static void TalentLvDown(Wire w, PlayerRecord p) { }
 
-        /// <summary>CGStoragePhyiscal.ToBuffer: type (1 store, 2 take), time, then the count for 1 and 2.</summary>
+        /// <summary>
+        /// CGStoragePhyiscal.ToBuffer: type (1 store, 2 take), time, then the count for 1 and 2. The stamina refills first
+        /// (PhysicalInterface.ReducePhy and AddPhy), on the server's clock as the other stamina changes, so that storing
+        /// from full starts the refill now.
+        /// </summary>
         void StoragePhysical(Wire w, PlayerRecord p)
         {
             byte type = w.PopByte();
@@ -467,6 +471,7 @@ namespace StandInServer
                 && type != (byte)CGStoragePhyiscal.CGStoragePhysicalType.GetPhysicalByStorage)
                 return;
             ushort count = w.PopUShort();
+            UpdatePhysical(p);
             if (type == (byte)CGStoragePhyiscal.CGStoragePhysicalType.StoragePhysical)
             {
                 p.Physical -= Math.Min(p.Physical, count);

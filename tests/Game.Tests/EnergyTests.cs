@@ -24,4 +24,19 @@ public class EnergyTests
         Assert.Equal(energy, Player.PlayerBase.muPhysical);
         Assert.Equal(0, Play.Record.StoragePhysical);
     }
+
+    // Issue 32: stamina stored from full starts the refill then (on the server too): signing in again shows the stamina
+    // left and the stored amount, not a bar refilled from the record's first time.
+    [Fact]
+    public void StoredEnergyIsNotRefilledAtSignIn()
+    {
+        Play.NewPlayerAtHome();
+        uint energy = Player.PlayerBase.muPhysical;
+        Play.Do("click StoragePhyiscal1", "click FunctionBtn", "wait EnergyUI/mStoragBtn 300", "run 10", "click EnergyUI/mStoragBtn",
+            "wait mOperatorUI/mOkBtn 60", "click mMaxBtn", "click mOkBtn", "run 30");
+        Play.SignInAgain();
+        Assert.Equal(energy - 100, Player.PlayerBase.muPhysical);
+        Assert.Equal(100, Player.PlayerBase.muStoragePhysicalCount);
+        Assert.Contains("mPhysicalLab \"" + (energy - 100) + "/" + energy + "\"", Play.Do("show mResourceInfoBar"));
+    }
 }
