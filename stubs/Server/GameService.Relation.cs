@@ -1,6 +1,7 @@
 // Part of the plain stand-in for the game's servers: the game server's friends (relations between the players it knows).
 using System;
 using System.Collections.Generic;
+using Logic;
 
 namespace StandInServer
 {
@@ -118,6 +119,18 @@ namespace StandInServer
             c.Num = (uint)Math.Max(0, (int)c.Num + add);
         }
 
+        /// <summary>
+        /// RelationMgr.CheckForIntimacy on the record: a friend's closeness grows by FRIEND_PYSICAL_ADD_INTIMACY (GameConfig
+        /// 115) while p has given the friend stamina today and has a gift of the friend's today (taken or not).
+        /// </summary>
+        void AddIntimacy(PlayerRecord p, RelationRecord r)
+        {
+            FriendGiftRecord g = Gifts(p);
+            if (r != null && r.Type == (sbyte)RelationType.Friend && g.Given.Exists(x => x.Id == r.Guid && x.Num > 0)
+                && g.Received.Exists(x => x.Id == r.Guid))
+                r.Intimacy += Config(GameConfigKeys.FRIEND_PYSICAL_ADD_INTIMACY);
+        }
+
         /// <summary>Sets (type 0..2) or, with type -1, removes p's relation to other.</summary>
         static RelationRecord SetRelation(PlayerRecord p, uint other, sbyte type)
         {
@@ -137,8 +150,9 @@ namespace StandInServer
         /// the other player; confirm 2 makes both friends (GCRelation eUpdateRelation with the new friend); black 3 blocks
         /// the other (and ends a friendship both ways); delete 4 ends the relation (a friendship both ways); get stamina 6
         /// takes the friend's gifts of today into the record's stamina, as the client does; give stamina 9 leaves a gift
-        /// with the friend; the updates answer eRetUpdateFriends. An unknown player: eErr_FriendAddNoPlayer /
-        /// eErr_BlackLiskAddNoPlayer / eErr_NoPlayer. Visit 5 answers eHomeData with the other's home (WriteHome).
+        /// with the friend and grows the closeness of both sides (AddIntimacy); the updates answer eRetUpdateFriends. An
+        /// unknown player: eErr_FriendAddNoPlayer / eErr_BlackLiskAddNoPlayer / eErr_NoPlayer. Visit 5 answers eHomeData
+        /// with the other's home (WriteHome).
         /// </summary>
         void Relation(Wire w, PlayerRecord p)
         {
@@ -225,6 +239,8 @@ namespace StandInServer
                     {
                         Count(Gifts(p).Given, guid, 1);
                         Count(Gifts(other).Received, p.Guid, 1);
+                        AddIntimacy(p, mine);       // as the giver's client does on the send
+                        AddIntimacy(other, theirs); // as the friend's client does when the gift reaches it
                     }
                     break;
                 case CGRelation.EnumType.eGetPhysical:
@@ -233,6 +249,7 @@ namespace StandInServer
                         FriendGiftRecord g = Gifts(p);
                         CountRecord got = g.Received.Find(x => x.Id == guid);
                         int n = got == null ? 0 : (int)got.Num;
+                        UpdatePhysical(p);   // PhysicalInterface.AddPhy
                         int level = 0;   // IntimacyDegreeField.GetTabByIntimacy: the last row whose threshold is reached
                         foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "IntimacyDegree"))
                             if (int.Parse(row[1]) <= mine.Intimacy) level = int.Parse(row[2]);

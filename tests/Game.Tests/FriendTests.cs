@@ -123,4 +123,43 @@ public class FriendTests
         Assert.Contains("labelName \"Close friend\"\n      labelIntimacy \"300 and above\"\n      objPhysicalFlag [arrow_up]\n      labelPhysical \"+10 stamina\"", levels);
         Play.Do("click objBtnOk", "waitgone objPanelIntimacy 10");
     }
+
+    // Issue 32: closeness grows by GameConfig 115 on each gift while both friends have given and received today, on both
+    // sides of the server's records as each client adds it. A and B are friends at 99 (on the records); B sends A stamina,
+    // A sends B: both are at 100, the Friend level, after signing in again, and B's collect of A's gift gives 10 stamina.
+    [Fact]
+    public void ClosenessGrowsToTheFriendLevel()
+    {
+        Play.NewPlayerAtHome();
+        string folderA = Play.Data;
+        PlayerRecord a = Play.Record;
+        Play.NewPlayerAtHome();
+        string folderB = Play.Data;
+        PlayerRecord b = Play.Record;
+        lock (Play.Servers.Sync)
+        {
+            a.Level = b.Level = 10;
+            a.Relations.Add(new RelationRecord { Guid = b.Guid, Type = (sbyte)RelationType.Friend, Intimacy = 99 });
+            b.Relations.Add(new RelationRecord { Guid = a.Guid, Type = (sbyte)RelationType.Friend, Intimacy = 99 });
+        }
+        string give = "click Frined000/objGivePhysical";
+        SignIn(folderB);
+        Play.Do("click FriendBtn", "wait FriendUI", "wait panelList/Frined000", give, "run 30");
+        SignIn(folderA);
+        Play.Do("click FriendBtn", "wait FriendUI", "wait panelList/Frined000", give, "run 30");
+        lock (Play.Servers.Sync)
+        {
+            Assert.Equal(100u, a.Relations[0].Intimacy);
+            Assert.Equal(100u, b.Relations[0].Intimacy);
+        }
+
+        SignIn(folderB);
+        uint stamina = Player.PlayerBase.muPhysical;
+        string row = Play.Do("click FriendBtn", "wait FriendUI", "wait panelList/Frined000", "show panelList/Frined000");
+        Assert.Contains("intimacySprite [intimacy2]", row);
+        Assert.Contains("labelIntimacy \"100\"", row);
+        Play.Do("click Frined000/objGetPhysical", "run 30");
+        Assert.Equal(stamina + 10, Player.PlayerBase.muPhysical);
+        lock (Play.Servers.Sync) Assert.Equal(stamina + 10, b.Physical);
+    }
 }
