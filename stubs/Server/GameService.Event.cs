@@ -317,6 +317,7 @@ namespace StandInServer
             if (p.Level <= a.GetPlayerMD(GameMD.MD_LAST_LEVEL)) return;
             a.SetPlayerMD(GameMD.MD_LAST_LEVEL, (uint)p.Level);
             a.mMD.CopyTo(p.MD, 0);
+            UpdatePhysical(p);
             p.Physical += (uint)((p.Level / int.Parse(Row("GameConfigInfo", 45)[1]) + 1) * int.Parse(Row("GameConfigInfo", 46)[1]));
             Store.Save();
         }
@@ -395,6 +396,7 @@ namespace StandInServer
             a.SetPlayerMD(GameMD.MD_DAY_ENERGY_TIME, time);
             a.SetPlayerMD(GameMD.MD_DAY_ENERGY_DAYCOUNT, count + 1);
             a.mMD.CopyTo(p.MD, 0);
+            UpdatePhysical(p);
             p.Physical += Config(GameConfigKeys.DayEnergyNumber);
             Store.Save();
         }
