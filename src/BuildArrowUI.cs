@@ -81,6 +81,7 @@ public class BuildArrowUI : HomeUIBase
         Vector3 pos = GameTool.GetUI2DPosByWorld3DPos(Build.transform.localPosition, 0, 0);
         // Z is forced to 0 to keep the arrows in the UI plane.
         gameObject.transform.localPosition = new Vector3(pos.x, pos.y, 0);
+        MoveHomeCamera(pos);
     }
 
     void OnEnable()

@@ -233,6 +233,22 @@ public class HomeTests
         Assert.False(Home.IsMove);
     }
 
+    // Issue 32: a drag on empty ground (handed to the camera's look-at, the rig HomeCamera that holds the scene camera)
+    // moves the look-at the other way, so the base follows the finger; the Crystal Mine, selected and dragged into the
+    // band along the screen's lower edge, pans the base on (the look-at moves down the map).
+    [Fact]
+    public void DragsTheBaseAndPansItAtTheScreensEdge()
+    {
+        Play.NewPlayerAtHome();
+        UnityEngine.Transform lookAt = Host.Find("HomeCamera")[0].transform;
+        Play.Do("drag HomeCamera 200 -100", "run 5");
+        Assert.True(lookAt.localPosition.x < -100 && lookAt.localPosition.z > 50);
+
+        float z = lookAt.localPosition.z;
+        Play.Do("click ResFactory1", "run 10", "drag ResFactory1 0 -380", "run 10");
+        Assert.True(lookAt.localPosition.z < z - 10);
+    }
+
     // Job 9: a Beacon (its halo spans the map) is built: the client finds the mines' gains changed and reports them,
     // and the server keeps them (resources and build time +10%); a depot, which takes no gain, gets none. While the
     // Beacon is dragged, the halo panel lists the buildings it boosts: the two mines alone.

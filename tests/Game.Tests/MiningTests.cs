@@ -25,6 +25,25 @@ public class MiningTests
         Assert.Equal(3, Host.Find("CaptureFloatTipUI(Clone)").Count);
     }
 
+    // Issue 32: a drag on the mining field (handed to the camera's look-at, the rig OreCamera that holds the scene
+    // camera) moves the look-at along the field the other way, as far as the field's edge at the last pit (x 200); a
+    // drag on a pit's float tip moves it too.
+    [Fact]
+    public void DragsTheMiningField()
+    {
+        AtTheMiningStar();
+        Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60");
+        UnityEngine.Transform lookAt = Host.Find("OreCamera")[0].transform;
+        float x = lookAt.localPosition.x;
+        Play.Do("drag OreCamera -100 0");
+        Assert.True(lookAt.localPosition.x > x);
+        x = lookAt.localPosition.x;
+        Play.Do("drag CaptureFloatTipUI(Clone) 100 0");
+        Assert.True(lookAt.localPosition.x < x);
+        Play.Do("drag OreCamera -3000 0");
+        Assert.Equal(200f, lookAt.localPosition.x);
+    }
+
     // Job 2: a pit held by its raiders opens its dialog (ReqPoint); a raid is refused (only a player's pit can be
     // raided); Capture fights the pit's EmptyMonster deploy (StarCaptureBattleCmd, BT_STAR_CAPTURE) and the won fight
     // makes the player its holder (GCStarCapture CaptureOk), on the client and on the server; Gather then takes the
