@@ -353,6 +353,13 @@ public class HomeCamera : MonoBehaviour
         return true;
     }
 
+    // The look-at tween (mAnim.mIn) has ended: the camera takes input again.
+    void LookAtMoveEnd()
+    {
+        if (Type == HomeCameraType.HomeCamera_Moveing)
+            Type = HomeCameraType.HomeCamera_Idle;
+    }
+
     public void SetLookAtPosAndRot(Vector3 pos)
     {
         // Tilts to mEndRoX and zooms back to the start distance in parallel with the move.

@@ -249,6 +249,25 @@ public class HomeTests
         Assert.True(lookAt.localPosition.z < z - 10);
     }
 
+    // Issue 32: the guidance step after the mailbox (Guidance 3, from level 2) looks at the Command Post: the view moves
+    // there; a tap on the Command Post ends the step (kept on the server), and a drag moves the base again.
+    [Fact]
+    public void GuidanceLooksAtTheCommandPost()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) { Play.Record.Level = 2; Play.Record.StoryId = 1001; Play.Record.GuidanceId = 2; }
+        Play.SignInAgain();
+        Play.Do("wait GuidanceHelperUI", "run 45");
+        UnityEngine.Transform lookAt = Host.Find("HomeCamera")[0].transform;
+        UnityEngine.Vector3 post = Host.Find("Commond")[0].transform.localPosition;
+        Assert.Equal(new[] { post.x, post.z }, new[] { lookAt.localPosition.x, lookAt.localPosition.z });
+        Assert.Contains("The Command Post runs the whole base", Play.Do("show NewGuidanceHelpDialogUI"));
+
+        Play.Do("click Commond1", "run 30", "drag HomeCamera 100 0", "run 5");
+        lock (Play.Servers.Sync) Assert.Equal(3, Play.Record.GuidanceId);
+        Assert.True(lookAt.localPosition.x < post.x - 50);
+    }
+
     // Job 9: a Beacon (its halo spans the map) is built: the client finds the mines' gains changed and reports them,
     // and the server keeps them (resources and build time +10%); a depot, which takes no gain, gets none. While the
     // Beacon is dragged, the halo panel lists the buildings it boosts: the two mines alone.
