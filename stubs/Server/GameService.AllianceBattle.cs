@@ -633,6 +633,11 @@ namespace StandInServer
                 AllianceFubenMsg(w, GCAllianceFuben.ERetType.eErrCode).PushSendBuffer((byte)GCAllianceFuben.EMgrErrCode.eNoAlliance);
                 return;
             }
+            if (type == CGAllianceFuben.eRqType.RqExit)
+            {
+                p.FubenBuff = uint.MaxValue;    // leaving clears the stage buff (TimeStageEndUI)
+                Store.Save();
+            }
             switch (type)
             {
                 case CGAllianceFuben.eRqType.RqCurManagerInfo:

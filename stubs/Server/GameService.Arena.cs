@@ -136,28 +136,22 @@ namespace StandInServer
             Store.Save();
         }
 
-        /// <summary>A player as the other side of a fight: main ship and (defence) team from the records, the commander in office.</summary>
+        /// <summary>A player as the other side of a fight: its side from its record (PlayerSide) with its (defence) team.</summary>
         BattlePlayerData PvpPlayer(PlayerRecord q)
         {
-            BattlePlayerData d = q.ArenaTeam == null
+            return q.ArenaTeam == null
                 ? PvePacket(q, BattleLogicType.BT_ARENA, 0, q.MainShipIndex, (uint[])q.Team.Clone()).m_SelfData.m_PlayerData
                 : PvePacket(q, BattleLogicType.BT_ARENA, 0, q.ArenaMainIndex, (uint[])q.ArenaTeam.Clone()).m_SelfData.m_PlayerData;
-            CommanderArchive c = q.Commanders.Find(x => x.mParam == 1);
-            if (c != null) d.mTroopFactor.mCommander = c;
-            return d;
         }
 
         /// <summary>
-        /// CSReqBattle's arena tail (rank, rival guid): the rival's team, from its records, is the enemy; each side
-        /// fights with its commander in office.
+        /// CSReqBattle's arena tail (rank, rival guid): the rival's team, from its records, is the enemy.
         /// </summary>
         PlayerRecord ArenaEnemy(Wire w, PlayerRecord p, BattleDataPacket packet)
         {
             w.PopUShort();
             PlayerRecord rival = Store.PlayerByGuid((uint)w.PopULong());
             if (rival == null) return null;
-            CommanderArchive c = p.Commanders.Find(x => x.mParam == 1);
-            if (c != null) packet.m_SelfData.m_PlayerData.mTroopFactor.mCommander = c;
             packet.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVP;
             packet.m_EnemyData.m_EnemyData = PvpPlayer(rival);
             return rival;

@@ -88,6 +88,28 @@ namespace StandInServer
         }
 
         /// <summary>The equipment slots of a ship (ShipArchive.mEquipGUID, by equip point) from the worn pieces.</summary>
+        /// <summary>A piece of equipment as the client reads it (WriteEquips).</summary>
+        static EquipArchive EquipArchiveOf(EquipRecord e)
+        {
+            var a = new EquipArchive { mWorld = 1, mEquipOldTabID = e.OldTabId, mEquipTabID = e.TabId, mShoot = e.Shoot, mMiss = e.Miss,
+                mAttack = e.Attack, mDefence = e.Defence, mShield = e.Shield, mSpeed = e.Speed, mMagicAdd = e.MagicAdd, mCrit = e.Crit,
+                mCritDamage = e.CritDamage, mVampire = e.Vampire, mSkillID = e.SkillId };
+            a.mEquipGUID.Value = e.Guid;
+            a.mShipGUID.Value = e.Ship;
+            e.Gems.CopyTo(a.mGemID, 0);
+            return a;
+        }
+
+        /// <summary>A ship as the client reads it at sign-in: its equipment (ShipEquips) and skill slots.</summary>
+        public static ShipArchive ShipArchiveOf(PlayerRecord p, ShipRecord r)
+        {
+            var t = new ShipArchive { muShipType = r.Type, muWorld = 1 };
+            t.muShipGUID.Value = r.Guid;
+            ShipEquips(p, t);
+            r.Skills.CopyTo(t.mnSkill, 0);
+            return t;
+        }
+
         public static void ShipEquips(PlayerRecord p, ShipArchive ship)
         {
             foreach (EquipRecord e in p.Equips)

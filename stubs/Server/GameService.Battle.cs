@@ -199,8 +199,8 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// The player's side: the main ship of the Ship row with its base values and skills, the team as sent (troops as their rows); the
-        /// enemy is the deploy's monster team (BATTLE_TYPE_CLIENT.PVE, the client reads it from its tables).
+        /// The player's side (PlayerSide), the team as sent (troops as their rows); the enemy is the deploy's monster team
+        /// (BATTLE_TYPE_CLIENT.PVE, the client reads it from its tables).
         /// </summary>
         BattleDataPacket PvePacket(PlayerRecord p, BattleLogicType type, uint deploy, byte mainIndex, uint[] team)
         {
@@ -211,6 +211,7 @@ namespace StandInServer
             // The team as kept holds troop types (CGTeamData); a fight's team holds their Troops rows (BG_TroopBody.Init), as
             // TroopInterface.GetTabIDByTroopType maps them. A world cup team holds rented Troops rows already.
             bool rented = RentedTeam(type);
+            uint[] types = (uint[])team.Clone();
             for (int i = 0; i < team.Length; i++)
             {
                 string[] row = rented || i == mainIndex || team[i] == 0 || team[i] == uint.MaxValue ? null : TroopRow(p, team[i]);
@@ -218,24 +219,82 @@ namespace StandInServer
             }
             self.mTeamData.mMainShipIndex = mainIndex;
             self.mTeamData.Troop = team;
-            ShipRecord main = p.Ships.Find(s => s.Guid == p.MainShip);
             LoadBattleTables();
-            LeadShipField ship = main == null ? null : Table<LeadShipField>.GetField((int)main.Type);
-            if (ship != null)
-            {
-                ShipMemory m = self.mShipMemory;
-                m.m_Type = main.Type;
-                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_ATTACK, ship.mAttack);
-                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_DEFENCE, ship.mDefence);
-                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_HIT, ship.mHit);
-                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_MISS, ship.mMiss);
-                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_MAX_HP, ship.mHP);
-                m.m_Prop.SetAttr((int)BasePropertyType.ePROYERTY_SPEED, ship.mSpeed);
-                int n = 0;
-                foreach (uint skill in ship.mSkill)
-                    if (skill != 0 && skill != uint.MaxValue && n < m.m_Skill.Length) m.m_Skill[n++] = skill;
-            }
+            PlayerSide(p, self, deploy, mainIndex, types);
             return packet;
+        }
+
+        /// <summary>
+        /// A player's side from the record, as the client builds its own for its power (ShipOperate.MakeShipCopy and
+        /// CalBattleTroopFactor): the flagship's skills (its Ship row's, its equipment's, its own) and values through the
+        /// game's property calculator (the ship, its equipment, the commander in office, the talents, the stage buff in the
+        /// fight's stage); the troop factor (that commander, the stage buff, the flagship's equipment, the stars, the alliance
+        /// experience, the top levels), the talents and each troop slot's strengthening (types: the slots' troop types, by
+        /// which it is kept). A commander skill of type 3 keeps its flag (it hangs on the team: SkillActive has no rows); the
+        /// others are on, as CommanderSkillActive sets them.
+        /// </summary>
+        void PlayerSide(PlayerRecord p, BattlePlayerData d, uint deploy, byte mainIndex, uint[] types)
+        {
+            PlayerBaseArchive a = PlayerWriter.Base(p);
+            ShipRecord main = p.Ships.Find(s => s.Guid == p.MainShip);
+            LeadShipField row = main == null ? null : Table<LeadShipField>.GetField((int)main.Type);
+            if (row == null) return;
+            ShipArchive ship = ShipArchiveOf(p, main);
+            var factors = new BG_ShipPropFactorMemData();
+            CommanderArchive c = p.Commanders.Find(x => x.mParam == 1);
+            if (c != null)
+            {
+                c.CopyTo(factors.m_Comander);
+                foreach (CommanderSkill s in factors.m_Comander.mSkillList)
+                    if (s != null && s.m_uSkillType != 3) s.m_IsActive = 1;
+                factors.m_Comander.CopyTo(d.mTroopFactor.mCommander);
+            }
+            a.mTalentArchive.CopyTo(factors.m_Talent);
+            a.mTalentArchive.CopyTo(d.mTalentData);
+            factors.m_uMainShipTabID = (int)ship.GetOrgType();
+
+            ShipMemory m = d.mShipMemory;
+            m.m_Type = main.Type;
+            int n = 0, k = 0, e = 0;
+            foreach (uint skill in row.mSkill)
+                if (skill != 0 && skill != uint.MaxValue && n < m.m_Skill.Length) m.m_Skill[n++] = skill;
+            for (int slot = 0; slot < ship.mEquipGUID.Length; slot++)
+            {
+                EquipRecord r = p.Equips.Find(x => x.Ship == main.Guid && x.Slot == slot);
+                if (r == null) continue;
+                EquipArchive ea = EquipArchiveOf(r);
+                ea.CopyTo(d.mTroopFactor.mEquipList[k]);
+                factors.m_pEquip[k++] = ea;
+                if (ea.mSkillID > 0 && Table<EquipSpellField>.IsHaveField(ea.mSkillID)) m.m_EquipSkill[e++] = ea.mSkillID;
+            }
+            foreach (int skill in ship.mnSkill)
+                if (skill > 0 && Table<ShipSpellField>.IsHaveField(skill) && n < m.m_Skill.Length) m.m_Skill[n++] = (uint)skill;
+
+            var env = new BG_PlayerPropEnvironmentFactor();
+            env.SetDeployID(Table<MapDeployField>.IsHaveField((int)deploy) ? deploy : uint.MaxValue);
+            env.SetFubenBuff(a.muFubenBuffID);
+            env.SetAllBatStar(a.mStarID);
+            env.SetAlliancePropExp(a.m_AlliancePropExp);
+            env.SetTopLvList(a.mTopLv);
+            var self = new BG_ShipSelfPropFactor();
+            self.SetShipArchive(ship);
+            // BG_ShipPropMemFactor is internal to the game's assembly.
+            System.Type memType = typeof(BG_ShipPropFactorMemData).Assembly.GetType("BG_ShipPropMemFactor");
+            var mem = (BG_PlayerPropFactor)Activator.CreateInstance(memType);
+            memType.GetMethod("SetPropData").Invoke(mem, new object[] { factors });
+            var set = new BG_PropertyFactorSet();
+            set.SetFactor(new BG_PropertyBodyInfo { m_Pos = mainIndex }, self, env, mem);
+            new BG_PropertyCalculater().CalProperty(set, m.m_Prop);
+
+            d.mTroopFactor.m_FubenBuff = a.muFubenBuffID;
+            a.mStarID.CopyTo(d.mTroopFactor.m_nStarID, 0);
+            a.m_AlliancePropExp.CopyTo(d.mTroopFactor.m_ExpList, 0);
+            a.mTopLv.CopyTo(d.mTroopFactor.m_TopLvList, 0);
+            for (int i = 0; i < types.Length; i++)
+            {
+                StrengthenRecord s = i == mainIndex ? null : p.TroopStrengthen.Find(x => x.Troop == types[i]);
+                if (s != null) s.Levels.CopyTo(d.mTroopTopLvDta.mStrengthenData[i].m_uStrengthenLv, 0);
+            }
         }
 
         /// <summary>Every table the game's battle code (BG_*) reads, loaded as Game loads it: the server runs fights on its own.</summary>
@@ -265,6 +324,7 @@ namespace StandInServer
             Table<MapConfigField>.Load("English/Table/Share/MapConfig");
             Table<DropListField>.Load("English/Table/Share/DropList");
             Table<BattleCostField>.Load("English/Table/Share/BattleCost");
+            Table<ShipSpellField>.Load("English/Table/Share/ShipSpell");
         }
 
         /// <summary>BattleDataPacket.Read, step by step.</summary>

@@ -106,6 +106,7 @@ namespace StandInServer
             foreach (MapDeployField d in Table<MapDeployField>.GetElemAt())
                 if (d.MapID == tf.SrcMapID && d.DeployType == (byte)DEPLOY_TYPE.EndlessMarch) star = d.ID;
             p.MapId = (short)tf.SrcMapID;
+            p.FubenBuff = uint.MaxValue;                    // leaving clears the stage buff (EndlessEndUI and the march's other exits)
             p.SailTargetId = (ushort)star;
             p.SailStartTime = 0;                            // SCRetEnterMap clears the sail times
             w.PushSendBuffer((byte)SCRetEnterMap.RetType.OK);
@@ -125,12 +126,10 @@ namespace StandInServer
             return rival;
         }
 
-        /// <summary>A BT_ENDLESS fight (EndlessMarchCmd): the enemy is the rival's fleet (a PVP enemy), each side with its commander in office.</summary>
+        /// <summary>A BT_ENDLESS fight (EndlessMarchCmd): the enemy is the rival's fleet (a PVP enemy).</summary>
         PlayerRecord EndlessEnemy(PlayerRecord p, BattleDataPacket packet)
         {
             PlayerRecord rival = EndlessRival(p);
-            CommanderArchive c = p.Commanders.Find(x => x.mParam == 1);
-            if (c != null) packet.m_SelfData.m_PlayerData.mTroopFactor.mCommander = c;
             packet.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVP;
             packet.m_EnemyData.m_EnemyData = PvpPlayer(rival);
             return rival;

@@ -202,6 +202,7 @@ namespace StandInServer
             MapTransferField tf = Table<MapTransferField>.GetField(stage.miTransferID);
             StageEnterField entry = Table<StageEnterField>.GetField(stage.miFubenID);
             mFubenLive.Remove(p.Guid);
+            p.FubenBuff = uint.MaxValue;                    // the client's leaving clears the stage buff (FubenMainUI, StageEndUI)
             if (FubenMgr.GetFubenTypeByMapID(p.MapId) == FubenType.FB_SEAL)
             {
                 p.FubenFlags[stage.miSaveIdx] &= 0x7F;      // FubenMgr.ClearSealDataOnExitFuben
@@ -219,10 +220,20 @@ namespace StandInServer
             w.PushSendBuffer((uint)entry.miDeployID);
         }
 
+        /// <summary>StageBuffUIBuyRandomTemplete.GetRandomBuff on the record: a roll of the common seed over the random buffs' weights.</summary>
+        static uint RandomStageBuff(PlayerRecord p, RandomBuffLotter lotter)
+        {
+            int roll = Roll(p, RandomSeedType.eRST_COMMEN)(1, lotter.GetAllRandom()), sum = 0;
+            foreach (BuffLotterBuffRandom b in lotter.mBuffRandom)
+                if ((sum += b.mRandomNum) >= roll) return b.mBuff;
+            return uint.MaxValue;
+        }
+
         /// <summary>
         /// CSFubenRqOperate.ToBuffer: the operation, then its tail (a buff index; a stage id; a stage id and the client
         /// time). The client applies each operation itself and no reply comes. The record keeps the full-star award; the
-        /// price of a stage buff (StageBuffUIBuyTemplete: the static buff of BuffLotter row 1 at the index); a seal death
+        /// stage buff bought with its price (StageBuffUIBuyTemplete: the static buff of BuffLotter row 1 at the index; the
+        /// random one, StageBuffUIBuyRandomTemplete, at index 5: RandomStageBuff), kept until the stage is left; a seal death
         /// bought back (FubenMgr.BuyDieCount: SealFubenBuyDieCountMoney tokens a death); a trial's reset (FubenMgr.
         /// ResetTrailStep) ends its run; of a sweep (FubenMgr.StartWipe) the sweep card (item 600) it takes, its stamina,
         /// the stage's currencies, its experience (SweepExp; its drops are rolled on the client), the day's sweep count
@@ -236,8 +247,11 @@ namespace StandInServer
             if (op == CSFubenRqOperate.FubenOpType.eResetTower) ResetTower(p);
             else if (op == CSFubenRqOperate.FubenOpType.eFubenBuff)
             {
-                BuffLotterCost price = Table<BuffLotterField>.GetField(1).mStaticLotter[w.PopByte()].mCostList[0];
-                Pay(p, (CurrencyType)price.mType, price.mCount);
+                BuffLotterField lotter = Table<BuffLotterField>.GetField(1);
+                int index = w.PopByte();
+                bool random = index == BuffLotterField.GetRandomBuffIndex();
+                BuffLotterCost price = random ? lotter.mRandomLotter.mCostList[0] : lotter.mStaticLotter[index].mCostList[0];
+                if (Pay(p, (CurrencyType)price.mType, price.mCount)) p.FubenBuff = random ? RandomStageBuff(p, lotter.mRandomLotter) : lotter.mStaticLotter[index].mBuffID;
             }
             else if (op == CSFubenRqOperate.FubenOpType.eGetAward) FubenStarAward(p, (int)w.PopUInt());
             else if (op == CSFubenRqOperate.FubenOpType.eBuyDieCount && p.FubenDieFlag != 0

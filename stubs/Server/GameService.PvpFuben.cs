@@ -117,6 +117,7 @@ namespace StandInServer
             foreach (MapDeployField d in Table<MapDeployField>.GetElemAt())
                 if (d.MapID == tf.SrcMapID && d.DeployType == (byte)DEPLOY_TYPE.PvpFuben) deploy = (uint)d.ID;
             p.MapId = (short)tf.SrcMapID;
+            p.FubenBuff = uint.MaxValue;                    // leaving clears the stage buff (TimeStageEndUI)
             p.SailTargetId = (ushort)deploy;
             p.SailStartTime = 0;                            // SCRetEnterMap clears the sail times
             Store.Save();

@@ -68,11 +68,9 @@ namespace StandInServer
             return rivals[index];
         }
 
-        /// <summary>Another player's team, from its records, as the PVP enemy; each side fights with its commander in office.</summary>
+        /// <summary>Another player's team, from its records, as the PVP enemy.</summary>
         void PvpEnemy(PlayerRecord p, BattleDataPacket packet, PlayerRecord rival)
         {
-            CommanderArchive c = p.Commanders.Find(x => x.mParam == 1);
-            if (c != null) packet.m_SelfData.m_PlayerData.mTroopFactor.mCommander = c;
             packet.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVP;
             packet.m_EnemyData.m_EnemyData = PvpPlayer(rival);
         }

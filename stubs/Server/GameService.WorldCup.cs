@@ -197,8 +197,6 @@ namespace StandInServer
             PlayerRecord rival = Store.PlayerByGuid(w.PopUInt());
             state = w.PopByte();
             if (rival == null) return null;
-            CommanderArchive c = p.Commanders.Find(x => x.mParam == 1);
-            if (c != null) packet.m_SelfData.m_PlayerData.mTroopFactor.mCommander = c;
             packet.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVP;
             packet.m_EnemyData.m_EnemyData = CupPlayer(rival);
             return rival;
@@ -310,10 +308,14 @@ namespace StandInServer
             foreach (ushort t in d.mTalentData.mSkillID) w.PushSendBuffer(t);
         }
 
-        /// <summary>A player's side in the world cup: as in the arena, with the world cup team (before one is saved: the main ship alone).</summary>
+        /// <summary>
+        /// A player's side in the world cup: as in the arena, with the world cup team (before one is saved: the main ship alone);
+        /// its rented troops (Troops rows) have no strengthening, which is kept by troop type.
+        /// </summary>
         BattlePlayerData CupPlayer(PlayerRecord q)
         {
             BattlePlayerData d = PvpPlayer(q);
+            d.mTroopTopLvDta.Clean();
             d.mTeamData.mMainShipIndex = q.WorldCupTeam == null ? q.MainShipIndex : q.WorldCupMainIndex;
             d.mTeamData.Troop = q.WorldCupTeam == null ? new uint[8] : (uint[])q.WorldCupTeam.Clone();
             if (q.WorldCupTeam == null)

@@ -11,7 +11,8 @@ namespace StandInServer
     /// </summary>
     static class PlayerWriter
     {
-        static PlayerBaseArchive Base(PlayerRecord p)
+        /// <summary>The player as SCRetEnter brings it (also a fight's side: GameService.PlayerSide).</summary>
+        internal static PlayerBaseArchive Base(PlayerRecord p)
         {
             var a = new PlayerBaseArchive();
             a.muGameSessionID = p.SessionId;
@@ -28,6 +29,7 @@ namespace StandInServer
             a.miMapID = p.MapId;
             a.mSailTargetID = p.SailTargetId;
             a.mSailStartTime = p.SailStartTime;
+            a.muFubenBuffID = p.FubenBuff;
             a.muToken = p.Token;
             a.muMoney = p.Money;
             a.muOre = p.Ore;
@@ -196,12 +198,7 @@ namespace StandInServer
             s.PushSendBuffer((ushort)p.Ships.Count);
             foreach (ShipRecord r in p.Ships)
             {
-                var t = new ShipArchive();
-                t.muShipGUID.Value = r.Guid;
-                t.muShipType = r.Type;
-                t.muWorld = a.muWorldId;
-                GameService.ShipEquips(p, t);
-                r.Skills.CopyTo(t.mnSkill, 0);
+                ShipArchive t = GameService.ShipArchiveOf(p, r);
                 s.PushSendBuffer(t.muWorld);
                 s.PushSendBuffer(t.muShipGUID.Value);
                 s.PushSendBuffer(t.muShipType);

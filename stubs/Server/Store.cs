@@ -88,6 +88,8 @@ namespace StandInServer
         public uint[] FubenWipeCool = new uint[300];
         public FubenLimitData[] FubenLimits = new FubenLimitData[20];
         public byte FubenDieFlag, FubenDieCount;
+        /// <summary>The stage buff bought (a Buff id, PlayerBaseArchive.muFubenBuffID; GameService.Fuben), kept until the stage is left.</summary>
+        public uint FubenBuff;
         /// <summary>The tower's newest floor (map id, 0: the first) and its resets on the day TowerResetDay (GameService.Fuben).</summary>
         public short TowerMapId;
         public byte TowerResets;

@@ -90,6 +90,57 @@ public class BattleFightTests
         Assert.True(BattleManager.GetMaxHpPro(1) > 0 && BattleManager.GetMaxHpPro(2) > 0);
     }
 
+    // Issue 32: the server builds the player's side from the record as the client builds it for its power: a fighter whose
+    // attack is strengthened ten levels (26 + 10 * 5 on its tip) deals more in the fight against the Raider Chief (deploy 902)
+    // than one unstrengthened.
+    [Fact]
+    public void AStrengthenedTroopDealsMoreInTheServersFight()
+    {
+        Assert.True(FighterDamage(10) > FighterDamage(0));
+    }
+
+    /// <summary>What a fighter in slot 1 deals at 902 (the statistics screen's damage), its attack strengthened levels times.</summary>
+    static long FighterDamage(ushort levels)
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Level = 10;
+            Play.Record.Troops.Add(new StandInServer.CountRecord { Id = 1, Num = 1 });
+            Play.Record.Team[1] = 1;
+            Play.Record.TroopStrengthen.Add(new StandInServer.StrengthenRecord { Troop = 1, Levels = new ushort[] { levels, 0, 0, 0 } });
+        }
+        Play.SignInAgain();
+        Fight(902);
+        Play.Do("wait Failed_NewUI 3000");
+        return BattleManager.mBattleStatistic.mSelfTeam[1].lDPS;
+    }
+
+    // Issue 32: a rival's side comes from its record as the player's does: in a duel (BT_LEARNFROM) the rival's fighter,
+    // its shield strengthened ten levels (20 a level), comes into the fight with 200 more than unstrengthened.
+    [Fact]
+    public void ARivalsStrengtheningCountsInADuel()
+    {
+        Assert.Equal(RivalFighterHp(0) + 200, RivalFighterHp(10));
+    }
+
+    /// <summary>The maximum of a rival's fighter in slot 1 in a duel, its shield strengthened levels times.</summary>
+    static int RivalFighterHp(ushort levels)
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Troops.Add(new StandInServer.CountRecord { Id = 1, Num = 1 });
+            Play.Record.Team[1] = 1;
+            Play.Record.TroopStrengthen.Add(new StandInServer.StrengthenRecord { Troop = 1, Levels = new ushort[] { 0, 0, levels, 0 } });
+        }
+        uint rival = Play.Record.Guid;
+        Play.NewPlayerAtHome();
+        BattleDelegate.BattleStart(new BattleLearnFromCmd { mGUID = rival });
+        Play.Do("wait battleBtn 300", "run 10", "click battleBtn", "wait BattleMainPanel 600", "run 30");
+        return BattleManager.GetMaxHpPro(8 + 1);
+    }
+
     // Issue 28: the battle's speed button. At level 1 a tap only tells the level it needs (StrDic 268). At level 3 with
     // VIP 0 it steps from normal speed to VipInfo 0's double speed and back; the speed a fight ends at is kept for the
     // next. With VIP 1 (on the server's record) the next fight starts at double speed and steps on to VipInfo 1's triple

@@ -75,6 +75,39 @@ public class StageTests
         Assert.Equal(20u, Play.Record.Token);
     }
 
+    // Issue 32: a stage buff bought (Shield Boost, 803) is kept on the server's record: signing in again, the stage buff
+    // screen shows it and the stage's fight counts it (the flagship comes in with 10% more than without it). Leaving the
+    // stage clears it on the server as on the client.
+    [Fact]
+    public void ABoughtStageBuffIsKeptUntilTheStageIsLeft()
+    {
+        int plain = FlagshipInTheStage();
+        Play.Do("wait BattleCalculate 3000");
+        ToTheOutpost(5);
+        Play.Do("click objBtnEnter", "wait StageBuffUI 60", "run 10", "click uiStaticBuyTemplete[2]/BuyBtn", "run 10",
+            "click StageBuffUI/objClose", "waitgone StageBuffUI 60", "click objBtnExit", "click spaceToHomeBtn", "waitstate Home 300");
+        Play.SignInAgain();
+        Play.Do("click NavigateBtn", "waitstate Navigate 300", "wait StoryStageUI 900", "run 30", "click objBtnEnter", "wait StageBuffUI 60", "run 10");
+        Assert.Contains("uiBuyedTip \"Shield +10% in this stage.\"", Play.Do("show StageBuffUI"));
+        Assert.Equal(plain + plain / 10, FlagshipInTheStage(false));
+        Play.Do("wait BattleCalculate 3000", "run 30", "click CloseBtn", "waitgone BattleCalculate 300",
+            "click objBtnExit", "wait StoryStageUI 900", "run 30");
+        Assert.Equal(uint.MaxValue, Play.Record.FubenBuff);
+    }
+
+    /// <summary>The flagship's maximum in the first fight of the outpost's first stage (a new level 5 player's, or, with
+    /// fresh false, from the open stage buff screen).</summary>
+    static int FlagshipInTheStage(bool fresh = true)
+    {
+        if (fresh)
+        {
+            ToTheOutpost(5);
+            Play.Do("click objBtnEnter", "wait StageBuffUI 60", "run 10");
+        }
+        Play.Do("click objEnter", "wait objBtnAttack 900", "click objBtnAttack", "wait battleBtn 300", "run 10", "click battleBtn", "wait BattleMainPanel 600", "run 30");
+        return BattleManager.GetMaxHpPro(Player.Team.mMainShipIndex);
+    }
+
     // Issue 28: the stage buff screen's close button hides it, the stage not entered; the chapter's Enter opens it again.
     [Fact]
     public void CloseTheStageBuffScreen()
