@@ -368,13 +368,14 @@ public class StageTests
 
     // Issue 29 (the boss stage): the Corsair Den's arrival opens its screen: the boss's model, the full-star award (1500
     // alloy, 0 of 3 stars: off), two entries left today and none used this week, and the info panel. Challenge opens the
-    // stage buff screen and its Enter the stage (map 3001), whose boss is fought and won with three fighters in the
-    // fleet, one of which is lost (250/1000 of the fleet, over the 200 the stage allows): two stars (the clear and the
-    // time), no card draw, the stage's 300 alloy. Signing in again, the screen shows the entry counted and the stars kept.
+    // stage buff screen and its Enter the stage (map 3001), whose boss is fought and won with a fighter in the fleet,
+    // which is lost (500/1000 of the fleet, shown as 255 in the result's byte; over the 200 the stage allows): two stars
+    // (the clear and the time), no card draw, the stage's 300 alloy. Signing in again, the screen shows the entry counted
+    // and the stars kept.
     [Fact]
     public void FightABossStage()
     {
-        SailTo(10, 114, 3);
+        SailTo(10, 114, 1);
         string boss = Play.Do("click mComfirmBtn", "wait BossStageUI 1500", "run 30", "show BossStageUI");
         Assert.Contains("objAwardMoneyNum \"1500\"", boss);
         Assert.Contains("labelDay \"Left today: 2/2\"", boss);
@@ -391,7 +392,7 @@ public class StageTests
         Play.Do("click objBtnAttack", "wait battleBtn 300", "run 10", "click battleBtn", "wait BattleCalculate 3000", "run 30",
             "click CloseBtn", "waitgone BattleCalculate 300");
         string end = Play.Do("wait StageEndUI 900", "run 120", "show StageEndUI");
-        Assert.Contains("Text \"Lose at most 200/1000 of the fleet (lost 250/1000)\"", end);
+        Assert.Contains("Text \"Lose at most 200/1000 of the fleet (lost 255/1000)\"", end);
         Assert.Contains("objStar [stars_2]", end);
         Play.Do("animevent objStar FinishEvent", "run 5");
         Assert.Empty(Host.Find("objRandAwardPanel"));
