@@ -87,7 +87,6 @@ namespace StandInServer
             }
         }
 
-        /// <summary>The equipment slots of a ship (ShipArchive.mEquipGUID, by equip point) from the worn pieces.</summary>
         /// <summary>A piece of equipment as the client reads it (WriteEquips).</summary>
         static EquipArchive EquipArchiveOf(EquipRecord e)
         {
@@ -110,6 +109,7 @@ namespace StandInServer
             return t;
         }
 
+        /// <summary>The equipment slots of a ship (ShipArchive.mEquipGUID, by equip point) from the worn pieces.</summary>
         public static void ShipEquips(PlayerRecord p, ShipArchive ship)
         {
             foreach (EquipRecord e in p.Equips)
