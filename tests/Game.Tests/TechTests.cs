@@ -136,7 +136,8 @@ public class TechTests
 
     // Job 7: strengthening opens at level 10; at level 10 Cruisers (not researched) cannot be strengthened, the
     // Fighters' attack is strengthened twice (100 then 200 Alloy, 2 Alloy Plates each), the second click after the
-    // one-second wait the screen asks for.
+    // one-second wait the screen asks for; their defence, kept at 9, goes to the top level 10 (1000 Alloy, 2 Alloy
+    // Plates), where the next click is refused.
     [Fact]
     public void StrengthenTroops()
     {
@@ -145,17 +146,22 @@ public class TechTests
         Assert.Contains("Reach level 10 to open this.", Play.Do("click TroopTopLvBtn", "run 5", "show PublicinfoUI"));
         Assert.Empty(Host.Find("ToplvDataUI"));
 
-        lock (Play.Servers.Sync) Play.Record.Level = 10;
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Level = 10;
+            Play.Record.TroopStrengthen.Add(new StrengthenRecord { Troop = 1, Levels = new ushort[] { 0, 9, 0, 0 } });
+        }
         Play.SignInAgain();
         OpenTechCenter();
         Play.Do("click TroopTopLvBtn", "wait ToplvDataUI", "run 10");
         Assert.Contains("Research this troop first.", Play.Do("click Template[1]/strengthenBtn", "run 5", "show PublicinfoUI"));
         Play.Do("click Template[0]/strengthenBtn", "wait StrengthenUpUI", "run 10");
-        Play.Do("click Attr[0]/OkBtn", "run 60", "click Attr[0]/OkBtn", "run 30");
+        Play.Do("click Attr[0]/OkBtn", "run 60", "click Attr[0]/OkBtn", "run 60", "click Attr[1]/OkBtn", "run 60");
+        Assert.Contains("This is at its top level.", Play.Do("click Attr[1]/OkBtn", "run 5", "show PublicinfoUI"));
         Assert.Contains("AttrLevel \"2\"", Play.Do("show Attr[0]/AttrLevel"));
         Assert.Contains("AttrValue \"2\"", Play.Do("show Template[0]/AttrValue"));
-        Assert.Contains("mMoneyLabel \"1700\"", Play.Do("show mResourceInfoBar"));
-        ServerHolds("1700 1000 0 100 plates 6 tech 1:1,2:1 research  strengthened 1:2,0,0,0");
+        Assert.Contains("mMoneyLabel \"700\"", Play.Do("show mResourceInfoBar"));
+        ServerHolds("700 1000 0 100 plates 4 tech 1:1,2:1 research  strengthened 1:2,10,0,0");
     }
 
     // Rules: what the server keeps comes back at the next sign-in: strengthen levels, and research under way with
