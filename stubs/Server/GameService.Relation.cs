@@ -149,10 +149,10 @@ namespace StandInServer
         /// CGRelation: the type and a player (or, for the updates 7 and 8, a list of friends). Invite 1 leaves an ask with
         /// the other player; confirm 2 makes both friends (GCRelation eUpdateRelation with the new friend); black 3 blocks
         /// the other (and ends a friendship both ways); delete 4 ends the relation (a friendship both ways); get stamina 6
-        /// takes the friend's gifts of today into the record's stamina, as the client does; give stamina 9 leaves a gift
-        /// with the friend and grows the closeness of both sides (AddIntimacy); the updates answer eRetUpdateFriends. An
-        /// unknown player: eErr_FriendAddNoPlayer / eErr_BlackLiskAddNoPlayer / eErr_NoPlayer. Visit 5 answers eHomeData
-        /// with the other's home (WriteHome).
+        /// takes the friend's gifts of today, up to the day's limit, into the record's stamina, as the client does; give
+        /// stamina 9 leaves a gift with the friend and grows the closeness of both sides (AddIntimacy); the updates answer
+        /// eRetUpdateFriends. An unknown player: eErr_FriendAddNoPlayer / eErr_BlackLiskAddNoPlayer / eErr_NoPlayer. Visit
+        /// 5 answers eHomeData with the other's home (WriteHome).
         /// </summary>
         void Relation(Wire w, PlayerRecord p)
         {
@@ -248,14 +248,16 @@ namespace StandInServer
                     {
                         FriendGiftRecord g = Gifts(p);
                         CountRecord got = g.Received.Find(x => x.Id == guid);
-                        int n = got == null ? 0 : (int)got.Num;
+                        // RelationMgr.ProcessGetFriendPhysical: at most what is left of the day's limit, GetCurRecvPhyMaxNum
+                        // (the VIP row's friend count; the record keeps no larger friend cap); the rest stays waiting
+                        int n = Math.Min(got == null ? 0 : (int)got.Num, int.Parse(Row("VipInfo", VipLevel(p))[25]) - g.Taken);
                         UpdatePhysical(p);   // PhysicalInterface.AddPhy
                         int level = 0;   // IntimacyDegreeField.GetTabByIntimacy: the last row whose threshold is reached
                         foreach (string[] row in NewPlayer.Rows(mServers.Settings.ResourcesPath, "IntimacyDegree"))
                             if (int.Parse(row[1]) <= mine.Intimacy) level = int.Parse(row[2]);
                         p.Physical += (uint)(n * level);
                         g.Taken += (byte)n;
-                        if (got != null) got.Num = 0;
+                        if (got != null) got.Num -= (uint)n;
                     }
                     break;
             }

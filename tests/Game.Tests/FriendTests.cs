@@ -162,4 +162,31 @@ public class FriendTests
         Assert.Equal(stamina + 10, Player.PlayerBase.muPhysical);
         lock (Play.Servers.Sync) Assert.Equal(stamina + 10, b.Physical);
     }
+
+    // Issue 35: B collects A's 10 gifts with 15 of the day's 20 taken (on B's record): 5 are taken, as the client takes
+    // them, and 5 stay waiting; signing in again shows the same stamina and panel.
+    [Fact]
+    public void CollectStopsAtTheDaysLimit()
+    {
+        Play.NewPlayerAtHome();
+        uint a = Play.Record.Guid;
+        Play.NewPlayerAtHome();
+        string folderB = Play.Data;
+        PlayerRecord b = Play.Record;
+        lock (Play.Servers.Sync)
+        {
+            b.Level = 10;
+            b.Relations.Add(new RelationRecord { Guid = a, Type = (sbyte)RelationType.Friend });
+            b.FriendGifts.Taken = 15;
+            b.FriendGifts.Received.Add(new CountRecord { Id = a, Num = 10 });
+        }
+        SignIn(folderB);
+        uint stamina = Player.PlayerBase.muPhysical;
+        Play.Do("click FriendBtn", "wait FriendUI", "wait panelList/Frined000", "click Frined000/objGetPhysical", "run 30");
+        SignIn(folderB);
+        Assert.Equal(stamina + 25, Player.PlayerBase.muPhysical);
+        string panel = Play.Do("click FriendBtn", "wait FriendUI", "wait panelList/Frined000", "run 10", "show FriendUI");
+        Assert.Contains("\"Stamina to collect today: 0/20\"", panel);
+        Assert.Contains("physicalLabel \"5 stamina x5\"", panel);
+    }
 }
