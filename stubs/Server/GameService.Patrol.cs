@@ -1,5 +1,6 @@
 // Part of the plain stand-in for the game's servers: the game server's patrol (hang): its start and its end.
 using System;
+using System.Linq;
 using Logic;
 
 namespace StandInServer
@@ -14,7 +15,9 @@ namespace StandInServer
         /// <summary>
         /// CGHang.ToBuffer: client time, time item, cost type (HangInfo column index), operation (HangLogicType). The
         /// client has already done what HangManager does (DoHangBegin: the items taken and the patrol kept in the player
-        /// MD; HangEndAddAward: the experience of the whole minutes patrolled); the record follows the same way.
+        /// MD; HangEndAddAward: the experience of the whole minutes patrolled; at the patrol's end CalculateLastAward's two
+        /// draws of the common seed, over the HangInfo row's equipment and item weights, whose picks give nothing); the
+        /// record follows the same way.
         /// SCRetOperate OP_HANG: SUCCESS, or INVALID_FAILED where the record cannot (no such patrol, items missing).
         /// </summary>
         void Hang(Wire w, PlayerRecord p)
@@ -25,6 +28,7 @@ namespace StandInServer
             p.MD.CopyTo(a.mMD, 0);
             int begin = a.GetPlayerMD(GameMD.MD_HANG_BEGIN_TIME), left = a.GetPlayerMD(GameMD.MD_HANG_LEFT_TIME);
             bool ok = false;
+            string[] done = null;
             if (op == (byte)HangLogicType.eHangLogic_Begin && begin <= 0)
             {
                 if (item == 0)
@@ -63,6 +67,7 @@ namespace StandInServer
                     a.SetPlayerMD(GameMD.MD_HANG_BEGIN_TIME, 0);
                     if (spent == left)
                     {
+                        done = row;
                         a.SetPlayerMD(GameMD.MD_HANG_ITEM_ID, 0);
                         a.SetPlayerMD(GameMD.MD_HANG_TOKEN_TYPE, 0);
                     }
@@ -71,6 +76,9 @@ namespace StandInServer
             if (ok)
             {
                 a.mMD.CopyTo(p.MD, 0);
+                if (done != null)
+                    foreach (int weights in new[] { 10, 15 })   // HangInfo's equipment and item weights
+                        Roll(p, RandomSeedType.eRST_COMMEN)(0, done[weights].Split('|').Sum(int.Parse));
                 Store.Save();
             }
             Operate(w, 22, (byte)(ok ? 1 : 255), 0);   // OP_HANG, SUCCESS / INVALID_FAILED

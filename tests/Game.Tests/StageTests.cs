@@ -95,6 +95,33 @@ public class StageTests
         Assert.Equal(uint.MaxValue, Play.Record.FubenBuff);
     }
 
+    // Issue 35: an hour's patrol (Patrol Order 1101) started an hour ago ends at sign-in, and its end draws twice on the
+    // common seed (HangManager.CalculateLastAward), as the server does: the random stage buff bought next (a roll of
+    // that seed) is the one the record keeps, also after signing in again.
+    [Fact]
+    public void ARandomStageBuffAfterAPatrolsEnd()
+    {
+        ToTheOutpost(3);
+        lock (Play.Servers.Sync)
+        {
+            var a = new PlayerBaseArchive();
+            Play.Record.MD.CopyTo(a.mMD, 0);
+            a.SetPlayerMD(GameMD.MD_HANG_BEGIN_TIME, (int)(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + StandInServer.Servers.ClockOffset - 3600));
+            a.SetPlayerMD(GameMD.MD_HANG_LEFT_TIME, 3600);
+            a.SetPlayerMD(GameMD.MD_HANG_ITEM_ID, 1101);
+            a.mMD.CopyTo(Play.Record.MD, 0);
+        }
+        string[] toTheBuffs = { "click StartGameBtn", "waitstate Navigate 900", "wait StoryStageUI 900", "run 30", "click objBtnEnter", "wait StageBuffUI 60", "run 10" };
+        Play.Boot(Play.Data);
+        Play.Do(toTheBuffs);
+        string tip = Play.Do("click uiRamdomBuyTemplete/BuyBtn", "run 10", "show uiBuyedTip");
+        Assert.Equal(Player.PlayerBase.muFubenBuffID, Play.Record.FubenBuff);
+        Assert.Equal(Player.PlayerBase.mRandSeeds[0], Play.Record.RandSeeds[0]);
+        Play.Boot(Play.Data);
+        Play.Do(toTheBuffs);
+        Assert.EndsWith(Host.Execute("show uiBuyedTip"), tip);
+    }
+
     /// <summary>The flagship's maximum in the first fight of the outpost's first stage (a new level 5 player's, or, with
     /// fresh false, from the open stage buff screen).</summary>
     static int FlagshipInTheStage(bool fresh = true)
