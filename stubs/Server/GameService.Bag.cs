@@ -99,10 +99,11 @@ namespace StandInServer
             return a;
         }
 
-        /// <summary>A ship as the client reads it at sign-in: its equipment (ShipEquips) and skill slots.</summary>
+        /// <summary>A ship as the client reads it at sign-in: its rolled values, its equipment (ShipEquips) and skill slots.</summary>
         public static ShipArchive ShipArchiveOf(PlayerRecord p, ShipRecord r)
         {
-            var t = new ShipArchive { muShipType = r.Type, muWorld = 1 };
+            var t = new ShipArchive { muShipType = r.Type, muWorld = 1, muShoot = r.Rolled[0], muMiss = r.Rolled[1], muAttack = r.Rolled[2],
+                muDefence = r.Rolled[3], muShield = r.Rolled[4], muSpeed = r.Rolled[5] };
             t.muShipGUID.Value = r.Guid;
             ShipEquips(p, t);
             r.Skills.CopyTo(t.mnSkill, 0);

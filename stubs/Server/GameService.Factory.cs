@@ -137,14 +137,16 @@ namespace StandInServer
                     break;
                 case BuildFunCtrlEnum.SpeedUpShipMake:
                 case BuildFunCtrlEnum.GatherShip:
-                    // ShipFactoryOperator.OnSpeedUpMakeOk / GatherShip: the ship is the player's (ShipOperate.AddNewShip,
-                    // its guid from PlayerBaseArchive.GetNextGUID); the flagship stays as it is.
+                    // ShipFactoryOperator.OnSpeedUpMakeOk / GatherShip: the ship is the player's (ShipOperate.AddNewShip, its guid
+                    // from PlayerBaseArchive.GetNextGUID, its values rolled on the common seed); the flagship stays as it is.
                     if (r != null && r.Type == (ushort)BuildFunCtrlEnum.ShipMake)
                     {
                         // The skip's tokens (BuildSpeedUI: the time left, paid as the Currency row of TIME says).
                         if (ctrl == BuildFunCtrlEnum.SpeedUpShipMake && r.FinishTime > time)
                             AddCurrency(p, CurrencyType.TOKEN, -Tokens((int)(r.FinishTime - time)));
-                        p.Ships.Add(new ShipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, Type = r.DataType });
+                        var ship = new ShipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, Type = r.DataType };
+                        RollShip(ship, Roll(p, RandomSeedType.eRST_COMMEN));
+                        p.Ships.Add(ship);
                         p.Produce.Remove(r);
                     }
                     ret = ctrl == BuildFunCtrlEnum.GatherShip ? GCRetBuildingProduce.RetType.GatherShipOk : GCRetBuildingProduce.RetType.SpeedShipOK;
@@ -160,8 +162,9 @@ namespace StandInServer
                     }
                 case BuildFunCtrlEnum.ShipUpgrade:
                     {
-                        // ShipFactoryOperator.UpGradeShip / OnUpgreade: the row's upgrade cost, the next level's type; a
-                        // stage row (IsStageLv, column 36) also takes its stage items (columns 37-41, "id|count").
+                        // ShipFactoryOperator.UpGradeShip / OnUpgreade: the row's upgrade cost, the next level's type and its
+                        // values rolled again on the request's time; a stage row (IsStageLv, column 36) also takes its stage
+                        // items (columns 37-41, "id|count").
                         long ship = (long)w.PopULong();
                         ShipRecord s = p.Ships.Find(x => x.Guid == ship);
                         string[] row = s == null ? null : PayShip(p, s.Type, 21, -1);
@@ -171,7 +174,13 @@ namespace StandInServer
                                 string[] item = row[i].Split('|');
                                 if (int.Parse(item[0]) > 0 && int.Parse(item[1]) > 0) AddCount(p.Items, uint.Parse(item[0]), -int.Parse(item[1]));
                             }
-                        if (row != null) s.Type++;
+                        if (row != null)
+                        {
+                            s.Type++;
+                            var rand = new GenRand();
+                            rand.SRand(time);
+                            RollShip(s, rand.GetRand);
+                        }
                         ret = GCRetBuildingProduce.RetType.UpGradeShipOK;
                         break;
                     }
@@ -219,6 +228,16 @@ namespace StandInServer
             for (int i = 0; i < types.Length && i < counts.Length; i++)
                 AddCurrency(p, (CurrencyType)int.Parse(types[i]), sign * int.Parse(counts[i]));
             return row;
+        }
+
+        /// <summary>
+        /// A ship's values as ShipOperate.CreateShip and ShipFactoryOperator.OnUpgreade roll them: each from 0 to its Ship
+        /// row's float (FloatHit, FloatMiss, FloatAttack, FloatDefence, FloatHp, FloatSpeed: columns 3 to 13).
+        /// </summary>
+        void RollShip(ShipRecord s, Func<int, int, int> roll)
+        {
+            string[] row = Row("Ship", (int)s.Type);
+            for (int i = 0; i < s.Rolled.Length; i++) s.Rolled[i] = (uint)roll(0, int.Parse(row[3 + 2 * i]));
         }
 
         /// <summary>

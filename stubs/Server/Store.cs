@@ -19,8 +19,11 @@ namespace StandInServer
         public uint Key;
     }
 
-    /// <summary>A ship: Skills are its skill slots as ShipArchive.mnSkill holds them (GameService.ShipSkill).</summary>
-    public class ShipRecord { public long Guid; public uint Type; public int[] Skills = new int[GameDefine.MAX_SHIPSKILL_COUNT]; }
+    /// <summary>
+    /// A ship: Skills are its skill slots as ShipArchive.mnSkill holds them (GameService.ShipSkill); Rolled its rolled
+    /// values (muShoot, muMiss, muAttack, muDefence, muShield, muSpeed; GameService.RollShip).
+    /// </summary>
+    public class ShipRecord { public long Guid; public uint Type; public int[] Skills = new int[GameDefine.MAX_SHIPSKILL_COUNT]; public uint[] Rolled = new uint[6]; }
     public class BuildingRecord { public ulong Guid; public uint Type; public byte State; public uint FinishTime; public short Pos; public short ResGain, BuildGain, ProduceGain; }
     public class CountRecord { public uint Id; public uint Num; }
     /// <summary>A mail kept for a player: Type is eMailType (Player or SysPlayer), State eMailState; Items its attached items.</summary>

@@ -116,6 +116,34 @@ public class ShipFactoryTests
         ServerHolds("1300 500 99 ships 10101,*10202 making ");
     }
 
+    // Issue 35: the Bastion built and finished at once rolls its values on the common seed (ShipOperate.CreateShip:
+    // attack +6, HP +14, speed +1); the server rolls them again, its seed in step. Signed in again, they and the force
+    // shown are the same.
+    [Fact]
+    public void BuiltShipValuesKept()
+    {
+        Play.NewPlayerAtHome();
+        BuildBastion();
+        Play.Do("click ShipFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI", "click mBtnOk", "run 30");
+        ServerHolds("1500 700 99 ships *10101,10201 making ");
+        Assert.Equal("0 0 6 0 14 1", Rolled());
+        lock (Play.Servers.Sync) Assert.Equal(Player.PlayerBase.mRandSeeds, Play.Record.RandSeeds);
+        OpenShipyard();
+        string force = Play.Do("click mDragRightObj", "run 10", "show mBattleEff");
+
+        Play.SignInAgain();
+        Assert.Equal("0 0 6 0 14 1", Rolled());
+        OpenShipyard();
+        Assert.Equal(force, Play.Do("click mDragRightObj", "run 10", "show mBattleEff"));
+    }
+
+    /// <summary>The Bastion's rolled values as the client holds them.</summary>
+    static string Rolled()
+    {
+        ShipArchive s = Player.Ships.Find(x => x.muShipType == 10201);
+        return string.Join(" ", s.muShoot, s.muMiss, s.muAttack, s.muDefence, s.muShield, s.muSpeed);
+    }
+
     // Job 6: of the Vanguard's two skills, Cannon is set in the first slot; the second slot opens at level 10, so
     // Broadside is refused. Signed in again (the yard opened from Home's Shipyard button), Cannon is still set and is
     // cleared.
