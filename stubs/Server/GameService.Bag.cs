@@ -44,14 +44,34 @@ namespace StandInServer
             foreach (uint id in StartEquips)
                 foreach (string[] row in NewPlayer.Rows(resources, "Equip"))
                     if (row[0] == id.ToString())
-                        NewEquip(p, row);
+                        AddEquip(p, row);
         }
 
         /// <summary>A piece of its Equip row added to the player, with the next GUID serial (as ItemOperate.CreateEquip numbers it).</summary>
-        static void NewEquip(PlayerRecord p, string[] row)
+        static EquipRecord AddEquip(PlayerRecord p, string[] row)
         {
-            p.Equips.Add(new EquipRecord { Guid = NextGuid(p), TabId = uint.Parse(row[0]), OldTabId = uint.Parse(row[0]), Slot = int.Parse(row[1]) });
+            var e = new EquipRecord { Guid = NextGuid(p), TabId = uint.Parse(row[0]), OldTabId = uint.Parse(row[0]), Slot = int.Parse(row[1]) };
+            p.Equips.Add(e);
             EquipHandBook(p, row);
+            return e;
+        }
+
+        /// <summary>
+        /// A piece the client gains with ItemOperate.AddNewEquip: none while the bag holds MAX_PACKAGE_COUNT pieces, else the
+        /// piece with what CreateEquip draws on the common seed, which the record's seed repeats: for each attribute a chance
+        /// up to EquipRandDenominator, and where it passes the row's probability the value between the row's bounds
+        /// (CalcEquipRandAttr); then the skill (RandSkill).
+        /// </summary>
+        void NewEquip(PlayerRecord p, string[] row)
+        {
+            if (p.Equips.Count(x => x.Ship == 0) >= GameDefine.MAX_PACKAGE_COUNT) return;
+            EquipRecord e = AddEquip(p, row);
+            Func<int, int, int> roll = Roll(p, RandomSeedType.eRST_COMMEN);
+            int deno = (int)Config(GameConfigKeys.EquipRandDenominator);
+            Func<int, ushort> draw = at => roll(0, deno) > int.Parse(row[at]) || int.Parse(row[at]) == 0 ? (ushort)0 : (ushort)roll(int.Parse(row[at + 1]), int.Parse(row[at + 2]));
+            e.Shoot = draw(3); e.Miss = draw(7); e.Attack = draw(11); e.Defence = draw(15); e.Shield = draw(19);
+            e.Speed = draw(23); e.Crit = draw(27); e.CritDamage = draw(31); e.Vampire = draw(35);
+            e.SkillId = RandSkill(p, row);
         }
 
         /// <summary>A piece added or upgraded into registers its handbook entry (the Equip row's HandBookId, none below 0), as ItemOperate does.</summary>

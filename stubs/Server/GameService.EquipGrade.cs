@@ -13,8 +13,8 @@ namespace StandInServer
         /// has already paid and changed its pieces; the record follows. No reply. An upgrade: the client has taken the
         /// EquipGrade row's wafers and materials and turned the piece into the next grade, whose handbook entry it
         /// registers, and drawn its skill from the next grade's RandEquipSpell pool (SkillPool; none without one) with the
-        /// common seed (ItemOperate.CalcEquipRandSkill), which the record's seed repeats. The attributes keep their values:
-        /// the server's pieces hold none (their rolls are the client's alone), and ItemOperate.EquipGrade keeps a 0 at 0.
+        /// common seed (ItemOperate.CalcEquipRandSkill), which the record's seed repeats. Each rolled attribute becomes the
+        /// same share of the next row's maximum as of the old row's (at most all; all where the old is 0), rounded up; a 0 stays 0.
         /// </summary>
         void EquipPlay(Wire w, PlayerRecord p)
         {
@@ -39,9 +39,12 @@ namespace StandInServer
                 r.Num -= Math.Min(r.Num, uint.Parse(row[i + 1]));
                 if (r.Num == 0) p.Items.Remove(r);
             }
+            string[] old = Row("Equip", e.TabId), next = Row("Equip", uint.Parse(row[1]));
             e.TabId = uint.Parse(row[1]);
-            string[] next = Row("Equip", e.TabId), pool = Row("RandEquipSpell", int.Parse(next[45]));
-            e.SkillId = pool == null ? -1 : PoolSkill(pool, Roll(p, RandomSeedType.eRST_COMMEN));
+            Func<ushort, int, ushort> keep = (v, at) => v == 0 ? v : (ushort)Math.Ceiling(Math.Clamp(int.Parse(old[at]) > 0 ? v * 1.0f / int.Parse(old[at]) * 100f : 100f, 0f, 100f) * int.Parse(next[at]) / 100);
+            e.Shoot = keep(e.Shoot, 5); e.Miss = keep(e.Miss, 9); e.Attack = keep(e.Attack, 13); e.Defence = keep(e.Defence, 17);
+            e.Shield = keep(e.Shield, 21); e.Speed = keep(e.Speed, 25); e.Crit = keep(e.Crit, 29); e.CritDamage = keep(e.CritDamage, 33); e.Vampire = keep(e.Vampire, 37);
+            e.SkillId = RandSkill(p, next);
             EquipHandBook(p, next);
             Store.Save();
         }
@@ -78,6 +81,13 @@ namespace StandInServer
             }
             a.mMD.CopyTo(p.MD, 0);
             Store.Save();
+        }
+
+        /// <summary>The skill a piece of an Equip row draws from its RandEquipSpell pool (SkillPool) on the common seed (ItemOperate.CalcEquipRandSkill); -1 without one.</summary>
+        int RandSkill(PlayerRecord p, string[] equip)
+        {
+            string[] pool = Row("RandEquipSpell", int.Parse(equip[45]));
+            return pool == null ? -1 : PoolSkill(pool, Roll(p, RandomSeedType.eRST_COMMEN));
         }
 
         /// <summary>The skill a RandEquipSpell row gives on one roll (ItemOperate.CalcEquipRandSkillFromPool): -1 where the slot's skill has no EquipSpell row.</summary>

@@ -107,7 +107,7 @@ namespace StandInServer
         public uint RecruitTime;
         /// <summary>The commander handbook (SCRetEnter m_CommanderHandBook): 1 at the HandBookId of each commander type that has joined.</summary>
         public byte[] CommanderHandBook = new byte[PlayerHandBookData.maxHandBookLength];
-        /// <summary>The equipment handbook (SCRetEnter m_EquipHandBook): 1 at the HandBookId of each piece added or upgraded into (GameService.NewEquip).</summary>
+        /// <summary>The equipment handbook (SCRetEnter m_EquipHandBook): 1 at the HandBookId of each piece added or upgraded into (GameService.AddEquip).</summary>
         public byte[] EquipHandBook = new byte[PlayerHandBookData.maxEquipLength];
         /// <summary>The levels of the three top-level tracks (experience shop, CGExpShop).</summary>
         public ushort[] TopLv = new ushort[3];
