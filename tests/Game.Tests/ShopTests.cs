@@ -104,6 +104,27 @@ public class ShopTests
         Assert.Equal(49u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
     }
 
+    // Issue 35: the rare cannon bought at the black market keeps the attack the client rolled for it (the server draws
+    // it again on the common seed, which stays in step); signing in again shows the same piece.
+    [Fact]
+    public void ABlackMarketPieceKeepsItsRolledAttack()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Token = 300;
+        Play.SignInAgain();
+        Play.Do("click BlackMarket1", "click FunctionBtn", "wait BlackStoreUI 300", "run 30", "click mChildObj[3]", "run 10", "click MoneyUI/OKButton", "run 30");
+        EquipRecord kept;
+        lock (Play.Servers.Sync)
+        {
+            kept = Play.Record.Equips[4];
+            Assert.Equal(Player.PlayerBase.mRandSeeds, Play.Record.RandSeeds);
+        }
+        Assert.NotEqual(0, kept.Attack);
+        Assert.Equal(kept.Attack, ItemOperate.GetEquipArchiveByGUID(kept.Guid).mAttack);
+        Play.SignInAgain();
+        Assert.Equal(kept.Attack, ItemOperate.GetEquipArchiveByGUID(kept.Guid).mAttack);
+    }
+
     // Job 2: the recharge button opens the top-up screen on its tokens page (60 Tokens); the month card page shows
     // 0 days and its collect button is off. Its buy button leads to the shop's tokens page, where the card and the
     // token pack (cash goods) go to the platform's pay, which answers unpaid: neither the client nor the server
