@@ -329,6 +329,21 @@ namespace StandInServer
         }
 
         /// <summary>
+        /// Whether the record pays these prices as Spend takes them (a shortfall of alloy, crystal or fuel in tokens): they
+        /// are taken first from a bill of its balances, where a balance that would pass below 0 wraps above the record's.
+        /// </summary>
+        bool CanSpend(PlayerRecord p, IDictionary<CurrencyType, int> cost)
+        {
+            var bill = new PlayerRecord { Token = p.Token };
+            foreach (KeyValuePair<CurrencyType, int> c in cost) if (c.Key != CurrencyType.TOKEN) AddCurrency(bill, c.Key, (int)CurrencyOf(p, c.Key));
+            foreach (KeyValuePair<CurrencyType, int> c in cost) Spend(bill, c.Key, c.Value);
+            foreach (KeyValuePair<CurrencyType, int> c in cost) if (CurrencyOf(bill, c.Key) > CurrencyOf(p, c.Key)) return false;
+            return bill.Token <= p.Token;
+        }
+
+        bool CanSpend(PlayerRecord p, CurrencyType type, int n) { return CanSpend(p, new Dictionary<CurrencyType, int> { { type, n } }); }
+
+        /// <summary>
         /// CSCommanderPlay.ToBuffer: op type, commander GUID (for a compose the piece's item id), param. Each is kept for a
         /// commander the server holds as the client makes it, with what it costs (Spend): a battle-eye reset
         /// (Play_ResetBattleEye: the Commander row's reset price, EyeCost's for the locked slots (param), the other eyes

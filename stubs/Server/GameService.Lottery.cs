@@ -100,12 +100,9 @@ namespace StandInServer
                 }
                 a.SetPlayerMD(gatherMd, gathered ? 0 : gather + 1);
             }
-            // The price is taken as Spend takes it (a shortfall the client made up with tokens, in tokens), first on a bill
-            // of the record's balances: where a balance would pass below 0 the record cannot pay.
-            var bill = new PlayerRecord { Token = p.Token };
-            if (costType != CurrencyType.TOKEN) AddCurrency(bill, costType, (int)CurrencyOf(p, costType));
-            Spend(bill, costType, cost);
-            if (bill.Token > p.Token || CurrencyOf(bill, costType) > CurrencyOf(p, costType))
+            // The price is taken as Spend takes it (a shortfall the client made up with tokens, in tokens), where the
+            // record can pay it (CanSpend).
+            if (!CanSpend(p, costType, cost))
             {
                 Console.Error.WriteLine("game: lottery draw of player " + p.Guid + " costs " + cost + " " + costType + ", more than the record holds with its tokens: not kept");
                 LotterAwards(new PlayerRecord(), pools, roll);
