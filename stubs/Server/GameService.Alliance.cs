@@ -222,7 +222,8 @@ namespace StandInServer
                 case AllianceMsgType.CG_Alliance_AddPropExp:
                     {
                         // AlliancePropManager: ConPreCount of the member's points and the AlliancePropLv row's cost of
-                        // the current level buy ExpPreCount experience of the kind.
+                        // the current level buy ExpPreCount experience of the kind; the cost, summed by currency as
+                        // MakeCost adds it, is taken as Spend takes it (the success reply's PropExpCost runs UseMoney).
                         byte kind = w.PopByte();
                         AllianceMemberRecord self = mine == null ? null : mine.Members.Find(x => x.Guid == p.Guid);
                         uint points = Config(GameConfigKeys.ConPreCount);
@@ -236,8 +237,13 @@ namespace StandInServer
                             if (int.Parse(level[1]) < 0 || exp < all) break;
                         }
                         string[] types = level[5].Split('|'), counts = level[6].Split('|');
+                        var cost = new Dictionary<CurrencyType, int>();
                         for (int i = 0; i < types.Length && i < counts.Length; ++i)
-                            if (int.Parse(counts[i]) > 0) AddCurrency(p, (CurrencyType)int.Parse(types[i]), -int.Parse(counts[i]));
+                        {
+                            CurrencyType t = (CurrencyType)int.Parse(types[i]);
+                            if (int.Parse(counts[i]) > 0) cost[t] = (cost.TryGetValue(t, out int had) ? had : 0) + int.Parse(counts[i]);
+                        }
+                        foreach (KeyValuePair<CurrencyType, int> c in cost) Spend(p, c.Key, c.Value);
                         self.Point -= points;
                         p.AlliancePropExp[kind] += Config(GameConfigKeys.ExpPreCount);
                         Store.Save();
@@ -269,7 +275,8 @@ namespace StandInServer
         /// <summary>
         /// CG_Alliance_Donation, once a day (MD_ALLIANCE_DONATION_TIME): kind PERSON gives AlliancePointItem of item
         /// AlliancePointItemID, SENIOR AlliancePointToken tokens, BAGPAY AlliancePointMoney Alloy (the client has
-        /// spent them: AllianceCmg); the member and the alliance gain the kind's *Get points, as GCAlliance adds them.
+        /// spent them: AllianceCmg; Alloy short is made up in tokens, taken as Spend takes it where the record can pay it,
+        /// CanSpend); the member and the alliance gain the kind's *Get points, as GCAlliance adds them.
         /// </summary>
         void AllianceDonation(Wire w, PlayerRecord p, AllianceRecord mine, byte kind, uint time)
         {
@@ -290,9 +297,9 @@ namespace StandInServer
                 AddCurrency(p, CurrencyType.TOKEN, -(int)Config(GameConfigKeys.AlliancePointToken));
                 point = Config(GameConfigKeys.AlliancePointTokenGet);
             }
-            else if (kind == (byte)AllianceDonType.BAGPAY && ok && p.Money >= Config(GameConfigKeys.AlliancePointMoney))
+            else if (kind == (byte)AllianceDonType.BAGPAY && ok && CanSpend(p, CurrencyType.MONEY, (int)Config(GameConfigKeys.AlliancePointMoney)))
             {
-                AddCurrency(p, CurrencyType.MONEY, -(int)Config(GameConfigKeys.AlliancePointMoney));
+                Spend(p, CurrencyType.MONEY, (int)Config(GameConfigKeys.AlliancePointMoney));
                 point = Config(GameConfigKeys.AlliancePointMoneyGet);
             }
             else ok = false;
@@ -344,27 +351,28 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// CG_Alliance_Create: a name in use, or less currency than Alliance row 0 asks (its two "type|count"
-        /// money columns), answers GC_Alliance_Create_Fail (the client gives back what AllianceCmg spent); else
-        /// the record pays that cost, as the client did, and GC_Alliance_Create_Succ brings the whole alliance,
+        /// CG_Alliance_Create: a name in use, or a cost the record cannot pay (Alliance row 0's two "type|count"
+        /// money columns, summed by currency as AllianceCmg adds them; CanSpend, a shortfall of Alloy, Crystal or Fuel
+        /// in tokens), answers GC_Alliance_Create_Fail (the client gives back what AllianceCmg spent); else the record
+        /// pays that cost as Spend takes it, as the client did, and GC_Alliance_Create_Succ brings the whole alliance,
         /// the player its leader.
         /// </summary>
         void AllianceCreate(Wire w, PlayerRecord p, AllianceRecord mine, string name)
         {
             string[] row = Row("Alliance", 0);
-            var cost = new List<KeyValuePair<CurrencyType, int>>();
+            var cost = new Dictionary<CurrencyType, int>();
             for (int i = 6; row != null && i < 8; ++i)
             {
                 string[] c = row[i].Split('|');
-                if (c[0] != "-1") cost.Add(new KeyValuePair<CurrencyType, int>((CurrencyType)int.Parse(c[0]), int.Parse(c[1])));
+                CurrencyType t = (CurrencyType)int.Parse(c[0]);
+                if (c[0] != "-1") cost[t] = (cost.TryGetValue(t, out int had) ? had : 0) + int.Parse(c[1]);
             }
-            if (mine != null || name.Length == 0 || Store.Alliances.Exists(a => a.Name == name)
-                || cost.Exists(c => CurrencyOf(p, c.Key) < (uint)c.Value))
+            if (mine != null || name.Length == 0 || Store.Alliances.Exists(a => a.Name == name) || !CanSpend(p, cost))
             {
                 AllianceMsg(w, AllianceMsgType.GC_Alliance_Create_Fail);
                 return;
             }
-            foreach (KeyValuePair<CurrencyType, int> c in cost) AddCurrency(p, c.Key, -c.Value);
+            foreach (KeyValuePair<CurrencyType, int> c in cost) Spend(p, c.Key, c.Value);
             var n = new AllianceRecord { Id = Store.NextAllianceId++, Name = name, Level = 1, CreateTime = Servers.Now() };
             n.Members.Add(new AllianceMemberRecord { Guid = p.Guid, Type = (byte)AllianceMemberType.ALLIANCE_LEADER, AddTime = n.CreateTime });
             Store.Alliances.Add(n);

@@ -42,15 +42,17 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// The cost of research r paid (sign -1), or given back by a cancel (sign 1, DealTechCenterCancel): its row's
-        /// Money1-3 and items (TechOpen's ItemType1, ItemNum1, ItemType2, ItemNum2; TechLevelUp's item and count).
+        /// The cost of research r paid (sign -1: Money1-3 as Spend takes them, as DealTechOpen/DealTechLvUp pay through
+        /// CurrencyExProxy.UseCurrency), or given back by a cancel (sign 1, DealTechCenterCancel): its row's Money1-3 and
+        /// items (TechOpen's ItemType1, ItemNum1, ItemType2, ItemNum2; TechLevelUp's item and count).
         /// </summary>
         void PayTech(PlayerRecord p, ProduceRecord r, int sign)
         {
             string[] row = TechRow(r);
             if (row == null) return;
             for (int i = 0; i < 3; i++)
-                AddCurrency(p, (CurrencyType)((int)CurrencyType.MONEY + i), sign * int.Parse(row[1 + i]));
+                if (sign < 0) Spend(p, (CurrencyType)((int)CurrencyType.MONEY + i), int.Parse(row[1 + i]));
+                else AddCurrency(p, (CurrencyType)((int)CurrencyType.MONEY + i), int.Parse(row[1 + i]));
             for (int i = r.Type == (ushort)BuildFunCtrlEnum.TechOpen ? 4 : 6; i < 8; i += 2)
                 if (row[i] != "0") AddCount(p.Items, uint.Parse(row[i]), sign * int.Parse(row[i + 1]));
         }
@@ -84,7 +86,8 @@ namespace StandInServer
         /// <summary>
         /// CGTechQuikLvUp.ToBuffer: building guid, technology id, levels. TechCenterDelegate.DealTechQuickUp: the
         /// technology gains the levels at once, each level's row costing its Money1-3, its item and its research time in
-        /// tokens (GetTechQuickLevelUpCost, the Currency row of TIME).
+        /// tokens (GetTechQuickLevelUpCost, the Currency row of TIME). Each currency is summed over the levels and paid
+        /// once, as Spend takes it (CurrencyExProxy.UseCurrency of the summed cost).
         /// </summary>
         void TechQuickLvUp(Wire w, PlayerRecord p)
         {
@@ -92,16 +95,18 @@ namespace StandInServer
             uint tech = w.PopUInt(), num = w.PopUInt();
             CountRecord t = p.Technologies.Find(x => x.Id == tech);
             if (t == null) return;
+            int[] cost = new int[(int)CurrencyType.SENIORORE + 1];     // TOKEN, MONEY, ORE, SENIORORE
             for (uint lv = t.Num; lv < t.Num + num; lv++)
             {
                 string[] row = Row("TechLevelUp", (int)(tech * 100 + lv));
                 if (row == null) break;
                 if (row[8] == "1") continue;
                 for (int i = 0; i < 3; i++)
-                    AddCurrency(p, (CurrencyType)((int)CurrencyType.MONEY + i), -int.Parse(row[1 + i]));
-                AddCurrency(p, CurrencyType.TOKEN, -Tokens(int.Parse(row[5])));
+                    cost[(int)CurrencyType.MONEY + i] += int.Parse(row[1 + i]);
+                cost[(int)CurrencyType.TOKEN] += Tokens(int.Parse(row[5]));
                 if (row[6] != "0") AddCount(p.Items, uint.Parse(row[6]), -int.Parse(row[7]));
             }
+            for (int i = 0; i < cost.Length; i++) Spend(p, (CurrencyType)i, cost[i]);
             t.Num += num;
             Store.Save();
         }
@@ -109,7 +114,8 @@ namespace StandInServer
         /// <summary>
         /// CGTroopStrengthen.ToBuffer: troop type, attribute index. TroopStrengthenLvUpUI.ProcClickOk: the attribute
         /// gains a level; the TroopStrengthenCost row of that level names, for the troop type, the currency paid and
-        /// the items used, the items short paid in tokens (TroopStrengthenMgr.GetItemToToken).
+        /// the items used, the items short paid in tokens (TroopStrengthenMgr.GetItemToToken); the currency is taken as
+        /// Spend takes it (ProcClickOk pays through CurrencyExProxy.UseCurrency).
         /// </summary>
         void TroopStrengthen(Wire w, PlayerRecord p)
         {
@@ -122,7 +128,7 @@ namespace StandInServer
             {
                 if (row[g] != troop.ToString()) continue;
                 string[] cost = row[g + 1].Split('|'), items = row[g + 2].Split('|');
-                AddCurrency(p, (CurrencyType)int.Parse(cost[2 * idx]), -int.Parse(cost[2 * idx + 1]));
+                Spend(p, (CurrencyType)int.Parse(cost[2 * idx]), int.Parse(cost[2 * idx + 1]));
                 uint item = uint.Parse(items[3 * idx]), need = uint.Parse(items[3 * idx + 1]);
                 CountRecord held = p.Items.Find(x => x.Id == item);
                 uint used = Math.Min(need, held == null ? 0 : held.Num);
