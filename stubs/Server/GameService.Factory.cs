@@ -58,8 +58,8 @@ namespace StandInServer
                             uint type = w.PopUInt();
                             ushort count = w.PopUShort();
                             r.Produce.Add(new CountRecord { Id = type, Num = count });
-                            PayTroops(p, type, count, -1);
                         }
+                        PayTroops(p, r.Produce, -1);
                         ret = GCRetBuildingProduce.RetType.MakeTroopOk;
                         break;
                     }
@@ -112,7 +112,7 @@ namespace StandInServer
                     {
                         BalanceTroops(p, r, time);
                         foreach (CountRecord c in r.Gain) AddCount(p.Troops, c.Id, (int)c.Num);
-                        foreach (CountRecord c in r.Produce) PayTroops(p, c.Id, c.Num, 1);
+                        PayTroops(p, r.Produce, 1);
                     }
                     if (r != null && ctrl == BuildFunCtrlEnum.Cancel) PayTech(p, r, 1);
                     // ShipFactoryOperator.CancelMake: the make cost comes back.
@@ -203,31 +203,44 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// Takes (sign -1) or gives back (sign 1) the make cost of count troops of a type, as TroopFactoryMain.Produce
-        /// adds it up: the Troops row type * 100 + level of the troop's technology (TechTroopsMap: tech id, troop type), its currency
-        /// types and counts (columns 8, 9) each times count.
+        /// Takes (sign -1, PayCosts) or gives back (sign 1) the make cost of these troops (type, count), as
+        /// TroopFactoryMain.Produce adds it up: the Troops row type * 100 + level of the troop's technology (TechTroopsMap:
+        /// tech id, troop type), its currency types and counts (columns 8, 9) each times count, summed a currency.
         /// </summary>
-        void PayTroops(PlayerRecord p, uint type, uint count, int sign)
+        void PayTroops(PlayerRecord p, IEnumerable<CountRecord> troops, int sign)
         {
-            string[] row = TroopRow(p, type);
-            if (row == null) return;
-            string[] types = row[8].Split('|'), counts = row[9].Split('|');
-            for (int i = 0; i < types.Length && i < counts.Length; i++)
-                AddCurrency(p, (CurrencyType)int.Parse(types[i]), sign * (int)(uint.Parse(counts[i]) * count));
+            var cost = new Dictionary<CurrencyType, int>();
+            foreach (CountRecord c in troops)
+            {
+                string[] row = TroopRow(p, c.Id);
+                if (row != null) AddCosts(cost, row[8], row[9], (int)c.Num);
+            }
+            PayCosts(p, cost, sign);
         }
 
         /// <summary>
-        /// Takes (sign -1) or gives back (sign 1) a cost of a ship type's Ship row: the currency types and counts at
-        /// column (16 make, 21 upgrade) and the next. Returns the row (null where there is none).
+        /// Takes (sign -1, PayCosts) or gives back (sign 1) a cost of a ship type's Ship row: the currency types and counts
+        /// at column (16 make, 21 upgrade) and the next. Returns the row (null where there is none).
         /// </summary>
         string[] PayShip(PlayerRecord p, uint type, int column, int sign)
         {
             string[] row = Row("Ship", (int)type);
             if (row == null) return null;
-            string[] types = row[column].Split('|'), counts = row[column + 1].Split('|');
-            for (int i = 0; i < types.Length && i < counts.Length; i++)
-                AddCurrency(p, (CurrencyType)int.Parse(types[i]), sign * int.Parse(counts[i]));
+            var cost = new Dictionary<CurrencyType, int>();
+            AddCosts(cost, row[column], row[column + 1], 1);
+            PayCosts(p, cost, sign);
             return row;
+        }
+
+        /// <summary>Adds a row's currency types and counts ("1|2", "50|20"), each times count, to the costs a currency.</summary>
+        static void AddCosts(Dictionary<CurrencyType, int> cost, string types, string counts, int count)
+        {
+            string[] t = types.Split('|'), n = counts.Split('|');
+            for (int i = 0; i < t.Length && i < n.Length; i++)
+            {
+                var type = (CurrencyType)int.Parse(t[i]);
+                cost[type] = cost.GetValueOrDefault(type) + int.Parse(n[i]) * count;
+            }
         }
 
         /// <summary>

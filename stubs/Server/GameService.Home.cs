@@ -162,7 +162,7 @@ namespace StandInServer
                         uint troop = w.PopUInt();
                         ushort count = w.PopUShort();
                         AddCount(p.Troops, troop, -count);
-                        PayTroops(p, troop, count, 1);      // DismissTroopsUI.AddCurrency: their make cost back
+                        PayTroops(p, new[] { new CountRecord { Id = troop, Num = count } }, 1);      // DismissTroopsUI.AddCurrency: their make cost back
                         ret = HomeRetType.GC_DismissTroopsSucc;
                         break;
                     }
@@ -206,14 +206,24 @@ namespace StandInServer
             return null;
         }
 
-        /// <summary>Adds (sign 1) or takes (sign -1) the costs of a Build row: money, ore, senior ore, token.</summary>
-        static void Pay(PlayerRecord p, string[] row, int sign)
+        /// <summary>Adds (sign 1) or takes (sign -1, PayCosts) the costs of a Build row: money, ore, senior ore, token.</summary>
+        void Pay(PlayerRecord p, string[] row, int sign)
         {
             if (row == null) return;
-            AddCurrency(p, CurrencyType.MONEY, sign * int.Parse(row[6]));
-            AddCurrency(p, CurrencyType.ORE, sign * int.Parse(row[7]));
-            AddCurrency(p, CurrencyType.SENIORORE, sign * int.Parse(row[8]));
-            AddCurrency(p, CurrencyType.TOKEN, sign * int.Parse(row[9]));
+            PayCosts(p, new Dictionary<CurrencyType, int> { { CurrencyType.MONEY, int.Parse(row[6]) }, { CurrencyType.ORE, int.Parse(row[7]) },
+                { CurrencyType.SENIORORE, int.Parse(row[8]) }, { CurrencyType.TOKEN, int.Parse(row[9]) } }, sign);
+        }
+
+        /// <summary>
+        /// Takes (sign -1) the costs of a request as Spend takes them (TokenExCommand.UseMoney: a shortfall of alloy,
+        /// crystal or fuel in tokens), each currency once, as CurrencyExTokenList.Add sums a currency's costs and GetAllToken
+        /// rounds each shortfall; or gives them back as they are (sign 1: a refund takes no tokens off).
+        /// </summary>
+        void PayCosts(PlayerRecord p, IDictionary<CurrencyType, int> cost, int sign)
+        {
+            foreach (KeyValuePair<CurrencyType, int> c in cost)
+                if (sign < 0) Spend(p, c.Key, c.Value);
+                else AddCurrency(p, c.Key, c.Value);
         }
 
         /// <summary>

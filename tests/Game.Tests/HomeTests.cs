@@ -57,6 +57,24 @@ public class HomeTests
         Assert.Contains("\"Builds 1/1\"", Play.Do("show HomeMainUI/mBuildQueueLab"));
     }
 
+    // Issue 38: the Ore Depot's level 2 (300 Alloy, 100 Crystal) with 100 Alloy: the 200 short are made up in 2 tokens;
+    // the record keeps Alloy 0 and the tokens the screen shows, also after signing in again.
+    [Fact]
+    public void UpgradesADepotShortOfAlloyForTokens()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Money = 100;
+        Play.SignInAgain();
+        Play.Do("click OreStorage1", "run 10", "click LevelUpBtn", "wait BuildLevelUpUI 100", "click mBtnOk", "wait MoneyUI 30");
+        Assert.Contains("\"Spend 2 tokens?\"", Play.Do("show MoneyUI/mTipsInfo"));
+        Play.Do("click MoneyUI/OKButton", "run 30");
+        Assert.Equal(0u, Play.Record.Money);
+        Assert.Equal(98u, Play.Record.Token);
+        Play.SignInAgain();
+        Assert.Contains("mMoneyLabel \"0\"", Play.Do("show mResourceInfoBar"));
+        Assert.Contains("\"98\"", Play.Do("show TokenBtn/mTokenLable"));
+    }
+
     // Job 4: an idle building has nothing to speed up (a tip, no panel); the upgrade under way is finished at once
     // for its 2 minutes' tokens, at level 2 on both sides.
     [Fact]
