@@ -325,11 +325,11 @@ namespace StandInServer
             p.CmdExp += cmdExp;
         }
 
-        /// <summary>A price the record pays where it holds enough.</summary>
+        /// <summary>A price the record pays as Spend takes it (a shortfall of alloy, crystal or fuel in tokens), where it can (CanSpend).</summary>
         bool Pay(PlayerRecord p, CurrencyType type, uint count)
         {
-            if (CurrencyOf(p, type) < count) return false;
-            AddCurrency(p, type, -(int)count);
+            if (!CanSpend(p, type, (int)count)) return false;
+            Spend(p, type, (int)count);
             return true;
         }
 

@@ -1,5 +1,6 @@
 // Part of the plain stand-in for the game's servers: magic on equipment (magic technologies) and gems.
 using System;
+using System.Collections.Generic;
 
 namespace StandInServer
 {
@@ -94,13 +95,15 @@ namespace StandInServer
         /// <summary>
         /// CGEquipInlay: op (0 inlay, 1 remove), equipment guid, the gem of each of the 5 holes (0 none). The client has
         /// already moved the gems (ItemOperate.EquipInlay / EquipGemRemove) and, for a removal, taken each gem's GemInfo
-        /// price (mCurrencyID, mCurrencyNum); the record follows. No reply.
+        /// price (mCurrencyID, mCurrencyNum), summed by currency in one bill (EquipInlay.OnGemRemoveBtnClick); the record
+        /// follows. No reply.
         /// </summary>
         void EquipInlay(Wire w, PlayerRecord p)
         {
             byte op = w.PopByte();
             long guid = BagLong(w);
             EquipRecord e = p.Equips.Find(x => x.Guid == guid);
+            var cost = new Dictionary<CurrencyType, int>();
             for (int i = 0; i < 5; i++)
             {
                 uint gem = w.PopUInt();
@@ -110,11 +113,13 @@ namespace StandInServer
                     e.Gems[i] = gem;
                 else if (op == (byte)CGEquipInlay.OPType.OP_Gem_Remove && e.Gems[i] == gem)
                 {
-                    Pay(p, row[11], row[12]);
+                    var type = (CurrencyType)int.Parse(row[11]);
+                    cost[type] = cost.GetValueOrDefault(type) + int.Parse(row[12]);
                     AddItem(p, gem, 1);
                     e.Gems[i] = 0;
                 }
             }
+            foreach (KeyValuePair<CurrencyType, int> c in cost) Spend(p, c.Key, c.Value);
             Store.Save();
         }
 
@@ -141,8 +146,7 @@ namespace StandInServer
             }
             uint lower = common > 0 ? (count - 1) * need + surplus : count * need;
             if (can < count || !TakeItem(p, lowerId, lower) || !TakeItem(p, commonId, common)) return;
-            var type = (CurrencyType)int.Parse(row[5]);
-            AddCurrency(p, type, -(int)Math.Min(CurrencyOf(p, type), uint.Parse(row[6]) * count));
+            Spend(p, (CurrencyType)int.Parse(row[5]), int.Parse(row[6]) * (int)count);
             AddItem(p, id, count);
             Store.Save();
         }
@@ -181,11 +185,7 @@ namespace StandInServer
             return true;
         }
 
-        /// <summary>Takes a price (CurrencyType column, count column of a table row) from the record, down to 0.</summary>
-        static void Pay(PlayerRecord p, string type, string count)
-        {
-            var t = (CurrencyType)int.Parse(type);
-            AddCurrency(p, t, -(int)Math.Min(CurrencyOf(p, t), uint.Parse(count)));
-        }
+        /// <summary>Takes a price (CurrencyType column, count column of a table row) as Spend takes it.</summary>
+        void Pay(PlayerRecord p, string type, string count) { Spend(p, (CurrencyType)int.Parse(type), int.Parse(count)); }
     }
 }

@@ -1,5 +1,6 @@
 // Part of the plain stand-in for the game's servers: the game server's shop requests (time shop, currency use, CRC checks, pay, top up, recharge rewards, black market, experience shop, commander shop).
 using System;
+using System.Collections.Generic;
 using Logic;
 
 namespace StandInServer
@@ -188,14 +189,18 @@ namespace StandInServer
             Store.Save();
         }
 
-        /// <summary>Takes a BlackMarket row's price (columns 3 and 4: currency types and counts) off the record; false where it holds too little.</summary>
-        static bool BlackMarketPay(PlayerRecord p, string[] row)
+        /// <summary>
+        /// Takes a BlackMarket row's price (columns 3 and 4: currency types and counts, summed by currency as the client's bill
+        /// sums them) as Spend takes it; false where the record cannot pay it so (CanSpend).
+        /// </summary>
+        bool BlackMarketPay(PlayerRecord p, string[] row)
         {
             string[] type = row[3].Split('|'), count = row[4].Split('|');
+            var cost = new Dictionary<CurrencyType, int>();
             for (int i = 0; i < count.Length; i++)
-                if (int.Parse(type[i]) >= 0 && CurrencyOf(p, (CurrencyType)int.Parse(type[i])) < uint.Parse(count[i])) return false;
-            for (int i = 0; i < count.Length; i++)
-                if (int.Parse(type[i]) >= 0) AddCurrency(p, (CurrencyType)int.Parse(type[i]), -int.Parse(count[i]));
+                if (int.Parse(type[i]) >= 0) cost[(CurrencyType)int.Parse(type[i])] = cost.GetValueOrDefault((CurrencyType)int.Parse(type[i])) + int.Parse(count[i]);
+            if (!CanSpend(p, cost)) return false;
+            foreach (KeyValuePair<CurrencyType, int> c in cost) Spend(p, c.Key, c.Value);
             return true;
         }
 
