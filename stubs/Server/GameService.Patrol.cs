@@ -61,7 +61,8 @@ namespace StandInServer
                 {
                     int spent = Math.Min((int)(time - begin), left);
                     int exp = (int)Math.Floor(spent / 60 * p.Level * p.Level * int.Parse(row[4].Split('|')[kind]) / 100f);
-                    p.Exp += (uint)exp;
+                    AddExp(p, (uint)exp);
+                    p.MD.CopyTo(a.mMD, 0);   // with the level-up award flag AddExp sets
                     p.CmdExp += (uint)(exp / int.Parse(row[5].Split('|')[kind]));
                     a.SetPlayerMD(GameMD.MD_HANG_LEFT_TIME, left - spent);
                     a.SetPlayerMD(GameMD.MD_HANG_BEGIN_TIME, 0);

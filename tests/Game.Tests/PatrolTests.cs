@@ -45,4 +45,29 @@ public class PatrolTests
         Assert.Equal(0, a.GetPlayerMD(GameMD.MD_HANG_BEGIN_TIME));
         Assert.InRange(a.GetPlayerMD(GameMD.MD_HANG_LEFT_TIME), 3600 - 130, 3600 - 120);
     }
+
+    // Issue 38: a patrol's experience levels the record up as Player.AddExp does. At level 5 with 490 experience, a
+    // patrol of the Patrol Order begun 61 s ago ends at sign-in (LoginHangEnd) with 1 x 5 x 5 x 50 / 100 = 12
+    // experience: level 6 with 2, and signing in again shows level 6.
+    [Fact]
+    public void APatrolPassingALevelKeepsIt()
+    {
+        Play.NewPlayerAtHome();
+        PlayerRecord r = Play.Record;
+        var a = new PlayerBaseArchive();
+        lock (Play.Servers.Sync)
+        {
+            (r.Level, r.Exp) = (5, 490);
+            r.MD.CopyTo(a.mMD, 0);
+            a.SetPlayerMD(GameMD.MD_HANG_BEGIN_TIME, (int)(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Servers.ClockOffset - 61));
+            a.SetPlayerMD(GameMD.MD_HANG_LEFT_TIME, 3600);
+            a.SetPlayerMD(GameMD.MD_HANG_ITEM_ID, 1101);
+            a.mMD.CopyTo(r.MD, 0);
+        }
+        Play.SignInAgain();
+        Play.Do("run 30");
+        Assert.Equal(new uint[] { 6, 2 }, new uint[] { r.Level, r.Exp });
+        Play.SignInAgain();
+        Assert.Contains("mLevelLabel \"6\"", Play.Do("show HomeMainUI/mRoleBtn"));
+    }
 }
