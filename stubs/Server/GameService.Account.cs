@@ -190,26 +190,74 @@ namespace StandInServer
             var sys = p.Mail.FindAll(m => m.Type == (byte)eMailType.SysPlayer);
             s.PushSendBuffer((ushort)sys.Count);
             foreach (MailRecord m in sys)
+                WriteSysMail(s, m);
+        }
+
+        /// <summary>A system mail as TotalModelSC and GCMail read it: its attached pieces (SysAttachEquip), then items.</summary>
+        static void WriteSysMail(Wire s, MailRecord m)
+        {
+            s.PushSendBufferUTF8_Len(m.Title);
+            s.PushSendBufferUTF8_Len(m.Content);
+            s.PushSendBuffer(m.Time);
+            s.PushSendBuffer(m.State);
+            s.PushSendBuffer((ushort)(m.Equips.Count + m.Items.Count));
+            foreach (CountRecord r in m.Equips)
             {
-                s.PushSendBufferUTF8_Len(m.Title);
-                s.PushSendBufferUTF8_Len(m.Content);
-                s.PushSendBuffer(m.Time);
-                s.PushSendBuffer(m.State);
-                s.PushSendBuffer((ushort)m.Items.Count);
-                foreach (CountRecord r in m.Items)
-                {
-                    s.PushSendBuffer((byte)eSysMailAttachType.SysAttachItem);
-                    s.PushSendBuffer(r.Id);
-                    s.PushSendBuffer(r.Num);
-                }
-                s.PushSendBuffer(m.Index);
+                s.PushSendBuffer((byte)eSysMailAttachType.SysAttachEquip);
+                s.PushSendBuffer(r.Id);
+                s.PushSendBuffer(r.Num);
             }
+            foreach (CountRecord r in m.Items)
+            {
+                s.PushSendBuffer((byte)eSysMailAttachType.SysAttachItem);
+                s.PushSendBuffer(r.Id);
+                s.PushSendBuffer(r.Num);
+            }
+            s.PushSendBuffer(m.Index);
+        }
+
+        /// <summary>The system mail made for each player while its request is handled, sent with the reply (MailNews).</summary>
+        readonly Dictionary<uint, List<MailRecord>> mMailNews = new Dictionary<uint, List<MailRecord>>();
+
+        /// <summary>
+        /// A piece the full bag cannot hold (NewEquip), kept as a system mail with the piece attached; its text is the
+        /// one the client shows then (PackFullSendMail).
+        /// </summary>
+        void EquipMail(PlayerRecord p, uint id)
+        {
+            string text = Row("StrDic", (int)STRDIC_TYPE.PackFullSendMail, "Client")[1];
+            var m = new MailRecord { Index = NextMailIndex(p), Type = (byte)eMailType.SysPlayer, Title = text, Content = text,
+                Time = Servers.Now(), State = (byte)eMailState.UnRead };
+            m.Equips.Add(new CountRecord { Id = id, Num = 1 });
+            p.Mail.Add(m);
+            if (!mMailNews.ContainsKey(p.Guid)) mMailNews[p.Guid] = new List<MailRecord>();
+            mMailNews[p.Guid].Add(m);
+        }
+
+        /// <summary>GCMail SysPlayer with the system mail made while the request was handled (EquipMail); nothing when none.</summary>
+        void MailNews(Wire w, PlayerRecord p)
+        {
+            List<MailRecord> news;
+            if (!mMailNews.Remove(p.Guid, out news)) return;
+            w.Msg(MsgDef.GCMail);
+            w.PushSendBuffer((byte)GCMail.MailType.SysPlayer);
+            w.PushSendBuffer((ushort)news.Count);
+            foreach (MailRecord m in news)
+                WriteSysMail(w, m);
+        }
+
+        static uint NextMailIndex(PlayerRecord p)
+        {
+            uint index = 1;
+            foreach (MailRecord m in p.Mail) index = Math.Max(index, m.Index + 1);
+            return index;
         }
 
         /// <summary>
         /// CGMail Write: the mail goes to the named player; GCMail WriteOk, or WriteError for an unknown one.
         /// CGMail Update: each change {Read, Take, Del} applied to the player's mail of that type and index
-        /// (Take adds the items the client has already added itself). No reply.
+        /// (Take adds the items the client has already added itself, and each piece as NewEquip does, as the client's
+        /// ItemOperate.AddNewEquip draws it on the common seed). No reply.
         /// </summary>
         void Mail(Wire w, PlayerRecord p)
         {
@@ -223,9 +271,7 @@ namespace StandInServer
                 PlayerRecord to = Store.PlayerByGuid(target);
                 if (to != null && to != p)
                 {
-                    uint index = 1;
-                    foreach (MailRecord m in to.Mail) index = Math.Max(index, m.Index + 1);
-                    to.Mail.Add(new MailRecord { Index = index, Type = (byte)eMailType.Player, Title = p.Name, Content = content,
+                    to.Mail.Add(new MailRecord { Index = NextMailIndex(to), Type = (byte)eMailType.Player, Title = p.Name, Content = content,
                         Time = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), State = (byte)eMailState.UnRead, SenderGuid = p.Guid, SenderName = p.Name });
                     Store.Save();
                 }
@@ -254,6 +300,8 @@ namespace StandInServer
                         if (have == null) p.Items.Add(new CountRecord { Id = r.Id, Num = r.Num });
                         else have.Num += r.Num;
                     }
+                    foreach (CountRecord r in m.Equips)
+                        NewEquip(p, Row("Equip", r.Id));
                 }
             }
             Store.Save();

@@ -57,14 +57,15 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// A piece the client gains with ItemOperate.AddNewEquip: none while the bag holds MAX_PACKAGE_COUNT pieces, else the
-        /// piece with what CreateEquip draws on the common seed, which the record's seed repeats: for each attribute a chance
-        /// up to EquipRandDenominator, and where it passes the row's probability the value between the row's bounds
-        /// (CalcEquipRandAttr); then the skill (RandSkill).
+        /// A piece the client gains with ItemOperate.AddNewEquip: while the bag holds MAX_PACKAGE_COUNT pieces, a system mail
+        /// with the piece (EquipMail), as the client says (PackFullSendMail); else the piece with what CreateEquip draws on
+        /// the common seed, which the record's seed repeats: for each attribute a chance up to EquipRandDenominator, and
+        /// where it passes the row's probability the value between the row's bounds (CalcEquipRandAttr); then the skill
+        /// (RandSkill).
         /// </summary>
         void NewEquip(PlayerRecord p, string[] row)
         {
-            if (p.Equips.Count(x => x.Ship == 0) >= GameDefine.MAX_PACKAGE_COUNT) return;
+            if (p.Equips.Count(x => x.Ship == 0) >= GameDefine.MAX_PACKAGE_COUNT) { EquipMail(p, uint.Parse(row[0])); return; }
             EquipRecord e = AddEquip(p, row);
             Func<int, int, int> roll = Roll(p, RandomSeedType.eRST_COMMEN);
             int deno = (int)Config(GameConfigKeys.EquipRandDenominator);

@@ -83,7 +83,10 @@ namespace StandInServer
                 if (p == null || p.SessionId != w.SessionId)
                     Operate(w, 3, 0, 0);   // SCRetOperate SESSION_ERROR
                 else if (mHandlers.TryGetValue(id, out h))
+                {
                     h(w, p);
+                    MailNews(w, p);
+                }
                 else
                     Console.Error.WriteLine("game: no handler for message " + w.Id);
             }

@@ -26,8 +26,8 @@ namespace StandInServer
     public class ShipRecord { public long Guid; public uint Type; public int[] Skills = new int[GameDefine.MAX_SHIPSKILL_COUNT]; public uint[] Rolled = new uint[6]; }
     public class BuildingRecord { public ulong Guid; public uint Type; public byte State; public uint FinishTime; public short Pos; public short ResGain, BuildGain, ProduceGain; }
     public class CountRecord { public uint Id; public uint Num; }
-    /// <summary>A mail kept for a player: Type is eMailType (Player or SysPlayer), State eMailState; Items its attached items.</summary>
-    public class MailRecord { public uint Index; public byte Type; public string Title, Content, SenderName; public uint Time, SenderGuid; public byte State; public List<CountRecord> Items = new List<CountRecord>(); }
+    /// <summary>A mail kept for a player: Type is eMailType (Player or SysPlayer), State eMailState; Items its attached items, Equips its attached pieces (Equip ids).</summary>
+    public class MailRecord { public uint Index; public byte Type; public string Title, Content, SenderName; public uint Time, SenderGuid; public byte State; public List<CountRecord> Items = new List<CountRecord>(), Equips = new List<CountRecord>(); }
     /// <summary>A battle record: Kind 0 arena, 1 mining (CGReqBtRecord); its slot, the client's checksum of it and its bytes as GCRetBtRecord reads them.</summary>
     public class FightRecord { public byte Kind, Index; public uint Crc; public byte[] Body; }
     public class MissionRecord { public ushort Id; public sbyte Finish; public uint[] Params = new uint[MissionArchive.MISSION_PRAM_NUM]; }

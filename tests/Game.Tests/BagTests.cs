@@ -224,4 +224,43 @@ public class BagTests
         ItemOperate.GetEquipCapableAtlas(50, out atlas, out sprite, out text);
         Assert.Equal(new[] { "potential_mid", "Good" }, new[] { sprite, text });
     }
+
+    // Issue 38: a piece the full bag cannot hold comes by mail. With 48 pieces in the bag (the test puts them on the
+    // record), the commander shop's Pulse Cannon goes by mail: the server keeps it as a system mail with the piece,
+    // which comes at once. Taken while the bag is still full, it is refused and kept, also after signing in again. With
+    // a place free, taking it adds the piece as the client rolls it on the common seed; signing in again shows the same.
+    [Fact]
+    public void APieceAFullBagCannotHoldComesByMail()
+    {
+        Play.NewPlayerAtHome();
+        PlayerRecord p = Play.Record;
+        lock (Play.Servers.Sync)
+        {
+            p.Level = 10;
+            p.CmdExp = 900;
+            while (p.Equips.Count < 48)
+                p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = 50101, OldTabId = 50101, Slot = 3 });
+        }
+        Play.SignInAgain();
+        string shown = Play.Do("click Commond1", "click FunctionBtn", "wait CommanderRecruitUI 300", "run 30", "click uiCmdShop",
+            "wait EndlessShopUI 300", "run 30", "show uiSellPanel");
+        int cannon = System.Array.FindIndex(shown.Split("uiSellTemplete(Clone)"), x => x.Contains("A pulse cannon")) - 1;
+        Play.Do("click uiSellTemplete[" + cannon + "]", "run 10", "click AgainToVerifyUI/OKButton", "run 30", "click uiClose", "click mExitBtn",
+            "run 10", "click MailBtn", "wait MailListUI", "run 10", "click uiSysMailListTemplete(Clone)[0]", "run 10");
+        Assert.Contains("uiContent \"The bag is full; the rest comes by mail.\"", Play.Do("show uiSysMailRead"));
+        Play.Do("click uiTakeAttach", "run 10");
+        Play.SignInAgain();
+        Assert.Equal(48, Equips().Length);
+        Assert.Equal(50001u, Player.Mail.mSysPlayerMail.Values.Single().mEquips.Single().mItemId);
+        lock (Play.Servers.Sync) p.Equips.RemoveAt(47);
+        Play.SignInAgain();
+        Play.Do("click MailBtn", "wait MailListUI", "run 10", "click uiSysMailListTemplete(Clone)[0]", "run 10", "click uiTakeAttach", "run 30");
+        EquipRecord kept = Equips()[47];
+        Assert.Equal(50001u, kept.TabId);
+        Assert.Empty(p.Mail);
+        Assert.Equal(Player.PlayerBase.mRandSeeds, p.RandSeeds);
+        Assert.Equal(kept.Attack, ItemOperate.GetEquipArchiveByGUID(kept.Guid).mAttack);
+        Play.SignInAgain();
+        Assert.Equal(kept.Attack, ItemOperate.GetEquipArchiveByGUID(kept.Guid).mAttack);
+    }
 }
