@@ -236,14 +236,9 @@ namespace StandInServer
                             all += (uint)Math.Max(0, int.Parse(level[1]));
                             if (int.Parse(level[1]) < 0 || exp < all) break;
                         }
-                        string[] types = level[5].Split('|'), counts = level[6].Split('|');
                         var cost = new Dictionary<CurrencyType, int>();
-                        for (int i = 0; i < types.Length && i < counts.Length; ++i)
-                        {
-                            CurrencyType t = (CurrencyType)int.Parse(types[i]);
-                            if (int.Parse(counts[i]) > 0) cost[t] = (cost.TryGetValue(t, out int had) ? had : 0) + int.Parse(counts[i]);
-                        }
-                        foreach (KeyValuePair<CurrencyType, int> c in cost) Spend(p, c.Key, c.Value);
+                        AddCosts(cost, level[5], level[6], 1);
+                        PayCosts(p, cost, -1);
                         self.Point -= points;
                         p.AlliancePropExp[kind] += Config(GameConfigKeys.ExpPreCount);
                         Store.Save();
@@ -364,15 +359,14 @@ namespace StandInServer
             for (int i = 6; row != null && i < 8; ++i)
             {
                 string[] c = row[i].Split('|');
-                CurrencyType t = (CurrencyType)int.Parse(c[0]);
-                if (c[0] != "-1") cost[t] = (cost.TryGetValue(t, out int had) ? had : 0) + int.Parse(c[1]);
+                if (c[0] != "-1") AddCosts(cost, c[0], c[1], 1);
             }
             if (mine != null || name.Length == 0 || Store.Alliances.Exists(a => a.Name == name) || !CanSpend(p, cost))
             {
                 AllianceMsg(w, AllianceMsgType.GC_Alliance_Create_Fail);
                 return;
             }
-            foreach (KeyValuePair<CurrencyType, int> c in cost) Spend(p, c.Key, c.Value);
+            PayCosts(p, cost, -1);
             var n = new AllianceRecord { Id = Store.NextAllianceId++, Name = name, Level = 1, CreateTime = Servers.Now() };
             n.Members.Add(new AllianceMemberRecord { Guid = p.Guid, Type = (byte)AllianceMemberType.ALLIANCE_LEADER, AddTime = n.CreateTime });
             Store.Alliances.Add(n);

@@ -328,6 +328,17 @@ namespace StandInServer
             AddCurrency(p, type, -n);
         }
 
+        /// <summary>Adds a row's currency types and counts ("1|2", "50|20"), each times count, to the costs a currency.</summary>
+        static void AddCosts(Dictionary<CurrencyType, int> cost, string types, string counts, int count)
+        {
+            string[] t = types.Split('|'), n = counts.Split('|');
+            for (int i = 0; i < t.Length && i < n.Length; i++)
+            {
+                var type = (CurrencyType)int.Parse(t[i]);
+                cost[type] = cost.GetValueOrDefault(type) + int.Parse(n[i]) * count;
+            }
+        }
+
         /// <summary>
         /// Whether the record pays these prices as Spend takes them (a shortfall of alloy, crystal or fuel in tokens): they
         /// are taken first from a bill of its balances, where a balance that would pass below 0 wraps above the record's.

@@ -232,17 +232,6 @@ namespace StandInServer
             return row;
         }
 
-        /// <summary>Adds a row's currency types and counts ("1|2", "50|20"), each times count, to the costs a currency.</summary>
-        static void AddCosts(Dictionary<CurrencyType, int> cost, string types, string counts, int count)
-        {
-            string[] t = types.Split('|'), n = counts.Split('|');
-            for (int i = 0; i < t.Length && i < n.Length; i++)
-            {
-                var type = (CurrencyType)int.Parse(t[i]);
-                cost[type] = cost.GetValueOrDefault(type) + int.Parse(n[i]) * count;
-            }
-        }
-
         /// <summary>
         /// A ship's values as ShipOperate.CreateShip and ShipFactoryOperator.OnUpgreade roll them: each from 0 to its Ship
         /// row's float (FloatHit, FloatMiss, FloatAttack, FloatDefence, FloatHp, FloatSpeed: columns 3 to 13).

@@ -113,13 +113,12 @@ namespace StandInServer
                     e.Gems[i] = gem;
                 else if (op == (byte)CGEquipInlay.OPType.OP_Gem_Remove && e.Gems[i] == gem)
                 {
-                    var type = (CurrencyType)int.Parse(row[11]);
-                    cost[type] = cost.GetValueOrDefault(type) + int.Parse(row[12]);
+                    AddCosts(cost, row[11], row[12], 1);
                     AddItem(p, gem, 1);
                     e.Gems[i] = 0;
                 }
             }
-            foreach (KeyValuePair<CurrencyType, int> c in cost) Spend(p, c.Key, c.Value);
+            PayCosts(p, cost, -1);
             Store.Save();
         }
 

@@ -195,12 +195,10 @@ namespace StandInServer
         /// </summary>
         bool BlackMarketPay(PlayerRecord p, string[] row)
         {
-            string[] type = row[3].Split('|'), count = row[4].Split('|');
             var cost = new Dictionary<CurrencyType, int>();
-            for (int i = 0; i < count.Length; i++)
-                if (int.Parse(type[i]) >= 0) cost[(CurrencyType)int.Parse(type[i])] = cost.GetValueOrDefault((CurrencyType)int.Parse(type[i])) + int.Parse(count[i]);
+            AddCosts(cost, row[3], row[4], 1);
             if (!CanSpend(p, cost)) return false;
-            foreach (KeyValuePair<CurrencyType, int> c in cost) Spend(p, c.Key, c.Value);
+            PayCosts(p, cost, -1);
             return true;
         }
 
