@@ -556,14 +556,18 @@ namespace StandInServer
             Store.Save();
         }
 
-        /// <summary>CGTalentSwitch.ToBuffer: the points left, the layout index and its 80 talent levels.</summary>
+        /// <summary>CGTalentSwitch.ToBuffer: the points left, the layout index (kept as MD_CURRENT_TANELT_INDEX, as
+        /// TalentMainUI.LoadTalentBtnOnClickCommon sets it) and its 80 talent levels.</summary>
         void TalentSwitch(Wire w, PlayerRecord p)
         {
             p.TalentPoint = w.PopUShort();
-            w.PopByte();
+            PlayerBaseArchive a = Archive(p);
+            a.SetPlayerMD(GameMD.MD_CURRENT_TANELT_INDEX, w.PopByte());
+            a.mMD.CopyTo(p.MD, 0);
             for (int i = 0; i < p.Talents.Length; i++)
                 p.Talents[i] = w.PopUShort();
             Store.Save();
+            Operate(w, 15, 30, 0);   // OP_TALENT, TALENT_SWITCH_SUC (TotalModelSC: "Talent layout switched.")
         }
     }
 }

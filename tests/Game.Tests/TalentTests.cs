@@ -4,12 +4,12 @@ using Xunit;
 /// <summary>Talents (issue 7, job 11) through the start, with the shared fixture Play.</summary>
 public class TalentTests
 {
-    // Job 11: at level 20 with 2 talent points, the Talent Hall's screen spends them (the first talent twice), refuses a
-    // third level without points, gives one back on a level down (CGTalentLvDown), and Use saves the layout
-    // (CGTalentLvUp op 0). Reset, refused while nothing is learned, asks for and pays 20 tokens and gives back the points
+    // Job 11: at level 20 with 2 talent points, the Talent Hall's screen spends them (the first talent twice: its tip
+    // shows Gunnery II at 2/3), refuses a third level without points, gives one back on a level down (CGTalentLvDown),
+    // and Use saves the layout (CGTalentLvUp op 0). Reset, refused while nothing is learned, asks for and pays 20 tokens and gives back the points
     // of the level ((20 - 20 + 1) * 10, op 1), on the server too.
-    // Layout 2 (kept from the screen's opening: no talents, 2 points) is switched to (CGTalentSwitch: its talents and
-    // points become the player's); layout 3 needs a VIP level.
+    // Layout 2 (kept from the screen's opening: no talents, 2 points) is switched to (CGTalentSwitch: its talents, points
+    // and index become the player's, "Talent layout switched."); layout 3 needs a VIP level.
     [Fact]
     public void LearnSaveResetAndSwitch()
     {
@@ -21,6 +21,7 @@ public class TalentTests
         string shown = Play.Do("click Template(Clone)[0]/LvUpBtn", "click Template(Clone)[0]/LvUpBtn", "click Template(Clone)[1]/LvUpBtn", "run 5", "show");
         Assert.Contains("No talent points left.", shown);
         Assert.Contains("Level \"2/3\"", shown);
+        Assert.Contains("Name \"Gunnery II\"\n    Level \"2/3\"", Play.Do("click Template(Clone)[0]", "run 5", "show SkillTip", "click SkillTip/panel/CloseBtn"));
         Play.Do("click Template(Clone)[0]/LvDownBtn", "click Template(Clone)[1]/LvUpBtn", "click UseBtn", "run 10");
         Assert.Equal(new ushort[] { 101, 201 }, Play.Record.Talents.Where(t => t > 0).OrderBy(t => t));
         Assert.Equal(0u, Play.Record.TalentPoint);
@@ -33,9 +34,11 @@ public class TalentTests
         Assert.Equal(10u, Play.Record.TalentPoint);
         Assert.Equal(80u, Play.Record.Token);
 
-        Play.Do("run 40", "click uiTalentCinfigList[1]", "run 10");
+        Assert.Contains("Talent layout switched.", Play.Do("run 40", "click uiTalentCinfigList[1]", "run 10", "show PublicinfoUI"));
         Assert.Equal(2u, Player.PlayerBase.mTalentPoint);
         Assert.Equal(2u, Play.Record.TalentPoint);
         Assert.Contains("VIP level 10 unlocks more talent layouts.", Play.Do("run 40", "click uiTalentCinfigList[2]", "run 5", "show"));
+        Play.SignInAgain();
+        Assert.Equal(1, Player.PlayerBase.GetPlayerMD(GameMD.MD_CURRENT_TANELT_INDEX));
     }
 }
