@@ -247,17 +247,23 @@ public class AllianceBattleTests
 
     // Job 5 (a change of place): the leader drags the own ship from the first place onto the member's (the second);
     // the places' triggers tell TroopsUI where it was dropped, and the two swap places: the screen shows the member
-    // first, and the server keeps the new order (CG_ALLTEM_CHANGEPOS), which the team shows when opened again.
+    // first, and the server keeps the new order (CG_ALLTEM_CHANGEPOS), which the team shows when opened again. Outside
+    // the battle's window (the server's clock at noon), where the places may change.
     [Fact]
     public void ChangeAPlaceInTheTeam()
     {
-        string member = MemberInLeadersTeam(out StandInServer.PlayerRecord leader, out string leaderData);
-        LeaderToBattleTab(leaderData);
-        Play.Do("click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10");
-        string moved = Play.Do("drop DragItemCatcher/DragableItems TroopsUI 200 0", "run 30", "show TroopsUI");
-        Assert.Matches("Names \"" + member + "\"[\\s\\S]*Names \"" + leader.Name + "\"", moved);
-        string again = Play.Do("click TroopsUI/CloseBtn", "run 30", "click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "show TroopsUI");
-        Assert.Matches("Names \"" + member + "\"[\\s\\S]*Names \"" + leader.Name + "\"", again);
+        Play.MoveServerClockTo(12 * 3600);
+        try
+        {
+            string member = MemberInLeadersTeam(out StandInServer.PlayerRecord leader, out string leaderData);
+            LeaderToBattleTab(leaderData);
+            Play.Do("click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10");
+            string moved = Play.Do("drop DragItemCatcher/DragableItems TroopsUI 200 0", "run 30", "show TroopsUI");
+            Assert.Matches("Names \"" + member + "\"[\\s\\S]*Names \"" + leader.Name + "\"", moved);
+            string again = Play.Do("click TroopsUI/CloseBtn", "run 30", "click ListRoot/0_TeamInfoPrefab(Clone)", "wait TroopsUI 60", "run 10", "show TroopsUI");
+            Assert.Matches("Names \"" + member + "\"[\\s\\S]*Names \"" + leader.Name + "\"", again);
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
     /// <summary>A new alliance's (level 2) leader gets a new member, who joins the leader's battle team and stays signed in.</summary>
