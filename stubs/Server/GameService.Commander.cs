@@ -328,6 +328,18 @@ namespace StandInServer
             AddCurrency(p, type, -n);
         }
 
+        /// <summary>
+        /// Takes (sign -1) the costs of a request as Spend takes them (TokenExCommand.UseMoney: a shortfall of alloy,
+        /// crystal or fuel in tokens), each currency once, as CurrencyExTokenList.Add sums a currency's costs and GetAllToken
+        /// rounds each shortfall; or gives them back as they are (sign 1: a refund takes no tokens off).
+        /// </summary>
+        void PayCosts(PlayerRecord p, IDictionary<CurrencyType, int> cost, int sign)
+        {
+            foreach (KeyValuePair<CurrencyType, int> c in cost)
+                if (sign < 0) Spend(p, c.Key, c.Value);
+                else AddCurrency(p, c.Key, c.Value);
+        }
+
         /// <summary>Adds a row's currency types and counts ("1|2", "50|20"), each times count, to the costs a currency.</summary>
         static void AddCosts(Dictionary<CurrencyType, int> cost, string types, string counts, int count)
         {

@@ -215,18 +215,6 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// Takes (sign -1) the costs of a request as Spend takes them (TokenExCommand.UseMoney: a shortfall of alloy,
-        /// crystal or fuel in tokens), each currency once, as CurrencyExTokenList.Add sums a currency's costs and GetAllToken
-        /// rounds each shortfall; or gives them back as they are (sign 1: a refund takes no tokens off).
-        /// </summary>
-        void PayCosts(PlayerRecord p, IDictionary<CurrencyType, int> cost, int sign)
-        {
-            foreach (KeyValuePair<CurrencyType, int> c in cost)
-                if (sign < 0) Spend(p, c.Key, c.Value);
-                else AddCurrency(p, c.Key, c.Value);
-        }
-
-        /// <summary>
         /// Gives a new player the starting buildings that have a Build row, each 2x2 on its own cell of the 20x20
         /// home map (a building's position is its top-left cell, row * 20 + column), three cells apart.
         /// </summary>

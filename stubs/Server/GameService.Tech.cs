@@ -1,5 +1,6 @@
 // Part of the plain stand-in for the game's servers: the game server's handlers for technology and troop strengthening.
 using System;
+using System.Collections.Generic;
 
 namespace StandInServer
 {
@@ -42,7 +43,7 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// The cost of research r paid (sign -1: Money1-3 as Spend takes them, as DealTechOpen/DealTechLvUp pay through
+        /// The cost of research r paid (sign -1: Money1-3 as PayCosts takes them, as DealTechOpen/DealTechLvUp pay through
         /// CurrencyExProxy.UseCurrency), or given back by a cancel (sign 1, DealTechCenterCancel): its row's Money1-3 and
         /// items (TechOpen's ItemType1, ItemNum1, ItemType2, ItemNum2; TechLevelUp's item and count).
         /// </summary>
@@ -50,9 +51,10 @@ namespace StandInServer
         {
             string[] row = TechRow(r);
             if (row == null) return;
+            var cost = new Dictionary<CurrencyType, int>();
             for (int i = 0; i < 3; i++)
-                if (sign < 0) Spend(p, (CurrencyType)((int)CurrencyType.MONEY + i), int.Parse(row[1 + i]));
-                else AddCurrency(p, (CurrencyType)((int)CurrencyType.MONEY + i), int.Parse(row[1 + i]));
+                cost[(CurrencyType)((int)CurrencyType.MONEY + i)] = int.Parse(row[1 + i]);
+            PayCosts(p, cost, sign);
             for (int i = r.Type == (ushort)BuildFunCtrlEnum.TechOpen ? 4 : 6; i < 8; i += 2)
                 if (row[i] != "0") AddCount(p.Items, uint.Parse(row[i]), sign * int.Parse(row[i + 1]));
         }
