@@ -151,11 +151,18 @@ public class SpaceTests
         Play.Do("run 10", "click Deploy_102", "wait BaseDialog 60", "click mComfirmBtn", "run 10");
         Assert.Contains("TargetName \"Ore Moon\"", Play.Do("show NavigateMap"));
         Assert.Equal(102, Play.Record.SailTargetId);
-        Play.SignInAgain();
-        Play.Do("click MapBtn", "wait NavigateMap 60");
-        Assert.True(Player.VecPos.x < 500);
-        Play.Do("click CloseBtn", "click NavigateBtn", "waitstate Navigate 300", "wait ArriveResDialog/beginUI 900");
-        Assert.Contains("\"Ore Moon\"", Play.Do("show ArriveResDialog"));
+        try
+        {
+            // The test's frames run ahead of the wall clock, and the voyage starts at the client's time: the server's
+            // clock goes to one second after that start, as it would stand on a device.
+            StandInServer.Servers.ClockOffset = Play.Record.SailStartTime + 1 - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Play.SignInAgain();
+            Play.Do("click MapBtn", "wait NavigateMap 60");
+            Assert.True(Player.VecPos.x < 500);
+            Play.Do("click CloseBtn", "click NavigateBtn", "waitstate Navigate 300", "wait ArriveResDialog/beginUI 900");
+            Assert.Contains("\"Ore Moon\"", Play.Do("show ArriveResDialog"));
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
     // The voyage rule the sailing rests on: the ship moves at its saved speed from where the voyage began towards the
