@@ -65,11 +65,12 @@ namespace StandInServer
                     }
                 case BuildFunCtrlEnum.ShipMake:
                     {
-                        // ShipFactoryMain.MakeShip: the Ship row's make cost; ShipFactoryOperator.CalFinishTime: its make time.
+                        // ShipFactoryMain.MakeShip: the Ship row's make cost; ShipFactoryOperator.CalFinishTime: its make time
+                        // less the shipyard's produce gain.
                         r = Produce(p, guid, ctrl, time);
                         r.DataType = w.PopUInt();
                         string[] row = PayShip(p, r.DataType, 16, -1);
-                        if (row != null) r.FinishTime = time + uint.Parse(row[20]);
+                        if (row != null) r.FinishTime = time + (uint)Math.Ceiling(uint.Parse(row[20]) * 1.0F * ((100F - ProduceGain(p, r)) / 100F));
                         ret = GCRetBuildingProduce.RetType.MakeShipOk;
                         break;
                     }
@@ -127,8 +128,10 @@ namespace StandInServer
                     if (r != null)
                     {
                         // The skip's tokens (HomeLogic CG_Speed): the time to the queue's end (TroopFactoryOperator.CalFinishTime:
-                        // the current unit's start and the make times of the queue) at the VIP level's troop factory rate.
-                        long left = r.Time + r.Produce.Sum(c => long.Parse(TroopRow(p, c.Id)[12]) * c.Num) - (long)time;
+                        // the current unit's start and the make times of the queue less the produce gain) at the VIP level's
+                        // troop factory rate.
+                        float rate = (100f - ProduceGain(p, r)) / 100;
+                        long left = r.Time + (long)Math.Ceiling(r.Produce.Aggregate(0f, (t, c) => t + float.Parse(TroopRow(p, c.Id)[12]) * rate * c.Num)) - (long)time;
                         if (left > 0) AddCurrency(p, CurrencyType.TOKEN, -Tokens((int)Math.Ceiling(left * int.Parse(Row("VipInfo", VipLevel(p))[29]) / 100.0)));
                         foreach (CountRecord c in r.Produce.Concat(r.Gain)) AddCount(p.Troops, c.Id, (int)c.Num);
                         p.Produce.Remove(r);
@@ -270,20 +273,62 @@ namespace StandInServer
 
         /// <summary>
         /// Moves the troops trained by now from the queue to the trained list, one at a time from the head of the
-        /// queue, each taking its make time (Troops column 12), as TroopFactoryOperator.BalanceTroops does.
+        /// queue, each taking its make time (Troops column 12) less the building's produce gain, as
+        /// TroopFactoryOperator.BalanceTroops does: the times summed as floats, the current unit's start moved to now less
+        /// what it has already run.
         /// </summary>
         void BalanceTroops(PlayerRecord p, ProduceRecord r, uint now)
         {
+            float rate = (100f - ProduceGain(p, r)) / 100, total = 0;
+            uint passed = now - r.Time, remainder = 0;
             while (r.Produce.Count > 0)
             {
                 CountRecord c = r.Produce[0];
                 string[] row = TroopRow(p, c.Id);
-                uint need = row == null ? 0 : uint.Parse(row[12]);
-                if (r.Time + need > now) break;
-                r.Time += need;
+                float need = (row == null ? 0 : float.Parse(row[12])) * rate;
+                if (total + need > passed) { remainder = (uint)(passed - total); break; }
+                total += need;
                 AddCount(r.Gain, c.Id, 1);
                 AddCount(r.Produce, c.Id, -1);
             }
+            r.Time = now - remainder;
+        }
+
+        /// <summary>The produce gain (a percent off make times, CheckBuildGain) of the building making r.</summary>
+        static short ProduceGain(PlayerRecord p, ProduceRecord r)
+        {
+            BuildingRecord b = p.Buildings.Find(x => x.Guid == r.BuildGuid);
+            return b == null ? (short)0 : b.ProduceGain;
+        }
+
+        /// <summary>
+        /// HaloBuildHelper.OnBuildGainChgDispath for produce r of building b, whose gains change to res and produce (b
+        /// still holds the old): research left is carried to the new produce gain (TechCenterGainChg) and so is a ship's
+        /// (BalanceShip, from its balance time r.Time), troops done by now are counted at the old (BalanceTroops), and what
+        /// a mine made at its old rate is banked before it makes at the rate of the new resource gain (HomeData.ReCalcResTime).
+        /// </summary>
+        void ProduceGainChange(PlayerRecord p, BuildingRecord b, ProduceRecord r, uint now, short res, short produce)
+        {
+            var ctrl = (BuildFunCtrlEnum)r.Type;
+            if ((ctrl == BuildFunCtrlEnum.TechLvUp || ctrl == BuildFunCtrlEnum.TechOpen) && r.FinishTime > now)
+                r.FinishTime = now + Gained(Ungained(r.FinishTime - now, b.ProduceGain), produce);
+            else if (ctrl == BuildFunCtrlEnum.TroopMake)
+                BalanceTroops(p, r, now);
+            else if (ctrl == BuildFunCtrlEnum.ShipMake && r.Time <= r.FinishTime)
+            {
+                long left = r.FinishTime - r.Time;
+                if (b.ProduceGain > 0) left = (long)Math.Ceiling(1F * left * (100F / (100 - b.ProduceGain)));
+                left -= now - r.Time;
+                if (left >= 0) { r.FinishTime = now + Gained(left, produce); r.Time = now; }
+            }
+            else if (ctrl == BuildFunCtrlEnum.GatherRes)
+                foreach (string[] mine in NewPlayer.Rows(mServers.Settings.ResourcesPath, "ResMine"))
+                {
+                    if (mine[1] != b.Type.ToString()) continue;
+                    if (r.FinishTime != 0) r.Data += (now - r.FinishTime) / uint.Parse(mine[6]) * r.Time / 100;
+                    r.Time = (uint)((int.Parse(mine[2]) * (100 + res) + 99) / 100);
+                    r.FinishTime = now;
+                }
         }
 
         /// <summary>A new produce record of the building, replacing the one it had.</summary>

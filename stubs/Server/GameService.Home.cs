@@ -76,7 +76,7 @@ namespace StandInServer
                         string[] row = b == null ? null : BuildRow((int)b.Type);
                         string[] next = row == null ? null : BuildRow(int.Parse(row[16]));
                         if (next == null || b.State != 0) { ret = HomeRetType.GC_LevelUpFail; break; }
-                        b.State = 1; b.FinishTime = time + uint.Parse(next[5]);
+                        b.State = 1; b.FinishTime = time + Gained(uint.Parse(next[5]), b.BuildGain);
                         Pay(p, next, -1);
                         ret = HomeRetType.GC_LevelUpSuccess;
                         break;
@@ -175,11 +175,12 @@ namespace StandInServer
         /// <summary>
         /// CSRqCheckBuildGain (HaloBuildHelper.SendGainDiffBuildToServer): the halo gains the client worked out for the
         /// buildings at these cells are kept, so that the next sign-in's archives carry them; 1 when a cell holds no
-        /// building.
+        /// building. Work under way is carried from the old gains to the new, as HaloBuildHelper.OnBuildGainChgDispath
+        /// carries it at the message's time.
         /// </summary>
         void CheckBuildGain(Wire w, PlayerRecord p)
         {
-            w.PopUInt();
+            uint now = w.PopUInt();
             byte count = w.PopByte(), ret = 0;
             for (int i = 0; i < count; i++)
             {
@@ -191,11 +192,27 @@ namespace StandInServer
                 for (byte halos = w.PopByte(); halos > 0; halos--) w.PopRecvBuffer(out short halo);
                 BuildingRecord b = p.Buildings.Find(x => x.Pos == pos);
                 if (b == null) { ret = 1; continue; }
+                // OnBuildGainChg_Common: the time left back at the old build gain, then at the new.
+                if (b.FinishTime > now) b.FinishTime = now + Gained(Ungained(b.FinishTime - now, b.BuildGain), time);
+                ProduceRecord r = p.Produce.Find(x => x.BuildGuid == b.Guid);
+                if (r != null) ProduceGainChange(p, b, r, now, res, produce);
                 b.ResGain = res; b.BuildGain = time; b.ProduceGain = produce;
             }
             Store.Save();
             w.Msg(MsgDef.SCRetCheckBuildGain);
             w.PushSendBuffer(ret);
+        }
+
+        /// <summary>A time cut by a percent gain and rounded up, as HomeLogic.DealBuildUpGrade and TechCenterDelegate cut it.</summary>
+        static uint Gained(long time, int gain)
+        {
+            return (uint)Math.Ceiling(time * (100 - gain) / 100f);
+        }
+
+        /// <summary>A time left under a percent gain back before it, rounded up (OnBuildGainChg_Common, TechCenterGainChg).</summary>
+        static long Ungained(long left, int gain)
+        {
+            return (long)Math.Ceiling(100 * left * 1f / (100 - gain));
         }
 
         /// <summary>The Build row (columns as BulidField.Parse reads them) of this index, or null.</summary>

@@ -33,13 +33,16 @@ namespace StandInServer
                 : r.Type == (ushort)BuildFunCtrlEnum.TechLvUp ? Row("TechLevelUp", (int)(r.DataType * 100 + r.Data - 1)) : null;
         }
 
-        /// <summary>BP(TechOpen) or BP(TechLvUp) has started research r: its cost is paid, it ends its row's NeedTime later.</summary>
+        /// <summary>
+        /// BP(TechOpen) or BP(TechLvUp) has started research r: its cost is paid, it ends its row's NeedTime, less the
+        /// building's produce gain (TechCenterDelegate), later.
+        /// </summary>
         void StartTech(PlayerRecord p, ProduceRecord r)
         {
             string[] row = TechRow(r);
             if (row == null) return;
             PayTech(p, r, -1);
-            r.FinishTime = r.Time + uint.Parse(row[r.Type == (ushort)BuildFunCtrlEnum.TechOpen ? 11 : 5]);
+            r.FinishTime = r.Time + Gained(uint.Parse(row[r.Type == (ushort)BuildFunCtrlEnum.TechOpen ? 11 : 5]), ProduceGain(p, r));
         }
 
         /// <summary>

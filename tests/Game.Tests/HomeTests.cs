@@ -304,6 +304,34 @@ public class HomeTests
         Assert.All(tips.Where(t => t.name == "TempleteObj(Clone)"), t => Assert.Equal("10%", t.labels[0].text));
     }
 
+    // Issue 41: with a Beacon on the record the Crystal Mine's build time is cut 10%: its upgrade (120 s) ends 108 s on,
+    // on both sides. Signed in again with 60 s left on the server's clock, the screen shows under a minute and the
+    // speed-up asks 1 token, which the record loses (it counted 72 s, 2 tokens, before).
+    [Fact]
+    public void BeaconCutsAnUpgradesTimeAndItsSpeedUp()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+            Play.Record.Buildings.Add(new BuildingRecord { Guid = ((ulong)Play.Record.Guid << 32) | ++Play.Record.GuidSerial, Type = 801, Pos = 52 });
+        Play.SignInAgain();
+        ulong guid = UpgradeCrystalMine().Guid;
+        BuildingRecord b = Play.Record.Buildings.Find(x => x.Guid == guid);
+        Assert.Equal(10, b.BuildGain);
+        Assert.Equal(HomeData.GetBuildByGUID(guid).m_uFinishTime, b.FinishTime);
+        Assert.Contains("under construction: 00:01:4", Play.Do("click mTriBtn", "run 30", "show infoBars[0]"));
+        try
+        {
+            StandInServer.Servers.ClockOffset = b.FinishTime - 60 - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Play.SignInAgain();
+            Assert.Matches("under construction: 00:00:5[5-9]", Play.Do("click mTriBtn", "run 30", "show infoBars[0]"));
+            Assert.Contains("\"Finish now for 1 tokens?\"", Play.Do("click ResFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI 100", "show BuildSpeedUI"));
+            Play.Do("click mBtnOk", "run 30");
+            Assert.Equal(402u, b.Type);
+            Assert.Equal(99u, Play.Record.Token);
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
+    }
+
     // Job 10: within ten seconds a fighter flies over the base: a click collects its 20 Alloy, a second click nothing;
     // a minute after the base was made a supply craft lands on free ground: a click collects its 50 Alloy, on both
     // sides, and it does not come back at the next sign-in. After two minutes a treasure chest comes: its box lists the
