@@ -263,4 +263,28 @@ public class BagTests
         Play.SignInAgain();
         Assert.Equal(kept.Attack, ItemOperate.GetEquipArchiveByGUID(kept.Guid).mAttack);
     }
+
+    // Issue 41: the bag shows all its 48 places. With 48 pieces (the last a Cup Ensign) and 13 items on the record, the
+    // 48th piece and the 13th item (Marcus Hale Card) can be tapped and show their tips.
+    [Fact]
+    public void TheBagShowsAllItsPlaces()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            PlayerRecord p = Play.Record;
+            while (p.Equips.Count < 48)
+            {
+                uint tab = p.Equips.Count < 47 ? 50101u : 50902u;
+                p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | ++p.GuidSerial, TabId = tab, OldTabId = tab, Slot = tab == 50101 ? 3 : 4 });
+            }
+            foreach (uint id in new uint[] { 600, 2101, 1101, 1102, 1201, 1005, 1301, 1302, 2102 })
+                p.Items.Add(new CountRecord { Id = id, Num = 2 });
+        }
+        Play.SignInAgain();
+        Play.Do("click PackageBtn", "wait PackageMainUI", "run 60");
+        Assert.Contains("\"[FFC400]Cup Ensign\"", Play.Do("click EquipSlotPanel/template(Clone)[47]", "run 30", "show EquipTipsUI"));
+        Play.Do("click CommonItemButton", "run 30");
+        Assert.Contains("ItemName \"Marcus Hale Card\"", Play.Do("click ItemSlotPanel/template(Clone)[12]", "run 30", "show ItemTipsUI"));
+    }
 }
