@@ -12,26 +12,31 @@ public class BattleRecordTests
     [Fact]
     public void ArenaRecordsAndReplay()
     {
-        string rival = ChallengeANewRival();
-        Play.Do("click OverBtn", "wait ArenaUI 600", "run 60");
-        Assert.Single(Play.Servers.Store.Players.Find(q => q.Name == rival).FightRecords);
+        Play.MoveServerClockTo(12 * 3600);
+        try
+        {
+            string rival = ChallengeANewRival();
+            Play.Do("click OverBtn", "wait ArenaUI 600", "run 60");
+            Assert.Single(Play.Servers.Store.Players.Find(q => q.Name == rival).FightRecords);
 
-        string list = Play.Do("click BattleRecordBtn", "wait HistoryUI 300", "run 30", "show HistoryUI");
-        Assert.Contains("Desc \"You challenged " + rival + " and won.\"", list);
-        Assert.Contains("Rank \"1\"\n        Up [arrow_up]", list);
-        Assert.Single(Host.Find("RecordTemplate(Clone)"));
-        Play.Do("click ReplayBtn", "wait BattleMainPanel 600", "wait HistoryUI 5000", "run 30");
+            string list = Play.Do("click BattleRecordBtn", "wait HistoryUI 300", "run 30", "show HistoryUI");
+            Assert.Contains("Desc \"You challenged " + rival + " and won.\"", list);
+            Assert.Contains("Rank \"1\"\n        Up [arrow_up]", list);
+            Assert.Single(Host.Find("RecordTemplate(Clone)"));
+            Play.Do("click ReplayBtn", "wait BattleMainPanel 600", "wait HistoryUI 5000", "run 30");
 
-        string key = Player.PlayerBase.muGUID + "ArenaBtrIndex0";
-        Assert.Equal(10001, PlayerPrefs.GetInt(key, 0));
-        string time = PlayerPrefs.GetString(key + "100");
-        Play.Do("click HistoryUI/ExitBtn", "waitgone HistoryUI 60");
-        BattleRecordOperator.BtArenaRecord.Clear();
-        PlayerPrefs.SetString(key + "100", (uint.Parse(time) - 2 * 86400).ToString());
-        list = Play.Do("click BattleRecordBtn", "wait HistoryUI 300", "run 30", "show HistoryUI");
-        Assert.Contains("Desc \"You challenged " + rival + " and won.\"", list);
-        Assert.DoesNotContain("2d ago", list);
-        Assert.Equal(time, PlayerPrefs.GetString(key + "100"));
+            string key = Player.PlayerBase.muGUID + "ArenaBtrIndex0";
+            Assert.Equal(10001, PlayerPrefs.GetInt(key, 0));
+            string time = PlayerPrefs.GetString(key + "100");
+            Play.Do("click HistoryUI/ExitBtn", "waitgone HistoryUI 60");
+            BattleRecordOperator.BtArenaRecord.Clear();
+            PlayerPrefs.SetString(key + "100", (uint.Parse(time) - 2 * 86400).ToString());
+            list = Play.Do("click BattleRecordBtn", "wait HistoryUI 300", "run 30", "show HistoryUI");
+            Assert.Contains("Desc \"You challenged " + rival + " and won.\"", list);
+            Assert.DoesNotContain("2d ago", list);
+            Assert.Equal(time, PlayerPrefs.GetString(key + "100"));
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
     // Job 5: the arena's result screen offers to share the fight (FightShareUI); the platform reports it shared and the
@@ -40,16 +45,21 @@ public class BattleRecordTests
     [Fact]
     public void ShareAnArenaFight()
     {
-        ChallengeANewRival();
-        Play.Do("click ArenaEndUI/ShareBtn", "wait FightShareUI 60", "run 5");
-        uint token = Play.Record.Token, money = Play.Record.Money;
-        Assert.Contains("First share! You get 50 tokens.", Play.Do("click FriendsShareBtn", "run 30", "show"));
-        Assert.Equal(token + 50, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
-        Assert.Equal(token + 50, Play.Record.Token);
-        Assert.Equal(money + 10, Play.Record.Money);
-        Play.Do("click OneFriendShareBtn", "run 30", "click ColseBtn", "waitgone FightShareUI 60");
-        Assert.Equal(token + 50, Play.Record.Token);
-        Assert.Equal(money + 10, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+        Play.MoveServerClockTo(12 * 3600);
+        try
+        {
+            ChallengeANewRival();
+            Play.Do("click ArenaEndUI/ShareBtn", "wait FightShareUI 60", "run 5");
+            uint token = Play.Record.Token, money = Play.Record.Money;
+            Assert.Contains("First share! You get 50 tokens.", Play.Do("click FriendsShareBtn", "run 30", "show"));
+            Assert.Equal(token + 50, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
+            Assert.Equal(token + 50, Play.Record.Token);
+            Assert.Equal(money + 10, Play.Record.Money);
+            Play.Do("click OneFriendShareBtn", "run 30", "click ColseBtn", "waitgone FightShareUI 60");
+            Assert.Equal(token + 50, Play.Record.Token);
+            Assert.Equal(money + 10, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
     // Job 4, mining: a pit taken from its raiders (a capture at the mining star, as MiningTests plays it) is kept by the
@@ -106,7 +116,9 @@ public class BattleRecordTests
     }
 
     // Two new players ranked first and second in the arena; the second, with a far stronger flagship (Ship 10301 against
-    // the rival's 10901), challenges and beats the first (its name is returned) and sees the arena result screen.
+    // the rival's 10901), challenges and beats the first (its name is returned) and sees the arena result screen. The
+    // tests that call it set the server's clock at noon: a new player's challenges come at the day's reset, 00:10
+    // (ArenaFlushTime), and before it there are none.
     static string ChallengeANewRival()
     {
         Play.NewPlayerAtHome();
