@@ -20,7 +20,7 @@ namespace StandInServer
         /// the free count). A draw (1 free, 2 one, 3 ten; the client takes a paid draw's tokens itself and sends no
         /// currency message, so the row's price comes off here) is made again from the record's common seed as
         /// GetPoolIDs and PlayerInterface.AddAwardPool make it: each of the row's once-only pools not yet drawn, then
-        /// the row's pool. Combining (4, 5: the row's combining 0, 1) turns all whole batches of the chips into the
+        /// the row's pool; a draw the record cannot pay keeps nothing. Combining (4, 5: the row's combining 0, 1) turns all whole batches of the chips into the
         /// target item. No reply.
         /// </summary>
         void Gambling(Wire w, PlayerRecord p)
@@ -61,6 +61,11 @@ namespace StandInServer
                     return r;
                 };
                 int num = op == CGGambling.EOpType.eGamelingTen ? 10 : 1;
+                if (op != CGGambling.EOpType.eGamblingFree && !CanSpend(p, CurrencyType.TOKEN, int.Parse(cfg[num == 10 ? 3 : 2])))
+                {
+                    Console.Error.WriteLine("game: gambling draw of player " + p.Guid + " costs more tokens than the record holds: not kept");
+                    return;
+                }
                 string[] once = cfg[4].Split('|');
                 var left = new List<int>();
                 for (int i = 0; i < once.Length; i++)

@@ -179,8 +179,7 @@ namespace StandInServer
                     {
                         // The client has paid the AllianceGroupMailCost tokens (AllianceGroupMailUI); each other member gets it.
                         string content = w.PopString();
-                        if (mine == null) { AllianceMsg(w, AllianceMsgType.GC_Alliance_ERROR); break; }
-                        AddCurrency(p, CurrencyType.TOKEN, -(int)Config(GameConfigKeys.AllianceGroupMailCost));
+                        if (mine == null || !Pay(p, CurrencyType.TOKEN, Config(GameConfigKeys.AllianceGroupMailCost))) { AllianceMsg(w, AllianceMsgType.GC_Alliance_ERROR); break; }
                         foreach (AllianceMemberRecord m in mine.Members)
                         {
                             PlayerRecord to = Store.PlayerByGuid(m.Guid);
@@ -238,7 +237,7 @@ namespace StandInServer
                         }
                         var cost = new Dictionary<CurrencyType, int>();
                         AddCosts(cost, level[5], level[6], 1);
-                        PayCosts(p, cost, -1);
+                        if (!PayCosts(p, cost, -1)) { AllianceProp(w, mine, AllianceMsgType.GC_Alliance_AddPropExpFailed, kind); break; }
                         self.Point -= points;
                         p.AlliancePropExp[kind] += Config(GameConfigKeys.ExpPreCount);
                         Store.Save();

@@ -132,9 +132,8 @@ namespace StandInServer
                 c.mParam = 0;
             else if (op == (byte)CSReqOperateCommander.OP_COMMANDER.OP_DelCommander)
                 Dismiss(p, c);
-            else if (op == (byte)CSReqOperateCommander.OP_COMMANDER.OP_CommanderLevelup)
+            else if (op == (byte)CSReqOperateCommander.OP_COMMANDER.OP_CommanderLevelup && Pay(p, CurrencyType.CMDEXP, uint.Parse(Row("CommanderLevel", c.muLevel)[1])))
             {
-                AddCurrency(p, CurrencyType.CMDEXP, -int.Parse(Row("CommanderLevel", c.muLevel)[1]));
                 c.muLevel++;
                 c.mAttack += Config(GameConfigKeys.AttackfixupValue) + c.mAttackGrowth * Config(GameConfigKeys.AttackCoefficient);
                 c.mDefence += Config(GameConfigKeys.DefencefixupValue) + c.mDefGrowth * Config(GameConfigKeys.DefenceCoefficient);
@@ -194,9 +193,8 @@ namespace StandInServer
             bool paid = w.PopByte() == 1;
             ulong post = w.PopULong();
             uint time = w.PopUInt();
-            if (paid)
-                Spend(p, CurrencyType.TOKEN, (int)Config(GameConfigKeys.RefurbishCostMoney));
-            else if (time >= p.RecruitTime)
+            if (paid && !Pay(p, CurrencyType.TOKEN, Config(GameConfigKeys.RefurbishCostMoney))) return;
+            if (!paid && time >= p.RecruitTime)
             {
                 uint period = (uint)Math.Ceiling(Config(GameConfigKeys.CommnaderRecruitTime) * int.Parse(Row("VipInfo", VipLevel(p))[27]) * 1.0f / 100);
                 p.RecruitTime += ((time - p.RecruitTime) / period + 1) * period;
@@ -228,9 +226,8 @@ namespace StandInServer
         {
             byte slot = w.PopByte();
             CommanderArchive c = p.Recruits.Find(x => x.mIndex == slot);
-            if (c == null) return;
-            string[] row = Row("Commanderrecruit", c.muCommanderType);
-            Spend(p, (CurrencyType)int.Parse(row[1]), int.Parse(row[2]));
+            string[] row = c == null ? null : Row("Commanderrecruit", c.muCommanderType);
+            if (row == null || !Pay(p, (CurrencyType)int.Parse(row[1]), uint.Parse(row[2]))) return;
             c.muCommanderGUID.Value = NextGuid(p);
             p.Recruits.Remove(c);
             p.Commanders.Add(c);
@@ -331,13 +328,16 @@ namespace StandInServer
         /// <summary>
         /// Takes (sign -1) the costs of a request as Spend takes them (TokenExCommand.UseMoney: a shortfall of alloy,
         /// crystal or fuel in tokens), each currency once, as CurrencyExTokenList.Add sums a currency's costs and GetAllToken
-        /// rounds each shortfall; or gives them back as they are (sign 1: a refund takes no tokens off).
+        /// rounds each shortfall; or gives them back as they are (sign 1: a refund takes no tokens off). False, and nothing
+        /// taken, where the record cannot pay them so (CanSpend).
         /// </summary>
-        void PayCosts(PlayerRecord p, IDictionary<CurrencyType, int> cost, int sign)
+        bool PayCosts(PlayerRecord p, IDictionary<CurrencyType, int> cost, int sign)
         {
+            if (sign < 0 && !CanSpend(p, cost)) return false;
             foreach (KeyValuePair<CurrencyType, int> c in cost)
                 if (sign < 0) Spend(p, c.Key, c.Value);
                 else AddCurrency(p, c.Key, c.Value);
+            return true;
         }
 
         /// <summary>Adds a row's currency types and counts ("1|2", "50|20"), each times count, to the costs a currency.</summary>
@@ -400,17 +400,20 @@ namespace StandInServer
             string[] row = c == null ? null : Row("Commander", c.muCommanderType);
             if (c != null && op == (byte)CSCommanderPlay.PlayType.Play_ResetBattleEye)
             {
-                Spend(p, (CurrencyType)int.Parse(row[13]), int.Parse(row[14]));
+                // CommanderEye.ProcessClick bills the reset and the locked slots' EyeCost together.
+                var bill = new Dictionary<CurrencyType, int>();
+                AddCosts(bill, row[13], row[14], 1);
+                byte locked = c.mEyeLock;
                 c.mEyeLock = param;
                 string[] locks = Row("EyeCost", c.GetLockNum());
-                if (c.GetLockNum() > 0 && locks != null) Spend(p, (CurrencyType)int.Parse(locks[1]), int.Parse(locks[2]));
+                if (c.GetLockNum() > 0 && locks != null) AddCosts(bill, locks[1], locks[2], 1);
+                if (!PayCosts(p, bill, -1)) { c.mEyeLock = locked; return; }
                 c.ClearBattleEye();
                 RollEyes(p, c);
                 Store.Save();
             }
-            if (c != null && op == (byte)CSCommanderPlay.PlayType.Play_ResetSkill)
+            if (c != null && op == (byte)CSCommanderPlay.PlayType.Play_ResetSkill && Pay(p, (CurrencyType)int.Parse(row[15]), uint.Parse(row[16])))
             {
-                Spend(p, (CurrencyType)int.Parse(row[15]), int.Parse(row[16]));
                 c.ClearSkill();
                 BuildSkills(mServers.Settings.ResourcesPath, c);
                 Store.Save();
@@ -421,9 +424,9 @@ namespace StandInServer
                 foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "EyeLvUp"))
                     if (r[1] == eye.mAttrID.ToString() && r[2] == eye.mValue.ToString())
                     {
+                        if (!Pay(p, (CurrencyType)int.Parse(r[6]), uint.Parse(r[7]))) return;
                         eye.mValue = ushort.Parse(r[3]);
                         AddCount(p.Items, uint.Parse(r[4]), -int.Parse(r[5]));
-                        Spend(p, (CurrencyType)int.Parse(r[6]), int.Parse(r[7]));
                         foreach (string[] item in NewPlayer.Rows(mServers.Settings.ResourcesPath, "EyeItem"))
                             if (item[1] == r[4]) c.AddCostItem(int.Parse(item[0]), int.Parse(r[5]));
                         c.mCostMoney += uint.Parse(r[7]);
@@ -434,7 +437,7 @@ namespace StandInServer
             if (c != null && op == (byte)CSCommanderPlay.PlayType.Play_GrowLvUp && param < 4)
             {
                 string[] r = Row("CommanderGrowLvUp", c.muCommanderType);
-                if (r[1] != "-1") Spend(p, (CurrencyType)int.Parse(r[1]), int.Parse(r[2]));
+                if (r[1] != "-1" && !Pay(p, (CurrencyType)int.Parse(r[1]), uint.Parse(r[2]))) return;
                 AddCount(p.Items, uint.Parse(r[3 + 2 * param]), -int.Parse(r[4 + 2 * param]));
                 if (c.mGrowFullItemID == 0) c.mGrowFullItemID = ushort.Parse(r[3 + 2 * param]);
                 c.mGrowFUllItemCnt += ushort.Parse(r[4 + 2 * param]);
@@ -443,11 +446,12 @@ namespace StandInServer
             }
             if (c == null || op != (byte)CSCommanderPlay.PlayType.Play_UpGrade || c.mUpGradeLv >= 3) return;
             string[] cost = Row("ComUpGradeCost", c.muCommanderType);
+            var price = new Dictionary<CurrencyType, int>();
             for (int i = 1 + c.mUpGradeLv * 12, k = 0; k < 3; k++)
-            {
-                if (int.Parse(cost[i + 2 * k]) >= 0) Spend(p, (CurrencyType)int.Parse(cost[i + 2 * k]), int.Parse(cost[i + 2 * k + 1]));
+                if (int.Parse(cost[i + 2 * k]) >= 0) AddCosts(price, cost[i + 2 * k], cost[i + 2 * k + 1], 1);
+            if (!PayCosts(p, price, -1)) return;
+            for (int i = 1 + c.mUpGradeLv * 12, k = 0; k < 3; k++)
                 if (int.Parse(cost[i + 6 + 2 * k]) > 0) AddCount(p.Items, uint.Parse(cost[i + 6 + 2 * k]), -int.Parse(cost[i + 7 + 2 * k]));
-            }
             foreach (string[] r in NewPlayer.Rows(mServers.Settings.ResourcesPath, "CommanderUpGrade"))
                 if (r[0] == c.muCommanderType.ToString())
                 {
@@ -559,11 +563,10 @@ namespace StandInServer
                 for (int i = 0; i < p.Talents.Length; i++)
                     p.Talents[i] = w.PopUShort();
             }
-            else
+            else if (Pay(p, CurrencyType.TOKEN, Config(GameConfigKeys.ResetTalentCost)))
             {
                 Array.Clear(p.Talents, 0, p.Talents.Length);
                 p.TalentPoint = (uint)(p.Level - Config(GameConfigKeys.TalentOpenLevel) + 1) * Config(GameConfigKeys.LvupAddTamentPoint);
-                Spend(p, CurrencyType.TOKEN, (int)Config(GameConfigKeys.ResetTalentCost));
             }
             Store.Save();
         }

@@ -28,10 +28,9 @@ namespace StandInServer
             string[] row = e == null ? null : Row("EquipGrade", e.TabId);
             if (row == null || int.Parse(row[1]) <= 0) return;
             for (int i = 2; i < 8; i += 2)
-            {
-                int type = int.Parse(row[i]);
-                if (type == (int)CurrencyType.WAFER) p.Wafer -= Math.Min(p.Wafer, uint.Parse(row[i + 1]));
-            }
+                if (int.Parse(row[i]) == (int)CurrencyType.WAFER && p.Wafer < uint.Parse(row[i + 1])) return;
+            for (int i = 2; i < 8; i += 2)
+                if (int.Parse(row[i]) == (int)CurrencyType.WAFER) p.Wafer -= uint.Parse(row[i + 1]);
             for (int i = 8; i < 14; i += 2)
             {
                 CountRecord r = p.Items.Find(x => x.Id.ToString() == row[i]);

@@ -25,7 +25,8 @@ namespace StandInServer
     {
         /// <summary>
         /// CGRqBuildingProduce.ToBuffer: building guid, control type, server time, then the tail of the type.
-        /// Answered by GCRetBuildingProduce with no building block (the client keeps its own archive).
+        /// Answered by GCRetBuildingProduce with no building block (the client keeps its own archive); a cost the record
+        /// cannot pay (CanSpend) answers Err_Money and keeps nothing.
         /// </summary>
         void BuildingProduce(Wire w, PlayerRecord p)
         {
@@ -42,9 +43,11 @@ namespace StandInServer
                         int tech;
                         w.PopRecvBuffer(out tech);
                         CountRecord t = p.Technologies.Find(x => x.Id == (uint)tech);
+                        var research = new ProduceRecord { Type = (ushort)ctrl, DataType = (uint)tech, Data = t == null ? 1 : t.Num + 1 };
+                        if (!CanSpend(p, TechCost(research))) { ret = GCRetBuildingProduce.RetType.Err_Money; break; }
                         r = Produce(p, guid, ctrl, time);
                         r.DataType = (uint)tech;
-                        r.Data = t == null ? 1 : t.Num + 1;
+                        r.Data = research.Data;
                         StartTech(p, r);
                         break;
                     }
@@ -52,22 +55,26 @@ namespace StandInServer
                     {
                         int num;
                         w.PopRecvBuffer(out num);
-                        r = Produce(p, guid, ctrl, time);
+                        var made = new List<CountRecord>();
                         for (int i = 0; i < num; i++)
                         {
                             uint type = w.PopUInt();
                             ushort count = w.PopUShort();
-                            r.Produce.Add(new CountRecord { Id = type, Num = count });
+                            made.Add(new CountRecord { Id = type, Num = count });
                         }
-                        PayTroops(p, r.Produce, -1);
+                        if (!PayTroops(p, made, -1)) { ret = GCRetBuildingProduce.RetType.Err_Money; break; }
+                        r = Produce(p, guid, ctrl, time);
+                        r.Produce.AddRange(made);
                         ret = GCRetBuildingProduce.RetType.MakeTroopOk;
                         break;
                     }
                 case BuildFunCtrlEnum.ShipMake:
                     {
                         // ShipFactoryMain.MakeShip: the Ship row's make cost; ShipFactoryOperator.CalFinishTime: its make time.
+                        uint ship = w.PopUInt();
+                        if (!CanSpend(p, ShipCost(ship, 16))) { ret = GCRetBuildingProduce.RetType.Err_Money; break; }
                         r = Produce(p, guid, ctrl, time);
-                        r.DataType = w.PopUInt();
+                        r.DataType = ship;
                         string[] row = PayShip(p, r.DataType, 16, -1);
                         if (row != null) r.FinishTime = time + uint.Parse(row[20]);
                         ret = GCRetBuildingProduce.RetType.MakeShipOk;
@@ -97,7 +104,7 @@ namespace StandInServer
                     // The research is done: the technology has its new level.
                     if (r != null && (r.Type == (ushort)BuildFunCtrlEnum.TechLvUp || r.Type == (ushort)BuildFunCtrlEnum.TechOpen))
                     {
-                        if (ctrl == BuildFunCtrlEnum.SpeedUp) SpeedUpTech(p, r, time);
+                        if (ctrl == BuildFunCtrlEnum.SpeedUp && !SpeedUpTech(p, r, time)) { ret = GCRetBuildingProduce.RetType.Err_Money; break; }
                         CountRecord t = p.Technologies.Find(x => x.Id == r.DataType);
                         if (t == null) p.Technologies.Add(new CountRecord { Id = r.DataType, Num = r.Data });
                         else t.Num = r.Data;
@@ -129,7 +136,8 @@ namespace StandInServer
                         // The skip's tokens (HomeLogic CG_Speed): the time to the queue's end (TroopFactoryOperator.CalFinishTime:
                         // the current unit's start and the make times of the queue) at the VIP level's troop factory rate.
                         long left = r.Time + r.Produce.Sum(c => long.Parse(TroopRow(p, c.Id)[12]) * c.Num) - (long)time;
-                        if (left > 0) AddCurrency(p, CurrencyType.TOKEN, -Tokens((int)Math.Ceiling(left * int.Parse(Row("VipInfo", VipLevel(p))[29]) / 100.0)));
+                        if (left > 0 && !Pay(p, CurrencyType.TOKEN, (uint)Tokens((int)Math.Ceiling(left * int.Parse(Row("VipInfo", VipLevel(p))[29]) / 100.0))))
+                        { ret = GCRetBuildingProduce.RetType.Err_Money; break; }
                         foreach (CountRecord c in r.Produce.Concat(r.Gain)) AddCount(p.Troops, c.Id, (int)c.Num);
                         p.Produce.Remove(r);
                     }
@@ -142,8 +150,8 @@ namespace StandInServer
                     if (r != null && r.Type == (ushort)BuildFunCtrlEnum.ShipMake)
                     {
                         // The skip's tokens (BuildSpeedUI: the time left, paid as the Currency row of TIME says).
-                        if (ctrl == BuildFunCtrlEnum.SpeedUpShipMake && r.FinishTime > time)
-                            AddCurrency(p, CurrencyType.TOKEN, -Tokens((int)(r.FinishTime - time)));
+                        if (ctrl == BuildFunCtrlEnum.SpeedUpShipMake && r.FinishTime > time && !Pay(p, CurrencyType.TOKEN, (uint)Tokens((int)(r.FinishTime - time))))
+                        { ret = GCRetBuildingProduce.RetType.Err_Money; break; }
                         var ship = new ShipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, Type = r.DataType };
                         RollShip(ship, Roll(p, RandomSeedType.eRST_COMMEN));
                         p.Ships.Add(ship);
@@ -167,6 +175,7 @@ namespace StandInServer
                         // items (columns 37-41, "id|count").
                         long ship = (long)w.PopULong();
                         ShipRecord s = p.Ships.Find(x => x.Guid == ship);
+                        if (s != null && !CanSpend(p, ShipCost(s.Type, 21))) { ret = GCRetBuildingProduce.RetType.Err_Money; break; }
                         string[] row = s == null ? null : PayShip(p, s.Type, 21, -1);
                         if (row != null && row[36] == "1")
                             for (int i = 37; i < 42; i++)
@@ -207,7 +216,7 @@ namespace StandInServer
         /// TroopFactoryMain.Produce adds it up: the Troops row type * 100 + level of the troop's technology (TechTroopsMap:
         /// tech id, troop type), its currency types and counts (columns 8, 9) each times count, summed a currency.
         /// </summary>
-        void PayTroops(PlayerRecord p, IEnumerable<CountRecord> troops, int sign)
+        bool PayTroops(PlayerRecord p, IEnumerable<CountRecord> troops, int sign)
         {
             var cost = new Dictionary<CurrencyType, int>();
             foreach (CountRecord c in troops)
@@ -215,7 +224,7 @@ namespace StandInServer
                 string[] row = TroopRow(p, c.Id);
                 if (row != null) AddCosts(cost, row[8], row[9], (int)c.Num);
             }
-            PayCosts(p, cost, sign);
+            return PayCosts(p, cost, sign);
         }
 
         /// <summary>
@@ -225,11 +234,17 @@ namespace StandInServer
         string[] PayShip(PlayerRecord p, uint type, int column, int sign)
         {
             string[] row = Row("Ship", (int)type);
-            if (row == null) return null;
-            var cost = new Dictionary<CurrencyType, int>();
-            AddCosts(cost, row[column], row[column + 1], 1);
-            PayCosts(p, cost, sign);
+            if (row != null) PayCosts(p, ShipCost(type, column), sign);
             return row;
+        }
+
+        /// <summary>A cost of a ship type's Ship row: the currency types and counts at column and the next (none without a row).</summary>
+        Dictionary<CurrencyType, int> ShipCost(uint type, int column)
+        {
+            string[] row = Row("Ship", (int)type);
+            var cost = new Dictionary<CurrencyType, int>();
+            if (row != null) AddCosts(cost, row[column], row[column + 1], 1);
+            return cost;
         }
 
         /// <summary>

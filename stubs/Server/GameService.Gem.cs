@@ -42,8 +42,7 @@ namespace StandInServer
             uint id = w.PopUInt();
             EquipRecord e = p.Equips.Find(x => x.Guid == guid);
             string[] row = Row("MagicAdd", id);
-            if (e == null || row == null) return;
-            Pay(p, row[16], row[17]);
+            if (e == null || row == null || !Pay(p, row[16], row[17])) return;
             e.MagicAdd = id;
             Store.Save();
         }
@@ -61,9 +60,8 @@ namespace StandInServer
             byte up = w.PopByte();
             CountRecord t = p.Technologies.Find(x => x.Id == id / 100);
             string[] row = Row("MagicAdd", id);
-            if (row == null) return;
+            if (row == null || !Pay(p, row[14], row[15])) return;
             if (t == null) p.Technologies.Add(t = new CountRecord { Id = id / 100 });
-            Pay(p, row[14], row[15]);
             Roll(p, RandomSeedType.eRST_COMMEN)(0, 100);
             t.Num += up;
             Store.Save();
@@ -96,7 +94,7 @@ namespace StandInServer
         /// CGEquipInlay: op (0 inlay, 1 remove), equipment guid, the gem of each of the 5 holes (0 none). The client has
         /// already moved the gems (ItemOperate.EquipInlay / EquipGemRemove) and, for a removal, taken each gem's GemInfo
         /// price (mCurrencyID, mCurrencyNum), summed by currency in one bill (EquipInlay.OnGemRemoveBtnClick); the record
-        /// follows. No reply.
+        /// follows where it can pay that bill (CanSpend), else it keeps nothing. No reply.
         /// </summary>
         void EquipInlay(Wire w, PlayerRecord p)
         {
@@ -104,21 +102,24 @@ namespace StandInServer
             long guid = BagLong(w);
             EquipRecord e = p.Equips.Find(x => x.Guid == guid);
             var cost = new Dictionary<CurrencyType, int>();
+            var gems = new uint[5];
             for (int i = 0; i < 5; i++)
             {
-                uint gem = w.PopUInt();
-                string[] row = gem == 0 ? null : Row("GemInfo", gem);
-                if (e == null || row == null) continue;
-                if (op == (byte)CGEquipInlay.OPType.OP_Equip_Inlay && e.Gems[i] == 0 && TakeItem(p, gem, 1))
-                    e.Gems[i] = gem;
-                else if (op == (byte)CGEquipInlay.OPType.OP_Gem_Remove && e.Gems[i] == gem)
+                string[] row = (gems[i] = w.PopUInt()) == 0 ? null : Row("GemInfo", gems[i]);
+                if (e != null && row != null && op == (byte)CGEquipInlay.OPType.OP_Gem_Remove && e.Gems[i] == gems[i]) AddCosts(cost, row[11], row[12], 1);
+            }
+            if (e == null || !PayCosts(p, cost, -1)) return;
+            for (int i = 0; i < 5; i++)
+            {
+                if (gems[i] == 0 || Row("GemInfo", gems[i]) == null) continue;
+                if (op == (byte)CGEquipInlay.OPType.OP_Equip_Inlay && e.Gems[i] == 0 && TakeItem(p, gems[i], 1))
+                    e.Gems[i] = gems[i];
+                else if (op == (byte)CGEquipInlay.OPType.OP_Gem_Remove && e.Gems[i] == gems[i])
                 {
-                    AddCosts(cost, row[11], row[12], 1);
-                    AddItem(p, gem, 1);
+                    AddItem(p, gems[i], 1);
                     e.Gems[i] = 0;
                 }
             }
-            PayCosts(p, cost, -1);
             Store.Save();
         }
 
@@ -144,7 +145,8 @@ namespace StandInServer
                 common = need - surplus;
             }
             uint lower = common > 0 ? (count - 1) * need + surplus : count * need;
-            if (can < count || !TakeItem(p, lowerId, lower) || !TakeItem(p, commonId, common)) return;
+            if (can < count || !CanSpend(p, (CurrencyType)int.Parse(row[5]), int.Parse(row[6]) * (int)count)
+                || !TakeItem(p, lowerId, lower) || !TakeItem(p, commonId, common)) return;
             Spend(p, (CurrencyType)int.Parse(row[5]), int.Parse(row[6]) * (int)count);
             AddItem(p, id, count);
             Store.Save();
@@ -166,6 +168,7 @@ namespace StandInServer
             uint made = 0;
             for (int i = 1; i + 1 < pool.Length && made == 0; i += 2)
                 if (int.Parse(pool[i]) > 0) made = uint.Parse(pool[i + 1]);
+            if (!CanSpend(p, (CurrencyType)int.Parse(info[14]), int.Parse(info[15]))) return;
             foreach (uint gem in gems)
                 if (!TakeItem(p, gem, 1)) return;
             Pay(p, info[14], info[15]);
@@ -184,7 +187,7 @@ namespace StandInServer
             return true;
         }
 
-        /// <summary>Takes a price (CurrencyType column, count column of a table row) as Spend takes it.</summary>
-        void Pay(PlayerRecord p, string type, string count) { Spend(p, (CurrencyType)int.Parse(type), int.Parse(count)); }
+        /// <summary>Takes a price (CurrencyType column, count column of a table row) as Spend takes it, where the record can (CanSpend).</summary>
+        bool Pay(PlayerRecord p, string type, string count) { return Pay(p, (CurrencyType)int.Parse(type), uint.Parse(count)); }
     }
 }

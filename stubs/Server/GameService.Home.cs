@@ -35,7 +35,7 @@ namespace StandInServer
                         uint time = w.PopUInt();
                         w.PopRecvBuffer(out pos);
                         string[] row = BuildRow(tab);
-                        if (row == null || b != null)
+                        if (row == null || b != null || !CanSpend(p, BuildCost(row)))
                         {
                             ret = HomeRetType.GC_BuildFail;
                             break;
@@ -75,7 +75,7 @@ namespace StandInServer
                         uint time = w.PopUInt();
                         string[] row = b == null ? null : BuildRow((int)b.Type);
                         string[] next = row == null ? null : BuildRow(int.Parse(row[16]));
-                        if (next == null || b.State != 0) { ret = HomeRetType.GC_LevelUpFail; break; }
+                        if (next == null || b.State != 0 || !CanSpend(p, BuildCost(next))) { ret = HomeRetType.GC_LevelUpFail; break; }
                         b.State = 1; b.FinishTime = time + uint.Parse(next[5]);
                         Pay(p, next, -1);
                         ret = HomeRetType.GC_LevelUpSuccess;
@@ -86,8 +86,8 @@ namespace StandInServer
                         uint time = w.PopUInt();
                         if (b == null || (b.State != 1 && b.State != 2)) { ret = HomeRetType.GC_SpeedFail; break; }
                         // As HomeLogic.DealBuildSpeed: the work is done now (an upgrade reaches its next level), paid
-                        // with a token a started minute (Currency row TIME) of what was left.
-                        if (b.FinishTime > time) AddCurrency(p, CurrencyType.TOKEN, -(int)((b.FinishTime - time + 59) / 60));
+                        // with a token a started minute (Currency row TIME) of what was left, where the record holds them.
+                        if (b.FinishTime > time && !Pay(p, CurrencyType.TOKEN, (b.FinishTime - time + 59) / 60)) { ret = HomeRetType.GC_SpeedFail; break; }
                         if (b.State == 1) b.Type = uint.Parse(BuildRow((int)b.Type)[16]);
                         b.State = 0; b.FinishTime = 0;
                         ret = HomeRetType.GC_SpeedSuccess;
@@ -206,12 +206,17 @@ namespace StandInServer
             return null;
         }
 
-        /// <summary>Adds (sign 1) or takes (sign -1, PayCosts) the costs of a Build row: money, ore, senior ore, token.</summary>
+        /// <summary>The costs of a Build row: money, ore, senior ore, token.</summary>
+        static Dictionary<CurrencyType, int> BuildCost(string[] row)
+        {
+            return new Dictionary<CurrencyType, int> { { CurrencyType.MONEY, int.Parse(row[6]) }, { CurrencyType.ORE, int.Parse(row[7]) },
+                { CurrencyType.SENIORORE, int.Parse(row[8]) }, { CurrencyType.TOKEN, int.Parse(row[9]) } };
+        }
+
+        /// <summary>Adds (sign 1) or takes (sign -1, PayCosts) the costs of a Build row.</summary>
         void Pay(PlayerRecord p, string[] row, int sign)
         {
-            if (row == null) return;
-            PayCosts(p, new Dictionary<CurrencyType, int> { { CurrencyType.MONEY, int.Parse(row[6]) }, { CurrencyType.ORE, int.Parse(row[7]) },
-                { CurrencyType.SENIORORE, int.Parse(row[8]) }, { CurrencyType.TOKEN, int.Parse(row[9]) } }, sign);
+            if (row != null) PayCosts(p, BuildCost(row), sign);
         }
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace StandInServer
                     }
                 case CGPvpFuben.eRqType.PvpFuben_RqType_Defend_BuyTime:
                     // The client has taken the tokens (CommonCurrencyCmd, CULOGIC_FUBENDEFND_BUYTIME) and added the time.
-                    AddCurrency(p, CurrencyType.TOKEN, -Math.Min((int)p.Token, DefendConfig(GameConfigKeys.PVPDefendBuyTimeCost)));
+                    if (!Pay(p, CurrencyType.TOKEN, (uint)DefendConfig(GameConfigKeys.PVPDefendBuyTimeCost))) break;
                     a[(int)PVPDEFEND_PARAM_TYPE.eLeftTime] += DefendConfig(GameConfigKeys.PVPDefendBuyTime);
                     a[(int)PVPDEFEND_PARAM_TYPE.eBuyTimeCount]++;
                     Store.Save();

@@ -197,9 +197,7 @@ namespace StandInServer
         {
             var cost = new Dictionary<CurrencyType, int>();
             AddCosts(cost, row[3], row[4], 1);
-            if (!CanSpend(p, cost)) return false;
-            PayCosts(p, cost, -1);
-            return true;
+            return PayCosts(p, cost, -1);
         }
 
         /// <summary>The top-up pages open here (TopUpMgr.CheckFunOpen bits): the tokens page, the month card, the promotions (top-up total, single top-up, daily first top-up), the VIP page (RechargeUI).</summary>
@@ -371,7 +369,7 @@ namespace StandInServer
         /// CGExpShop.ToBuffer: client time, track (TopLevelTypeEnum), count. The client has levelled the track up
         /// (ExpShopMgr.DoLvUp); the record follows it: the ExpShop row of the track's level ((track+1)*100000+level)
         /// takes its experience, its items (what the bag lacks paid at ExchangeNum of ExchangeType each) and the
-        /// level goes up. Where the record lacks the experience, or the next level has no row, nothing changes.
+        /// level goes up. Where the record lacks the experience or that price, or the next level has no row, nothing changes.
         /// </summary>
         void ExpShop(Wire w, PlayerRecord p)
         {
@@ -380,19 +378,17 @@ namespace StandInServer
             if (track >= 3) return;
             string[] row = Row("ExpShop", (int)((track + 1) * 100000 + p.TopLv[track]));
             if (row == null || Row("ExpShop", int.Parse(row[0]) + 1) == null || p.Exp < uint.Parse(row[1])) return;
-            p.Exp -= uint.Parse(row[1]);
             string[] item = row[2].Split('|'), count = row[3].Split('|');
             int lack = 0;
             for (int i = 0; i < item.Length; i++)
             {
-                uint id = uint.Parse(item[i]), need = uint.Parse(count[i]);
-                if (id == 0) continue;
-                CountRecord r = p.Items.Find(x => x.Id == id);
-                uint take = Math.Min(need, r == null ? 0 : r.Num);
-                if (r != null && (r.Num -= take) == 0) p.Items.Remove(r);
-                lack += (int)(need - take);
+                CountRecord r = p.Items.Find(x => x.Id == uint.Parse(item[i]));
+                if (item[i] != "0") lack += Math.Max(0, int.Parse(count[i]) - (int)(r == null ? 0 : r.Num));
             }
-            AddCurrency(p, (CurrencyType)int.Parse(row[7]), -lack * int.Parse(row[8]));
+            if (!Pay(p, (CurrencyType)int.Parse(row[7]), (uint)(lack * int.Parse(row[8])))) return;
+            p.Exp -= uint.Parse(row[1]);
+            for (int i = 0; i < item.Length; i++)
+                if (item[i] != "0") AddCount(p.Items, uint.Parse(item[i]), -int.Parse(count[i]));
             p.TopLv[track]++;
             Store.Save();
         }

@@ -51,21 +51,28 @@ namespace StandInServer
         {
             string[] row = TechRow(r);
             if (row == null) return;
-            var cost = new Dictionary<CurrencyType, int>();
-            for (int i = 0; i < 3; i++)
-                cost[(CurrencyType)((int)CurrencyType.MONEY + i)] = int.Parse(row[1 + i]);
-            PayCosts(p, cost, sign);
+            PayCosts(p, TechCost(r), sign);
             for (int i = r.Type == (ushort)BuildFunCtrlEnum.TechOpen ? 4 : 6; i < 8; i += 2)
                 if (row[i] != "0") AddCount(p.Items, uint.Parse(row[i]), sign * int.Parse(row[i + 1]));
         }
 
+        /// <summary>The Money1-3 of research r's row (none without a row), as DealTechOpen/DealTechLvUp bill them.</summary>
+        Dictionary<CurrencyType, int> TechCost(ProduceRecord r)
+        {
+            string[] row = TechRow(r);
+            var cost = new Dictionary<CurrencyType, int>();
+            for (int i = 0; row != null && i < 3; i++)
+                cost[(CurrencyType)((int)CurrencyType.MONEY + i)] = int.Parse(row[1 + i]);
+            return cost;
+        }
+
         /// <summary>
         /// BP(SpeedUp) of research r at time: the time left is paid in tokens, as the speed-up dialog prices it
-        /// (CurrencyExProxy.GetCurrencyExCount of TIME).
+        /// (CurrencyExProxy.GetCurrencyExCount of TIME); false, and nothing paid, where the record holds fewer.
         /// </summary>
-        void SpeedUpTech(PlayerRecord p, ProduceRecord r, uint time)
+        bool SpeedUpTech(PlayerRecord p, ProduceRecord r, uint time)
         {
-            if (r.FinishTime > time) AddCurrency(p, CurrencyType.TOKEN, -Tokens((int)(r.FinishTime - time)));
+            return r.FinishTime <= time || Pay(p, CurrencyType.TOKEN, (uint)Tokens((int)(r.FinishTime - time)));
         }
 
         /// <summary>
@@ -98,6 +105,7 @@ namespace StandInServer
             CountRecord t = p.Technologies.Find(x => x.Id == tech);
             if (t == null) return;
             int[] cost = new int[(int)CurrencyType.SENIORORE + 1];     // TOKEN, MONEY, ORE, SENIORORE
+            var items = new List<string[]>();
             for (uint lv = t.Num; lv < t.Num + num; lv++)
             {
                 string[] row = Row("TechLevelUp", (int)(tech * 100 + lv));
@@ -106,9 +114,12 @@ namespace StandInServer
                 for (int i = 0; i < 3; i++)
                     cost[(int)CurrencyType.MONEY + i] += int.Parse(row[1 + i]);
                 cost[(int)CurrencyType.TOKEN] += Tokens(int.Parse(row[5]));
-                if (row[6] != "0") AddCount(p.Items, uint.Parse(row[6]), -int.Parse(row[7]));
+                if (row[6] != "0") items.Add(row);
             }
-            for (int i = 0; i < cost.Length; i++) Spend(p, (CurrencyType)i, cost[i]);
+            var bill = new Dictionary<CurrencyType, int>();
+            for (int i = 0; i < cost.Length; i++) bill[(CurrencyType)i] = cost[i];
+            if (!PayCosts(p, bill, -1)) return;
+            foreach (string[] row in items) AddCount(p.Items, uint.Parse(row[6]), -int.Parse(row[7]));
             t.Num += num;
             Store.Save();
         }
@@ -123,21 +134,22 @@ namespace StandInServer
         {
             uint troop = w.PopUInt();
             int idx = w.PopByte();
-            StrengthenRecord s = p.TroopStrengthen.Find(x => x.Troop == troop);
-            if (s == null) p.TroopStrengthen.Add(s = new StrengthenRecord { Troop = troop });
+            StrengthenRecord s = p.TroopStrengthen.Find(x => x.Troop == troop) ?? new StrengthenRecord { Troop = troop };
             string[] row = Row("TroopStrengthenCost", s.Levels[idx] + 1);
             for (int g = 1; row != null && g + 2 < row.Length; g += 3)
             {
                 if (row[g] != troop.ToString()) continue;
                 string[] cost = row[g + 1].Split('|'), items = row[g + 2].Split('|');
-                Spend(p, (CurrencyType)int.Parse(cost[2 * idx]), int.Parse(cost[2 * idx + 1]));
                 uint item = uint.Parse(items[3 * idx]), need = uint.Parse(items[3 * idx + 1]);
                 CountRecord held = p.Items.Find(x => x.Id == item);
                 uint used = Math.Min(need, held == null ? 0 : held.Num);
+                var bill = new Dictionary<CurrencyType, int> { { CurrencyType.TOKEN, (int)((need - used) * uint.Parse(items[3 * idx + 2])) } };
+                AddCosts(bill, cost[2 * idx], cost[2 * idx + 1], 1);
+                if (!PayCosts(p, bill, -1)) return;
                 if (held != null) AddCount(p.Items, item, -(int)used);
-                AddCurrency(p, CurrencyType.TOKEN, -(int)((need - used) * uint.Parse(items[3 * idx + 2])));
                 break;
             }
+            if (!p.TroopStrengthen.Contains(s)) p.TroopStrengthen.Add(s);
             s.Levels[idx]++;
             Store.Save();
         }

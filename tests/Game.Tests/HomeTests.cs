@@ -93,6 +93,21 @@ public class HomeTests
         Assert.Contains("\"98\"", Play.Do("show TokenBtn/mTokenLable"));
     }
 
+    // Issue 41: the speed-up's 2 tokens with 1 token on the record (the screen shows 100): refused, the record keeps its
+    // token and the upgrade under way, also after signing in again.
+    [Fact]
+    public void RefusesASpeedUpTheRecordCannotPay()
+    {
+        Play.NewPlayerAtHome();
+        ulong guid = UpgradeCrystalMine().Guid;
+        lock (Play.Servers.Sync) Play.Record.Token = 1;
+        Play.Do("click ResFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI 100", "click mBtnOk", "run 30");
+        Assert.Equal(1u, Play.Record.Token);
+        Assert.Equal(1, Play.Record.Buildings.Find(x => x.Guid == guid).State);
+        Play.SignInAgain();
+        Assert.Contains("\"1\"", Play.Do("show TokenBtn/mTokenLable"));
+    }
+
     // Job 5: cancelling on an idle building changes nothing; cancelling the upgrade under way gives its cost back.
     [Fact]
     public void CancelsAnUpgradeAndRefundsIt()
