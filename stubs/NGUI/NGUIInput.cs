@@ -62,7 +62,7 @@ public class UIButton : MonoBehaviour
     void Awake() { if (tweenTarget == null) tweenTarget = gameObject; }
 }
 
-/// <summary>Button that swaps the sprite of its target by state.</summary>
+/// <summary>Button that swaps the sprite of its target by state; with no target, the first sprite on it or under it.</summary>
 public class UIImageButton : MonoBehaviour
 {
     public UISprite target;
@@ -106,7 +106,7 @@ public class UIImageButton : MonoBehaviour
         if (target != null && !string.IsNullOrEmpty(normalSprite)) target.spriteName = normalSprite;
     }
 
-    void OnEnable() { UpdateImage(); }
+    void OnEnable() { if (target == null) target = GetComponentInChildren<UISprite>(); UpdateImage(); }
 
     void OnPress(bool pressed)
     {

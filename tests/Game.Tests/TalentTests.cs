@@ -9,14 +9,16 @@ public class TalentTests
     // and Use saves the layout (CGTalentLvUp op 0). Reset, refused while nothing is learned, asks for and pays 20 tokens and gives back the points
     // of the level ((20 - 20 + 1) * 10, op 1), on the server too.
     // Layout 2 (kept from the screen's opening: no talents, 2 points) is switched to (CGTalentSwitch: its talents, points
-    // and index become the player's, "Talent layout switched."); layout 3 needs a VIP level.
+    // and index become the player's, "Talent layout switched."); layout 3 needs a VIP level. The chosen layout's tab
+    // draws tab_layout_down and the others tab_layout, before the switch, after it and after signing in again.
     [Fact]
     public void LearnSaveResetAndSwitch()
     {
         Play.NewPlayerAtHome();
         lock (Play.Servers.Sync) { Play.Record.Level = 20; Play.Record.TalentPoint = 2; }
         Play.SignInAgain();
-        Play.Do("click Talent1", "click FunctionBtn", "wait TalentUI 300", "run 10");
+        string tab = "  uiTalentCinfigList\n    Sprite [tab_layout]\n", chosen = "  uiTalentCinfigList (not clickable)\n    Sprite [tab_layout_down]\n";
+        Assert.Contains(chosen + tab + tab + tab, Play.Do("click Talent1", "click FunctionBtn", "wait TalentUI 300", "run 10", "show TalentUI"));
         Assert.Contains("No talents to reset.", Play.Do("click ResetBtn", "run 5", "show"));
         string shown = Play.Do("click Template(Clone)[0]/LvUpBtn", "click Template(Clone)[0]/LvUpBtn", "click Template(Clone)[1]/LvUpBtn", "run 5", "show");
         Assert.Contains("No talent points left.", shown);
@@ -38,7 +40,9 @@ public class TalentTests
         Assert.Equal(2u, Player.PlayerBase.mTalentPoint);
         Assert.Equal(2u, Play.Record.TalentPoint);
         Assert.Contains("VIP level 10 unlocks more talent layouts.", Play.Do("run 40", "click uiTalentCinfigList[2]", "run 5", "show"));
+        Assert.Contains(tab + chosen + tab + tab, Play.Do("show TalentUI"));
         Play.SignInAgain();
         Assert.Equal(1, Player.PlayerBase.GetPlayerMD(GameMD.MD_CURRENT_TANELT_INDEX));
+        Assert.Contains(tab + chosen + tab + tab, Play.Do("click Talent1", "click FunctionBtn", "wait TalentUI 300", "run 10", "show TalentUI"));
     }
 }
