@@ -145,10 +145,41 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// CSReqBattle's arena tail (rank, rival guid): the rival's team, from its records, is the enemy.
+        /// The player's MDs with the day's challenges reset as ArenaMainUI.CheckArenaCount resets them, once a day from
+        /// ArenaFlushTime past midnight: the ArenaBuild row's count for the highest arena's level, the reset day, none bought.
+        /// </summary>
+        PlayerBaseArchive ArenaCount(PlayerRecord p)
+        {
+            PlayerBaseArchive a = Archive(p);
+            DateTime now = GameTool.ConvertTime(Servers.Now(), (sbyte)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
+            if (a.GetPlayerMD(GameMD.MD_ARENA_RESETDAY) == DayCount() || now.TimeOfDay.TotalSeconds < Config(GameConfigKeys.ArenaFlushTime)) return a;
+            uint lv = 0;
+            foreach (BuildingRecord b in p.Buildings)
+                if (b.Type / 100 == (uint)BuildType.Sports) lv = Math.Max(lv, b.Type % 100);
+            a.SetPlayerMD(GameMD.MD_ARENA_COUNT, uint.Parse(Row("ArenaBuild", lv)[1]));
+            a.SetPlayerMD(GameMD.MD_ARENA_RESETDAY, (uint)DayCount());
+            a.SetPlayerMD(GameMD.MD_ARENA_MAX_BUY_COUNT, 0);
+            return a;
+        }
+
+        /// <summary>CGCurrency CULOGIC_ARENACOUNT, paid: ArenaBuyCountToOnce more challenges (60 at most) and one more buy today, as ArenaMainUI.OnExChangeOk adds them.</summary>
+        void ArenaCountBought(PlayerRecord p)
+        {
+            PlayerBaseArchive a = ArenaCount(p);
+            a.SetPlayerMD(GameMD.MD_ARENA_COUNT, Math.Min(60, a.GetPlayerMD(GameMD.MD_ARENA_COUNT) + (int)Config(GameConfigKeys.ArenaBuyCountToOnce)));
+            a.SetPlayerMD(GameMD.MD_ARENA_MAX_BUY_COUNT, a.GetPlayerMD(GameMD.MD_ARENA_MAX_BUY_COUNT) + 1);
+            a.mMD.CopyTo(p.MD, 0);
+        }
+
+        /// <summary>
+        /// CSReqBattle's arena tail (rank, rival guid): a challenge is spent (none below 0), as ArenaBattleCmd.OnBattleReady
+        /// spends it, and the rival's team, from its records, is the enemy.
         /// </summary>
         PlayerRecord ArenaEnemy(Wire w, PlayerRecord p, BattleDataPacket packet)
         {
+            PlayerBaseArchive a = ArenaCount(p);
+            a.SetPlayerMD(GameMD.MD_ARENA_COUNT, Math.Max(0, a.GetPlayerMD(GameMD.MD_ARENA_COUNT) - 1));
+            a.mMD.CopyTo(p.MD, 0);
             w.PopUShort();
             PlayerRecord rival = Store.PlayerByGuid((uint)w.PopULong());
             if (rival == null) return null;

@@ -93,6 +93,7 @@ namespace StandInServer
                 AddCurrency(p, type, -count);
             if (paid && logic == CurrencyLogicType.CULOGIC_MONEYSHOP)
                 MoneyShopGood(p, param, param2);
+            if (paid && logic == CurrencyLogicType.CULOGIC_ARENACOUNT) ArenaCountBought(p);
             if (paid && logic == CurrencyLogicType.CULOGIC_BATTLECOST)
             {
                 PhysicalDay(p);

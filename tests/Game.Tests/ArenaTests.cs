@@ -10,8 +10,8 @@ public class ArenaTests
     // same day: the record keeps it taken); a challenge of rank 1 fights
     // that rival's team from the server's records and, won with a stronger flagship, swaps the ranks on the arena result
     // screen, and the four ranked below are the rivals then; the one challenge of a level-1 arena is then spent: the
-    // next challenge is refused. The server's clock is at noon: a new player's challenges come at the day's reset, 00:10
-    // (ArenaFlushTime), and before it there are none.
+    // next challenge is refused, and signing in again the same day shows none left. The server's clock is at noon: a new
+    // player's challenges come at the day's reset, 00:10 (ArenaFlushTime), and before it there are none.
     [Fact]
     public void ChallengeARival()
     {
@@ -64,6 +64,9 @@ public class ArenaTests
             Play.Do("click ChallengeBtn", "run 5");
             Assert.Contains("No challenges left today.", Host.Execute("show"));
             Assert.Empty(Host.Find("battleBtn"));
+            // Signing in again the same day shows the challenge spent: the server keeps the count and its reset day.
+            Play.SignInAgain();
+            Assert.Contains("NumberText \"0\"", Play.Do("click Sports1", "click FunctionBtn", "wait ArenaUI 300", "run 60", "show ArenaUI"));
 
             // The exchange: the arena point of the win (kept by the server too) buys the Lv 20 page's item, once the
             // exchange is confirmed; its equipment (100 points) is then refused and the bag keeps what it had.
