@@ -146,7 +146,7 @@ namespace StandInServer
 
         /// <summary>
         /// The player's MDs with the day's challenges reset as ArenaMainUI.CheckArenaCount resets them, once a day from
-        /// ArenaFlushTime past midnight: the ArenaBuild row's count for the highest arena's level, the reset day, none bought.
+        /// ArenaFlushTime past midnight: the ArenaBuild row's count for the highest arena's level, the reset day, no buys.
         /// </summary>
         PlayerBaseArchive ArenaCount(PlayerRecord p)
         {
@@ -162,7 +162,10 @@ namespace StandInServer
             return a;
         }
 
-        /// <summary>CGCurrency CULOGIC_ARENACOUNT, paid: ArenaBuyCountToOnce more challenges (60 at most) and one more buy today, as ArenaMainUI.OnExChangeOk adds them.</summary>
+        /// <summary>
+        /// CGCurrency CULOGIC_ARENACOUNT, paid: ArenaBuyCountToOnce more challenges (60 at most) and one more buy today,
+        /// as ArenaMainUI.OnExChangeOk adds them.
+        /// </summary>
         void ArenaCountBought(PlayerRecord p)
         {
             PlayerBaseArchive a = ArenaCount(p);
@@ -172,8 +175,8 @@ namespace StandInServer
         }
 
         /// <summary>
-        /// CSReqBattle's arena tail (rank, rival guid): a challenge is spent (none below 0), as ArenaBattleCmd.OnBattleReady
-        /// spends it, and the rival's team, from its records, is the enemy.
+        /// CSReqBattle's arena tail (rank, rival guid): a challenge is spent (none below 0), as
+        /// ArenaBattleCmd.OnBattleReady spends it, and the rival's team, from its records, is the enemy.
         /// </summary>
         PlayerRecord ArenaEnemy(Wire w, PlayerRecord p, BattleDataPacket packet)
         {
