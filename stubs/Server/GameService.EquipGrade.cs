@@ -27,10 +27,11 @@ namespace StandInServer
             if (play == CGReqEquipPlay.EquipPlayType.InheritSkill) { CopySkill(p, e, BagLong(w)); return; }
             string[] row = e == null ? null : Row("EquipGrade", e.TabId);
             if (row == null || int.Parse(row[1]) <= 0) return;
+            uint wafers = 0;
             for (int i = 2; i < 8; i += 2)
-                if (int.Parse(row[i]) == (int)CurrencyType.WAFER && p.Wafer < uint.Parse(row[i + 1])) return;
-            for (int i = 2; i < 8; i += 2)
-                if (int.Parse(row[i]) == (int)CurrencyType.WAFER) p.Wafer -= uint.Parse(row[i + 1]);
+                if (int.Parse(row[i]) == (int)CurrencyType.WAFER) wafers += uint.Parse(row[i + 1]);
+            if (p.Wafer < wafers) return;
+            p.Wafer -= wafers;
             for (int i = 8; i < 14; i += 2)
             {
                 CountRecord r = p.Items.Find(x => x.Id.ToString() == row[i]);

@@ -107,7 +107,7 @@ namespace StandInServer
             uint tech = w.PopUInt(), num = w.PopUInt();
             CountRecord t = p.Technologies.Find(x => x.Id == tech);
             if (t == null) return;
-            int[] cost = new int[(int)CurrencyType.SENIORORE + 1];     // TOKEN, MONEY, ORE, SENIORORE
+            var bill = new Dictionary<CurrencyType, int> { { CurrencyType.TOKEN, 0 }, { CurrencyType.MONEY, 0 }, { CurrencyType.ORE, 0 }, { CurrencyType.SENIORORE, 0 } };
             var items = new List<string[]>();
             for (uint lv = t.Num; lv < t.Num + num; lv++)
             {
@@ -115,12 +115,10 @@ namespace StandInServer
                 if (row == null) break;
                 if (row[8] == "1") continue;
                 for (int i = 0; i < 3; i++)
-                    cost[(int)CurrencyType.MONEY + i] += int.Parse(row[1 + i]);
-                cost[(int)CurrencyType.TOKEN] += Tokens(int.Parse(row[5]));
+                    bill[(CurrencyType)((int)CurrencyType.MONEY + i)] += int.Parse(row[1 + i]);
+                bill[CurrencyType.TOKEN] += Tokens(int.Parse(row[5]));
                 if (row[6] != "0") items.Add(row);
             }
-            var bill = new Dictionary<CurrencyType, int>();
-            for (int i = 0; i < cost.Length; i++) bill[(CurrencyType)i] = cost[i];
             if (!PayCosts(p, bill, -1)) return;
             foreach (string[] row in items) AddCount(p.Items, uint.Parse(row[6]), -int.Parse(row[7]));
             t.Num += num;
