@@ -54,6 +54,7 @@ namespace StandInServer
                     }
                 case CGHomeType.CG_BuildFinish:
                     if (b == null || b.State != 2) { ret = HomeRetType.GC_BuildFinishFail; break; }
+                    BeginResAdd(p, b, Servers.Now());           // the request carries no time: the client's is its server clock
                     b.State = 0; b.FinishTime = 0;
                     Store.Save();
                     w.Msg(MsgDef.RetHome);
@@ -63,10 +64,12 @@ namespace StandInServer
                     return;
                 case CGHomeType.CG_LevelUpFinish:
                     {
-                        w.PopUInt();
+                        uint time = w.PopUInt();
                         string[] row = b == null ? null : BuildRow((int)b.Type);
                         if (row == null || b.State != 1 || int.Parse(row[16]) <= 0) { ret = HomeRetType.GC_LevelUpFinishFail; break; }
-                        b.Type = uint.Parse(row[16]); b.State = 0; b.FinishTime = 0;
+                        b.Type = uint.Parse(row[16]);
+                        BeginResAdd(p, b, time);
+                        b.State = 0; b.FinishTime = 0;
                         ret = HomeRetType.GC_LevelUpFinish;
                         break;
                     }
@@ -77,6 +80,9 @@ namespace StandInServer
                         string[] next = row == null ? null : BuildRow(int.Parse(row[16]));
                         if (next == null || b.State != 0 || !CanSpend(p, BuildCost(next))) { ret = HomeRetType.GC_LevelUpFail; break; }
                         b.State = 1; b.FinishTime = time + Gained(uint.Parse(next[5]), b.BuildGain);
+                        // HomeData.StopResAdd: a mine banks the whole ticks made at the old level, and its clock stops.
+                        ProduceRecord mine = p.Produce.Find(x => x.BuildGuid == guid && x.Type == (ushort)BuildFunCtrlEnum.GatherRes);
+                        if (mine != null) { ProduceGainChange(p, b, mine, time, b.ResGain, b.ProduceGain); mine.FinishTime = 0; }
                         Pay(p, next, -1);
                         ret = HomeRetType.GC_LevelUpSuccess;
                         break;
@@ -89,19 +95,20 @@ namespace StandInServer
                         // with a token a started minute (Currency row TIME) of what was left, where the record holds them.
                         if (b.FinishTime > time && !Pay(p, CurrencyType.TOKEN, (b.FinishTime - time + 59) / 60)) { ret = HomeRetType.GC_SpeedFail; break; }
                         if (b.State == 1) b.Type = uint.Parse(BuildRow((int)b.Type)[16]);
+                        BeginResAdd(p, b, time);
                         b.State = 0; b.FinishTime = 0;
                         ret = HomeRetType.GC_SpeedSuccess;
                         break;
                     }
                 case CGHomeType.CG_CancelLevelUp:
                     {
-                        w.PopUInt();
+                        uint time = w.PopUInt();
                         string[] row = b == null ? null : BuildRow((int)b.Type);
                         if (row == null || (b.State != 1 && b.State != 2)) { ret = HomeRetType.GC_CancelLevelUpFail; break; }
                         // The client refunds the cost of what was under way: the building itself, or its next level.
                         Pay(p, b.State == 1 ? BuildRow(int.Parse(row[16])) : row, 1);
                         if (b.State == 2) p.Buildings.Remove(b);
-                        else { b.State = 0; b.FinishTime = 0; }
+                        else { b.State = 0; b.FinishTime = 0; BeginResAdd(p, b, time); }
                         ret = HomeRetType.GC_CancelLevelUpSuc;
                         break;
                     }
@@ -258,6 +265,23 @@ namespace StandInServer
                 BuildingRecord mine = p.Buildings.Find(x => x.Type.ToString() == row[1]);
                 if (mine != null)
                     p.Produce.Add(new ProduceRecord { BuildGuid = mine.Guid, Type = (ushort)BuildFunCtrlEnum.GatherRes, FinishTime = Servers.Now(), Time = uint.Parse(row[2]) });
+            }
+        }
+
+        /// <summary>
+        /// HomeData.BeginResAdd at time for a mine (a building type with a ResMine row): its produce record, made if it
+        /// has none, counts from time, or from the end of its work where that has passed; then ReCalcResTime (as
+        /// ProduceGainChange) banks what it made at the old rate and makes at its type's rate from time.
+        /// </summary>
+        void BeginResAdd(PlayerRecord p, BuildingRecord b, uint time)
+        {
+            foreach (string[] mine in NewPlayer.Rows(mServers.Settings.ResourcesPath, "ResMine"))
+            {
+                if (mine[1] != b.Type.ToString()) continue;
+                ProduceRecord r = p.Produce.Find(x => x.BuildGuid == b.Guid);
+                if (r == null) p.Produce.Add(r = new ProduceRecord { BuildGuid = b.Guid, Type = (ushort)BuildFunCtrlEnum.GatherRes });
+                r.FinishTime = b.State != 0 && time > b.FinishTime ? b.FinishTime : time;
+                ProduceGainChange(p, b, r, time, b.ResGain, b.ProduceGain);
             }
         }
 

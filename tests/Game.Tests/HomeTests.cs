@@ -161,6 +161,29 @@ public class HomeTests
         Play.Do("click ResFactory1", "run 10", "click FunctionBtn", "wait ResMineUI 100");
     }
 
+    // Issue 44: a Crystal Mine holding 9 (its clock set back on the server) is upgraded, signed in again during the
+    // upgrade and sped up: the record keeps the 9, as the client does, and makes at level 2's rate; 100 minutes on,
+    // signed in again, a tap collects 9 + 200 on both sides.
+    [Fact]
+    public void AnUpgradedMineKeepsWhatItMadeAndMakesAtItsNewRate()
+    {
+        Play.NewPlayerAtHome();
+        ulong guid = Play.Record.Buildings.Find(x => x.Type == 401).Guid;
+        lock (Play.Servers.Sync) Play.Record.Produce.Find(x => x.BuildGuid == guid).FinishTime -= 570;
+        Play.SignInAgain();
+        UpgradeCrystalMine();
+        Play.SignInAgain();
+        Play.Do("click ResFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI 100", "click mBtnOk", "run 30");
+        ProduceRecord r = Play.Record.Produce.Find(x => x.BuildGuid == guid);
+        Assert.Equal(new uint[] { 9, 200 }, new[] { r.Data, r.Time });
+        Assert.Equal(9u, HomeData.GetProduceByBuildGUID(guid).mResFactory.m_nResCount);
+        lock (Play.Servers.Sync) r.FinishTime -= 6030;
+        Play.SignInAgain();
+        Play.Do("run 60", "click mFinishList[1]/mBtn", "run 30");
+        Assert.Equal(1909u, Play.Record.Money);
+        Assert.Contains("mMoneyLabel \"1909\"", Play.Do("show mResourceInfoBar"));
+    }
+
     // Issue 25: a new player has no Fuel, so the resource bar blinks; a tap shows the resources tip (Moneytips) and
     // stops the blink; the tip closes, and its shop button opens the money shop.
     [Fact]
