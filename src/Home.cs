@@ -1012,8 +1012,11 @@ public class Home : MonoBehaviour
     }
     private void RetMsg_LevelUpFail(BuildingArchive build)
     {
-        RetMsg_DestroyFail(build);
-        HomeData.RefreshRes(build);
+        // The upgrade's costs come back, the next level's, as a cancel gives them (the archive is still at state 1),
+        // and the archive takes the server's building. RetMsg_DestroyFail took the current level's costs once more and
+        // destroyed the model, which ChangeBuildModel does not load again.
+        HomeLogic.HanlBuildGetCurr(HomeData.GetBuildByGUID(build.m_uBuildGUID), true);
+        RetMsg_CancelLevelUpFail(build);
     }
     private void RetMsg_SpeedFail(BuildingArchive build)
     {

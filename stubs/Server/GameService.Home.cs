@@ -168,8 +168,31 @@ namespace StandInServer
                     }
             }
             Store.Save();
+            // The client's handlers of these refusals put back the building Home.Building holds, which only a HOME_DATA
+            // fills: the record's building goes ahead of the refusal in the same reply. With none on the record there is
+            // nothing to put back, and the client is left as it is (GC_ERROR, no reply to handle).
+            if (ret == HomeRetType.GC_SpeedFail || ret == HomeRetType.GC_LevelUpFail || ret == HomeRetType.GC_LevelUpFinishFail
+                || ret == HomeRetType.GC_CancelLevelUpFail || ret == HomeRetType.GC_DestroyFail)
+            {
+                if (b == null) ret = HomeRetType.GC_ERROR;
+                else { w.Msg(MsgDef.RetHome).PushSendBuffer((byte)HomeRetType.HOME_DATA); WriteBuilding(w, b); }
+            }
             w.Msg(MsgDef.RetHome);
             w.PushSendBuffer((byte)ret);
+        }
+
+        /// <summary>A building as GCHomeMsg's HOME_DATA and SimpleHomeDate read it: the world (1, as PlayerWriter writes it), then the record's fields.</summary>
+        static void WriteBuilding(Wire w, BuildingRecord r)
+        {
+            w.PushSendBuffer((ushort)1);
+            w.PushSendBuffer(r.Guid);
+            w.PushSendBuffer(r.Type);
+            w.PushSendBuffer(r.State);
+            w.PushSendBuffer(r.FinishTime);
+            w.PushSendBuffer(r.Pos);
+            w.PushSendBuffer(r.ResGain);
+            w.PushSendBuffer(r.BuildGain);
+            w.PushSendBuffer(r.ProduceGain);
         }
 
         /// <summary>

@@ -73,17 +73,7 @@ namespace StandInServer
             }
             w.PushSendBuffer((ushort)q.Buildings.Count);
             foreach (BuildingRecord r in q.Buildings)
-            {
-                w.PushSendBuffer((ushort)1);            // the world, as PlayerWriter writes it
-                w.PushSendBuffer(r.Guid);
-                w.PushSendBuffer(r.Type);
-                w.PushSendBuffer(r.State);
-                w.PushSendBuffer(r.FinishTime);
-                w.PushSendBuffer(r.Pos);
-                w.PushSendBuffer(r.ResGain);
-                w.PushSendBuffer(r.BuildGain);
-                w.PushSendBuffer(r.ProduceGain);
-            }
+                WriteBuilding(w, r);
             WriteArenaStruct(w, q);
             w.PushSendBuffer((byte)0);
         }
