@@ -509,6 +509,11 @@ public class Home : MonoBehaviour
         {
             return;
         }
+        // The model of its level and the overlay of its state load as the home load lays them, for this building
+        // alone: LoadLevelUpBuildPre beside SetBuildBuildingModel would lose the overlay, as it replaces the object the
+        // overlay hangs under and clears its mbInit. bInit is LoadInitBuild's: true only for the home load.
+        DestroyBuild(build);
+        StartCoroutine(LoadChangdeBuildPre(bInit));
     }
 
     public void SendCreateBuildMsg(HomeButtonType type)
@@ -1013,8 +1018,7 @@ public class Home : MonoBehaviour
     private void RetMsg_LevelUpFail(BuildingArchive build)
     {
         // The upgrade's costs come back, the next level's, as a cancel gives them (the archive is still at state 1),
-        // and the archive takes the server's building. RetMsg_DestroyFail took the current level's costs once more and
-        // destroyed the model, which ChangeBuildModel does not load again.
+        // and the archive takes the server's building. RetMsg_DestroyFail took the current level's costs once more.
         HomeLogic.HanlBuildGetCurr(HomeData.GetBuildByGUID(build.m_uBuildGUID), true);
         RetMsg_CancelLevelUpFail(build);
     }
@@ -2628,16 +2632,16 @@ public class Home : MonoBehaviour
         }
     }
     /// <summary>
-    /// Buildings load one after another and share one loader. Entries with GUID 0 or world id 0 are
-    /// skipped. A construction or levelling overlay is attached under the model when the state
-    /// calls for one.
+    /// Buildings load one after another and share one loader. Entries with GUID 0 or world id 0, or
+    /// already in BuildMap, are skipped. A construction or levelling overlay is attached under the
+    /// model when the state calls for one.
     /// </summary>
     private IEnumerator LoadChangdeBuildPre(bool bInit)
     {
         AssetLoader assetLoader = new AssetLoader();
         foreach (BuildingArchive build in HomeDataSource.BuildDataList)
         {
-            if (build.m_uBuildGUID == 0 || build.m_uWorldId == 0)
+            if (build.m_uBuildGUID == 0 || build.m_uWorldId == 0 || BuildMap.ContainsKey(build.m_uBuildGUID))
             {
                 continue;
             }

@@ -95,7 +95,8 @@ public class HomeTests
 
     // Issue 41: the speed-up's 2 tokens with 1 token on the record (the screen shows 100): refused, the record keeps its
     // token and the upgrade under way, also after signing in again. Issue 44: the refusal comes with the record's
-    // building, so the client gives its tokens back and keeps the upgrade under way, with no exception.
+    // building, so the client gives its tokens back and keeps the upgrade under way (the level-1 model with its upgrade
+    // overlay), with no exception.
     [Fact]
     public void RefusesASpeedUpTheRecordCannotPay()
     {
@@ -105,11 +106,12 @@ public class HomeTests
         var thrown = new System.Collections.Generic.List<string>();
         UnityEngine.Application.RegisterLogCallbackThreaded((text, stack, type) => { if (type == UnityEngine.LogType.Exception) thrown.Add(text + stack); });
         string screen = Play.Do("click ResFactory1", "run 10", "click SpeedBtn", "wait BuildSpeedUI 100", "click mBtnOk", "run 30",
-            "show TokenBtn/mTokenLable", "show HomeMainUI/mBuildQueueLab");
+            "show TokenBtn/mTokenLable", "show HomeMainUI/mBuildQueueLab", "show ResFactory");
         UnityEngine.Application.RegisterLogCallbackThreaded(null);
         Assert.Empty(thrown);
         Assert.Contains("mTokenLable \"100\"", screen);
         Assert.Contains("\"Builds 1/1\"", screen);
+        Assert.Contains("ResFactory1(Clone)\n    Leveling(Clone)", screen);
         Assert.Equal(1u, Play.Record.Token);
         Assert.Equal(1, Play.Record.Buildings.Find(x => x.Guid == guid).State);
         Play.SignInAgain();
