@@ -1018,9 +1018,11 @@ public class Home : MonoBehaviour
     private void RetMsg_LevelUpFail(BuildingArchive build)
     {
         // The upgrade's costs come back, the next level's, as a cancel gives them (the archive is still at state 1),
-        // and the archive takes the server's building. RetMsg_DestroyFail took the current level's costs once more.
+        // and the archive takes the server's building. RetMsg_DestroyFail took the current level's costs once more. A
+        // mine, stopped when the upgrade began, makes again from now, as after a cancel.
         HomeLogic.HanlBuildGetCurr(HomeData.GetBuildByGUID(build.m_uBuildGUID), true);
         RetMsg_CancelLevelUpFail(build);
+        HomeData.BeginResAdd(build.m_uBuildGUID, Player.GetCurServerTime());
     }
     private void RetMsg_SpeedFail(BuildingArchive build)
     {
