@@ -1017,9 +1017,8 @@ public class Home : MonoBehaviour
     }
     private void RetMsg_LevelUpFail(BuildingArchive build)
     {
-        // The upgrade's costs come back, the next level's, as a cancel gives them (the archive is still at state 1),
-        // and the archive takes the server's building. RetMsg_DestroyFail took the current level's costs once more. A
-        // mine, stopped when the upgrade began, makes again from now, as after a cancel.
+        // As a cancel: the next level's costs come back (the archive is still at state 1), the archive takes the
+        // server's building, and a mine, stopped when the upgrade began, makes again from now.
         HomeLogic.HanlBuildGetCurr(HomeData.GetBuildByGUID(build.m_uBuildGUID), true);
         RetMsg_CancelLevelUpFail(build);
         HomeData.BeginResAdd(build.m_uBuildGUID, Player.GetCurServerTime());
