@@ -461,7 +461,6 @@ public class AchievementMgr
                     Player.PlayerBase.SetPlayerMD(pField.mMd1, 0);
                     Player.PlayerBase.SetPlayerMD(pField.mMd2, 0);
                 }
-                else
                 {
                     // 设置天数
                     Player.PlayerBase.SetPlayerMD(pField.mMd1, nDayCount);
@@ -665,6 +664,8 @@ public class AchievementMgr
         if (pField == null)
             return false;
         if (IsFinish(nAchievementID) == false)
+            return false;
+        if (IsAward(nAchievementID))
             return false;
 
         Player.PlayerBase.AddCurrency((CurrencyType)pField.mCurrencyID, (uint)pField.mCurrencyNum);
