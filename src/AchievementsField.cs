@@ -68,6 +68,7 @@ public class AchievementsField : Field
 
 			mCondition2 = int.Parse(fields[i++]);
 
+			MD1_1 = 0; MD1_2 = 0; MD1_3 = 0;
 			strSeps = new string[] { "|" };
 			strMd = fields[i++];
 			if (!string.IsNullOrEmpty(strMd))
