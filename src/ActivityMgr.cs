@@ -575,11 +575,12 @@ public class ActivityMgr : MonoBehaviour
         iDay = nowtime.Day;
 
         iMin = nowtime.Hour * 60 + nowtime.Minute;
-        // Packs the server-local date and minute-of-day into one comparable int laid out as YYMMDD
-        // followed by a four-digit minute: 14:30 on 2024-03-05 gives 240305 * 10000 + 870 =
-        // 2403050870. Minute-of-day never exceeds 1439, so ordering by this int matches ordering
-        // by time.
-        int iTimeValue = ((((iYear % 100) * 100 + iMonth) * 100) + iDay) * 10000 + iMin;
+        // Packs the server-local date and minute-of-day into one comparable int, YYMMDD times 1441
+        // plus the minute: 14:30 on 2024-03-05 gives 240305 * 1441 + 870 = 346280375.
+        // Minute-of-day never exceeds 1439, so ordering by this int matches ordering
+        // by time. The date part is scaled by 1441 rather than 10000 so that the result fits in
+        // an int; 1441 is one more than the largest minute value used (1440).
+        int iTimeValue = ((((iYear % 100) * 100 + iMonth) * 100) + iDay) * 1441 + iMin;
         return iTimeValue;
     }
     #endregion
@@ -640,7 +641,7 @@ public class ActivityMgr : MonoBehaviour
         // Same packing as Activity_GetCurTime, so the two ints compare directly. Special events
         // end at minute 1440, which is after every real minute of the end date, so the whole end
         // day still counts as showable.
-        int iTimeValue = ((((iYear % 100) * 100 + iMonth) * 100) + iDate) * 10000 + iMin;
+        int iTimeValue = ((((iYear % 100) * 100 + iMonth) * 100) + iDate) * 1441 + iMin;
         return iTimeValue;
     }
 
@@ -659,7 +660,9 @@ public class ActivityMgr : MonoBehaviour
             iYear = aField.marrEndData[0];
             iMonth = aField.marrEndData[1];
             iDate = aField.marrEndData[2];
-            if (iNowYear == iYear && iNowMonth == iMonth && iNowDate == iDate)
+            int iNowValue = (iNowYear * 100 + iNowMonth) * 100 + iNowDate;
+            int iStartValue = (aField.marrStartData[0] * 100 + aField.marrStartData[1]) * 100 + aField.marrStartData[2];
+            if (iNowValue >= iStartValue && iNowValue <= (iYear * 100 + iMonth) * 100 + iDate)
                 return true;
             return false;
 		}
@@ -743,6 +746,9 @@ public class ActivityMgr : MonoBehaviour
         if (miUrlListRetryMaxTime <= 0)
         {
             mbLoadUrlList = false;
+            mbUrlListDownLoading = false;
+            mbNoticeDownloading = false;
+            mbActivityDownlaoding = false;
             return;
         }
         miUrlListRetryMaxTime--;
@@ -1020,9 +1026,9 @@ public class ActivityMgr : MonoBehaviour
 
     #region 签到领取奖励
     /// <summary>
-    /// The checks run in this order: calendar gate by type, time segment, then the segment is
-    /// stored before the award is granted. If the bag check inside ActivityAddAward fails, the
-    /// segment is already marked as claimed and no message is sent to the server.
+    /// The checks run in this order: calendar gate by type, time segment, then the award is
+    /// granted and only then is the segment stored. If the bag check inside ActivityAddAward
+    /// fails, the segment stays unclaimed and no message is sent to the server.
     /// </summary>
     public static void GetActivityAward(int nActivityID)
     {
@@ -1084,13 +1090,13 @@ public class ActivityMgr : MonoBehaviour
             return;
         }
 
-        //Save timeseg
-        UpdateTimeSeg(nActivityID, dwCurTime);
-      
         //发送奖励
         bool bRet = ActivityAddAward(nActivityID, dwCurTime);
         if (!bRet)
             return;
+
+        //Save timeseg
+        UpdateTimeSeg(nActivityID, dwCurTime);
 
         //发送领取成功
         Player.SendMessage(new CGActivityAward
