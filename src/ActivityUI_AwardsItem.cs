@@ -69,6 +69,10 @@ public class ActivityUI_AwardsItem : MonoBehaviour
 				num++;
 			}
 		}
+		for (int i = num; i < this.mItem.Length; i++)
+		{
+			this.mItem[i].gameObject.SetActive(false);
+		}
 		return true;
 	}
 
