@@ -189,7 +189,11 @@ public class ActivityUI_Notice : MonoBehaviour
             // clicks.
             current.Key.Enable(component != current.Key);
         }
-        obj.GetComponent<ActivityUI_ClassItem>().GetNewObj().SetActive(false);
+        ActivityUI_ClassItem classItem = obj.GetComponent<ActivityUI_ClassItem>();
+        if (classItem != null && classItem.GetNewObj() != null)
+        {
+            classItem.GetNewObj().SetActive(false);
+        }
         this.RefreshItem(this.mDymList[component]);
     }
 
