@@ -779,13 +779,18 @@ public class AlnBatBaseRankMsg
     {
         s.PopRecvBuffer(out m_nRes);
         s.PopRecvBuffer(out m_uCount);
-        if (m_uCount >= 0 && m_uCount < 18)
+        for (int i = 0; i < m_uCount; ++i)
         {
-            for (int i = 0; i < m_uCount; ++i)
+            AlnBatBaseRank data = new AlnBatBaseRank();
+            data.Read(s);
+            if (i < m_AlnBatBaseRank.Length)
             {
-                m_AlnBatBaseRank[i] = new AlnBatBaseRank();
-                m_AlnBatBaseRank[i].Read(s);
+                m_AlnBatBaseRank[i] = data;
             }
+        }
+        if (m_uCount > m_AlnBatBaseRank.Length)
+        {
+            m_uCount = (byte)m_AlnBatBaseRank.Length;
         }
         s.PopRecvBuffer(out m_uInIndex);
     }
