@@ -260,9 +260,9 @@ public class AllianceManager
 
                 // When the stored list reaches nEnd, entries are overwritten in place; otherwise
                 // the tail is overwritten and the rest appended.
-                if ( mAllianceBaseData.Count >= nEnd )
+                if ( mAllianceBaseData.Count > nEnd )
                 {
-                    for( int i = nBegin; i < nEnd; ++i )
+                    for( int i = nBegin; i <= nEnd; ++i )
                     {
                         // Leftover slots are skipped with continue, so a short page leaves older
                         // entries in place.
@@ -422,9 +422,9 @@ public class AllianceManager
 
                 int nIndex = 0;
 
-                if ( GetAllianceData().mMemberMap.Count >= nEnd )
+                if ( GetAllianceData().mMemberMap.Count > nEnd )
                 {
-                    for( int i = nBegin; i < nEnd; ++i )
+                    for( int i = nBegin; i <= nEnd; ++i )
                     {
                         if ( rMemberMap.Count <= nIndex )
                         {
@@ -528,8 +528,8 @@ public class AllianceManager
     }
 
     /// <summary>
-    /// Inserts or replaces this guild's base record and leader, matched by guild ID. The leader may
-    /// be null when no type-0 member is loaded.
+    /// Inserts or replaces this guild's base record and leader, matched by guild ID. With no type-0
+    /// member loaded the stored leader is kept.
     /// </summary>
     public	static	void				AddOtherAllianceBaseData( AllianceData rData )
     {
@@ -548,6 +548,11 @@ public class AllianceManager
         if ( bAdd )
         {
             mAllianceBaseData.Add( rData.m_AllianceBaseData );
+        }
+
+        if ( rData.GetAllianceLeader() == null )
+        {
+            return;
         }
 
         bAdd = true;
