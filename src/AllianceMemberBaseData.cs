@@ -226,6 +226,7 @@ using UnityEngine;
             this.SetGUID(rAllianceMemberBaseData.GetGUID());
             this.SetName(rAllianceMemberBaseData.GetName());
             this.SetLevel(rAllianceMemberBaseData.GetLevel());
+            this.SetCommanderTabID(rAllianceMemberBaseData.GetCommanderTabID());
             this.SetPoint(rAllianceMemberBaseData.GetPoint());
             this.SetAllianceID(rAllianceMemberBaseData.GetAllianceID());
             this.SetMemberType(rAllianceMemberBaseData.GetMemberType());
