@@ -159,7 +159,7 @@ public class AllianceMemberMainUI : MonoBehaviour
         foreach (GameObject obj in mObjList)
         {
             if (obj == null) continue;
-            if (obj.GetComponent<AllianceMemberUIEx>().muGUID == uParam)
+            if (obj.GetComponent<AllianceMemberUIEx>() != null && obj.GetComponent<AllianceMemberUIEx>().muGUID == uParam)
             {
                 // break comes right after Remove, because removing during a foreach and then going
                 // on to the next item would throw.
