@@ -31,10 +31,10 @@ public class AlliancePropManager : Singleton<AlliancePropManager>
             AllianceMemberBaseData memberLogic = AllianceManager.GetAllianceData().GetAllianceByPlayer(Player.PlayerBase.muGUID);
             if (memberLogic != null)
             {
-                // Strictly greater: a member holding exactly ConPreCount points fails this check,
-                // while AddPropExp still deducts at equality.
+                // Greater or equal: a member holding exactly ConPreCount points passes this check,
+                // matching AddPropExp, which deducts at equality.
                 int curMinPoint = (int)GameConfigField.GetValue(GameConfigKeys.ConPreCount);
-                if (curMinPoint < memberLogic.GetPoint())
+                if (curMinPoint <= memberLogic.GetPoint())
                 {
                     return true;
                 }
