@@ -133,8 +133,8 @@ public class AllianceTrendsUI : MonoBehaviour
         }
         else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_ADD_SCORE)
         {
-            // These two score types format here already. Add score is then formatted again with
-            // only the name, so its text must not hold braces.
+            // These two score types format here already, and the result is used as the label
+            // text as it is.
             szFormat = string.Format(Table<StrDicField>.GetField(704).mStrContent, rData.m_szName, rData.m_szDisName);
         }
         else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_MAP_SCORE)
@@ -156,9 +156,9 @@ public class AllianceTrendsUI : MonoBehaviour
             {
                 mTipsLabel.text = string.Format(szFormat, rData.m_szName, rData.m_szDisName);
             }
-            else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_MAP_SCORE)
+            else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_MAP_SCORE || rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_ADD_SCORE)
             {
-                mTipsLabel.text = string.Format(szFormat, rData.m_szName, rData.m_szDisName);
+                mTipsLabel.text = szFormat;
             }
             else
             {
