@@ -109,6 +109,8 @@ public class AllianceUI : MonoBehaviour {
     {
         WaitUpdate.CloseWaitUpdate();
         GameInputEx.HoldListener();
+        EventMgr.RegisterEvent(EventEnum.OnUpdateAllianceSprite, new EventMgr.Fun(UpDateSprite));
+        EventMgr.RegisterEvent(EventEnum.AllianceChildUILoadSucc, AllianceChildUILoadSucc);
     }
 
     void OnDisable()
@@ -475,9 +477,9 @@ public class AllianceUI : MonoBehaviour {
                 }
             }
 
-            // mAllianceCount minus one leaves out the player's own alliance. If more alliances
-            // exist than rows, a loading row is appended to request the next page.
-            if (AllianceManager.mAllianceCount - 1 > mObjList.Count)
+            // mAllianceCount minus one leaves out the player's own alliance when the player has one.
+            // If more alliances exist than rows, a loading row is appended to request the next page.
+            if ((Player.PlayerBase.muAllianceID > 0 ? AllianceManager.mAllianceCount - 1 : AllianceManager.mAllianceCount) > mObjList.Count)
             {
                 GameObject loadingObj = GetInstantiate(mLoadingUITemp);
                 loadingObj.GetComponent<AllianceLoadingDataUI>().mnType = ALLIANCE_CHILD_TYPE.ALLIANCE_BASE;
@@ -532,7 +534,7 @@ public class AllianceUI : MonoBehaviour {
         {
             if (type == ALLIANCE_CHILD_TYPE.ALLIANCE_BASE)
             {
-                if (Obj.GetComponent<AllianceChildUI>().mAllianceID == uParam)
+                if (Obj.GetComponent<AllianceChildUI>() != null && Obj.GetComponent<AllianceChildUI>().mAllianceID == uParam)
                 {
                     bDel = true;
                 }
@@ -878,7 +880,7 @@ public class AllianceUI : MonoBehaviour {
             }
         }
 
-        mAllianceBuildSprite.gameObject.SetActive(bShow);
+        mAllianceGiftSprite.gameObject.SetActive(bShow);
     }
 
     private void UpDateAlianceBattleTab()
