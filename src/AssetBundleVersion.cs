@@ -214,7 +214,8 @@ public class AssetBundleVersion
         }
         catch (WebException e)
         {
-            if (WebExceptionStatus.ConnectFailure == e.Status || WebExceptionStatus.Timeout == e.Status)
+            if (WebExceptionStatus.ConnectFailure == e.Status || WebExceptionStatus.Timeout == e.Status
+                || WebExceptionStatus.ProtocolError == e.Status)
             {
                 mError = true;
                 return null;
@@ -265,7 +266,8 @@ public class AssetBundleVersion
         }
         catch (WebException e)
         {
-            if (WebExceptionStatus.ConnectFailure == e.Status || WebExceptionStatus.Timeout == e.Status)
+            if (WebExceptionStatus.ConnectFailure == e.Status || WebExceptionStatus.Timeout == e.Status
+                || WebExceptionStatus.ProtocolError == e.Status)
             {
                 mError = true;
                 return null;
@@ -336,7 +338,8 @@ public class AssetBundleVersion
         }
         catch (WebException e)
         {
-            if (WebExceptionStatus.ConnectFailure == e.Status || WebExceptionStatus.Timeout == e.Status)
+            if (WebExceptionStatus.ConnectFailure == e.Status || WebExceptionStatus.Timeout == e.Status
+                || WebExceptionStatus.ProtocolError == e.Status)
             {
                 mError = true;
                 return false;
@@ -576,14 +579,15 @@ public class AssetBundleVersion
 
             try
             {
-                if (patchListTempFileLenght < pair.Length)
+                long recordLength = System.Text.Encoding.UTF8.GetByteCount(pair + System.Environment.NewLine);
+                if (patchListTempFileLenght < recordLength)
                 {
                     Debug.Log("删除记录" + patchListTempFileLenght + " " + pair.Length);
                     patchListTempFile.Close();
                     return false;
                 }
 
-                patchListTempFileLenght -= (pair.Length + 1);
+                patchListTempFileLenght -= recordLength;
                 patchListTempFile.SetLength(patchListTempFileLenght);
                 patchListTempFile.Flush();
 
