@@ -73,7 +73,7 @@ public class AsyncLoader : MonoBehaviour
         }
         yield return null;
 
-        string bundleDir = prefabDir.Substring(0, prefabDir.LastIndexOf("/"));
+        string bundleDir = CreateRetPacket(prefabDir).mBundleDir;
 
         GameObject obj = null;
         WWW wwwPrefab = null;
