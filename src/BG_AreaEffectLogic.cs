@@ -335,6 +335,11 @@ public class BG_AreaEffectLogic001 : BG_AreaEffectLogic
                         break;
                 }
 
+                if (nSelected > 0)
+                {
+                    nBatch++;
+                }
+
                 break;
             }
 
@@ -521,11 +526,16 @@ public class BG_AreaEffectLogic002 : BG_AreaEffectLogic
                         break;
                     }
 
-                    pBodyGetArray[nRand] = pBodyGetArray[nRandValid--];
+                    pBodyGetArray[nRand] = pBodyGetArray[nBodyShufflePos];
                     if (nRandValid < 0)
                         break;
 
                     nBodyShufflePos++;
+                }
+
+                if (nSelected > 0)
+                {
+                    nBatch++;
                 }
 
                 break;
@@ -690,6 +700,11 @@ public class BG_AreaEffectLogic003 : BG_AreaEffectLogic
                     pBodyGetArray[nRand] = pBodyGetArray[nRandValid--];
                     if (nRandValid < 0)
                         break;
+                }
+
+                if (nSelected > 0)
+                {
+                    nBatch++;
                 }
 
                 break;
