@@ -138,8 +138,8 @@ public class BG_AttackSkillLogic : BG_SkillLogic
                                                 buffDesc.m_BuffID = (uint)buff;
                                                 buffDesc.m_pLogic = buffLogic;
                                                 buffDesc.m_pBuffInfo = buffInfo;
-                                                // On a miss this instance is never given back to the
-                                                // cache.
+                                                // On a miss this instance is given back to the cache
+                                                // after the hit roll.
                                                 suckBlockBuffInstance = desc.m_pTarget.AddBuff(buffDesc);
                                             }
                                             break;
@@ -173,6 +173,10 @@ public class BG_AttackSkillLogic : BG_SkillLogic
         bool isHit = IsHit(desc);
         if (!isHit)
         {
+            if (suckBlockBuffInstance != null && desc.m_pBuffCache != null)
+            {
+                desc.m_pBuffCache.FreeObjCache(suckBlockBuffInstance);
+            }
             res.m_Damage = 0;
             res.AddResult((ushort)EffectResultType.EFFRES_MISS);
             res.m_SelfIndex = (byte)desc.m_pTarget.GetBodyID();
@@ -186,7 +190,7 @@ public class BG_AttackSkillLogic : BG_SkillLogic
             desc.m_pBuffLogicManager.GetSkillSubjoinLogic().SkillHitOperate(spellField, desc);
         }
 
-        if (buffDesc.m_pLogic != null)
+        if (buffDesc.m_pLogic != null && suckBlockBuffInstance == null)
         {
             desc.m_pTarget.AddBuff(buffDesc);
         }
@@ -363,6 +367,10 @@ public class BG_AttackSkillLogic : BG_SkillLogic
         if (shield > 0)
         {
             damage -= shield;
+            if (suckBlockBuffInstance != null && desc.m_pBuffCache != null)
+            {
+                desc.m_pBuffCache.FreeObjCache(suckBlockBuffInstance);
+            }
         }
         else
         {
@@ -385,10 +393,13 @@ public class BG_AttackSkillLogic : BG_SkillLogic
                 if (critical)
                 {
                     // 计算暴击倍数
-                    long temp = damage;
-                    temp = temp * criticalTimes / 100;
+                    if (criticalTimes > 0)
+                    {
+                        long temp = damage;
+                        temp = temp * criticalTimes / 100;
 
-                    damage = (int)temp;
+                        damage = (int)temp;
+                    }
                     // CRITICAL may already have been added in the first pass, so it can be added
                     // twice.
                     res.AddResult((ushort)EffectResultType.EFFRES_CRITICAL);
