@@ -499,7 +499,7 @@ public class BG_SkillAreaEffectEvent : BG_BattleEvent
             }
             else if (m_CurDamage < 0)
             {
-                m_CurDamage -= nReduceDamage;
+                m_CurDamage += nReduceDamage;
                 if (m_CurDamage > 0)
                     return false;
             }
