@@ -1052,6 +1052,7 @@ public class BG_BattleManager
 			pBody.GetSkillList().SetAgain(pCurReady.GetSkillID(), 0);
 		} else {
 			bool bFound = false;
+			BG_SkillReleaseEvent pOrigin = pCurReady;
 
 			foreach ( var i in evtMap ) {
 				BG_BattleEvent evt = i.Value;
@@ -1080,6 +1081,8 @@ public class BG_BattleManager
 			}
 
 			if ( bFound ) {
+				restore.Add(pOrigin);
+				restoreAt.Add(500 + nBegin);
 				foreach ( var i in evtMap ) {
 					BG_BattleEvent evt = i.Value;
 					Validatable.Assert(evt != null);
@@ -1095,6 +1098,8 @@ public class BG_BattleManager
 					if ( ready.GetAttacker() != (pBody) )
 						continue;
 					removable.Add(i.Key);
+					if ( ready == pCurReady )
+						continue;
 					restore.Add(ready);
 					restoreAt.Add(nAheadBase);
 				}
@@ -1989,7 +1994,7 @@ public class BG_BattleManager
                     }
 
                     if (uListId != 0) {
-                        pDropTableGroup[uLoop] = Table<DropListField>.GetField(uListId);
+                        pDropTableGroup[uDropCount] = Table<DropListField>.GetField(uListId);
                     } else {
                         nShinnyArray[i] = false;
                     }
@@ -2003,13 +2008,13 @@ public class BG_BattleManager
                         uListId = (uint)pMonster.dropID[uLoop];
                     }
                     if (uListId != 0) {
-                        pDropTableGroup[uLoop] = Table<DropListField>.GetField(uListId);
+                        pDropTableGroup[uDropCount] = Table<DropListField>.GetField(uListId);
                     }
 
                 }
                 // A slot with no list still adds nothing to uDropCount. GetRandItem reads only the
                 // first uDropCount entries, so the lists must be filled from index 0 with no gaps.
-                if (pDropTableGroup[uLoop] == null) {
+                if (pDropTableGroup[uDropCount] == null) {
 					if (uListId != 0)
                         UnityEngine.Debug.LogError("DropList Err!, Monster=" + pChar.GetDataID() + ", uDropListId=" + uListId +
                                  ", shinnyFlags=" + nShinnyArray[i]);
@@ -2270,7 +2275,7 @@ public class BG_BattleManager
 					}
 
 					if ( uListId != 0 ) {
-						pDropTableGroup[uLoop] = Table<DropListField>.GetField(uListId);
+						pDropTableGroup[uDropCount] = Table<DropListField>.GetField(uListId);
 					} else {
 						nShinnyArray[i] = false;
 					}
@@ -2282,11 +2287,11 @@ public class BG_BattleManager
 						uListId = (uint)pMonster.dropID[uLoop];
 					}
 					if ( uListId != 0 ) {
-						pDropTableGroup[uLoop] = Table<DropListField>.GetField(uListId);
+						pDropTableGroup[uDropCount] = Table<DropListField>.GetField(uListId);
 					}
 				}
 
-				if ( pDropTableGroup[uLoop] == null ) {
+				if ( pDropTableGroup[uDropCount] == null ) {
 					if ( uListId != 0 )
 						UnityEngine.Debug.LogError("DropList Err!, Monster="
 											+ monsterId + ", uDropListId=" + uListId
