@@ -43,8 +43,7 @@ public class BG_BodyDynamicProperty
 		// type-100.
 		if( iType < 18 )
 		{
-			// This does not set the stale bit, so a cached final value may not reflect the change
-			// until Clean runs.
+			// The stale bit is set below, so the next read recomputes the final value.
 			m_BodyPropValue.SetAttr( (int)iType, m_BodyPropValue.GetAttr( (int)iType ) + iPropValue );
 		}
 		else
@@ -54,6 +53,7 @@ public class BG_BodyDynamicProperty
 			Validatable.Assert( iType < 18 );
 			m_BodyPropPercent.SetAttr( (int)iType, m_BodyPropPercent.GetAttr( (int)iType ) + iPropValue );
 		}
+		m_AttrFlag.SetBit( (int)iType, true );
 	}
 
 	public int GetPropertyByType(uint aiType)
@@ -90,8 +90,9 @@ public class BG_BodyDynamicProperty
             return;
         }
 
-        // The stale bit is not set, so the new base only appears after a Clean.
+        // The stale bit is set, so the next read recomputes the final value.
         m_BaseProp.SetAttr((int)iPropType, iPropValue);
+        m_AttrFlag.SetBit((int)iPropType, true);
     }
 
 	//获得最终属性。
