@@ -168,11 +168,12 @@ public class BG_CharacterBody : BG_GameBody
     }
 
 	/// <summary>
-	/// GetHp plus a negative hp below zero wraps to a huge uint, which SetHp then clamps to max HP.
+	/// GetHp plus a negative hp below zero is held at 0; SetHp then clamps the result to max HP.
 	/// </summary>
 	public void AddHp( int hp )
 	{
-		uint nHp = (uint)(GetHp() + hp);
+		long nSum = (long)GetHp() + hp;
+		uint nHp = nSum < 0 ? 0u : (uint)nSum;
 		SetHp(nHp);
 	}
 
