@@ -252,7 +252,7 @@ public class BG_SkillSubjoinLogic
         }
 
         // Only the once-again and once-target buff logics are written to the battle archive.
-        if (pLogic.GetLogicID() == BuffLogicType.eBUFFLGC_ONCE_AGAIN || pLogic.GetLogicID() == BuffLogicType.eBUFFLGC_ONCE_TARGET)
+        if (pLogic != null && (pLogic.GetLogicID() == BuffLogicType.eBUFFLGC_ONCE_AGAIN || pLogic.GetLogicID() == BuffLogicType.eBUFFLGC_ONCE_TARGET))
         {
             BG_BattleManager pBattleManager = BG_GameLogicModuleManager.GetInstance().GetBattleManager();
             pBattleManager.BuffArchive.OnAddBuff((uint)nBufID, nAttBodyID, nTarBodyID, rSkillDesc.m_Time);
