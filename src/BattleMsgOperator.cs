@@ -346,9 +346,8 @@ public class BattleMsgOperator
                         // leaves fewer troops deducted.
                         if (iOdds < BG_BattleRand.Instance.GetRand(0, 1000))
                         {
-                            // One troop at a time is deducted, keyed by the loss type value rather
-                            // than m_LossID.
-                            TroopInterface.DecreaseTroop(tmpLoss.m_Type, 1);
+                            // One troop at a time is deducted, keyed by m_LossID.
+                            TroopInterface.DecreaseTroop(tmpLoss.m_LossID, 1);
                         }
                     }
                 break;
