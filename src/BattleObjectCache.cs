@@ -209,6 +209,7 @@ public class BattleObjCache_QuePair
                 }
             }
             obj.layer = LayerMask.NameToLayer("Battle");
+            obj.SetActive(true);
         }
 
         BattleObjCachePreloader tmpPreloader = obj.GetComponent<BattleObjCachePreloader>();
