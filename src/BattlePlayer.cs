@@ -600,7 +600,7 @@ public class BattlePlayer : MonoBehaviour
                 {
                     if (Validatable.IsValid(enemyId) && enemyId > 0)
                     {
-                        yield return StartCoroutine(LoadMainShip(counter));
+                        yield return StartCoroutine(LoadEMain(counter));
                     }
                     ++counter;
                 }
