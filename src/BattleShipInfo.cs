@@ -55,9 +55,6 @@ public class BattleShipInfo : MonoBehaviour
         else
             shipLevel.dynamicFont = UILabel.DynamicFont.ChildShipLevel;
 
-        // Runs after both branches, so the icon always comes from GetShipIconSprite, replacing any
-        // replay icon set above.
-        shipIcon.spriteName = BattleManager.GetShipIconSprite(index);
         shipIcon.MakePixelPerfect(); 
 	}
 
