@@ -389,8 +389,9 @@ public class BattleUI : MonoBehaviour {
     public static void Show()
     {
         mSelf.gameObject.SetActive(true);
-        // mBattleCalculate must already be loaded; on the learn-from path it is null.
-        mSelf.mBattleCalculate.SetActive(false);
+        // mBattleCalculate is only loaded on some paths; on the learn-from path it is null.
+        if (null != mSelf.mBattleCalculate)
+            mSelf.mBattleCalculate.SetActive(false);
         mSelf.mBattleMainPanel.SetActive( true );
     } 
     
