@@ -63,10 +63,14 @@ public class BattleVictoryPanel : MonoBehaviour {
             return;
         }
 
-        // Type 2 (arena) shows no rewards or drops, and slots from an earlier call stay as they
-        // were.
+        // Type 2 (arena) shows no rewards or drops, so slots from an earlier call are hidden.
         if (BattleManager.Balance.mBattleType == 2)
 		{
+            for (int i = 0; i < mMoneyBars.Length; ++i)
+                mMoneyBars[i].Hide();
+            for (int i = 0; i < mItemBars.Length; ++i)
+                mItemBars[i].Hide();
+            mNothingDrop.SetActive(false);
 	        
 		}
 		else
@@ -121,7 +125,7 @@ public class BattleVictoryPanel : MonoBehaviour {
 			    if( i < allCount && i < maxDropShow )
 			    {
 				    BattleDrop drop =  BattleManager.Drops[i];
-				    if( drop.mDropType == DROP_TYPE.DROP_EQUIP )
+				    if( drop != null && drop.mDropType == DROP_TYPE.DROP_EQUIP )
 				    {
 					    BattleVictoryItemBar bar = mItemBars[slot++];
 					    EquipField itemInfo  = Table<EquipField>.GetField( drop.mDropID );
@@ -134,8 +138,9 @@ public class BattleVictoryPanel : MonoBehaviour {
 
             foreach (KeyValuePair <int,int>iter in dic)
             {
-                // slot grows with each merged item ID and is never checked against
-                // mItemBars.Length, so there must be enough bars for every slot.
+                // slot grows with each merged item ID; items beyond mItemBars.Length are not shown.
+                if (slot >= mItemBars.Length)
+                    break;
                 BattleVictoryItemBar bar = mItemBars[slot++];
                 ItemField itemInfo = Table<ItemField>.GetField(iter.Key);
                 bar.SetInfo(itemInfo.mItemName, iter.Value, itemInfo.mItemAltasName, itemInfo.mImageName, iter.Key, 0, DROP_TYPE.DROP_ITEM);
