@@ -104,12 +104,12 @@ public class BitFlag
 
 	/// <summary>
 	/// Packs nBitLen bits starting at nBeginIndex into the low bits of the result. The check uses
-	/// section capacity with &gt;=, so with 2 sections, begin 60 and length 4 give 64 &gt;= 64 and
-	/// return 0. A rejected range also returns 0, the same as a range of clear bits.
+	/// section capacity with &gt;, so with 2 sections, begin 60 and length 4 give 64, which is
+	/// accepted. A rejected range also returns 0, the same as a range of clear bits.
 	/// </summary>
 	public Int32 GetBitValue(Int32 nBeginIndex, Int32 nBitLen)
 	{
-		if( nBeginIndex + nBitLen >= mNeedSection*32)
+		if( nBeginIndex + nBitLen > mNeedSection*32)
 		{
 			return 0;
 		}
@@ -132,7 +132,7 @@ public class BitFlag
 	/// </summary>
 	public void SetBitValue(Int32 nBeginIndex, Int32 nBitLen, Int32 Num)
 	{
-		if( nBeginIndex + nBitLen >= mNeedSection*32)
+		if( nBeginIndex + nBitLen > mNeedSection*32)
 		{
 				return ;
 		}
