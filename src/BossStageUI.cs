@@ -24,8 +24,12 @@ public class BossStageUI : MonoBehaviour
     int miStageID = -1;
     int TransferID = -1;
     int miDeployID = -1;
+    private string msWeekPrefix;
+    private string msDayPrefix;
     void Awake()
     {       
+        msWeekPrefix = labelWeek.text;
+        msDayPrefix = labelDay.text;
         UIEventListener.Get(objBtnExit).onClick += OnClkBtnExit;
         UIEventListener.Get(objBtnInfo).onClick += OnClkBtnInfo;
         UIEventListener.Get(objBtnEnter).onClick += OnClkBtnEnter;
@@ -134,12 +138,12 @@ public class BossStageUI : MonoBehaviour
         int nCurWeekRemainCount;
         FubenMgr.GetCurCountInfoByFubenID(miFubenID, miStageID,out nCurDayRemainCount, out nCurWeekRemainCount);
 
-        // Appended with +=, so the label's existing text acts as the prefix; repeated refreshes
-        // keep extending it.
-        labelWeek.text += "" + nCurWeekRemainCount + "/" + nWeekTotalCount;
+        // The label's original text, captured in Awake, acts as the prefix; each refresh
+        // replaces the counts.
+        labelWeek.text = msWeekPrefix + nCurWeekRemainCount + "/" + nWeekTotalCount;
         // The day label shows total minus the remaining value, e.g. total 3 and value 1 gives
         // "2/3".
-        labelDay.text += "" + (nDayTotalCount - nCurDayRemainCount) + "/" + nDayTotalCount;
+        labelDay.text = msDayPrefix + (nDayTotalCount - nCurDayRemainCount) + "/" + nDayTotalCount;
 
     }
 
