@@ -67,8 +67,8 @@ public class BulletAI : ShootAI
 
     protected override void Update()
     {
-        // Translate works in local space, but mDirection was computed in world space.
-        transform.Translate(mDirection * FixedDeltaTime * mVelocity);
+        // mDirection was computed in world space, so Translate is told to use world space.
+        transform.Translate(mDirection * FixedDeltaTime * mVelocity, Space.World);
         base.Update();
     }
 
