@@ -597,6 +597,7 @@ public class ChatUIItem : MonoBehaviour
     private CallBack mCallBack;
     private float mfHeight = 0;
     private bool mbCalcHeight = false;
+    private Vector3 mvApplied = Vector3.zero;
 
     public delegate void CallBack(ChatRecord arg, GameObject obj);
     public void SetInfo(ChatRecord aInfo, CallBack aCallBack)
@@ -653,20 +654,21 @@ public class ChatUIItem : MonoBehaviour
         //没办法，等到行数计算完毕该函数才有效。
         float fLineSum = labelContent.relativeSize.y;
         // Each line after the first adds fNewLineAddHeight. For example, 3 lines at 25 add 50.
-        // This adds to the current scale, so each run grows the background further.
+        // The growth from the previous run is taken off first, so repeated runs do not accumulate.
         Vector3 vAdd = new Vector3(0, fNewLineAddHeight * (fLineSum - 1), 0);
         
-        bgImgTransform.localScale = bgImgTransform.localScale + vAdd;
+        bgImgTransform.localScale = bgImgTransform.localScale - mvApplied + vAdd;
         if (bgImgTransform.parent != null)
         {
             BoxCollider aCollider = bgImgTransform.parent.GetComponent<BoxCollider>();
             if (aCollider != null)
             {
                 // The parent's collider grows by the same amount so the extra lines are clickable.
-                aCollider.size = aCollider.size + vAdd;
+                aCollider.size = aCollider.size - mvApplied + vAdd;
             }
         }
 
+        mvApplied = vAdd;
         mfHeight = bgImgTransform.localScale.y;
     }
 
