@@ -371,12 +371,15 @@ public class ChatMgr
         EventArgEx evt = new EventArgEx();
         evt.Add(loRecd);
         EventMgr.FireEvent(EventEnum.OnChatRecordUpdate, evt);
+        if (arg.mbyChannelType == (byte)ChatChannelType.eSYSTEM)
+        {
+            return;
+        }
         if (mLatestNotSysChat == null)
         {
             mLatestNotSysChat = new ChatRecord();
         }
-        // The preview is copied from the last record added, which for system lines is the renamed
-        // copy, so it is not limited to non-system chat.
+        // The preview is copied from the last record added, and only for non-system chat.
         loRecd.CopyTo(mLatestNotSysChat);
     }
 
