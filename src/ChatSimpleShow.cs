@@ -25,6 +25,7 @@ public class ChatSimpleShow : MonoBehaviour
         if (lo != null)
         {
             ShowSimpleChatData(lo);
+            mbRefresh = true;
         }
     }
 
