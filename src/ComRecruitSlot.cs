@@ -97,19 +97,21 @@ public class ComRecruitSlot : MonoBehaviour
 
         LevelText.text = commander.muLevel.ToString();
         // 显示大头像iamge
-        if (null == UIHeadImage.GetComponent<SpriteLoader>())
+        SpriteLoader headLoader = UIHeadImage.GetComponent<SpriteLoader>();
+        if (null == headLoader)
         {
-            SpriteLoader loader = UIHeadImage.gameObject.AddComponent<SpriteLoader>();
-            loader.atlasPath = field.mBigHeadAltas;
-            loader.spriteName = field.mBigHeadImageName;
+            headLoader = UIHeadImage.gameObject.AddComponent<SpriteLoader>();
         }
+        headLoader.atlasPath = field.mBigHeadAltas;
+        headLoader.spriteName = field.mBigHeadImageName;
 
-        if (null == QualityBj.GetComponent<SpriteLoader>())
+        SpriteLoader qualityLoader = QualityBj.GetComponent<SpriteLoader>();
+        if (null == qualityLoader)
         {
-            SpriteLoader loader = QualityBj.gameObject.AddComponent<SpriteLoader>();
-            loader.atlasPath = field.mBigQualityAltas;
-            loader.spriteName = field.mBigQualityImageName;
+            qualityLoader = QualityBj.gameObject.AddComponent<SpriteLoader>();
         }
+        qualityLoader.atlasPath = field.mBigQualityAltas;
+        qualityLoader.spriteName = field.mBigQualityImageName;
 
         CommanderField fieldCmd = Table<CommanderField>.GetField(commander.muCommanderType);
         // 名字;
