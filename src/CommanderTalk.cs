@@ -100,6 +100,7 @@ public class CommanderTalk : MonoBehaviour
 		}
 
 		CommanderTalkTip.Say(field.mStrings[talkIdx], GetLRPoint());
+		talkIdx++;
 	}
 
 	void PushRandTalk()
