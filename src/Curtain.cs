@@ -76,8 +76,8 @@ public class Curtain
 		{
 			UnityEngine.Debug.LogWarning("Show Curtain Events Conflict \n上次调用：\n" + Curtain.stackStrcbShowCallBack + "\n本次调用：\n" + curtainCallBack.Method.DeclaringType.ToString() + ":" + curtainCallBack.Method);
 		}
-		// Throws if curtainCallBack is null, since Method is read without a check.
-		Curtain.stackStrcbShowCallBack = curtainCallBack.Method.DeclaringType.ToString() + ":" + curtainCallBack.Method;
+		// The caller is recorded only when a callback is given.
+		Curtain.stackStrcbShowCallBack = (curtainCallBack == null) ? string.Empty : (curtainCallBack.Method.DeclaringType.ToString() + ":" + curtainCallBack.Method);
 		Curtain.cbShowCallBack = curtainCallBack;
 		Curtain.mCurtainUI.Show();
 	}
