@@ -14,6 +14,8 @@ public class CurtainUI : MonoBehaviour
 		base.gameObject.SetActive(true);
 		this.toBlack.eventReceiver = callBackObj;
 		this.toBlack.callWhenFinished = callBackFun;
+		this.fromBlack.enabled = false;
+		this.toBlack.enabled = true;
 		// Reset restarts the tween, so a repeated show fades from the start again.
 		this.toBlack.Reset();
 		this.toBlack.Play(true);
