@@ -51,6 +51,12 @@ public class DestoryEquipTip : MonoBehaviour
         {
             mEquipGUIDList = EquipGUIDList;
             UIEventListener.Get(mInstance.OKButton).onClick = Func;
+            for (int i = mInstance.DragPanel.transform.childCount - 1; i >= 0; --i)
+            {
+                GameObject child = mInstance.DragPanel.transform.GetChild(i).gameObject;
+                if (child != mInstance.Template)
+                    NGUITools.Destroy(child);
+            }
             mInstance.ShowInfo();
         }
     }
@@ -73,8 +79,7 @@ public class DestoryEquipTip : MonoBehaviour
                 continue;
 
             CurrencyField field = Table<CurrencyField>.GetField(i);
-            // Rows are added without removing earlier ones, so calling this again on a live panel
-            // appends new rows after the old ones.
+            // Rows are added here; on a live panel the earlier rows are removed before this runs.
             GameObject go = NGUITools.AddChild(DragPanel, Template);
             go.SetActive(true);
 
