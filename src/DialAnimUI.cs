@@ -112,7 +112,7 @@ public class DialAnimUI : MonoBehaviour
         mEndAniTime = 0;
         mAnimCount = 0;
         tempCount = 0;
-        mObjList.Clear();
+        mObjList = new List<GameObject>();
         onFinished = null;
     }
 
