@@ -66,14 +66,14 @@ public class DragFlagUIScript : MonoBehaviour
             b.max = Vector3.Scale(b.max, localScale);
 
             // Width is summed only over the first row (the first columnNum children). Height is
-            // summed once per row, using each row's first child. A columns value of 0 makes the
-            // modulo throw.
-            if (number < columnNum)
+            // summed once per row, using each row's first child. A columns value of 0 puts every
+            // child on a single row.
+            if (columnNum <= 0 || number < columnNum)
             {
                 sumScale.x += b.size.x;
             }
 
-            if (number % columnNum == 0)
+            if (columnNum <= 0 ? number == 0 : number % columnNum == 0)
             {
                 sumScale.y += b.size.y;
             }
