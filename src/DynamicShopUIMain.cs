@@ -127,8 +127,7 @@ public class DynamicShopUIMain : MonoBehaviour
         if (num <= 0u)
         {
             uint curServerTime = Player.GetCurServerTime();
-            this.DoFresh();
-            this.SendFreeFreshMsg(this.mShopType, curServerTime);
+            this.OnFresh((uint)this.GetShopRecentyFreeFreshTime(curServerTime, Player.GetCurServerTimeZone(), this.mShopType), curServerTime, true);
         }
         else
         {
