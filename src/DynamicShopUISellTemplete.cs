@@ -29,9 +29,7 @@ public class DynamicShopUISellTemplete : MonoBehaviour
         mShopType = etype;
         uiTips.text = shopField.mTips;
 
-        // The balance comes from the currency tied to the shop type, not from mNeedMoneyType, so a
-        // price in another currency is coloured against the wrong balance.
-        uint dwCurMoney = GetCurMoney();
+        uint dwCurMoney = Player.PlayerBase.GetCurrencyCount(shopField.mNeedMoneyType);
         uiNeedMoney.text = shopField.mNeedMoneyCount.ToString();
 
         // A price above the balance turns red; the check is repeated on click because the balance
@@ -137,7 +135,7 @@ public class DynamicShopUISellTemplete : MonoBehaviour
         }
 
         //检查货币
-        uint dwCurMoney = GetCurMoney();
+        uint dwCurMoney = Player.PlayerBase.GetCurrencyCount(mShopField.mNeedMoneyType);
         if (dwCurMoney < mShopField.mNeedMoneyCount)
         {
 
