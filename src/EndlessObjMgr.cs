@@ -132,6 +132,7 @@ public class EndlessObjMgr : MonoBehaviour
             uint guid = arg.Get<uint>(0);
 
             GameObject pOwner = mobjCurMonster;
+            mobjCurMonster = null;
             if (pOwner == null)
                 pOwner = monsterObjs[guid];
             
@@ -230,6 +231,7 @@ public class EndlessObjMgr : MonoBehaviour
             uint eTab = arg.Get<uint>(0);
 
             GameObject pOwner = mobjCurBox;
+            mobjCurBox = null;
             if (pOwner == null)
                 pOwner = boxObjs[eTab];
             
