@@ -101,7 +101,13 @@ public class EquipToolTip: ToolTip
     public static EquipArchive Equip
     {
         get { return mEquipArchive; }
-        set { value.CopyTo(mEquipArchive); }
+        set
+        {
+            if (value == null)
+                mEquipArchive.Clear();
+            else
+                value.CopyTo(mEquipArchive);
+        }
     }
 
     private static bool mIsPackage = true;
@@ -762,7 +768,7 @@ public class EquipToolTip: ToolTip
 
             for (int i = 0; i < TempFieldInfo.mHoleNum; i++)
             {
-                if (TempArchive.mGemID[i] > 0)
+                if (TempArchive.mGemID[i] > 0 && TempArchive.mGemID[i] != uint.MaxValue)
                 {
                     ItemField ItemInfo = Table<ItemField>.GetField(TempArchive.mGemID[i]);
 
