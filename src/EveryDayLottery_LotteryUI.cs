@@ -224,7 +224,7 @@ public class EveryDayLottery_LotteryUI : MonoBehaviour
         foreach(var obj in mObjList)
         {
             EveryDayLottery_LotteryItemUI item = obj.GetComponent<EveryDayLottery_LotteryItemUI>();
-            // The active background marks the slot the wheel stopped on. The effect is parented to
+            // The active background marks the slot the wheel stopped on. The effect is placed on
             // that slot.
             if(item.mBackground.activeSelf == true)
             {
@@ -233,6 +233,7 @@ public class EveryDayLottery_LotteryUI : MonoBehaviour
             }
         }
         Effect.transform.localPosition = new Vector3(0, 0, mEffZ);
+        Effect.transform.parent = gameObject.transform;
         Effect.SetActive(true);
         Invoke("EndEff", mAnimWaitTime);
     }
