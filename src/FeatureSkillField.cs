@@ -74,6 +74,12 @@ public class FeatureSkillField : Field
             return count;
         }
 
+        // -1 in the ship ID column is stored as uint.MaxValue, which the step lookup skips.
+        private static uint ParseShipID(string strShipID)
+        {
+            return strShipID.Trim() == "-1" ? uint.MaxValue : uint.Parse(strShipID);
+        }
+
         public override bool Parse(string[] fields)
         {
             try
@@ -101,7 +107,7 @@ public class FeatureSkillField : Field
                     // an empty column throws in uint.Parse.
                     if(strShipIDListArray.Length > 0)
                     {
-                        uint nFirstShipID = uint.Parse(strShipIDListArray[0]);
+                        uint nFirstShipID = ParseShipID(strShipIDListArray[0]);
                         // The line type is the first ship ID divided by 100, e.g. 1203 gives 12.
                         // Ship IDs must keep that numbering.
                         featureSkill.m_ShipOrgType = nFirstShipID / 100;  // 改为通过配置ShipID计算，不再使用配置类型
@@ -109,7 +115,7 @@ public class FeatureSkillField : Field
 
                     for (int j = 0; j < strShipIDListArray.Length; ++j)
                     {
-                        featureSkill.m_ShipStepIDList.Add(uint.Parse(strShipIDListArray[j]));
+                        featureSkill.m_ShipStepIDList.Add(ParseShipID(strShipIDListArray[j]));
                     }
 
                     for(int k = 0; k < strSkillListArray.Length; ++k)
