@@ -42,9 +42,12 @@ public class FormationBeginUI : MonoBehaviour
         {
             mTargetID = NavigateMap.ClickedID;
         }
-        // CheckTargetID may hide this panel, but Start still goes on to fill labels and register
-        // events for this frame.
+        // CheckTargetID may hide this panel; when there is no target at all, Start stops here.
         CheckTargetID();
+        if ( mTargetID <= 0 )
+        {
+            return;
+        }
         SetStarInfo();
 
         UIEventListener.Get(CloseBtn).onClick = OnClose;      
