@@ -195,6 +195,7 @@ public class FormationFightEndUI : MonoBehaviour
             {
                 if(tMonsterfield.mAllBatPoint >0)
                 {
+                    AlliancePointText.text = tMonsterfield.mAllBatPoint.ToString ();
                     mAlliancePointLabel.gameObject.SetActive (true);
                 }
                 
