@@ -237,7 +237,7 @@ public class FormationFightInfoUI : MonoBehaviour
         {
             AlnBatPoint AlnBatPoint = rankMsg.m_AlnBatPoint[i];
             GameObject go = NGUITools.AddChild(InfoRoot, AllianceInfoPrefab);
-            go.name = i.ToString() + "_AlliancePointBar";
+            go.name = i.ToString().PadLeft(rankMsg.m_uCount.ToString().Length, '0') + "_AlliancePointBar";
             mObjList.Add(go);
 
             go.SetActive(true);
@@ -279,7 +279,7 @@ public class FormationFightInfoUI : MonoBehaviour
         {
             AlnBatBaseRank alnBatPoint = TeamData.m_AlnBatBaseRank[i];
             GameObject go = NGUITools.AddChild(InfoRoot, TeamInfoPrefab);
-            go.name = i.ToString() + "_TeamPointBar";
+            go.name = i.ToString().PadLeft(TeamData.m_uCount.ToString().Length, '0') + "_TeamPointBar";
             mObjList.Add(go);
 
             go.SetActive(true);
@@ -308,9 +308,9 @@ public class FormationFightInfoUI : MonoBehaviour
             go.SetActive(true);
 
             F_FightInfo_TeamInfoBar Script = go.GetComponent<F_FightInfo_TeamInfoBar>();
-            // Numbering restarts at 1 for each page because i is the index within the page just
-            // received, not across all pages.
-            Script.SetPointInfo((i + 1).ToString(), DataPve.m_Name.m_szName, DataPve.m_Point);
+            // Numbering continues across pages because mObjList holds the rows of every page shown
+            // so far.
+            Script.SetPointInfo((mObjList.Count + 1).ToString(), DataPve.m_Name.m_szName, DataPve.m_Point);
 
             mObjList.Add(go);
         }
