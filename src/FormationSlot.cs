@@ -67,12 +67,15 @@ public class FormationSlot : MonoBehaviour {
 					LeadShipField tableInfo = Table<LeadShipField>.GetField(mShip.mTableID);
 					if (tableInfo != null) {
 						mLabel.text = tableInfo.name;
-						// Only logs; the lookup after it still throws when the atlas is missing.
+						// Logs a missing atlas and leaves the sign's atlas as it was.
 						if(!Formation.AtlasDic.ContainsKey(tableInfo.atlasName))
 						{
 							Debug.Log("Atlas Not Load " + tableInfo.atlasName + " " + Time.time);
 						}
-						mSlotSign.atlas = Formation.AtlasDic[tableInfo.atlasName];
+						else
+						{
+							mSlotSign.atlas = Formation.AtlasDic[tableInfo.atlasName];
+						}
 						mSlotSign.spriteName = tableInfo.spriteName;
 					}
 				}else{
