@@ -510,27 +510,27 @@ public class FriendUI : TechUIEventDispatch
         else if (num2 < num1)
             return -1;
 
-        if (bget2 && giveCount2 == 0)
+        if (bget2 && giveCount2 == 0 && !(bget1 && giveCount1 == 0))
             return 1;
-        else if (bget1 && giveCount1 == 0)
+        else if (bget1 && giveCount1 == 0 && !(bget2 && giveCount2 == 0))
             return -1;
 
 
-        if (!bget2 && giveCount2 == 0)
+        if (!bget2 && giveCount2 == 0 && !(!bget1 && giveCount1 == 0))
             return 1;
-        else if (!bget1 && giveCount1 == 0)
+        else if (!bget1 && giveCount1 == 0 && !(!bget2 && giveCount2 == 0))
             return -1;
 
 
-        if (giveCount2 > 0 && !bget2)
+        if (giveCount2 > 0 && !bget2 && !(giveCount1 > 0 && !bget1))
             return 1;
-        else if (giveCount1 > 0 && !bget1)
+        else if (giveCount1 > 0 && !bget1 && !(giveCount2 > 0 && !bget2))
             return -1;
 
 
-        if (giveCount2 > 0 && bget2)
+        if (giveCount2 > 0 && bget2 && !(giveCount1 > 0 && bget1))
             return 1;
-        else if (giveCount1 > 0 && bget1)
+        else if (giveCount1 > 0 && bget1 && !(giveCount2 > 0 && bget2))
             return -1;
 
         return 0;
