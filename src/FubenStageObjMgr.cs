@@ -132,7 +132,7 @@ public class FubenStageObjMgr : MonoBehaviour
     {
         foreach (ushort i in FubenMgr.GetLiveMonsterPool())
         {
-            return i;
+            return (ushort)Table<MonsterPoolField>.GetField(i).miDeployID;
         }
         return 0;
     }
