@@ -67,6 +67,7 @@ public class GCPvpWorldCup : Message
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPALLENEMY_DATA_SUCC)//106
         {
+            mEnemyData = new Dictionary<uint, PvpWorldCupEnemyDataMsg>();
             // Always exactly 30 enemy records are read; a GUID of 0 marks an unused slot, still
             // consumed so the reads stay aligned.
             for ( int i = 0; i < 30; ++i )
