@@ -91,6 +91,7 @@ public class GCRetBuildingProduce : Message
                         {
                             if (kItem.mBuildGuid == this.mData.mBuildGuid)
                             {
+                                mData.CopyTo(kItem);
                                 break;
                             }
                         }
