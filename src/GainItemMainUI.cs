@@ -220,10 +220,11 @@ public class GainItemMainUI : MonoBehaviour
 
     void ChestsOver()
     {
-        // If nothing was revealed the screen closes at once, and the repeating invoke is not
+        // If nothing was revealed the screen closes at once, and the repeating invoke is also
         // cancelled on this path.
         if (mCurUseCount <= 0)
         {
+            CancelInvoke("ProcShowItemList");
             UIMgr.GetInstence().HideUI(PathConfig.GainItemUIPath);
         }
         else
