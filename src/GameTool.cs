@@ -419,13 +419,13 @@ public class GameTool : MonoBehaviour
             return strText + Money;
         }
 
-        // Integer division truncates: 1234 gives "1.23K", 1050 gives "1.5K", and 1005 gives "1K".
+        // Integer division truncates: 1234 gives "1.23K", 1050 gives "1.05K", and 1005 gives "1K".
         // Only two decimals show, and trailing zeros are dropped, so 1500 shows "1.50" as "1.50"→
         // "1.50" becomes "1.50"? No: 1500 gives tmp 50 and shows "1.50K".
         strText += (Money / 1000);
 
         tmp = (Money % 1000) / 10;
-        if (tmp > 0) strText += ("." + tmp);
+        if (tmp > 0) strText += ("." + tmp.ToString("00"));
 
         strText += "K";
         return strText;
