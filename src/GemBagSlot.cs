@@ -34,9 +34,13 @@ public class GemBagSlot : MonoBehaviour
         mItemTabID = ItemTabID;
         ItemField pItemFeild = Table<ItemField>.GetField(ItemTabID);
 
-        // The loader is added only once, so a reused slot keeps the atlas and sprite of the first
-        // item it showed.
-        if ( null == icon.gameObject.GetComponent<SpriteLoader>() )
+        // The loader is replaced on each call, so a reused slot shows the atlas and sprite of the
+        // item it is given now.
+        SpriteLoader oldLoader = icon.gameObject.GetComponent<SpriteLoader>();
+        if ( null != oldLoader )
+        {
+            DestroyImmediate(oldLoader);
+        }
         {
             SpriteLoader loader = icon.gameObject.AddComponent<SpriteLoader>();
             loader.atlasPath = pItemFeild.mItemAltasName;
