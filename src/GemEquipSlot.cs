@@ -36,8 +36,13 @@ public class GemEquipSlot : MonoBehaviour
     void LoadEquipIcon(uint EquipTabID)
     {
         EquipField equipField = Table<EquipField>.GetField(EquipTabID);
-        // The icon and potential sprites are set only when no SpriteLoader is attached yet, so
-        // later calls on the same slot keep the first images.
+        // Any SpriteLoader left from an earlier call is removed first, so every call loads the
+        // icon and potential sprites of the current equipment.
+        SpriteLoader oldIconLoader = icon.gameObject.GetComponent<SpriteLoader>();
+        if (null != oldIconLoader)
+        {
+            DestroyImmediate(oldIconLoader);
+        }
         if (null == icon.gameObject.GetComponent<SpriteLoader>())
         {
             SpriteLoader sl = icon.gameObject.AddComponent<SpriteLoader>();
@@ -48,6 +53,11 @@ public class GemEquipSlot : MonoBehaviour
         // until Flush runs.
         GameTool.SetImgGray(icon, false);
 
+        SpriteLoader oldPotentialLoader = potential.GetComponent<SpriteLoader>();
+        if (null != oldPotentialLoader)
+        {
+            DestroyImmediate(oldPotentialLoader);
+        }
         if (null == potential.GetComponent<SpriteLoader>())
         {
             EquipArchive earchieve = null;
