@@ -49,7 +49,11 @@ public class GemInlaySlot : MonoBehaviour
 
         ItemField item = Table<ItemField>.GetField(nGemTabID);
 
-        if (null == icon.gameObject.GetComponent<SpriteLoader>())
+        SpriteLoader oldLoader = icon.gameObject.GetComponent<SpriteLoader>();
+        if (null != oldLoader)
+        {
+            DestroyImmediate(oldLoader);
+        }
         {
             SpriteLoader sl = icon.gameObject.AddComponent<SpriteLoader>();
             sl.atlasPath = item.mItemAltasName;
