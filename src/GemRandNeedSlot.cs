@@ -26,12 +26,13 @@ public class GemRandNeedSlot : MonoBehaviour
 
         ItemField itemField = Table<ItemField>.GetField(nGemTabID);
 
-        if (null == Icon.gameObject.GetComponent<SpriteLoader>())
+        SpriteLoader sl = Icon.gameObject.GetComponent<SpriteLoader>();
+        if (null == sl)
         {
-            SpriteLoader sl = Icon.gameObject.AddComponent<SpriteLoader>();
-            sl.atlasPath = itemField.mItemAltasName;
-            sl.spriteName = itemField.mImageName;
+            sl = Icon.gameObject.AddComponent<SpriteLoader>();
         }
+        sl.atlasPath = itemField.mItemAltasName;
+        sl.spriteName = itemField.mImageName;
 
         LvObj.SetActive(true);
         GemInfoField ginfo = Table<GemInfoField>.GetField(mGemTabID);
