@@ -19,14 +19,14 @@ public class GemRandSlot : MonoBehaviour
 
         ItemField itemField = Table<ItemField>.GetField(nGemID);
 
-        // The icon sprite is set only once per slot, so a later gem with a different image keeps
-        // the first one.
-        if (null == Icon.gameObject.GetComponent<SpriteLoader>())
+        // The slot keeps one sprite loader and points it at the current gem's image each time.
+        SpriteLoader sl = Icon.gameObject.GetComponent<SpriteLoader>();
+        if (null == sl)
         {
-            SpriteLoader sl = Icon.gameObject.AddComponent<SpriteLoader>();
-            sl.atlasPath = itemField.mItemAltasName;
-            sl.spriteName = itemField.mImageName;
+            sl = Icon.gameObject.AddComponent<SpriteLoader>();
         }
+        sl.atlasPath = itemField.mItemAltasName;
+        sl.spriteName = itemField.mImageName;
 
         LvObj.SetActive(true);
         GemInfoField ginfo = Table<GemInfoField>.GetField(nGemID);
