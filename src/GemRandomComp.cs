@@ -29,8 +29,8 @@ public class GemRandomComp : MonoBehaviour
 
     void Awake()
     {
-        // Pool of 48 bag slots made once; FlushItemList indexes it by list position, so more than
-        // 48 listed gems would run past the pool.
+        // Pool of 48 bag slots made once; FlushItemList indexes it by list position and adds
+        // slots when more gems are listed.
         for (int i = 0; i < 48; ++i)
         {
             GameObject SlotObj = NGUITools.AddChild(ParentObj, SlotTemplate.gameObject);
@@ -172,6 +172,11 @@ public class GemRandomComp : MonoBehaviour
 
         foreach (ItemArchive item in mItemList)
         {
+            if (index >= mGemObjList.Count)
+            {
+                mGemObjList.Add(NGUITools.AddChild(ParentObj, SlotTemplate.gameObject).GetComponent<GemBagSlot>());
+            }
+
             mGemObjList[index].gameObject.SetActive(true);
 
             // The shown count subtracts one for each need slot already holding this gem, e.g. 5
