@@ -340,6 +340,7 @@ public class GuidanceHelperDialog : MonoBehaviour
 
         GuidanceField field = Table<GuidanceField>.GetField(guidanceID);
 
+        mIsHelper = true;
         if (field.mGuidanceType == (int)GuidanceType.GT_ARROW_CLICK_NFUNCTION)
         {
             mIsHelper = false;
@@ -392,6 +393,10 @@ public class GuidanceHelperDialog : MonoBehaviour
         if (field.bNeedDialog)
         {
             this.collider.enabled = false;
+        }
+        else
+        {
+            this.collider.enabled = true;
         }
 
     }
