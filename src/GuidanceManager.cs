@@ -81,7 +81,7 @@ public class GuidanceManager
 			if (null == LoadObj && nItemId == mGuidanceItemID && nItemId > 0)
 			{
 				// The lookup can return null when no row matches, and field.ID would then throw.
-				GuidanceField field = FindGuidanceIDByType(3, nItemId);
+				GuidanceField field = FindGuidanceIDByType(2, nItemId);
 				mGuidanceID = field.ID;
 				TouchOffGuidance(mGuidanceID, nID);
 				ItemOperate.DelItem = UseItemFinish;
