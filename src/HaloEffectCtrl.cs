@@ -43,6 +43,7 @@ public class HaloEffectCtrl : MonoBehaviour
         //验证有效性
         if (HomeData.GetBuildByGUID(mBuildGuid) == null)
         {
+            this.gameObject.SetActive(false);
             return;
         }
 
@@ -114,15 +115,15 @@ public class HaloEffectCtrl : MonoBehaviour
 
         GameObject rBuild = Home.BuildMap[mBuildGuid];
         
+        //设置父节点
+        this.gameObject.transform.parent = rBuild.transform.parent;
+
         //获取该建筑的位置
         Vector3 pos = rBuild.transform.localPosition;
         //此处应该设置位置类似Z之类
         this.gameObject.transform.localPosition = new Vector3(pos.x, 
                                                               this.gameObject.transform.localPosition.y , 
                                                               pos.z);
-
-        //设置父节点
-        this.gameObject.transform.parent = rBuild.transform.parent;
 
         PlusBuildingField rPlusField = Table<PlusBuildingField>.GetField(buildingid);
 
