@@ -540,6 +540,7 @@ public class Home : MonoBehaviour
             info.mbCreateMove = false;
             Model = null;
             bSendMsg = false;
+            RetBuildPos = info.mIndex;
             uint tmCur = Player.GetCurServerTime();
             BuildingArchive Data = HomeData.GetBuildByGUID(info.mGUID);
             Data.m_nBuildPos = info.mIndex;
@@ -922,6 +923,7 @@ public class Home : MonoBehaviour
             // cost.
             BuildingArchive build = HomeData.GetBuildByPos(RetBuildPos);
             HomeData.BuildAddCurrency((int)build.m_uBuildType);
+            ClearBuildData(build.m_uBuildGUID);
             HomeCamera.Type = HomeCameraType.HomeCamera_Normal;
             DelBackground();
 
@@ -2705,6 +2707,10 @@ public class Home : MonoBehaviour
                     }
                 }
             }
+        }
+        if (bInit && BuildMap.Count != HomeDataSource.BuildDataList.Count)
+        {
+            LoadAllBuildFinish();
         }
     }
 
