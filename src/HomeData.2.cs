@@ -851,22 +851,26 @@ public class HomeData : HomeDataSource
 		if(tabField.mType == (int)BuildType.ResFactory)
 		{
 			moneyType = CurrencyType.MONEY;
-			pAudio.clip = PlayNormalSound.sbuilding_GainRes1;
+			if(pAudio != null)
+				pAudio.clip = PlayNormalSound.sbuilding_GainRes1;
 			VitalityMgr.IncCountByVitalityType(VITALITY_TYPE.eType_ProduceMoney);
 		}
 		else if(tabField.mType == (int)BuildType.OreFactory)
 		{
 			moneyType = CurrencyType.ORE;
-			pAudio.clip = PlayNormalSound.sbuilding_GainRes2;
+			if(pAudio != null)
+				pAudio.clip = PlayNormalSound.sbuilding_GainRes2;
 			VitalityMgr.IncCountByVitalityType(VITALITY_TYPE.eType_ProduceOre);
 		}
 		else if(tabField.mType == (int)BuildType.SeniorOreFactory)
 		{
 			moneyType = CurrencyType.SENIORORE;
-			pAudio.clip = PlayNormalSound.sbuilding_GainRes3;
+			if(pAudio != null)
+				pAudio.clip = PlayNormalSound.sbuilding_GainRes3;
 		}
 
-		pAudio.Play();
+		if(pAudio != null)
+			pAudio.Play();
 		Player.PlayerBase.AddCurrency(moneyType, nCount);
 
 		CostAndGetTipDataList tip = new CostAndGetTipDataList();
