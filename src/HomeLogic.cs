@@ -798,9 +798,10 @@ public class HomeLogic : MonoBehaviour {
 		FlyBuildField flyTab = Table<FlyBuildField>.GetField(nTabID);
 		if( flyTab != null )
 		{
-			// Removes the reward added locally, scaled by player level, when the server rejects
-			// the click.
-			Player.PlayerBase.ReduceCurrency( (CurrencyType)flyTab.mCurrencyType, (uint)(flyTab.mCurrencyCount * Player.PlayerBase.muLevel) );
+			// Removes the reward added locally when the server rejects the click; type 2 (chest)
+			// added nothing locally.
+			if (flyTab.mType != 2)
+				Player.PlayerBase.ReduceCurrency( (CurrencyType)flyTab.mCurrencyType, (uint)flyTab.mCurrencyCount );
 			HomeUIBase.Update(HomeUIType.ERROR);
 		}
 	}
