@@ -36,8 +36,13 @@ public class InlaySlot : MonoBehaviour
         mIsPackage = bPackage;
         EquipField pField = Table<EquipField>.GetField(nEquipTabID);
 
-        // Both loaders are only added once, so a slot re-shown with other equipment keeps its
-        // first images.
+        // Any earlier loaders are removed first, so a slot re-shown with other equipment loads
+        // its new images.
+        SpriteLoader oldIconLoader = icon.gameObject.GetComponent<SpriteLoader>();
+        if (null != oldIconLoader)
+        {
+            DestroyImmediate(oldIconLoader);
+        }
         if (null == icon.gameObject.GetComponent<SpriteLoader>())
         {
             SpriteLoader loader = icon.gameObject.AddComponent<SpriteLoader>();
@@ -46,6 +51,11 @@ public class InlaySlot : MonoBehaviour
 
         }
 
+        SpriteLoader oldPotentialLoader = potential.GetComponent<SpriteLoader>();
+        if (null != oldPotentialLoader)
+        {
+            DestroyImmediate(oldPotentialLoader);
+        }
         if (null == potential.GetComponent<SpriteLoader>())
         {
             EquipArchive pArchive = null;
