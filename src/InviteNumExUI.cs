@@ -23,8 +23,7 @@ public class InviteNumExUI : MonoBehaviour
         UIEventListener.Get(mExitBtn).onClick = OnExit;
         UIEventListener.Get(mOKBtn).onClick = OnOk;
         UIEventListener.Get(objBtnReturn).onClick += OnClkReturn;
-        // Held here but released only in OnExit. The return button hides the window without
-        // releasing it.
+        // Held here and released on both exit paths, OnExit and OnClkReturn.
         GameInputEx.HoldListener();
         Init();
     }
@@ -40,6 +39,7 @@ public class InviteNumExUI : MonoBehaviour
         {
             UIMgr.GetInstence().ShowUI(PathConfig.SetUI);
         }
+        GameInputEx.RecoverListener();
         UIMgr.GetInstence().HideUI(PathConfig.InviteNumExPath);
         mOpenType = 0;
     }
