@@ -322,7 +322,7 @@ public class ItemToolTip : ToolTip
                 {
                     // Remaining transmit count divided by the per-use cost, e.g. 10 left at cost 3
                     // allows 3 uses.
-                    nMaxUseCount = canUse/ useInfo.mCurrency[6];
+                    nMaxUseCount = Mathf.Min(nMaxUseCount, canUse/ useInfo.mCurrency[6]);
                     str = StrDicField.GetStr(STRDIC_TYPE.TransmitCountFull);
                 }
 			}
@@ -433,6 +433,7 @@ public class ItemToolTip : ToolTip
         ItemDesc.text = item.mItemDesc;
 
         SellButton.SetActive(false);
+        GemComposeBtn.SetActive(false);
         UseButton.SetActive(false);
         SellObj.SetActive(false);
         ComposeBtn.SetActive(false);
@@ -576,6 +577,7 @@ public class ItemToolTip : ToolTip
         ItemDesc.text = strDesc;
 
         SellButton.SetActive(false);
+        GemComposeBtn.SetActive(false);
         UseButton.SetActive(false);
         SellObj.SetActive(false);
         ComposeBtn.SetActive(false);
