@@ -94,8 +94,8 @@ public class LotteryDrawPoorUglyInterface
         int nLastDayCount = GameTool.GetDayCount(lastTime);
         bool bClear = false;
         int cClearHour =(int) GameConfigField.GetValue(GameConfigKeys.LotterDayClearTime);
-        // Two or more day boundaries apart always resets. One boundary resets only once today's
-        // hour reaches the reset hour. Same day resets when the last draw was before the hour and
+        // Two or more day boundaries apart always resets. One boundary resets when the last draw
+        // was before the reset hour or today's hour reaches it. Same day resets when the last draw was before the hour and
         // now is at or after it.
         if (nCuarDayCount - nLastDayCount > 1)
         {
@@ -103,7 +103,7 @@ public class LotteryDrawPoorUglyInterface
         }
         else if (nCuarDayCount - nLastDayCount == 1)
         {
-            if (curTimed.Hour >= cClearHour)
+            if (lastTimed.Hour < cClearHour || curTimed.Hour >= cClearHour)
             {
                 bClear = true;
             }
@@ -150,7 +150,12 @@ public class LotteryDrawPoorUglyInterface
     public int GetNextMustOutTimes()
     {
         int playMD = Player.PlayerBase.GetPlayerMD(GameMD.MD_LOTTER_POOR_TOGATHER);
-        uint fixNum = GetLotterCfg().mFixAwardNum;
+        LotterConfigField cfg = GetLotterCfg();
+        if (cfg == null)
+        {
+            return 0;
+        }
+        uint fixNum = cfg.mFixAwardNum;
         int  subNum = (int)fixNum - playMD;
         if (subNum < 0)
         {
@@ -266,7 +271,12 @@ public class  LotteryDrawRichHandsomeInterface
     public int GetNextMustOutTimes()
     {
         int playMD = Player.PlayerBase.GetPlayerMD(GameMD.MD_LOTTER_RICH_TOGATHER);
-        uint fixNum = GetLotterCfg().mFixAwardNum;
+        LotterConfigField cfg = GetLotterCfg();
+        if (cfg == null)
+        {
+            return 0;
+        }
+        uint fixNum = cfg.mFixAwardNum;
         int subNum = (int)fixNum - playMD;
         if (subNum < 0)
         {
