@@ -270,6 +270,12 @@ public class MagicAddLogic
 			return;
 		}
 		
+		if (!HomeDataSource.IsInSelfHome() && !RelationMgr.IsFriend(OtherPlayer.PlayerGuid) && !HomeDataSource.InAllianceMemberHome())
+		{
+			CommonTip.PushMsg(STRDIC_TYPE.NotFriendCantOpFun);
+			return;
+		}
+		
 		//--------------
 		MagicAddField magicAddField = Table<MagicAddField>.GetField((int)aMagicAddID);
 		CommonCurrencyCmd commCurCmd = new CommonCurrencyCmd();
