@@ -26,11 +26,19 @@ public class MailAutoReciveUI : MonoBehaviour
 	}
 	
     /// <summary>
-    /// Adds new slots under parent without clearing existing ones; calling it on an open window
-    /// appends another copy of every entry.
+    /// Removes the existing slots under parent, then adds one slot for every entry.
     /// </summary>
     public void Flush()
     {
+        for (int i = parent.transform.childCount - 1; i >= 0; --i)
+        {
+            GameObject child = parent.transform.GetChild(i).gameObject;
+            if (child != template)
+            {
+                NGUITools.Destroy(child);
+            }
+        }
+
         foreach (KeyValuePair<int, int> iter in mCurrency)
         {
             GameObject obj = NGUITools.AddChild(parent, template);
