@@ -101,13 +101,17 @@ public class MailCommon
 
     /// <summary>
     /// Cuts after 2 lines of 10 characters, minus 2 so the appended "..." keeps roughly the same
-    /// width: 18 characters kept. Substring throws if the fed-line text is shorter than 18.
+    /// width: 18 characters kept. Fed-line text shorter than 18 is returned whole.
     /// </summary>
     public static string SubMailContent(string strContent)
     {
         int nMaxLine = 2;
         int nFeedNewLineCount = 10;
         strContent = GameTool.CharFeedLine(strContent, nFeedNewLineCount);
+        if (strContent.Length < (nMaxLine * nFeedNewLineCount) - 2)
+        {
+            return strContent;
+        }
         string strRet = strContent.Substring(0, (nMaxLine * nFeedNewLineCount) - 2);
         strRet = strRet + "...";
         return strRet;
