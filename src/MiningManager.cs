@@ -61,9 +61,9 @@ public class MiningManager : Singleton<MiningManager>
         uint tempBalanceTime = Singleton<MiningManager>.Instance().mMiningData.mBalanceTime;
         uint tempCurTime = Player.GetCurServerTime();
 
-        // Subtracts now from the balance time, the reverse of GetGatherDownTime; with uint, a
-        // balance time in the past wraps to a huge count.
-        return (tempBalanceTime - tempCurTime) / GetGatherSpaceConfig();
+        // Subtracts the balance time from now, as GetGatherDownTime does; unsigned subtraction
+        // wraps if the balance time is later than now.
+        return (tempCurTime - tempBalanceTime) / GetGatherSpaceConfig();
     }
 
     public MiningPoint GetMiningPoint(uint nID)
