@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -98,11 +99,11 @@ public class MiningPointField : Field
 
             mEmptyMonster = uint.Parse(fields[index++]);
             mName = fields[index++];
-            // float.Parse uses the current culture, so a comma-decimal locale can misread
-            // positions written with a dot.
-            mPos.x = float.Parse(fields[index++]);
-            mPos.y = float.Parse(fields[index++]);
-            mPos.z = float.Parse(fields[index++]);
+            // Positions are parsed with the invariant culture, so they are read with a dot
+            // decimal separator on any locale.
+            mPos.x = float.Parse(fields[index++], CultureInfo.InvariantCulture);
+            mPos.y = float.Parse(fields[index++], CultureInfo.InvariantCulture);
+            mPos.z = float.Parse(fields[index++], CultureInfo.InvariantCulture);
             index++;
             mMiningAreaID = uint.Parse(fields[index++]);
             mMiningAreaName = fields[index++];
