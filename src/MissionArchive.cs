@@ -70,6 +70,7 @@ public class MissionArchive
     public void Copy( MissionArchive archive )
     {
         m_uMissionID = archive.m_uMissionID;
+        m_Finish = archive.m_Finish;
 
         for ( int i = 0; i < MISSION_PRAM_NUM; ++i )
         {
