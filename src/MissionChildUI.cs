@@ -151,6 +151,8 @@ public class MissionChildUI : MonoBehaviour
         mMoneyLabel1.gameObject.SetActive(false);
         mMoneyLabel2.gameObject.SetActive(false);
         mMoneyLabel3.gameObject.SetActive(false);
+        mObjSprite.SetActive(true);
+        mObjZDSprite.SetActive(false);
         // Everything is first reset to hidden because rows are reused; each branch below turns
         // back on only what it needs.
         mSprite_12Obj.SetActive(true);
