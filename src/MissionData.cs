@@ -247,6 +247,7 @@ public class MissionData
                 if (evt != (int)evet)
                 { continue; }
                 Try(evet, param0, param1, param2, pTab, var);
+                break;
             }
         }
 
@@ -858,10 +859,10 @@ public class MissionData
 
             List<ushort> lmission = CheckDay(type, false);
 
-            // An empty candidate list ends the whole method, not just this type, so later types in
-            // ltp are skipped.
+            // An empty candidate list skips only this type, so later types in ltp are still
+            // processed.
             if (lmission.Count <= 0)
-            { return; }
+            { continue; }
 
             for (int i = 0; i < nRefreshCount; i++)
             {
