@@ -684,7 +684,8 @@ public class MissionUI : MonoBehaviour
 
         foreach (GameObject obj in mObjList)
         {
-            if (obj.GetComponent<MissionChildUI>().mMissionID == uMissionID)
+            MissionChildUI child = obj.GetComponent<MissionChildUI>();
+            if (child != null && child.mMissionID == uMissionID)
             {
                 Destroy(obj);
                 // Removing during foreach is safe here only because the loop breaks right after.
