@@ -224,9 +224,8 @@ public class MoneyShopCurrencyCmd : CurrencyCommand
                     EventMgr.FireEvent(EventEnum.OnMoneyChange, curTradeID);
                 }
             }
-            else {
-                // On failure the queue is dequeued without a count check, so a failure result with
-                // an empty queue throws.
+            else if (mCurrentTradeIDs.Count > 0) {
+                // On failure the oldest queued trade is dequeued, if any is queued.
                 curTradeID = mCurrentTradeIDs.Dequeue();
             }
 
