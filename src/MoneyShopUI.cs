@@ -206,7 +206,7 @@ public class MoneyShopUI : MonoBehaviour
                 string buyPost = string.Empty;
                 if (msf.BuyCount > 0)
                 {
-                    int count = msf.BuyCount;
+                    int count = msf.CurBuyCount;
                     buyPost = "(" + string.Format(StrDicField.GetStr(STRDIC_TYPE.MoneyShop_BuyTimeLeft), (msf.MaxBuyCount - count)) + ")";                    
                 }
                 string escostMoney = string.Format(Table<StrDicField>.GetField(202).mStrContent, msf.ConsumeMoneyNum, cf.mMoneyName) + msf.GoodName;
