@@ -93,7 +93,7 @@ public class MoneyShop_ItemBar : MonoBehaviour {
         // Only one label wins, in this priority: discount, then long-pay text, then sale dates.
         if (msf.CutOff > 0)
         {
-            cutOff.text = ((float)msf.CutOff / 10f).ToString() + "折";
+            cutOff.text = msf.CutOff.ToString() + "折";
         }
         else if (msf.LongPayDays > 0)
         {
