@@ -12,7 +12,7 @@ public class NavigateCameraRoot : MonoBehaviour
     public static NavigateCameraRoot mSelf = null;
    
     /// <summary>
-    /// Needs a live instance, because mSelf is set in the constructor.
+    /// Needs a live instance, because mSelf is set in Awake.
     /// </summary>
     public static void MoveEvent(Vector2 delta)
     {
@@ -27,6 +27,8 @@ public class NavigateCameraRoot : MonoBehaviour
             mSelf.rotatorX.localRotation = Quaternion.Euler(new Vector3(mOldCamTrans.x, 0, 0));
             mSelf.rotatorY.localRotation = Quaternion.Euler(new Vector3(0, mOldCamTrans.y, 0));
             Camera.main.transform.localPosition = new Vector3(0, 0, mOldCamTrans.z);
+            mSelf.mFromZoom = mOldCamTrans.z;
+            mSelf.mToZoom = mOldCamTrans.z;
         }
     }
 
@@ -144,10 +146,14 @@ public class NavigateCameraRoot : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Unity calls constructors outside the main thread and for serialization, so mSelf ends up as
-    /// the last instance constructed.
+    /// Unity calls constructors outside the main thread and for serialization, so mSelf is set in
+    /// Awake instead, which runs only on live instances.
     /// </summary>
     public NavigateCameraRoot()
+    {
+    }
+
+    void Awake()
     {
         mSelf = this;
     }
