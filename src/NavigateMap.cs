@@ -165,6 +165,9 @@ public class NavigateMap : MonoBehaviour
 	private void UnLoad()
 	{
 		base.CancelInvoke();
+		this.mTransmitting = false;
+		this.mTransPrepareReady = false;
+		this.mTransMsgReady = false;
 		NavigateMap.mDeployTransDic.Clear();
 		this.UnRegisterEvents();
 		NavigateMap.mNaviMap = null;
