@@ -82,8 +82,8 @@ public class NavigateMap_MainShip : MonoBehaviour {
    }
 
     /// <summary>
-    /// Only on resume: the ship may have moved while paused, so the position and tween are rebuilt
-    /// from current state.
+    /// Only on resume: the ship may have moved while paused, so the position is rebuilt from current
+    /// state, and the tween too while sailing.
     /// </summary>
     void OnApplicationPause(bool pauseStatus)
     {
@@ -91,7 +91,8 @@ public class NavigateMap_MainShip : MonoBehaviour {
             return;
 
         InitMainShipPos();
-        ReDrawWidgets();
+        if (SpaceFlight.IsSailing)
+            ReDrawWidgets();
     }
 
     void Update()
