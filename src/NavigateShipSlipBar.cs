@@ -260,6 +260,8 @@ public class NavigateShipSlipBar : MonoBehaviour
         if (SailedTime > 0.0f)
         {
             SailedTime = (float)(ArriveTime - BeginTime);
+            SetShipPos(1.0f);
+            SetSlipBarAlpha(1.0f);
             UpdateNavigateProgressBar();
         }
     }
