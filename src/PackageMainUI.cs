@@ -243,13 +243,17 @@ public class PackageMainUI : MonoBehaviour
         // the main ship.
         UIShipEquipMain.FlushItem(GetCurShipGUID());
 
-        // Re-lock the tab buttons. A PanelLoader is added only when none is attached, so only a
-        // newly added loader gets the OnLoadFinish callback.
+        // Re-lock the tab buttons. A PanelLoader is added only when none is attached, and the
+        // attached loader gets the OnLoadFinish callback.
         mIsLoadFinish = false;
         if (this.gameObject.GetComponent<PanelLoader>() == null)
         {
             PanelLoader loader = this.gameObject.AddComponent<PanelLoader>();
             loader.onCallback = OnLoadFinish;
+        }
+        else
+        {
+            this.gameObject.GetComponent<PanelLoader>().onCallback = OnLoadFinish;
         }
     }
 
@@ -293,6 +297,10 @@ public class PackageMainUI : MonoBehaviour
         {
             PanelLoader loader = this.gameObject.AddComponent<PanelLoader>();
             loader.onCallback = OnLoadFinish;
+        }
+        else
+        {
+            this.gameObject.GetComponent<PanelLoader>().onCallback = OnLoadFinish;
         }
 
     }
@@ -577,7 +585,7 @@ public class PackageMainUI : MonoBehaviour
     {
         // Ignore switching while the ship swap animation is still playing, so clicks cannot pile
         // up mid-transition.
-        if (ShipRTT.GetComponentInChildren<Animation>().isPlaying)
+        if (null != ShipRTT && ShipRTT.GetComponentInChildren<Animation>().isPlaying)
         {
             return;
         }
@@ -600,7 +608,7 @@ public class PackageMainUI : MonoBehaviour
     //切换模型
     void OnClickLetfBtn(GameObject go)
     {
-        if (ShipRTT.GetComponentInChildren<Animation>().isPlaying)
+        if (null != ShipRTT && ShipRTT.GetComponentInChildren<Animation>().isPlaying)
         {
             return;
         }
