@@ -183,7 +183,7 @@ public class PathConfig
     */
     public static string HaloLightPrefab = "Environment/LightRing";
     public static string HomeMapPrefab = "Module/Home/HomeMap";
-    public static string HomeUIPrefab = Game.LanguageText + "Module/Home/HomeUI";
+    public static string HomeUIPrefab = Game.LanguageText + "/Module/Home/HomeUI";
 
     /// <summary>
     /// 货币ui
