@@ -116,6 +116,7 @@ public class PatrolBeginUI : MonoBehaviour
 		uint num2 = 0u;
 		uint curServerTime = Player.GetCurServerTime();
 		int num3 = (int)(curServerTime - mHangBeginTime);
+		if (num3 > mHangLeftTime) num3 = (int)mHangLeftTime;
 		HangField field = Table<HangField>.GetField(mHangItemID);
 		int muLevel = Player.PlayerBase.muLevel;
 		int num4 = field.mExpParam[mHangType];
