@@ -127,7 +127,7 @@ public class PhysicalInterface
         
         uint betweenCount = curTime - lastResetTime;//上次重置时间 到当前时间的时间 记为D
         uint onedayCount = 60 * 60 * 24;//一天24小时
-        // The count resets only when the last reset is under a day old and the reset moment was
+        // The count resets when the last reset is over a day old, or when the reset moment was
         // crossed since then.
         if (betweenCount <= onedayCount)//判断D是否小于一天24小时
         {
@@ -136,6 +136,11 @@ public class PhysicalInterface
                 Player.PlayerBase.mBuyPhysicalCount = 0;
                 Player.PlayerBase.mBuyPhysicalTime = curTime;
             }
+        }
+        else
+        {
+            Player.PlayerBase.mBuyPhysicalCount = 0;
+            Player.PlayerBase.mBuyPhysicalTime = curTime;
         }
     }
 
