@@ -55,6 +55,23 @@ public class PlayerFightEndUIMain : MonoBehaviour
     public int normalID = 10200;
     public int returnID = 11080;
 
+    private Vector3 mNamePos;
+    private Vector3 mEnemyNamePos;
+    private Vector3 mMyBattleForcePos;
+    private Vector3 mEnemyBattleForcePos;
+    private Vector3 mSelfDamagePos;
+    private Vector3 mEnemyDamagePos;
+
+    void Awake()
+    {
+        mNamePos = mName.gameObject.transform.localPosition;
+        mEnemyNamePos = mEnemyName.gameObject.transform.localPosition;
+        mMyBattleForcePos = uiMyBattleForce.gameObject.transform.localPosition;
+        mEnemyBattleForcePos = uiEnemyBattleForce.gameObject.transform.localPosition;
+        mSelfDamagePos = mSelfDamage.gameObject.transform.localPosition;
+        mEnemyDamagePos = mEnemyDamage.gameObject.transform.localPosition;
+    }
+
     /// <summary>
     /// Start runs once, so the win or loss sound is chosen only for the first showing; later
     /// re-enables refresh the panel but not the clip.
@@ -178,11 +195,10 @@ public class PlayerFightEndUIMain : MonoBehaviour
 
         
         uint myBattleForce = ShipOperate.GetTeamForce(Player.Team.Troop, Player.MainShipIndex);
-        // Appends to the label's existing text, keeping any prefix set in the prefab; this branch
-        // does not reset the text, so it relies on a fresh label.
-        uiMyBattleForce.text += "" + myBattleForce;
+        // Replaces the label's text, so a reused panel shows only this battle's values.
+        uiMyBattleForce.text = "" + myBattleForce;
         uint enmeyBattleForce = Player.TempData.mEnemyBattleForce;
-        uiEnemyBattleForce.text += "" + enmeyBattleForce;
+        uiEnemyBattleForce.text = "" + enmeyBattleForce;
         BeginLoadIcon();
     }
 
@@ -197,13 +213,13 @@ public class PlayerFightEndUIMain : MonoBehaviour
             {
                 CurPanelItems.Add(g);
             }
-            // Rewards are listed only for player-type star events; any other type returns early
-            // and leaves the fighting strength labels untouched.
+            // Rewards are listed only for player-type star events; any other type skips straight
+            // to the fighting strength labels.
             uint starEvtID = Player.TempData.mStarRsEventID;
             StarRsEventField evt = Table<StarRsEventField>.GetField(starEvtID);
             if (evt.mEventType != StarRsEventType.STAR_RSEVT_PLAYER)
             {
-                return;
+                goto ShowBattleForce;
             }
             // uint.MaxValue marks that no pool was found, and a pool ID of 0 is also treated as no
             // reward.
@@ -223,7 +239,7 @@ public class PlayerFightEndUIMain : MonoBehaviour
             }
             if (awardPoolID == uint.MaxValue || awardPoolID == 0)
             {
-                return;
+                goto ShowBattleForce;
             }
             AwardPoolField awardPoolField = Table<AwardPoolField>.GetField(awardPoolID);
             int resourceCount = 0;
@@ -303,6 +319,7 @@ public class PlayerFightEndUIMain : MonoBehaviour
         }
 
         // 战斗参数
+    ShowBattleForce:
         ShipOperate.mIsCalcEffect = true;
         uint myBattleForce = ShipOperate.GetTeamForce(Player.Team.Troop, Player.MainShipIndex);
         uiMyBattleForce.text = "" + myBattleForce;
@@ -357,7 +374,7 @@ public class PlayerFightEndUIMain : MonoBehaviour
             if(PvpWorldCupManager.EnemyData.ContainsKey(PvpWorldCupMsg.muEnemyGUID))
             {
                 mEnemyName.text = PvpWorldCupManager.EnemyData[PvpWorldCupMsg.muEnemyGUID].m_szName;
-                uiEnemyBattleForce.text += PvpWorldCupManager.EnemyData[PvpWorldCupMsg.muEnemyGUID].m_uBattleEff.ToString();
+                uiEnemyBattleForce.text = PvpWorldCupManager.EnemyData[PvpWorldCupMsg.muEnemyGUID].m_uBattleEff.ToString();
             }
         }
         else
@@ -459,6 +476,17 @@ public class PlayerFightEndUIMain : MonoBehaviour
         mWorldSenoreLa.gameObject.SetActive(false);
         mSelfDamage.gameObject.SetActive(false);
         mEnemyDamage.gameObject.SetActive(false);
+
+        mSelfBattleForceName.SetActive(true);
+        mEnemyBattleForceName.SetActive(true);
+        mName.gameObject.transform.localPosition = mNamePos;
+        mEnemyName.gameObject.transform.localPosition = mEnemyNamePos;
+        uiMyBattleForce.gameObject.transform.localPosition = mMyBattleForcePos;
+        uiEnemyBattleForce.gameObject.transform.localPosition = mEnemyBattleForcePos;
+        mSelfDamage.gameObject.transform.localPosition = mSelfDamagePos;
+        mEnemyDamage.gameObject.transform.localPosition = mEnemyDamagePos;
+
+        CurPanelItems.Clear();
     }
 
     /// <summary>
