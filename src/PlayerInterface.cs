@@ -215,8 +215,11 @@ public class PlayerInterface
             }
         }
 
-        // On the same day before the refresh minute, this unsigned subtraction wraps around to a
-        // huge value.
+        // On the same day before the refresh minute, no slot has elapsed yet.
+        if (curMinuteInDay < freshTime)
+        {
+            return;
+        }
         uint curIndex = (curMinuteInDay - freshTime) / gans;
         if ((bFresh && curIndex >= 0) || curIndex > todayIndex)
         {
@@ -541,10 +544,8 @@ public class PlayerInterface
                             }
                         }
                     }
-                    // This runs under the cap, and also when a search at the cap finds no
-                    // substitute. In that case uItemCmderConfigID still holds the value from the
-                    // last item the search examined.
-                    if (!bFindCmdCfdNum && uItemCmderConfigID != 0 && uItemCmderConfigID != uint.MaxValue)
+                    // This runs only under the cap.
+                    if (!bFindCmdCfdNum && cmderNum < nMaxCmderNum && uItemCmderConfigID != 0 && uItemCmderConfigID != uint.MaxValue)
                     {
                         // 加指挥官 现在遵行第一次获得指挥官开服判断
                         MDInfo mdFirstGetCmd = GameMD.MD_FIRST_GET_COMMANDER;
