@@ -125,6 +125,10 @@ public class PublicReward : MonoBehaviour
         }
         Vector2 padding = new Vector2();
         int cout = Singleton<PublicRewardDataBase>.Ins.ListCount;
+        if (cout == 0)
+        {
+            return;
+        }
         int empty = LeftBtnTable.columns - cout;
         float width =  NGUIMath.CalculateRelativeWidgetBounds(mItemSlots[0].transform).size.x;
         // Each item gets half its share on either side. Example: 5 columns, 2 items, width 100
