@@ -401,9 +401,11 @@ public class WorldCupInfo
         }
         for (int i = 0; i < 4; ++i)
         {
-            if (m_32Enemy[i] == null)
-                m_32Enemy[i] = new WorldCupEnemyData();
-            m_32Enemy[i].Copy(rData.m_32Enemy[i]);
+            if (rData.m_32Enemy[i] == null)
+                rData.m_32Enemy[i] = new WorldCupEnemyData();
+            rData.m_32Enemy[i].Clear();
+            if (m_32Enemy[i] != null)
+                m_32Enemy[i].Copy(rData.m_32Enemy[i]);
             rData.m_nReady[i] = m_nReady[i];
         }
         rData.m_uBattleEff = m_uBattleEff;
@@ -438,7 +440,7 @@ public class WorldCupInfo
         for (int i = 0; i < 4; ++i)
         {
             if (m_32Enemy[i] != null)
-                retCRC += m_Enemy[i].GetCRC();
+                retCRC += m_32Enemy[i].GetCRC();
             retCRC += m_nReady[i];
         }
         retCRC += m_uBattleTime;
@@ -630,13 +632,12 @@ public class PvpWorldCupVideo
         m_uRand = 0;
     }
     /// <summary>
-    /// Battle data goes from this object into rData. The scalar fields are read from rData into
-    /// this object.
+    /// Battle data and the scalar fields are all read from rData into this object.
     /// </summary>
     public void Copy(PvpWorldCupVideo rData)
     {
-        m_SelfData.CopyTo(rData.m_SelfData);
-        m_EneymData.CopyTo(rData.m_EneymData);
+        rData.m_SelfData.CopyTo(m_SelfData);
+        rData.m_EneymData.CopyTo(m_EneymData);
         m_uWin = rData.m_uWin;
         m_uEnemyGUID = rData.m_uEnemyGUID;
         m_szEnemyName = rData.m_szEnemyName;
