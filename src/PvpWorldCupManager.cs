@@ -228,7 +228,7 @@ public class PvpWorldCupManager
         // 看都哪个有奖品
         foreach (WorldCupRewardField field in Table<WorldCupRewardField>.GetElemAt())
         {
-            if (!IsCanGetAward(field.ID))
+            if (!IsCanGetAward(field.ID) || IsGetedAward(field.ID))
             {
                 continue;
             }
