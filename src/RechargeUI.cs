@@ -519,9 +519,13 @@ public class RechargeUI :MonoBehaviour
                 ItemField tableItem = Table<ItemField>.GetField(rechargeDataTabTemp.mItemID[i]);
                 LoadSprite(mItemSpList[i], tableItem.mItemAltasName, tableItem.mImageName);
                 mItemLaList[i].text = rechargeDataTabTemp.mItemCount[i].ToString();
-                // Item slots are never hidden here, and LoadSprite only sets up a slot the first
-                // time, so a slot keeps its first icon after later refreshes.
+                // Filled slots are shown here and LoadSprite sets up the slot's icon on every refresh.
                 mItemLaList[i].gameObject.SetActive(true);
+            }
+            else
+            {
+                mItemSpList[i].gameObject.SetActive(false);
+                mItemLaList[i].gameObject.SetActive(false);
             }
         }
 
@@ -596,11 +600,16 @@ public class RechargeUI :MonoBehaviour
     }
 
     /// <summary>
-    /// The loader is added only once; after that, calls for the same sprite do nothing.
+    /// Any earlier loader is replaced, so every call loads the given sprite and shows the slot.
     /// </summary>
     private void LoadSprite(UISprite sp,string atlas,string name)
     {
-        if (null == sp.gameObject.GetComponent<SpriteLoader>())
+        SpriteLoader oldLoader = sp.gameObject.GetComponent<SpriteLoader>();
+        if (null != oldLoader)
+        {
+            Destroy(oldLoader);
+        }
+
         {
             SpriteLoader spLoader = sp.gameObject.AddComponent<SpriteLoader>();
             spLoader.atlasPath = atlas;
