@@ -7,8 +7,7 @@ public class RewardCurrency : MonoBehaviour
     public UILabel CurrencyName;
 
     /// <summary>
-    /// The icon is set only on the first Init, because later calls find the loader already there
-    /// and keep the old icon.
+    /// The loader is added on the first Init; later calls update its atlas and sprite.
     /// </summary>
     public void Init(uint nNum, int MoneyType)
     {
@@ -17,6 +16,12 @@ public class RewardCurrency : MonoBehaviour
         if (null == CurrencySprite.gameObject.GetComponent<SpriteLoader>())
         {
             SpriteLoader spLoader = CurrencySprite.gameObject.AddComponent<SpriteLoader>();
+            spLoader.atlasPath = tab.mStrAtlas;
+            spLoader.spriteName = tab.mStrSpriteName;
+        }
+        else
+        {
+            SpriteLoader spLoader = CurrencySprite.gameObject.GetComponent<SpriteLoader>();
             spLoader.atlasPath = tab.mStrAtlas;
             spLoader.spriteName = tab.mStrSpriteName;
         }
