@@ -63,17 +63,18 @@ public class RewardTips : MonoBehaviour
 
         if (pFile.mCurrency1 != -1)
         {
+            mObjList[0].SetActive(true);
             mObjList[0].GetComponent<RewardCurrency>().Init(pFile.mNum1, pFile.mCurrency1);
         }
         else
         {
-            // Rows hidden here are not reactivated for a later row that fills this slot, so a slot
-            // stays hidden once it has been empty.
+            // Rows hidden here are reactivated when a later row fills this slot.
             mObjList[0].SetActive(false);
         }
 
         if (pFile.mCurrency2 != -1)
         {
+            mObjList[1].SetActive(true);
             mObjList[1].GetComponent<RewardCurrency>().Init(pFile.mNum2, pFile.mCurrency2);
         }
         else
@@ -83,6 +84,7 @@ public class RewardTips : MonoBehaviour
 
         if (pFile.mCurrency3 != -1)
         {
+            mObjList[2].SetActive(true);
             mObjList[2].GetComponent<RewardCurrency>().Init(pFile.mNum3, pFile.mCurrency3);
         }
         else
