@@ -60,6 +60,7 @@ public class SailToMonConfirm : MonoBehaviour
 		MapDeployField field = Table<MapDeployField>.GetField(id);
 		if (field != null)
 		{
+			this.mTargetID = id;
 			this.title.text = field.DeployName;
 			int arriveTime = 0;
 			this.sailTime.text = GameTool.GetStrTimeBySecond(arriveTime);
@@ -94,6 +95,10 @@ public class SailToMonConfirm : MonoBehaviour
 					this.dropItem[num].GetComponent<ItemSlot>().ShowItem((int)field.mShowItems[j], ItemSlot.ItemShowType.Type_Item);
 					num++;
 				}
+			}
+			for (int k = 0; k < this.dropItem.Length; k++)
+			{
+				this.dropItem[k].SetActive(k < num);
 			}
 		}
 	}
