@@ -458,13 +458,22 @@ public class ScrollingTable : MonoBehaviour
     }
     public void UpdateString()
     {
+        bool wasStill = mNoNeedToMove;
         if (CheckStrLength())
         {
             FillAuxLabel();
         }
 
         FillMainLabel();
-        RefreshPosition();
+        if (wasStill != mNoNeedToMove)
+        {
+            ReSetLabelState();
+            ReCalLabelPos();
+        }
+        else
+        {
+            RefreshPosition();
+        }
         ReCalLabelTarget();
     }
 
