@@ -156,6 +156,7 @@ public class Session
             {
                 // mIsConnecting remains true on success, and Close relies on it to release the
                 // client.
+                mTcpClient.Close();
                 mIsConnecting = false;
                 Debug.Log("{Session.Connect}远程服务器无响应:" + host + "(" + address[0] + ") " + port);
                 mState = SessionState.ConnectFail;
