@@ -104,7 +104,7 @@ public class ShieldAI : ShootAI
     {
         if (ShieldEffect != null && !ShieldEffect.activeSelf)
         {
-            if (HitTarget != null)
+            if (HitTarget != null && HitTarget.GetComponent<ShipAI>() != null)
             {
                 // Parents the shield to the target ship, centred with no rotation, so it moves
                 // with that ship.
