@@ -241,6 +241,10 @@ public class ShipAI : MonoBehaviour
 		if (shipObj != null)
 		{
 			GameObject skillPrefab = BattlePlayer.GetSkillByID((int)skillID);
+			if (skillPrefab == null)
+			{
+				return;
+			}
 
 			ShootAI shootai = skillPrefab.GetComponent<ShootAI>();
 
