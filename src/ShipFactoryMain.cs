@@ -985,8 +985,8 @@ public class ShipFactoryMain : MonoBehaviour
     {
         // The value is divided by 10 with integer division before display. For example, 257 shows
         // as "25%".
-        int halfWayHit = int.Parse(MakeFloatString(false, shipField.mHit, shipField.mFloatHit));
-        int halfWayMiss = int.Parse(MakeFloatString(false, shipField.mMiss, shipField.mFloatMiss));
+        int halfWayHit = shipField.mHit;
+        int halfWayMiss = shipField.mMiss;
         uiPropHitNum.text = Mathf.FloorToInt(halfWayHit / 10) + "%";
         uiPropMissNum.text = Mathf.FloorToInt(halfWayMiss / 10) + "%";
         uiPropAttackNum.text = MakeFloatString(false, shipField.mAttack, shipField.mFloatAttack);
