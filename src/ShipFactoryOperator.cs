@@ -213,8 +213,8 @@ public class ShipFactoryOperator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Finishes the current build at once. pd.Clear() runs before AddNewShip reads
-	/// mShipData.mMakeType, so the value passed is whatever Clear leaves behind.
+	/// Finishes the current build at once. mShipData.mMakeType is read before pd.Clear() wipes
+	/// the produce data, and that type is passed to AddNewShip.
 	/// </summary>
 	public static void OnSpeedUpMakeOk(GUID guid, UInt32 uTime)
 	{
@@ -226,11 +226,12 @@ public class ShipFactoryOperator : MonoBehaviour
 
 		Home.mHomeScirpt.UpDateBuildAnim(null, (UInt64)guid.Value, 1);
 
+		UInt32 makeType = pd.mShipData.mMakeType;
 		pd.Clear();
 
 		SendSpeedUpMake(guid, uTime);
 
-		ShipOperate.AddNewShip(pd.mShipData.mMakeType);
+		ShipOperate.AddNewShip(makeType);
 
 		// 任务――急速制造电子战舰信号
 		CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_HOME_SPEEDUP_SHIP);
