@@ -356,6 +356,8 @@ public class ShipOperate
             nTest = 385;
             for(int nEquipPos = 0;nEquipPos<(int)EquipPoint.EquipPointMax;++nEquipPos)//前5个装备（装备自带技能）
             {
+                if (tShipMemory.mEquipGUID[nEquipPos] == null)
+                    continue;
                 long Equipid = tShipMemory.mEquipGUID[nEquipPos].Value;
                 EquipArchive Equip = ItemOperate.GetShipEquipArchiveByGUID(Equipid);
                 if (Equip == null)
@@ -428,7 +430,10 @@ public class ShipOperate
             // the copy carries the new active flags.
             CommanderSkillActive(nMainPos, list, abIgnroeSomeCheck);
             nTest = 532;
-            tCommander.CopyTo(basefactordata.m_Comander);
+            if (tCommander != null)
+            {
+                tCommander.CopyTo(basefactordata.m_Comander);
+            }
 
             nTest = 534;
             basefactordata.m_uMainShipTabID = (int)nCleanMainType;
