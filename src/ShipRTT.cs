@@ -52,7 +52,7 @@ public class ShipRTT : MonoBehaviour
         {
             // The show clip is replayed on layer 1 each time the preview is re-enabled. The check
             // skips models that have no such clip.
-            if (mCurShipObj.animation["equip_show"] != null)
+            if (mCurShipObj.animation != null && mCurShipObj.animation["equip_show"] != null)
             {
                 mCurShipObj.animation["equip_show"].layer = 1;
                 mCurShipObj.animation.CrossFade("equip_show");
@@ -125,6 +125,11 @@ public class ShipRTT : MonoBehaviour
         AssetLoader assetloader = new AssetLoader();
 
         yield return StartCoroutine(assetloader.Load(dir));
+
+        if (null != mCurShipObj)
+        {
+            DestroyObject(mCurShipObj);
+        }
 
         mCurShipObj = Instantiate(assetloader.obj) as GameObject;
 
@@ -251,7 +256,7 @@ public class ShipRTT : MonoBehaviour
             return;
         }
 
-        if (mbPlayerAni && go.animation["equip_show"] != null)
+        if (mbPlayerAni && go.animation != null && go.animation["equip_show"] != null)
         {
             go.animation["equip_show"].layer = 1;
             go.animation.CrossFade("equip_show");
