@@ -395,9 +395,8 @@ public class SpaceFlight : MonoBehaviour
 		        Player.SailEndTime = distance + Player.GetCurServerTime();
 			}
 	        // This compares against the server time read again after SailEndTime was set, so it
-	        // only holds when the distance is negative and wraps through the uint cast, or when
-	        // the table row is missing and an older end time remains.
-	        if (Player.SailEndTime < Player.GetCurServerTime())
+	        // holds while the end time is still ahead of now.
+	        if (Player.SailEndTime > Player.GetCurServerTime())
 	        {
 	            Sailing = true;
 	        }
