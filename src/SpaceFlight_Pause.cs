@@ -50,6 +50,11 @@ public class SpaceFlight_Pause : MonoBehaviour
 		EventMgr.UnRegisterEvent (EventEnum.OnStageReady, OnStageReady);
 	}
 
+	void OnDestroy ()
+	{
+		UnRegisterEvents ();
+	}
+
 	void OnClick ()
 	{
 		if (mTargetID > 0) {
@@ -122,6 +127,7 @@ public class SpaceFlight_Pause : MonoBehaviour
 	{
 		HideButton ();
 		mTargetID = 0;
+		PlayerPrefs.SetInt (SpaceFlightPauseKeyWord, mTargetID);
 		SetPauseImage ();
 	}
 
