@@ -110,6 +110,10 @@ public class SpacePVPMgr
         // Walks a fixed 32 slots, while ReloadPlayerDic walks PlayerCount slots.
         for (int i = 0; i < 32; i++)
         {
+            if (mMsgData.m_SimpleData[i] == null)
+            {
+                continue;
+            }
             if (mMsgData.m_SimpleData[i].uPlayerGUID > 0)
             {
                 newDic.Add(mMsgData.m_SimpleData[i].m_DeployID, mMsgData.m_SimpleData[i]);
@@ -160,6 +164,10 @@ public class SpacePVPMgr
         // Slots with a deploy ID of 0 are skipped; a repeated deploy ID would make Add throw.
         for (int i = 0; i < PlayerCount; i++)
         {
+            if (mMsgData.m_SimpleData[i] == null)
+            {
+                continue;
+            }
             if (mMsgData.m_SimpleData[i].m_DeployID <= 0)
             {
                 continue;
@@ -278,6 +286,10 @@ public class SpacePVPMgr
         byte nIndex = 0;
         for (int i = 0; i < 32; i++)
         {
+            if (mMsgData.m_SimpleData[i] == null)
+            {
+                continue;
+            }
             if (mMsgData.m_SimpleData[i].m_DeployID == nDeployID)
             {
                 nIndex = (byte)i;
