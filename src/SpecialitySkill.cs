@@ -63,14 +63,14 @@ public class SpecialitySkill : MonoBehaviour
         }
 
         UIDragPanelContents uipanel = null;
-        // Hides the rows that have no skill. The first hidden row's drag component is used to
-        // reach the shared draggable panel.
-        for (int i = iNum; i < SkillName.Length; ++i)
+        // Shows the rows that have a skill and hides the rest. The first row's drag component is
+        // used to reach the shared draggable panel.
+        for (int i = 0; i < SkillName.Length; ++i)
         {
             UIDragPanelContents uiDragPanel = SkillName[i].transform.parent.GetComponent<UIDragPanelContents>();
             if (uiDragPanel != null)
             {
-                uiDragPanel.gameObject.SetActive(false);
+                uiDragPanel.gameObject.SetActive(i < iNum);
             }
             if (uipanel == null)
             {
@@ -79,9 +79,9 @@ public class SpecialitySkill : MonoBehaviour
         }
 
         // When 3 or fewer skills are shown, dragging is turned off.
-        if (uipanel != null && uipanel.draggablePanel != null && iNum<=3)
+        if (uipanel != null && uipanel.draggablePanel != null)
         {
-            uipanel.draggablePanel.enabled = false;
+            uipanel.draggablePanel.enabled = iNum > 3;
         }
     }
 }
