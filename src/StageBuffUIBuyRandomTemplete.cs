@@ -14,7 +14,7 @@ public class StageBuffUIBuyRandomTemplete : MonoBehaviour
 
     public void Show()
     {
-        // Without cost entries the icon is hidden; BuffBuy still reads entry 0 and would throw.
+        // Without cost entries the icon is hidden and BuffBuy adds no cost.
         BuffLotterField tab = Table<BuffLotterField>.GetField(1);  //默认1号灵池随机buff
         mRandomLotter = tab.mRandomLotter;
         if (tab.mRandomLotter.mCostList.Count > 0)
@@ -86,16 +86,19 @@ public class StageBuffUIBuyRandomTemplete : MonoBehaviour
         CommonCurrencyCmd cmd = new CommonCurrencyCmd();
         cmd.SetType(CurrencyLogicType.CULOGIC_FUBEN_BUFF_BUY);
         cmd.SetArgs(OnExChangeOk, null);
-        int nCurrencyId = mRandomLotter.mCostList[0].mType;
-        uint nPrice = mRandomLotter.mCostList[0].mCount;
-        cmd.AddCost((CurrencyType)nCurrencyId, nPrice);
+        if (mRandomLotter.mCostList.Count > 0)
+        {
+            int nCurrencyId = mRandomLotter.mCostList[0].mType;
+            uint nPrice = mRandomLotter.mCostList[0].mCount;
+            cmd.AddCost((CurrencyType)nCurrencyId, nPrice);
+        }
         CurrencyExProxy.UseCurrency(cmd);
     }
 #endregion
 
     private void SendByeRandomMsg()
     {
-        // Sends an index drawn separately from the buff rolled in GetRandomBuff.
+        // Sends the fixed index that marks the random buff; the server rolls the buff itself.
         int nBuffIndex = BuffLotterField.GetRandomBuffIndex();
         // 购买buff 
         CSFubenRqOperate msg = new CSFubenRqOperate();
