@@ -90,9 +90,12 @@ public class StageBuffUIBuyTemplete : MonoBehaviour
         CommonCurrencyCmd cmd = new CommonCurrencyCmd();
         cmd.SetType(CurrencyLogicType.CULOGIC_FUBEN_BUFF_BUY);
         cmd.SetArgs(OnExChangeOk, null);
-        int nCurrencyId = mBuffLotter.mCostList[0].mType;
-        uint nPrice = mBuffLotter.mCostList[0].mCount;
-        cmd.AddCost((CurrencyType)nCurrencyId, nPrice);
+        if (mBuffLotter.mCostList.Count > 0)
+        {
+            int nCurrencyId = mBuffLotter.mCostList[0].mType;
+            uint nPrice = mBuffLotter.mCostList[0].mCount;
+            cmd.AddCost((CurrencyType)nCurrencyId, nPrice);
+        }
         CurrencyExProxy.UseCurrency(cmd);
     }
 #endregion
