@@ -80,8 +80,11 @@ public class StarCaptureDlgStateCapture : MonoBehaviour
 
     public void Fresh(MiningPoint pt)
     {
-        // Replaces the snapshot with the live point instead of copying.
-        mPointData = pt;
+        // Copies the live point into the held snapshot.
+        if (null != pt)
+        {
+            pt.CopyTo(mPointData);
+        }
 
         if (null != uiStock && null != mPointData)
         {
