@@ -85,7 +85,7 @@ public class StarCaptureDlgStateGather : MonoBehaviour
         MiningPointOut outPt = pt.GetFirstOutPut();
         CurrencyField curField = Table<CurrencyField>.GetField((int)outPt.mOutType);
 
-        uiStockIcon.gameObject.AddComponent<SpriteLoader>();
+        if (uiStockIcon.gameObject.GetComponent<SpriteLoader>() == null) uiStockIcon.gameObject.AddComponent<SpriteLoader>();
         uiStockIcon.gameObject.GetComponent<SpriteLoader>().atlasPath = curField.mStrAtlas;
         uiStockIcon.gameObject.GetComponent<SpriteLoader>().spriteName = curField.mStrSpriteName;
     }
