@@ -297,10 +297,13 @@ public class StarCaptureMainUI : MonoBehaviour
             {
                 Singleton<MiningManager>.Instance().JumpPoint(coreAreaID, firstPtID);
             }
-            // GetField runs even when firstPtID is uint.MaxValue, so the name comes from whatever
-            // the table returns for that key.
+            // GetField runs even when firstPtID is uint.MaxValue; the name is set only when
+            // the table returns an entry for that key.
             MiningPointField firstPtTable = Table<MiningPointField>.GetField(firstPtID);
-            uiMiningAreaName.text = firstPtTable.mMiningAreaName;
+            if (null != firstPtTable)
+            {
+                uiMiningAreaName.text = firstPtTable.mMiningAreaName;
+            }
 
 
         }
@@ -319,7 +322,10 @@ public class StarCaptureMainUI : MonoBehaviour
             Singleton<MiningManager>.Instance().JumpPoint(nID, firstPtID);
         }
         MiningPointField firstPtTable = Table<MiningPointField>.GetField(firstPtID);
-        uiMiningAreaName.text = firstPtTable.mMiningAreaName;
+        if (null != firstPtTable)
+        {
+            uiMiningAreaName.text = firstPtTable.mMiningAreaName;
+        }
     }
 
     public void SubAreaChange()
