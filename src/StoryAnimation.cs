@@ -72,7 +72,7 @@ public class StoryAnimation : MonoBehaviour
         {
             // With delay type 1 the follow-up story starts after mDelayTime seconds while this one
             // keeps playing.
-            InvokeRepeating("ProcessDelayStory", field.mDelayTime, 0);
+            Invoke("ProcessDelayStory", field.mDelayTime);
         }
     }
 
