@@ -37,7 +37,7 @@ public class StoryBattle : MonoBehaviour
         BattlePlayer.PlayFromFile(FilePath[iFilePath], new BattlePlayer.BattleEndCallBack(BattleEndCallBack), true);
         if (field.mDelayType == 1)
         {
-            InvokeRepeating("ProcessDealyStory", field.mDelayTime, 0);
+            Invoke("ProcessDealyStory", field.mDelayTime);
         }
     }
 
