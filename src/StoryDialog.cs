@@ -285,9 +285,10 @@ public class StoryDialog : MonoBehaviour
                 HeadIconField IconFiled = Table<HeadIconField>.GetField((int)Player.PlayerBase.mHeadID);
                 if (null == HeadRight.atlas || HeadRight.atlas.name != IconFiled.mstrBigImgSet || HeadRight.spriteName != IconFiled.mstrBigImg)
                 {
-                    // The right-side player portrait loads the small image name, while the check
-                    // compares with the big one.
-                    LoadStoryHead(HeadRight, IconFiled.mstrBigImgSet, IconFiled.mstrSmallImg);
+                    // The right-side player portrait loads the big image name, which the check
+                    // compares with.
+                    LoadStoryHead(HeadRight, IconFiled.mstrBigImgSet, IconFiled.mstrBigImg);
+                    mIsShowRight = false;
                 }
                 else
                 {
