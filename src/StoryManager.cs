@@ -69,7 +69,7 @@ public class StoryManager
         }
 
         // Type 3 goes through the curtain. LoadSotryAnimation is a parameterless callback and
-        // reads mCurStoryID.
+        // reads mDelayStoryID during a delayed story, otherwise mCurStoryID.
         if (Field.mEventType == 3)
         {
             if (Curtain.IsShow == true)
@@ -495,7 +495,7 @@ public class StoryManager
 
     public static void LoadSotryAnimation()
     {
-        StoryField Field = Table<StoryField>.GetField(mCurStoryID);
+        StoryField Field = Table<StoryField>.GetField(mIsDelayStory ? mDelayStoryID : mCurStoryID);
         LoadStoryUI(Field.mPrefabName);
     }
 
