@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class StoryRetField : Field
@@ -35,10 +36,10 @@ public class StoryRetField : Field
 			mShortDesc	= fields[2];
 			mStoryDesc	= fields[3];
 			mMapID		= int.Parse(fields[4]);
-			// float.Parse uses the current culture, so a comma-decimal locale can misread these
-			// columns.
-			x			= float.Parse(fields[5]);
-			y			= float.Parse(fields[6]);
+			// These columns are parsed with the invariant culture, independent of the device
+			// locale.
+			x			= float.Parse(fields[5], CultureInfo.InvariantCulture);
+			y			= float.Parse(fields[6], CultureInfo.InvariantCulture);
 		}
 		catch (Exception ex)
 		{
