@@ -129,9 +129,8 @@ public class StuffUIMain : MonoBehaviour
             int itemid = field.mStageLvItemID[i];
             if (itemid <= 0)
             {
-                // This return also skips the table reposition below, so any items added before it
-                // are not laid out.
-                return;
+                // This ends the loop, and the items added before it are still laid out below.
+                break;
             }
 
             GameObject obj = Instantiate(uiItemTemplete) as GameObject;
