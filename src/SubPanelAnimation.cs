@@ -78,7 +78,7 @@ public class SubPanelAnimation : MonoBehaviour
 
         // The object is deactivated directly only when none of the tweens named in this check are
         // assigned.
-        if (mIn == null && mInAlpha == null && mOutRotation == null)
+        if (mOut == null && mOutAlpha == null && mOutRotation == null)
             gameObject.SetActive(false);
     }
 }
