@@ -56,6 +56,7 @@ public  class Table<T> where T : Field, new()
 			try
 			{
 				StreamReader	reader	= new StreamReader(AssetBundleVersion.mAssetBundlesPath + filename + ".txt");
+				mFields.Clear ();
 				if (!reader.EndOfStream)
 					reader.ReadLine();
 
