@@ -73,7 +73,7 @@ public class TalentOperator
     /// <summary>
     /// For every table row flagged as an initial talent, stores its max-level ID in the next free
     /// slot of the player's archive. The ID is the base ID plus max level minus one, so base 1201
-    /// with max 5 gives 1205. The free slot is searched in the working archive, not in TalentData.
+    /// with max 5 gives 1205. The free slot is searched in TalentData itself.
     /// </summary>
     public static void GMTalent()
     {
@@ -85,7 +85,7 @@ public class TalentOperator
                 continue;
             }
             int skillID = tf.mSkillID + tf.mMaxLevel - 1;
-            int Index = FindFreedIndex();
+            int Index = FindFreedIndex(TalentData);
             TalentData.SetSkillID(Index, (ushort)skillID);
         }
     }
@@ -154,7 +154,7 @@ public class TalentOperator
                 return false;
             }
             //寻找空闲
-            haveIndex = FindFreedIndex();
+            haveIndex = FindFreedIndex(OpTalentData);
             if (haveIndex < 0)
             {
                 return false;
@@ -244,13 +244,13 @@ public class TalentOperator
     /// 找链表中空余的节点
     /// </summary>
     /// <returns></returns>
-    private static int FindFreedIndex()
+    private static int FindFreedIndex(TalentArchive rData)
     {
         // Returns the first empty slot, or -1 when all 80 are taken. Callers must check for -1
         // before using the index.
         for (int i = 0; i < 80; ++i)
         {
-            if (OpTalentData.mSkillID[i] <= 0)
+            if (rData.mSkillID[i] <= 0)
             {
                 return i;
             }
