@@ -110,7 +110,7 @@ public class TalentSlot : MonoBehaviour {
             LvDownBtn.GetComponent<BoxCollider>().enabled = false;
         }
         //修改加号按钮状态
-        btemp = !(tfNext.mSkillID % 100 == tfNext.mMaxLevel);
+        btemp = !(tfNext.mSkillID % 100 == tfNext.mMaxLevel) && Player.PlayerBase.muLevel >= tfNext.mActiveLevel;
         GameTool.SetImgGray(LevelupBackSprite, !btemp);
         LvUpBtn.GetComponent<BoxCollider>().enabled = btemp;
     }
