@@ -103,14 +103,14 @@ public class TalentTip : ToolTip
             }
             Desc2.text = stmp.mCommanderSkillTip;
         }
-        // The loader is only added once, so a later talent's atlas and sprite are not applied to
-        // this icon.
-        if (null == ItemIcon.gameObject.GetComponent<SpriteLoader>())
+        // The loader is only added once; each talent's atlas and sprite are applied to it.
+        SpriteLoader spl = ItemIcon.gameObject.GetComponent<SpriteLoader>();
+        if (null == spl)
         {
-            SpriteLoader spl = ItemIcon.gameObject.AddComponent<SpriteLoader>();
-            spl.atlasPath = tf.mAtlas;
-            spl.spriteName = tf.mImage;
+            spl = ItemIcon.gameObject.AddComponent<SpriteLoader>();
         }
+        spl.atlasPath = tf.mAtlas;
+        spl.spriteName = tf.mImage;
 
 
         UpToolTipPos();
