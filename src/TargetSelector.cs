@@ -375,9 +375,9 @@ public class BG_TargetSelector001 : BG_TargetSelector
                 }
 
                 uint nFuckRatePerMax = (uint)pBody.GetPropertyBeFuckRate();
-                // The first nSelectNum accepted bodies fill the slots directly. There is no cap of
-                // 8 here, unlike the random selectors.
-                if (acceptCount < nSelectNum)
+                // The first nSelectNum accepted bodies fill the slots directly, up to the 8 slots of
+                // the candidate buffer.
+                if (acceptCount < nSelectNum && acceptCount < possibleArray.Length)
                 {
                     possibleArray[acceptCount] = pBody;
                     possibleHPRateArray[acceptCount] = nFuckRatePerMax;
@@ -741,7 +741,7 @@ public class BG_TargetSelector004 : BG_TargetSelector
                 // HP is also 0, and such a body never replaces a kept one.
                 float fHPRate = nHp * 1.0f / nHpMax;
 
-                if (acceptCount < nSelectNum)
+                if (acceptCount < nSelectNum && acceptCount < possibleArray.Length)
                 {
                     possibleArray[acceptCount] = pBody;
                     possibleHPRateArray[acceptCount] = fHPRate;
