@@ -230,6 +230,11 @@ public class TechCenterDelegate
         List<ComplexItemListStruct.ComplexItem> lstItem = costInfo.GetList();
         foreach (ComplexItemListStruct.ComplexItem item in lstItem)
         {
+            if (item.meType == ComplexItemListStruct.ComplexType.eItem && item.miValue > 0 && item.miType > 0
+                && ItemOperate.GetItemNumByItemId((uint)item.miType) < item.miValue)
+            {
+                return;
+            }
             if (item.meType == ComplexItemListStruct.ComplexType.eMoney && item.miValue > 0)
             {
                 acmd.AddCost((CurrencyType)item.miType, (uint)item.miValue);
@@ -277,9 +282,11 @@ public class TechCenterDelegate
             Debug.LogError("TechAndProduceDelegate.DealTechQuickUpCallBack ChildShipField not found iTechID = " + (int)archive.muTechnologyId + " lv = " + (int)archive.muTechnologyLevel);
         }
 
-        // childShip is only logged when it is null. It is still read here, so a missing troop row
-        // for the new level throws at this point.
-        CommonTip.PushMsg(STRDIC_TYPE.TECH_TIP_LVUPOK, childShip.mName, archive.muTechnologyLevel);
+        // The tip is shown only when the troop row for the new level exists.
+        if (childShip != null)
+        {
+            CommonTip.PushMsg(STRDIC_TYPE.TECH_TIP_LVUPOK, childShip.mName, archive.muTechnologyLevel);
+        }
         
         //刷新界面
         EventMgr.FireEvent(EventEnum.OnTechChg);
@@ -895,9 +902,11 @@ public class TechCenterDelegate
                 Debug.LogError("TechAndProduceDelegate.TechCenterProduceComplete1 ChildShipField not found iTechID = " + (int)tech.muTechnologyId + " lv = " + (int)tech.muTechnologyLevel);
             }
 
-            // This has the same hazard as the quick-up path: a null childShip is logged and then
-            // still read.
-            CommonTip.PushMsg(STRDIC_TYPE.TECH_TIP_LVUPOK, childShip.mName, tech.muTechnologyLevel);
+            // As in the quick-up path, the tip is shown only when the troop row exists.
+            if (childShip != null)
+            {
+                CommonTip.PushMsg(STRDIC_TYPE.TECH_TIP_LVUPOK, childShip.mName, tech.muTechnologyLevel);
+            }
 		}
 		//  科技开启
 		else if (build.GetCtrlType() == BuildFunCtrlEnum.TechOpen)
@@ -923,7 +932,10 @@ public class TechCenterDelegate
             {
                 Debug.LogError("TechAndProduceDelegate.TechCenterProduceComplete2 ChildShipField not found iTechID = " + (int)tech.muTechnologyId + " lv = " + (int)tech.muTechnologyLevel);
             }
-			CommonTip.PushMsg(STRDIC_TYPE.TECH_TIP_CAN_PRODUCE, childShip.mName);
+			if (childShip != null)
+			{
+				CommonTip.PushMsg(STRDIC_TYPE.TECH_TIP_CAN_PRODUCE, childShip.mName);
+			}
 
 			//  成就事件
 			Player.AchievementsEvent(ACHIEVEMENT_EVENT.ACHIEVEMENT_SHIP, 0, 0);
