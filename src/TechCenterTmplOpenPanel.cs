@@ -75,8 +75,7 @@ public class TechCenterTmplOpenPanel : TechCenterTmplPanel {
 	private bool mbIsCanOp = true;
 	
 	/// <summary>
-	/// Unlike RefreshUI, this also sets the picture and, by finishing with mbInit = true, stops
-	/// later refreshes from reloading item icons.
+	/// Unlike RefreshUI, this also sets the picture and finishes with mbInit = true.
 	/// </summary>
 	protected override void OnShow() {
 		// 初始化数据
@@ -195,6 +194,10 @@ public class TechCenterTmplOpenPanel : TechCenterTmplPanel {
 		if (mTechLv > 0) {
 			mTechLvUpTab = Table<TechLevelUpField>.GetField(mTechID * 100 + mTechLv);
 		}
+		
+		// 每次刷新重新判断是否可以操作
+		mbIsCanOp = true;
+		SetIsCanOp(true);
 	}
 	
 	private void ShowName() {
@@ -570,10 +573,8 @@ public class TechCenterTmplOpenPanel : TechCenterTmplPanel {
 		
 		ItemField itemTab = Table<ItemField>.GetField(aiItemId);;
 		
-		// Icons load only on the first show; later refreshes update counts only.
-		if (false == mbInit) {
-			SetImg(itemSprite, itemTab.mItemAltasName, itemTab.mImageName);
-		}
+		// Icons load on every refresh so they match the current item.
+		SetImg(itemSprite, itemTab.mItemAltasName, itemTab.mImageName);
 		
 		itemSprite.gameObject.GetComponent<ShowItemGetWayScript>().SetItemInfo(aiItemId, OnClkNeedItem);
 		
