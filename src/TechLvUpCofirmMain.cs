@@ -210,15 +210,15 @@ public class TechLvUpCofirmMain : TechCenterTmplPanel
 
         // While the building is busy both buttons are disabled and greyed; the click handlers
         // check busy again, since time passes while the panel stays open.
-        if (HomeData.IsBuildBusy(mBuildGuid, Player.GetCurServerTime()))
+        bool bBusy = HomeData.IsBuildBusy(mBuildGuid, Player.GetCurServerTime());
         {
             UIImageButton btn = objBtnConfirm.GetComponent<UIImageButton>();
-            btn.Enable(false);
-            GameTool.SetImgGray(btn.target, true);
+            btn.Enable(!bBusy);
+            GameTool.SetImgGray(btn.target, bBusy);
 
             btn = objVipLvUp.GetComponent<UIImageButton>();
-            btn.Enable(false);
-            GameTool.SetImgGray(btn.target, true);
+            btn.Enable(!bBusy);
+            GameTool.SetImgGray(btn.target, bBusy);
         }
     }
 
