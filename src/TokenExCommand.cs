@@ -127,6 +127,10 @@ public class TokenExCommand
 					}
 				}
 			}
+			else
+			{
+				num += (uint)this.mLeak.GetAllToken(num2);
+			}
 		}
 		else
 		{
