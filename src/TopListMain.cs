@@ -64,7 +64,7 @@ public class TopListMain: MonoBehaviour
     /// </summary>
 	void FlushTopUI()
 	{
-		for (int nIndex = 0; nIndex < ArenaOpeate.TopList.Count; nIndex++)
+		for (int nIndex = 0; nIndex < mObjList.Count; nIndex++)
 		{
             // Rows shown are (page+1)*20; for example page 1 shows rows 0 to 39.
             int tempMaxLine = (mPage + 1) * 20;
