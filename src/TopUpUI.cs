@@ -115,7 +115,6 @@ public class TopUpUI : MonoBehaviour
             // qualifies for.
             if (bNeedDefaultSetting && CheckFundShow())
             {
-                bNeedDefaultSetting = false;
                 for (int i = 0; i < mLeftBtns.Count; ++i)
                 {
                     if (mLeftBtns[i].GetComponent<TopUpLeftBtn>().mBtnType == TopUpType.eFund)
