@@ -48,7 +48,7 @@ public class TransmitButton : MonoBehaviour
 		{
 			int currencyExCount = CurrencyExProxy.GetCurrencyExCount(6u, 1u);
 			this.tokenNum.text = currencyExCount.ToString();
-			this.tokenNum.gameObject.SetActive(false);
+			this.tokenNum.gameObject.SetActive(true);
 			this.tokenIcon.gameObject.SetActive(true);
 			// When no tokens remain, the check runs again at mTransmitTime, server time.
 			base.Invoke("UpdateTransmitInfo", (float)(Player.PlayerBase.mTransmitTime - Player.GetCurServerTime()));
