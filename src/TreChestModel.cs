@@ -158,6 +158,7 @@ public class TreChestModel : MonoBehaviour {
 					HomeData.mRefresh.AddClick((CLICKEVENT_TYPE)mItemTab.mType, (uint)mnRanIndex,mByetIndex);
 				}
 				else {
+					mbClick = false;
 					return;
 				}
 				Home.mHomeScirpt.UpDateBuildAnim(gameObject,0,0);
