@@ -220,7 +220,7 @@ public partial class TroopFactoryMain : MonoBehaviour
                 }
 
                 // 最大数量判断
-                if (make.GetCount() >= nMax)
+                if ((bAdd ? (int)make.GetCount() + nCount : nCount) > nMax)
                 {
                     OnMaxMakeCount(nOrgType, nMax);
                     return;
@@ -246,7 +246,7 @@ public partial class TroopFactoryMain : MonoBehaviour
         {
             if (tem.mType == nOrgType)
             {
-                tem.mCount += (uint)nCount;
+                tem.mCount = bAdd ? tem.mCount + (uint)nCount : (uint)nCount;
                 break;
             }
         }
