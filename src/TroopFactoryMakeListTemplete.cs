@@ -46,8 +46,12 @@ using UnityEngine;public class TroopFactoryMakeListTemplete : MonoBehaviour
 	
 	public void DelCount()
 	{
-		// mCount is unsigned, so the check below never catches it; decrementing at 0 wraps to
-		// 65535.
+		// mCount is unsigned, so a count that is already zero is left as it is rather than
+		// decremented.
+		if (mCount == 0)
+		{
+			return;
+		}
 		-- mCount;
 		
 		if (mCount < 0)
