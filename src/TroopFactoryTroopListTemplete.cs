@@ -218,10 +218,12 @@ public class TroopFactoryTroopListTemplete : MonoBehaviour {
    icon.SetActive(true);
    UILabel l = newCost.GetComponent<UILabel>();
    uint own = PlayerBaseInfoInterface.GetCurrency(type);
-   // A cost higher than the player holds turns red. The colour is never set back here, so it stays
-   // red after a later refresh.
+   // A cost higher than the player holds turns red. Otherwise it is white.
    if (res.mCount > own) {
     l.color = GameTool.StringToColor("FF4C4C");
+   }
+   else {
+    l.color = Color.white;
    }
    l.text = "" + res.mCount;
   }
