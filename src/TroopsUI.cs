@@ -263,7 +263,7 @@ public class TroopsUI : MonoBehaviour
 	
 	void OnItemPressed(GameObject go, bool state)
 	{
-		if (mActionLock)
+		if (mActionLock && state)
 			return;
 		if (!mIsLeader)
 			return;
@@ -298,12 +298,13 @@ public class TroopsUI : MonoBehaviour
 				tud.HighLightCol.size = vvv;
 			}
 			int index = CheckDrop(go.transform.position);
-			if (index >= 0)
+			if (index >= 0 && !mActionLock)
 			{
 				OnItemDropped(DragItemCatcher[index], go);
 			}
 			else
 				ResetAllItems();
+			CancelInvoke("RequestLatestInfo");
 			InvokeRepeating("RequestLatestInfo", HeartBeatRepeatTime, HeartBeatRepeatTime);
 		}
 	}
@@ -727,7 +728,7 @@ public class TroopsUI : MonoBehaviour
 		}
 		else
 		{
-			AttackBtn.SetActive(false);
+			AttackBtn.SetActive(true);
 			UIEventListener.Get(AttackBtn).onClick = AttackConfirm;
 		}
 
