@@ -12,7 +12,7 @@ public class AsyncRetPacket
     {
         mPrefabDir = prefabDir;
         int last = prefabDir.LastIndexOf("/");
-        mBundleDir = prefabDir.Substring(0, last);
+        mBundleDir = AssetBundleVersion.mAssetBundlesPath + prefabDir.Substring(0, last);
         mObjName = prefabDir.Substring(last + 1, prefabDir.Length - last - 1);
     }
 }
