@@ -180,6 +180,8 @@ public class AllianceTests
         Assert.Contains("mAlliancePointLa \"100/100\"", Play.Do("show mAllianceBuildUIObj"));
         Assert.Equal(1480u, Play.Record.Money);
         Assert.Equal(20u, Alliance(name).Members[0].Point);
+        Assert.DoesNotContain("mAllianceBuildSprite", Play.Do("show mAllianceBuildingBtn"));    // donated today: no build marker
+        Assert.Contains("mAllianceGiftSprite", Play.Do("show mAllianceGiftBoxBtn"));    // but 20 points open a gift box
 
         Play.Do("click GiftBox_0_2/mGetGiftBtnObj", "run 5");
         Assert.Contains("txtLabel \"The Alliance Hall level is too low\"", Play.Do("show PublicinfoUI"));

@@ -91,4 +91,19 @@ public class BattleTests
         Assert.Equal(50, formula.ProtectShieldOffset(hit, new BG_EffectResult(), 200));
         Assert.Empty(target.GetBuffList().BuffList);
     }
+
+    [Fact]
+    public void HealingAreaEffectShrinksTowardZeroEachLayerAndStopsPastIt()
+    {
+        BG_PlayerBody body = Body();
+        body.SetActive();
+        BG_CharacterBody[,] layers = new BG_CharacterBody[8, 9];
+        for (int i = 0; i < 8; i++)
+            layers[i, 0] = body;
+        BG_SkillAreaEffectEvent aoe = new BG_SkillAreaEffectEvent();
+        aoe.ResetFirstAoe(-100, new SkillAreaEffectField(), layers);
+
+        Assert.True(aoe.FreshNextAoeOccer(60));     // heals 40 on the next layer
+        Assert.False(aoe.FreshNextAoeOccer(60));    // past zero: the spread stops
+    }
 }
