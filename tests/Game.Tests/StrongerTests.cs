@@ -18,7 +18,7 @@ public class StrongerTests
 
     // Job 9: the Commanders tab lists the base commanders, best first; a card opens its handbook, whose Go link
     // (GoTo) needs the link's building: Lin Sora's (a Beacon, not built) only tips so. Aria Vance's portrait talks
-    // (CommanderTalk) and her link opens the Command Post's recruit page.
+    // (CommanderTalk), her lines in turn, and her link opens the Command Post's recruit page.
     [Fact]
     public void CommanderHandbook()
     {
@@ -29,6 +29,8 @@ public class StrongerTests
         Play.Do("waitgone StrongerUI 60");
         Assert.Contains("mNameLabel \"Aria Vance\"", Play.Do(OpenHandbook(2)));
         Assert.Contains("TalkLb \"Hold the line!\"", Play.Do("click CommanderhandbookUI/mSprite", "wait CommanderTalkUI 60", "show CommanderTalkUI"));
+        Assert.Contains("TalkLb \"Eyes on the horizon.\"", Play.Do("click CommanderTalkUI", "waitgone CommanderTalkUI 60",
+            "click CommanderhandbookUI/mSprite", "wait CommanderTalkUI 60", "show CommanderTalkUI"));
         Play.Do("click CommanderTalkUI", "waitgone CommanderTalkUI 60", "click mGotoBtn", "wait CommanderRecruitUI 300", "waitgone StrongerUI 60");
     }
 
