@@ -72,7 +72,7 @@ public class EffectSpellAI : ShootAI
 
     protected override void Update()
     {
-        transform.Translate(mDirection * FixedDeltaTime * mVelocity);
+        transform.Translate(mDirection * FixedDeltaTime * mVelocity, Space.World);
         base.Update();
     }
 
