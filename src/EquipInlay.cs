@@ -635,7 +635,7 @@ public class EquipInlay : MonoBehaviour
         // are left out of the pending count and the inlay message.
         for(int i = 0; i < equipAch.mGemID.Length; i++)
         {
-            if(equipAch.mGemID[i] > 0)
+            if(equipAch.mGemID[i] > 0 && equipAch.mGemID[i] != uint.MaxValue)
             {
                 InlayGemList[i].ShowGem(equipAch.mGemID[i], true);
             }
