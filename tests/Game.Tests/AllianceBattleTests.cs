@@ -90,7 +90,9 @@ public class AllianceBattleTests
             uint money = Play.Record.Money;
             Play.Do("click mPveBtn", "run 30", "click mMonster/AttackBtn", "wait AgainToVerifyUI 60", "click OKButton");
             Play.Do("wait battleBtn 300", "run 10", "click battleBtn", "wait FormationFightEndUI 3000", "run 30");
-            Assert.Contains("mMoneyLabel \"150\"", Play.Do("show FormationFightEndUI"));
+            string end = Play.Do("show FormationFightEndUI");
+            Assert.Contains("mMoneyLabel \"150\"", end);
+            Assert.Contains("AlliancePointText \"5\"", end);
             string after = Play.Do("click FightEndBtn", "wait FormationFightUI 600", "run 30", "show FormationFightUI");
             Assert.Contains("AttackCount \"0/1\"", after);
             Assert.Contains("Fighted \"Fought\"", after);
