@@ -51,8 +51,8 @@ public class EquipInlay : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        // 48 equipment rows and 48 gem rows are built once. The Flush methods index these lists
-        // without a bound check, so more than 48 equipment or gem entries would throw.
+        // 48 equipment rows and 48 gem rows are built once; gem rows are added when more gems are
+        // listed, but more than 48 equipment entries would throw.
         for (int i = 0; i < 48; ++i)
         {
             GameObject obj = NGUITools.AddChild(EquipListRoot, EquipTemplate);
@@ -243,6 +243,10 @@ public class EquipInlay : MonoBehaviour
 
         foreach (var item in mItemList)
         {
+            if (nIncr >= mGemObjList.Count)
+            {
+                mGemObjList.Add(NGUITools.AddChild(GemListRoot, GemTemplate));
+            }
             mGemObjList[nIncr].SetActive(true);
             int itemNum = (int)item.mItemNum;
             // Gems already placed in inlay slots but not yet sent (IsEquipGem false) are taken off
@@ -305,6 +309,10 @@ public class EquipInlay : MonoBehaviour
 
         foreach (var item in mItemList)
         {
+            if (nIncr >= mGemObjList.Count)
+            {
+                mGemObjList.Add(NGUITools.AddChild(GemListRoot, GemTemplate));
+            }
             mGemObjList[nIncr].SetActive(true);
             int itemNum = (int)item.mItemNum;
             foreach (var inlay in InlayGemList)
