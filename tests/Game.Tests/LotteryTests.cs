@@ -124,4 +124,31 @@ public class LotteryTests
         Assert.Contains("uiLeaveGetAward \"9 more draws to the guaranteed award\"", shown);
         Assert.Equal((int)kits + 5, ItemOperate.GetItemNumByItemId(1002));
     }
+
+    // The alloy draw's day of free draws runs from the reset hour (04:00) to the next: the five free draws used up
+    // yesterday at 03:00 are free again today at 02:00, as the server counts them (the test puts them on the record).
+    [Fact]
+    public void FreeDrawsUsedBeforeYesterdaysResetAreFreeAgain()
+    {
+        Play.MoveServerClockTo(2 * 3600);
+        try
+        {
+            Play.NewPlayerAtHome();
+            PlayerRecord p = Play.Record;
+            lock (Play.Servers.Sync)
+            {
+                p.Level = 5;
+                var a = new PlayerBaseArchive();
+                p.MD.CopyTo(a.mMD, 0);
+                a.SetPlayerMD(GameMD.MD_LOTTER_POOR_FREE_SECT, 1);
+                a.SetPlayerMD(GameMD.MD_LOTTER_POOR_TODAY_TIMES, 5);
+                a.SetPlayerMD(GameMD.MD_LOTTER_POOR_LAST_TIME, (int)(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Servers.ClockOffset - 23 * 3600));
+                a.mMD.CopyTo(p.MD, 0);
+            }
+            Play.SignInAgain();
+            string shown = Play.Do("click LotterBoxBtn", "wait LotteryDrawUI 300", "run 30", "show uiPoorLook");
+            Assert.Contains("uiFreeTip \"Free draws today: 5/5\"", shown);
+        }
+        finally { StandInServer.Servers.ClockOffset = 0; }
+    }
 }
