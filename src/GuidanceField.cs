@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -86,8 +87,8 @@ public class GuidanceField : Field
                 mToX = int.Parse(fields[12]);
                 mToY = int.Parse(fields[13]);
                 mPosZ = int.Parse(fields[14]);
-                mScaleX = float.Parse(fields[15]);
-                mScaleY = float.Parse(fields[16]);
+                mScaleX = float.Parse(fields[15], CultureInfo.InvariantCulture);
+                mScaleY = float.Parse(fields[16], CultureInfo.InvariantCulture);
                 mMaskPosX = int.Parse(fields[17]);
                 mMaskPosY = int.Parse(fields[18]);
                 mMaskPosZ = int.Parse(fields[19]);
