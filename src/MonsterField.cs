@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Collections.Generic;
 
@@ -136,7 +137,7 @@ public class MonsterField : Field{
                 if (colorstr.Length == 4)
                 {
                     m_ChangeColor = true;
-                    m_SpecialColor = new Color(float.Parse(colorstr[0]), float.Parse(colorstr[1]), float.Parse(colorstr[2]), float.Parse(colorstr[3]));
+                    m_SpecialColor = new Color(float.Parse(colorstr[0], CultureInfo.InvariantCulture), float.Parse(colorstr[1], CultureInfo.InvariantCulture), float.Parse(colorstr[2], CultureInfo.InvariantCulture), float.Parse(colorstr[3], CultureInfo.InvariantCulture));
                 }
             }
             // The prefab path is derived from the bundle. For example, bundle "a/b" gives the
