@@ -375,6 +375,11 @@ public class AccountTests
         Play.SignInAgain();
         Play.Do("click MailBtn", "wait MailListUI", "click AutoReciveMail", "wait MailallreciveUI");
         Assert.Contains("Num \"4\"\n      NameTxt \"Supply Chest\"", Play.Do("show MailallreciveUI"));
+        MailAutoReciveUI.AddItem(1001, 1);   // a further pickup while the screen is open shows each reward once
+        MailAutoReciveUI.Show();
+        string again = Play.Do("run 5", "show MailallreciveUI");
+        Assert.Contains("Num \"5\"", again);
+        Assert.DoesNotContain("Num \"4\"", again);
         Play.Do("click MailallreciveUI/OkBtn", "waitgone MailallreciveUI", "click AutoReciveMail");
         Assert.Contains("No mail holds anything to take.", Tip());
         Assert.Contains("uiMailCount \"1/50\"", Play.Do("run 30", "show uiMailCount"));
