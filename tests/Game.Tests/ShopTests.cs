@@ -349,4 +349,23 @@ public class ShopTests
         Assert.Contains("mVipLvLabel \"VIP 2\"\n    mRewardLabel \"A bigger daily VIP gift.\"", shown);
         Play.Do("click objBtnExit", "waitgone VIPUI 60");
     }
+
+    // Stamina bought up to the cap more than a day ago, the client kept signed in: the count starts again
+    // (PhysicalInterface.CheckBuyCount), so a fight short of stamina offers to buy it, not VIP.
+    [Fact]
+    public void StaminaBoughtDaysAgoCanBeBoughtAgain()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            Play.Record.Physical = 0;
+            Play.Record.PhysicalTime = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+        Play.SignInAgain();
+        Player.PlayerBase.mBuyPhysicalTime = Player.GetCurServerTime() - 2 * 24 * 3600;
+        Player.PlayerBase.mBuyPhysicalCount = PhysicalInterface.PhysicalBuyCountMax;
+        Player.TargetID = 902;
+        BattleDelegate.BattleStart(new NavigateBattleCommand { Condition = new NavigateBattleCondition() });
+        Assert.Contains("mTipsInfo \"Not enough stamina. Buy more for 50 tokens?\"", Play.Do("run 60", "show"));
+    }
 }

@@ -132,7 +132,7 @@ public class WorldCupTests
 
     // Job 7, the rewards: the champion's row of WorldCupRewardUI (table WorldCupReward) can be claimed while the cup runs
     // only: at noon it is refused; at 23:55 it adds its items (the Champion's Case among them) and tokens, which the server
-    // keeps, and shows as claimed. The case, opened in the bag, gives the Cup Ensign.
+    // keeps, and shows as claimed; claiming again gives nothing. The case, opened in the bag, gives the Cup Ensign.
     [Fact]
     public void Rewards()
     {
@@ -157,6 +157,8 @@ public class WorldCupTests
             Assert.Equal(1, Play.Record.WorldCupAward);
             Assert.Equal(tokens + 200, Play.Record.Token);
             Assert.Equal(new[] { chests + 5, 1u }, new[] { Count(1001), Count(1005) });
+            PvpWorldCupManager.GetAward();
+            Assert.Equal(tokens + 200, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
             Play.Do("click PackageBtn", "wait PackageMainUI", "run 60", "click CommonItemButton", "run 30", "click ItemSlotPanel/template(Clone)[4]", "run 30", "click UseButton", "run 30");
             Assert.Contains("Cup Ensign", Play.Do("show PublicinfoUI"));
             Assert.Contains(Play.Record.Equips, e => e.TabId == 50902);
