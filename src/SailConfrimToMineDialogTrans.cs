@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Transmit button of the mine sail dialog; it shows the token count, or an icon while the player
-/// has none left.
+/// Transmit button of the mine sail dialog; it shows the token count, or the token price and icon
+/// while the player has none left.
 /// </summary>
 public class SailConfrimToMineDialogTrans : MonoBehaviour
 {
@@ -36,8 +36,8 @@ public class SailConfrimToMineDialogTrans : MonoBehaviour
 
 
 	/// <summary>
-	/// Shows "(n)" while tokens remain; at zero it shows the icon and checks again once the
-	/// server's refill time is reached.
+	/// Shows "(n)" while tokens remain; at zero it shows the price and icon and checks again once
+	/// the server's refill time is reached.
 	/// </summary>
 	private void UpdateTransmitInfo()
 	{
@@ -53,7 +53,7 @@ public class SailConfrimToMineDialogTrans : MonoBehaviour
 		{
 			int currencyExCount = CurrencyExProxy.GetCurrencyExCount(6u, 1u);
 			this.tokenNum.text = currencyExCount.ToString();
-			this.tokenNum.gameObject.SetActive(false);
+			this.tokenNum.gameObject.SetActive(true);
 			this.tokenIcon.gameObject.SetActive(true);
 			// The delay is mTransmitTime minus the current server time; a time already past gives
 			// a zero or negative delay, so the check runs on the next frame.
