@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Transmit button of the stage arrival dialog; while no tokens remain it shows the icon and checks
-/// again at the server refill time.
+/// Transmit button of the stage arrival dialog; while no tokens remain it shows the price and icon
+/// and checks again at the server refill time.
 /// </summary>
 public class StageArriveDialog_TransmitBtn : MonoBehaviour
 {
@@ -29,7 +29,8 @@ public class StageArriveDialog_TransmitBtn : MonoBehaviour
 		}
 		else
 		{
-			this.tokenNum.gameObject.SetActive(false);
+			this.tokenNum.text = CurrencyExProxy.GetCurrencyExCount(6u, 1u).ToString();
+			this.tokenNum.gameObject.SetActive(true);
 			this.tokenIcon.gameObject.SetActive(true);
 			base.Invoke("UpdateTransmitInfo", (float)(Player.PlayerBase.mTransmitTime - Player.GetCurServerTime()));
 		}
