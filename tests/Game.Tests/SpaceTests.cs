@@ -39,7 +39,7 @@ public class SpaceTests
     }
 
     // Job 3: the jump gate takes the ship from the other map (where the record has it) to the first and back. With one
-    // free jump left today (the record's) the jump is free; the next costs Currency row 6's 10 tokens, asked for in the
+    // free jump left today (the record's) the jump is free; the next costs Currency row 6's 10 tokens (the button shows them), asked for in the
     // dialog and paid; the record keeps the count and the tokens, so signing in again shows no free jump, and with no
     // tokens the jump is refused with a tip and the ship stays where it is.
     [Fact]
@@ -50,6 +50,7 @@ public class SpaceTests
         Assert.Equal(new[] { 1, 0 }, new int[] { Play.Record.MapId, Play.Record.TransmitCount });
         Play.Do("wait Star104 600", "run 90", "click Star104", "wait BaseDialog 60");
         Assert.Contains("tokenIcon [icon_token]", Play.Do("show BaseDialog/transmitBtn"));
+        Assert.Contains("tokenNum \"10\"", Play.Do("show BaseDialog/transmitBtn"));
         Assert.Contains("mTipsInfo \"Jump through the gate for 10 tokens?\"", Play.Do("click transmitBtn", "wait MoneyUI 60", "show MoneyUI"));
         Play.Do("click MoneyUI/OKButton", "waitgone Star104 600");
         Assert.Equal(new[] { 2, 0 }, new int[] { Play.Record.MapId, (int)Play.Record.Token });
