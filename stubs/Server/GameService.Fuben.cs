@@ -250,8 +250,8 @@ namespace StandInServer
                 BuffLotterField lotter = Table<BuffLotterField>.GetField(1);
                 int index = w.PopByte();
                 bool random = index == BuffLotterField.GetRandomBuffIndex();
-                BuffLotterCost price = random ? lotter.mRandomLotter.mCostList[0] : lotter.mStaticLotter[index].mCostList[0];
-                if (Pay(p, (CurrencyType)price.mType, price.mCount)) p.FubenBuff = random ? RandomStageBuff(p, lotter.mRandomLotter) : lotter.mStaticLotter[index].mBuffID;
+                List<BuffLotterCost> price = random ? lotter.mRandomLotter.mCostList : lotter.mStaticLotter[index].mCostList;
+                if (price.Count == 0 || Pay(p, (CurrencyType)price[0].mType, price[0].mCount)) p.FubenBuff = random ? RandomStageBuff(p, lotter.mRandomLotter) : lotter.mStaticLotter[index].mBuffID;
             }
             else if (op == CSFubenRqOperate.FubenOpType.eGetAward) FubenStarAward(p, (int)w.PopUInt());
             else if (op == CSFubenRqOperate.FubenOpType.eBuyDieCount && p.FubenDieFlag != 0
