@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 public class TableTests
@@ -23,5 +24,28 @@ public class TableTests
         Assert.Equal("Lin", Table<FemaleNameField>.GetField(7).mFirstname);
         Assert.False(Table<FemaleNameField>.IsHaveField(1));
         Assert.False(Table<FemaleNameField>.IsHaveField(9));
+    }
+
+    [Fact]
+    public void FileLoadReplacesEarlierRows()
+    {
+        string path = AssetBundleVersion.mAssetBundlesPath + "TableTestsReload.txt";
+        bool made = !Directory.Exists(AssetBundleVersion.mAssetBundlesPath);
+        Directory.CreateDirectory(AssetBundleVersion.mAssetBundlesPath);
+        try
+        {
+            File.WriteAllText(path, "ID\tFirstname\tSecondname\r\n7\tLin\tOrr\r\n");
+            Table<FemaleNameField>.Load("TableTestsReload");
+            File.WriteAllText(path, "ID\tFirstname\tSecondname\r\n7\tKai\tSol\r\n");
+            Table<FemaleNameField>.Load("TableTestsReload");
+
+            Assert.Equal("Kai", Table<FemaleNameField>.GetField(7).mFirstname);
+        }
+        finally
+        {
+            File.Delete(path);
+            if (made) Directory.Delete(AssetBundleVersion.mAssetBundlesPath);
+            Table<FemaleNameField>.Load("English/Table/Client/FemaleName");
+        }
     }
 }
