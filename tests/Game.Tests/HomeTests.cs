@@ -39,6 +39,20 @@ public class HomeTests
         return Play.Record.Buildings.Find(x => x.Type == 401);
     }
 
+    // Issue 47: a Crystal Mine the record can't pay for (no Alloy, no tokens) is refused: the client gives its cost back
+    // and takes the new building off the map and out of its data.
+    [Fact]
+    public void RefusesABuildTheRecordCannotPay()
+    {
+        Play.NewPlayerAtHome();
+        int count = Home.BuildMap.Count;
+        lock (Play.Servers.Sync) { Play.Record.Money = 50; Play.Record.Token = 0; }
+        Play.Do("click BuildShopBtn", "wait HomeShopUI 100", "click mBtn[12]", "run 30", "click OkBtn", "run 30");
+        Assert.Contains("\"Builds 0/1\"", Play.Do("show HomeMainUI/mBuildQueueLab"));
+        Assert.Equal(count, Home.BuildMap.Count);
+        Assert.Equal(count, HomeDataSource.BuildDataList.Count);
+    }
+
     // Job 3: the Ore Mine's level 2 asks 5000 Crystal, more than a new player has: the money screen offers the
     // exchange, Cancel leaves everything as it was; the Crystal Mine's upgrade starts (cost taken, queue busy).
     [Fact]
