@@ -43,7 +43,6 @@ public class GemEquipSlot : MonoBehaviour
         {
             DestroyImmediate(oldIconLoader);
         }
-        if (null == icon.gameObject.GetComponent<SpriteLoader>())
         {
             SpriteLoader sl = icon.gameObject.AddComponent<SpriteLoader>();
             sl.atlasPath = equipField.mEquipAltasName;
@@ -58,7 +57,6 @@ public class GemEquipSlot : MonoBehaviour
         {
             DestroyImmediate(oldPotentialLoader);
         }
-        if (null == potential.GetComponent<SpriteLoader>())
         {
             EquipArchive earchieve = null;
             if (mIsPackage)

@@ -43,7 +43,6 @@ public class InlaySlot : MonoBehaviour
         {
             DestroyImmediate(oldIconLoader);
         }
-        if (null == icon.gameObject.GetComponent<SpriteLoader>())
         {
             SpriteLoader loader = icon.gameObject.AddComponent<SpriteLoader>();
             loader.atlasPath = pField.mEquipAltasName;
@@ -56,7 +55,6 @@ public class InlaySlot : MonoBehaviour
         {
             DestroyImmediate(oldPotentialLoader);
         }
-        if (null == potential.GetComponent<SpriteLoader>())
         {
             EquipArchive pArchive = null;
             if (mIsPackage)
