@@ -576,10 +576,9 @@ public class ActivityMgr : MonoBehaviour
 
         iMin = nowtime.Hour * 60 + nowtime.Minute;
         // Packs the server-local date and minute-of-day into one comparable int, YYMMDD times 1441
-        // plus the minute: 14:30 on 2024-03-05 gives 240305 * 1441 + 870 = 346280375.
-        // Minute-of-day never exceeds 1439, so ordering by this int matches ordering
-        // by time. The date part is scaled by 1441 rather than 10000 so that the result fits in
-        // an int; 1441 is one more than the largest minute value used (1440).
+        // plus the minute: 14:30 on 2024-03-05 gives 240305 * 1441 + 870 = 346280375. 1441 is one
+        // more than the largest minute used (1440, the end of a special event's last day), so
+        // ordering by this int matches ordering by time, and the result fits in an int.
         int iTimeValue = ((((iYear % 100) * 100 + iMonth) * 100) + iDay) * 1441 + iMin;
         return iTimeValue;
     }

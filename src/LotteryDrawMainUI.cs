@@ -95,8 +95,8 @@ public class LotteryDrawPoorUglyInterface
         bool bClear = false;
         int cClearHour =(int) GameConfigField.GetValue(GameConfigKeys.LotterDayClearTime);
         // Two or more day boundaries apart always resets. One boundary resets when the last draw
-        // was before the reset hour or today's hour reaches it. Same day resets when the last draw was before the hour and
-        // now is at or after it.
+        // was before the reset hour or today's hour reaches it. Same day resets when the last draw
+        // was before the hour and now is at or after it.
         if (nCuarDayCount - nLastDayCount > 1)
         {
             bClear = true;
