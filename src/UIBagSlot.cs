@@ -45,9 +45,13 @@ public class UIBagSlot : MonoBehaviour
             return;
         }
 
-        // The loader is only added when absent, so atlas and sprite are set the first time the
-        // slot is filled.
-        if (null == icon.GetComponent<SpriteLoader>())
+        // Any previous loader is replaced, so atlas and sprite are set each time the slot is
+        // filled.
+        SpriteLoader oldLoader = icon.GetComponent<SpriteLoader>();
+        if (null != oldLoader)
+        {
+            DestroyImmediate(oldLoader);
+        }
         {
             SpriteLoader loader = icon.gameObject.AddComponent<SpriteLoader>();
             loader.atlasPath = field.mItemAltasName;
