@@ -106,6 +106,7 @@ public class UIEquipSlot : MonoBehaviour
         }
         // The new flag is consumed on first display. New equips that are usable are flagged to
         // pulse.
+        canuse.gameObject.SetActive(false);
         if (item.mIsNew == true)
         {
             newsprite.gameObject.SetActive(true);
