@@ -183,6 +183,7 @@ public class UIMgr : MonoBehaviour
         if (al.obj == null)
         {
             Debug.LogError("Load UI Err path=" + strPath);
+            DealLoadOkCallBack(strPath, null);
             yield break;
         }
 
@@ -194,6 +195,7 @@ public class UIMgr : MonoBehaviour
         catch (Exception exp)
         {
             Debug.LogError(exp);
+            DealLoadOkCallBack(strPath, null);
             yield break;
         }
 
@@ -218,7 +220,6 @@ public class UIMgr : MonoBehaviour
         if (GetUIObject(strPath) != null)
         {
             Destroy(obj);
-            DealLoadOkCallBack(strPath, GetUIObject(strPath));
             yield break;
         }
 
@@ -447,8 +448,9 @@ public class UIMgr : MonoBehaviour
         GameObject tmpObj = GetUIObject(str);
         if (tmpObj != null)
         {
+            bool lbWasActive = tmpObj.activeSelf;
             tmpObj.SetActive(IsActive);
-            DealLoadOkCallBack(str, tmpObj);
+            DealLoadOkCallBack(str, tmpObj, lbWasActive);
             EventMgr.FireEvent(EventEnum.OnUIOpen, new object[] { str });
             return;
         }
@@ -645,13 +647,16 @@ public class UIMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Every show path ends here: it counts the screen for input locking, releases one blocker
-    /// count, then runs the caller's callback.
+    /// Every show path ends here: it counts the screen for input locking unless it was already
+    /// visible, releases one blocker count, then runs the caller's callback.
     /// </summary>
-    void DealLoadOkCallBack(string str, GameObject obj)
+    void DealLoadOkCallBack(string str, GameObject obj, bool abWasActive = false)
     {
         //打开界面
-        HoldListener(str, obj);
+        if (!abWasActive)
+        {
+            HoldListener(str, obj);
+        }
         HideFullCollideUI(false);
 
         //调用打开界面回调
@@ -710,6 +715,14 @@ public class UIMgr : MonoBehaviour
     /// </summary>
     void RecoverListener(string strUI)
     {
+        if (GetNameByPath(PathConfig.ItemToolTipDir) == strUI
+            || GetNameByPath(PathConfig.EquipToolTipDir) == strUI
+            || GetNameByPath(PathConfig.HaloEffectInfoPanel) == strUI
+            || GetNameByPath(PathConfig.AdjustUIPatch) == strUI)
+        {
+            return;
+        }
+
         mOpenUICount--;
 
         if (mOpenUICount <= 0)
