@@ -106,26 +106,28 @@ public class UIShipEquipSlot : MonoBehaviour
 			gradelv.gameObject.SetActive(false);
 		}
 
-        // SpriteLoader is added once per GameObject; later refreshes with a different item keep
-        // the first loader's atlas and sprite settings.
+        // A SpriteLoader that no PanelLoader has applied yet is reused with the current item's
+        // atlas and sprite settings.
         if (abFlushImg)
         {
-            if (null == icon.gameObject.GetComponent<SpriteLoader>())
+            SpriteLoader iconLoader = icon.gameObject.GetComponent<SpriteLoader>();
+            if (null == iconLoader)
             {
 
-                SpriteLoader loader = icon.gameObject.AddComponent<SpriteLoader>();
-                loader.atlasPath = field.mEquipAltasName;
-                loader.spriteName = field.mImageName;
+                iconLoader = icon.gameObject.AddComponent<SpriteLoader>();
                 icon.depth = 0;
             }
+            iconLoader.atlasPath = field.mEquipAltasName;
+            iconLoader.spriteName = field.mImageName;
 
             // about potential grade icon
-            if (null == potential.GetComponent<SpriteLoader>())
             {
                 int lvUpCap = ItemOperate.GetEquipLvUpCapable((EquipArchive)item);
                 string potentialAtlas = string.Empty, potentialSprite = string.Empty, bgSprite = string.Empty;
                 ItemOperate.GetEquipCapableAtlas(lvUpCap, out potentialAtlas, out potentialSprite, out bgSprite);
-                SpriteLoader loader = potential.AddComponent<SpriteLoader>();
+                SpriteLoader loader = potential.GetComponent<SpriteLoader>();
+                if (null == loader)
+                    loader = potential.AddComponent<SpriteLoader>();
                 loader.atlasPath = potentialAtlas;
                 loader.spriteName = potentialSprite;
             }
