@@ -121,34 +121,6 @@ public class UISlotPanel : MonoBehaviour
         // Gems are shown in ascending item ID order; other item bags follow dictionary order.
         items.Sort(GemItemCompare);
 
-        foreach (var itemD in items)
-        {
-            GameObject obj = GetItemDataObj(itemD.mItemId);
-            if (null == obj)
-            {
-                // When no free cell is left, the method returns early, skipping the removal pass
-                // and free-cell layout.
-                if (mFreeList.Count <= 0)
-                    return;
-                obj = mFreeList[0];
-                obj.GetComponent<UIBagSlot>().ItemTabID = itemD.mItemId;
-                obj.GetComponent<UIBagSlot>().Flush(type);
-                mDataList.Add(obj);
-                mFreeList.Remove(obj);
-            }
-            else
-            {
-                obj.GetComponent<UIBagSlot>().FlushItemNum(type);
-            }
-
-            obj.GetComponent<UIBagSlot>().CheckHide(itemD.mUseing);
-            Transform t = obj.transform;
-            // Cell centre from its index: with spacing 128, padding 10 and 4 columns, index 5 sits
-            // at x = 10 + 1.5*128 = 202, y = -(10 + 1.5*128) = -202. Rows grow downward.
-            t.localPosition = new Vector3(padding + ((count % maxColumns) + 0.5f) * spacing, -padding - ((count / maxColumns) + 0.5f) * spacing, 0);
-            
-            count++;
-        }
         // Stale cells are collected first and removed after the loop, because removing from
         // mDataList while indexing it would skip entries.
         List<GameObject> delList = new List<GameObject>();
@@ -168,6 +140,33 @@ public class UISlotPanel : MonoBehaviour
             mDataList.Remove(d);
         }
 
+        foreach (var itemD in items)
+        {
+            GameObject obj = GetItemDataObj(itemD.mItemId);
+            if (null == obj)
+            {
+                // When no free cell is left, the item is skipped.
+                if (mFreeList.Count <= 0)
+                    continue;
+                obj = mFreeList[0];
+                obj.GetComponent<UIBagSlot>().ItemTabID = itemD.mItemId;
+                obj.GetComponent<UIBagSlot>().Flush(type);
+                mDataList.Add(obj);
+                mFreeList.Remove(obj);
+            }
+            else
+            {
+                obj.GetComponent<UIBagSlot>().FlushItemNum(type);
+            }
+
+            obj.GetComponent<UIBagSlot>().CheckHide(itemD.mUseing);
+            Transform t = obj.transform;
+            // Cell centre from its index: with spacing 128, padding 10 and 4 columns, index 5 sits
+            // at x = 10 + 1.5*128 = 202, y = -(10 + 1.5*128) = -202. Rows grow downward.
+            t.localPosition = new Vector3(padding + ((count % maxColumns) + 0.5f) * spacing, -padding - ((count / maxColumns) + 0.5f) * spacing, 0);
+            
+            count++;
+        }
         ResetFreeObjPos(count);
     }
 
@@ -249,29 +248,6 @@ public class UISlotPanel : MonoBehaviour
         }
         
 
-        foreach (var itemD in itemList.Values)
-        {
-            GameObject obj = GetItemDataObj(itemD.mItemId);
-            if (null == obj)
-            {
-                if (mFreeList.Count <= 0)
-                    return;
-                obj = mFreeList[0];
-                obj.GetComponent<UIBagSlot>().ItemTabID = itemD.mItemId;
-                obj.GetComponent<UIBagSlot>().Flush(type);
-                mDataList.Add(obj);
-                mFreeList.Remove(obj);
-            }
-            else
-            {
-                obj.GetComponent<UIBagSlot>().FlushItemNum(type);
-            }
-
-            obj.GetComponent<UIBagSlot>().CheckHide(itemD.mUseing);
-            Transform t = obj.transform;
-            t.localPosition = new Vector3(padding + ((count % maxColumns) + 0.5f) * spacing, -padding - ((count / maxColumns) + 0.5f) * spacing, 0);
-            count++;
-        }
         List<GameObject> delList = new List<GameObject>();
         for (i = 0; i < mDataList.Count; i++)
         {
@@ -287,6 +263,30 @@ public class UISlotPanel : MonoBehaviour
         {
             d.GetComponent<UIBagSlot>().Clear();
             mDataList.Remove(d);
+        }
+
+        foreach (var itemD in itemList.Values)
+        {
+            GameObject obj = GetItemDataObj(itemD.mItemId);
+            if (null == obj)
+            {
+                if (mFreeList.Count <= 0)
+                    continue;
+                obj = mFreeList[0];
+                obj.GetComponent<UIBagSlot>().ItemTabID = itemD.mItemId;
+                obj.GetComponent<UIBagSlot>().Flush(type);
+                mDataList.Add(obj);
+                mFreeList.Remove(obj);
+            }
+            else
+            {
+                obj.GetComponent<UIBagSlot>().FlushItemNum(type);
+            }
+
+            obj.GetComponent<UIBagSlot>().CheckHide(itemD.mUseing);
+            Transform t = obj.transform;
+            t.localPosition = new Vector3(padding + ((count % maxColumns) + 0.5f) * spacing, -padding - ((count / maxColumns) + 0.5f) * spacing, 0);
+            count++;
         }
 
         ResetFreeObjPos(count);
@@ -408,7 +408,7 @@ public class UISlotPanel : MonoBehaviour
                 if (null == obj)
                 {
                     if (mFreeList.Count <= 0)
-                        return;
+                        continue;
                     obj = mFreeList[0];
                     if (!obj.activeSelf)
                     {
