@@ -151,7 +151,10 @@ public class WonderfulAwardUI : MonoBehaviour
             UpdateEneryShow(uCurTime);
         }
 
-        GameInputEx.HoldListener();
+        if (!mbLowLayer)
+        {
+            GameInputEx.HoldListener();
+        }
     }
 
     private void OnDisable()
