@@ -44,10 +44,11 @@ public class WonderfulEnterScript : MonoBehaviour {
             bGotPresent = true;
         }
 
-        // When an award is pending, the alpha tween is left as it is to keep drawing attention.
+        // When an award is pending, the alpha tween is enabled to keep drawing attention.
         // Otherwise the button is held fully opaque.
         if (bGotPresent)
         {
+            GetComponent<TweenAlpha>().enabled = true;
         }
         else
         {
