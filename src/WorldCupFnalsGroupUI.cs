@@ -132,8 +132,9 @@ public class WorldCupFnalsGroupUI : MonoBehaviour {
                         return;
 
                     mBatBtn.SetActive(true);
-                    // The listener is added with +=, and Clear only hides the button, so each
-                    // rebuild that reaches here adds one more handler.
+                    // The listener is removed before it is added again, so a rebuild that reaches
+                    // here keeps a single handler.
+                    UIEventListener.Get(mBatBtn).onClick -= OnBattle;
                     UIEventListener.Get(mBatBtn).onClick += OnBattle;
                 }
             }
@@ -228,6 +229,7 @@ public class WorldCupFnalsGroupUI : MonoBehaviour {
 						return;
 					
 					mBatBtn.SetActive(true);
+					UIEventListener.Get(mBatBtn).onClick -= OnBattle;
 					UIEventListener.Get(mBatBtn).onClick += OnBattle;
 				}
 			}
