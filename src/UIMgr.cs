@@ -484,8 +484,9 @@ public class UIMgr : MonoBehaviour
         GameObject tmpObj = GetUIObject(str);
         if (tmpObj != null)
         {
+            bool lbWasActive = tmpObj.activeSelf;
             tmpObj.SetActive(true);
-            DealLoadOkCallBack(str, tmpObj);
+            DealLoadOkCallBack(str, tmpObj, lbWasActive);
             EventMgr.FireEvent(EventEnum.OnUIOpen, new object[] { str });
             return;
         }
