@@ -175,6 +175,8 @@ public class MiningTests
         Assert.Contains("uiSelfName", Play.Do("click EnterBtn", "waitstate Mining 600", "wait StarCaptureMainUI 600", "run 60",
             "click Pit(Clone)", "wait CaptureUI 300", "run 10", "show CaptureUI"));
         Play.Do("click uiAddProtect", "wait AdjustUI 300", "click AdjustUI/OKButton", "run 30");
+        // The token picker closes (HideUI) but the pit's dialog stays open: the field still takes no drag.
+        Assert.Null(GameInputEx.moveListener);
         Assert.InRange(Play.Record.MineProtect, Player.GetCurServerTime() + 3500, Player.GetCurServerTime() + 3700);
         Assert.DoesNotContain(Play.Record.Items, i => i.Id == 1302);
         Play.Do("click uiAddProtect", "run 5");
