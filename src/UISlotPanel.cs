@@ -479,7 +479,7 @@ public class UISlotPanel : MonoBehaviour
                 if (null == obj)
                 {
                     if (mFreeList.Count <= 0)
-                        return;
+                        continue;
                     obj = mFreeList[0];
                     if (!obj.activeSelf)
                     {
