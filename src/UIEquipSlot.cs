@@ -131,18 +131,18 @@ public class UIEquipSlot : MonoBehaviour
             gradelv.gameObject.SetActive(false);
         }
 
-        // Loaders and EquipDataInitFinish run only on a full refresh. Each loader is added once
-        // per slot object.
+        // Loaders and EquipDataInitFinish run only on a full refresh. A loader that no PanelLoader
+        // has applied yet is reused with this equip's atlas and sprite.
         if( abFlushImg )
         {
-            if (null == icon.gameObject.GetComponent<SpriteLoader>())
+            SpriteLoader iconLoader = icon.gameObject.GetComponent<SpriteLoader>();
+            if (null == iconLoader)
             {
-                SpriteLoader loader = icon.gameObject.AddComponent<SpriteLoader>();
-                loader.atlasPath = Field.mEquipAltasName;
-                loader.spriteName = Field.mImageName;
+                iconLoader = icon.gameObject.AddComponent<SpriteLoader>();
             }
+            iconLoader.atlasPath = Field.mEquipAltasName;
+            iconLoader.spriteName = Field.mImageName;
 
-            if (null == potential.GetComponent<SpriteLoader>())
             {
                 // The potential icon comes from the equip's upgrade capability value.
                 int num = ItemOperate.GetEquipLvUpCapable(item);
@@ -151,7 +151,9 @@ public class UIEquipSlot : MonoBehaviour
                 string messagebox = string.Empty;
                 ItemOperate.GetEquipCapableAtlas(num, out altasname, out spr, out messagebox);
 
-                SpriteLoader loader = potential.AddComponent<SpriteLoader>();
+                SpriteLoader loader = potential.GetComponent<SpriteLoader>();
+                if (null == loader)
+                    loader = potential.AddComponent<SpriteLoader>();
 
                 loader.atlasPath = altasname;
                 loader.spriteName = spr;
