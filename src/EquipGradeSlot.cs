@@ -28,14 +28,14 @@ public class EquipGradeSlot : MonoBehaviour
 
         icon.gameObject.SetActive(true);
 
-        // SpriteLoader is added only once, so a later FlushEquip with a different table ID leaves
-        // the icon atlas and sprite unchanged.
+        // A SpriteLoader that no PanelLoader has applied yet is reused with this table ID's atlas
+        // and sprite.
         if (null == icon.gameObject.GetComponent<SpriteLoader>())
         {
             icon.gameObject.AddComponent<SpriteLoader>();
-            icon.GetComponent<SpriteLoader>().atlasPath = EquipTable.mEquipAltasName;
-            icon.GetComponent<SpriteLoader>().spriteName = EquipTable.mImageName;
         }
+        icon.GetComponent<SpriteLoader>().atlasPath = EquipTable.mEquipAltasName;
+        icon.GetComponent<SpriteLoader>().spriteName = EquipTable.mImageName;
         EquipArchive mEquipArc = null;
 
         // Package equipment and ship equipment are looked up in different stores, so the flag must
@@ -45,9 +45,7 @@ public class EquipGradeSlot : MonoBehaviour
         else
             mEquipArc = ItemOperate.GetShipEquipArchiveByGUID( mEquipGUID );
 
-        // The potential badge is also built only once; a change in level-up capability is not
-        // shown after the first load.
-        if (null == potential.GetComponent<SpriteLoader>())
+        // The potential badge is set the same way, so a change in level-up capability is shown.
         {
             int iEquipCapable = ItemOperate.GetEquipLvUpCapable(mEquipArc);
             string EquipAtrasLv = string.Empty;
@@ -56,7 +54,9 @@ public class EquipGradeSlot : MonoBehaviour
 
             ItemOperate.GetEquipCapableAtlas( iEquipCapable, out EquipAtrasLv, out EquipImageNameLv, out markString);
 
-            SpriteLoader spr = potential.AddComponent<SpriteLoader>();
+            SpriteLoader spr = potential.GetComponent<SpriteLoader>();
+            if (null == spr)
+                spr = potential.AddComponent<SpriteLoader>();
             spr.atlasPath = EquipAtrasLv;
             spr.spriteName = EquipImageNameLv;
         }
