@@ -52,6 +52,26 @@ public class BagTests
         Assert.Equal(new[] { 0L, ship, 0L, 0L }, Equips().Select(e => e.Ship));
     }
 
+    // Issue 49: with the Pulse Cannon on the main ship and the Rail Cannon on a Dreadnought (written onto the record), a
+    // switch to the Dreadnought and straight back, before the icons are loaded, shows the Pulse Cannon again.
+    [Fact]
+    public void AQuickShipSwitchShowsThisShipsPiece()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync)
+        {
+            PlayerRecord p = Play.Record;
+            long ship = ((long)p.Guid << 31) | p.GuidSerial++;
+            p.Ships.Add(new ShipRecord { Guid = ship, Type = 10301 });
+            p.Equips[0].Ship = p.MainShip;
+            p.Equips[1].Ship = ship;
+        }
+        Play.SignInAgain();
+        Play.Do("click PackageBtn", "wait PackageMainUI", "run 60");
+        Assert.Contains("[equip_rail]", Play.Do("click RightBtn", "run 60", "show ShipEquipSoltFire"));
+        Assert.Contains("[equip_pulse]", Play.Do("click LetfBtn", "run 60", "click RightBtn", "click LetfBtn", "run 60", "show ShipEquipSoltFire"));
+    }
+
     // Job 3: two Supply Chests sold through the count dialog (its plus button stops at the three held), then the Pulse
     // Cannon after its confirm dialog, for wafers.
     [Fact]
