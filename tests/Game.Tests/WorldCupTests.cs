@@ -93,9 +93,10 @@ public class WorldCupTests
 
     // Job 7, the knockout rounds and ready: with two in the cup the two meet in the final (ActivityOpen row 18,
     // 23:50-24:00), the earlier rounds byes. The rival opens the Finals tab, the final's Fight (CG_WORLDCUP32ENEMYONT_DATA)
-    // and gets ready; leaving then asks first and cancels the ready state. Ready again, the rival leaves the game. The
-    // player sees the rival ready (CG_WORLDCUPBAT_ENEMYREADY), gets ready, and when the count down ends the final is
-    // fought (BT_LOGCI_WORLDCUP); the result handler and the server keep it for both.
+    // and gets ready; leaving then asks first and cancels the ready state; after a tab switch the Fight still has one
+    // handler. Ready again, the rival leaves the game. The player sees the rival ready (CG_WORLDCUPBAT_ENEMYREADY), gets
+    // ready, and when the count down ends the final is fought (BT_LOGCI_WORLDCUP); the result handler and the server keep
+    // it for both.
     [Fact]
     public void Final()
     {
@@ -217,6 +218,8 @@ public class WorldCupTests
             Assert.Contains("Leaving cancels your ready state. Leave?", Play.Do("click WorldCupDisposeUI/objExit", "wait AgainToVerifyUI 60", "run 5", "show AgainToVerifyUI"));
             Play.Do("click OKButton", "waitgone WorldCupDisposeUI 60");
             Assert.Equal(0, other.WorldCupRounds[3].Ready);
+            Play.Do("click imgBtnTabs[0]", "run 10", "click imgBtnTabs[2]", "wait mList1/mBatBtn 300", "run 10");
+            Assert.Single(UIEventListener.Get(Host.Find("mList1/mBatBtn")[0]).onClick.GetInvocationList());
             Play.Do("click mList1/mBatBtn", "wait WorldCupDisposeUI 300", "run 10", "click objReadyBtn", "wait objCancelReadyBtn 60", "run 5");
         }
 
