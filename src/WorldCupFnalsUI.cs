@@ -60,6 +60,9 @@ public class WorldCupFnalsUI : MonoBehaviour
 
     private void OnDisable()
     {
+        UIEventListener.Get(objAward).onClick -= OnClkAward;
+        UIEventListener.Get(mVideoBtn).onClick -= OnClkVideo;
+        UIEventListener.Get(mRuleBtn).onClick -= OnClkRule;
         //上传资格更新的
         EventMgr.UnRegisterEvent(EventEnum.OnWorldCup32DataUpdateSucc, OnWorldCup32DataUpdate);
     }
