@@ -20,7 +20,6 @@ public class WorldCupGroupUI : MonoBehaviour
 
     private void OnEnable()
     {
-        // Uses += on each enable, so the handler is added again every time the window is enabled.
         UIEventListener.Get(mRuleBtn).onClick += OnClickRuleBtn;
         CreateChildUI();
         CheckTimeTip();
@@ -28,6 +27,7 @@ public class WorldCupGroupUI : MonoBehaviour
 
     private void OnDisable()
     {
+        UIEventListener.Get(mRuleBtn).onClick -= OnClickRuleBtn;
         // Rows are destroyed on disable and rebuilt on enable, so the list always matches the
         // current enemy data.
         Clear();
