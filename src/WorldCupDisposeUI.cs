@@ -489,7 +489,6 @@ public class WorldCupDisposeUI : MonoBehaviour
             if (PvpWorldCupManager.Data.m_nReady[nIndex] == 1)
             {
                 objCancelReadyBtn.SetActive(true);
-                UIEventListener.Get(objCancelReadyBtn).onClick += OnClickCancelReady;
             }
             else
             {
