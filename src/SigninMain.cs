@@ -44,9 +44,6 @@ public class SigninMain : MonoBehaviour
                 this.mCurType = TabType.eSign;
                 break;
         }
-        // Set when this screen opens over another one, so that on disable the input listener is
-        // left for the lower screen to restore.
-        this.mbLowLayer = UIMgr.GetInstence().GetUIArg<bool>(PathConfig.SigninUIPath, 1);
         // The tab buttons are indexed by TabType, so button order in the inspector must match the
         // enum values.
         this.OnClkTabBtn(this.objTabBtn[(int)this.mCurType]);
@@ -60,7 +57,13 @@ public class SigninMain : MonoBehaviour
 
     public void OnEnable()
     {
-        GameInputEx.HoldListener();
+        // Set when this screen opens over another one, so that the input listener is left for the
+        // lower screen to hold and restore.
+        this.mbLowLayer = UIMgr.GetInstence().GetUIArg<bool>(PathConfig.SigninUIPath, 1);
+        if (!this.mbLowLayer)
+        {
+            GameInputEx.HoldListener();
+        }
     }
 
     private void OnDisable()
