@@ -111,7 +111,6 @@ public class UISlotPanel : MonoBehaviour
             return;
         
         int count = 0;
-        int i = 0;
         List<ItemArchive> items = new List<ItemArchive>();
         foreach (var itemDic in ItemOperate.GemItems)
         {
@@ -121,24 +120,7 @@ public class UISlotPanel : MonoBehaviour
         // Gems are shown in ascending item ID order; other item bags follow dictionary order.
         items.Sort(GemItemCompare);
 
-        // Stale cells are collected first and removed after the loop, because removing from
-        // mDataList while indexing it would skip entries.
-        List<GameObject> delList = new List<GameObject>();
-        for (i = 0; i < mDataList.Count; i++)
-        {
-            uint itemTabId = mDataList[i].GetComponent<UIBagSlot>().ItemTabID;
-            if (null == ItemOperate.GetItemByTabID(type, itemTabId))
-            {
-                mFreeList.Add(mDataList[i]);
-                delList.Add(mDataList[i]);
-            }
-        }
-
-        foreach (var d in delList)
-        {
-            d.GetComponent<UIBagSlot>().Clear();
-            mDataList.Remove(d);
-        }
+        FreeStaleItemCells(type);
 
         foreach (var itemD in items)
         {
@@ -168,6 +150,31 @@ public class UISlotPanel : MonoBehaviour
             count++;
         }
         ResetFreeObjPos(count);
+    }
+
+    /// <summary>
+    /// Frees the cells whose item is no longer held, before the cells are handed out again.
+    /// </summary>
+    private void FreeStaleItemCells(ItemType type)
+    {
+        // Stale cells are collected first and removed after the loop, because removing from
+        // mDataList while indexing it would skip entries.
+        List<GameObject> delList = new List<GameObject>();
+        for (int i = 0; i < mDataList.Count; i++)
+        {
+            uint itemTabId = mDataList[i].GetComponent<UIBagSlot>().ItemTabID;
+            if (null == ItemOperate.GetItemByTabID(type, itemTabId))
+            {
+                mFreeList.Add(mDataList[i]);
+                delList.Add(mDataList[i]);
+            }
+        }
+
+        foreach (var d in delList)
+        {
+            d.GetComponent<UIBagSlot>().Clear();
+            mDataList.Remove(d);
+        }
     }
 
     /// <summary>
@@ -231,7 +238,6 @@ public class UISlotPanel : MonoBehaviour
     public void FlushComPackage(ItemType type)
     {
         int count = 0;
-        int i = 0;
         // Any other type leaves itemList null and the loop below throws.
         Dictionary<uint, ItemArchive> itemList = null;
         if (type == ItemType.Item_Type_Common)
@@ -248,22 +254,7 @@ public class UISlotPanel : MonoBehaviour
         }
         
 
-        List<GameObject> delList = new List<GameObject>();
-        for (i = 0; i < mDataList.Count; i++)
-        {
-            uint itemTabId = mDataList[i].GetComponent<UIBagSlot>().ItemTabID;
-            if (null == ItemOperate.GetItemByTabID(type, itemTabId))
-            {
-                mFreeList.Add(mDataList[i]);
-                delList.Add(mDataList[i]);
-            }
-        }
-
-        foreach (var d in delList)
-        {
-            d.GetComponent<UIBagSlot>().Clear();
-            mDataList.Remove(d);
-        }
+        FreeStaleItemCells(type);
 
         foreach (var itemD in itemList.Values)
         {
