@@ -29,7 +29,7 @@ public class AccelerateBtn : MonoBehaviour {
         // with the required level.
         if (Player.PlayerBase.muLevel < toPlayerLevel)
         {
-            string txt = Table<StrDicField>.GetField(268).mStrContent;
+            string txt = Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelOpenFunction).mStrContent;
             CommonTip.PushMsg(string.Format(txt, toPlayerLevel));
             return;
         }

@@ -35,22 +35,22 @@ public class AccountModifyUI : UnityEngine.MonoBehaviour
     {
         if (string.IsNullOrEmpty(AccountInput.text))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(156).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AccountEmpty).mStrContent);
             return;
         }
         if (PasswordInput.text.Length < 6 || AgainPasswordInput.text.Length < 6)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(160).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.PasswordTooShort).mStrContent);
             return;
         }
         if (PasswordInput.text != AgainPasswordInput.text)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(158).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.PasswordDiff).mStrContent);
             return;
         }
         if (!CheckAccPassFormat(AccountInput.text) || !CheckAccPassFormat(PasswordInput.text))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(378).mStrContent);//非法格式
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AccPassFormatError).mStrContent);//非法格式
             return;
         }
 
@@ -58,7 +58,7 @@ public class AccountModifyUI : UnityEngine.MonoBehaviour
         {
             if (!CheckEmailFormat(EmailInput.text))
             {//邮箱格式错误
-                CommonTip.PushMsg(Table<StrDicField>.GetField(306).mStrContent);//邮箱格式错误
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EmailFormatError).mStrContent);//邮箱格式错误
                 return;
             }
         }

@@ -191,7 +191,7 @@ public class ActivityMgr : MonoBehaviour
         if (aField.mbyWeekFlag == 255)
         {
             if (aField.mType != ActivityField.ActivityType.eSpecil)
-                strDate += Table<StrDicField>.GetField(234).mStrContent;
+                strDate += Table<StrDicField>.GetField((int)STRDIC_TYPE.AllWeek).mStrContent;
         }
         else
         {
@@ -202,7 +202,7 @@ public class ActivityMgr : MonoBehaviour
                     strDate += Table<StrDicField>.GetField(227 + i).mStrContent + ",";
             }
             if ((aField.mbyWeekFlag & 1) > 0)
-                strDate += Table<StrDicField>.GetField(227).mStrContent;
+                strDate += Table<StrDicField>.GetField((int)STRDIC_TYPE.Sunday).mStrContent;
         }
         strDate = strDate.TrimEnd(",".ToCharArray());
 

@@ -308,33 +308,33 @@ public class AdjustMain : MonoBehaviour {
         else if (mCurOptype == OpType.USE_ITEM)
         {
             ItemNum.text = mItemNum.ToString();
-            uiTipsLabel.text = Table<StrDicField>.GetField(700).mStrContent;
+            uiTipsLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemTips).mStrContent;
             uiTipsLabel.gameObject.SetActive(true);
         }
         else if(mCurOptype == OpType.USE_ITEM_ROB_COUNT)
         {
             ItemNum.text = mItemNum.ToString();
-            string tempText = Table<StrDicField>.GetField(684).mStrContent;
+            string tempText = Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemCaptureRobCount).mStrContent;
             // The table string takes the chosen count as its {0} argument.
             string displayText = string.Format(tempText, mItemNum);
             uiCaptureDynamicTips.text = displayText;
 
             uiCaptureCuritemCount.text = mCaptureCurItemCount.ToString();
             uiCaptureMaxBuyCount.text = mCaptureRobLeaveCount.ToString();
-            uiCaptureCuritemCountTip.text = Table<StrDicField>.GetField(690).mStrContent;
+            uiCaptureCuritemCountTip.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemCaptureCurCountTip).mStrContent;
 
             
         }
         else if (mCurOptype == OpType.USE_ITEM_CAP_PROTECT) 
         {
             ItemNum.text = mItemNum.ToString();
-            string tempText = Table<StrDicField>.GetField(689).mStrContent;
+            string tempText = Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemCaptureProtect).mStrContent;
             string displayText = string.Format(tempText, mItemNum);
             uiCaptureDynamicTips.text = displayText;
 
             uiCaptureCuritemCount.text = mCaptureProtectNeedCount.ToString();
             uiCaptureMaxBuyCount.text = mCaptureMaxNeedTime.ToString();
-            uiCaptureCuritemCountTip.text = Table<StrDicField>.GetField(691).mStrContent;
+            uiCaptureCuritemCountTip.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemCaptureProtectTip).mStrContent;
         }
         else if (mCurOptype == OpType.TIMESHOP_BUY_ITEM)
         {

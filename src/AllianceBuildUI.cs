@@ -44,7 +44,7 @@ public class AllianceBuildUI : MonoBehaviour
         // check to CurrencyExProxy.
         if (mNeedCount > mItemCount)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(220).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ItemLack).mStrContent);
             return;
         }
 
@@ -89,17 +89,17 @@ public class AllianceBuildUI : MonoBehaviour
         SetShowBtn((nLogicDay == nCurDay) ? false : true);
         
         
-        string str0 = Table<StrDicField>.GetField(351).mStrContent;
-        string str1 = Table<StrDicField>.GetField(352).mStrContent;
-        string str2 = Table<StrDicField>.GetField(353).mStrContent;
+        string str0 = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNeedItemTips).mStrContent;
+        string str1 = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNeedTokenTips).mStrContent;
+        string str2 = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNeedMoneyTips).mStrContent;
 
         mNeedItemLabel.text = str0 + " x " + GameConfigField.GetValue(GameConfigKeys.AlliancePointItem);
         mNeedTokenLabel.text = str1 + " x " + GameConfigField.GetValue(GameConfigKeys.AlliancePointToken);
         mNeedMoneyLable.text = str2 + " x "+ GameConfigField.GetValue(GameConfigKeys.AlliancePointMoney);
 
-        mItemTips.text = Table<StrDicField>.GetField(348).mStrContent;
-        mTokenTips.text = Table<StrDicField>.GetField(349).mStrContent;
-        mMoneyTips.text = Table<StrDicField>.GetField(350).mStrContent;
+        mItemTips.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.AlliancePointItem).mStrContent;
+        mTokenTips.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.AlliancePointToken).mStrContent;
+        mMoneyTips.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.AlliancePointMoney).mStrContent;
 
         mAllianceLvLabel.text = AllianceManager.GetAllianceData().m_AllianceBaseData.m_uAllianceLevel.ToString();
         AllianceField Lvfield = Table<AllianceField>.GetField((int)AllianceManager.GetAllianceData().m_AllianceBaseData.m_uAllianceLevel);

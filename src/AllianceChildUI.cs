@@ -48,15 +48,15 @@ public class AllianceChildUI : MonoBehaviour
     public void Set(AllianceBaseData rBaseData, AllianceMemberBaseData rMemberData)
     {
         mAllianceNameLa.text = rBaseData.m_szAllianceName;
-        mAllianceLvLa.text = string.Format(Table<StrDicField>.GetField(490).mStrContent, rBaseData.m_uAllianceLevel);
+        mAllianceLvLa.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLv).mStrContent, rBaseData.m_uAllianceLevel);
         mAlliancePointLa.text = rBaseData.m_uAlliancePoint.ToString();
         mAllianceCount.text = rBaseData.m_uAllianceCount.ToString();
         mAllianceID = rBaseData.m_AllianceID;
-        mAllianceTipsLa.text = string.Format(Table<StrDicField>.GetField(491).mStrContent, rBaseData.m_szAllianceTips);
+        mAllianceTipsLa.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceTipsLabel).mStrContent, rBaseData.m_szAllianceTips);
 
 
         mLeaderNameLa.text = rMemberData.m_szName;
-        mLeaderLvLa.text = string.Format(Table<StrDicField>.GetField(489).mStrContent, rMemberData.m_uLevel);
+        mLeaderLvLa.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderLv).mStrContent, rMemberData.m_uLevel);
 
         if (AllianceManager.IsHaveApplyList(mAllianceID))
         {

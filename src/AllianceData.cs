@@ -272,7 +272,7 @@ public class AllianceData
                 mMemberMap.Remove( v );
                 m_AllianceBaseData.m_uAllianceCount--;
 
-                CommonTip.PushMsg(Table<StrDicField>.GetField(422).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.DelAllianceMemberSucc).mStrContent);
 
                 UnityEngine.GameObject obj = UIMgr.GetInstence().GetUIObject( PathConfig.AllianceUIPath );
                 if ( null != obj )

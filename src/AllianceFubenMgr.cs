@@ -223,7 +223,7 @@ public class AllianceFubenMgr : Singleton<AllianceFubenMgr>
 		// nothing and leaves the award claimable.
 		if (!ItemOperate.CanAddItem(awardItemType, awardItemNum))
 		{
-			CommonTip.PushMsg(Table<StrDicField>.GetField(281).mStrContent);
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.BagFull).mStrContent);
 			return;
 		}
 		CostAndGetTipDataList getItems = new CostAndGetTipDataList();

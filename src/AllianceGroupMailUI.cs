@@ -34,7 +34,7 @@ public class AllianceGroupMailUI : MonoBehaviour
         if (System.String.IsNullOrEmpty(uiMailText.text))
             return;
 
-        string str = Table<StrDicField>.GetField(839).mStrContent;
+        string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceGroupMailTip).mStrContent;
         str = string.Format(str, mCostNum);
         AgainToVerify.ShowVerifyInfo(str, ProckUseMoneyEnsure, SettingMgr.PlayFlag.Play_AllianceGroupMail);
     }

@@ -136,14 +136,14 @@ public class AllianceManager
     {
         if (Player.PlayerBase.muAllianceID == 0)
         {
-            if ( bTips ) CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            if ( bTips ) CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return false;
         }
         else
         {
             if ( GetAllianceData().GetAllianceByPlayer( Player.PlayerBase.muGUID ) == null )
             {
-                if (bTips) CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+                if (bTips) CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
                 return false;
             }
         }

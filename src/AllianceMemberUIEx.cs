@@ -68,15 +68,15 @@ public class AllianceMemberUIEx : MonoBehaviour
         {
             // Each donation type shows a fixed amount from config entries 35 to 37. Any other type
             // shows 0.
-            nTotileNum = Table<GameConfigField>.GetField(35).mValue;
+            nTotileNum = Table<GameConfigField>.GetField((int)GameConfigKeys.AlliancePointItemGet).mValue;
         }
         else if (nSelfDonType == (int)AllianceDonType.SENIOR)
         {
-            nTotileNum = Table<GameConfigField>.GetField(36).mValue;
+            nTotileNum = Table<GameConfigField>.GetField((int)GameConfigKeys.AlliancePointTokenGet).mValue;
         }
         else if (nSelfDonType == (int)AllianceDonType.BAGPAY)
         {
-            nTotileNum = Table<GameConfigField>.GetField(37).mValue;
+            nTotileNum = Table<GameConfigField>.GetField((int)GameConfigKeys.AlliancePointMoneyGet).mValue;
         }
         mDonateLabel.text = nTotileNum.ToString();
         mBackground1.SetActive(false);

@@ -48,37 +48,37 @@ public class AllianceMsg
         // Names must be 1 to 9 characters long.
         if (szAllName.Length >= 10 || string.IsNullOrEmpty(szAllName))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(324).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNameError).mStrContent);
             return false;
         }
 
         // A name equal to the player's current alliance name is rejected.
         if (AllianceManager.GetAllianceData().m_AllianceBaseData.m_szAllianceName == szAllName)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(444).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CreateAllFail_Name).mStrContent);
             return false;
         }
 
         if (!SensitiveStrHelp.CheckNameSpeSymbol(szAllName))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(209).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.SensitiveName).mStrContent);
             return false;
         }
 
         if (!SensitiveStrHelp.CheckStr(szAllName))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(452).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNameIllegality).mStrContent);
             return false;
         }
 
         if (Player.PlayerBase.muAllianceID != 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(326).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.InAlliance).mStrContent);
             return false;
         }
         if (null == HomeData.GetBuildByType(BuildType.BUILD_ALLIANCE))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(325).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAllianceBuild).mStrContent);
             return false;
         }
 
@@ -105,7 +105,7 @@ public class AllianceMsg
         // Creation costs are taken locally before the request is sent.
         AllianceManager.DelCreateAllianceNeed(0);
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Create, AllName = szName });
@@ -132,25 +132,25 @@ public class AllianceMsg
 
         if (Player.PlayerBase.muAllianceID != 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(326).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.InAlliance).mStrContent);
             return;
         }
         
         if (null == HomeData.GetBuildByType(BuildType.BUILD_ALLIANCE))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(325).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAllianceBuild).mStrContent);
             return;
         }
 
         // At most 5 pending applications are allowed, so a sixth is refused here.
         if(AllianceManager.GetApplyAlliance().Count >= 5)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(493).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceApplyFull).mStrContent);
             return;
         }
 
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
 
@@ -170,18 +170,18 @@ public class AllianceMsg
 
         if (Player.PlayerBase.muAllianceID != 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(326).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.InAlliance).mStrContent);
             return;
         }
 
         if (null == HomeData.GetBuildByType(BuildType.BUILD_ALLIANCE))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(325).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAllianceBuild).mStrContent);
             return;
         }
         
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
 
@@ -224,13 +224,13 @@ public class AllianceMsg
 
         if(Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
         if (AllianceManager.GetAllianceData().IsHaveNull())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
@@ -240,7 +240,7 @@ public class AllianceMsg
         if (type != AllianceMemberType.ALLIANCE_LEADER &&
             type != AllianceMemberType.ALLIANCE_LEADER_F)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(318).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderNot).mStrContent);
             return;
         }
 
@@ -250,13 +250,13 @@ public class AllianceMsg
         if (AllianceManager.GetAllianceData().m_AllianceBaseData.m_uAllianceCount >= res.mMaxCount ||
             AllianceManager.GetAllianceData().mMemberMap.Count >= res.mMaxCount)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(323).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceCountFull).mStrContent);
             return;
         }
 
        
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_AddMem, GUID = uGUID });
@@ -291,17 +291,17 @@ public class AllianceMsg
 
         if (Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return false;
         }
 
         if (AllianceManager.GetAllianceData().IsHaveNull())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return false;
         }
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_DelMem, GUID = uGUID });
@@ -322,19 +322,19 @@ public class AllianceMsg
 
         if (Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
         if (AllianceManager.GetAllianceData().IsHaveNull())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
        
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Appoint, GUID = uGUID });
@@ -350,19 +350,19 @@ public class AllianceMsg
     {
         if (Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
 
         if (AllianceManager.GetAllianceData().IsHaveNull())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
         muPlayerGUID = uGUID;
 
@@ -381,18 +381,18 @@ public class AllianceMsg
 
         if (Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
         if (AllianceManager.GetAllianceData().IsHaveNull())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
         muPlayerGUID = uGUID;
 
@@ -410,18 +410,18 @@ public class AllianceMsg
 
         if (Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
         if (AllianceManager.GetAllianceData().IsHaveNull())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Exit });
@@ -440,13 +440,13 @@ public class AllianceMsg
 
         if (Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
         if (AllianceManager.GetAllianceData().IsHaveNull())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
@@ -454,13 +454,13 @@ public class AllianceMsg
         // Only the leader may disband. LEADER_F is refused.
         if (type != AllianceMemberType.ALLIANCE_LEADER)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(318).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderNot).mStrContent);
             return;
         }
 
 
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Del });
@@ -487,11 +487,11 @@ public class AllianceMsg
         if (type != AllianceMemberType.ALLIANCE_LEADER &&
             type != AllianceMemberType.ALLIANCE_LEADER_F)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(318).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderNot).mStrContent);
             return;
         }
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Reject_Add, GUID = uGUID });
@@ -509,13 +509,13 @@ public class AllianceMsg
 
         if (Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return false;
         }
 
         if (AllianceManager.GetAllianceData().IsHaveNull())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return false;
         }
 
@@ -531,7 +531,7 @@ public class AllianceMsg
         }
 
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
        
@@ -552,7 +552,7 @@ public class AllianceMsg
 
         if (Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
@@ -560,7 +560,7 @@ public class AllianceMsg
 
         if (allianceData.IsHaveNull())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
@@ -570,7 +570,7 @@ public class AllianceMsg
         if (type == AllianceMemberType.ALLIANCE_ERROR ||
             type == AllianceMemberType.ALLIANCE_MEMBER)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(318).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderNot).mStrContent);
             return;
         }
 
@@ -578,7 +578,7 @@ public class AllianceMsg
         // The points needed come from the current level's row.
         if (field.mNeedPoint > allianceData.m_AllianceBaseData.m_uAlliancePoint)
         {
-            CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField(382).mStrContent, field.mNeedPoint));
+            CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllNeedPointLv).mStrContent, field.mNeedPoint));
             return;
         }
 
@@ -586,7 +586,7 @@ public class AllianceMsg
         // next level count as maxed.
         if (!Table<AllianceField>.IsHaveField(allianceData.m_AllianceBaseData.m_uAllianceLevel + 1))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(383).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllHideLv).mStrContent);
             return;
         }
 
@@ -594,11 +594,11 @@ public class AllianceMsg
 
         if (temp == null)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(383).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllHideLv).mStrContent);
             return;
         }
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_LevelUp });
@@ -618,33 +618,33 @@ public class AllianceMsg
         // default notice text.
         if (szTips.Length >= 64)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(387).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllTipsError).mStrContent);
             return false;
         }
 
-        if (Table<StrDicField>.GetField(406).mStrContent == szTips ||
+        if (Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceTips).mStrContent == szTips ||
             string.IsNullOrEmpty(szTips))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(446).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllTipsErrorEx).mStrContent);
             return false;
         }
 
         if (!SensitiveStrHelp.CheckStr(szTips))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(446).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllTipsErrorEx).mStrContent);
             return false;
         }
 
         if (Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return false;
         }
 
         AllianceData allianceData = AllianceManager.GetAllianceData();
         if (allianceData.IsHaveNull())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return false;
         }
 
@@ -653,13 +653,13 @@ public class AllianceMsg
         if (type != AllianceMemberType.ALLIANCE_LEADER &&
             type != AllianceMemberType.ALLIANCE_LEADER_F)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(318).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderNot).mStrContent);
             return false;
         }
 
         // The new notice is kept locally before sending.
         mszTips = szTips;
-        string szTip = Table<StrDicField>.GetField(319).mStrContent;
+        string szTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTip, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_Tips, AllTips = szTips });
@@ -692,7 +692,7 @@ public class AllianceMsg
         // The highest alliance building level must reach the box's required level.
         if (tab.m_uBuildLv > nBuildLv)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(375).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllBuildLvError).mStrContent);
             return false;
         }
 
@@ -701,19 +701,19 @@ public class AllianceMsg
 
         if (tab.m_nAlliancePoint > memberData.m_uPoint)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(374).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllPointError).mStrContent);
             return false;
         }
 
         // The claim is refused if the bag cannot take one of the item.
         if (!ItemOperate.CanAddItem((uint)tab.m_nItemID, 1))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(281).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.BagFull).mStrContent);
             return false;
         }
 
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliance_GiftBox, TabIndex = (byte)tab.mIndex });
@@ -733,11 +733,11 @@ public class AllianceMsg
         // Search names follow the same 1 to 9 character rule as creation.
         if(szName.Length >= 10 || string.IsNullOrEmpty(szName))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(451).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNameErrorEx).mStrContent);
             return;
         }
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance() { Type = (byte)AllianceMsgType.CG_Alliacne_Search, AllName = szName });
@@ -880,7 +880,7 @@ public class AllianceMsg
         UInt32 nSelfBaseCRC = rAllianceData.m_AllianceBaseData.GetCRC();
         UInt32 nSelfMemberCRC = rAllianceData.mSelfMember.GetCRC();
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance()
@@ -962,7 +962,7 @@ public class AllianceMsg
 
 
 
-        string szTips = Table<StrDicField>.GetField(319).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadAllianceData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szTips, 0f);
 
         Player.SendMessage(new CGAlliance()
@@ -1003,7 +1003,7 @@ public class AllianceMsg
         string szTip = string.Empty;
         if (bSucc)
         {
-            szTip = Table<StrDicField>.GetField(376).mStrContent;
+            szTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceGiftSucc).mStrContent;
 
             AllianceGiftBoxField tab = Table<AllianceGiftBoxField>.GetField(nIndex);
             ItemOperate.AddNewItem((uint)tab.m_nItemID, 1);
@@ -1021,7 +1021,7 @@ public class AllianceMsg
         }
         else
         {
-            szTip = Table<StrDicField>.GetField(421).mStrContent;
+            szTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceGiftFail).mStrContent;
         }
 
         CommonTip.PushMsg(szTip);
@@ -1096,7 +1096,7 @@ public class AllianceMsg
         }
         else
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(428).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NoThisAlliance).mStrContent);
         }
     }
 }

@@ -56,12 +56,12 @@ using System;
         mszMoney1 = mCreateMoneyLa1.text;
         mszMoney2         = mCreateMoneyLa2.text;
 
-        mSeekLabel.text = Table<StrDicField>.GetField(427).mStrContent;
+        mSeekLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.InputAllName).mStrContent;
         mSeekLabel.color = Color.gray;
     }
     void OnEnable()
     {       
-        mSeekLabel.text = Table<StrDicField>.GetField(427).mStrContent;
+        mSeekLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.InputAllName).mStrContent;
         mSeekLabel.color = Color.gray;
         mReturnAllBaseBtn.SetActive(false);
     }
@@ -86,7 +86,7 @@ using System;
         if (AllianceManager.CheckSelfInAlliance(false))
         {
             // 已有工会
-            CommonTip.PushMsg(Table<StrDicField>.GetField(326).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.InAlliance).mStrContent);
             return;
         }
         mCreateNameLa.text  = mCreateTempTips;
@@ -162,7 +162,7 @@ using System;
         // for 限制输文字
         if (mCreateTempTips == mCreateNameLa.text)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(451).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNameErrorEx).mStrContent);
             return;
         }
 
@@ -181,7 +181,7 @@ using System;
         // for 限制输文字
         if(mszSeek == mSeekLabel.text)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(451).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNameErrorEx).mStrContent);
             return;
         }
         AllianceMsg.AllianceSearch(mSeekLabel.text);
@@ -189,7 +189,7 @@ using System;
     void OnClickReturnAllBase(GameObject obj)
     {
         mReturnAllBaseBtn.SetActive(false);
-        mSeekLabel.text = Table<StrDicField>.GetField(427).mStrContent;
+        mSeekLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.InputAllName).mStrContent;
         mSeekLabel.color = Color.gray;
         // ------回到联盟基础UI------
         mAllianceUI.CreateChildUI(AllianceUI.ALLIANCE_CHILD_TYPE.ALLIANCE_BASE);

@@ -132,7 +132,7 @@ public class AllianceSelfUI : MonoBehaviour
         // Only the leader and the deputy leader may edit the notice; everyone else gets tip 318.
         if (type != AllianceMemberType.ALLIANCE_LEADER && type != AllianceMemberType.ALLIANCE_LEADER_F)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(318).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderNot).mStrContent);
             return;
         }
 
@@ -149,7 +149,7 @@ public class AllianceSelfUI : MonoBehaviour
         // the notice.
         if (string.IsNullOrEmpty(AllianceManager.GetAllianceData().m_AllianceBaseData.m_szAllianceTips))
         {
-            mTipsLabel.text = Table<StrDicField>.GetField(406).mStrContent;
+            mTipsLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceTips).mStrContent;
         }
         else
         {
@@ -216,23 +216,23 @@ public class AllianceSelfUI : MonoBehaviour
         if (mFunType == CLICK_FUN_BTN.ALL_DEL)
         {
             // 解散公会消息
-            mFunLabel.text = Table<StrDicField>.GetField(407).mStrContent;
+            mFunLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceDelAsk).mStrContent;
 
         }
         else if (mFunType == CLICK_FUN_BTN.ALL_LVUP)
         {
             //升级消息
-            mFunLabel.text = Table<StrDicField>.GetField(408).mStrContent;
+            mFunLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLvUpAsk).mStrContent;
         }
         else if (mFunType == CLICK_FUN_BTN.ALL_EXIT)
         {
             // 退出联盟
-            mFunLabel.text = Table<StrDicField>.GetField(409).mStrContent;
+            mFunLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceExitAsk).mStrContent;
         }
         else if (mFunType == CLICK_FUN_BTN.ALL_ABD)
         { 
             //禅让消息
-            mFunLabel.text = Table<StrDicField>.GetField(706).mStrContent;
+            mFunLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.LeaderAbdicateAsk).mStrContent;
         }
         else return;
         mFunUI.SetActive(true);

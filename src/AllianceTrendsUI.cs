@@ -59,7 +59,7 @@ public class AllianceTrendsUI : MonoBehaviour
         mTipsLabel.text =rData.m_szName;
         muGUID = rData.m_GUID;
 
-        mTipsLabel.text = string.Format(Table<StrDicField>.GetField(778).mStrContent, rData.m_szName, rData.GetLevel(), rData.GetBatEff());
+        mTipsLabel.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.ApplyAllianceTips).mStrContent, rData.m_szName, rData.GetLevel(), rData.GetBatEff());
         // String table entries hold a literal backslash-n, which is turned into a real newline
         // (char 10) here.
         mTipsLabel.text = mTipsLabel.text.Replace("\\n", "" + (char)10);
@@ -92,19 +92,19 @@ public class AllianceTrendsUI : MonoBehaviour
         string szFormat = string.Empty;
         if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_INTEGRAL)
         {
-            szFormat = Table<StrDicField>.GetField(354).mStrContent;
+            szFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceDonItemSucc).mStrContent;
             mTipsLabel.text = string.Format(szFormat, rData.m_szName, GameConfigField.GetValue(GameConfigKeys.AlliancePointItem));
             return;
         }
         if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_DIAMOND)
         {
-            szFormat = Table<StrDicField>.GetField(355).mStrContent;
+            szFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceDonTokenSucc).mStrContent;
             mTipsLabel.text = string.Format(szFormat, rData.m_szName, GameConfigField.GetValue(GameConfigKeys.AlliancePointToken));
             return;
         }
         else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_MONEY)
         {
-            szFormat = Table<StrDicField>.GetField(356).mStrContent;
+            szFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceDonMoneySucc).mStrContent;
             mTipsLabel.text = string.Format(szFormat, rData.m_szName, GameConfigField.GetValue(GameConfigKeys.AlliancePointMoney));
             return;
         }
@@ -113,33 +113,33 @@ public class AllianceTrendsUI : MonoBehaviour
         // empty and the label is cleared.
         if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_KICK)
         {
-            szFormat = Table<StrDicField>.GetField(358).mStrContent;
+            szFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceAdd).mStrContent;
         }
         else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_QUIT)
         {
-            szFormat = Table<StrDicField>.GetField(357).mStrContent;
+            szFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceExit).mStrContent;
         }
         else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_CHANGELEADER)
         {
-            szFormat = Table<StrDicField>.GetField(361).mStrContent;
+            szFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceDel).mStrContent;
         }
         else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_OFFICIAL)
         {
-            szFormat = Table<StrDicField>.GetField(360).mStrContent;
+            szFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceRecall).mStrContent;
         }
         else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_DISOFFICIAL)
         {
-            szFormat = Table<StrDicField>.GetField(359).mStrContent;
+            szFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceAppoint).mStrContent;
         }
         else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_ADD_SCORE)
         {
             // These two score types format here already, and the result is used as the label
             // text as it is.
-            szFormat = string.Format(Table<StrDicField>.GetField(704).mStrContent, rData.m_szName, rData.m_szDisName);
+            szFormat = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.LeaderAbdicateTips).mStrContent, rData.m_szName, rData.m_szDisName);
         }
         else if (rData.m_uType == (uint)ALLIANCE_TRENDS_TYPE.TYPE_MAP_SCORE)
         {
-            szFormat = string.Format(Table<StrDicField>.GetField(980).mStrContent, rData.m_szName, rData.m_szDisName);
+            szFormat = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.AutoAbdicate).mStrContent, rData.m_szName, rData.m_szDisName);
         }
 
         // Building broken ignores szFormat and looks up the destroyed building by m_nCount in the
@@ -167,7 +167,7 @@ public class AllianceTrendsUI : MonoBehaviour
         }
         else
         {
-            szFormat = Table<StrDicField>.GetField(656).mStrContent;
+            szFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.AlnBatAtt).mStrContent;
             MapDeployField mMapDeployField = Table<MapDeployField>.GetField(rData.m_nCount);
             mTipsLabel.text = string.Format(szFormat, rData.m_szName, mMapDeployField.DeployName);
         }

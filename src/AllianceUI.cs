@@ -202,7 +202,7 @@ public class AllianceUI : MonoBehaviour {
         AllianceMemberType mSelfType = (AllianceMemberType)(AllianceManager.GetAllianceData().mSelfMember.m_uType);
         if (mSelfType != AllianceMemberType.ALLIANCE_LEADER &&  mSelfType != AllianceMemberType.ALLIANCE_LEADER_F)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(318).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderNot).mStrContent);
             return;
         }
         if (nTYPE == ALLIANCE_CHILD_TYPE.ALLIANCE_TRENDS)

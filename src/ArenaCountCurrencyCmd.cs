@@ -55,7 +55,7 @@ public class ArenaCountCurrencyCmd : CurrencyCommand
         // verify dialog is closed.
         if (arenaNum >= tabArenaField.mNum)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(190).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MaxBuyArenaCount).mStrContent);
             AgainToVerify.CloseVerifyUI();
             return false;
         }

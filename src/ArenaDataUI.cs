@@ -71,7 +71,7 @@ public class ArenaDataUI : MonoBehaviour {
         // less.
         if (nChallengeById <= 0)//挑战次数为0
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(191).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NoArenaCount).mStrContent);
             return;            
         }
 

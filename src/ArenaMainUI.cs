@@ -209,7 +209,7 @@ public class ArenaMainUI
         }
         else
         {
-            string str = Table<StrDicField>.GetField(189).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyArenaCount).mStrContent;
             str = string.Format(str, nAddCount, nCostToken);
             AgainToVerify.ShowVerifyInfo(str, ProcBuyCount, SettingMgr.PlayFlag.Play_ArenaCount_Buy);
         }
@@ -260,11 +260,11 @@ public class ArenaMainUI
         // zero-based, so rank 0 shows as 1.
         if (Player.PlayerBase.mRank == -2)
         {
-            SelfRanking.text = Table<StrDicField>.GetField(182).mStrContent;
+            SelfRanking.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.NoTakePartInArena).mStrContent;
         }
         else if (Player.PlayerBase.mRank == -1)
         {
-            SelfRanking.text = Table<StrDicField>.GetField(183).mStrContent;
+            SelfRanking.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Rank5000back).mStrContent;
         }
         else
         {
@@ -418,7 +418,7 @@ public class ArenaMainUI
         // The cap comes from the highest level of building type 12.
         if (nCount >= build.mNum)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(190).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MaxBuyArenaCount).mStrContent);
 
             //关闭二次确认界面
             AgainToVerify.CloseVerifyUI();

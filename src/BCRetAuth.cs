@@ -81,7 +81,7 @@ public class BCRetAuth : Message
 		{
 			if (mRetType == (byte)RetType.PASSWORD_ERROR)
 			{
-				CommonTip.PushMsg( Table<StrDicField>.GetField(486).mStrContent );
+				CommonTip.PushMsg( Table<StrDicField>.GetField((int)STRDIC_TYPE.RetAuthTimeout).mStrContent );
 			}
 			else if(mRetType == (byte)RetType.ANONYMOUS_ERROR)
 			{

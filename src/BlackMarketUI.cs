@@ -68,7 +68,7 @@ public class BlackMarketChildUI : MonoBehaviour
 			
 			if(ItemOperate.CanAddItem(vc) == false)
 			{
-				CommonTip.PushMsg(Table<StrDicField>.GetField(281).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.BagFull).mStrContent);
 				return;
 			}
 		}
@@ -87,7 +87,7 @@ public class BlackMarketChildUI : MonoBehaviour
 			}
 			if(nCount > ItemOperate.GetPackageSpace(0))
 			{
-				CommonTip.PushMsg(Table<StrDicField>.GetField(281).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.BagFull).mStrContent);
 				return;
 			}
 		}
@@ -400,7 +400,7 @@ public class BlackMarketUI : MonoBehaviour
 			return;
 		
 		UInt32 nToken = Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN);
-		uint refreshCost = Table<GameConfigField>.GetField(76).mValue;
+		uint refreshCost = Table<GameConfigField>.GetField((int)GameConfigKeys.RefreshBlackMarket).mValue;
 		// When tokens are short, no confirmation is shown and the request goes straight to the
 		// currency flow.
 		if( nToken < refreshCost )
@@ -409,7 +409,7 @@ public class BlackMarketUI : MonoBehaviour
 		}
 		else
 		{
-			string strContent = Table<StrDicField>.GetField(206).mStrContent;
+			string strContent = Table<StrDicField>.GetField((int)STRDIC_TYPE.FlushTips).mStrContent;
 			strContent = string.Format(strContent, refreshCost);
 			
 			AgainToVerify.ShowVerifyInfo(strContent, ProckRefresh,SettingMgr.PlayFlag.Play_BlackMark_Refresh);
@@ -429,7 +429,7 @@ public class BlackMarketUI : MonoBehaviour
 		Cmd.SetArgs(new object[]{mdTime});
 		Cmd.mObj = this.gameObject;
 		
-		Cmd.AddCost(CurrencyType.TOKEN, Table<GameConfigField>.GetField(76).mValue);
+		Cmd.AddCost(CurrencyType.TOKEN, Table<GameConfigField>.GetField((int)GameConfigKeys.RefreshBlackMarket).mValue);
 		CurrencyExProxy.UseCurrency( Cmd );
 		
 		AgainToVerify.CloseVerifyUI();
@@ -451,7 +451,7 @@ public class BlackMarketUI : MonoBehaviour
 		CGBlackMarket blackMarketMessage = new CGBlackMarket(){
 			Type = 0,
 			Time = nTmNow,
-			Token = (UInt16)Table<GameConfigField>.GetField(76).mValue,
+			Token = (UInt16)Table<GameConfigField>.GetField((int)GameConfigKeys.RefreshBlackMarket).mValue,
 		};	
 		
 		Player.SendMessage(blackMarketMessage, Player.GameSession);

@@ -123,18 +123,18 @@ public class BuildUICreate : MonoBehaviour
         if (mBtnClick.mbClick)
         {
             mTipsLabel.GetComponent<UILabel>().color = goodColor;
-            string strTips = Table<StrDicField>.GetField(70).mStrContent;
+            string strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.OnBuilding).mStrContent;
             // A unique building (mSole 1) already owned, or no free build slot, both block the
             // build with the same text.
             if(tab.mSole == 1 && HomeData.GetBuildByType((BuildType)tab.mType) != null)
             {
-                strTips = Table<StrDicField>.GetField(71).mStrContent;
+                strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.NoBuilding).mStrContent;
                 mTipsLabel.GetComponent<UILabel>().color = warnColor;
                 mBtnClick.mbClick = false;
             }
             else if(!HomeData.IsBuildFreeIndex())
             {
-                strTips = Table<StrDicField>.GetField(71).mStrContent;
+                strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.NoBuilding).mStrContent;
                 mTipsLabel.GetComponent<UILabel>().color = warnColor;
                 mBtnClick.mbClick = false;
             }
@@ -146,7 +146,7 @@ public class BuildUICreate : MonoBehaviour
                 // A negative VIP level means no later unlock, so the generic blocked text is used.
                 if (nVipLevel < 0)
                 {
-                    strTips = Table<StrDicField>.GetField(71).mStrContent;
+                    strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.NoBuilding).mStrContent;
                 }
                 else if (nVipLevel > 0)
                 {
@@ -154,19 +154,19 @@ public class BuildUICreate : MonoBehaviour
                     // otherwise names only VIP.
                     if (nPlayerLevel > Player.PlayerBase.muLevel && nVipLevel > Player.GetVIPLevel())
                     {
-                        strTips = Table<StrDicField>.GetField(921).mStrContent;
+                        strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.CanBuildingVipAndPlayerLv).mStrContent;
                         strTips = string.Format(strTips, nVipLevel, nPlayerLevel);
                         bIsGary = true;
                     }
                     else if (Player.GetVIPLevel() >= nVipLevel)
                     {
-                        strTips = Table<StrDicField>.GetField(175).mStrContent;
+                        strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.CanBuildingPlayerLv).mStrContent;
                         strTips = string.Format(strTips, nPlayerLevel);
                         bIsGary = true;
                     }
                     else
                     {
-                        strTips = Table<StrDicField>.GetField(920).mStrContent;
+                        strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.CanBuildingVipLv).mStrContent;
                         strTips = string.Format(strTips, nVipLevel);
                         bIsGary = true;
                     }
@@ -176,13 +176,13 @@ public class BuildUICreate : MonoBehaviour
                     int nPlayerLv = HomeData.GetNextBuildingLv(tab.mIndex);
                     if (nPlayerLv > 0)
                     {
-                        strTips = Table<StrDicField>.GetField(175).mStrContent;
+                        strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.CanBuildingPlayerLv).mStrContent;
                         strTips = string.Format(strTips, nPlayerLv);
                         bIsGary = true;
                     }
                     else
                     {
-                        strTips = Table<StrDicField>.GetField(71).mStrContent;
+                        strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.NoBuilding).mStrContent;
                     }
                 }
                 

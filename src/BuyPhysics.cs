@@ -10,7 +10,7 @@ public class BuyPhysics : MonoBehaviour
 		int iValue = PhysicalInterface.GetPhy();
 		if (iValue >= PhysicalInterface.MaxPhysical)
 		{
-			string strTmp = Table<StrDicField>.GetField(82).mStrContent;
+			string strTmp = Table<StrDicField>.GetField((int)STRDIC_TYPE.PhysicalFull).mStrContent;
 			CommonTip.PushMsg(strTmp);
 
 			return;

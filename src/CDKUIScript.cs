@@ -127,6 +127,6 @@ public class CDKUIScript : MonoBehaviour
         }
 
         Player.SendMessage(pmsg);
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent, 0, false, WaitUpdateType.Normal);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent, 0, false, WaitUpdateType.Normal);
     }
 }

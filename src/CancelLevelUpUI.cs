@@ -47,14 +47,14 @@ public class CancelLevelUpUI : MonoBehaviour
     void Init()
     {
         // Text 38 is the fallback when the building or its table row cannot be found.
-        mLabel.GetComponent<UILabel>().text = Table<StrDicField>.GetField(38).mStrContent;
+        mLabel.GetComponent<UILabel>().text = Table<StrDicField>.GetField((int)STRDIC_TYPE.CancelLevelUp).mStrContent;
         BuildingArchive build = HomeData.GetBuild(HomeUIBase.BuildGUID, HomeUIBase.BuildPos);
         if(build != null)
         {
             BulidField tab = Table<BulidField>.GetField((int)build.m_uBuildType);
             if(tab != null)
             {
-                mLabel.GetComponent<UILabel>().text = Table<StrDicField>.GetField(39).mStrContent;
+                mLabel.GetComponent<UILabel>().text = Table<StrDicField>.GetField((int)STRDIC_TYPE.CancelLevelUpTips).mStrContent;
             }
         }
     }

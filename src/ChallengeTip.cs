@@ -530,7 +530,7 @@ public class ChallengeTip : MonoBehaviour
         }
         if (bTeamBelank)
         {
-            string szContent = Table<StrDicField>.GetField(500).mStrContent;
+            string szContent = Table<StrDicField>.GetField((int)STRDIC_TYPE.UpDataPvPDataAsk).mStrContent;
             // On confirmation, UpDatePvpData is called with the button object. Its argument is not
             // used.
             AgainToVerify.ShowVerifyInfo(szContent, UpDatePvpData, SettingMgr.PlayFlag.Play_None);

@@ -58,7 +58,7 @@ public class ChangeNameUI : MonoBehaviour
         string newName = InputArea.text;
         if (string.IsNullOrEmpty(newName))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(140).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.RoleNameEmpty).mStrContent);
             return;
         }
         // Names longer than 12 characters are only logged, with no tip shown to the player.
@@ -70,14 +70,14 @@ public class ChangeNameUI : MonoBehaviour
         //不让输入空格
         if (!SensitiveStrHelp.CheckNameSpeSymbol(newName))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(209).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.SensitiveName).mStrContent);
             return;
         }
 
         //不让输入敏感词
         if (!SensitiveStrHelp.CheckStr(newName))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(209).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.SensitiveName).mStrContent);
             return;
         }
 

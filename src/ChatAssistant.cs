@@ -331,7 +331,7 @@ public class ChatUI : MonoBehaviour
         // text.
         if (aChannelType == ChatChannelType.eALLIACNE && Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
 
@@ -373,7 +373,7 @@ public class ChatUI : MonoBehaviour
         
         if (aSelType == ChatChannelType.eALLIACNE && Player.PlayerBase.muAllianceID == 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(317).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAlliance).mStrContent);
             return;
         }
         

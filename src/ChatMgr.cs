@@ -209,12 +209,12 @@ public class ChatMgr
         string lsFormatString = string.Empty;
         string nameColor = string.Empty;
         string contentColor = string.Empty;
-        if (astrName == Table<StrDicField>.GetField(215).mStrContent)
+        if (astrName == Table<StrDicField>.GetField((int)STRDIC_TYPE.SystemString).mStrContent)
         {
             nameColor = "D0D0D0";
             contentColor = "D0D0D0";
         }
-        else if (astrName == Table<StrDicField>.GetField(962).mStrContent)
+        else if (astrName == Table<StrDicField>.GetField((int)STRDIC_TYPE.MsgString).mStrContent)
         {
             nameColor = "D0D0D0";
             contentColor = "A9FFFD";
@@ -277,7 +277,7 @@ public class ChatMgr
 
         if ((int)aType == 0 || aType == ChatChannelType.eClientTip)
         {
-            loData.mstrName = Table<StrDicField>.GetField(215).mStrContent;
+            loData.mstrName = Table<StrDicField>.GetField((int)STRDIC_TYPE.SystemString).mStrContent;
             loData.mbyChannelType = (byte)aType;
             loData.mstrContent = astr;
             AddChatContent(loData);

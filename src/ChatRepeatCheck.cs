@@ -36,7 +36,7 @@ public class ChatRepeatCheck
         // refused until 30 s.
         if (loRecord.mstrContent == aStr && (ulong)TimeUtil.TickCount < loRecord.muSendTime + 30000ul)
         {
-            string loMsg = Table<StrDicField>.GetField(214).mStrContent;
+            string loMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.ChatRepeat).mStrContent;
             CommonTip.PushMsg(loMsg);
             return false;
         }

@@ -11,7 +11,7 @@ public class ComRecruitBtn : MonoBehaviour
     {
         if (Player.Commander.Count >= 10)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(90).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CommanderLimitCount).mStrContent);
             return;
         }
         if (mSlotID == -1)
@@ -30,7 +30,7 @@ public class ComRecruitBtn : MonoBehaviour
         else
         {
             CurrencyField NeedCurrencyData = Table<CurrencyField>.GetField(cmd.mCurrencyType);
-            string verifyInfo = Table<StrDicField>.GetField(282).mStrContent;
+            string verifyInfo = Table<StrDicField>.GetField((int)STRDIC_TYPE.CommanderRecruitCost).mStrContent;
             verifyInfo = string.Format(verifyInfo, cmd.mCostMoney) + NeedCurrencyData.mMoneyName;
             AgainToVerify.ShowVerifyInfo(verifyInfo, ProcRecruit, SettingMgr.PlayFlag.Play_Recruit);
         }

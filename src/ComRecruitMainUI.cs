@@ -301,7 +301,7 @@ public class ComRecruitMainUI : MonoBehaviour
             }
             else
             {
-                string verifyInfo = Table<StrDicField>.GetField(295).mStrContent;
+                string verifyInfo = Table<StrDicField>.GetField((int)STRDIC_TYPE.RefurbishCommander).mStrContent;
                 verifyInfo = string.Format(verifyInfo, CoseMoney);
                 AgainToVerify.ShowVerifyInfo(verifyInfo, ProcRefurbish, SettingMgr.PlayFlag.Play_CMD_Refresh);
             }
@@ -315,7 +315,7 @@ public class ComRecruitMainUI : MonoBehaviour
         uint level = GameConfigField.GetValue(GameConfigKeys.CommanderShopLv);
         if (Player.PlayerBase.muLevel < level)
         {
-            CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField(268).mStrContent, level));
+            CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelOpenFunction).mStrContent, level));
             return;
         }
         UIMgr.GetInstence().ShowUI(PathConfig.DynamicShopUI, ShopType.CommanderExp);

@@ -250,7 +250,7 @@ public class ComRecruitSlot : MonoBehaviour
         if (CommanderGUID == Player.CurCommanderGUID)
         {
             // "当前出战指挥官不可遣散";
-            CommonTip.PushMsg(Table<StrDicField>.GetField(121).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorkNotDismissal).mStrContent);
             return;
         }
 

@@ -63,7 +63,7 @@ public class CommanderAppoint : MonoBehaviour
         if(commander.mParam == 1)
         {
             // 该指挥官已在出战位置;
-            CommonTip.PushMsg(Table<StrDicField>.GetField(139).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CommanderAlreadyAppoint).mStrContent);
             return;
         }
 

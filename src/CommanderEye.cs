@@ -168,18 +168,18 @@ public class CommanderEye : MonoBehaviour
             if (lockNum > 0)
             {
                 CurrencyField flagField = Table<CurrencyField>.GetField(eyeCostField.mCurrencyType);
-                string EyeLockTip = Table<StrDicField>.GetField(221).mStrContent;
+                string EyeLockTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEyeLock1).mStrContent;
                 // Lock-cost text and reset-cost text are joined, each followed by its currency
                 // name.
                 InfoBox = string.Format(EyeLockTip, lockNum, eyeCostField.mCost) + flagField.mMoneyName;
-                string EyeResetTip = Table<StrDicField>.GetField(222).mStrContent;
+                string EyeResetTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEyeLock2).mStrContent;
                 CurrencyField monkeyField = Table<CurrencyField>.GetField(field.mResetBattleEyeMonseyID);
                 EyeResetTip = string.Format(EyeResetTip, field.mBattleEyeCostMoney) + monkeyField.mMoneyName;
                 InfoBox += EyeResetTip;
             }
             else
             {
-                InfoBox = Table<StrDicField>.GetField(162).mStrContent;
+                InfoBox = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEye).mStrContent;
                 CurrencyField monkeyField = Table<CurrencyField>.GetField(field.mResetBattleEyeMonseyID);
                 InfoBox = string.Format(InfoBox, field.mBattleEyeCostMoney) + monkeyField.mMoneyName;
             }
@@ -239,7 +239,7 @@ public class CommanderEye : MonoBehaviour
     {
         if (Player.PlayerBase.muLevel < OpenLevel)
         {
-            CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField(268).mStrContent, OpenLevel));
+            CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelOpenFunction).mStrContent, OpenLevel));
             return;
         }
 

@@ -284,13 +284,13 @@ public class CommanderOpeater
         CommanderLevelField pkCommanderLevel = Table<CommanderLevelField>.GetField((int)pkCommander.muLevel);
         if (pkCommanderLevel.mExp <= 0)
         {
-            string strFormat = Table<StrDicField>.GetField(123).mStrContent;
+            string strFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.CommanderMaxLevel).mStrContent;
             CommonTip.PushMsg(strFormat);
             return false;
         }
         if ((long)Player.PlayerBase.mCommanderExp < pkCommanderLevel.mExp)
         {
-            string strFormat = Table<StrDicField>.GetField(124).mStrContent;
+            string strFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.CommanderLevelNotExp).mStrContent;
             CommonTip.PushMsg(strFormat);
             return false;
         }
@@ -303,21 +303,21 @@ public class CommanderOpeater
             int nCommandLevel = Table<BulidField>.GetField(BuildingArchiveData.m_uBuildType).mLevel;
             if (pkCommanderLevel.mNeedBuildLv > nCommandLevel)
             {
-                string strFormat = Table<StrDicField>.GetField(312).mStrContent;
+                string strFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.ComLvNeedBuildLV).mStrContent;
                 CommonTip.PushMsg(strFormat);
                 return false;
             }
         }
         else
         {
-            string strFormat = Table<StrDicField>.GetField(312).mStrContent;
+            string strFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.ComLvNeedBuildLV).mStrContent;
             CommonTip.PushMsg(strFormat);
             return false;
         }
         //阶级
         if (pkCommanderLevel.mNeedUpGradeLv > pkCommander.mUpGradeLv)
         {
-            string strFormat = Table<StrDicField>.GetField(410).mStrContent;
+            string strFormat = Table<StrDicField>.GetField((int)STRDIC_TYPE.ComLvNeedUpGradeLV).mStrContent;
             CommonTip.PushMsg(strFormat);
             return false;
         }

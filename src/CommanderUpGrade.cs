@@ -245,7 +245,7 @@ public class CommanderUpGrade : MonoBehaviour
 		{
 			// All items are checked before any currency is spent; spending happens only through
 			// the currency command.
-			CommonTip.PushMsg(Table<StrDicField>.GetField(338).mStrContent);
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ItemCountNotEnough).mStrContent);
 			return;
 		}
 		

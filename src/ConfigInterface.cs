@@ -9,19 +9,19 @@ public class ConfigInterface
     public static Color GetLimitMoneyColor()
     {
         // Colour strings come from fixed rows 0, 1 and 2 of the string dictionary.
-        return GameTool.StringToColor(Table<StrDicField>.GetField(1).mStrContent);
+        return GameTool.StringToColor(Table<StrDicField>.GetField((int)STRDIC_TYPE.CommonLimitMoney).mStrContent);
     }
 
     // 获取时间限制颜色
     public static Color GetLimitTimeColor()
     {
-        return GameTool.StringToColor(Table<StrDicField>.GetField(0).mStrContent);
+        return GameTool.StringToColor(Table<StrDicField>.GetField((int)STRDIC_TYPE.CommonLimitTime).mStrContent);
     }
 
     // 获取条件限制颜色
     public static Color GetLimitConditionColor()
     {
-        return GameTool.StringToColor(Table<StrDicField>.GetField(2).mStrContent);
+        return GameTool.StringToColor(Table<StrDicField>.GetField((int)STRDIC_TYPE.CommonLimitCondition).mStrContent);
     }
 
     // 检查包裹空间
@@ -34,7 +34,7 @@ public class ConfigInterface
             if (bTip)
             {
                 // Row 144 is the shared bag-full message.
-                CommonTip.PushMsg(Table<StrDicField>.GetField(144).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MailTakeBagFull).mStrContent);
             }
 
             return false;
@@ -50,7 +50,7 @@ public class ConfigInterface
         {
             if (bTip)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(144).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MailTakeBagFull).mStrContent);
             }
 
             return false;
@@ -66,7 +66,7 @@ public class ConfigInterface
         {
             if (bTip)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(144).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MailTakeBagFull).mStrContent);
             }
 
             return false;

@@ -216,7 +216,7 @@ public class CurrencyExProxy
                         {
                             // Arena score cannot be bought with tokens; a shortfall shows a tip
                             // and ends the purchase without showing the UI.
-                            CommonTip.PushMsg(Table<StrDicField>.GetField(262).mStrContent);
+                            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ArenascoreLack).mStrContent);
                             return;
                         }
                         else

@@ -106,11 +106,11 @@ public class CurrencyMain : MonoBehaviour
 			BattlePhCurrencyCmd battlePhCurrencyCmd = (BattlePhCurrencyCmd)cmd.mCurrencyUse;
 			if (battlePhCurrencyCmd.mPassType == BattlePhCurrencyCmd.PassType.Alive)
 			{
-				text = string.Format(Table<StrDicField>.GetField(78).mStrContent, cmd.mCurrencyUse.GetAllToken());
+				text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.AskBuyPhysical).mStrContent, cmd.mCurrencyUse.GetAllToken());
 			}
 			else
 			{
-				text = string.Format(Table<StrDicField>.GetField(145).mStrContent, cmd.mCurrencyUse.GetAllToken());
+				text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.BeAskBuyPhysical).mStrContent, cmd.mCurrencyUse.GetAllToken());
 			}
 			this.mTipsInfo.GetComponent<UILabel>().text = text;
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
@@ -120,10 +120,10 @@ public class CurrencyMain : MonoBehaviour
 		{
 			this.mTipsInfo.SetActive(true);
 			this.mTipsInfoex.SetActive(true);
-			string text2 = string.Format(Table<StrDicField>.GetField(78).mStrContent, cmd.mCurrencyUse.GetAllToken());
+			string text2 = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.AskBuyPhysical).mStrContent, cmd.mCurrencyUse.GetAllToken());
 			this.mTipsInfo.GetComponent<UILabel>().text = text2;
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
-			this.mTipsInfoex.GetComponent<UILabel>().text = Table<StrDicField>.GetField(79).mStrContent + PhysicalInterface.BuyPhysicalLeftCount;
+			this.mTipsInfoex.GetComponent<UILabel>().text = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyPhysicalTimeLeft).mStrContent + PhysicalInterface.BuyPhysicalLeftCount;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_TRANSMIT)
 		{
@@ -134,11 +134,11 @@ public class CurrencyMain : MonoBehaviour
 			{
 				// While free transmits remain, the tip shows their count; this index assumes
 				// mUnLeak holds a TRANSMITCOUNT entry.
-				text3 = string.Format(Table<StrDicField>.GetField(256).mStrContent, cmd.mUnLeak.Cost[CurrencyType.TRANSMITCOUNT].Count);
+				text3 = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Sail_Token).mStrContent, cmd.mUnLeak.Cost[CurrencyType.TRANSMITCOUNT].Count);
 			}
 			else
 			{
-				text3 = string.Format(Table<StrDicField>.GetField(171).mStrContent, cmd.mCurrencyUse.GetAllToken());
+				text3 = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenTransmitConfirm).mStrContent, cmd.mCurrencyUse.GetAllToken());
 			}
 			this.mTipsInfo.GetComponent<UILabel>().text = text3;
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
@@ -192,7 +192,7 @@ public class CurrencyMain : MonoBehaviour
 				int curBuyCount = field.CurBuyCount;
 				text5 = "(" + string.Format(StrDicField.GetStr(STRDIC_TYPE.MoneyShop_BuyTimeLeft), field.MaxBuyCount - curBuyCount) + ")";
 			}
-			string text6 = string.Format(Table<StrDicField>.GetField(202).mStrContent, moneyShopCurrencyCmd.mCostMoneyCount, field2.mMoneyName) + field.GoodName;
+			string text6 = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShopBuyTip).mStrContent, moneyShopCurrencyCmd.mCostMoneyCount, field2.mMoneyName) + field.GoodName;
 			this.mTipsInfo.GetComponent<UILabel>().text = text6 + text5;
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
@@ -205,26 +205,26 @@ public class CurrencyMain : MonoBehaviour
 			{
 				EyeCostField field3 = Table<EyeCostField>.GetField(battleEyeCurrencyCmd.mLockCount);
 				CurrencyField field4 = Table<CurrencyField>.GetField(field3.mCurrencyType);
-				text7 = Table<StrDicField>.GetField(221).mStrContent;
+				text7 = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEyeLock1).mStrContent;
 				text7 = string.Format(text7, battleEyeCurrencyCmd.mLockCount, field3.mCost) + field4.mMoneyName;
 				this.mTipsInfoex.SetActive(true);
 				// When the base currency covers the base cost, the second line shows that cost;
 				// otherwise it shows the token total.
 				if (battleEyeCurrencyCmd.BaseCost <= (long)((ulong)Player.PlayerBase.GetCurrencyCount((CurrencyType)battleEyeCurrencyCmd.BaseCurrencyType)))
 				{
-					string text8 = Table<StrDicField>.GetField(222).mStrContent;
+					string text8 = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEyeLock2).mStrContent;
 					field4 = Table<CurrencyField>.GetField(battleEyeCurrencyCmd.BaseCurrencyType);
 					this.mTipsInfoex.GetComponent<UILabel>().text = string.Format(text8, battleEyeCurrencyCmd.BaseCost) + field4.mMoneyName;
 				}
 				else
 				{
-					string text9 = Table<StrDicField>.GetField(162).mStrContent;
+					string text9 = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEye).mStrContent;
 					this.mTipsInfoex.GetComponent<UILabel>().text = string.Format(text9, num) + field4.mMoneyName;
 				}
 			}
 			else
 			{
-				text7 = Table<StrDicField>.GetField(162).mStrContent;
+				text7 = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEye).mStrContent;
 				CurrencyField field4 = Table<CurrencyField>.GetField(0);
 				text7 = string.Format(text7, num) + field4.mMoneyName;
 			}
@@ -233,21 +233,21 @@ public class CurrencyMain : MonoBehaviour
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_COMMANDERSKILL)
 		{
 			this.mTipsInfo.SetActive(true);
-			string text10 = Table<StrDicField>.GetField(76).mStrContent;
+			string text10 = Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenConvert).mStrContent;
 			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text10, num);
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_ARENACOUNT)
 		{
 			this.mTipsInfo.SetActive(true);
-			string text11 = Table<StrDicField>.GetField(189).mStrContent;
+			string text11 = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyArenaCount).mStrContent;
 			int num3 = (int)GameConfigField.GetValue(GameConfigKeys.ArenaBuyCountToOnce);
 			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text11, num3, num);
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.eCULOGIC_BLCAKMARKET_BUY && cmd.mCurrencyUse.mbNormalShow)
 		{
 			this.mTipsInfo.SetActive(true);
-			string text12 = Table<StrDicField>.GetField(205).mStrContent;
+			string text12 = Table<StrDicField>.GetField((int)STRDIC_TYPE.BlackMarketBuy).mStrContent;
 			this.mTipsInfo.GetComponent<UILabel>().text = text12;
 			active = true;
 		}
@@ -257,7 +257,7 @@ public class CurrencyMain : MonoBehaviour
 			this.mTokenLabel.SetActive(false);
 			this.mTipsInfo.SetActive(true);
 			active = true;
-			string text13 = Table<StrDicField>.GetField(206).mStrContent;
+			string text13 = Table<StrDicField>.GetField((int)STRDIC_TYPE.FlushTips).mStrContent;
 			// If nothing listed has a token cost, fall back to the token value of both lists.
 			if (num <= 0)
 			{
@@ -273,13 +273,13 @@ public class CurrencyMain : MonoBehaviour
 			switch (speedUpType)
 			{
 			case MassiveSpeedUpCurrencyCmd.MassiveSpeedUpType.ALL_BUILDINGS:
-				text14 += Table<StrDicField>.GetField(253).mStrContent;
+				text14 += Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Building_Token).mStrContent;
 				break;
 			case MassiveSpeedUpCurrencyCmd.MassiveSpeedUpType.ALL_TROOPS:
-				text14 += Table<StrDicField>.GetField(254).mStrContent;
+				text14 += Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Troop_Token).mStrContent;
 				break;
 			case MassiveSpeedUpCurrencyCmd.MassiveSpeedUpType.ALL_TECHS:
-				text14 += Table<StrDicField>.GetField(255).mStrContent;
+				text14 += Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Tech_Token).mStrContent;
 				break;
 			default:
 				break;
@@ -292,7 +292,7 @@ public class CurrencyMain : MonoBehaviour
 			this.mTokenLabel.SetActive(false);
 			active = true;
 			this.mTipsInfo.SetActive(true);
-			string text15 = Table<StrDicField>.GetField(662).mStrContent;
+			string text15 = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyGrowUpFundNeedToenk).mStrContent;
 			if (num <= 0)
 			{
 				num = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
@@ -306,7 +306,7 @@ public class CurrencyMain : MonoBehaviour
 			this.mTokenLabel.SetActive(false);
 			active = true;
 			this.mTipsInfo.SetActive(true);
-			string text16 = Table<StrDicField>.GetField(681).mStrContent;
+			string text16 = Table<StrDicField>.GetField((int)STRDIC_TYPE.EndlessMoneyUse).mStrContent;
 			if (num <= 0)
 			{
 				num = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
@@ -321,7 +321,7 @@ public class CurrencyMain : MonoBehaviour
 			this.mTokenLabel.SetActive(false);
 			active = true;
 			this.mTipsInfo.SetActive(true);
-			string text17 = Table<StrDicField>.GetField(681).mStrContent;
+			string text17 = Table<StrDicField>.GetField((int)STRDIC_TYPE.EndlessMoneyUse).mStrContent;
 			if (num <= 0)
 			{
 				num = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
@@ -347,7 +347,7 @@ public class CurrencyMain : MonoBehaviour
 			// No token shortfall: plain token-use tip.
 			if (leakToken <= 0u)
 			{
-				string text18 = Table<StrDicField>.GetField(76).mStrContent;
+				string text18 = Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenConvert).mStrContent;
 				this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text18, num);
 			}
 			else
@@ -394,7 +394,7 @@ public class CurrencyMain : MonoBehaviour
 				// Shop purchases get a short message instead of the top-up screen.
 				if (this.mCmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_MONEYSHOP)
 				{
-					CommonTip.PushMsg(Table<StrDicField>.GetField(89).mStrContent);
+					CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenShortage).mStrContent);
 				}
 				else
 				{

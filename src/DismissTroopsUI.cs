@@ -61,9 +61,9 @@ public class DismissTroopsUI : MonoBehaviour {
 	void OnDismissUIMin(GameObject obj) {
 		// Already at the floor of 1: only tip, no change.
 		if (nCurCount == 1) {
-			CommonTip.PushMsg(Table<StrDicField>.GetField(463).mStrContent);	
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.DismissTroopsMinCount).mStrContent);	
 		} else if (nCurCount <= 0) {
-			CommonTip.PushMsg(Table<StrDicField>.GetField(461).mStrContent);
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotDismissTroops).mStrContent);
 		} else {
 			TroopsArchive tarch = TroopInterface.GetTroopByTabID((uint)mnTabIndex);
 			if (null != tarch) {
@@ -83,7 +83,7 @@ public class DismissTroopsUI : MonoBehaviour {
 		if (null != tarch) {
 			// Already at the cap: tip only; the currency preview is still refreshed below.
 			if (nCurCount == tarch.muTroopsNum) {
-				CommonTip.PushMsg(Table<StrDicField>.GetField(462).mStrContent);	
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.DismissTroopsMaxCount).mStrContent);	
 			} else {
 				nCurCount = tarch.muTroopsNum;
 			}
@@ -117,16 +117,16 @@ public class DismissTroopsUI : MonoBehaviour {
 			}
 			
 			//提示提示数量部足
-			CommonTip.PushMsg(Table<StrDicField>.GetField(463).mStrContent);	
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.DismissTroopsMinCount).mStrContent);	
 		} else if (nCurCount <= 0) {
-			CommonTip.PushMsg(Table<StrDicField>.GetField(461).mStrContent);
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotDismissTroops).mStrContent);
 		} else {
 			TroopsArchive tarch = TroopInterface.GetTroopByTabID((uint)mnTabIndex);
 			if (null != tarch) {
 				nCurCount--;
 			} else {
 				nCurCount = 0;
-				CommonTip.PushMsg(Table<StrDicField>.GetField(461).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotDismissTroops).mStrContent);
 			}
 			
 			UpdateCurrency(nCurCount);
@@ -156,14 +156,14 @@ public class DismissTroopsUI : MonoBehaviour {
 				}
 				
 				//提示提示数量部足
-				CommonTip.PushMsg(Table<StrDicField>.GetField(462).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.DismissTroopsMaxCount).mStrContent);
 				return;
 			} else {
 				nCurCount++;
 			}
 		} else {
 			nCurCount = 0;
-			CommonTip.PushMsg(Table<StrDicField>.GetField(461).mStrContent);
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotDismissTroops).mStrContent);
 		}
 		
 		UpdateCurrency(nCurCount);
@@ -263,7 +263,7 @@ public class DismissTroopsUI : MonoBehaviour {
 		
 		if (nCurCount == 0) {
 			//士兵数量不足
-			CommonTip.PushMsg(Table<StrDicField>.GetField(461).mStrContent);
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotDismissTroops).mStrContent);
 			return ;
 		}
 		

@@ -162,7 +162,7 @@ public class DynamicShopUISellTemplete : MonoBehaviour
         }
         else
         {
-            string strContent = (Table<StrDicField>.GetField(681)).mStrContent;
+            string strContent = (Table<StrDicField>.GetField((int)STRDIC_TYPE.EndlessMoneyUse)).mStrContent;
             CurrencyField data = Table<CurrencyField>.GetField((int)mShopField.mNeedMoneyType);
             strContent = string.Format(strContent, mShopField.mNeedMoneyCount, data.mMoneyName);
             // The confirmation calls ProcBuy on accept and OnAgainCancel on cancel; the play flag

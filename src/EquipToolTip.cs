@@ -1058,7 +1058,7 @@ public class EquipToolTip: ToolTip
         // The level check runs before anything changes locally or is sent.
         if (Player.PlayerBase.muLevel < TempField.mUseLevel)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(115).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.UseEquipLevelLow).mStrContent);
             return;
         }
 
@@ -1134,7 +1134,7 @@ public class EquipToolTip: ToolTip
         // local change or server request, so nothing is sent when the item would have no room.
         if (Player.Equips.Count >= 48)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(105).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EquipUnUseError).mStrContent);
             return;
         }
 
@@ -1640,7 +1640,7 @@ public class EquipToolTip: ToolTip
                 SkillName.text = SpellInfo.mSpellName;
                 // CD is in milliseconds and shown with one decimal place. For example, 2500
                 // becomes 2.5.
-                SkillCD.text = string.Format(Table<StrDicField>.GetField(174).mStrContent, (SpellInfo.cd / 1000f).ToString("f1"));
+                SkillCD.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SkillCD).mStrContent, (SpellInfo.cd / 1000f).ToString("f1"));
                 SkillTips.text = SpellInfo.mSpellTip;
                 fBackHeigh += SpellHight;
             }

@@ -248,7 +248,7 @@ public class EDLMananger
 
     public static void SendRankMsg()
     {
-        string szContent = Table<StrDicField>.GetField(299).mStrContent;
+        string szContent = Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent;
         WaitUpdate.ShowWaitUpdate(szContent, 0.0f, false, WaitUpdateType.Normal);
         Player.SendMessage(new CGEveryDayLottery
         {

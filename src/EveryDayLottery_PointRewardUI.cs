@@ -69,7 +69,7 @@ public class EveryDayLottery_PointRewardUI : MonoBehaviour
         }
         // Config 209 is the number of points the bar needs. The same value is used as the bar
         // maximum.
-        if(Table<GameConfigField>.GetField(209).mValue > Player.PlayerBase.m_EverydayLotteryArchive.GetCurPoint())
+        if(Table<GameConfigField>.GetField((int)GameConfigKeys.EveryDayLotteryPoint).mValue > Player.PlayerBase.m_EverydayLotteryArchive.GetCurPoint())
         {
             return;
         }
@@ -185,14 +185,14 @@ public class EveryDayLottery_PointRewardUI : MonoBehaviour
 
     void UpdateBar()
     {
-        uint nMaxPoint = Table<GameConfigField>.GetField(209).mValue;
+        uint nMaxPoint = Table<GameConfigField>.GetField((int)GameConfigKeys.EveryDayLotteryPoint).mValue;
         // The fill goes above 1 when the current points pass the config 209 value.
         mBarSprite.fillAmount = (float)Player.PlayerBase.m_EverydayLotteryArchive.GetCurPoint()/(float)nMaxPoint;
     }
 
     void UpdateInfo()
     {
-        uint nMaxPoint = Table<GameConfigField>.GetField(209).mValue;
+        uint nMaxPoint = Table<GameConfigField>.GetField((int)GameConfigKeys.EveryDayLotteryPoint).mValue;
         mPointLable.text = Player.PlayerBase.m_EverydayLotteryArchive.GetCurPoint()+"/"+nMaxPoint;
 
         bool bEnable = (Player.PlayerBase.m_EverydayLotteryArchive.GetPointReward() == 0);

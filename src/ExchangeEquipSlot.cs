@@ -104,7 +104,7 @@ public class ExchangeEquipSlot : MonoBehaviour
 
         // String entry 263 is a format string that takes the reward name as {0} and the score cost
         // as {1}.
-        string tmpstr = Table<StrDicField>.GetField(263).mStrContent;
+        string tmpstr = Table<StrDicField>.GetField((int)STRDIC_TYPE.ExchangeEquip).mStrContent;
 
         string name = string.Empty;
         if (exchangeField.mType == 1)
@@ -173,7 +173,7 @@ public class ExchangeEquipSlot : MonoBehaviour
 				GameObject equipContainer = gameObject.transform.parent.gameObject;
 				equipContainer.transform.parent.GetComponent<ArenaExchage>().FlushScore();
 
-                CommonTip.PushMsg(Table<StrDicField>.GetField(264).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ExchangeEquipSuc).mStrContent);
             }
        }
        else if (mItemTabID > 0)

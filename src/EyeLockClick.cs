@@ -15,10 +15,10 @@ public class EyeLockClick : MonoBehaviour {
 			// At most seven slots can be locked at once.
 			if (pCommander.GetLockNum() >= 7)
 			{
-				CommonTip.PushMsg(Table<StrDicField>.GetField(223).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MaxBattleeyeLockNum).mStrContent);
 				return;
 			}
-			string str = Table<StrDicField>.GetField(224).mStrContent;
+			string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.EyeLockCost).mStrContent;
 			// The cost table is keyed by how many slots will be locked after this one; for example
 			// with 2 locked, row 3 is used.
 			EyeCostField cost = Table<EyeCostField>.GetField(pCommander.GetLockNum() + 1);
@@ -30,7 +30,7 @@ public class EyeLockClick : MonoBehaviour {
 		}
 		else
 		{
-			string str = Table<StrDicField>.GetField(225).mStrContent;
+			string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.EyeUnLock).mStrContent;
 			AgainToVerify.ShowVerifyInfo(str, ProcEyeUnLock, SettingMgr.PlayFlag.Play_Eye_UnLock);			
 		}
 	}

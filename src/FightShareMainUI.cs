@@ -98,13 +98,13 @@ public class FightShareMainUI : MonoBehaviour {
         // Only one tip text shows; when both rewards apply, the first-share message wins.
         if (iFirst != 1) 
         {
-            string tip = Table<StrDicField>.GetField(302).mStrContent;
+            string tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.FirstShareAward).mStrContent;
             tip = string.Format(tip, viprankNum);
             CommonTip.PushMsg(tip);
         }
         else if (iTime != iCurTime)
         {
-            string tip = Table<StrDicField>.GetField(303).mStrContent;
+            string tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.EveryDayShareAward).mStrContent;
             tip = string.Format(tip, iIronNum);
             CommonTip.PushMsg(tip);
         }

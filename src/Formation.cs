@@ -683,7 +683,7 @@ public class Formation : MonoBehaviour
 
             if (command > leftCommand)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(134).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CommandNotEnough).mStrContent);
                 return;
             }
 

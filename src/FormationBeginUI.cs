@@ -286,10 +286,10 @@ public class FormationBeginUI : MonoBehaviour
         // whatever the buttons show.
         if(AllianceBattleMgr.Instance.IsInAttackList((int)mTargetID))
         {
-            newstr = Table<StrDicField>.GetField(818).mStrContent;
+            newstr = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceBatBM).mStrContent;
         }else
         {
-            newstr = Table<StrDicField>.GetField(819).mStrContent;
+            newstr = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceBatBMNot).mStrContent;
         }
 
         mBMLabel.text = newstr;

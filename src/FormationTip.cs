@@ -201,7 +201,7 @@ public class FormationTip : MonoBehaviour {
 			{
 				int CD = spell.GetSkillCDEx(TalentOperator.TalentData,Ship.m_Type);
 				// Cooldown is in milliseconds and shown with one decimal, e.g. 2500 shows as 2.5.
-				mSkill_CD.text = string.Format(Table<StrDicField>.GetField(174).mStrContent,(CD / 1000f).ToString("f1"));
+				mSkill_CD.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SkillCD).mStrContent,(CD / 1000f).ToString("f1"));
 			}
 			else
 			{
@@ -329,7 +329,7 @@ public class FormationTip : MonoBehaviour {
 			if(spell.IsShowCD())
 			{
 				int CD = spell.GetSkillCDEx(Talent,MainShip.m_Type);
-				mSkill_CD.text = string.Format(Table<StrDicField>.GetField(174).mStrContent,(CD / 1000f).ToString("f1"));
+				mSkill_CD.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SkillCD).mStrContent,(CD / 1000f).ToString("f1"));
 			}
 			else
 			{
@@ -398,7 +398,7 @@ public class FormationTip : MonoBehaviour {
 			if(spell.IsShowCD())
 			{
 				int CD = spell.GetSkillCDEx(TalentData,ChildId);
-				mSkill_CD.text = string.Format(Table<StrDicField>.GetField(174).mStrContent,(CD / 1000f).ToString("f1"));
+				mSkill_CD.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SkillCD).mStrContent,(CD / 1000f).ToString("f1"));
 			}
 			else
 			{
@@ -459,7 +459,7 @@ public class FormationTip : MonoBehaviour {
 			if(spell.IsShowCD())
 			{
 				int CD = spell.GetSkillCDEx(pTeamMate.m_ShipMemory.m_TalentArchive,Ship.m_Type);
-				mSkill_CD.text = string.Format(Table<StrDicField>.GetField(174).mStrContent,(CD / 1000f).ToString("f1"));
+				mSkill_CD.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SkillCD).mStrContent,(CD / 1000f).ToString("f1"));
 			}
 			else
 			{
@@ -545,7 +545,7 @@ public class FormationTip : MonoBehaviour {
 			if(spell.IsShowCD())
 			{
 				int CD = spell.GetSkillCD(TalentOperator.TalentData,(uint)aiTroopID);
-				mSkill_CD.text = string.Format(Table<StrDicField>.GetField(174).mStrContent,(CD / 1000f).ToString("f1"));
+				mSkill_CD.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SkillCD).mStrContent,(CD / 1000f).ToString("f1"));
 			}
 			else
 			{
@@ -625,7 +625,7 @@ public class FormationTip : MonoBehaviour {
 					if(spell.IsShowCD())
 					{
 						int CD = spell.GetSkillCD(TalentOperator.TalentData,(uint)tabid);
-						mSkill_CD.text = string.Format(Table<StrDicField>.GetField(174).mStrContent,(CD / 1000f).ToString("f1"));
+						mSkill_CD.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SkillCD).mStrContent,(CD / 1000f).ToString("f1"));
 					}
 					else
 					{

@@ -387,12 +387,12 @@ public class GCAlliance : Message
                 // On create, the player is the new alliance's leader, so the leader record becomes
                 // the self member.
                 AllianceManager.GetAllianceData().mSelfMember.Set(mData.GetAllianceLeader());
-                CommonTip.PushMsg(Table<StrDicField>.GetField(327).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CreateAlliacenOK).mStrContent);
                 CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_CREATE_ALLIANCE);
             }
             if (mType == (byte)AllianceMsgType.GC_Alliance_SelfSearchSucess)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(331).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AddAlliacneOK).mStrContent);
                 AllianceManager.mAllianceCount = mAllianceCount;
                 // Having joined, the player's own application entry is removed from the alliance
                 // data.
@@ -451,7 +451,7 @@ public class GCAlliance : Message
             if (AllianceManager.mAllianceCount == 0)
             {
                 AllianceManager.Clear();
-                tips = Table<StrDicField>.GetField(443).mStrContent;
+                tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ServerNoAlliance).mStrContent;
             }
             AllianceManager.SetAllianceBaseData(mAllianceBaseData, mAllianceLeader, mApplyAll, true, uNum);
             // mSurplusBaseData and mSurpluLeader are never filled in FromBuffer, so they reach
@@ -460,18 +460,18 @@ public class GCAlliance : Message
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_Create_Fail)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(328).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CreateAlliacenError).mStrContent);
             // Create failed, so the reserved currency is released.
             AllianceManager.CancelUseCurrency();
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_Apply_Succ)
         {
             AllianceManager.AddApplyMap(muAllianceID);
-            CommonTip.PushMsg(Table<StrDicField>.GetField(329).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ApplyAllianceOK).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_Apply_Fail)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(333).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ApplyAllianceError).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_DelMem_Succ)
         {
@@ -486,11 +486,11 @@ public class GCAlliance : Message
 		}
         else if (mType == (byte)AllianceMsgType.GC_Event_CancelAppoint)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(423).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.DelAllianceMemberFail).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_Appoint)
         {
-            tips = Table<StrDicField>.GetField(368).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllAppointMemberSucc).mStrContent;
             AllianceData mData = AllianceManager.GetAllianceData();
             // The target GUID comes from AllianceMsg.muPlayerGUID, not from this message. It
             // relies on the value stored when the appoint request was sent.
@@ -499,37 +499,37 @@ public class GCAlliance : Message
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_AlliancePointNotEnoughForAppoint)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(369).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllAppointMemberFail).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_AllianceToHighGrade)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(752).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllAppointMemberFull).mStrContent);
         }
         else if(mType==(byte)AllianceMsgType.GC_Alliance_Exit_Succ)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(336).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.DelAlliance).mStrContent);
             AllianceManager.ClearAllianceData();
             Player.PlayerBase.ClearAllianceStarID();
             HomeData.muInAllianceMemberHome = 0;
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_CancelAppointLower)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(420).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.DelAllianceFail).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_Del_Succ)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(370).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllExitSucc).mStrContent);
             AllianceManager.ClearAllianceData();
             Player.PlayerBase.ClearAllianceStarID();
             HomeData.muInAllianceMemberHome = 0;
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_AdvancedTimesLimit)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(371).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllExitFail).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_AddMem_Succ)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(372).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllAddMemberSucc).mStrContent);
             AllianceData mData = AllianceManager.GetAllianceData();
             mData.AddAllianceMemberBaseData(mMember);
             mData.DelPlayerApply(mMember.m_uGUID);
@@ -554,11 +554,11 @@ public class GCAlliance : Message
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_AddMem_Fail)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(373).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllAddMemberFail).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_CancelAppointLower_Server)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(424).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceRecallSucc).mStrContent);
             AllianceData data = AllianceManager.GetAllianceData();
             // The demotion target again comes from AllianceMsg.muPlayerGUID set by the request,
             // not from this message.
@@ -567,7 +567,7 @@ public class GCAlliance : Message
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_CancelAppointUppper)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(425).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceRecallFail).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_GiftBox_Succ)
         {
@@ -644,7 +644,7 @@ public class GCAlliance : Message
             }
             EventMgr.FireEvent(EventEnum.OnUpdateAllianceSprite);
             EventMgr.FireEvent(EventEnum.OnDonationReady);
-            CommonTip.PushMsg(Table<StrDicField>.GetField(394).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllDonSucc).mStrContent);
             CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_DONATION_ALLIANCE);
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_Donation_Fail)
@@ -661,17 +661,17 @@ public class GCAlliance : Message
                 HomeUIBase.Update(HomeUIType.ERROR);
                 CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_DONATION_ALLIANCE);
             }
-            CommonTip.PushMsg(Table<StrDicField>.GetField(395).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllDonFail).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_ApplyHighFail)
         {
             AllianceManager.ClearApplyMap(muAllianceID);
-            CommonTip.PushMsg(Table<StrDicField>.GetField(334).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CancelApplyAllError).mStrContent);
         }
         else if(mType==(byte)AllianceMsgType.GC_Alliance_Cancel_Apply_Succ)
         {
             AllianceManager.ClearApplyMap(muAllianceID);
-            CommonTip.PushMsg(Table<StrDicField>.GetField(330).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CancelApplyAllOK).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_LevelUp_Succ)
         {
@@ -684,7 +684,7 @@ public class GCAlliance : Message
             mBaseData.SetAlliancePoint((uint)((long)mBaseData.m_uAlliancePoint - mField.mNeedPoint));
             // The level is a byte, so level 255 wraps to 0.
             mBaseData.SetAllianceLevel((byte)(mBaseData.m_uAllianceLevel+1));
-            CommonTip.PushMsg(Table<StrDicField>.GetField(363).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLvUpSucc).mStrContent);
             GameObject mUIObjs = UIMgr.GetInstence().GetUIObject(PathConfig.AllianceUIPath);
             if (null != mUIObjs)
             {
@@ -693,18 +693,18 @@ public class GCAlliance : Message
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_LevelUp_Fail)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(364).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLvUpFail).mStrContent);
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_Tips_Succ)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(388).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.SetAllTipsSucc).mStrContent);
             // The new text is the one kept in AllianceMsg when the request was sent. On failure
             // below, that pending text is cleared.
             AllianceManager.SetAllianceTips(AllianceMsg.mszTips);
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_Tips_Fail)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(389).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.SetAllTipsFail).mStrContent);
             AllianceMsg.mszTips = string.Empty;
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliacne_Search_Succ || mType == (byte)AllianceMsgType.GC_Alliacne_Search_Fail)
@@ -713,7 +713,7 @@ public class GCAlliance : Message
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_Recall_Server)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(404).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceAppointDel).mStrContent);
             AllianceData data = AllianceManager.GetAllianceData();
             data.SetAllianceAppoint(AllianceMemberType.ALLIANCE_MEMBER, Player.PlayerBase.muGUID);
             EventMgr.FireEvent(EventEnum.OnAlliance_GC_Event_Recall);
@@ -727,18 +727,18 @@ public class GCAlliance : Message
         {
             AllianceManager.ClearApplyMap(mApp.m_uAllID);
             // mApp.m_szName fills the {0} slot of the table string.
-            CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField(365).mStrContent, mApp.m_szName));
+            CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceAddFail).mStrContent, mApp.m_szName));
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_Appoint_Server)
         {
             AllianceData data = AllianceManager.GetAllianceData();
             data.SetAllianceAppoint(AllianceMemberType.ALLIANCE_LEADER_F, Player.PlayerBase.muGUID);
-            CommonTip.PushMsg(Table<StrDicField>.GetField(366).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceAppointSucc).mStrContent);
             EventMgr.FireEvent(EventEnum.OnAlliance_GC_Event_Appoint);
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_DelMember)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(336).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.DelAlliance).mStrContent);
             AllianceManager.ClearAllianceData();
             Player.PlayerBase.ClearAllianceStarID();
             EventMgr.FireEvent(EventEnum.OnAllianceImportantEvent);
@@ -747,14 +747,14 @@ public class GCAlliance : Message
         else if (mType == (byte)AllianceMsgType.GC_Event_DelAlliance)
         {
             AllianceManager.ClearAllianceData();
-            CommonTip.PushMsg(Table<StrDicField>.GetField(367).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceDelMemberFail).mStrContent);
             Player.PlayerBase.ClearAllianceStarID();
             EventMgr.FireEvent(EventEnum.OnAllianceImportantEvent);
             HomeData.muInAllianceMemberHome = 0;
         }
         else if(mType==(byte)AllianceMsgType.GC_Event_Abdicate)
         {
-            tips =string.Format(Table<StrDicField>.GetField(705).mStrContent,mApp.GetName());
+            tips =string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.LeaderAbdicateTipsEx).mStrContent,mApp.GetName());
             // The player hands over leadership and becomes a member. The old leader entry drops to
             // ALLIANCE_LEADER_F.
             AllianceManager.GetAllianceData().mSelfMember.m_uType = (byte)AllianceMemberType.ALLIANCE_MEMBER;
@@ -785,19 +785,19 @@ public class GCAlliance : Message
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_ReplaceLeaderErrForLevel)
         {
-            tips = Table<StrDicField>.GetField(444).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.CreateAllFail_Name).mStrContent;
             // Leader replacement failed on a level or VIP check, so the reserved currency is
             // released. The generic ReplaceLeaderErr does not release it.
             AllianceManager.CancelUseCurrency();
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_ReplaceLeaderErrForVip)
         {
-            tips = Table<StrDicField>.GetField(445).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.CreateAllFail_Count).mStrContent;
             AllianceManager.CancelUseCurrency();
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_ReplaceLeaderErr)
         {
-            tips = Table<StrDicField>.GetField(558).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceBating).mStrContent;
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_AddSucc)
         {
@@ -806,16 +806,16 @@ public class GCAlliance : Message
             if (CGAlliance.muStaricTypeMsg == (byte)AllianceMsgType.CG_Alliance_Apply ||
                 CGAlliance.muStaricTypeMsg == (byte)AllianceMsgType.CG_Alliance_ApplyHigh)
             {
-                tips = Table<StrDicField>.GetField(630).mStrContent;
+                tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.TargetAllianceMemFull).mStrContent;
             }
             else
             {
-                tips = Table<StrDicField>.GetField(323).mStrContent;
+                tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceCountFull).mStrContent;
             }   
         }
         else if (mType == (byte)AllianceMsgType.GC_AllianceAbdicate_Succ)
         {
-            tips = Table<StrDicField>.GetField(701).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.LeaderAbdicateSucc).mStrContent;
             // The player becomes ALLIANCE_LEADER_F and the member chosen in the request
             // (AllianceMsg.muPlayerGUID) becomes the leader. That GUID is reset to 0 afterwards, so a
             // repeat reply would target GUID 0.
@@ -843,11 +843,11 @@ public class GCAlliance : Message
         }
         else if(mType==(byte)AllianceMsgType.GC_Event_ReplaceLeaderFail)
         {
-            tips = Table<StrDicField>.GetField(702).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAllianceMember).mStrContent;
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_SendMailSucess)
         {
-            tips = Table<StrDicField>.GetField(703).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceLeaderOper).mStrContent;
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_AddPropExpSucess)
         {
@@ -865,7 +865,7 @@ public class GCAlliance : Message
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_SelfApplyRefuse)
         {
-            tips = Table<StrDicField>.GetField(776).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceAddMemFailInAll).mStrContent;
             AllianceData alliancedata = AllianceManager.GetAllianceData();
             // The GUID stored by the request is used once and then reset to 0.
             alliancedata.DelPlayerApply(AllianceMsg.muPlayerGUID);
@@ -873,7 +873,7 @@ public class GCAlliance : Message
         }
         else if (mType == (byte)AllianceMsgType.GC_Event_SelfApplyReject)
         {
-            tips = Table<StrDicField>.GetField(777).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceAddMemFailOtherAll).mStrContent;
             AllianceData alliancedata = AllianceManager.GetAllianceData();
             alliancedata.DelPlayerApply(AllianceMsg.muPlayerGUID);
             AllianceMsg.muPlayerGUID = 0;
@@ -892,11 +892,11 @@ public class GCAlliance : Message
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_SelfSearchFail)
         {
-            tips = Table<StrDicField>.GetField(981).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.OutAutoAbdicate).mStrContent;
         }
         else if (mType == (byte)AllianceMsgType.GC_Alliance_SelfSearchFailForNull)
         {
-            tips = Table<StrDicField>.GetField(982).mStrContent;
+            tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.GetAutoAbdicate).mStrContent;
         }
         // Shows the single tip chosen by any branch above. Branches that leave tips empty show
         // nothing here.

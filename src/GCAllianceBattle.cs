@@ -110,7 +110,7 @@ public class GCAllianceBattle : Message
                 AllianceBattleMgr.Instance.SetTargetSucess();
                 EventMgr.FireEvent(EventEnum.OnAllianceBattle_SetTargetSuccess);
                 // Shows a fixed string table entry after a target is chosen successfully.
-                CommonTip.PushMsg(Table<StrDicField>.GetField(817).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceBatAttStarSucc).mStrContent);
                 break;
             case AllianceBattleMsgType.GC_ALLUPDATESHIP_SUCC:
                 AllianceBattleMgr.Instance.UpdateShipDataDone(true);

@@ -37,7 +37,7 @@ public class GCInviteNum : Message
 			// failed so it can be used again.
 			if( muGUID == 0)
 			{
-				pMsg = Table<StrDicField>.GetField(252).mStrContent;
+				pMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteNumError).mStrContent;
                 GameObject pInviteNumSubmitUI = UIMgr.GetInstence().GetUIObject(PathConfig.InviteNumExPath);
 				if(null != pInviteNumSubmitUI){
 					pInviteNumSubmitUI.GetComponent<InviteNumExUI>().SetOnClickOk(false);
@@ -47,7 +47,7 @@ public class GCInviteNum : Message
 			{
 				// A non-zero GUID is stored into the player param slot described by MD_INVITE_NUM.
 				Player.PlayerBase.SetPlayerParam( GameMD.MD_INVITE_NUM.mIndex, GameMD.MD_INVITE_NUM.mStart, GameMD.MD_INVITE_NUM.mLen, muGUID);
-				pMsg = Table<StrDicField>.GetField(251).mStrContent;
+				pMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteNumSucc).mStrContent;
 				GameObject pInviteNumSubmitUI = UIMgr.GetInstence().GetUIObject(PathConfig.InviteNumExPath);
 				if(null != pInviteNumSubmitUI){
 					pInviteNumSubmitUI.GetComponent<InviteNumExUI>().Init();
@@ -61,7 +61,7 @@ public class GCInviteNum : Message
 		else if(muType == (byte)GCInviteNumMsgType.GC_ACTIVE)
 		{
 			WaitUpdate.CloseWaitUpdate();
-			string pMsg = Table<StrDicField>.GetField(267).mStrContent;
+			string pMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteActive).mStrContent;
 			CommonTip.PushMsg(pMsg);
 		}
 	}

@@ -249,7 +249,7 @@ public class GCPvpWorldCup : Message
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUP_NOTOPEN)//200
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(900).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNotOpen).mStrContent);
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_READY_SUCC)//116
         {
@@ -261,7 +261,7 @@ public class GCPvpWorldCup : Message
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_NOTREADYTIME)//201
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(901).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNotReadyTime).mStrContent);
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_ENEMYREADY_SUCC)//117
         {
@@ -300,12 +300,12 @@ public class GCPvpWorldCup : Message
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_CANCELREADY_FAIL)//120
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(902).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNotReadyState).mStrContent);
             UIMgr.GetInstence().HideUI(PathConfig.AgaigVerifyUIDir);
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_BATCANCEL)//202
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(929).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupBatFailReady).mStrContent);
             if (Curtain.IsShow)
             {
                 Curtain.HideCurtain();
@@ -314,7 +314,7 @@ public class GCPvpWorldCup : Message
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_GAMETIMEOUT_FAUL)//209
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(928).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNowEnd).mStrContent);
             if (Curtain.IsShow)
             {
                 Curtain.HideCurtain();
@@ -363,11 +363,11 @@ public class GCPvpWorldCup : Message
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_VIDEO_FAIL)//203
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(912).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotWorldCupBatVideo).mStrContent);
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPALLENEMY_DATA_NULL)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(915).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNotEnemyData).mStrContent);
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.CG_WORLDCUP32ENEMY_UPDATEA_SUCC)//123
         {
@@ -385,22 +385,22 @@ public class GCPvpWorldCup : Message
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GG_WORLDCUP_ACTOPEN)//205
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(916).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNotOperator).mStrContent);
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GG_WORLDCUP_NOTJOIN_GROUP)//206
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(922).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNotJoinGroup).mStrContent);
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_CANCELREADYBAT_FAIL)//207
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(926).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupsReadyFail).mStrContent);
             UIMgr.GetInstence().HideUI(PathConfig.AgaigVerifyUIDir);
             UIMgr.GetInstence().HideUI(PathConfig.WorldCupRentUI);
             UIMgr.GetInstence().HideUI(PathConfig.WorldCupDisposeUI);
         }
         else if ((PvpWorldCupMsgType)mType == PvpWorldCupMsgType.GC_WORLDCUPBAT_READYBAT_FAIL)//208
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(935).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupReadyFail).mStrContent);
             UIMgr.GetInstence().HideUI(PathConfig.AgaigVerifyUIDir);
             UIMgr.GetInstence().HideUI(PathConfig.WorldCupRentUI);
             UIMgr.GetInstence().HideUI(PathConfig.WorldCupDisposeUI);

@@ -27,7 +27,7 @@ public class GCRetResetName : Message
         {
             RoleNameUI.ResetNameFaile();
 
-            CommonTip.PushMsg(Table<StrDicField>.GetField(141).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.RoleNameExist).mStrContent);
         }
         else
         {

@@ -221,7 +221,7 @@ public class GCStarCapture : Message
 					Curtain.HideCurtain();
 				}
 				BattleDelegate.OnBattleEnd();
-				CommonTip.PushMsg(Table<StrDicField>.GetField(218).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.StarRobMaxTimesMine).mStrContent);
 			}
 			break;
 		case CaptureRetType.EmptyRob:
@@ -275,12 +275,12 @@ public class GCStarCapture : Message
 				// the point.
 				Player.PlayerBase.mCapture.ClearCapture();
 
-				CommonTip.PushMsg(Table<StrDicField>.GetField(403).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureSelfUnHold).mStrContent);
 			}
 			break;
 		case CaptureRetType.TimeOver:
 		{
-			CommonTip.PushMsg(Table<StrDicField>.GetField(219).mStrContent);
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.StarCaptureOver).mStrContent);
 				
 			GameState.ChangeState("Navigate");
 		}
@@ -288,7 +288,7 @@ public class GCStarCapture : Message
 		case CaptureRetType.StepClear:
 		{
 				Player.PlayerBase.mCapture.ClearCapture();
-				CommonTip.PushMsg(Table<StrDicField>.GetField(743).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureStepClear).mStrContent);
 		}
 		break;
 		}

@@ -861,7 +861,7 @@ public class Home : MonoBehaviour
                             && type != BuildType.TroopFactory1 && type != BuildType.TroopFactory2
                             && type != BuildType.TroopFactory3)
                         {
-                            string tip = Table<StrDicField>.GetField(265).mStrContent;
+                            string tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotSpeed).mStrContent;
                             CommonTip.PushMsg(tip);
                             bOpenPanel = false;
                         }
@@ -869,7 +869,7 @@ public class Home : MonoBehaviour
                         {
                             if (!GuidanceManager.IsInTroopGuidance())
                             {
-                                string tip = Table<StrDicField>.GetField(265).mStrContent; 
+                                string tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotSpeed).mStrContent; 
                                 CommonTip.PushMsg(tip);
                                 bOpenPanel = false;
                             }

@@ -379,7 +379,7 @@ public class HomeData : HomeDataSource
 				uint uCurCount = GetCurrencyCountByBuildGUID(GUID);
 				if( uCurCount >= uMaxCount)
 				{
-					string strResNum = Table<StrDicField>.GetField(88).mStrContent;
+					string strResNum = Table<StrDicField>.GetField((int)STRDIC_TYPE.StorageFull).mStrContent;
 					CommonTip.PushMsg(strResNum);
 					return;
 				}
@@ -392,7 +392,7 @@ public class HomeData : HomeDataSource
 				{
 					if(uCurCount >= uMaxCount)
 					{
-						string strResNum = Table<StrDicField>.GetField(88).mStrContent;
+						string strResNum = Table<StrDicField>.GetField((int)STRDIC_TYPE.StorageFull).mStrContent;
 						CommonTip.PushMsg(strResNum);
 						return;
 					}

@@ -106,7 +106,7 @@ public class HomeGameState : GameState
         // The state is switched before the loader object is created, so the waiting notice and
         // loading happen under this state.
         GameState.SetState(this);
-		WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(157).mStrContent , 1.5f , true, WaitUpdateType.State);
+		WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadScene).mStrContent , 1.5f , true, WaitUpdateType.State);
 
 		loadObj = new GameObject("HomeLoader");
 		loadObj.AddComponent<HomeLoader>();

@@ -26,12 +26,12 @@ public class HomeMainAllianceBtn : MonoBehaviour
 			// tip is shown.
 			if (Player.PlayerBase.muLevel < bftab.mPlayerLevel) 
 			{
-				mStr = Table<StrDicField>.GetField(432).mStrContent;
+				mStr = Table<StrDicField>.GetField((int)STRDIC_TYPE.OpenBuildingAlliance).mStrContent;
 				mStr = string.Format(mStr, bftab.mPlayerLevel);
 			}
 			else
 			{
-				mStr = Table<StrDicField>.GetField(325).mStrContent;
+				mStr = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAllianceBuild).mStrContent;
 			}
 			
 			CommonTip.PushMsg(mStr);

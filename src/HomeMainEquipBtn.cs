@@ -13,12 +13,12 @@ public class HomeMainEquipBtn : MonoBehaviour
 			// Tip 785 takes name and level; 786 takes only the name.
 			if (Player.PlayerBase.muLevel < buildTab.mPlayerLevel)	
 			{
-				mStr = Table<StrDicField>.GetField(785).mStrContent;
+				mStr = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildOpenByPlayerLv).mStrContent;
 				mStr = string.Format(mStr, buildTab.mName, buildTab.mPlayerLevel);
 			}
 			else
 			{
-				mStr = Table<StrDicField>.GetField(786).mStrContent;
+				mStr = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotBuild).mStrContent;
 				mStr = string.Format(mStr, buildTab.mName);
 			}
 			

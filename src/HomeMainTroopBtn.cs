@@ -15,12 +15,12 @@ public class HomeMainTroopBtn : MonoBehaviour
 			string tip = string.Empty;
 			if (Player.PlayerBase.muLevel < field.mPlayerLevel)
 			{
-				tip = Table<StrDicField>.GetField(785).mStrContent;
+				tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildOpenByPlayerLv).mStrContent;
 				tip = string.Format(tip, field.mName, field.mPlayerLevel);//科技中心还没建造或等级不够
 			}
 			else
 			{
-				tip = Table<StrDicField>.GetField(786).mStrContent;
+				tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotBuild).mStrContent;
 				tip = string.Format(tip, field.mName);//科技中心还没建造
 			}
 

@@ -435,7 +435,7 @@ public class HomeMainUI : HomeUIBase
         mSenOreLable.text = Player.PlayerBase.muSeniorOre + string.Empty;
         mTokenLable.text = Player.PlayerBase.muToken + string.Empty;
         // Shows buildings in progress against queue size, e.g. "<label> 1/2".
-        mBuildQueueLab.text = Table<StrDicField>.GetField(72).mStrContent + " " + HomeData.GetBuildingCount() + "/" + Player.PlayerBase.GetBuildQueueCount();
+        mBuildQueueLab.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildQueue).mStrContent + " " + HomeData.GetBuildingCount() + "/" + Player.PlayerBase.GetBuildQueueCount();
 
         // Init only raises the out-of-resource flags; OnCurrencyChange clears them once the amount
         // is nonzero again, and OnClickResInfoBar clears them when the player opens the info

@@ -12,7 +12,7 @@ public class HomeToNavigateBtn : MonoBehaviour
 	{
         if (Player.PlayerBase.muLevel < PlayerLevel)
         {
-            string str = Table<StrDicField>.GetField(268).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelOpenFunction).mStrContent;
             // The table string takes the level as {0}, for example "level 3".
             str = string.Format(str, PlayerLevel);
             CommonTip.PushMsg(str);

@@ -56,7 +56,7 @@ public class InviteNumExUI : MonoBehaviour
         // A nonzero stored invite code means one was already entered, so only one can be entered.
         if (Player.PlayerBase.GetPlayerParam(GameMD.MD_INVITE_NUM.mIndex, GameMD.MD_INVITE_NUM.mStart, GameMD.MD_INVITE_NUM.mLen) != 0)
         {
-            string str = Table<StrDicField>.GetField(267).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteActive).mStrContent;
             CommonTip.PushMsg(str);
             return;
         }
@@ -77,12 +77,12 @@ public class InviteNumExUI : MonoBehaviour
         // The player's own GUID cannot be used as an invite code.
         if (nNum < 0 || Player.PlayerBase.muGUID == nNum)
         {
-            string str = Table<StrDicField>.GetField(252).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteNumError).mStrContent;
             CommonTip.PushMsg(str);
             return;
         }
         bOnClickOk = true;
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent, 0, false, WaitUpdateType.Normal);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent, 0, false, WaitUpdateType.Normal);
         Player.SendMessage(new CGInviteNum { Type = 0, GUID = (uint)nNum }, Player.GameSession); 
 
     }
@@ -102,12 +102,12 @@ public class InviteNumExUI : MonoBehaviour
             {
                 uiSpr.color = new Color(0, uiSpr.color.g, uiSpr.color.b, uiSpr.color.a);
             }
-            str = Table<StrDicField>.GetField(250).mStrContent;
+            str = Table<StrDicField>.GetField((int)STRDIC_TYPE.HaveInviteNumTips).mStrContent;
             str = string.Format(str, inviteNum.ToString());
         }
         else
         {
-            str = Table<StrDicField>.GetField(249).mStrContent;
+            str = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotInviteNumTips).mStrContent;
         }
         
         mTipsLabel.text = str;

@@ -88,14 +88,14 @@ public class InviteNumUI : MonoBehaviour
         // Messages of 45 or more characters are refused.
         if (mLyTips.text.Length >= 45)
         {
-            string str = Table<StrDicField>.GetField(259).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.StrLengthError).mStrContent;
             CommonTip.PushMsg(str);
                 return;
             }
 
         if (!SensitiveStrHelp.CheckStr(mLyTips.text))
         {
-            string str = Table<StrDicField>.GetField(209).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.SensitiveName).mStrContent;
             CommonTip.PushMsg(str);
             return;
         }
@@ -104,14 +104,14 @@ public class InviteNumUI : MonoBehaviour
         // Widened to long so the seconds added to the last change time cannot overflow uint.
         if ((long)addOpenSysTime < (long)mChangeCurTime + (long)mChangeTipsTime )
         {
-            string str = Table<StrDicField>.GetField(261).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.ApmHotHigt).mStrContent;
             CommonTip.PushMsg(str);
             return;
         }
         mChangeCurTime = addOpenSysTime ;
         Player.PlayerBase.mszInfoTips = mLyTips.text;
         Player.SendMessage(new CGInviteNum { Type = 1, Tips = mLyTips.text }, Player.GameSession);
-        CommonTip.PushMsg(Table<StrDicField>.GetField(304).mStrContent);
+        CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ModifySignOK).mStrContent);
         mChangeTipsBtn.SetActive(false);
     }
 
@@ -125,10 +125,10 @@ public class InviteNumUI : MonoBehaviour
         if (!mChildUIObj.activeSelf)
         {
             mChildUIObj.SetActive(true);
-            string str = Table<StrDicField>.GetField(247).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteNum).mStrContent;
             str = string.Format(str, Player.PlayerBase.muGUID.ToString());
             mChilcNumLabel.text = str;
-            str = Table<StrDicField>.GetField(248).mStrContent;
+            str = Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteNumTips).mStrContent;
             mChildTips.text = str;
         }
     }

@@ -248,7 +248,7 @@ public class ItemToolTip : ToolTip
 			Player.SendMessage(SellReq, Player.GameSession);
 			
 			CurrencyField field = Table<CurrencyField>.GetField (ItemTable.mCurrencyType);
-            string strMsg = Table<StrDicField>.GetField(521).mStrContent;
+            string strMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.SellItem).mStrContent;
 			
 			strMsg = string.Format(strMsg, "[00FF00]" + ItemTable.mItemName, field.mMoneyName, nAmount);
 			CommonTip.PushMsg(strMsg);
@@ -288,7 +288,7 @@ public class ItemToolTip : ToolTip
         ItemField itemInfo = Table<ItemField>.GetField(mItemID);
         if (itemInfo.mUseLevel > Player.PlayerBase.muLevel)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(405).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemLevelLow).mStrContent);
             return;
         }
 		UseItemField useInfo = Table<UseItemField>.GetField(mItemID);
@@ -493,7 +493,7 @@ public class ItemToolTip : ToolTip
         ItemField itemInfo = Table<ItemField>.GetField(mItemID);
         if (itemInfo.mUseLevel > Player.PlayerBase.muLevel)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(405).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemLevelLow).mStrContent);
             return;
         }
 

@@ -65,7 +65,7 @@ public class LEDRankRewardItemUI : MonoBehaviour
 		obj.collider.enabled = false;
 
         //等待服务器检验状态
-        string str = Table<StrDicField>.GetField(299).mStrContent;
+        string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent;
         WaitUpdate.ShowWaitUpdate(str, 0,false, WaitUpdateType.Normal);
         
         CGEveryDayLottery message = new CGEveryDayLottery();

@@ -32,7 +32,7 @@ public class Lead_GoTarget : LeadInfo
 		MapDeployField field = Table<MapDeployField>.GetField(this.miTargetDeployId);
 		if (field.mNeedLevel > Player.PlayerBase.muLevel)
 		{
-			string text2 = string.Format(Table<StrDicField>.GetField(433).mStrContent, field.mNeedLevel);
+			string text2 = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelLowNotOpen).mStrContent, field.mNeedLevel);
 			CommonTip.PushMsg(text2);
 			return false;
 		}
@@ -69,7 +69,7 @@ public class Lead_GoTarget : LeadInfo
 				}
 				if (flag)
 				{
-					CommonTip.PushMsg(Table<StrDicField>.GetField(492).mStrContent);
+					CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotOpenFB).mStrContent);
 					return false;
 				}
 			}

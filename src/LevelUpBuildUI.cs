@@ -43,7 +43,7 @@ public class LevelUpBuildUI : MonoBehaviour
 
     void Init()
     {
-        mLabel.GetComponent<UILabel>().text = Table<StrDicField>.GetField(43).mStrContent;
+        mLabel.GetComponent<UILabel>().text = Table<StrDicField>.GetField((int)STRDIC_TYPE.CancelBtn).mStrContent;
         BuildingArchive build = HomeData.GetBuild(HomeUIBase.BuildGUID, HomeUIBase.BuildPos);
         if (build == null)
             return;
@@ -51,7 +51,7 @@ public class LevelUpBuildUI : MonoBehaviour
         if (tab == null || tab.mNextIndex < 0)
             return;
         BulidField next = Table<BulidField>.GetField(tab.mNextIndex);
-        mLabel.GetComponent<UILabel>().text = string.Format(Table<StrDicField>.GetField(44).mStrContent,
+        mLabel.GetComponent<UILabel>().text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.LookOnBtn).mStrContent,
             next.mLevel, next.mNeedMoney, next.mNeedOre, next.mPlayerLevel);
     }
 }

@@ -89,13 +89,13 @@ public class LoginEnterUI : MonoBehaviour
     {
         if (string.IsNullOrEmpty(EnterAccountInput.text))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(156).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AccountEmpty).mStrContent);
             return;
         }
 
         if (EnterPasswordInput.text.Length < 6)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(160).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.PasswordTooShort).mStrContent);
             return;
         }
 
@@ -129,25 +129,25 @@ public class LoginEnterUI : MonoBehaviour
     {
         if (string.IsNullOrEmpty(RegisterAccountInput.text))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(156).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AccountEmpty).mStrContent);
             return;
         }
 
         if (RegisterPasswordInput.text.Length < 6)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(160).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.PasswordTooShort).mStrContent);
             return;
         }
 
         if (RegisterPasswordInput.text != RegisterConfirmPasswordInput.text)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(158).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.PasswordDiff).mStrContent);
             return;
         }
 
         if (!CheckAccPassFormat(RegisterAccountInput.text) || !CheckAccPassFormat(RegisterPasswordInput.text))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(378).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AccPassFormatError).mStrContent);
             return;
         }
 
@@ -155,7 +155,7 @@ public class LoginEnterUI : MonoBehaviour
         {
             if (!CheckEmailFormat(RegisterEmailInput.text))
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(306).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EmailFormatError).mStrContent);
                 return;
             }
         }
@@ -181,25 +181,25 @@ public class LoginEnterUI : MonoBehaviour
     {
         if (string.IsNullOrEmpty(ModifyAccountInput.text))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(156).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AccountEmpty).mStrContent);
             return;
         }
 
         if (ModifyOldPasswordInput.text.Length < 6 || ModifyNewPasswordInput.text.Length < 6)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(160).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.PasswordTooShort).mStrContent);
             return;
         }
 
         if (ModifyNewPasswordInput.text != ModifyConfirmPasswordInput.text)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(158).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.PasswordDiff).mStrContent);
             return;
         }
 
         if (ModifyOldPasswordInput.text == ModifyNewPasswordInput.text)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(307).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.PassworkSame).mStrContent);
             return;
         }
 
@@ -207,7 +207,7 @@ public class LoginEnterUI : MonoBehaviour
             !CheckAccPassFormat(ModifyOldPasswordInput.text) ||
             !CheckAccPassFormat(ModifyNewPasswordInput.text))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(378).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.AccPassFormatError).mStrContent);
             return;
         }
 

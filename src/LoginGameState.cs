@@ -216,11 +216,11 @@ public class LoginGameState : GameState
     {
         if (session == Player.BillingSession)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(266).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ServerStop).mStrContent);
         }
         else
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(577).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.GameServerTimeout).mStrContent);
         }
         LoginMainUI loginMainUI = LoginMainUI.GetComponent<LoginMainUI>();
         loginMainUI.StartGameBtn.collider.enabled = true;

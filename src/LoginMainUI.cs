@@ -129,7 +129,7 @@ public class LoginMainUI : MonoBehaviour
         }
         else
         {
-            ServerLabel.text = Table<StrDicField>.GetField(1006).mStrContent;
+            ServerLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.ServerNone).mStrContent;
         }
         RefreshAccount();
     }
@@ -154,7 +154,7 @@ public class LoginMainUI : MonoBehaviour
         }, Player.BillingSession);
 
         obj.collider.enabled = false;
-        stateLabel.text = Table<StrDicField>.GetField(147).mStrContent;
+        stateLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.NowEnterGame).mStrContent;
 
         //记录玩家选择服务器
         ActivityMgr.OnSelectServerId(LoginGameState.ServerInfos[mServerID].serverid);

@@ -686,7 +686,7 @@ public class MagicAddContentAdd : TechUIEventDispatch
             labelDownSkillDes.text = sf.mSpellTip;
             // The skill cooldown is stored in milliseconds and shown in seconds with one decimal,
             // e.g. 2500 becomes "2.5".
-            labelDownSkillCD.text = string.Format(Table<StrDicField>.GetField(174).mStrContent, (sf.cd / 1000.0f).ToString("f1"));
+            labelDownSkillCD.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SkillCD).mStrContent, (sf.cd / 1000.0f).ToString("f1"));
         }
         else
         {

@@ -113,7 +113,7 @@ public class MagicTechlvUpUI : MonoBehaviour
 		
 		if(isHaveMaterial)
 		{
-			CommonTip.PushMsg(Table<StrDicField>.GetField(146).mStrContent);
+			CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MagicAddTechLvMax).mStrContent);
 			return;
 		}
 
@@ -331,7 +331,7 @@ public class MagicTechlvUpUI : MonoBehaviour
 		}
 		
 		labelAttrName[idx].text = sFinal + TrueAttr + sSpecial;
-		labelAttr[idx].text = "(" + Table<StrDicField>.GetField(663).mStrContent + string.Empty + nmax + ")";
+		labelAttr[idx].text = "(" + Table<StrDicField>.GetField((int)STRDIC_TYPE.FullStar).mStrContent + string.Empty + nmax + ")";
 		labelAttrName [idx].color = PlayerInterface.GetAttrColorByID (eAttrType);
 		labelAttr [idx].color = PlayerInterface.GetAttrColorByID (eAttrType);
 	}

@@ -24,7 +24,7 @@ public class MailCommon
         bool bIsFriend = RelationMgr.IsFriend(nSenderGUID);
         if (!bIsFriend)
         {
-            string strMark = Table<StrDicField>.GetField(125).mStrContent;
+            string strMark = Table<StrDicField>.GetField((int)STRDIC_TYPE.MailStranger).mStrContent;
             strRet += strMark;
         }
 
@@ -36,11 +36,11 @@ public class MailCommon
         string strRet = string.Empty;
         if (mail.HaveAttach())
         {
-            strRet = Table<StrDicField>.GetField(127).mStrContent;
+            strRet = Table<StrDicField>.GetField((int)STRDIC_TYPE.MailSysItem).mStrContent;
         }
         else
         {
-            strRet = Table<StrDicField>.GetField(128).mStrContent;
+            strRet = Table<StrDicField>.GetField((int)STRDIC_TYPE.MailSys).mStrContent;
         }
 
         return strRet;
@@ -56,22 +56,22 @@ public class MailCommon
         TimeSpan tmTime = TimeSpan.FromSeconds(nTime);
         if (tmTime.Days > 0)
         {
-            string strTime = Table<StrDicField>.GetField(130).mStrContent;
+            string strTime = Table<StrDicField>.GetField((int)STRDIC_TYPE.Day).mStrContent;
             strRet = tmTime.Days + strTime;
         }
         else if (tmTime.Hours > 0)
         {
-            string strTime = Table<StrDicField>.GetField(131).mStrContent;
+            string strTime = Table<StrDicField>.GetField((int)STRDIC_TYPE.Hour).mStrContent;
             strRet = strRet + tmTime.Hours + strTime;
         }
         else if (tmTime.Minutes > 0)
         {
-            string strTime = Table<StrDicField>.GetField(132).mStrContent;
+            string strTime = Table<StrDicField>.GetField((int)STRDIC_TYPE.Minute).mStrContent;
             strRet = strRet + tmTime.Minutes + strTime;
         }
         else if (tmTime.Seconds > 0)
         {
-            string strTime = Table<StrDicField>.GetField(133).mStrContent;
+            string strTime = Table<StrDicField>.GetField((int)STRDIC_TYPE.Second).mStrContent;
             strRet = strRet + tmTime.Seconds + strTime;
         }
         else
@@ -93,7 +93,7 @@ public class MailCommon
         int nValidValue = nExistTime - (int)(nCurServerTime - nMailTime);
         if (nValidValue < 0)
         {
-            return Table<StrDicField>.GetField(129).mStrContent;
+            return Table<StrDicField>.GetField((int)STRDIC_TYPE.MailOverTime).mStrContent;
         }
 
         return ExistTimeToString(nValidValue);

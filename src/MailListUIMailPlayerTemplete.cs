@@ -54,12 +54,12 @@ public class MailListUIMailPlayerTemplete : MonoBehaviour {
             string content = string.Empty;
             if (mail.mSenderGUID == Player.PlayerBase.muGUID)
             {
-                content = Table<StrDicField>.GetField(126).mStrContent;
+                content = Table<StrDicField>.GetField((int)STRDIC_TYPE.MailFriend).mStrContent;
 
             }
             else
             {
-                content = Table<StrDicField>.GetField(125).mStrContent;
+                content = Table<StrDicField>.GetField((int)STRDIC_TYPE.MailStranger).mStrContent;
                                
             }
             UILabel flabel = uiStrangerFlag.GetComponent<UILabel>();

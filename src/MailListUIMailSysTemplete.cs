@@ -93,7 +93,7 @@ public class MailListUIMailSysTemplete : MonoBehaviour {
         {
             if (mPlayerSysMail.HaveAttach() && mPlayerSysMail.GetMailState() != eMailState.Takeed)
             {
-                string str=Table<StrDicField>.GetField(436).mStrContent;
+                string str=Table<StrDicField>.GetField((int)STRDIC_TYPE.AskDelAttachMail).mStrContent;
                 AgainToVerify.ShowVerifyInfo(str, CallBackDelPlayerSys, SettingMgr.PlayFlag.Play_DelMail);
             }
             else
@@ -105,7 +105,7 @@ public class MailListUIMailSysTemplete : MonoBehaviour {
         {
             if (mSysCommonMail.HaveAttach() && mSysCommonMail.GetMailState() != eMailState.Takeed)
             {
-                string str = Table<StrDicField>.GetField(436).mStrContent;
+                string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.AskDelAttachMail).mStrContent;
                 AgainToVerify.ShowVerifyInfo(str, CallBackDelCommonSys, SettingMgr.PlayFlag.Play_DelMail);
             }
             else

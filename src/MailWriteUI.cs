@@ -65,7 +65,7 @@ public class MailWriteUI:MonoBehaviour
 
             // The hint text comes from string table entry 125, so changing the wording means
             // editing the table, not this code.
-            string StrangerContent = Table<StrDicField>.GetField(125).mStrContent;
+            string StrangerContent = Table<StrDicField>.GetField((int)STRDIC_TYPE.MailStranger).mStrContent;
 
             UILabel label = uiStranger.GetComponent<UILabel>();
             label.text = StrangerContent;
@@ -92,7 +92,7 @@ public class MailWriteUI:MonoBehaviour
         // passes and is sent.
         if (uiContent.text == string.Empty) // 判定是否没有输入邮件
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(518).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MailIsEmpty).mStrContent);
             return;
         }
         
@@ -107,7 +107,7 @@ public class MailWriteUI:MonoBehaviour
         
         Player.SendMessage(proto);
 
-        CommonTip.PushMsg(Table<StrDicField>.GetField(519).mStrContent);
+        CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.SendMailSuccess).mStrContent);
         PlayNormalSound.sui_AudioSource.clip = PlayNormalSound.smail_Send;
         PlayNormalSound.sui_AudioSource.audio.Play();
 

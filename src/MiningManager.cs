@@ -160,7 +160,7 @@ public class MiningManager : Singleton<MiningManager>
             {
                 mUpdateList.Add(pt);
 
-                string str = Table<StrDicField>.GetField(475).mStrContent;
+                string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureGathered).mStrContent;
                 MiningPointOut output = pt.GetFirstOutPut();
                 CurrencyField tableGet = Table<CurrencyField>.GetField((int)output.mOutType);
                 string strMsg = string.Format(str, tableGet.mMoneyName, nGatherCount);
@@ -301,7 +301,7 @@ public class MiningManager : Singleton<MiningManager>
 
         Player.SendMessage(msg);
 
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent);
     }
 
     public void ReqNextPage()
@@ -373,7 +373,7 @@ public class MiningManager : Singleton<MiningManager>
 
         Player.SendMessage(msg);
 
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent);
     }
 
     public void OneMapEnter()

@@ -29,7 +29,7 @@ public class MiningPointObj : MonoBehaviour
             msg.mMiningPointID = mPt.mID;
             Player.SendMessage(msg, Player.GameSession);
 
-            WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent);
+            WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent);
 
         }else
         {

@@ -84,7 +84,7 @@ public class MissionChildUI : MonoBehaviour
 
             if (uiID != -1 && !ActivityOpenLogic.IsOpen(uiID))
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(274).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ActivityNotOpen).mStrContent);
                 return;
             }
 

@@ -402,7 +402,7 @@ public class MissionData
             {
                 mlist.Clear();
                 HaveMission = false;
-                string strMsg = Table<StrDicField>.GetField(168).mStrContent;
+                string strMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.MissionFull).mStrContent;
                 CommonTip.PushMsg(strMsg);
             }
             else

@@ -42,7 +42,7 @@ public class MissionPoinUI : MonoBehaviour
 		{
 			return;
 		}
-        string strTips = Table<StrDicField>.GetField(188).mStrContent;
+        string strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ArenaDrawReward).mStrContent;
         CommonTip.PushMsg(strTips);
 		MissionData.SendMissionMsg(CGMissionType.CG_MISSION_POINT, mTabID);
 		// Reset before the count refresh so a second click cannot send the same tier again.

@@ -188,7 +188,7 @@ public class MoneyShopCurrencyCmd : CurrencyCommand
     {
 
         MoneyShopField tabMoneyShopField = Table<MoneyShopField>.GetField(mGoodID);
-        string _szContent = "[00FF00]" + tabMoneyShopField.GoodName + "[FFFFFF]" + Table<StrDicField>.GetField(283).mStrContent;
+        string _szContent = "[00FF00]" + tabMoneyShopField.GoodName + "[FFFFFF]" + Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShop_Buy_Sucess).mStrContent;
         CommonTip.PushMsg(_szContent);
     }
 
@@ -217,7 +217,7 @@ public class MoneyShopCurrencyCmd : CurrencyCommand
 
                         PlatformUtil.TrackEventWithLabel("firstpayment", curTradeID.ToString());
                     }
-                    string _szContent = "[00FF00]" + tabMoneyShopField.GoodName + "[FFFFFF]" + Table<StrDicField>.GetField(283).mStrContent;
+                    string _szContent = "[00FF00]" + tabMoneyShopField.GoodName + "[FFFFFF]" + Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShop_Buy_Sucess).mStrContent;
 
                     CommonTip.PushMsg(_szContent);
 

@@ -209,7 +209,7 @@ public class MoneyShopUI : MonoBehaviour
                     int count = msf.CurBuyCount;
                     buyPost = "(" + string.Format(StrDicField.GetStr(STRDIC_TYPE.MoneyShop_BuyTimeLeft), (msf.MaxBuyCount - count)) + ")";                    
                 }
-                string escostMoney = string.Format(Table<StrDicField>.GetField(202).mStrContent, msf.ConsumeMoneyNum, cf.mMoneyName) + msf.GoodName;
+                string escostMoney = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShopBuyTip).mStrContent, msf.ConsumeMoneyNum, cf.mMoneyName) + msf.GoodName;
                 escostMoney += buyPost;
                 AgainToVerify.ShowVerifyInfo(escostMoney, ProcBuy,SettingMgr.PlayFlag.Play_Buy_Res);
             }
@@ -274,7 +274,7 @@ public class MoneyShopUI : MonoBehaviour
         // Goods not yet on sale are always rejected, whatever their shop type.
         if (msf.ItemCondition == MoneyShopItemCondition.eNotYet)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(377).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShop_ItemNotReady).mStrContent);
             return false;
         }
 
@@ -283,14 +283,14 @@ public class MoneyShopUI : MonoBehaviour
             case MONEYSHOP_TYPE.TOKEN:
                 if (CheckCashDone(msf))
                 {
-                    CommonTip.PushMsg(Table<StrDicField>.GetField(297).mStrContent);
+                    CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShop_CantBuyAgain).mStrContent);
                     return false;
                 }
                 break;
             case MONEYSHOP_TYPE.RESOURCE:
                 if (CheckMDDone(msf))
                 {
-                    CommonTip.PushMsg(Table<StrDicField>.GetField(297).mStrContent);
+                    CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShop_CantBuyAgain).mStrContent);
                     return false;
                 }
                 break;
@@ -325,7 +325,7 @@ public class MoneyShopUI : MonoBehaviour
                     {
                         return true;
                     }
-                    CommonTip.PushMsg(Table<StrDicField>.GetField(203).mStrContent);
+                    CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShopBuyBagFull).mStrContent);
                     return false;
                 }
 
@@ -334,11 +334,11 @@ public class MoneyShopUI : MonoBehaviour
                     // BuyType 0 and other values use different limit-reached messages.
                     if (msf.BuyType == 0)
                     {
-                        CommonTip.PushMsg(Table<StrDicField>.GetField(810).mStrContent);
+                        CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShop_CountNotEnough).mStrContent);
                     }
                     else
                     {
-                        CommonTip.PushMsg(Table<StrDicField>.GetField(1141).mStrContent);
+                        CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyCountNotTips).mStrContent);
                     }
                     return false;
                 }

@@ -98,7 +98,7 @@ public class MoneyShop_ItemBar : MonoBehaviour {
         else if (msf.LongPayDays > 0)
         {
             CurrencyField payTypeField = Table<CurrencyField>.GetField(msf.LongPayType);
-            string cOff = string.Format(Table<StrDicField>.GetField(208).mStrContent, 
+            string cOff = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShopPayBackInfo).mStrContent, 
                 msf.LongPayDays.ToString(), msf.LongPayNum);
             cutOff.text = cOff + payTypeField.mMoneyName;
         }
@@ -235,7 +235,7 @@ public class MoneyShop_ItemBar : MonoBehaviour {
         else if (msf.LongPayDays > 0)
         {
             CurrencyField payTypeField = Table<CurrencyField>.GetField(msf.LongPayType);
-            string cOff = string.Format(Table<StrDicField>.GetField(208).mStrContent, 
+            string cOff = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShopPayBackInfo).mStrContent, 
                 msf.LongPayDays.ToString(), msf.LongPayNum, payTypeField.mMoneyName);
             cutOff.text = cOff;
         }
@@ -294,7 +294,7 @@ public class MoneyShop_ItemBar : MonoBehaviour {
         if (msf.BuyCount > 0)
         {
             int count = msf.CurBuyCount;
-            string leftStr = string.Format(Table<StrDicField>.GetField(297).mStrContent, (msf.MaxBuyCount - count));
+            string leftStr = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShop_CantBuyAgain).mStrContent, (msf.MaxBuyCount - count));
             goodName.text += leftStr;
 
         }

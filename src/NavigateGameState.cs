@@ -63,7 +63,7 @@ public class NavigateGameState : GameState
     void LoadCallback()
     {
         GameState.SetState(this);
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(157).mStrContent, 1.5f, true, WaitUpdateType.State);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.LoadScene).mStrContent, 1.5f, true, WaitUpdateType.State);
 
         GameObject obj = new GameObject("SpaceLoader");
         obj.AddComponent<SpaceLoader>();

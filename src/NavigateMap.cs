@@ -200,7 +200,7 @@ public class NavigateMap : MonoBehaviour
 		if ((int)deployID == Player.TargetID && SpaceFlight.IsSailing)
 		{
 			MapDeployField field = Table<MapDeployField>.GetField(deployID);
-			string format = Table<StrDicField>.GetField(165).mStrContent;
+			string format = Table<StrDicField>.GetField((int)STRDIC_TYPE.SailingToCurrentTarget).mStrContent;
 			string msg = string.Format(format, field.DeployName);
 			CommonTip.PushMsg(msg);
 		}
@@ -249,7 +249,7 @@ public class NavigateMap : MonoBehaviour
 			else
 			{
 				MapDeployField field = Table<MapDeployField>.GetField(deployID);
-				string format = Table<StrDicField>.GetField(166).mStrContent;
+				string format = Table<StrDicField>.GetField((int)STRDIC_TYPE.ArrivedTarget).mStrContent;
 				string msg = string.Format(format, field.DeployName);
 				CommonTip.PushMsg(msg);
 			}
@@ -333,7 +333,7 @@ public class NavigateMap : MonoBehaviour
 		if (mdf.mNeedLevel > Player.PlayerBase.muLevel)
 		{
 			result = false;
-			string format = Table<StrDicField>.GetField(433).mStrContent;
+			string format = Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelLowNotOpen).mStrContent;
 			string msg = string.Format(format, mdf.mNeedLevel);
 			CommonTip.PushMsg(msg);
 		}

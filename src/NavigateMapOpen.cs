@@ -12,14 +12,14 @@ public class NavigateMapOpen : MonoBehaviour
 	{
 		if (Player.PlayerBase.muLevel < this.PlayerLevel)
 		{
-			string text = Table<StrDicField>.GetField(268).mStrContent;
+			string text = Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelOpenFunction).mStrContent;
 			text = string.Format(text, this.PlayerLevel);
 			CommonTip.PushMsg(text);
 			return;
 		}
 		if (FubenMgr.IsPlayerInFuben())
 		{
-			string msg = Table<StrDicField>.GetField(294).mStrContent;
+			string msg = Table<StrDicField>.GetField((int)STRDIC_TYPE.NoNavigateInFuben).mStrContent;
 			CommonTip.PushMsg(msg);
 			return;
 		}

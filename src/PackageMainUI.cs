@@ -594,7 +594,7 @@ public class PackageMainUI : MonoBehaviour
         // list.
         if (mCurShowIndex >= Player.Ships.Count - 1)
         {
-            string str = Table<StrDicField>.GetField(258).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipClickRightBtn).mStrContent;
             CommonTip.PushMsg(str);
         }
         else
@@ -615,7 +615,7 @@ public class PackageMainUI : MonoBehaviour
 
         if (mCurShowIndex <= 0)
         {
-            string str = Table<StrDicField>.GetField(257).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipClickLeftBtn).mStrContent;
             CommonTip.PushMsg(str);
         }
         else

@@ -1208,7 +1208,7 @@ public class Player
 
     public static int GetEveryDayLottSurplusCount()
     {
-        uint CfgCost = Table<GameConfigField>.GetField(208).mValue;
+        uint CfgCost = Table<GameConfigField>.GetField((int)GameConfigKeys.EveryDayLottery).mValue;
         // Daily lottery allowance is one free draw plus one per configured amount of tokens spent,
         // and one more when VIP level is above 0. Example: a cost of 100 and 250 spent gives 3, or
         // 4 with VIP. The result never goes below 0.

@@ -675,7 +675,7 @@ public class PlayerBaseArchive
     {
         muBuildQueueCount += nCount;
 
-        GameConfigField record = Table<GameConfigField>.GetField(57);
+        GameConfigField record = Table<GameConfigField>.GetField((int)GameConfigKeys.BuildQueueCount);
         if (muBuildQueueCount > (byte)record.mValue)
         {
             muBuildQueueCount = (byte)record.mValue;
@@ -688,7 +688,7 @@ public class PlayerBaseArchive
     {
         muBuildQueueCount = nCount;
 
-        GameConfigField record = Table<GameConfigField>.GetField(57);
+        GameConfigField record = Table<GameConfigField>.GetField((int)GameConfigKeys.BuildQueueCount);
         if (muBuildQueueCount > (byte)record.mValue)
         {
             muBuildQueueCount = (byte)record.mValue;
@@ -701,7 +701,7 @@ public class PlayerBaseArchive
     /// </summary>
     public byte GetBuildQueueCount()
     {
-        GameConfigField record = Table<GameConfigField>.GetField(57);
+        GameConfigField record = Table<GameConfigField>.GetField((int)GameConfigKeys.BuildQueueCount);
         if (muBuildQueueCount > (byte)record.mValue)
         {
             return (byte)record.mValue;

@@ -343,9 +343,9 @@ public class PlayerFightEndUIMain : MonoBehaviour
                 mWorldJJCLabel.gameObject.SetActive(true);
                 mWorldSenoreLa.gameObject.SetActive(true);
 
-                GameConfigField winPoint = Table<GameConfigField>.GetField(177);
+                GameConfigField winPoint = Table<GameConfigField>.GetField((int)GameConfigKeys.WorldCupRewardJJCPoint);
                 mWorldJJCLabel.text = string.Format(StrDicField.GetStr(STRDIC_TYPE.GetJJCPoint), winPoint.mValue);
-                mWorldReLabel.text = " " + Table<GameConfigField>.GetField(178).mValue;
+                mWorldReLabel.text = " " + Table<GameConfigField>.GetField((int)GameConfigKeys.WorldCupRewardSenore).mValue;
                 mWorldReSprite.gameObject.AddComponent<SpriteLoader>();
                 mWorldReSprite.GetComponent<SpriteLoader>().atlasPath = CurrencyField.GetMoneyIconAssetPath(true, 3);
                 mWorldReSprite.GetComponent<SpriteLoader>().spriteName = CurrencyField.GetMoneyIconImgName(true, 3);

@@ -284,39 +284,39 @@ public class PlayerInterface
         eID = (BasePropertyType)(nID % 100);
         if (eID == BasePropertyType.ePROYERTY_ATTACK )
         {
-            return Table<StrDicField>.GetField(30).mStrContent;
+            return Table<StrDicField>.GetField((int)STRDIC_TYPE.Attack).mStrContent;
         }
         if (eID == BasePropertyType.ePROYERTY_DEFENCE )
         {
-            return Table<StrDicField>.GetField(31).mStrContent;
+            return Table<StrDicField>.GetField((int)STRDIC_TYPE.Defence).mStrContent;
         }
         if (eID == BasePropertyType.ePROYERTY_HIT )
         {
-            return Table<StrDicField>.GetField(28).mStrContent;
+            return Table<StrDicField>.GetField((int)STRDIC_TYPE.Hit).mStrContent;
         }
         if (eID == BasePropertyType.ePROYERTY_MISS )
         {
-            return Table<StrDicField>.GetField(29).mStrContent;
+            return Table<StrDicField>.GetField((int)STRDIC_TYPE.Miss).mStrContent;
         }
         if (eID == BasePropertyType.ePROYERTY_MAX_HP )
         {
-            return Table<StrDicField>.GetField(32).mStrContent;
+            return Table<StrDicField>.GetField((int)STRDIC_TYPE.Shield).mStrContent;
         }
         if (eID == BasePropertyType.ePROYERTY_CRITICAL )
         {
-            return Table<StrDicField>.GetField(112).mStrContent;
+            return Table<StrDicField>.GetField((int)STRDIC_TYPE.Critical).mStrContent;
         }
         if (eID == BasePropertyType.ePROYERTY_SPEED )
         {
-            return Table<StrDicField>.GetField(110).mStrContent;
+            return Table<StrDicField>.GetField((int)STRDIC_TYPE.Speed).mStrContent;
         }
         if (eID == BasePropertyType.ePROYERTY_CRITDAMAGE)
         {
-            return Table<StrDicField>.GetField(552).mStrContent;
+            return Table<StrDicField>.GetField((int)STRDIC_TYPE.CritDamage).mStrContent;
         }
         if (eID == BasePropertyType.ePROYERTY_VAMPIRE)
         {
-            return Table<StrDicField>.GetField(742).mStrContent;
+            return Table<StrDicField>.GetField((int)STRDIC_TYPE.Vampire).mStrContent;
         }
         return string.Empty;
     }

@@ -23,7 +23,7 @@ public class PlayerLevelUp : MonoBehaviour
 	private void Start()
 	{
 		UpDateNewFunc();
-		levelLabel.text = string.Format(Table<StrDicField>.GetField(172).mStrContent, Player.PlayerBase.muLevel);
+		levelLabel.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.PlayerLevelUp).mStrContent, Player.PlayerBase.muLevel);
 		int num = (int)GameConfigField.GetValue(GameConfigKeys.eGAMECONFIG_LevelUpPhy_Range);
 		int num2 = (int)GameConfigField.GetValue(GameConfigKeys.eGAMECONFIG_LevelUpPhy_Count);
 		int muLevel = Player.PlayerBase.muLevel;

@@ -74,12 +74,12 @@ public class PlayerMailReadUI : MonoBehaviour
         }
         else if (RelationMgr.IsFriend(mail.mSenderGUID))
         {
-            content = Table<StrDicField>.GetField(126).mStrContent;
+            content = Table<StrDicField>.GetField((int)STRDIC_TYPE.MailFriend).mStrContent;
             
         }
         else
         {
-            content = Table<StrDicField>.GetField(125).mStrContent;
+            content = Table<StrDicField>.GetField((int)STRDIC_TYPE.MailStranger).mStrContent;
                        
         }
         UILabel flabel = uiStranger.GetComponent<UILabel>();

@@ -249,13 +249,13 @@ public class PvpWorldCupManager
         // GetRecentlyEndTime), with the same message in both cases.
         if (!ActivityOpenLogic.IsOpen(13))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(925).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupRewardTimeOut).mStrContent);
             return;
         }
 
         if (ActivityOpenLogic.GetRecentlyEndTime(19) < 20)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(925).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupRewardTimeOut).mStrContent);
             return;
         }
 
@@ -663,11 +663,11 @@ public class PvpWorldCupManager
         CostAndGetTipDataList controller = new CostAndGetTipDataList();
         controller.Clear();
 
-        Player.PlayerBase.AddCurrency(CurrencyType.SENIORORE, Table<GameConfigField>.GetField(178).mValue);
-        Player.PlayerBase.AddCurrency(CurrencyType.ARENASCORE, Table<GameConfigField>.GetField(177).mValue);
+        Player.PlayerBase.AddCurrency(CurrencyType.SENIORORE, Table<GameConfigField>.GetField((int)GameConfigKeys.WorldCupRewardSenore).mValue);
+        Player.PlayerBase.AddCurrency(CurrencyType.ARENASCORE, Table<GameConfigField>.GetField((int)GameConfigKeys.WorldCupRewardJJCPoint).mValue);
         
-        controller.AddMoney(CurrencyType.SENIORORE, Table<GameConfigField>.GetField(178).mValue);
-        controller.AddMoney(CurrencyType.ARENASCORE, Table<GameConfigField>.GetField(177).mValue);
+        controller.AddMoney(CurrencyType.SENIORORE, Table<GameConfigField>.GetField((int)GameConfigKeys.WorldCupRewardSenore).mValue);
+        controller.AddMoney(CurrencyType.ARENASCORE, Table<GameConfigField>.GetField((int)GameConfigKeys.WorldCupRewardJJCPoint).mValue);
 
         CostAndGetTipLogic.PushCommonTip(CostAndGetTipCommonType.eGet_eWorldCupGrop, controller);
 
@@ -1013,7 +1013,7 @@ public class PvpWorldCupManager
         if( state >= WordlCupGameState.WORLDCUP_16 && state < WordlCupGameState.WORLDCUP_UNKNOWN
             && PvpWorldCupManager.GetBatReady(state) == 1 && PvpWorldCupManager.GetBatRes(state) == 0 )
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(913).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupBatReadyNotSwapShip).mStrContent);
             return false;
         }
         return true;

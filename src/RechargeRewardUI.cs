@@ -106,11 +106,11 @@ public class RechargeRewardUI : MonoBehaviour
             string strContent = string.Empty;
             if( -1 == nLorY )
             {
-                strContent  = Table<StrDicField>.GetField(257).mStrContent;
+                strContent  = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipClickLeftBtn).mStrContent;
             }
             else
             {
-                strContent = Table<StrDicField>.GetField(258).mStrContent;
+                strContent = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipClickRightBtn).mStrContent;
             }
 
             CommonTip.PushMsg(strContent);

@@ -214,7 +214,7 @@ public class RechargeUI :MonoBehaviour
         // claim before anything is sent.
         if(!ItemOperate.CanAddItem(curList))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(281).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.BagFull).mStrContent);
             return;
         }
 
@@ -231,7 +231,7 @@ public class RechargeUI :MonoBehaviour
         // refused.
         if(nEquipCount > ItemOperate.GetPackageSpace((int)UISlotPanel.BagType.Bag_Equip))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(281).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.BagFull).mStrContent);
             return;
         }
 
@@ -595,7 +595,7 @@ public class RechargeUI :MonoBehaviour
         mVIPSprite.spriteName = mVipSpriteName[(int)vl];
         mVIPSprite.gameObject.SetActive(true);
 
-        string contentTemp = Table<StrDicField>.GetField(439).mStrContent;
+        string contentTemp = Table<StrDicField>.GetField((int)STRDIC_TYPE.VipRewardText).mStrContent;
         mVipRewardLabel.text = string.Format(contentTemp, nCurTabIndex);
     }
 

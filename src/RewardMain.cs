@@ -55,7 +55,7 @@ public class RewardMain : MonoBehaviour
         // as rank+1.
         if(mSelfOldRank == -2 || mSelfOldRank == -1)
         {
-            SelfRank.text = Table<StrDicField>.GetField(183).mStrContent;
+            SelfRank.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Rank5000back).mStrContent;
             NoRewardUI.SetActive(true);
             SelfParaent.SetActive(false);
             GameTool.SetImgGray(BtnImage, true);
@@ -381,7 +381,7 @@ public class RewardMain : MonoBehaviour
         if (pReward == null)
         {
             // A rank outside every table range is shown the same way as having no rank.
-            SelfRank.text = Table<StrDicField>.GetField(183).mStrContent;
+            SelfRank.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Rank5000back).mStrContent;
             NoRewardUI.SetActive(true);
             SelfParaent.SetActive(false);
             return;
@@ -492,7 +492,7 @@ public class RewardMain : MonoBehaviour
             //请求更新排名信息
             CGReqArenaRank cReq = new CGReqArenaRank();
             Player.SendMessage(cReq);
-            WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent, 0, false);
+            WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent, 0, false);
 
             CancelInvoke("CheckIsObtainReward");
             GameTool.SetImgGray(BtnImage, false);
@@ -509,7 +509,7 @@ public class RewardMain : MonoBehaviour
         mSelfOldRank = nRank;
         if (mSelfOldRank == -2 || mSelfOldRank == -1)
         {
-            SelfRank.text = Table<StrDicField>.GetField(183).mStrContent;
+            SelfRank.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Rank5000back).mStrContent;
             NoRewardUI.SetActive(true);
             SelfParaent.SetActive(false);
         }

@@ -34,7 +34,7 @@ public class RoleNameUI : MonoBehaviour
 
         if (string.IsNullOrEmpty(NameInput.text))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(140).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.RoleNameEmpty).mStrContent);
             return;
         }
         // Names longer than 12 characters are refused silently; the player only sees an error in
@@ -47,13 +47,13 @@ public class RoleNameUI : MonoBehaviour
 
         if (SensitiveStrHelp.CheckNameSpeSymbol(NameInput.text) == false)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(209).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.SensitiveName).mStrContent);
             return;
         }
 
         if (SensitiveStrHelp.CheckStr(NameInput.text) == false)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(209).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.SensitiveName).mStrContent);
             return;
         }
         OKBtn.collider.enabled = false;

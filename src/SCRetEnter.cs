@@ -432,7 +432,7 @@ public class SCRetEnter : Message
         {
             if (mType == (byte)RetType.RET_AUTH_FAILED)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(152).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.RetEnterAuthFailed).mStrContent);
             }
             else if (mType == (byte)RetType.RET_VERSION_ERROR)  //提示客户端需要更新
             {
@@ -440,7 +440,7 @@ public class SCRetEnter : Message
             }
             else
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(154).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.RetEnterUnknown).mStrContent);
             }
 
 			LoginMainUI si = LoginGameState.LoginMainUI.GetComponent<LoginMainUI>();

@@ -73,31 +73,31 @@ public class SCRetEnterMap : Message
         switch ((RetType)mRetCode)
         {
             case RetType.NoOpen:
-                CommonTip.PushMsg(Table<StrDicField>.GetField(96).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EnterMap_Err_NoOpen).mStrContent);
                 break;
             case RetType.IDInvalid:
-                CommonTip.PushMsg(Table<StrDicField>.GetField(97).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EnterMap_Err_NotFound).mStrContent);
                 break;
             case RetType.PlayLv:
-                CommonTip.PushMsg(Table<StrDicField>.GetField(98).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EnterMap_Err_PlayerLv).mStrContent);
                 break;
             case RetType.DayTime:
-                CommonTip.PushMsg(Table<StrDicField>.GetField(99).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EnterMap_Err_DayTime).mStrContent);
                 break;
             case RetType.WeekTime:
-                CommonTip.PushMsg(Table<StrDicField>.GetField(100).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EnterMap_Err_WeekTime).mStrContent);
                 break;
             case RetType.NoItem:
-                CommonTip.PushMsg(Table<StrDicField>.GetField(101).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EnterMap_Err_NoItem).mStrContent);
                 break;
             case RetType.NoMoney:
-                CommonTip.PushMsg(Table<StrDicField>.GetField(102).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EnterMap_Err_NoMoney).mStrContent);
                 break;
             case RetType.PerFuben:
-                CommonTip.PushMsg(Table<StrDicField>.GetField(103).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EnterMap_Err_NoFuben).mStrContent);
                 break;
             case RetType.PerMission:
-                CommonTip.PushMsg(Table<StrDicField>.GetField(104).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EnterMap_Err_NoTask).mStrContent);
                 break;
             case RetType.NoTip:
                 break;

@@ -77,21 +77,21 @@ public class SailConfirm : MonoBehaviour
             if (iField.DeployType == 3) // 传送
             {
                 transmitBtn.SetActive(true);
-                searchLabel.text = Table<StrDicField>.GetField(178).mStrContent;
+                searchLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.BaseDialogHomeTitle).mStrContent;
             }
             else if (iField.DeployType == 4 || iField.DeployType == 5)
             {
-                searchLabel.text = Table<StrDicField>.GetField(181).mStrContent;
+                searchLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.BaseDialogEntranceTitle).mStrContent;
                 transmitBtn.SetActive(true);
             }
             else if (PlayerInterface.IsStarOpen(id))
             {
-                searchLabel.text = Table<StrDicField>.GetField(179).mStrContent;
+                searchLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.BaseDialogResearchTitle).mStrContent;
                 transmitBtn.SetActive(true);
             }
             else
             {
-                searchLabel.text = Table<StrDicField>.GetField(180).mStrContent;
+                searchLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.BaseDialogSearchTitle).mStrContent;
                 transmitBtn.SetActive(false);
                 mComfirmBtn.transform.position = centerPos.position;
             }
@@ -195,7 +195,7 @@ public class SailConfirm : MonoBehaviour
             // The int cost is compared against a uint balance, so the comparison is done in long.
             if (uNum < nTotalCost)
 			{
-				CommonTip.PushMsg(Table<StrDicField>.GetField(170).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenEmptyRefuseTransmit).mStrContent);
 
 				return;
 			}

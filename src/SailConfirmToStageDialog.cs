@@ -118,7 +118,7 @@ public class SailConfirmToStageDialog : MonoBehaviour
 			uint uNum = Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN);
 			if (uNum < nTotalCost)
 			{
-				CommonTip.PushMsg(Table<StrDicField>.GetField(170).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenEmptyRefuseTransmit).mStrContent);
 
 				return;
 			}

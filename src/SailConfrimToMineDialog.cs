@@ -90,7 +90,7 @@ public class SailConfrimToMineDialog : MonoBehaviour
 			uint uNum = Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN);
 			if (uNum < nTotalCost)
 			{
-				CommonTip.PushMsg(Table<StrDicField>.GetField(170).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenEmptyRefuseTransmit).mStrContent);
 
 				return;
 			}

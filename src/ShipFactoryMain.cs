@@ -393,7 +393,7 @@ public class ShipFactoryMain : MonoBehaviour
 
         if (nLevel == 0)
         {
-            stageStr = Table<StrDicField>.GetField(238).mStrContent;
+            stageStr = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipNoStage).mStrContent;
         }
         else
             stageStr = "+" + shipField.mCurStageLv;
@@ -435,11 +435,11 @@ public class ShipFactoryMain : MonoBehaviour
         string str = string.Empty;
         if (shipField.mCurStageLv == 0)
         {
-            str = Table<StrDicField>.GetField(238).mStrContent;
+            str = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipNoStage).mStrContent;
         }
         else
         {
-            str = Table<StrDicField>.GetField(239).mStrContent;
+            str = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipStageLv).mStrContent;
             str = string.Format(str, shipField.mCurStageLv);
         }
         mLvLabel[0].text = StageColor[shipField.mCurStageLv] + str;
@@ -480,7 +480,7 @@ public class ShipFactoryMain : MonoBehaviour
             ShipLv[1].text = stageField.mShipLevel.ToString();
             ShipTips[1].text = stageField.info;
 
-            str = Table<StrDicField>.GetField(239).mStrContent;
+            str = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipStageLv).mStrContent;
             str = string.Format(str, stageField.mCurStageLv);
             mLvLabel[1].text = StageColor[stageField.mCurStageLv] + str;
             mLvLabel[1].gameObject.SetActive(true);
@@ -504,12 +504,12 @@ public class ShipFactoryMain : MonoBehaviour
             StageBtn.SetActive(true);
         // Text 236 applies to ships that are not built. For built ships, a non-empty tip blocks
         // the stage button and is shown in red instead.
-        string tipStr = Table<StrDicField>.GetField(236).mStrContent;
+        string tipStr = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotShip).mStrContent;
         if (mShipGUID.Value != 0)
         {
             if (stageField != null)
             {
-                tipStr = Table<StrDicField>.GetField(235).mStrContent;
+                tipStr = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipLvLack).mStrContent;
                 tipStr = string.Format(tipStr,stageField.mShipLevel);
                 // When the next stage row directly follows the current ID, the ship can stage up
                 // now, so the tip is cleared. Otherwise the tip names the ship level needed.
@@ -645,7 +645,7 @@ public class ShipFactoryMain : MonoBehaviour
         uint curTime = Player.GetCurServerTime();
         if (curTime < muClickLvBtnTime + 1)
         {
-            string tips = Table<StrDicField>.GetField(261).mStrContent;
+            string tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ApmHotHigt).mStrContent;
             CommonTip.PushMsg(tips);
             return;
         }
@@ -674,12 +674,12 @@ public class ShipFactoryMain : MonoBehaviour
             return;
         if (PlayerInterface.IsPlayerHome())
         {
-            string tips = Table<StrDicField>.GetField(85).mStrContent;
+            string tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipFactoryHomeing).mStrContent;
             uiSailing.text = tips;
         }
         else
         {
-            string tips = Table<StrDicField>.GetField(86).mStrContent;
+            string tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipFactorySaling).mStrContent;
             uiSailing.text = tips;
         }
         Clear();
@@ -779,7 +779,7 @@ public class ShipFactoryMain : MonoBehaviour
             uiLevelLimitTip.SetActive(true);
             UILabel label = uiLevelLimitTip.GetComponent<UILabel>();
             label.color = GameTool.StringToColor("FF4C4C");
-            string tips = Table<StrDicField>.GetField(84).mStrContent;
+            string tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipFactoryLimitMakeLevel).mStrContent;
             string strtip = string.Format(tips, shipField.mNeedLevel);
             label.text = strtip;
             uiBtMake.SetActive(false);
@@ -819,7 +819,7 @@ public class ShipFactoryMain : MonoBehaviour
         {
             uiBtUpGrade.SetActive(false);
             uiLevelLimitTip.SetActive(true);
-            string tips = Table<StrDicField>.GetField(83).mStrContent;
+            string tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipFactoryMaxLevel).mStrContent;
             UILabel label = uiLevelLimitTip.GetComponent<UILabel>();
             label.text = tips;
             label.color = GameTool.StringToColor("FF4C4C");        
@@ -829,7 +829,7 @@ public class ShipFactoryMain : MonoBehaviour
         {
             uiBtUpGrade.SetActive(false);
             uiLevelLimitTip.SetActive(true);
-            string tips = Table<StrDicField>.GetField(176).mStrContent;
+            string tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipUpGradeLimitBuildLv).mStrContent;
             string strline = string.Format(tips, shipField.mUpgradeBuildLv);
             UILabel label = uiLevelLimitTip.GetComponent<UILabel>();
             label.text = strline;
@@ -862,7 +862,7 @@ public class ShipFactoryMain : MonoBehaviour
         {
             uiBtUpGrade.SetActive(false);
             uiLevelLimitTip.SetActive(true);
-            string tips = Table<StrDicField>.GetField(83).mStrContent;
+            string tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipFactoryMaxLevel).mStrContent;
             UILabel label = uiLevelLimitTip.GetComponent<UILabel>();
             label.text = tips;
             label.color = GameTool.StringToColor("FF4C4C");
@@ -871,7 +871,7 @@ public class ShipFactoryMain : MonoBehaviour
         {
             uiBtUpGrade.SetActive(false);
             uiLevelLimitTip.SetActive(true);
-            string tips = Table<StrDicField>.GetField(176).mStrContent;
+            string tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipUpGradeLimitBuildLv).mStrContent;
             string strline = string.Format(tips, shipField.mUpgradeBuildLv);
             UILabel label = uiLevelLimitTip.GetComponent<UILabel>();
             label.text = strline;
@@ -1077,7 +1077,7 @@ public class ShipFactoryMain : MonoBehaviour
             return;
         if (mOnDragIndex >= mShipIDList.Count - 1) //下一页
         {
-            string tips = Table<StrDicField>.GetField(258).mStrContent;
+            string tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipClickRightBtn).mStrContent;
             CommonTip.PushMsg(tips);
             return;
         }
@@ -1106,7 +1106,7 @@ public class ShipFactoryMain : MonoBehaviour
             return;
         if (mOnDragIndex <= 0) //上一页
         {
-            string tips = Table<StrDicField>.GetField(257).mStrContent;
+            string tips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipClickLeftBtn).mStrContent;
             CommonTip.PushMsg(tips);
             return;
         }
@@ -1217,7 +1217,7 @@ public class ShipFactoryMain : MonoBehaviour
             uiLevelLimitTip.SetActive(true);
             UILabel label = uiLevelLimitTip.GetComponent<UILabel>();
             label.color = GameTool.StringToColor("FF4C4C");
-            label.text = Table<StrDicField>.GetField(237).mStrContent;
+            label.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipStageLvLack).mStrContent;
             return true;
         }
         return false;
@@ -1268,7 +1268,7 @@ public class ShipFactoryMain : MonoBehaviour
             nextTab = Table<LeadShipField>.GetField(curTab.mNextLvID);
         if (nextTab == null)
         {
-            mNextLvLa.text = Table<StrDicField>.GetField(534).mStrContent;
+            mNextLvLa.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.MaxLevel).mStrContent;
             mNextLvHit.text = "--";
             mNextLvMiss.text = "--";
             mNextLvAtt.text = "--";
@@ -1371,11 +1371,11 @@ public class ShipFactoryMain : MonoBehaviour
         // Either one blocks the page switch.
         if (HomeData.IsBuildSelfBusy((ulong)mFactoryGUID.Value, 0))
         {
-            errInfo = Table<StrDicField>.GetField(804).mStrContent;
+            errInfo = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildLvingNotOper).mStrContent;
         }
         if (HomeData.IsBuildFunBusy((ulong)mFactoryGUID.Value, 0))
         {
-            errInfo = Table<StrDicField>.GetField(805).mStrContent;
+            errInfo = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildMakeingNotOper).mStrContent;
         }
 
         if (!string.IsNullOrEmpty(errInfo))

@@ -94,7 +94,7 @@ public class ShipSpellTipsUI : ToolTip
             timeRand += tab.mValue;
         }
 
-        string szTips = Table<StrDicField>.GetField(844).mStrContent;
+        string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.EquipSkillTipsValue).mStrContent;
         string szAirTollRand = string.Format(szTips, airTollRand);
         string szTimeRand = string.Format(szTips, timeRand);
 
@@ -228,10 +228,10 @@ public class ShipSpellTipsUI : ToolTip
         ShipSpellField stab = Table<ShipSpellField>.GetField(mTabID);
         LeadShipField leadtab = Table<LeadShipField>.GetField(stab.mShipID);
 
-        mNeedTips.text = string.Format(Table<StrDicField>.GetField(806).mStrContent, leadtab.mShipLevel);
+        mNeedTips.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipOpenByLv).mStrContent, leadtab.mShipLevel);
         // The table stores cd in milliseconds, so 1500 is shown as 1.5.
         float fCoolDown = tab.cd / 1000.0f;
-        mCDLabel.text = string.Format(Table<StrDicField>.GetField(812).mStrContent, fCoolDown.ToString());
+        mCDLabel.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SpellCD).mStrContent, fCoolDown.ToString());
 		
         Show(true);
 

@@ -100,12 +100,12 @@ public class ShipSpellUI : MonoBehaviour
                 mCurSpellObj[i].GetComponent<ShipSpeelCurUI>().mLabel.gameObject.SetActive(false);
             }
 
-            string szTips = Table<StrDicField>.GetField(807).mStrContent;
+            string szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipNotMake).mStrContent;
             BuildingProduceArchive kProduceData = HomeData.GetProduceByBuildGUID(mBuildGUID);
             // Uses a different hint when the selected building is currently producing this exact
             // ship type.
             if (null != kProduceData && null != kProduceData.mShipData && kProduceData.mShipData.mMakeType == mShipType)
-                szTips = Table<StrDicField>.GetField(808).mStrContent;
+                szTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.ShipMakeing).mStrContent;
 
             mNotShipTips.text = szTips;
             mNotShipTips.gameObject.SetActive(true);

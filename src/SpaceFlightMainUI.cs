@@ -463,12 +463,12 @@ public class SpaceFlightMainUI : MonoBehaviour
             // String ids 432 and 325 are the level-too-low and not-built tips.
             if (Player.PlayerBase.muLevel < tabBuild.mPlayerLevel)
             {
-                tip = Table<StrDicField>.GetField(432).mStrContent;
+                tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.OpenBuildingAlliance).mStrContent;
                 tip = string.Format(tip, tabBuild.mPlayerLevel);
             }
             else
             {
-                tip = Table<StrDicField>.GetField(325).mStrContent;
+                tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotAllianceBuild).mStrContent;
             }
             CommonTip.PushMsg(tip);
         }
@@ -694,12 +694,12 @@ public class SpaceFlightMainUI : MonoBehaviour
             string tip = string.Empty;
             if (Player.PlayerBase.muLevel < tableData.mPlayerLevel)
             {
-                tip = Table<StrDicField>.GetField(785).mStrContent;
+                tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildOpenByPlayerLv).mStrContent;
                 tip = string.Format(tip, tableData.mName, tableData.mPlayerLevel);
             }
             else
             {
-                tip = Table<StrDicField>.GetField(786).mStrContent;
+                tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotBuild).mStrContent;
                 tip = string.Format(tip, tableData.mName);
             }
             CommonTip.PushMsg(tip);

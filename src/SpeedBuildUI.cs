@@ -53,7 +53,7 @@ public class SpeedBuildUI : MonoBehaviour
     void Init()
     {
         // Fallback text, kept when no building matches the current selection.
-        mLabel.GetComponent<UILabel>().text = Table<StrDicField>.GetField(42).mStrContent;
+        mLabel.GetComponent<UILabel>().text = Table<StrDicField>.GetField((int)STRDIC_TYPE.SpeedBtn).mStrContent;
 
         BuildingArchive ba = HomeData.GetBuild(HomeUIBase.BuildGUID, HomeUIBase.BuildPos);
         if (null != ba)
@@ -91,7 +91,7 @@ public class SpeedBuildUI : MonoBehaviour
             {
                 // mBulidfield is checked for null only here, after its mType has already been read
                 // above.
-                mLabel.GetComponent<UILabel>().text = string.Format(Table<StrDicField>.GetField(54).mStrContent, nCostNum);
+                mLabel.GetComponent<UILabel>().text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SpeedTips).mStrContent, nCostNum);
             }
         }
     }

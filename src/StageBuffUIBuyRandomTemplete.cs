@@ -53,7 +53,7 @@ public class StageBuffUIBuyRandomTemplete : MonoBehaviour
             return;
         }
         BuffField buffField = Table<BuffField>.GetField(byedBuff);
-        CommonTip.PushMsg(Table<StrDicField>.GetField(473).mStrContent + buffField.mShowTip);
+        CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetFubenBuf).mStrContent + buffField.mShowTip);
         SendByeRandomMsg();
         uiMainUI.ByedBuff(byedBuff);
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_FUBEN_BUFF);
@@ -70,7 +70,7 @@ public class StageBuffUIBuyRandomTemplete : MonoBehaviour
         }
         else
         {
-            string strForceBuyTip = Table<StrDicField>.GetField(474).mStrContent;
+            string strForceBuyTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.HaveFubenBuff).mStrContent;
             AgainToVerify.ShowVerifyInfo(strForceBuyTip, OnAgainEnsure, SettingMgr.PlayFlag.Play_None);
         }
     }

@@ -59,7 +59,7 @@ public class StageBuffUIBuyTemplete : MonoBehaviour
     private void OnExChangeOk(CommonCurrencyCmd cmd)
     {
         BuffField buffField = Table<BuffField>.GetField(mBuffLotter.mBuffID);
-        CommonTip.PushMsg(Table<StrDicField>.GetField(473).mStrContent + buffField.mShowTip);
+        CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetFubenBuf).mStrContent + buffField.mShowTip);
         SendByeMsg();
         uiMainUI.ByedBuff(mBuffLotter.mBuffID);
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_FUBEN_BUFF);
@@ -74,7 +74,7 @@ public class StageBuffUIBuyTemplete : MonoBehaviour
         }
         else
         { 
-            string strForceBuyTip = Table<StrDicField>.GetField(474).mStrContent;
+            string strForceBuyTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.HaveFubenBuff).mStrContent;
             AgainToVerify.ShowVerifyInfo(strForceBuyTip, OnAgainEnsure, SettingMgr.PlayFlag.Play_None);
         }
     }

@@ -532,7 +532,7 @@ public class StageBuffUIMain : MonoBehaviour
 
         int mul = nCount + 1;
         int resetCost = (int)GameConfigField.GetValue(GameConfigKeys.ResetFubenWipeCost) * mul;
-        string msg = Table<StrDicField>.GetField(641).mStrContent;
+        string msg = Table<StrDicField>.GetField((int)STRDIC_TYPE.FubenWipeCountResetTip).mStrContent;
         msg = string.Format(msg, resetCost, nMaxCount - nCount);
         AgainToVerify.ShowVerifyInfo(msg, OnConfrim, SettingMgr.PlayFlag.Play_None);
     }

@@ -233,7 +233,7 @@ public class StarCaptureDlg : MonoBehaviour
         //超过最大保护时间
         if (nLastProtectTime >= nMaxProtectEndTime)
         {
-            string szMsg = Table<StrDicField>.GetField(692).mStrContent;
+            string szMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemCaptureTimeFull).mStrContent;
             string szTip = string.Format(szMsg, nMaxProtectTime);
             CommonTip.PushMsg(szTip);
             return;
@@ -244,7 +244,7 @@ public class StarCaptureDlg : MonoBehaviour
         if (nItemNum <= 0)
         {
             ItemField itemField = Table<ItemField>.GetField(nItemID);
-            string szMsg = Table<StrDicField>.GetField(693).mStrContent;
+            string szMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemCaptureProtectNoItem).mStrContent;
             string szTip = string.Format(szMsg, itemField.mItemName);
             CommonTip.PushMsg(szTip);
             return;
@@ -365,14 +365,14 @@ public class StarCaptureDlg : MonoBehaviour
         if (nSecTime - nCaptureTime <= nProtectTime)
         {
             //抢夺保护中
-            CommonTip.PushMsg(Table<StrDicField>.GetField(200).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureCD).mStrContent);
             return;
         }
 
         if (mMiningPt.IsProtected())
         {
             //目标处于保护状态
-            CommonTip.PushMsg(Table<StrDicField>.GetField(211).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureProtect).mStrContent);
             return;
         }
 
@@ -388,7 +388,7 @@ public class StarCaptureDlg : MonoBehaviour
             if (pt.mProtectTime != 0 &&
                     pt.mProtectTime > nSecTime)
             {
-                string szMsg = Table<StrDicField>.GetField(698).mStrContent;
+                string szMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureUseLostPortect).mStrContent;
                 AgainToVerify.ShowVerifyInfo(szMsg, CaptureEnsure);
                 return;
             }
@@ -432,20 +432,20 @@ public class StarCaptureDlg : MonoBehaviour
         // limit, stock.
         if (Player.PlayerBase.mCapture.GetRobLeaveTimesToday() <= 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(201).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.StarRobMaxTimes).mStrContent);
             return;
         }
 
         if (mMiningPt.IsPlayerState() == false)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(210).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.RobMonster).mStrContent);
             return;
         }
 
         if (mMiningPt.IsProtected())
         {
             //目标处于保护状态
-            CommonTip.PushMsg(Table<StrDicField>.GetField(211).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureProtect).mStrContent);
             return;
         }
 
@@ -453,14 +453,14 @@ public class StarCaptureDlg : MonoBehaviour
         if (mMiningPt.mRobCount >= nTodayBeRobMax)
         {
             //该星球被抢夺次数达到上限
-            CommonTip.PushMsg(Table<StrDicField>.GetField(218).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.StarRobMaxTimesMine).mStrContent);
             return;
         }
 
         uint nStock = mMiningPt.mStock;
         if (nStock <= 0)
         {
-            string szMsg = string.Format(Table<StrDicField>.GetField(533).mStrContent, mMiningPt.GetOwnerName());
+            string szMsg = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.StarRobZeroRes).mStrContent, mMiningPt.GetOwnerName());
             CommonTip.PushMsg(szMsg);
             return;
         }
@@ -475,7 +475,7 @@ public class StarCaptureDlg : MonoBehaviour
             // time.
             if (pt.mProtectTime > pt.mInvadeTime)
             {
-                string szMsg = Table<StrDicField>.GetField(698).mStrContent;
+                string szMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureUseLostPortect).mStrContent;
                 AgainToVerify.ShowVerifyInfo(szMsg, RobEnsure);
                 return;
             }
@@ -516,7 +516,7 @@ public class StarCaptureDlg : MonoBehaviour
 
         if (mMiningPt.mStock <= 0)
         {
-            string szMsg = Table<StrDicField>.GetField(186).mStrContent;
+            string szMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureGatherEmpty).mStrContent;
             CommonTip.PushMsg(szMsg);
             return;
         }
@@ -530,7 +530,7 @@ public class StarCaptureDlg : MonoBehaviour
         Player.SendMessage(cg, Player.GameSession);
 
         Close();
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent);
     }
 
     //显示公用

@@ -62,12 +62,12 @@ public class StarCaptureDlgStateGather : MonoBehaviour
 
         if (pt.IsProtected())
         {
-            string szMsg = Table<StrDicField>.GetField(184).mStrContent;
+            string szMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.MiningProtected).mStrContent;
             uiProtectState.text = szMsg;
         }
         else
         {
-            string szMsg = Table<StrDicField>.GetField(185).mStrContent;
+            string szMsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.MiningNoProtect).mStrContent;
             uiProtectState.text = szMsg;
         }
 

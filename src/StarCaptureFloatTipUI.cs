@@ -69,7 +69,7 @@ public class StarCaptureFloatTipUI : MonoBehaviour
             cg.mMiningPointID = mPt.mID;
             Player.SendMessage(cg, Player.GameSession);
 
-            WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent);
+            WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent);
         }
         else
         {
@@ -133,7 +133,7 @@ public class StarCaptureFloatTipUI : MonoBehaviour
         }
         else
         {
-            uiStock.text = "" + Table<StrDicField>.GetField(280).mStrContent;
+            uiStock.text = "" + Table<StrDicField>.GetField((int)STRDIC_TYPE.MingPointMonsterStock).mStrContent;
         }
 
         if (pt.mDoubleOut)

@@ -461,7 +461,7 @@ public class StarCaptureMainUI : MonoBehaviour
 
         UIMgr.GetInstence().ShowUI(PathConfig.BattleRecordUI, (int)CGReqBtRecord.ReqBtRecordType.OP_TYPE_MINING);
         // String 299 is the text shown while waiting for the server.
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent);
     }
 
 
@@ -475,7 +475,7 @@ public class StarCaptureMainUI : MonoBehaviour
         // Daily item-use limit reached; string 685 takes the limit as its format argument.
         if (robItemCount >= maxRobCount)
         {
-            string tip = Table<StrDicField>.GetField(685).mStrContent;
+            string tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.UsetItemCaptureRobMaxCount).mStrContent;
 
             string str = string.Format(tip, maxRobCount);
             CommonTip.PushMsg(str);
@@ -487,7 +487,7 @@ public class StarCaptureMainUI : MonoBehaviour
         {
             ItemField itemField = Table<ItemField>.GetField(itemID);
 
-            string tip = Table<StrDicField>.GetField(686).mStrContent;
+            string tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemCaptureRobNoItem).mStrContent;
             string str = string.Format(tip, itemField.mItemName);
             CommonTip.PushMsg(str);
             return;

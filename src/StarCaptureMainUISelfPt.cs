@@ -13,7 +13,7 @@ public class StarCaptureMainUISelfPt : MonoBehaviour
         // uint.MaxValue means the player has captured no point; string 207 is shown instead.
         if (mMiningPointID == uint.MaxValue)
         {
-            string str = Table<StrDicField>.GetField(207).mStrContent;
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureJumpNoArea).mStrContent;
             CommonTip.PushMsg(str);
 
             return;
@@ -24,7 +24,7 @@ public class StarCaptureMainUISelfPt : MonoBehaviour
         // that star.
         if (Player.TargetID != miningPointField.mMiningStarID)
         {
-            string tip = Table<StrDicField>.GetField(480).mStrContent;
+            string tip = Table<StrDicField>.GetField((int)STRDIC_TYPE.CaptureSelfOtherStar).mStrContent;
             MapDeployField mapDeployField = Table<MapDeployField>.GetField(miningPointField.mMiningStarID);
             string str = string.Format(tip, mapDeployField.DeployName);
 
@@ -36,7 +36,7 @@ public class StarCaptureMainUISelfPt : MonoBehaviour
         cgStarCapture.mSendType = (byte)CGStarCapture.MsgSendType.ReqPoint;
         cgStarCapture.mMiningPointID = mMiningPointID;
         Player.SendMessage(cgStarCapture, Player.GameSession);
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent);
     }
 
 }

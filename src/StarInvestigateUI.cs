@@ -262,7 +262,7 @@ public class StarRsConditionUIMain : MonoBehaviour
         // This check is needed here, because otherwise the survey request would still be sent.
         if (0 >= PlayerInterface.GetStarResearchCount(this.mStarID))  // 需要判断不然会发送
         {
-            string str = Table<StrDicField>.GetField(108).mStrContent;  //今天此地无法进行调查了
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.StarRsTimesLimit).mStrContent;  //今天此地无法进行调查了
             CommonTip.PushMsg(str);
             this.Close();
             return;
@@ -271,7 +271,7 @@ public class StarRsConditionUIMain : MonoBehaviour
         bool bDisCount = DisCountTool();
         if (!bDisCount)
         {
-            string str = Table<StrDicField>.GetField(109).mStrContent;  //无足够扫描道具
+            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.StarRsToolLimit).mStrContent;  //无足够扫描道具
             CommonTip.PushMsg(str);
             this.Close();
             return;

@@ -344,7 +344,7 @@ public class StatesInfoPanel : MonoBehaviour
                 {
                     if (!StatesInfoPanel.TransmitCheck(Player.TargetID))
                     {
-                        CommonTip.PushMsg(Table<StrDicField>.GetField(269).mStrContent);
+                        CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TargetCanNotTransmitTo).mStrContent);
                         return;
                     }
                     if (Player.SailEndTime > Player.GetCurServerTime())
@@ -636,7 +636,7 @@ public class StatesInfoPanel : MonoBehaviour
                 
                 string tValueStr = GameTool.GetStrTimeBySecond(remainTime).ToString();
 
-                string infoStr = string.Concat(bulidField.mName, string.Format(Table<StrDicField>.GetField(240).mStrContent, tValueStr).ToString());
+                string infoStr = string.Concat(bulidField.mName, string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildingConstructing).mStrContent, tValueStr).ToString());
 
                 strList.Add(infoStr);
             }
@@ -646,7 +646,7 @@ public class StatesInfoPanel : MonoBehaviour
         else
         {
             // Idle text shows used and total build queues, e.g. 3/5.
-            string tLog = Table<StrDicField>.GetField(72).mStrContent + " " + HomeData.GetBuildingCount() + "/" + Player.PlayerBase.GetBuildQueueCount();
+            string tLog = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildQueue).mStrContent + " " + HomeData.GetBuildingCount() + "/" + Player.PlayerBase.GetBuildQueueCount();
             infoBars[i].SetStateInfo(tLog);
 
             infoBars[i].ResetStateInfo();
@@ -729,7 +729,7 @@ public class StatesInfoPanel : MonoBehaviour
 
                 string tValueStr = GameTool.GetStrTimeBySecond(remainTime).ToString();
 
-                string infoStr = string.Concat(bulidField.mName, string.Format(Table<StrDicField>.GetField(241).mStrContent, tValueStr).ToString());
+                string infoStr = string.Concat(bulidField.mName, string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopsProducing).mStrContent, tValueStr).ToString());
 
                 strList.Add(infoStr);
             }
@@ -738,7 +738,7 @@ public class StatesInfoPanel : MonoBehaviour
         }
         else
         {
-            string tLog = Table<StrDicField>.GetField(242).mStrContent;
+            string tLog = Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFacWastIdling).mStrContent;
             infoBars[i].SetStateInfo(tLog);
 
             infoBars[i].ResetStateInfo();
@@ -834,7 +834,7 @@ public class StatesInfoPanel : MonoBehaviour
         }
         else
         {
-            string tLog = Table<StrDicField>.GetField(244).mStrContent;
+            string tLog = Table<StrDicField>.GetField((int)STRDIC_TYPE.TechCenterIdling).mStrContent;
             infoBars[i].SetStateInfo(tLog);
 
             infoBars[i].ResetStateInfo();
@@ -894,13 +894,13 @@ public class StatesInfoPanel : MonoBehaviour
                 return;
             }
 
-            string tLog = string.Format(Table<StrDicField>.GetField(245).mStrContent, GameTool.GetStrTimeBySecond((int)secStamp)).ToString();
+            string tLog = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.MainShipSailing).mStrContent, GameTool.GetStrTimeBySecond((int)secStamp)).ToString();
 
             infoBars[i].SetStateInfo(tLog);
         }
         else
         {
-            string tLog = Table<StrDicField>.GetField(246).mStrContent;
+            string tLog = Table<StrDicField>.GetField((int)STRDIC_TYPE.MainShipStandingBy).mStrContent;
             infoBars[i].SetStateInfo(tLog);
 
             infoBars[i].ResetStateInfo();

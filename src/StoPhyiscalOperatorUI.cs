@@ -112,7 +112,7 @@ public class StoPhyiscalOperatorUI : MonoBehaviour
             {
                 bAddTips = true;
             }
-            CommonTip.PushMsg(Table<StrDicField>.GetField(529).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MaxEnergyCount).mStrContent);
             return;
         }
         ++mnCount;
@@ -137,7 +137,7 @@ public class StoPhyiscalOperatorUI : MonoBehaviour
             {
                 bDelTips = true;
             }
-            CommonTip.PushMsg(Table<StrDicField>.GetField(530).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MinEnergyCount).mStrContent);
             return;
         }
         --mnCount;
@@ -170,7 +170,7 @@ public class StoPhyiscalOperatorUI : MonoBehaviour
             // Stored amount is a ushort; the cap from GetMaxCount keeps the sum at or under the
             // storage capacity.
             Player.PlayerBase.muStoragePhysicalCount += (ushort)mnCount;
-            strTips = Table<StrDicField>.GetField(531).mStrContent;
+            strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.StorageEnergySucc).mStrContent;
         }
         else if (mMsgType == CGStoragePhyiscal.CGStoragePhysicalType.GetPhysicalByStorage)
         {
@@ -180,7 +180,7 @@ public class StoPhyiscalOperatorUI : MonoBehaviour
             }
             Player.PlayerBase.muStoragePhysicalCount -= (ushort)mnCount;
             PhysicalInterface.AddPhy(mnCount);
-            strTips = Table<StrDicField>.GetField(532).mStrContent;
+            strTips = Table<StrDicField>.GetField((int)STRDIC_TYPE.GetStorageEnergySucc).mStrContent;
         }
         if(!string.IsNullOrEmpty(strTips))
         {
@@ -198,7 +198,7 @@ public class StoPhyiscalOperatorUI : MonoBehaviour
     {
         if(mnCount <= 1)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(530).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MinEnergyCount).mStrContent);
             return;
         }
         mnCount = 1;
@@ -209,7 +209,7 @@ public class StoPhyiscalOperatorUI : MonoBehaviour
     {
         if (mnCount >= GetMaxCount())
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(529).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.MaxEnergyCount).mStrContent);
             return;
         }
         mnCount = GetMaxCount();
@@ -249,11 +249,11 @@ public class StoPhyiscalOperatorUI : MonoBehaviour
         string tips = string.Empty;
         if (type == CGStoragePhyiscal.CGStoragePhysicalType.StoragePhysical)
         {
-            tips = string.Format(Table<StrDicField>.GetField(527).mStrContent, GetMaxCount());
+            tips = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.CanStorageEnergyCount).mStrContent, GetMaxCount());
         }
         else if(type == CGStoragePhyiscal.CGStoragePhysicalType.GetPhysicalByStorage)
         {
-            tips = string.Format(Table<StrDicField>.GetField(528).mStrContent, Player.PlayerBase.muStoragePhysicalCount);
+            tips = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.CanGetStorageEnergyCount).mStrContent, Player.PlayerBase.muStoragePhysicalCount);
         }
         mTips.text = tips;
     }

@@ -44,13 +44,13 @@ public class StoragePhyiscalUI : MonoBehaviour
         // picker stays closed.
         if (PhysicalInterface.GetPhy() <= 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(524).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotStorageEnergy).mStrContent);
             return;
         }
         UInt32 tMaxCount = HomeData.GetStoPhyiscalCount();
         if(Player.PlayerBase.muStoragePhysicalCount >= tMaxCount)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(525).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.FullStorageEnergy).mStrContent);
             return;
         }
         // Init must run before the picker is activated so its type and count are set first.
@@ -62,7 +62,7 @@ public class StoragePhyiscalUI : MonoBehaviour
     {
         if (Player.PlayerBase.muStoragePhysicalCount <= 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(526).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotGetEnergy).mStrContent);
             return;
         }
         mOperatorUI.GetComponent<StoPhyiscalOperatorUI>().Init(CGStoragePhyiscal.CGStoragePhysicalType.GetPhysicalByStorage);
@@ -71,7 +71,7 @@ public class StoragePhyiscalUI : MonoBehaviour
 
     void ShowUI()
     {
-        mLabelTips.text = Table<StrDicField>.GetField(523).mStrContent;
+        mLabelTips.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.EnergyUITips).mStrContent;
     }
 
     void Update()
@@ -79,6 +79,6 @@ public class StoragePhyiscalUI : MonoBehaviour
         // Redrawn every frame so the bar follows changes from deposits, withdrawals and capacity
         // upgrades.
         UInt32 tMaxCount = HomeData.GetStoPhyiscalCount();
-        mBarLabel.text = Table<StrDicField>.GetField(522).mStrContent + Player.PlayerBase.muStoragePhysicalCount.ToString() + "/" + tMaxCount.ToString();
+        mBarLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.EnergyMaxCount).mStrContent + Player.PlayerBase.muStoragePhysicalCount.ToString() + "/" + tMaxCount.ToString();
     }
 }

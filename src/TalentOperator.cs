@@ -150,7 +150,7 @@ public class TalentOperator
             //检查等级
             if(Player.PlayerBase.muLevel < tfNext.mActiveLevel)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(669).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TalentPreNeedPoint).mStrContent);
                 return false;
             }
             //寻找空闲

@@ -18,7 +18,7 @@ public class TeamConfirm : MonoBehaviour
             return;
         }
 
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent, 0f, false,
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent, 0f, false,
             WaitUpdateType.Normal);
         Curtain.ShowCurtain(CurtainReady);
     }
@@ -26,7 +26,7 @@ public class TeamConfirm : MonoBehaviour
     private void AgainConfirmed(GameObject go)
     {
         AgainToVerify.CloseVerifyUI();
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent, 0f, false,
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent, 0f, false,
             WaitUpdateType.Normal);
         Curtain.ShowCurtain(CurtainReady);
     }

@@ -560,7 +560,7 @@ public class TechCenterDelegate
 			// 检测增加之后是否满仓
 			if (ItemOperate.CanAddItem(itemArch) == false)
 			{
-				CommonTip.PushMsg(Table<StrDicField>.GetField(281).mStrContent);
+				CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.BagFull).mStrContent);
 				return;
 			}
 
@@ -618,7 +618,7 @@ public class TechCenterDelegate
             // 检测增加之后是否满仓
             if (ItemOperate.CanAddItem(itemArch) == false)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(281).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.BagFull).mStrContent);
                 return;
             }
             CostAndGetTipDataList AddInfos = new CostAndGetTipDataList();

@@ -286,7 +286,7 @@ public class TechLvUpCofirmMain : TechCenterTmplPanel
                 skillStaticData.GetSkillDesc(
                 TalentOperator.TalentData, (uint)mTroopTab1.ID));
             SetLabelText(cd1Label,
-                string.Format(Table<StrDicField>.GetField(174).mStrContent, (skillStaticData.cd / 1000f).ToString("f1")));
+                string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SkillCD).mStrContent, (skillStaticData.cd / 1000f).ToString("f1")));
         }
 
         SetLabelText(lvLabel2, StrDicField.GetStr(STRDIC_TYPE.LVStringEx) + ":" + mTechLv2);
@@ -307,7 +307,7 @@ public class TechLvUpCofirmMain : TechCenterTmplPanel
                 skillStaticData.GetSkillDesc(
                 TalentOperator.TalentData, (uint)mTroopTab2.ID));
             SetLabelText(cd2Label,
-                string.Format(Table<StrDicField>.GetField(174).mStrContent, (skillStaticData.cd / 1000f).ToString("f1")));
+                string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.SkillCD).mStrContent, (skillStaticData.cd / 1000f).ToString("f1")));
         }
     }
     #endregion

@@ -117,7 +117,7 @@ public class TopListMain: MonoBehaviour
 		}
 		mPage ++;
 		Player.SendMessage(new CSReqTopList(){CRC=ArenaOpeate.GetCRC(mPage),Page =mPage}, Player.GameSession);
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent, 0, false, WaitUpdateType.Normal);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent, 0, false, WaitUpdateType.Normal);
 	}
 
 	/// <summary>

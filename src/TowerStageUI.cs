@@ -383,7 +383,7 @@ public class TowerStageUI : MonoBehaviour
 
 	void OnClkBtnReset(GameObject obj)
 	{
-		string strmsg = Table<StrDicField>.GetField(481).mStrContent;
+		string strmsg = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetTowerFubenTip).mStrContent;
 		AgainToVerify.ShowVerifyInfo(strmsg, OnConfrimReset,SettingMgr.PlayFlag.Play_FuBen_Reset);	
 	}
 	void OnConfrimReset(GameObject obj)

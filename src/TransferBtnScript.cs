@@ -61,7 +61,7 @@ public class TransferBtnScript : MonoBehaviour {
             // into one use.
             if (token < needToken)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(170).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenEmptyRefuseTransmit).mStrContent);
                 return;
             }
             TransmitCurrencyCmd cmd = new TransmitCurrencyCmd();

@@ -506,7 +506,7 @@ public partial class TroopFactoryMain : MonoBehaviour
             // shown instead.
             if (mCanMakeFragTypeList.Count == 0)
             {
-                string str = Table<StrDicField>.GetField(485).mStrContent;
+                string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryNoFrag).mStrContent;
                 CommonTip.PushMsg(str);
 				
                 return false;

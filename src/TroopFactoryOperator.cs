@@ -386,7 +386,7 @@ public class TroopFactoryOperator : MonoBehaviour
         // CheckCanGaterTroops always returns true, so this check never blocks.
         if (!CheckCanGaterTroops(nItemVolume))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(169).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopsStorageFull).mStrContent);
             return;
         }
         uint uGainTroopNum = 0;
@@ -677,7 +677,7 @@ public class TroopFactoryOperator : MonoBehaviour
 
         if (!CheckCanGaterTroops(nItemVolume))
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(169).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopsStorageFull).mStrContent);
             return false;
         }
 

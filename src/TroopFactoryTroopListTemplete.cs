@@ -167,13 +167,13 @@ public class TroopFactoryTroopListTemplete : MonoBehaviour {
   uiName.text = field.mName;
   uiTips.text = field.mInfo;
   uiSuperTips.text = "" + field.mSuperInfo;
-  uiHit.text = Table<StrDicField>.GetField(28).mStrContent + " " + field.GetHit(TalentOperator.TalentData);
-  uiMiss.text = Table<StrDicField>.GetField(29).mStrContent + " " + field.GetMiss(TalentOperator.TalentData);
-  uiAttack.text = Table<StrDicField>.GetField(30).mStrContent + " " + field.GetAttack(TalentOperator.TalentData);
-  uiDefiece.text = Table<StrDicField>.GetField(31).mStrContent + " " + field.GetDefence(TalentOperator.TalentData);
-  uiHp.text = Table<StrDicField>.GetField(32).mStrContent + " " + field.GetShield(TalentOperator.TalentData);
+  uiHit.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Hit).mStrContent + " " + field.GetHit(TalentOperator.TalentData);
+  uiMiss.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Miss).mStrContent + " " + field.GetMiss(TalentOperator.TalentData);
+  uiAttack.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Attack).mStrContent + " " + field.GetAttack(TalentOperator.TalentData);
+  uiDefiece.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Defence).mStrContent + " " + field.GetDefence(TalentOperator.TalentData);
+  uiHp.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Shield).mStrContent + " " + field.GetShield(TalentOperator.TalentData);
 
-  string curStr = Table<StrDicField>.GetField(73).mStrContent;
+  string curStr = Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryTroopLv).mStrContent;
 
   uiLv.text = curStr + field.mLv;
 
@@ -230,7 +230,7 @@ public class TroopFactoryTroopListTemplete : MonoBehaviour {
   uiNeedTime.text = GameTool.GetStrTimeBySecond((int)field.mMakeNeedTime);
  }
  void SetErrorTipBuild(int nBuildLv) {
-  string str = Table<StrDicField>.GetField(74).mStrContent;
+  string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryBuildOpenLv).mStrContent;
   string content = string.Format(str, nBuildLv);
   UILabel lable = uiErrorTips.GetComponent<UILabel>();
   lable.text = content;
@@ -240,7 +240,7 @@ public class TroopFactoryTroopListTemplete : MonoBehaviour {
   uiLvStr.gameObject.SetActive(false);
  }
  void SetErrorTipTec(int nTec) {
-  string str = Table<StrDicField>.GetField(342).mStrContent;
+  string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryTecNoOpen).mStrContent;
   UILabel lable = uiErrorTips.GetComponent<UILabel>();
   lable.text = str;
   lable.color = GameTool.StringToColor("FF4C4C");

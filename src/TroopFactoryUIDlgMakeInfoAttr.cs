@@ -54,24 +54,24 @@ public class TroopFactoryUIDlgMakeInfoAttr : MonoBehaviour
   uiImg.gameObject.GetComponent<SpriteLoader>().spriteName = field.spriteName;
 
 
-  uiAttack.text = Table<StrDicField>.GetField(30).mStrContent;
+  uiAttack.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Attack).mStrContent;
   uiAttackNum.text = field.GetAttack(TalentOperator.TalentData).ToString();
 
-  uiDefcence.text = Table<StrDicField>.GetField(31).mStrContent;
+  uiDefcence.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Defence).mStrContent;
   uiDefcenceNum.text = field.GetDefence(TalentOperator.TalentData).ToString();
 
 
-  uiHit.text = Table<StrDicField>.GetField(28).mStrContent;
+  uiHit.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Hit).mStrContent;
   uiHitNum.text = field.GetHit(TalentOperator.TalentData).ToString() + "%";
 
 
-  uiMiss.text = Table<StrDicField>.GetField(29).mStrContent;
+  uiMiss.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Miss).mStrContent;
   uiMissNum.text = field.GetMiss(TalentOperator.TalentData).ToString() + "%";
 
-  uiHp.text = Table<StrDicField>.GetField(32).mStrContent;
+  uiHp.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.Shield).mStrContent;
   uiHpNum.text = field.GetShield(TalentOperator.TalentData).ToString();
 
-  uiCmd.text = Table<StrDicField>.GetField(442).mStrContent;
+  uiCmd.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.AttributeCommand).mStrContent;
   uiCmdNum.text = field.GetCommand(TalentOperator.TalentData).ToString();
 
   // Only the last valid skill slot is shown. If no skill is valid, the skill labels keep their
@@ -85,7 +85,7 @@ public class TroopFactoryUIDlgMakeInfoAttr : MonoBehaviour
     uiSkillName.text = skillField.mSpellName;
     int nSkillCd = skillField.GetSkillCD(TalentOperator.TalentData, nTroopID);
     // The CD is in milliseconds and shown with one decimal: 2500 gives "2.5" plus the unit string.
-    uiSkillCdTime.text = (nSkillCd / 1000.0f).ToString("f1") + Table<StrDicField>.GetField(133).mStrContent;
+    uiSkillCdTime.text = (nSkillCd / 1000.0f).ToString("f1") + Table<StrDicField>.GetField((int)STRDIC_TYPE.Second).mStrContent;
     uiSkillInfo.text = skillField.GetSkillDesc(TalentOperator.TalentData, nTroopID);
    }
   }

@@ -108,11 +108,11 @@ public class TroopFactoryUIDlgMakeInfoProduce : MonoBehaviour {
     int resultnum = heart + makecount;
     int result = maxnum - resultnum;
     if (result >= mField.mStarHingCoint) {
-     CommonTip.PushMsg(Table<StrDicField>.GetField(449).mStrContent);
+     CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryMakeMaxProduce).mStrContent);
     }
     else {
      RefreshLabel(mCurMakeCount, curMax);
-     CommonTip.PushMsg(Table<StrDicField>.GetField(448).mStrContent);
+     CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryMakeMaxHinge).mStrContent);
     }
     return;
    }
@@ -202,10 +202,10 @@ public class TroopFactoryUIDlgMakeInfoProduce : MonoBehaviour {
     int resultnum = heart + makecount;
     int result = maxnum - resultnum;
     if (result >= mField.mStarHingCoint) {
-     CommonTip.PushMsg(Table<StrDicField>.GetField(449).mStrContent);
+     CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryMakeMaxProduce).mStrContent);
     }
     else {
-     CommonTip.PushMsg(Table<StrDicField>.GetField(448).mStrContent);
+     CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryMakeMaxHinge).mStrContent);
     }
    }
   }
@@ -217,7 +217,7 @@ public class TroopFactoryUIDlgMakeInfoProduce : MonoBehaviour {
  }
  void EnsureMake(GameObject go) {
   if (mCurMakeCount <= 0) {
-   CommonTip.PushMsg(Table<StrDicField>.GetField(448).mStrContent);
+   CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryMakeMaxHinge).mStrContent);
    return;
   }
   if (mTabID != UInt32.MaxValue) {

@@ -45,7 +45,7 @@ public class TroopLookOnUITroopTemplete : MonoBehaviour
         {
             if(mState != 2)
             {
-                uiTime.text = Table<StrDicField>.GetField(226).mStrContent;
+                uiTime.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopLookMakeOver).mStrContent;
                 uiBgIng.SetActive(false);
                 uiBgRing.SetActive(true);
 

@@ -33,7 +33,7 @@ public class UIEquipDrag : MonoBehaviour
         // The level check runs before any request is sent. String 115 is shown instead.
         if (Player.PlayerBase.muLevel < Field.mUseLevel)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(115).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.UseEquipLevelLow).mStrContent);
             return;
         }
 

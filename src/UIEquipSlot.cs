@@ -303,7 +303,7 @@ public class UIEquipSlot : MonoBehaviour
         // The bag holds at most 48 equips. String 105 is shown when it is full.
         if (Player.Equips.Count >= 48)
         { 
-            CommonTip.PushMsg(Table<StrDicField>.GetField(105).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.EquipUnUseError).mStrContent);
             return;
         }
         Replace(item.EquipGUID);

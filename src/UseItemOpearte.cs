@@ -31,7 +31,7 @@ public class UseItemOpearte
         if (pItem.mUseLevel > Player.PlayerBase.muLevel)
         {
             //升级可以使用
-            CommonTip.PushMsg(Table<StrDicField>.GetField(405).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemLevelLow).mStrContent);
             return false;
         }
 
@@ -239,7 +239,7 @@ public class UseItemOpearte
             // This only builds the text. The experience itself is added by UseItem after success.
             if (pTab.mExp > 0)
             {
-                strValue += string.Format(Table<StrDicField>.GetField(192).mStrContent, pTab.mExp * nCount);
+                strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetExpTip).mStrContent, pTab.mExp * nCount);
                 strValue += " ";
             }
             if (pTab.mCommExp > 0)
@@ -250,7 +250,7 @@ public class UseItemOpearte
                 Player.AddCommanderExp((uint)(pTab.mCommExp * nCount));
 
                 tipDatas.AddMoney(CurrencyType.CMDEXP, (uint)(pTab.mCommExp * nCount));
-                strValue += string.Format(Table<StrDicField>.GetField(581).mStrContent, pTab.mCommExp * nCount);
+                strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetCommanderExpTip).mStrContent, pTab.mCommExp * nCount);
                 strValue += " ";
             }
 
@@ -258,7 +258,7 @@ public class UseItemOpearte
             {
                 Player.AddTalentPoint((uint)(pTab.mTalentPoint * nCount));
 
-                strValue += string.Format(Table<StrDicField>.GetField(732).mStrContent, (uint)(pTab.mTalentPoint * nCount));
+                strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetTalentPointTip).mStrContent, (uint)(pTab.mTalentPoint * nCount));
                 strValue += " ";
             }
 
@@ -281,28 +281,28 @@ public class UseItemOpearte
                 switch (i)
                 {
                     case 0:
-                        strValue += string.Format(Table<StrDicField>.GetField(196).mStrContent, currencyAdd);
+                        strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetRmbTip).mStrContent, currencyAdd);
                         break;
                     case 5:
-                        strValue += string.Format(Table<StrDicField>.GetField(198).mStrContent, currencyAdd);
+                        strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetPhysicalTip).mStrContent, currencyAdd);
                         break;
                     case 1:
-                        strValue += string.Format(Table<StrDicField>.GetField(193).mStrContent, currencyAdd);
+                        strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetKejingTip).mStrContent, currencyAdd);
                         break;
                     case 2:
-                        strValue += string.Format(Table<StrDicField>.GetField(194).mStrContent, currencyAdd);
+                        strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetZhongqingTip).mStrContent, currencyAdd);
                         break;
                     case 3:
-                        strValue += string.Format(Table<StrDicField>.GetField(195).mStrContent, currencyAdd);
+                        strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetAnwuzhiTip).mStrContent, currencyAdd);
                         break;
                     case 6:
-                        strValue += string.Format(Table<StrDicField>.GetField(199).mStrContent, currencyAdd);
+                        strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetTransmitTip).mStrContent, currencyAdd);
                         break;
                     case 9:
-                        strValue += string.Format(Table<StrDicField>.GetField(272).mStrContent, currencyAdd);
+                        strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetBuildQueueTips).mStrContent, currencyAdd);
                         break;
                     case 10:
-                        strValue += string.Format(Table<StrDicField>.GetField(578).mStrContent, currencyAdd);
+                        strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetWaferTips).mStrContent, currencyAdd);
                         break;
                 }
 
@@ -338,7 +338,7 @@ public class UseItemOpearte
 
             if (bMagic)
             {
-                strValue += string.Format(Table<StrDicField>.GetField(197).mStrContent);
+                strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetMagicaddTip).mStrContent);
                 strValue += " ";
             }
             else
@@ -348,7 +348,7 @@ public class UseItemOpearte
                 if (pTab.mMagicFlag == 1)
                 {
                     //不能使用魔法阵
-                    CommonTip.PushMsg(Table<StrDicField>.GetField(735).mStrContent);
+                    CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryYetOpen).mStrContent);
                     return false;
                 }
             }
@@ -359,7 +359,7 @@ public class UseItemOpearte
             // shows its text twice.
             if (strValue.Length > 0)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(472).mStrContent + strValue);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetSomething).mStrContent + strValue);
             }
         }
         else
@@ -413,11 +413,11 @@ public class UseItemOpearte
 				ItemField pitem=Table<ItemField>.GetField((int)uItemID);
 				if(pitem.mLogicType==(int)ItemLogicType.eRan)
 				{
-					strValue+=Table<StrDicField>.GetField(932).mStrContent;
+					strValue+=Table<StrDicField>.GetField((int)STRDIC_TYPE.GetCommanderChip).mStrContent;
 				}
 				else
 				{
-					strValue+=Table<StrDicField>.GetField(723).mStrContent;
+					strValue+=Table<StrDicField>.GetField((int)STRDIC_TYPE.GetTroopItem).mStrContent;
 				}
 				strValue+=" ";
 			}
@@ -453,7 +453,7 @@ public class UseItemOpearte
 
         if (strValue.Length > 0)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(472).mStrContent + strValue);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetSomething).mStrContent + strValue);
         }
 
         CostAndGetTipLogic.PushCommonTip(CostAndGetTipCommonType.eGet_UseCommonItem, tipDatas);
@@ -472,7 +472,7 @@ public class UseItemOpearte
         if (Player.Commander.Count + uCount > 10)
         {
             //指挥官达上限，不能添加新指挥官
-            CommonTip.PushMsg(Table<StrDicField>.GetField(90).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.CommanderLimitCount).mStrContent);
 
             return false;
         }
@@ -507,7 +507,7 @@ public class UseItemOpearte
         if (uMining == uint.MaxValue)
         {
             //未在保护敌方俘虏，该道具无效，不消耗该道具，且提示给玩家
-            string strTip = Table<StrDicField>.GetField(697).mStrContent;
+            string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemCaptureProtectCardNoCapture).mStrContent;
             strTip = string.Format(strTip, mItem.mItemName);
             //弹出tip
             CommonTip.PushMsg(strTip);
@@ -519,7 +519,7 @@ public class UseItemOpearte
         uint uUseCount = (uint)Player.PlayerBase.GetPlayerMD(GameMD.MD_ROB_ITEM_USE_COUNT);
         if (uUseCount >= uOneDayCount)
         {
-            string strOver = Table<StrDicField>.GetField(685).mStrContent;
+            string strOver = Table<StrDicField>.GetField((int)STRDIC_TYPE.UsetItemCaptureRobMaxCount).mStrContent;
             strOver = string.Format(strOver, uOneDayCount.ToString());
 
             CommonTip.PushMsg(strOver);
@@ -544,7 +544,7 @@ public class UseItemOpearte
         if (uMining == uint.MaxValue)
         {
             //未在保护敌方俘虏，该道具无效，不消耗该道具，且提示给玩家
-            string strTip = Table<StrDicField>.GetField(697).mStrContent;
+            string strTip = Table<StrDicField>.GetField((int)STRDIC_TYPE.UseItemCaptureProtectCardNoCapture).mStrContent;
             strTip = string.Format(strTip, mItem.mItemName);
             //弹出tip
             CommonTip.PushMsg(strTip);

@@ -51,7 +51,7 @@ public class VipUI : MonoBehaviour
 
         // The label shows the real VIP level, which can be 0, even when level 1 rewards are
         // displayed.
-        mCurVipLvLabel.text = string.Format(Table<StrDicField>.GetField(520).mStrContent, Player.GetVIPLevel());
+        mCurVipLvLabel.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.CurVipLv).mStrContent, Player.GetVIPLevel());
 
         mTrsObj.SetActive(true);
         // Adds PanelLoader only once, since RefreshUI may run again on the same object.

@@ -13,7 +13,7 @@ public class VitalityMgr
 	{
 		if( false == IsCanGetAward( aiAward ) )
 		{
-			CommonTip.PushMsg( Table<StrDicField>.GetField(301).mStrContent );
+			CommonTip.PushMsg( Table<StrDicField>.GetField((int)STRDIC_TYPE.VitalityAwardGetFail).mStrContent );
 			EventMgr.FireEvent(EventEnum.OnRefreshVitality);
 			return ;
 		}
@@ -37,7 +37,7 @@ public class VitalityMgr
 		//是否有足够的格子生成 道具
 		if( false == ItemOperate.CanAddItem( listNewItem ) )
 		{
-			CommonTip.PushMsg( Table<StrDicField>.GetField(281).mStrContent );
+			CommonTip.PushMsg( Table<StrDicField>.GetField((int)STRDIC_TYPE.BagFull).mStrContent );
 			return ;
 		}
 		
@@ -76,7 +76,7 @@ public class VitalityMgr
 		SetGetAwardFlag( aiAward , true );
 		
 		/////////
-		CommonTip.PushMsg( Table<StrDicField>.GetField(300).mStrContent );
+		CommonTip.PushMsg( Table<StrDicField>.GetField((int)STRDIC_TYPE.VitalityAwardGetSucess).mStrContent );
 		EventMgr.FireEvent(EventEnum.OnRefreshVitality);
 		EventMgr.FireEvent(EventEnum.OnVitalityChg);
 	}

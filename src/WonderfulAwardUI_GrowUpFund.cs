@@ -85,12 +85,12 @@ public class WonderfulAwardUI_GrowUpFund : MonoBehaviour
             return;
         }
 
-        uint lvNeed = Table<GameConfigField>.GetField(78).mValue;
+        uint lvNeed = Table<GameConfigField>.GetField((int)GameConfigKeys.GrowUpFundNeedVipLv).mValue;
         // Buying needs a minimum VIP level from config entry 78; the tip formats that level into
         // string 661.
         if (lvNeed > Player.GetVIPLevel())
         {
-            CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField(661).mStrContent, lvNeed));
+            CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyGrowUpFundNeedVipLv).mStrContent, lvNeed));
             return;
         }
 
@@ -99,7 +99,7 @@ public class WonderfulAwardUI_GrowUpFund : MonoBehaviour
         cmd.SetType(CurrencyLogicType.CULOGIC_GROWUPFUND);
         // The token price comes from config entry 79, the same value shown in mNeedTokenLa by
         // Init.
-        cmd.AddCost(CurrencyType.TOKEN, Table<GameConfigField>.GetField(79).mValue);
+        cmd.AddCost(CurrencyType.TOKEN, Table<GameConfigField>.GetField((int)GameConfigKeys.GrowUpFundNeedToken).mValue);
         CurrencyExProxy.UseCurrency(cmd);
     }
 
@@ -136,8 +136,8 @@ public class WonderfulAwardUI_GrowUpFund : MonoBehaviour
 
     void Init()
     {
-        mTipsLabel.text = Table<StrDicField>.GetField(658).mStrContent;
-        mNeedTokenLa.text = Table<GameConfigField>.GetField(79).mValue.ToString();
+        mTipsLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyGrowUpFund).mStrContent;
+        mNeedTokenLa.text = Table<GameConfigField>.GetField((int)GameConfigKeys.GrowUpFundNeedToken).mValue.ToString();
 
         if (Player.PlayerBase.GetPlayerParam(GameMD.MD_GROWUPFUND_FLAG) == 1)
         {

@@ -68,7 +68,7 @@ public class WonderfulAwardUI_GrowUpFundChild : MonoBehaviour {
         mTokenSprite.gameObject.GetComponent<SpriteLoader>().makePixel = true;
         mTokenSprite.gameObject.SetActive(true);
 
-        mTips1.text = string.Format(Table<StrDicField>.GetField(659).mStrContent, tab.muNeedLv);
+        mTips1.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GrowUpFundLv).mStrContent, tab.muNeedLv);
         mTips2.text = tab.mszTips;
         mTokenLabel.text = tab.mnToken.ToString();
 

@@ -67,7 +67,7 @@ public class WorldBossUI : MonoBehaviour
 			// Once the score period has expired, the attempt count no longer limits entry.
 			if(WorldBossLogic.IsScoreOverTime() == false && WorldBossLogic.GetCount() >= WorldBossLogic.GetMaxCount())
 			{
-				CommonTip.PushMsg( Table<StrDicField>.GetField(292).mStrContent );
+				CommonTip.PushMsg( Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldBossAttCountIsMax).mStrContent );
 				return;
 			}
 
@@ -78,7 +78,7 @@ public class WorldBossUI : MonoBehaviour
 		}
 		else
 		{
-			CommonTip.PushMsg( Table<StrDicField>.GetField(274).mStrContent );
+			CommonTip.PushMsg( Table<StrDicField>.GetField((int)STRDIC_TYPE.ActivityNotOpen).mStrContent );
 		}
 
 	}
@@ -87,18 +87,18 @@ public class WorldBossUI : MonoBehaviour
 	{
 		if(mbIsOpen == true)
 		{
-			CommonTip.PushMsg( Table<StrDicField>.GetField(275).mStrContent );
+			CommonTip.PushMsg( Table<StrDicField>.GetField((int)STRDIC_TYPE.Activity_Ing_Wait).mStrContent );
 		}
 		else if( WorldBossLogic.GetAwardIdx() > 0 )
 		{
 			if( WorldBossLogic.GetAwardFlag() == 0 )
 			{
-				string str = Table<StrDicField>.GetField(278).mStrContent;
+				string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.HadGetAward).mStrContent;
 				CommonTip.PushMsg( str );
 			}
 			else if( WorldBossLogic.IsAwardOverTime() == true )			//领取时间过期
 			{
-				string str = Table<StrDicField>.GetField(279).mStrContent;
+				string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.IsOverTime).mStrContent;
 				CommonTip.PushMsg( str );
 			}
 			else if( WorldBossLogic.IsCanGetAward() == true )
@@ -108,7 +108,7 @@ public class WorldBossUI : MonoBehaviour
 		}
 		else
 		{
-			string str = Table<StrDicField>.GetField(277).mStrContent;
+			string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.NoAward).mStrContent;
 			CommonTip.PushMsg( str );
 		}
 	}
@@ -117,7 +117,7 @@ public class WorldBossUI : MonoBehaviour
 	{
 		if(mbIsOpen == true)
 		{
-			CommonTip.PushMsg( Table<StrDicField>.GetField(275).mStrContent );
+			CommonTip.PushMsg( Table<StrDicField>.GetField((int)STRDIC_TYPE.Activity_Ing_Wait).mStrContent );
 		}
 		else
 		{
@@ -154,7 +154,7 @@ public class WorldBossUI : MonoBehaviour
 				labelAllScore.text = string.Empty + WorldBossLogic.GetScore();
 			}
 
-			string str = Table<StrDicField>.GetField(276).mStrContent;
+			string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.Calcing).mStrContent;
 			labelRank.text = str;
 			labelMoney.text = str;
 		}

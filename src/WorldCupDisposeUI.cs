@@ -285,7 +285,7 @@ public class WorldCupDisposeUI : MonoBehaviour
                     UIMgr.GetInstence().HideUI(PathConfig.WorldCupDisposeUI);
                     UIMgr.GetInstence().HideUI(PathConfig.AgaigVerifyUIDir);
 
-                    CommonTip.PushMsg(Table<StrDicField>.GetField(928).mStrContent);
+                    CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNowEnd).mStrContent);
                     return;
                 }
 
@@ -315,7 +315,7 @@ public class WorldCupDisposeUI : MonoBehaviour
                 UIMgr.GetInstence().HideUI(PathConfig.WorldCupDisposeUI);
                 UIMgr.GetInstence().HideUI(PathConfig.AgaigVerifyUIDir);
 
-                CommonTip.PushMsg(Table<StrDicField>.GetField(928).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNowEnd).mStrContent);
             }
             ShowBatCountDown();
         }
@@ -329,7 +329,7 @@ public class WorldCupDisposeUI : MonoBehaviour
         }
         if (PvpWorldCupManager.GetBatReady(mState) == 1)
         { 
-            AgainToVerify.ShowVerifyInfo(Table<StrDicField>.GetField(927).mStrContent, OnExit);
+            AgainToVerify.ShowVerifyInfo(Table<StrDicField>.GetField((int)STRDIC_TYPE.CloseUIReadyState).mStrContent, OnExit);
             return;
         }
         UIMgr.GetInstence().HideUI(PathConfig.WorldCupDisposeUI);       
@@ -631,7 +631,7 @@ public class WorldCupDisposeUI : MonoBehaviour
             return;
         }
         // 增加等待界面
-        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField(299).mStrContent, 0, false);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent, 0, false);
         // 转场
         Curtain.ShowCurtain(CurtainReady);
     }
@@ -681,7 +681,7 @@ public class WorldCupDisposeUI : MonoBehaviour
         
         if(PvpWorldCupManager.IsInSignUpTime() == false)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(916).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNotOperator).mStrContent);
             return;
         }
 
@@ -707,7 +707,7 @@ public class WorldCupDisposeUI : MonoBehaviour
             // 判断活动是否开启
             if(ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_WORLDCUPPRIMARY) == false)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(930).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupBatGroupEnd).mStrContent);
                 return;
             }
 
@@ -727,7 +727,7 @@ public class WorldCupDisposeUI : MonoBehaviour
         }
         else
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(900).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNotOpen).mStrContent);
         }
     }
 
@@ -774,7 +774,7 @@ public class WorldCupDisposeUI : MonoBehaviour
         {
             if(bUpdatBat == true)
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(903).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupCancelReady).mStrContent);
             }
             bUpdatBat = false;
             mCountDownLabel.gameObject.SetActive(false);
@@ -869,7 +869,7 @@ public class WorldCupDisposeUI : MonoBehaviour
                 {
                     mOverTimeLabel.gameObject.SetActive(false);
                 }
-                mOverTimeLabel.text = Table<StrDicField>.GetField(941).mStrContent + GameTool.GetStrTimeBySecond(iSpecsec);
+                mOverTimeLabel.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupBatCountDown).mStrContent + GameTool.GetStrTimeBySecond(iSpecsec);
             }
         }
     }

@@ -356,11 +356,11 @@ public class WorldCupFnalsGroupUI : MonoBehaviour {
         uint d = GameTool.GetWeekCount(PvpWorldCupManager.Get32Time());
         if ( u != d )
         {
-            mWinName.text = string.Format(Table<StrDicField>.GetField(936).mStrContent, rData.m_szName);
+            mWinName.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupUpWeek).mStrContent, rData.m_szName);
         }
         else
         {
-            mWinName.text = string.Format(Table<StrDicField>.GetField(937).mStrContent, rData.m_szName);
+            mWinName.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupCurWeek).mStrContent, rData.m_szName);
         }
     }
     void Clear()
@@ -438,7 +438,7 @@ public class WorldCupFnalsGroupUI : MonoBehaviour {
         // button was shown.
         if (PvpWorldCupManager.GetGameStateByActivity() != mState)
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(900).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNotOpen).mStrContent);
             return;
         }
 

@@ -383,7 +383,7 @@ public class WorldCupFnalsUI : MonoBehaviour
 
         if (PvpWorldCupManager.GetActivityTime())
         {
-            strStr = Table<StrDicField>.GetField(946).mStrContent;
+            strStr = Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupCurWeekRank).mStrContent;
             uRank = PvpWorldCupManager.Data.m_uRank;
             // A rank of 16 or better during the event shows the first reward the player can claim.
             if (uRank <= 16)
@@ -399,7 +399,7 @@ public class WorldCupFnalsUI : MonoBehaviour
         }
         else
         {
-            strStr = Table<StrDicField>.GetField(945).mStrContent;
+            strStr = Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupUpWeekRank).mStrContent;
             uRank = PvpWorldCupManager.GetLocalRank();
             nAwardId = PvpWorldCupManager.GetAwardIDByBattleRet();
         }

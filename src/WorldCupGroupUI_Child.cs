@@ -104,7 +104,7 @@ public class WorldCupGroupUI_Child : MonoBehaviour
         {
             if (!ActivityOpenLogic.IsOpen(14))
             {
-                CommonTip.PushMsg(Table<StrDicField>.GetField(930).mStrContent);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupBatGroupEnd).mStrContent);
 
             }
             else
@@ -114,7 +114,7 @@ public class WorldCupGroupUI_Child : MonoBehaviour
         }
         else
         {
-            CommonTip.PushMsg(Table<StrDicField>.GetField(900).mStrContent);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.WorldCupNotOpen).mStrContent);
            
         }
         return false;
