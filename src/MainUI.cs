@@ -135,12 +135,12 @@ public class MainUI : MonoBehaviour
             // name.
             if (Player.PlayerBase.muLevel < filed.mPlayerLevel)
             {
-                strText = Table<StrDicField>.GetField((int)785).mStrContent;
+                strText = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildOpenByPlayerLv).mStrContent;
                 strText = string.Format(strText, filed.mName, filed.mPlayerLevel);
             }
             else
             {
-                strText = Table<StrDicField>.GetField((int)786).mStrContent;
+                strText = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotBuild).mStrContent;
                 strText = string.Format(strText, filed.mName);
             }
             CommonTip.PushMsg(strText);
@@ -172,12 +172,12 @@ public class MainUI : MonoBehaviour
             string strText = string.Empty;
             if (Player.PlayerBase.muLevel < filed.mPlayerLevel)
             {
-                strText = Table<StrDicField>.GetField((int)785).mStrContent;
+                strText = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildOpenByPlayerLv).mStrContent;
                 strText = string.Format(strText, filed.mName, filed.mPlayerLevel);
             }
             else
             {
-                strText = Table<StrDicField>.GetField((int)786).mStrContent;
+                strText = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotBuild).mStrContent;
                 strText = string.Format(strText, filed.mName);
             }
             CommonTip.PushMsg(strText);
@@ -208,12 +208,12 @@ public class MainUI : MonoBehaviour
             string strText = string.Empty;
             if (Player.PlayerBase.muLevel < filed.mPlayerLevel)
             {
-                strText = Table<StrDicField>.GetField((int)785).mStrContent;
+                strText = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildOpenByPlayerLv).mStrContent;
                 strText = string.Format(strText, filed.mName, filed.mPlayerLevel);
             }
             else
             {
-                strText = Table<StrDicField>.GetField((int)786).mStrContent;
+                strText = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotBuild).mStrContent;
                 strText = string.Format(strText, filed.mName);
             }
             CommonTip.PushMsg(strText);
@@ -384,12 +384,12 @@ public class MainUI : MonoBehaviour
             string strText = string.Empty;
             if (Player.PlayerBase.muLevel < filed.mPlayerLevel)
             {
-                strText = Table<StrDicField>.GetField((int)785).mStrContent;
+                strText = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuildOpenByPlayerLv).mStrContent;
                 strText = string.Format(strText, filed.mName, filed.mPlayerLevel);
             }
             else
             {
-                strText = Table<StrDicField>.GetField((int)786).mStrContent;
+                strText = Table<StrDicField>.GetField((int)STRDIC_TYPE.NotBuild).mStrContent;
                 strText = string.Format(strText, filed.mName);
             }
             CommonTip.PushMsg(strText);
