@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
-// The account jobs (issue 13), played through the start against the stand-in servers.
+// The account jobs, played through the start against the stand-in servers.
 public class AccountTests
 {
     readonly ITestOutputHelper mOut;
@@ -56,7 +56,7 @@ public class AccountTests
         Run("run 30");
     }
 
-    // Job 1: the list shows both servers; choosing one keeps it and points the sessions at it.
+    // The list shows both servers; choosing one keeps it and points the sessions at it.
     [Fact]
     public void ChooseServer()
     {
@@ -77,7 +77,7 @@ public class AccountTests
         }
     }
 
-    // Job 2: register (a mismatched confirmation refused), then on a later start a wrong password is refused,
+    // Register (a mismatched confirmation refused), then on a later start a wrong password is refused,
     // the password is changed (a wrong old one refused) and the new one signs in.
     [Fact]
     public void RegisterLoginAndChangePassword()
@@ -129,7 +129,7 @@ public class AccountTests
         }
     }
 
-    // Job 3: with nothing saved the clear is refused; with a saved account, cancel keeps it and OK clears it.
+    // With nothing saved the clear is refused; with a saved account, cancel keeps it and OK clears it.
     [Fact]
     public void ClearSavedAccount()
     {
@@ -157,7 +157,7 @@ public class AccountTests
         }
     }
 
-    // Job 7: on Home the heartbeat goes every 10 s; once the server's day has turned, its reply brings
+    // On Home the heartbeat goes every 10 s; once the server's day has turned, its reply brings
     // GCCheckDay and both sides reset the daily counters (the rob items used today here).
     [Fact]
     public void HeartbeatTurnsTheDay()
@@ -182,7 +182,7 @@ public class AccountTests
         }
     }
 
-    // Job 11: one player says something in the world channel (a second line within 5 s is refused); another
+    // One player says something in the world channel (a second line within 5 s is refused); another
     // player, with the chat open, gets it from the server with the next 3 s poll.
     [Fact]
     public void WorldChatReachesAnotherPlayer()
@@ -216,7 +216,7 @@ public class AccountTests
         }
     }
 
-    // Job 13: the gift code from the present screen: a short code and an unknown one are refused, a good one
+    // The gift code from the present screen: a short code and an unknown one are refused, a good one
     // puts its item (the Supply Chest, 1001) in the bag, and the same code again is refused.
     [Fact]
     public void GiftCodeGivesItsItemOnce()
@@ -248,7 +248,7 @@ public class AccountTests
         }
     }
 
-    // Job 12: the profile from the commander's head shows the player; a new signature is kept by the server, a
+    // The profile from the commander's head shows the player; a new signature is kept by the server, a
     // second change within the cooldown is refused; the invitation code is the player's id.
     [Fact]
     public void ProfileSignatureAndInvitationCode()
@@ -279,7 +279,7 @@ public class AccountTests
         }
     }
 
-    // Job 5 (and the invitation of job 12): settings keep the music switch; the invitation screen refuses the
+    // Settings keep the music switch; the invitation screen refuses the
     // player's own code and takes another player's, which the server keeps; "sign in again" goes back to login.
     [Fact]
     public void SettingsInvitationAndRelogin()
@@ -322,7 +322,7 @@ public class AccountTests
         }
     }
 
-    // Jobs 8 and 9: system mails come with the player data; one is read, one deleted, deleting one that holds
+    // System mails come with the player data; one is read, one deleted, deleting one that holds
     // attachments asks first (cancelled), then its items are taken; the changes reach the server.
     [Fact]
     public void Mail()
@@ -354,7 +354,7 @@ public class AccountTests
         }
     }
 
-    // Job 9: "Receive all" takes every attachment at once: the received screen sums them (4 Supply Chests), the taken
+    // "Receive all" takes every attachment at once: the received screen sums them (4 Supply Chests), the taken
     // mails leave the mailbox and the server; with nothing left to take, a second press is refused.
     [Fact]
     public void ReceiveAllMail()
@@ -390,7 +390,7 @@ public class AccountTests
         }
     }
 
-    // Job 5: the settings' notifications list the server's switches and the push tags; a switch turned on is kept by the
+    // The settings' notifications list the server's switches and the push tags; a switch turned on is kept by the
     // server (MD_PUSH_TOGGLE, sent on the way back to the main panel) and is on again at the next sign-in.
     [Fact]
     public void NotificationSwitchesAreKept()
@@ -413,7 +413,7 @@ public class AccountTests
         Assert.True(Host.Find(troops)[0].GetComponent<UICheckbox>().isChecked);
     }
 
-    // Job 9: a player's mail is answered from the mailbox: an empty one is refused, a written one reaches its sender.
+    // A player's mail is answered from the mailbox: an empty one is refused, a written one reaches its sender.
     [Fact]
     public void WriteMail()
     {
@@ -432,7 +432,7 @@ public class AccountTests
             Assert.Contains(Play.Servers.Store.PlayerByGuid(other).Mail, m => m.Content == "Thanks" && m.SenderGuid == Player.PlayerBase.muGUID);
     }
 
-    // Job 14: the web files' server-close notice shows at login; on Home the events button opens the notices (the
+    // The web files' server-close notice shows at login; on Home the events button opens the notices (the
     // local server's welcome), the help tip opens the help pages (a topic above the player's level greyed out), and
     // the friends' block list and the gem lab explain themselves.
     [Fact]
@@ -493,7 +493,7 @@ public class AccountTests
         }
     }
 
-    // Job 6: guidance starts once the story has reached GameConfigInfo StartGuidance (1000), so a new player gets none;
+    // Guidance starts once the story has reached GameConfigInfo StartGuidance (1000), so a new player gets none;
     // past it, the mail button is shown (mask, arrow and the guide's line on the left), then the mailbox's close button
     // (its line on the right); the server keeps each step.
     [Fact]
@@ -513,7 +513,7 @@ public class AccountTests
         lock (Play.Servers.Sync) Assert.Equal(2, Play.Record.GuidanceId);
     }
 
-    // Job 6: a level that opens a function (NewFuncOpen: level 5, the lottery) announces it once the congratulation is
+    // A level that opens a function (NewFuncOpen: level 5, the lottery) announces it once the congratulation is
     // closed; a level that opens none (13, above the first ten) announces nothing.
     [Fact]
     public void NewFunctionOpens()
@@ -534,7 +534,7 @@ public class AccountTests
         Assert.Equal(5, Player.PlayerBase.muLevel);
     }
 
-    // Job 4: the commander is named when the story GameConfigInfo 211 SetName ends (1001, a Home story after the
+    // The commander is named when the story GameConfigInfo 211 SetName ends (1001, a Home story after the
     // guidance): an empty name, a filtered word and another player's name are refused, the dice draws a name, and a
     // free name is kept by the server with the story.
     [Fact]

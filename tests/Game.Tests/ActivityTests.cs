@@ -3,7 +3,7 @@ using Xunit;
 
 public class ActivityTests
 {
-    // Job 10: the lucky draw (Events on Home -> Lucky Draw). The day's free draw gives 10 chips of one kind (the row's
+    // The lucky draw (Events on Home -> Lucky Draw). The day's free draw gives 10 chips of one kind (the row's
     // once-only pools, picked with the seeded random); combining the kind the player has none of is refused (not
     // enough chips), combining the 10 chips gives the kind's good; a paid draw costs the row's 30 tokens; the record
     // follows each step.
@@ -56,7 +56,7 @@ public class ActivityTests
         Play.Do("click panelDetail/objBtnGo", "wait GamblingUI 60", "waitgone ActivityUI");
     }
 
-    // Job 9: the everyday lottery (Events on Home -> Daily Lottery). The points reward is shut at 0 of 10 points; the
+    // The everyday lottery (Events on Home -> Daily Lottery). The points reward is shut at 0 of 10 points; the
     // day's one spin stops on the prize rolled from the lottery seed (a new player's: 500 Alloy, 12 points) and grants
     // it; then no spin is left and the spin button takes no click; the points reward (4 items) is claimed once; the
     // ranking (rank data from the server) shows the player first with its 12 points; of the ranking rewards only the

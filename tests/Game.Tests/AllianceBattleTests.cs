@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-/// <summary>The alliance stage and the alliance battle (issue 12, jobs 5 and 6), played through the start from space.</summary>
+/// <summary>The alliance stage and the alliance battle, played through the start from space.</summary>
 public class AllianceBattleTests
 {
     /// <summary>A new player creates an alliance (level 1) and signs in again at level 3.</summary>
@@ -15,7 +15,7 @@ public class AllianceBattleTests
         lock (Play.Servers.Sync) return Play.Servers.Store.Alliances.Find(a => a.Name == name);
     }
 
-    // Job 6: the warlord lair (deploy 110) opens the alliance stage; an alliance of level 1 is refused (the stage opens
+    // The warlord lair (deploy 110) opens the alliance stage; an alliance of level 1 is refused (the stage opens
     // at level 2). At level 2 Enter leads through the stage buff screen into the lair (map 6001), where the step's
     // monster is fought: the win screen shows the damage and the step's 20 alliance points, which the member keeps,
     // with the step's 200 Alloy.
@@ -40,7 +40,7 @@ public class AllianceBattleTests
         Assert.Equal(20u, alliance.Members[0].Point);
     }
 
-    // Job 5 (the target of the alliance battle): a click on the contested moon (deploy 113) asks the server for the
+    // The target of the alliance battle: a click on the contested moon (deploy 113) asks the server for the
     // star and opens the battle's begin screen; the leader of an alliance of level 1 may not attack (the battle takes
     // level 2). At level 2 Attack, confirmed, makes the star the alliance's target, which the server keeps. The target is
     // chosen outside the battle's window (the server's clock at noon).
@@ -66,7 +66,7 @@ public class AllianceBattleTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 5 (the fight): the battle runs in ActivityOpen row 3's window of the server's day (20:00-22:00), on the stand-in
+    // The fight: the battle runs in ActivityOpen row 3's window of the server's day (20:00-22:00), on the stand-in
     // server's clock, which the test moves. The leader chooses the moon at noon; in the window the moon's Go sails there
     // and a click on it opens the fight screen; the leader leads a team, so it shows the enemy teams (none: no alliance
     // holds the moon) and Garrison the garrison (AllianceBatMonster rows). Attack, confirmed as the battle's kind of
@@ -105,7 +105,7 @@ public class AllianceBattleTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 5 (the teams): the alliance screen's Battle tab refuses an alliance of level 1 (the battle takes level 2). At
+    // The teams: the alliance screen's Battle tab refuses an alliance of level 1 (the battle takes level 2). At
     // level 2 it shows the teams the server keeps, one a captain: the leader's, with the leader alone in it, marked as
     // the player's own; its Records have none yet. A member (put into the alliance on the server) opens that team from the tab and joins it; the
     // server keeps the member in the team, which the tab then shows with two as the member's own, until the member leaves it again.
@@ -142,7 +142,7 @@ public class AllianceBattleTests
         Assert.StartsWith("no active object", Host.Execute("show TroopsUI"));
     }
 
-    // Issue 28: the alliance window closes after its Battle tab. Its OnDestroy reads the tab's FormationUI, a child
+    // The alliance window closes after its Battle tab. Its OnDestroy reads the tab's FormationUI, a child
     // still whole then (OnDestroy runs parent before child), and gives the scene's input back to the home camera.
     [Fact]
     public void CloseTheAllianceWindowAfterItsBattleTab()
@@ -160,7 +160,7 @@ public class AllianceBattleTests
         Assert.NotNull(GameInputEx.moveListener);
     }
 
-    // Job 5 (the attack on enemy teams): a second alliance holds the moon with its leader's team. The leader of the
+    // The attack on enemy teams: a second alliance holds the moon with its leader's team. The leader of the
     // first chooses the moon at noon and opens the Battle tab (the leader's own team); in the window, at the moon, the
     // fight screen lists the holder's team. Attack, confirmed as the battle's kind of fight, fights the team (BT_ALLIANCE,
     // each side its team's ships): the win pays AllianceBattleReward row 1 (20 Tokens, 200 Alloy) and its 10 battle
@@ -231,7 +231,7 @@ public class AllianceBattleTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 5 (the team's operations): a member who joined the leader's team may put no one out (no kick buttons) and
+    // The team's operations: a member who joined the leader's team may put no one out (no kick buttons) and
     // updates the ship it brings (the server keeps no copy: done). The leader, signed in again, sees the member in the team and puts it out (the kick button of the
     // member's place); the server drops the member from the team, which the Battle tab then shows with the leader alone.
     [Fact]
@@ -247,7 +247,7 @@ public class AllianceBattleTests
         Assert.Contains("TeamCount \"1/5\"", Play.Do("click TroopsUI/CloseBtn", "run 30", "show AllianceBattleUI"));
     }
 
-    // Job 5 (a change of place): the leader drags the own ship from the first place onto the member's (the second);
+    // A change of place: the leader drags the own ship from the first place onto the member's (the second);
     // the places' triggers tell TroopsUI where it was dropped, and the two swap places: the screen shows the member
     // first, and the server keeps the new order (CG_ALLTEM_CHANGEPOS), which the team shows when opened again. Outside
     // the battle's window (the server's clock at noon), where the places may change.

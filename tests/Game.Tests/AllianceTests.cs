@@ -2,7 +2,7 @@ using System;
 using StandInServer;
 using Xunit;
 
-/// <summary>The alliance (issue 12): open, search and apply; create; members; donations, gifts, technology and mail. Each account plays through the start.</summary>
+/// <summary>The alliance: open, search and apply; create; members; donations, gifts, technology and mail. Each account plays through the start.</summary>
 public class AllianceTests
 {
     /// <summary>A name no other test of the run takes (names are at most 9 characters).</summary>
@@ -37,7 +37,7 @@ public class AllianceTests
         Play.Do("click StartGameBtn", "waitstate Home 900", "wait HomeMainUI 900", "click AllianceBtn", "wait mAllianceUI");
     }
 
-    // Job 2: creating costs the 500 Alloy of Alliance row 0 and makes the player its leader; a second player asking
+    // Creating costs the 500 Alloy of Alliance row 0 and makes the player its leader; a second player asking
     // for the same name is refused and gets the Alloy back.
     [Fact]
     public void CreateChargesAlloyAndRefusesATakenName()
@@ -56,7 +56,7 @@ public class AllianceTests
         Assert.Single(Alliance(name).Members);
     }
 
-    // Job 2 with too little Alloy: the create panel marks the cost red, OK offers to make up the 400 short with
+    // With too little Alloy: the create panel marks the cost red, OK offers to make up the 400 short with
     // tokens; cancelled, no alliance is made and nothing is taken.
     [Fact]
     public void CreateWithTooLittleAlloyMakesNoAlliance()
@@ -77,7 +77,7 @@ public class AllianceTests
         Assert.Contains("mMoneyLabel \"100\"", Play.Do("show HomeMainUI"));
     }
 
-    // Jobs 1 and 3: a second player finds the alliance by name (an unknown name tells so), applies, cancels and
+    // A second player finds the alliance by name (an unknown name tells so), applies, cancels and
     // applies again; the leader accepts on the applications tab, appoints the new member and recalls him.
     [Fact]
     public void SecondPlayerAppliesAndTheLeaderAcceptsAndAppoints()
@@ -115,7 +115,7 @@ public class AllianceTests
         Assert.Equal((byte)AllianceMemberType.ALLIANCE_MEMBER, Alliance(name).Members.Find(m => m.Guid == member).Type);
     }
 
-    // Job 3: the leader rejects one applicant, accepts two, kicks one and hands the lead to the other; an officer
+    // The leader rejects one applicant, accepts two, kicks one and hands the lead to the other; an officer
     // now, he sets the notice (an empty one is refused), cannot level up without points and leaves; the new leader
     // dismisses the alliance.
     [Fact]
@@ -160,7 +160,7 @@ public class AllianceTests
         Assert.Equal(0u, Play.Record.AllianceId);
     }
 
-    // Job 4: a leader whose alliance lacks 20 points donates Alloy (no item to donate is refused), opens the gift
+    // A leader whose alliance lacks 20 points donates Alloy (no item to donate is refused), opens the gift
     // box his hall level allows (the next one is refused), levels the alliance up (technology opens at level 2) and
     // strengthens its attack, takes the daily gift once and mails the members (an empty mail is not sent).
     [Fact]

@@ -1,10 +1,10 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>The arena's jobs (issue 11), played through the start from Home against the stand-in servers.</summary>
+/// <summary>The arena's jobs, played through the start from Home against the stand-in servers.</summary>
 public class ArenaTests
 {
-    // Job 4: the arena opens from its building with the duel list the server ranks (every player, in the order made):
+    // The arena opens from its building with the duel list the server ranks (every player, in the order made):
     // the first player on the server alone, with no rival and one name on top; a fifth player, four others before it
     // and four rivals; the defence team is set; the day's rank reward is taken (not twice, nor after signing in again the
     // same day: the record keeps it taken); a challenge of rank 1 fights

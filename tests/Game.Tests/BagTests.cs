@@ -3,7 +3,7 @@ using StandInServer;
 using Xunit;
 
 /// <summary>
-/// The bag (issue 8), played from Home by a new player, whose starting bag holds Supply Chest x3, Repair Kit x5,
+/// The bag, played from Home by a new player, whose starting bag holds Supply Chest x3, Repair Kit x5,
 /// Fleet Beacon x1 (use level 10), Rename Card x1, Alloy Plate x10 and the equipment Pulse Cannon, Rail Cannon, Plasma Lance (use
 /// level 20), Deflector.
 /// </summary>
@@ -20,7 +20,7 @@ public class BagTests
         lock (Play.Servers.Sync) return Play.Record.Equips.ToArray();
     }
 
-    // Job 1: the equipment page with the four pieces and an equipment tip, the items page and an item tip; the left
+    // The equipment page with the four pieces and an equipment tip, the items page and an item tip; the left
     // button at the first ship only says so.
     [Fact]
     public void BagAndTips()
@@ -35,7 +35,7 @@ public class BagTests
         Assert.Contains("ItemPrice \"100\"", Play.Do("click ItemSlotPanel/template(Clone)[0]", "run 30", "show ItemTipsUI"));
     }
 
-    // Job 2: the Plasma Lance is refused at level 1, from its tip and dragged onto the ship; the Pulse Cannon is worn,
+    // The Plasma Lance is refused at level 1, from its tip and dragged onto the ship; the Pulse Cannon is worn,
     // taken off, and the Rail Cannon dragged onto the ship.
     [Fact]
     public void WearAndTakeOff()
@@ -52,7 +52,7 @@ public class BagTests
         Assert.Equal(new[] { 0L, ship, 0L, 0L }, Equips().Select(e => e.Ship));
     }
 
-    // Issue 49: with the Pulse Cannon on the main ship and the Rail Cannon on a Dreadnought (written onto the record), a
+    // With the Pulse Cannon on the main ship and the Rail Cannon on a Dreadnought (written onto the record), a
     // switch to the Dreadnought and straight back, before the icons are loaded, shows the Pulse Cannon again.
     [Fact]
     public void AQuickShipSwitchShowsThisShipsPiece()
@@ -72,7 +72,7 @@ public class BagTests
         Assert.Contains("[equip_pulse]", Play.Do("click LetfBtn", "run 60", "click RightBtn", "click LetfBtn", "run 60", "show ShipEquipSoltFire"));
     }
 
-    // Job 3: two Supply Chests sold through the count dialog (its plus button stops at the three held), then the Pulse
+    // Two Supply Chests sold through the count dialog (its plus button stops at the three held), then the Pulse
     // Cannon after its confirm dialog, for wafers.
     [Fact]
     public void SellItemsAndEquipment()
@@ -96,7 +96,7 @@ public class BagTests
         }
     }
 
-    // Job 4: two Supply Chests opened on the loot screen (GainItemUI: 500 Alloy and two Alloy Plates each, one a second,
+    // Two Supply Chests opened on the loot screen (GainItemUI: 500 Alloy and two Alloy Plates each, one a second,
     // then OK), the server drawing the boxes' pools again; the Fleet Beacon is refused at level 1; the Rename Card asks
     // for a name (refused empty) and renames the commander.
     [Fact]
@@ -124,7 +124,7 @@ public class BagTests
         }
     }
 
-    // Job 5: destroying with nothing chosen only says so; the two cannons chosen are destroyed for their wafers.
+    // Destroying with nothing chosen only says so; the two cannons chosen are destroyed for their wafers.
     [Fact]
     public void DestroyEquipmentInBulk()
     {
@@ -138,7 +138,7 @@ public class BagTests
         Assert.Equal(new uint[] { 50003, 50101 }, Equips().Select(e => e.TabId));
     }
 
-    // Job 6: at the workshop, upgrading with nothing chosen, changing skills below level 10 and upgrading without the
+    // At the workshop, upgrading with nothing chosen, changing skills below level 10 and upgrading without the
     // 10 wafers only say so; after the Rail Cannon is sold for 15 wafers, the Pulse Cannon becomes the Pulse Cannon II
     // for 10 wafers and two Alloy Plates. Signing in again shows the equipment handbook as left: the four starting
     // pieces and the Pulse Cannon II (handbook ids 0 to 4) marked, the Sun Lance and Cup Ensign (5, 6) not.
@@ -184,7 +184,7 @@ public class BagTests
         Play.Do("click EquipBtn", "wait EquipUpUI", "run 30");
     }
 
-    // Equipment skills (issue 19): at the workshop's skill tab, the Pulse Cannon is refused; the Hull Patch lance cannot
+    // Equipment skills: at the workshop's skill tab, the Pulse Cannon is refused; the Hull Patch lance cannot
     // change before a refresh; a second refresh click at once is too fast; the refresh (5 Crystal) draws Salvo Link,
     // which the lance takes.
     [Fact]
@@ -207,7 +207,7 @@ public class BagTests
         }
     }
 
-    // Equipment skills (issue 19): the Pulse Cannon II is forged into a Sun Lance (20 wafers, four Alloy Plates), which
+    // Equipment skills: the Pulse Cannon II is forged into a Sun Lance (20 wafers, four Alloy Plates), which
     // draws Salvo Link from its skill pool (RandEquipSpell 1) as the server does; at the copy tab the Rail Cannon is
     // refused; the forged lance passes its skill to the Hull Patch lance for 10 Crystal.
     [Fact]
@@ -245,7 +245,7 @@ public class BagTests
         Assert.Equal(new[] { "potential_mid", "Good" }, new[] { sprite, text });
     }
 
-    // Issue 38: a piece the full bag cannot hold comes by mail. With 48 pieces in the bag (the test puts them on the
+    // A piece the full bag cannot hold comes by mail. With 48 pieces in the bag (the test puts them on the
     // record), the commander shop's Pulse Cannon goes by mail: the server keeps it as a system mail with the piece,
     // which comes at once. Taken while the bag is still full, it is refused and kept, also after signing in again. With
     // a place free, taking it adds the piece as the client rolls it on the common seed; signing in again shows the same.
@@ -284,7 +284,7 @@ public class BagTests
         Assert.Equal(kept.Attack, ItemOperate.GetEquipArchiveByGUID(kept.Guid).mAttack);
     }
 
-    // Issue 41: the bag shows all its 48 places. With 48 pieces (the last a Cup Ensign) and 13 items on the record, the
+    // The bag shows all its 48 places. With 48 pieces (the last a Cup Ensign) and 13 items on the record, the
     // 48th piece and the 13th item (Marcus Hale Card) can be tapped and show their tips.
     [Fact]
     public void TheBagShowsAllItsPlaces()

@@ -4,7 +4,7 @@ using Xunit;
 /// <summary>The battle's jobs, played through the start from Home against the stand-in servers.</summary>
 public class BattleFightTests
 {
-    // Job 1: a fight against deploy 902 (lost: the fail screen with its tip and the BattleFail rows of the player's
+    // A fight against deploy 902 (lost: the fail screen with its tip and the BattleFail rows of the player's
     // level; it costs and gives nothing) and 901 (won: BattleCalculate with the enemy's name and the rewards, 21
     // experience and 5 commander experience), from the formation screen through the server's SCRetBattle and the
     // playback; the win's 100 stamina leave 20, which the record keeps with the rewards, as signing in again shows. 20 is
@@ -40,7 +40,7 @@ public class BattleFightTests
         Assert.Equal(new uint[] { 140, 50, 1 }, new[] { Play.Record.Physical, Play.Record.Token, Play.Record.BuyPhysicalCount });
     }
 
-    // Job 2: after a win, the result screen's loss button opens the statistics (DpsUI) with each ship's damage and
+    // After a win, the result screen's loss button opens the statistics (DpsUI) with each ship's damage and
     // healing from the fight's BattleStatistic, and a second click returns to the rewards.
     [Fact]
     public void StatisticsAfterAFight()
@@ -55,7 +55,7 @@ public class BattleFightTests
         Play.Do("click battleLostBtnV", "waitgone DpsUI 300");
     }
 
-    // Job 3: the result screen's replay button plays the same fight again on the client, from the kept balance, and
+    // The result screen's replay button plays the same fight again on the client, from the kept balance, and
     // ends on the result screen again, with no second stamina cost.
     [Fact]
     public void ReplayTheLastFight()
@@ -90,7 +90,7 @@ public class BattleFightTests
         Assert.True(BattleManager.GetMaxHpPro(1) > 0 && BattleManager.GetMaxHpPro(2) > 0);
     }
 
-    // Issue 32: the server builds the player's side from the record as the client builds it for its power: a fighter whose
+    // The server builds the player's side from the record as the client builds it for its power: a fighter whose
     // attack is strengthened ten levels (26 + 10 * 5 on its tip) deals more in the fight against the Raider Chief (deploy 902)
     // than one unstrengthened.
     [Fact]
@@ -116,7 +116,7 @@ public class BattleFightTests
         return BattleManager.mBattleStatistic.mSelfTeam[1].lDPS;
     }
 
-    // Issue 32: a rival's side comes from its record as the player's does: in a duel (BT_LEARNFROM) the rival's fighter,
+    // A rival's side comes from its record as the player's does: in a duel (BT_LEARNFROM) the rival's fighter,
     // its shield strengthened ten levels (20 a level), comes into the fight with 200 more than unstrengthened.
     [Fact]
     public void ARivalsStrengtheningCountsInADuel()
@@ -141,7 +141,7 @@ public class BattleFightTests
         return BattleManager.GetMaxHpPro(8 + 1);
     }
 
-    // Issue 28: the battle's speed button. At level 1 a tap only tells the level it needs (StrDic 268). At level 3 with
+    // The battle's speed button. At level 1 a tap only tells the level it needs (StrDic 268). At level 3 with
     // VIP 0 it steps from normal speed to VipInfo 0's double speed and back; the speed a fight ends at is kept for the
     // next. With VIP 1 (on the server's record) the next fight starts at double speed and steps on to VipInfo 1's triple
     // speed, then back to normal.

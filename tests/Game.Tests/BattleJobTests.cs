@@ -57,7 +57,7 @@ public class BattleJobTests
         Assert.NotEqual(first, Fight(8));
     }
 
-    // Job 6: the start places the battle emulator on request (GAME_BATTLE_EMULATOR = rounds); at the login screen (the
+    // The start places the battle emulator on request (GAME_BATTLE_EMULATOR = rounds); at the login screen (the
     // tables loaded) a click on its GUI button runs the fight of its inspector values that many times and shows the
     // averaged report: the main ship with its skill, and the raiders; a click beside the button runs nothing.
     [Fact]

@@ -2,10 +2,10 @@ using StandInServer;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The battle records and the share of a fight (issue 9 jobs 4, 5), played through the start against the stand-in servers.</summary>
+/// <summary>The battle records and the share of a fight, played through the start against the stand-in servers.</summary>
 public class BattleRecordTests
 {
-    // Job 4: a won arena challenge is kept by the server for both players; the arena's Records button opens the list
+    // A won arena challenge is kept by the server for both players; the arena's Records button opens the list
     // (CGReqBtRecord -> GCRetBtRecord) with the win and the new rank, which the client keeps in its file; Replay plays
     // the kept fight on the client and comes back to the list. After a restart the list comes from the file; a record
     // spoilt there (its time) no longer matches the server's checksum, so the server sends it again and the list is right.
@@ -39,7 +39,7 @@ public class BattleRecordTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 5: the arena's result screen offers to share the fight (FightShareUI); the platform reports it shared and the
+    // The arena's result screen offers to share the fight (FightShareUI); the platform reports it shared and the
     // game pays the first share's 50 tokens and the day's 10 alloy a level, the server too (CGShareSucceed). A second
     // share the same day pays nothing.
     [Fact]
@@ -62,7 +62,7 @@ public class BattleRecordTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 4, mining: a pit taken from its raiders (a capture at the mining star, as MiningTests plays it) is kept by the
+    // Mining: a pit taken from its raiders (a capture at the mining star, as MiningTests plays it) is kept by the
     // server; the capture screen's record button opens the list of mining records (CGReqBtRecord op 1), without ranks,
     // and Replay plays the fight against the pit's raiders again. A raid of that pit by another player is kept for both.
     [Fact]

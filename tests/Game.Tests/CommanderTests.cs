@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Commanders (issue 7) through the start, with the shared fixture Play.</summary>
+/// <summary>Commanders through the start, with the shared fixture Play.</summary>
 public class CommanderTests
 {
     // A new player comes to Home with the server's commander in office: the one Player.CurCommanderGUID takes.
@@ -14,7 +14,7 @@ public class CommanderTests
         Assert.Equal(1, Play.Record.Commanders.Single().mParam);
     }
 
-    // Job 1: the Command Post's recruit page lists the rolled pool; recruiting one pays its price and adds it. The server
+    // The Command Post's recruit page lists the rolled pool; recruiting one pays its price and adds it. The server
     // rolls the pool again from the same seeds, so the recruit and the offers left are there after signing in again.
     [Fact]
     public void RecruitCommander()
@@ -32,7 +32,7 @@ public class CommanderTests
         SameAfterSignIn();
     }
 
-    // Job 1, the refresh: each paid refresh costs RefurbishCostMoney tokens (after the confirmation); with too few
+    // The refresh: each paid refresh costs RefurbishCostMoney tokens (after the confirmation); with too few
     // tokens left the spend opens the top-up page (CurrencyMain: MoneyShopTSUI) instead, and nothing is paid. The server
     // takes the same tokens and keeps the last pool.
     [Fact]
@@ -54,7 +54,7 @@ public class CommanderTests
         SameAfterSignIn();
     }
 
-    // Job 2: a commander's page opens from its card under My commanders; with too little commander experience in
+    // A commander's page opens from its card under My commanders; with too little commander experience in
     // the pool, levelling up only tips so and changes nothing.
     [Fact]
     public void LevelUpNeedsExperience()
@@ -68,7 +68,7 @@ public class CommanderTests
         Assert.Equal(1, c.muLevel);
     }
 
-    // Jobs 6 and 2: dismissing a recruit returns commander experience and alloy (CommanderDel), and the experience levels
+    // Dismissing a recruit returns commander experience and alloy (CommanderDel), and the experience levels
     // the commander in office up on its page; the server keeps both.
     [Fact]
     public void DismissRecruitThenLevelUp()
@@ -87,7 +87,7 @@ public class CommanderTests
         SameAfterSignIn();
     }
 
-    // Job 3: the rank-up page (Rank up on the commander's page) refuses a commander below the rank's level (10);
+    // The rank-up page (Rank up on the commander's page) refuses a commander below the rank's level (10);
     // at level 10 it pays the row's alloy and item, adds the rank's attributes, and the server keeps the rank.
     [Fact]
     public void RankUpCommander()
@@ -129,7 +129,7 @@ public class CommanderTests
             "click CommanderTemplate(Clone)[0]", "wait BaseAttrPage/UpGrageBtn 300", "run 10", "click UpGrageBtn", "wait UpGradePage/UpGradeBtn 60", "run 5" };
     }
 
-    // Job 7: 8 commander shards in the bag; the shard's tip offers Compose (CommanderPieceUI); the rare choice (10)
+    // 8 commander shards in the bag; the shard's tip offers Compose (CommanderPieceUI); the rare choice (10)
     // is refused, the common one (5, after the confirmation) composes one of its commanders and takes the shards,
     // on the server too.
     [Fact]
@@ -150,7 +150,7 @@ public class CommanderTests
         SameAfterSignIn();
     }
 
-    // Job 8: Reset skills on the commander's page rebuilds its skills (the first changed here, as a rank-up's skill swap
+    // Reset skills on the commander's page rebuilds its skills (the first changed here, as a rank-up's skill swap
     // would) from CommanderSkillBuild for the table's 1500 alloy; with 500 left the second reset offers to make up the
     // alloy in tokens (CommanderSkillCmd's dialog), and Cancel pays nothing; OK pays the 500 and 10 tokens.
     [Fact]
@@ -179,7 +179,7 @@ public class CommanderTests
         SameAfterSignIn();
     }
 
-    // Job 4, growth: a growth's + on the commander's page opens CommanderGroupUI; the command growth wants 20 alloy
+    // Growth: a growth's + on the commander's page opens CommanderGroupUI; the command growth wants 20 alloy
     // plates (the player holds 10) and is refused; the attack growth takes 2 plates and 200 alloy, rises to the top
     // (10) and rebuilds the attack from the row's top (60 at level 1), on the server too.
     [Fact]
@@ -200,7 +200,7 @@ public class CommanderTests
         SameAfterSignIn();
     }
 
-    // Job 4, battle eyes: below level 4 the Battle eye tab only tips so. At level 4 an eye opens its level-up (EyeLvUpMain):
+    // Battle eyes: below level 4 the Battle eye tab only tips so. At level 4 an eye opens its level-up (EyeLvUpMain):
     // the first (attack 1) takes a plate and 100 alloy to 2, on the server too; the second wants 20 plates and is
     // refused. Reset (after the confirmation) pays 100 alloy and rolls the eyes again, as the server does from the same seed.
     [Fact]
@@ -226,7 +226,7 @@ public class CommanderTests
         SameAfterSignIn();
     }
 
-    // Issue 28, battle-eye locks: an eye's open lock locks it after the confirmation (EyeCost row 1: 50 tokens more a
+    // Battle-eye locks: an eye's open lock locks it after the confirmation (EyeCost row 1: 50 tokens more a
     // reset), and a reset pays 100 alloy and the 50 tokens and rolls the other eyes; the server keeps the lock with it. A
     // second lock makes the reset cost 100 tokens, more than the 50 left: the spend opens, then the top-up page, and
     // nothing is paid. Unlocked again, the second lock is gone as it came, on the client alone.
@@ -259,7 +259,7 @@ public class CommanderTests
             "click CommanderTemplate(Clone)[0]", "wait BaseAttrPage/LevelUpBtn 300", "run 10", "click " + tab, "run 10", "show" };
     }
 
-    // Job 1, a recruit's details: a tap on an offer's card opens them (CommanderInfoUI) with the offer's name, attack and
+    // A recruit's details: a tap on an offer's card opens them (CommanderInfoUI) with the offer's name, attack and
     // price; recruiting there closes them and recruits as the card's button does.
     [Fact]
     public void RecruitFromDetails()

@@ -1,9 +1,9 @@
 using Xunit;
 
-/// <summary>The endless march (issue 10 job 10), played through the start from space against the stand-in servers.</summary>
+/// <summary>The endless march, played through the start from space against the stand-in servers.</summary>
 public class EndlessTests
 {
-    // Job 10: another commander (a scout hull for a flagship) is the march's rival. At the endless void a reset is
+    // Another commander (a scout hull for a flagship) is the march's rival. At the endless void a reset is
     // refused while nothing is played; the first stage (through StageBuffUI) takes the ship into the march map, where the
     // rival's fleet is fought and beaten; its cache pays 300 crystal, 150 alloy and 100 points, and as the stage's last
     // it ends the stage (200 points more). Back at the void the stage is passed and the day's one march used: after a

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Energy storage (issue 7, job 13) through the start, with the shared fixture Play.</summary>
+/// <summary>Energy storage through the start, with the shared fixture Play.</summary>
 public class EnergyTests
 {
     // Building 3401 opens EnergyUI. Nothing stored: taking only tips so. Storing 3 moves 3 energy into storage on the
@@ -25,7 +25,7 @@ public class EnergyTests
         Assert.Equal(0, Play.Record.StoragePhysical);
     }
 
-    // Issue 32: stamina stored from full starts the refill then (on the server too): signing in again shows the stamina
+    // Stamina stored from full starts the refill then (on the server too): signing in again shows the stamina
     // left and the stored amount, not a bar refilled from the record's first time.
     [Fact]
     public void StoredEnergyIsNotRefilledAtSignIn()

@@ -1,11 +1,11 @@
 using Xunit;
 
-/// <summary>Sign-in, awards, missions, achievements and rank lists (issue 14, jobs 9-19) through the start, with the shared fixture Play.</summary>
+/// <summary>Sign-in, awards, missions, achievements and rank lists through the start, with the shared fixture Play.</summary>
 public class EventTests
 {
     static uint Md(MDInfo md) { var a = new PlayerBaseArchive(); Play.Record.MD.CopyTo(a.mMD, 0); return (uint)a.GetPlayerParam(md); }
 
-    // Job 15: the gifts button's sign-in page; today's cell (DailySign row 0, 500 Alloy) signs in, and the client and the
+    // The gifts button's sign-in page; today's cell (DailySign row 0, 500 Alloy) signs in, and the client and the
     // server's record agree; the same cell again only shows its tip. The new-server page opens day 1 and grants it.
     [Fact]
     public void DailySigninAndNewServerAward()
@@ -27,7 +27,7 @@ public class EventTests
         Assert.Equal(new uint[] { money + 1000, tokens + 10 }, new[] { Play.Record.Money, Play.Record.Token });
     }
 
-    // Job 14: the mission button lists the new player's main missions: "Raise the Barracks" is done (a Barracks stands)
+    // The mission button lists the new player's main missions: "Raise the Barracks" is done (a Barracks stands)
     // and hands in for 200 Alloy and 10 Tokens; it leads to "Ships of the line" (done: a Shipyard stands). "Commander
     // in training" (level 5) is not done and offers no claim. One mission done gives the first mission points.
     [Fact]
@@ -52,7 +52,7 @@ public class EventTests
         Assert.Equal(new uint[] { money + 300, tokens + 30 }, new[] { Play.Record.Money, Play.Record.Token });
     }
 
-    // Jobs 16 and 13: the vitality button; entering the game gave 10 vitality, so the first chest (20 Tokens, 300 Alloy,
+    // The vitality button; entering the game gave 10 vitality, so the first chest (20 Tokens, 300 Alloy,
     // a Supply Chest) is taken, the second (40) is not reached. Then the achievements: "Well supplied" (1000 Alloy) is
     // finished and claimed (20 Tokens); the server's achievements name the players of level 1.
     [Fact]
@@ -73,7 +73,7 @@ public class EventTests
         Assert.Contains(Play.Record.Name, shown);
     }
 
-    // Job 17: handing in "Raise the Barracks" (100 experience) levels the player up to 2: the congratulation opens and the
+    // Handing in "Raise the Barracks" (100 experience) levels the player up to 2: the congratulation opens and the
     // gifts' level page offers level 2's award (500 Alloy, 20 Tokens, a Supply Chest); level 3's is refused (level too low).
     [Fact]
     public void LevelUpAward()
@@ -91,7 +91,7 @@ public class EventTests
         Assert.Equal(new uint[] { money + 500, tokens + 20 }, new[] { Play.Record.Money, Play.Record.Token });
     }
 
-    // Job 18: the ranks button lists the players the server knows, by level: a commander of level 99 leads, the new
+    // The ranks button lists the players the server knows, by level: a commander of level 99 leads, the new
     // player (level 1) comes after; the player's own entry is shown apart. The power list (the first tab) has no
     // values: the server keeps no fleet power.
     [Fact]
@@ -107,7 +107,7 @@ public class EventTests
         Assert.True(self.Success && int.Parse(self.Groups[1].Value) > 1, shown);
     }
 
-    // Job 18, the old list: the arena's ranking button opens TopUI with the server's arena ranks (every player it knows,
+    // The old list: the arena's ranking button opens TopUI with the server's arena ranks (every player it knows,
     // in the order made until a fight swaps them); the player's own row is marked.
     [Fact]
     public void ArenaRankList()
@@ -121,7 +121,7 @@ public class EventTests
         Play.Do("click TopUI/ExitBtn", "waitgone TopUI 60");
     }
 
-    // Job 11: the gifts' energy page gives the day's 30 stamina once; then the button waits for its hour (at noon: late
+    // The gifts' energy page gives the day's 30 stamina once; then the button waits for its hour (at noon: late
     // in the day the wait runs past midnight and the page tells of the next day instead). The VIP day gift and the
     // growth fund need a VIP level (1), which only a payment gives: refused here.
     [Fact]
@@ -145,7 +145,7 @@ public class EventTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 11 with a VIP level: 10 Tokens topped up (VIP 1; the test puts them on the record, no payment is made here). The
+    // With a VIP level: 10 Tokens topped up (VIP 1; the test puts them on the record, no payment is made here). The
     // VIP gift page gives VIP 1's gift (20 Tokens, 1000 Alloy, a supply crate) once a day; the growth fund is bought for
     // 20 Tokens and its level-1 row (100 Tokens) taken; the level-5 row cannot be taken at level 1.
     [Fact]
@@ -168,7 +168,7 @@ public class EventTests
         Assert.StartsWith("not clickable", Host.Execute("click mChildUI(Clone)[1]/mGetBtn"));
     }
 
-    // Job 12: the gifts' holiday page lists the holiday activities (ActivityOpen 5-11); today 5 (500 Alloy, a Supply
+    // The gifts' holiday page lists the holiday activities (ActivityOpen 5-11); today 5 (500 Alloy, a Supply
     // Chest) and 6 (50 Tokens) are open and each is taken once; the closed ones cannot be claimed.
     [Fact]
     public void HolidayActivityAwards()
@@ -182,7 +182,7 @@ public class EventTests
         Assert.Equal(new uint[] { money + 500, tokens + 50 }, new[] { Play.Record.Money, Play.Record.Token });
     }
 
-    // Job 12, the events' reward tab: it lists the rewards other areas hold for the player; a new player's arena rank
+    // The events' reward tab: it lists the rewards other areas hold for the player; a new player's arena rank
     // reward (ArenaReward row of its rank, from the server's arena ranks) is claimed there through the arena's own
     // RewardMain.ObtainAward, and the entry goes.
     [Fact]
@@ -198,7 +198,7 @@ public class EventTests
         Play.Do("click PublicRewardUI/CloseBtn", "waitgone objFather/objTemplate(Clone) 60");
     }
 
-    // Job 19: the record says today is signed already (signed on another device), the client does not know and signs in:
+    // The record says today is signed already (signed on another device), the client does not know and signs in:
     // it grants itself 500 Alloy, the server refuses and its GCSynchData puts the client's currencies back to the record's.
     [Fact]
     public void SynchDataUndoesARefusedSignin()

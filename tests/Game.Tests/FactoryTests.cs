@@ -3,7 +3,7 @@ using StandInServer;
 using Xunit;
 
 /// <summary>
-/// The troop and ship factories and technology (issue 6), played from Home by a new player (Money 2000, Ore 1000,
+/// The troop and ship factories and technology, played from Home by a new player (Money 2000, Ore 1000,
 /// Token 100; technologies 1 Fighter and 2 Frigate known, 3 Cruiser not).
 /// </summary>
 public class FactoryTests
@@ -42,7 +42,7 @@ public class FactoryTests
         Assert.Equal(want, got);
     }
 
-    // Job 1: 20 Fighters and 20 Frigates cost more Alloy than held: the exchange dialog, cancelled, spends nothing and
+    // 20 Fighters and 20 Frigates cost more Alloy than held: the exchange dialog, cancelled, spends nothing and
     // sends nothing; then 3 Fighters (50 Alloy, 20 Crystal each) and 1 Frigate (80, 40) are trained.
     [Fact]
     public void TrainTroops()
@@ -66,7 +66,7 @@ public class FactoryTests
         ServerHolds("1770 900 troops 0,0 queued 1x3,2x1");
     }
 
-    // Job 2: of 3 Fighters and 1 Frigate the first Fighter is gathered (a click on the barracks) after its 10 s; with no
+    // Of 3 Fighters and 1 Frigate the first Fighter is gathered (a click on the barracks) after its 10 s; with no
     // tokens (on the record) the speed-up is refused (the top-up offer declined); with them the rest is done at once for
     // the token of its time left (under a minute); 2 more Fighters are queued and cancelled, their cost back.
     [Fact]
@@ -100,7 +100,7 @@ public class FactoryTests
         ServerHolds("1770 900 troops 3,1 queued ");
     }
 
-    // Issue 28: the home screen's state panel. With no troops in training its troop bar shows the speed-up guide (the
+    // The home screen's state panel. With no troops in training its troop bar shows the speed-up guide (the
     // guidance step StatesInfoPanel.EventStoryID, 0, is a new player's), which closes; with 3 Fighters queued it
     // finishes every troop order at once for the token of its time left, on both sides.
     [Fact]
@@ -117,7 +117,7 @@ public class FactoryTests
         Assert.Equal(99u, Play.Record.Token);
     }
 
-    // Job 3: 3 Fighters trained (and sped up); at the star hinge dismissing Frigates (none held) only says so, 2
+    // 3 Fighters trained (and sped up); at the star hinge dismissing Frigates (none held) only says so, 2
     // Fighters are dismissed for their cost back, the plus button stopping at the 3 held.
     [Fact]
     public void DismissTroops()
@@ -135,7 +135,7 @@ public class FactoryTests
         ServerHolds("1950 980 troops 1,0 queued ");
     }
 
-    // Job 1, the barracks' info: while troops train, Info lists the queue (TroopLookOnUI) in six slots, each troop with
+    // The barracks' info: while troops train, Info lists the queue (TroopLookOnUI) in six slots, each troop with
     // its count and time (the Frigate waits behind the Fighters: its whole 20 s); its close button shuts it.
     [Fact]
     public void LookAtTraining()

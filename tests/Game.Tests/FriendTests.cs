@@ -1,7 +1,7 @@
 using StandInServer;
 using Xunit;
 
-// The friends of issue 13 (job 10), played through the start against the stand-in servers.
+// The friends, played through the start against the stand-in servers.
 public class FriendTests
 {
     static string Tip() { return Play.Do("show PublicinfoUI"); }
@@ -12,7 +12,7 @@ public class FriendTests
         Play.Do("click StartGameBtn", "waitstate Home 900", "wait HomeMainUI 900");
     }
 
-    // Job 10: below level 10 the friends are closed; B asks an unknown code (refused) and then A; A finds the ask
+    // Below level 10 the friends are closed; B asks an unknown code (refused) and then A; A finds the ask
     // on its next sign-in, confirms it and sends B stamina; B finds A among its friends and collects the stamina.
     [Fact]
     public void InviteConfirmAndSendStamina()
@@ -56,7 +56,7 @@ public class FriendTests
         lock (Play.Servers.Sync) Assert.Equal(stamina + 5, Play.Record.Physical);
     }
 
-    // Job 10, visit 5, and issue 11 job 4's duel: B visits its friend A's home from the friends list; the server
+    // The visit and the duel: B visits its friend A's home from the friends list; the server
     // sends A's home from its record and it opens as A's (A's buildings; FriendMainUI: name, code; no "Add friend"
     // for a friend).
     // B duels A there (BT_LEARNFROM against A's team from the server's records), wins (the duel's result screen) and
@@ -110,7 +110,7 @@ public class FriendTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Issue 28: the friends screen's closeness panel (its help button) lists the IntimacyDegree levels, each with its
+    // The friends screen's closeness panel (its help button) lists the IntimacyDegree levels, each with its
     // range and the stamina a gift gives over the first level's; OK is ignored while the rows load, then closes it.
     [Fact]
     public void ClosenessPanelListsItsLevels()
@@ -124,7 +124,7 @@ public class FriendTests
         Play.Do("click objBtnOk", "waitgone objPanelIntimacy 10");
     }
 
-    // Issue 32: closeness grows by GameConfig 115 on each gift while both friends have given and received today, on both
+    // Closeness grows by GameConfig 115 on each gift while both friends have given and received today, on both
     // sides of the server's records as each client adds it. A and B are friends at 99 (on the records); B sends A stamina,
     // A sends B: both are at 100, the Friend level, after signing in again, and B's collect of A's gift gives 10 stamina.
     [Fact]
@@ -163,7 +163,7 @@ public class FriendTests
         lock (Play.Servers.Sync) Assert.Equal(stamina + 10, b.Physical);
     }
 
-    // Issue 35: B collects A's 10 gifts with 15 of the day's 20 taken (on B's record): 5 are taken, as the client takes
+    // B collects A's 10 gifts with 15 of the day's 20 taken (on B's record): 5 are taken, as the client takes
     // them, and 5 stay waiting; signing in again shows the same stamina and panel.
     [Fact]
     public void CollectStopsAtTheDaysLimit()

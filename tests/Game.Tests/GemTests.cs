@@ -3,7 +3,7 @@ using StandInServer;
 using Xunit;
 
 /// <summary>
-/// Gems (issue 8, jobs 9-10), played from the Gem Lab by a new player, whose bag holds Ruby x4 (attack), Sapphire x3
+/// Gems, played from the Gem Lab by a new player, whose bag holds Ruby x4 (attack), Sapphire x3
 /// (defence) and the Pulse Cannon with two holes (Alloy 2000).
 /// </summary>
 public class GemTests
@@ -30,7 +30,7 @@ public class GemTests
         Assert.Equal(want, Record());
     }
 
-    // Job 9: inlaying before a piece is chosen only says so; the Ruby and the Sapphire go into the Pulse Cannon's two
+    // Inlaying before a piece is chosen only says so; the Ruby and the Sapphire go into the Pulse Cannon's two
     // holes. Removing with no gem chosen only says so; the Ruby comes out for 50 Alloy.
     [Fact]
     public void InlayAndRemoveGems()
@@ -49,7 +49,7 @@ public class GemTests
         ServerHolds("1950 3001x4,3101x2 0,3101,0,0,0");
     }
 
-    // Job 10: a Ruby II is pressed from three Rubies for 100 Alloy, a second one lacks Rubies; replacing with two
+    // A Ruby II is pressed from three Rubies for 100 Alloy, a second one lacks Rubies; replacing with two
     // Sapphires chosen only says so, three Sapphires become an Emerald for 100 Alloy.
     [Fact]
     public void ComposeAndReplaceGems()

@@ -2,7 +2,7 @@ using System.Linq;
 using StandInServer;
 using Xunit;
 
-/// <summary>The home base and its buildings (issue 5), played from Home through the start.</summary>
+/// <summary>The home base and its buildings, played from Home through the start.</summary>
 public class HomeTests
 {
     // Builds a Crystal Mine from the shop (the 13th entry): 100 Alloy paid, one build under way.
@@ -13,7 +13,7 @@ public class HomeTests
         return Play.Record.Buildings.Last();
     }
 
-    // Job 1: a Crystal Mine is built (cost taken, queue busy, the server keeps it under construction); a third mine is
+    // A Crystal Mine is built (cost taken, queue busy, the server keeps it under construction); a third mine is
     // above what level 1 allows: the shop says so and a click builds nothing.
     [Fact]
     public void BuildsAMineAndRefusesOneAboveTheLevelLimit()
@@ -39,7 +39,7 @@ public class HomeTests
         return Play.Record.Buildings.Find(x => x.Type == 401);
     }
 
-    // Issue 47: a Crystal Mine the record can't pay for (no Alloy, no tokens) is refused: the client gives its cost back
+    // A Crystal Mine the record can't pay for (no Alloy, no tokens) is refused: the client gives its cost back
     // and takes the new building off the map and out of its data.
     [Fact]
     public void RefusesABuildTheRecordCannotPay()
@@ -53,7 +53,7 @@ public class HomeTests
         Assert.Equal(count, HomeDataSource.BuildDataList.Count);
     }
 
-    // Job 3: the Ore Mine's level 2 asks 5000 Crystal, more than a new player has: the money screen offers the
+    // The Ore Mine's level 2 asks 5000 Crystal, more than a new player has: the money screen offers the
     // exchange, Cancel leaves everything as it was; the Crystal Mine's upgrade starts (cost taken, queue busy).
     [Fact]
     public void UpgradesAMineAndSendsTheShortToTheMoneyScreen()
@@ -71,7 +71,7 @@ public class HomeTests
         Assert.Contains("\"Builds 1/1\"", Play.Do("show HomeMainUI/mBuildQueueLab"));
     }
 
-    // Issue 38: the Ore Depot's level 2 (300 Alloy, 100 Crystal) with 100 Alloy: the 200 short are made up in 2 tokens;
+    // The Ore Depot's level 2 (300 Alloy, 100 Crystal) with 100 Alloy: the 200 short are made up in 2 tokens;
     // the record keeps Alloy 0 and the tokens the screen shows, also after signing in again.
     [Fact]
     public void UpgradesADepotShortOfAlloyForTokens()
@@ -89,7 +89,7 @@ public class HomeTests
         Assert.Contains("\"98\"", Play.Do("show TokenBtn/mTokenLable"));
     }
 
-    // Job 4: an idle building has nothing to speed up (a tip, no panel); the upgrade under way is finished at once
+    // An idle building has nothing to speed up (a tip, no panel); the upgrade under way is finished at once
     // for its 2 minutes' tokens, at level 2 on both sides.
     [Fact]
     public void SpeedsUpAnUpgradeWithTokens()
@@ -107,8 +107,8 @@ public class HomeTests
         Assert.Contains("\"98\"", Play.Do("show TokenBtn/mTokenLable"));
     }
 
-    // Issue 41: the speed-up's 2 tokens with 1 token on the record (the screen shows 100): refused, the record keeps its
-    // token and the upgrade under way, also after signing in again. Issue 44: the refusal comes with the record's
+    // The speed-up's 2 tokens with 1 token on the record (the screen shows 100): refused, the record keeps its
+    // token and the upgrade under way, also after signing in again. The refusal comes with the record's
     // building, so the client gives its tokens back and keeps the upgrade under way (the level-1 model with its upgrade
     // overlay), with no exception.
     [Fact]
@@ -132,7 +132,7 @@ public class HomeTests
         Assert.Contains("\"1\"", Play.Do("show TokenBtn/mTokenLable"));
     }
 
-    // Job 5: cancelling on an idle building changes nothing; cancelling the upgrade under way gives its cost back.
+    // Cancelling on an idle building changes nothing; cancelling the upgrade under way gives its cost back.
     [Fact]
     public void CancelsAnUpgradeAndRefundsIt()
     {
@@ -149,7 +149,7 @@ public class HomeTests
         Assert.Equal(1000u, Play.Record.Ore);
     }
 
-    // Job 7: the Command Post may not be demolished (nothing happens); the Crystal Depot is, and its 100 Alloy
+    // The Command Post may not be demolished (nothing happens); the Crystal Depot is, and its 100 Alloy
     // come back.
     [Fact]
     public void DemolishesADepotButNotTheCommandPost()
@@ -165,7 +165,7 @@ public class HomeTests
         Assert.Contains("no active object", Host.Execute("show ResStorage1"));
     }
 
-    // Job 8: a new player's Crystal Mine has made nothing yet (its icon stays hidden); an hour later (the mine's clock
+    // A new player's Crystal Mine has made nothing yet (its icon stays hidden); an hour later (the mine's clock
     // set back on the server) its icon collects 60 Alloy, on both sides, and the mine starts again from nothing. Its
     // function button opens the mine's panel.
     [Fact]
@@ -185,7 +185,7 @@ public class HomeTests
         Play.Do("click ResFactory1", "run 10", "click FunctionBtn", "wait ResMineUI 100");
     }
 
-    // Issue 44: a Crystal Mine holding 9 (its clock set back on the server) is upgraded, signed in again during the
+    // A Crystal Mine holding 9 (its clock set back on the server) is upgraded, signed in again during the
     // upgrade and sped up: the record keeps the 9, as the client does, and makes at level 2's rate; 100 minutes on,
     // signed in again, a tap collects 9 + 200 on both sides.
     [Fact]
@@ -208,7 +208,7 @@ public class HomeTests
         Assert.Contains("mMoneyLabel \"1909\"", Play.Do("show mResourceInfoBar"));
     }
 
-    // Issue 25: a new player has no Fuel, so the resource bar blinks; a tap shows the resources tip (Moneytips) and
+    // A new player has no Fuel, so the resource bar blinks; a tap shows the resources tip (Moneytips) and
     // stops the blink; the tip closes, and its shop button opens the money shop.
     [Fact]
     public void ResourceBarTipOpensTheShop()
@@ -221,7 +221,7 @@ public class HomeTests
         Play.Do("click mResourceInfoBar", "wait Moneytips 30", "click Moneytips/shopBtn", "wait MoneyShopUI 60", "waitgone Moneytips 5");
     }
 
-    // Issue 28: the resource bar shows the stamina: a new player's is full, with no refill time; 20 points short and
+    // The resource bar shows the stamina: a new player's is full, with no refill time; 20 points short and
     // 100 s into the 300 s refill (on the record), it shows 100/120 and the time to the next point.
     [Fact]
     public void ResourceBarShowsStaminaAndItsRefillTime()
@@ -238,7 +238,7 @@ public class HomeTests
         Assert.Matches("mPhysicalLab \"100/120\"\n  physicalTime \"3:[12][0-9]\"", Play.Do("run 30", "show mPhysicalLab"));
     }
 
-    // Issue 28: the state panel (the open button's bars) lists the Crystal Mine under construction. With no tokens (on
+    // The state panel (the open button's bars) lists the Crystal Mine under construction. With no tokens (on
     // the record) its building bar's speed-up is refused with the top-up offer; with them all buildings under way are
     // finished for their token, on both sides, and signing in again shows the queue free.
     [Fact]
@@ -262,7 +262,7 @@ public class HomeTests
         Assert.Contains("\"Builds 0/1 ", Play.Do("click mTriBtn", "run 60", "show infoBars[0]"));
     }
 
-    // Issue 28: the state panel's voyage bar (level 3, sailing from the big map): the Ore Moon, a star not yet open,
+    // The state panel's voyage bar (level 3, sailing from the big map): the Ore Moon, a star not yet open,
     // cannot be jumped to (a tip); the voyage to the raider outpost jumps there at once for one of the day's free jumps,
     // which the server takes, keeping the ship at the outpost.
     [Fact]
@@ -282,7 +282,7 @@ public class HomeTests
         Assert.Equal(new[] { jumps - 1, 105, 0 }, new[] { Play.Record.TransmitCount, Play.Record.SailTargetId, (int)Play.Record.SailStartTime });
     }
 
-    // Issue 25: the Tech Center's Fighter level-up needs Alloy Plates; a tap on their icon lists where they come from
+    // The Tech Center's Fighter level-up needs Alloy Plates; a tap on their icon lists where they come from
     // (StuffUI: Stages) and its close button hides the list after its tween.
     [Fact]
     public void TechCenterShowsWhereAnItemComesFrom()
@@ -296,7 +296,7 @@ public class HomeTests
         Play.Do("click StuffUI/uiClose", "waitgone StuffUI 60");
     }
 
-    // Job 6: the Crystal Mine (top-left cell 12), selected and dragged down onto another building's cells, stays there
+    // The Crystal Mine (top-left cell 12), selected and dragged down onto another building's cells, stays there
     // unplaced and nothing is sent; dragged on to free ground (cell 212) it is placed, on both sides.
     [Fact]
     public void MovesABuildingToFreeGroundButNotOntoAnother()
@@ -313,7 +313,7 @@ public class HomeTests
         Assert.False(Home.IsMove);
     }
 
-    // Issue 32: a drag on empty ground (handed to the camera's look-at, the rig HomeCamera that holds the scene camera)
+    // A drag on empty ground (handed to the camera's look-at, the rig HomeCamera that holds the scene camera)
     // moves the look-at the other way, so the base follows the finger; the Crystal Mine, selected and dragged into the
     // band along the screen's lower edge, pans the base on (the look-at moves down the map).
     [Fact]
@@ -329,7 +329,7 @@ public class HomeTests
         Assert.True(lookAt.localPosition.z < z - 10);
     }
 
-    // Issue 32: the guidance step after the mailbox (Guidance 3, from level 2) looks at the Command Post: the view moves
+    // The guidance step after the mailbox (Guidance 3, from level 2) looks at the Command Post: the view moves
     // there; a tap on the Command Post ends the step (kept on the server), and a drag moves the base again.
     [Fact]
     public void GuidanceLooksAtTheCommandPost()
@@ -348,7 +348,7 @@ public class HomeTests
         Assert.True(lookAt.localPosition.x < post.x - 50);
     }
 
-    // Job 9: a Beacon (its halo spans the map) is built: the client finds the mines' gains changed and reports them,
+    // A Beacon (its halo spans the map) is built: the client finds the mines' gains changed and reports them,
     // and the server keeps them (resources and build time +10%); a depot, which takes no gain, gets none. While the
     // Beacon is dragged, the halo panel lists the buildings it boosts: the two mines alone.
     [Fact]
@@ -366,7 +366,7 @@ public class HomeTests
         Assert.All(tips.Where(t => t.name == "TempleteObj(Clone)"), t => Assert.Equal("10%", t.labels[0].text));
     }
 
-    // Issue 41: with a Beacon on the record the Crystal Mine's build time is cut 10%: its upgrade (120 s) ends 108 s on,
+    // With a Beacon on the record the Crystal Mine's build time is cut 10%: its upgrade (120 s) ends 108 s on,
     // on both sides. Signed in again with 60 s left on the server's clock, the screen shows under a minute and the
     // speed-up asks 1 token, which the record loses (it counted 72 s, 2 tokens, before).
     [Fact]
@@ -394,7 +394,7 @@ public class HomeTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 10: within ten seconds a fighter flies over the base: a click collects its 20 Alloy, a second click nothing;
+    // Within ten seconds a fighter flies over the base: a click collects its 20 Alloy, a second click nothing;
     // a minute after the base was made a supply craft lands on free ground: a click collects its 50 Alloy, on both
     // sides, and it does not come back at the next sign-in. After two minutes a treasure chest comes: its box lists the
     // rewards; closing it takes nothing, and the chest can be opened again; picking the second reward (a Repair Kit)
@@ -437,11 +437,11 @@ public class HomeTests
     }
 }
 
-/// <summary>Job 2 in a process of its own: the finish icons are counted from a fresh home (six, the Tech Center's research
+/// <summary>In a process of its own: the finish icons are counted from a fresh home (six, the Tech Center's research
 /// hint among them, before the new mine's).</summary>
 public class HomeFinishTests
 {
-    // Job 2: while the build runs its icon shows the time left and no button; once the time is over the icon is a
+    // While the build runs its icon shows the time left and no button; once the time is over the icon is a
     // button, and a click finishes the build on both sides.
     [Fact]
     public void FinishesABuildOnceItsTimeIsOver()

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>The fleet lineup and commander appointment (issue 7, jobs 5 and 10) through the start, with the shared fixture Play.</summary>
+/// <summary>The fleet lineup and commander appointment through the start, with the shared fixture Play.</summary>
 public class LineupTests
 {
     // A level-10 player with troops (given on the server, as training and levelling would leave them).
@@ -17,10 +17,10 @@ public class LineupTests
         Play.SignInAgain();
     }
 
-    // Issue 25: the formation's flagship slot opens the own ship tip (the Vanguard's values as the tip works them out,
-    // its set skill Cannon, put on the record); the skill opens the skill tip; a click closes each. A stat held (issue 28)
+    // The formation's flagship slot opens the own ship tip (the Vanguard's values as the tip works them out,
+    // its set skill Cannon, put on the record); the skill opens the skill tip; a click closes each. A stat held
     // shows how it is made up (table value + bonus) until let go. A troop of the bar opens the troop tip (ShipTips), a
-    // click on it closes it. Issue 29: with the Fighters' attack strengthened once (on the record) the Fighter's tip
+    // click on it closes it. With the Fighters' attack strengthened once (on the record) the Fighter's tip
     // shows it (20, +5 a level as TroopStrengthen 1 gives), the Vanguard's tip its own.
     [Fact]
     public void ShipTips()
@@ -52,7 +52,7 @@ public class LineupTests
         Play.Do("click ShipTips", "waitgone ShipTips 10");
     }
 
-    // Job 10: Fleet (HomeMainDispose) opens the formation; a fighter (command 10) and a frigate (20) fill, with the main ship (10), the
+    // Fleet (HomeMainDispose) opens the formation; a fighter (command 10) and a frigate (20) fill, with the main ship (10), the
     // commander's 40; a second fighter is refused; Save sends CGTeamData, which the server keeps for the next sign-in.
     [Fact]
     public void SetLineup()
@@ -71,7 +71,7 @@ public class LineupTests
         Assert.Equal(Play.Record.Team, Player.Team.Troop);
     }
 
-    // Issue 28: a fight lost (deploy 902) with a fighter in the fleet loses it, on the server too; the layout opened after
+    // A fight lost (deploy 902) with a fighter in the fleet loses it, on the server too; the layout opened after
     // it flies a spare fighter into its slot (FlyToTarget), and Auto fills the open slots as the command allows (two more
     // fighters); Save keeps the team for the next sign-in.
     [Fact]
@@ -91,7 +91,7 @@ public class LineupTests
         Assert.Equal(4u, Player.Troops.Single(t => t.muTroopsType == 1).muTroopsNum);
     }
 
-    // Job 5: the formation's commander head opens the commander tips, and its head the commander's page, whose
+    // The formation's commander head opens the commander tips, and its head the commander's page, whose
     // Appoint refuses the commander already in office; a recruit appointed from My commanders takes the fleet, also
     // after signing in again.
     [Fact]

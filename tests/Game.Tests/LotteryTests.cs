@@ -4,7 +4,7 @@ using Xunit;
 
 public class LotteryTests
 {
-    // Job 8: the lottery (the Draw button on Home, shut below level 5). At level 5 with 120 Tokens (the test puts both
+    // The lottery (the Draw button on Home, shut below level 5). At level 5 with 120 Tokens (the test puts both
     // on the record) the token draw's first single draw is free (the first award: 2 supply chests) and starts its
     // one-day timer; the next single draw costs 30 Tokens, the ten draws 90; the record follows each draw the client
     // made with its seeded random; a single draw with no Tokens left is refused (the top-up offer), nothing changes.

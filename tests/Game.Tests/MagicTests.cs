@@ -2,7 +2,7 @@ using System;
 using Xunit;
 
 /// <summary>
-/// Magic on equipment (issue 8, jobs 7-8), played from Home by a new player (Alloy 2000, Crystal 1000), whose Exchange
+/// Magic on equipment, played from Home by a new player (Alloy 2000, Crystal 1000), whose Exchange
 /// Workshop opens the weapon technologies Overcharge and Focus Lens at level 0 (level-up 600 Crystal, one level; from
 /// Overcharge level 1 an even chance).
 /// </summary>
@@ -20,7 +20,7 @@ public class MagicTests
         Assert.Equal(want, read());
     }
 
-    // Job 8: at the Exchange Workshop, Overcharge at level 0 cannot go down; it goes up for 600 Crystal, the next
+    // At the Exchange Workshop, Overcharge at level 0 cannot go down; it goes up for 600 Crystal, the next
     // level-up lacks Crystal (the token exchange is offered and cancelled); going down returns the 600.
     [Fact]
     public void TechnologyUpAndDown()
@@ -36,7 +36,7 @@ public class MagicTests
         ServerHolds(() => Tech(11), "1000 0");
     }
 
-    // Job 7: at the workshop's magic tab, the bag's Pulse Cannon takes Overcharge (listed as Attack+) for 200 Alloy;
+    // At the workshop's magic tab, the bag's Pulse Cannon takes Overcharge (listed as Attack+) for 200 Alloy;
     // adding the same magic again is refused.
     [Fact]
     public void MagicOnEquipment()
@@ -51,7 +51,7 @@ public class MagicTests
         ServerHolds(() => { lock (Play.Servers.Sync) return Play.Record.Money + " " + Play.Record.Equips[0].MagicAdd; }, "1800 1100");
     }
 
-    // Issue 25: Overcharge at level 1, on a common seed whose roll misses the even chance, fails its level-up: the 600
+    // Overcharge at level 1, on a common seed whose roll misses the even chance, fails its level-up: the 600
     // Crystal are gone, the level stays, and the failure screen (FailedUI) closes by itself.
     [Fact]
     public void TechnologyLevelUpFails()

@@ -2,10 +2,10 @@ using System;
 using StandInServer;
 using Xunit;
 
-/// <summary>The mining star's jobs (issue 11), played through the start against the stand-in servers.</summary>
+/// <summary>The mining star's jobs, played through the start against the stand-in servers.</summary>
 public class MiningTests
 {
-    // Job 1: at the mining star 701 in space (sailed to from its sail dialog; arrival opens its dialog), Enter
+    // At the mining star 701 in space (sailed to from its sail dialog; arrival opens its dialog), Enter
     // asks the server (CGStarCapture ReqEnter) and GCStarCapture EnterRet changes to the Mining state: the capture
     // screen with the player's purse and the star's three pits of MiningPoint, each with its float tip
     // (held by the raiders of its EmptyMonster deploy); the next page comes from the server again (ReqSec).
@@ -25,7 +25,7 @@ public class MiningTests
         Assert.Equal(3, Host.Find("CaptureFloatTipUI(Clone)").Count);
     }
 
-    // Issue 32: a drag on the mining field (handed to the camera's look-at, the rig OreCamera that holds the scene
+    // A drag on the mining field (handed to the camera's look-at, the rig OreCamera that holds the scene
     // camera) moves the look-at along the field the other way, as far as the field's edge at the last pit (x 200); a
     // drag on a pit's float tip moves it too.
     [Fact]
@@ -44,7 +44,7 @@ public class MiningTests
         Assert.Equal(200f, lookAt.localPosition.x);
     }
 
-    // Job 2: a pit held by its raiders opens its dialog (ReqPoint); a raid is refused (only a player's pit can be
+    // A pit held by its raiders opens its dialog (ReqPoint); a raid is refused (only a player's pit can be
     // raided); Capture fights the pit's EmptyMonster deploy (StarCaptureBattleCmd, BT_STAR_CAPTURE) and the won fight
     // makes the player its holder (GCStarCapture CaptureOk), on the client and on the server; Gather then takes the
     // pit's stock (GCStarCapture Gathered), and an empty pit has nothing to gather.
@@ -75,7 +75,7 @@ public class MiningTests
         Assert.Contains("Nothing to gather yet.", Host.Execute("show"));
     }
 
-    // Job 2, a raid: the first pit is held by another player (the server's records); its dialog names the holder, and
+    // A raid: the first pit is held by another player (the server's records); its dialog names the holder, and
     // a raid fights the holder's team (BT_STAR_CAPTURE op 1, PVP): won with a stronger flagship, the mining result
     // screen (MineFightEndUI) shows a tenth of the pit's 1000 alloy taken, on the client and on the server, and the
     // holder's stock is down by as much; the raid counts towards the day's five (GameConfig StarRobDayTimesPlayer), on the
@@ -108,7 +108,7 @@ public class MiningTests
         lock (Play.Servers.Sync) holder.Mine = 0;
     }
 
-    // Job 2, a player's pit captured: the first pit's holder is the server's record; a capture with a stronger flagship
+    // A player's pit captured: the first pit's holder is the server's record; a capture with a stronger flagship
     // wins the pit from the holder, on the server too, and the mining result screen (MineBattleCaptureUI) tells of it and
     // of the pit's protection (GameConfig StarCaptureProtectTime, 60 minutes), which the server keeps with the capture's
     // time (the capture cooldown, StarCapturePlayerCD): signing in again (in space) shows the same cooldown. A third player's
@@ -145,7 +145,7 @@ public class MiningTests
         Assert.Contains("This pit is protected.", Host.Execute("show"));
     }
 
-    // Job 2, more raids: the holder of a pit buys a raid card (GameConfig CaptureAddRobCountItemID) for 20 tokens on the
+    // More raids: the holder of a pit buys a raid card (GameConfig CaptureAddRobCountItemID) for 20 tokens on the
     // money shop's Items page, then uses it from the capture screen's picker: a sixth raid today, on the server too, which
     // takes the card; pressed again with no card left, the button says so.
     [Fact]
@@ -165,7 +165,7 @@ public class MiningTests
         Assert.Contains("You have no Raid Card.", Host.Execute("show"));
     }
 
-    // Job 2, protection: the holder of a pit (shown at signing in: the server sends it first, then its page) uses a peace
+    // Protection: the holder of a pit (shown at signing in: the server sends it first, then its page) uses a peace
     // token (GameConfig CaptureAddProtectItemID) from the pit's dialog: an hour's protection, kept by the server, which
     // takes the token; pressed again with none left, the button says so.
     [Fact]
@@ -183,7 +183,7 @@ public class MiningTests
         Assert.Contains("You have no Peace Token.", Host.Execute("show"));
     }
 
-    // Issue 28: the mining screen's Leave button goes back to space (StarCaptureMainUILeaveOut). Once the day the player
+    // The mining screen's Leave button goes back to space (StarCaptureMainUILeaveOut). Once the day the player
     // entered on is over, the screen's next request (a page) is answered with GCStarCapture TimeOver, which tells so
     // and goes back to space too.
     [Fact]

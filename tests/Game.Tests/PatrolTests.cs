@@ -1,10 +1,10 @@
 using StandInServer;
 using Xunit;
 
-/// <summary>The patrol's job (issue 11, job 9), played through the start against the stand-in servers.</summary>
+/// <summary>The patrol's job, played through the start against the stand-in servers.</summary>
 public class PatrolTests
 {
-    // Job 9: Home's Patrol button opens the patrol screen (PatrolUI). Start without an order chosen is refused; with
+    // Home's Patrol button opens the patrol screen (PatrolUI). Start without an order chosen is refused; with
     // the Flight Log cost and a Patrol Order chosen, HangManager.BeginHang takes both and tells the server (CGHang
     // begin, SCRetOperate OP_HANG), which takes them from the record too. Two minutes later the running patrol shows
     // 2 x 9 x 9 x 100 / 100 = 162 experience and 162 / 30 = 5 commander experience; ending it (EndHang) adds them on
@@ -46,7 +46,7 @@ public class PatrolTests
         Assert.InRange(a.GetPlayerMD(GameMD.MD_HANG_LEFT_TIME), 3600 - 130, 3600 - 120);
     }
 
-    // Issue 38: a patrol's experience levels the record up as Player.AddExp does. At level 5 with 490 experience, a
+    // A patrol's experience levels the record up as Player.AddExp does. At level 5 with 490 experience, a
     // patrol of the Patrol Order begun 61 s ago ends at sign-in (LoginHangEnd) with 1 x 5 x 5 x 50 / 100 = 12
     // experience: level 6 with 2, and signing in again shows level 6.
     [Fact]

@@ -1,9 +1,9 @@
 using Xunit;
 
-/// <summary>The defend-in-time stage's job (issue 11, job 6), played through the start against the stand-in servers.</summary>
+/// <summary>The defend-in-time stage's job, played through the start against the stand-in servers.</summary>
 public class PvpFubenTests
 {
-    // Job 6: the Bastion (deploy 112, PvpFuben defend) opens its entry screen on arrival (TimeStageUI, whose script
+    // The Bastion (deploy 112, PvpFuben defend) opens its entry screen on arrival (TimeStageUI, whose script
     // is PvpFubenDefendEnterUI): one run today. Enter (StageBuffUI -2, PvpDefendDelegate.EnterMap) takes the ship
     // into map 7001, where the server's data (CGPvpFuben RqData -> GCPvpFuben eRetInfo) brings the first rival
     // fleet and 600 s. 300 s are bought for 20 tokens (TimeStageBuyTimeUI, CGPvpFuben BuyTime). Each rival is

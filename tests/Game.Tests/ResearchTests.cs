@@ -1,9 +1,9 @@
 using Xunit;
 
-/// <summary>Star research (issue 11 job 3), played through the start from space against the stand-in servers.</summary>
+/// <summary>Star research, played through the start from space against the stand-in servers.</summary>
 public class ResearchTests
 {
-    // Job 3: a level-3 player sails to the Ore Moon (deploy 102, not explored yet); its arrival dialog offers the first
+    // A level-3 player sails to the Ore Moon (deploy 102, not explored yet); its arrival dialog offers the first
     // exploration, which the server keeps (CGStarResearch 0: the star's first flag). The exploration rolls its two
     // opening pools on the client (StarRsIngUIMain) and the server alike: 500 alloy found (kept by the server), then
     // raiders (the monster event, deploy 901), fought from the encounter dialog (StarRsBattleCommond, BT_STARRS) and
@@ -53,7 +53,7 @@ public class ResearchTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 3, a player event: the Dust Belt's (deploy 120) one opening pool meets another captain: the client asks the
+    // A player event: the Dust Belt's (deploy 120) one opening pool meets another captain: the client asks the
     // server who (CGStarRsPlayerInfo -> GCRetStarRsPlauerInfo: the player made last) and the encounter dialog names
     // them; the fight against their team (BT_STARRS, PVP) is won with a stronger flagship and pays the player event's
     // award pool for the player's level (300 alloy and an item 1001), on the result screen, the client and the server.
@@ -79,7 +79,7 @@ public class ResearchTests
         Assert.Equal(money + 300, Player.PlayerBase.GetCurrencyCount(CurrencyType.MONEY));
     }
 
-    // Issue 25: at level 20 the space screen's research button opens the star research list: unexplored stars and
+    // At level 20 the space screen's research button opens the star research list: unexplored stars and
     // explored ones with surveys left today first, then the rest, grey and not to be chosen (the Ore Moon, explored, its
     // surveys used up today: "3/4"). Choosing the Dust Belt sails there as the sail dialog does (the server keeps the
     // target), and arrival opens its dialog.

@@ -3,7 +3,7 @@ using StandInServer;
 using Xunit;
 
 /// <summary>
-/// The shipyard (issue 6 jobs 4-6), played from Home by a new player (Money 2000, Ore 1000, Token 100; flagship
+/// The shipyard, played from Home by a new player (Money 2000, Ore 1000, Token 100; flagship
 /// Vanguard 10101). The yard (Build 101, level 1) lists Vanguard, Bastion (10201: 500 Alloy, 300 Crystal, 5 s) and
 /// Dreadnought (10301, needs a level 2 yard).
 /// </summary>
@@ -40,7 +40,7 @@ public class ShipFactoryTests
         Assert.Equal(want, got);
     }
 
-    // Issue 25: a troop's info button in the barracks opens its tip with the values the tip works out; its close button
+    // A troop's info button in the barracks opens its tip with the values the tip works out; its close button
     // closes it. The yard's skill list opens a skill's tip.
     [Fact]
     public void TroopAndSkillTips()
@@ -58,7 +58,7 @@ public class ShipFactoryTests
         Play.Do("click ShipSpellTips", "waitgone ShipSpellTips 10");
     }
 
-    // Job 4: the Dreadnought needs a level 2 yard (no build button); the Bastion is built, cancelled (its cost back),
+    // The Dreadnought needs a level 2 yard (no build button); the Bastion is built, cancelled (its cost back),
     // built again and gathered (a click on the yard) once its 5 s are up.
     [Fact]
     public void BuildFlagship()
@@ -82,7 +82,7 @@ public class ShipFactoryTests
         ServerHolds("1500 700 100 ships *10101,10201 making ");
     }
 
-    // Job 4 at a level 2 yard: the yard's upgrade (300 Alloy, 100 Crystal) is finished at once for 2 tokens; the
+    // At a level 2 yard: the yard's upgrade (300 Alloy, 100 Crystal) is finished at once for 2 tokens; the
     // Dreadnought (1500 Alloy, 800 Crystal) is then built.
     [Fact]
     public void BuildDreadnoughtAtALevel2Yard()
@@ -94,7 +94,7 @@ public class ShipFactoryTests
         ServerHolds("200 100 98 ships *10101 making 10301");
     }
 
-    // Job 5 (and job 4's skip): the Bastion is built at once for a token, made the flagship and upgraded to Bastion II
+    // The Bastion is built at once for a token, made the flagship and upgraded to Bastion II
     // (200 Alloy, 200 Crystal); the next upgrade (5000 Alloy) is more than held: the exchange dialog, cancelled, spends
     // nothing. The record's flagship is the ship the client names (the server gives a built ship the client's guid).
     [Fact]
@@ -116,7 +116,7 @@ public class ShipFactoryTests
         ServerHolds("1300 500 99 ships 10101,*10202 making ");
     }
 
-    // Issue 35: the Bastion built and finished at once rolls its values on the common seed (ShipOperate.CreateShip:
+    // The Bastion built and finished at once rolls its values on the common seed (ShipOperate.CreateShip:
     // attack +6, HP +14, speed +1); the server rolls them again, its seed in step. Signed in again, they and the force
     // shown are the same.
     [Fact]
@@ -144,7 +144,7 @@ public class ShipFactoryTests
         return string.Join(" ", s.muShoot, s.muMiss, s.muAttack, s.muDefence, s.muShield, s.muSpeed);
     }
 
-    // Job 6: of the Vanguard's two skills, Cannon is set in the first slot; the second slot opens at level 10, so
+    // Of the Vanguard's two skills, Cannon is set in the first slot; the second slot opens at level 10, so
     // Broadside is refused. Signed in again (the yard opened from Home's Shipyard button), Cannon is still set and is
     // cleared.
     [Fact]
@@ -177,7 +177,7 @@ public class ShipFactoryTests
         lock (Play.Servers.Sync) return string.Join(",", Play.Record.Ships[0].Skills);
     }
 
-    // Job 5 for the Dreadnought (written onto the record, with 3000 Alloy): its upgrade (3000 Alloy, 1000 Crystal) makes
+    // The Dreadnought (written onto the record, with 3000 Alloy): its upgrade (3000 Alloy, 1000 Crystal) makes
     // it Dreadnought II, its top level; signed in again, the yard shows Dreadnought II.
     [Fact]
     public void UpgradeDreadnoughtKept()

@@ -36,7 +36,7 @@ public class ShopTests
         lock (servers.Sync) return servers.Store.Players[0];
     }
 
-    // Job 1: the money shop's resource page; 1000 Crystal (50 tokens) and 1000 Alloy (40) bought after the confirm
+    // The money shop's resource page; 1000 Crystal (50 tokens) and 1000 Alloy (40) bought after the confirm
     // dialog, then 500 Fuel (60) with the tokens left short: the exchange dialog, its tip, and nothing changes.
     [Fact]
     public void MoneyShopBuysWithTokensAndRefusesWhenShort()
@@ -75,7 +75,7 @@ public class ShopTests
         }
     }
 
-    // Job 4: the black market (building type 14) lists its four level-1 goods; 500 Alloy (20 Tokens) and two
+    // The black market (building type 14) lists its four level-1 goods; 500 Alloy (20 Tokens) and two
     // supply crates (30 Tokens) are bought, a bought slot takes no second click, the rare cannon (300 Tokens) is
     // refused for want of tokens (the top-up offer); a paid refresh (1 Token) clears the bought marks.
     [Fact]
@@ -104,7 +104,7 @@ public class ShopTests
         Assert.Equal(49u, Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN));
     }
 
-    // Issue 35: the rare cannon bought at the black market keeps the attack the client rolled for it (the server draws
+    // The rare cannon bought at the black market keeps the attack the client rolled for it (the server draws
     // it again on the common seed, which stays in step); signing in again shows the same piece.
     [Fact]
     public void ABlackMarketPieceKeepsItsRolledAttack()
@@ -125,7 +125,7 @@ public class ShopTests
         Assert.Equal(kept.Attack, ItemOperate.GetEquipArchiveByGUID(kept.Guid).mAttack);
     }
 
-    // Job 2: the recharge button opens the top-up screen on its tokens page (60 Tokens); the month card page shows
+    // The recharge button opens the top-up screen on its tokens page (60 Tokens); the month card page shows
     // 0 days and its collect button is off. Its buy button leads to the shop's tokens page, where the card and the
     // token pack (cash goods) go to the platform's pay, which answers unpaid: neither the client nor the server
     // grants anything. With a 30-day card the test itself puts on the record, collecting gives the day's 100 Tokens
@@ -236,7 +236,7 @@ public class ShopTests
         Assert.Equal(new[] { 0, 0 }, new[] { Player.PlayerBase.GetPlayerMD(daily), a.GetPlayerMD(daily) });
     }
 
-    // Job 6: the top levels (experience shop) in the profile: hidden below level 10; at level 10 with 150 experience
+    // The top levels (experience shop) in the profile: hidden below level 10; at level 10 with 150 experience
     // (the test puts both on the record) the first track goes up a level for 100 experience and a supply crate; the
     // second then asks 100 experience more than is left: refused, nothing changes.
     [Fact]
@@ -259,7 +259,7 @@ public class ShopTests
         Assert.Equal(0, Player.PlayerBase.mTopLv[1]);
     }
 
-    // Job 5: the time-limited sale (the money shop's last tab, open while the server runs it): a supply crate for
+    // The time-limited sale (the money shop's last tab, open while the server runs it): a supply crate for
     // 20 Tokens is bought; the second good (200 Tokens) is more than the player has: refused, nothing changes.
     [Fact]
     public void TimeShopBuysOnSaleAndRefusesWhenShort()
@@ -278,7 +278,7 @@ public class ShopTests
         Assert.Equal(new uint[] { 80, kits }, new[] { p.Token, p.Items.Find(x => x.Id == 1002).Num });
     }
 
-    // Job 7: the commander shop (the dynamic shop of commander experience, from the recruit screen): below level 10 it
+    // The commander shop (the dynamic shop of commander experience, from the recruit screen): below level 10 it
     // stays shut; at level 10 with 300 commander experience (the test puts both on the record) its five goods show,
     // a supply crate (100) is bought, the pulse cannon (900) is refused for want of experience.
     [Fact]
@@ -305,7 +305,7 @@ public class ShopTests
         Assert.Equal(200u, p.CmdExp);
     }
 
-    // Job 3: the top-up tier reward (the VIP page): with 10 Tokens topped up (the test puts them on the record; no
+    // The top-up tier reward (the VIP page): with 10 Tokens topped up (the test puts them on the record; no
     // payment is made here) the page opens at VIP 1 and its reward (500 Alloy, 50 Tokens, 2 supply crates) is taken;
     // the next tier is not reached: its collect button is off.
     [Fact]
@@ -325,7 +325,7 @@ public class ShopTests
         Assert.Equal(150u, p.Token);
     }
 
-    // Job 2: the VIP screens. A new player (VIP 0) with no stamina and no stamina purchase left today (the record's) is
+    // The VIP screens. A new player (VIP 0) with no stamina and no stamina purchase left today (the record's) is
     // offered VIP instead of the fight (VIPTSUI); its VIP button opens the top-up screen, whose VIP page shows the levels
     // (VIPUI, the Recharge rows): VIP 1 and what it gives, then VIP 2.
     [Fact]

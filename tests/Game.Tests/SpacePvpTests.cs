@@ -1,9 +1,9 @@
 using Xunit;
 
-/// <summary>Meeting other players in space (issue 11 job 5), played through the start against the stand-in servers.</summary>
+/// <summary>Meeting other players in space, played through the start against the stand-in servers.</summary>
 public class SpacePvpTests
 {
-    // Job 5: the two players made last sail the Reach at the SPACE_PVP deploys 1501/1502 (the server's GCSpacePVP
+    // The two players made last sail the Reach at the SPACE_PVP deploys 1501/1502 (the server's GCSpacePVP
     // list). A level-3 player is refused (the deploy asks level 5); at level 5 a click on a rival brings its detail
     // (CGSpacePVP type 1 -> GC_RET_DETAIL_DATA -> PlayerDialog), the ship sails there, the arrival dialog shows the
     // rival's award and its attack fights the rival's team from the server's records (BT_SPACE_PVP); the won fight

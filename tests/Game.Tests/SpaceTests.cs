@@ -3,7 +3,7 @@ using Xunit;
 
 public class SpaceTests
 {
-    // Job 1: space opens from Home at level 3 (refused at level 1), shows the map's deploys, and goes back home.
+    // Space opens from Home at level 3 (refused at level 1), shows the map's deploys, and goes back home.
     [Fact]
     public void ToSpaceAndBackHome()
     {
@@ -17,7 +17,7 @@ public class SpaceTests
         Play.Do("click spaceToHomeBtn", "waitstate Home 300", "wait HomeMainUI 900");
     }
 
-    // Job 2: a target above the player's level is refused with a tip; the Ore Moon (deploy 102) opens its dialog,
+    // A target above the player's level is refused with a tip; the Ore Moon (deploy 102) opens its dialog,
     // the voyage is confirmed, paused and resumed (the server keeps the target), and arrival opens its dialog.
     [Fact]
     public void SailPauseResumeAndArrive()
@@ -38,7 +38,7 @@ public class SpaceTests
         Play.Do("click spaceToHomeBtn", "waitstate Home 300");
     }
 
-    // Job 3: the jump gate takes the ship from the other map (where the record has it) to the first and back. With one
+    // The jump gate takes the ship from the other map (where the record has it) to the first and back. With one
     // free jump left today (the record's) the jump is free; the next costs Currency row 6's 10 tokens (the button shows them), asked for in the
     // dialog and paid; the record keeps the count and the tokens, so signing in again shows no free jump, and with no
     // tokens the jump is refused with a tip and the ship stays where it is.
@@ -65,7 +65,7 @@ public class SpaceTests
         Play.Do("click spaceToHomeBtn", "waitstate Home 300");
     }
 
-    // Issue 28: the mining star's sail dialog jumps (SailConfrimToMineDialogTrans) as the others do: the free jump first;
+    // The mining star's sail dialog jumps (SailConfrimToMineDialogTrans) as the others do: the free jump first;
     // the ship is at the star at once, where a click opens its arrival dialog. Signing in again away from it (no target on
     // the record), the dialog shows the token price instead and the jump is paid with 10 tokens, kept by the server.
     [Fact]
@@ -100,7 +100,7 @@ public class SpaceTests
         Assert.Contains("tokenNum \"(1)\"", Play.Do("show " + dialog + "/transmitBtn"));
     }
 
-    // Job 4: the raiders (deploy 901) patrol in space; a click opens the sail dialog with their force, the stamina the
+    // The raiders (deploy 901) patrol in space; a click opens the sail dialog with their force, the stamina the
     // fight costs and the drops, the ship sails there and the arrival dialog's attack button starts the fight, which
     // is won: the raiders are gone until they are reborn. The 20 stamina left are too little for the raider chief
     // (deploy 902, 30 stamina).
@@ -124,7 +124,7 @@ public class SpaceTests
         Assert.Empty(Host.Find("battleBtn"));
     }
 
-    // Issue 28: the raiders' arrival dialog closes (MonsterBattleClose): the raiders, stopped while the ship is at them,
+    // The raiders' arrival dialog closes (MonsterBattleClose): the raiders, stopped while the ship is at them,
     // move on.
     [Fact]
     public void CloseTheRaidersDialogAndTheyMoveOn()
@@ -139,7 +139,7 @@ public class SpaceTests
         Assert.NotEqual(at, Host.Find("Monster901")[0].transform.position);
     }
 
-    // Job 5: Home's Map button opens the big map; a target above the player's level (Far Beacon, level 30) is refused
+    // Home's Map button opens the big map; a target above the player's level (Far Beacon, level 30) is refused
     // with a tip; the Ore Moon's dialog sails there from Home, and the voyage goes on after signing in again (the server
     // keeps it with the ship's speed): the big map has the ship still on its way (short of the moon's edge at x 510),
     // and in space the ship arrives and the arrival dialog opens.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The stages' jobs (issue 10), played through the start from space against the stand-in servers.</summary>
+/// <summary>The stages' jobs, played through the start from space against the stand-in servers.</summary>
 public class StageTests
 {
     // A new player of the given level, with fighters in the fleet's first troop slots, sails to the star (a deploy of
@@ -33,7 +33,7 @@ public class StageTests
         Play.Do("click mComfirmBtn", "wait StoryStageUI 900", "run 30");
     }
 
-    // Job 5: the chapter shows its first stage open and its second locked; Enter opens the stage buff screen with the
+    // The chapter shows its first stage open and its second locked; Enter opens the stage buff screen with the
     // stage's enemies and stamina, and its Enter takes the ship into the stage (map 1001), where the server's two
     // monsters come alive and the first is the target.
     [Fact]
@@ -53,7 +53,7 @@ public class StageTests
         Assert.Equal(1101, FubenMgr.GetNextAttackMonster());
     }
 
-    // Job 6: a stage buff is bought for tokens (20 of the new player's 100); a second one replaces it after the
+    // A stage buff is bought for tokens (20 of the new player's 100); a second one replaces it after the
     // confirmation (60); a third (50) is more than the 20 tokens left: refused, with the offer to buy tokens. The stage
     // shows the buff bought; the record has paid for both.
     [Fact]
@@ -75,7 +75,7 @@ public class StageTests
         Assert.Equal(20u, Play.Record.Token);
     }
 
-    // Issue 32: a stage buff bought (Shield Boost, 803) is kept on the server's record: signing in again, the stage buff
+    // A stage buff bought (Shield Boost, 803) is kept on the server's record: signing in again, the stage buff
     // screen shows it and the stage's fight counts it (the flagship comes in with 10% more than without it). Leaving the
     // stage clears it on the server as on the client.
     [Fact]
@@ -95,7 +95,7 @@ public class StageTests
         Assert.Equal(uint.MaxValue, Play.Record.FubenBuff);
     }
 
-    // Issue 35: an hour's patrol (Patrol Order 1101) started an hour ago ends at sign-in, and its end draws twice on the
+    // An hour's patrol (Patrol Order 1101) started an hour ago ends at sign-in, and its end draws twice on the
     // common seed (HangManager.CalculateLastAward), as the server does: the random stage buff bought next (a roll of
     // that seed) is the one the record keeps, also after signing in again.
     [Fact]
@@ -135,7 +135,7 @@ public class StageTests
         return BattleManager.GetMaxHpPro(Player.Team.mMainShipIndex);
     }
 
-    // Issue 28: the stage buff screen's close button hides it, the stage not entered; the chapter's Enter opens it again.
+    // The stage buff screen's close button hides it, the stage not entered; the chapter's Enter opens it again.
     [Fact]
     public void CloseTheStageBuffScreen()
     {
@@ -145,7 +145,7 @@ public class StageTests
         Play.Do("click objBtnEnter", "wait StageBuffUI 60");
     }
 
-    // Job 8: a player of level 10 and VIP 1 (10 tokens bought before) who has won the first stage with three stars
+    // A player of level 10 and VIP 1 (10 tokens bought before) who has won the first stage with three stars
     // sweeps it with a sweep card: the sweep screen shows the two monsters beaten and the rewards. A second sweep
     // is refused while the sweep cools down, with the offer to clear the cooldown for tokens (FubenMgr.
     // ClearFubenWipeCoolTime); paid, the stage sweeps again with the second card. The record keeps each sweep's
@@ -189,7 +189,7 @@ public class StageTests
         Assert.Equal(new uint[] { 2 * 92, 2 * 10 }, new[] { Player.PlayerBase.muExp, Player.PlayerBase.mCommanderExp });
     }
 
-    // Job 8 (the sweep count's reset): a VIP 1 player who has swept the first stage ten times today (the record's
+    // The sweep count's reset: a VIP 1 player who has swept the first stage ten times today (the record's
     // count) gets the reset button instead of the sweep; the reset (20 tokens) is more than the 10 tokens held: refused,
     // with the offer to buy tokens. With 100 tokens it is paid: ten sweeps again, and the record keeps the count at 0
     // with one reset.
@@ -226,7 +226,7 @@ public class StageTests
         Assert.Equal(0x10, Play.Record.FubenWipes[0]);
     }
 
-    // Job 9 (the full-star award): with 5 of the chapter's 6 stars the award button is off; with all 6 it pays the
+    // The full-star award: with 5 of the chapter's 6 stars the award button is off; with all 6 it pays the
     // chapter's StageEnter award (1000 alloy) once, which the record keeps with the award flag.
     [Fact]
     public void TakeTheFullStarAward()
@@ -249,7 +249,7 @@ public class StageTests
         Assert.Equal(0x83, Play.Record.FubenStars[0]);
     }
 
-    // Job 9 (the tower reset): a player on the spire's second floor resets it after the confirmation: back on the
+    // The tower reset: a player on the spire's second floor resets it after the confirmation: back on the
     // first floor, one of the day's five resets used, as the record keeps. With all five used the reset is off.
     [Fact]
     public void ResetTheTower()
@@ -273,7 +273,7 @@ public class StageTests
         Assert.StartsWith("not clickable", Host.Execute("click objReset"));
     }
 
-    // Job 9 (the trial reset): a level 5 player enters the fire trial from the proving grounds (one of its three
+    // The trial reset: a level 5 player enters the fire trial from the proving grounds (one of its three
     // entries a day) and leaves it unfinished; back at the trials, the ice trial, never entered, needs no reset, and
     // the fire trial's reset (after the confirmation) ends the entry, leaving two; the record keeps the entry and its
     // end, as signing in again shows.
@@ -296,7 +296,7 @@ public class StageTests
         Assert.False(FubenMgr.IsBattleFlag(4001));
     }
 
-    // Job 9 (a death bought back in a seal stage): the sealed vault takes a Repair Kit to enter; its keeper beats the
+    // A death bought back in a seal stage: the sealed vault takes a Repair Kit to enter; its keeper beats the
     // fleet, the death is offered back for 5 tokens and bought (the record pays); beaten again, the second death costs
     // 10, more than the 3 tokens left: refused, with the offer to buy tokens.
     [Fact]
@@ -316,7 +316,7 @@ public class StageTests
         Assert.Contains("MoneyShopTSUI", Play.Do("click objContinue", "wait MoneyShopTSUI 60", "show"));
     }
 
-    // Job 9 (the seal vault's entry): the Repair Kit the entry takes (5 to 4) is taken from the server's record too, so
+    // The seal vault's entry: the Repair Kit the entry takes (5 to 4) is taken from the server's record too, so
     // that the bag holds 4 after signing in again; the ship, back at the vault, opens it again at a click.
     [Fact]
     public void EnterTheSealVault()
@@ -361,7 +361,7 @@ public class StageTests
         finally { Player.FubenData = saved; }
     }
 
-    // Job 7: leaving a stage below level 5 is refused with a tip; both monsters are fought and won (each fight lays out
+    // Leaving a stage below level 5 is refused with a tip; both monsters are fought and won (each fight lays out
     // its eight battle eyes), the server ends the stage (SCFubenFinalResult: its alloy and experience, the fights' 65 s,
     // one star: the clear, not the time), the end screen shows them, and its Leave button takes the ship back to the
     // outpost, where the chapter opens with the second stage now open and the record holds the rewards (the stage's 50
@@ -393,7 +393,7 @@ public class StageTests
         Assert.Equal(1002, Play.Record.FubenMapId);
     }
 
-    // Issue 29 (the boss stage): the Corsair Den's arrival opens its screen: the boss's model, the full-star award (1500
+    // The boss stage: the Corsair Den's arrival opens its screen: the boss's model, the full-star award (1500
     // alloy, 0 of 3 stars: off), two entries left today and none used this week, and the info panel. Challenge opens the
     // stage buff screen and its Enter the stage (map 3001), whose boss is fought and won with a fighter in the fleet,
     // which is lost (500/1000 of the fleet, shown as 255 in the result's byte; over the 200 the stage allows): two stars
@@ -434,7 +434,7 @@ public class StageTests
         Assert.Contains("labelStart \"2/3\"", again);
     }
 
-    // Issue 29 (the boss stage's stars): the Corsair Den won with the lead ship alone loses none of the fleet: three
+    // The boss stage's stars: the Corsair Den won with the lead ship alone loses none of the fleet: three
     // stars, and the end screen's card draw. A card picked turns to the award the server drew from the stage's pool
     // (AwardPool 3001: 1000 alloy, 800 crystal or 3 Alloy Plates) and gave on the record with GCRandAward; the others
     // show awards of the pool. Leave goes back to space. Signing in again, the player holds the award beside the stage's
@@ -465,7 +465,7 @@ public class StageTests
         Assert.DoesNotContain("not clickable", Play.Do("show imgBtnAward"));
     }
 
-    // Issue 29 (the boss stage's limits and award): with both of the day's entries used (the record's), Enter is refused
+    // The boss stage's limits and award: with both of the day's entries used (the record's), Enter is refused
     // with a tip; with its three stars the full-star award pays the 1500 alloy once, which the record keeps with the flag.
     // As VIP 1 (10 tokens bought), the day allows three entries (VipInfo BossFuBenCount): one is left, and Enter opens
     // the stage buff screen.

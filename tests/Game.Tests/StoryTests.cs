@@ -2,7 +2,7 @@ using Xunit;
 
 public class StoryTests
 {
-    // Job 11: the first arrival at the Ice Moon plays its story over space once the curtain lifts (Story 2, then 3 of
+    // The first arrival at the Ice Moon plays its story over space once the curtain lifts (Story 2, then 3 of
     // the chain); at the end of the chain the client reports the last story and PlayerBase.mnStoryID moves on, so a
     // second arrival plays none.
     [Fact]
@@ -23,7 +23,7 @@ public class StoryTests
         Assert.DoesNotContain("StoryDescUI", Play.Do("show"));
     }
 
-    // Job 11 (a story fight): entering the outpost's second stage plays story 4 in the Story state: StoryBattleUI replays
+    // A story fight: entering the outpost's second stage plays story 4 in the Story state: StoryBattleUI replays
     // the fight of the shipped record file (English/Story/StoryBattle1, saved by BattleManager.SaveBalance from a won
     // fight against the raiders) without the speed-up button and the clock, as a replay; at its end the client reports
     // the story and goes back to space, into the stage with its warden.
@@ -45,7 +45,7 @@ public class StoryTests
         Assert.Equal(1002, Play.Record.MapId);
     }
 
-    // Issue 29 (a story dialog in a stage's fight): the won fight against the Outpost Core's warden plays Story 5 through
+    // A story dialog in a stage's fight: the won fight against the Outpost Core's warden plays Story 5 through
     // StoryManager.StoryEnterBattle (map 1002, one monster down) a second after it begins: StoryDialogUI pauses the fight
     // and its lines come in turn, the warden's on the right, the player's (its head icon) on the left. A click while a
     // portrait slides in is ignored; the last line's click closes the dialog, the fight goes on to its end, and the

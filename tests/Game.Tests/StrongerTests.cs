@@ -1,9 +1,9 @@
 using Xunit;
 
-/// <summary>The stronger guide and the handbooks (issue 7, jobs 12 and 9) through the start, with the shared fixture Play.</summary>
+/// <summary>The stronger guide and the handbooks through the start, with the shared fixture Play.</summary>
 public class StrongerTests
 {
-    // Job 12: the Stronger button lists the tips of the player's level (Stronger row 1), each marked done when its
+    // The Stronger button lists the tips of the player's level (Stronger row 1), each marked done when its
     // building stands (the Command Post level 1 does, level 2 not), and names the tips of the next level that has any.
     [Fact]
     public void StrongerGuide()
@@ -16,7 +16,7 @@ public class StrongerTests
         Play.Do("click StrongerUI/ExitBtn", "waitgone StrongerUI 60");
     }
 
-    // Job 9: the Commanders tab lists the base commanders, best first; a card opens its handbook, whose Go link
+    // The Commanders tab lists the base commanders, best first; a card opens its handbook, whose Go link
     // (GoTo) needs the link's building: Lin Sora's (a Beacon, not built) only tips so. Aria Vance's portrait talks
     // (CommanderTalk), her lines in turn, and her link opens the Command Post's recruit page.
     [Fact]
@@ -34,7 +34,7 @@ public class StrongerTests
         Play.Do("click CommanderTalkUI", "waitgone CommanderTalkUI 60", "click mGotoBtn", "wait CommanderRecruitUI 300", "waitgone StrongerUI 60");
     }
 
-    // Job 9, equipment: the Equipment tab lists the orange handbook pieces of the weapon slot; the Sun Lance's handbook
+    // Equipment: the Equipment tab lists the orange handbook pieces of the weapon slot; the Sun Lance's handbook
     // names its slot and grades (Equip, EquipGrade), and its Go link opens the Equipment Workshop.
     [Fact]
     public void EquipHandbook()

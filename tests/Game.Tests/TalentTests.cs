@@ -1,10 +1,10 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Talents (issue 7, job 11) through the start, with the shared fixture Play.</summary>
+/// <summary>Talents through the start, with the shared fixture Play.</summary>
 public class TalentTests
 {
-    // Job 11: at level 20 with 2 talent points, the Talent Hall's screen spends them (the first talent twice: its tip
+    // At level 20 with 2 talent points, the Talent Hall's screen spends them (the first talent twice: its tip
     // shows Gunnery II at 2/3), refuses a third level without points, gives one back on a level down (CGTalentLvDown),
     // and Use saves the layout (CGTalentLvUp op 0). Reset, refused while nothing is learned, asks for and pays 20 tokens and gives back the points
     // of the level ((20 - 20 + 1) * 10, op 1), on the server too.

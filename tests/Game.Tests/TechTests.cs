@@ -3,7 +3,7 @@ using StandInServer;
 using Xunit;
 
 /// <summary>
-/// Technology and troop strengthening (issue 6, jobs 7-10), played from Home by a new player (Alloy 2000, Crystal 1000,
+/// Technology and troop strengthening, played from Home by a new player (Alloy 2000, Crystal 1000,
 /// Fuel 0, Tokens 100, level 1, 10 Alloy Plates; Fighter and Frigate researched at level 1, Cruiser not).
 /// </summary>
 public class TechTests
@@ -18,7 +18,7 @@ public class TechTests
 
     /// <summary>
     /// The record's Alloy, Crystal, Fuel, Tokens, Alloy Plates, technology levels ("id:level"; from 11 on the Exchange
-    /// Workshop's magic, issue 8), research under way ("id>level") and strengthen levels ("troop:levels").
+    /// Workshop's magic), research under way ("id>level") and strengthen levels ("troop:levels").
     /// </summary>
     static string Record()
     {
@@ -40,7 +40,7 @@ public class TechTests
         Assert.Equal(want, got);
     }
 
-    // Job 8: with no Fuel the research of Cruisers (200 Alloy, 100 Crystal, 50 Fuel) brings the exchange dialog,
+    // With no Fuel the research of Cruisers (200 Alloy, 100 Crystal, 50 Fuel) brings the exchange dialog,
     // cancelled it spends and sends nothing; with 100 Fuel the research starts.
     [Fact]
     public void OpenTechnology()
@@ -62,7 +62,7 @@ public class TechTests
         ServerHolds("1800 900 50 100 plates 10 tech 1:1,2:1 research 3>1 strengthened ");
     }
 
-    // Job 9: Frigates need a higher tech center (the panel says so, a click opens nothing); Fighters level 1 -> 2
+    // Frigates need a higher tech center (the panel says so, a click opens nothing); Fighters level 1 -> 2
     // (100 Alloy, 50 Crystal, 2 Alloy Plates, 10 s): cancelled for the cost back, started again and sped up (1 token);
     // then 2 -> 3 (150, 80, 3, 20 s) waited out and finished with a click on the tech center.
     [Fact]
@@ -96,7 +96,7 @@ public class TechTests
         Assert.Contains("\"Lv:3\"", Play.Do("click tabBtnLv", "run 10", "show panelLvupObj/TechCenterDynUIElem0/conditionLabel"));
     }
 
-    // Issue 28: the state panel's tech bar lists the Fighter's research (level 1 to 2, 10 s) and finishes all research
+    // The state panel's tech bar lists the Fighter's research (level 1 to 2, 10 s) and finishes all research
     // at once for its token, on both sides.
     [Fact]
     public void StatePanelFinishesAllResearch()
@@ -110,7 +110,7 @@ public class TechTests
         ServerHolds("1900 950 0 99 plates 8 tech 1:2,2:1 research  strengthened ");
     }
 
-    // Job 10: the quick level-up wants VIP level 10 (100 tokens topped up, put on the record); then Fighters go from
+    // The quick level-up wants VIP level 10 (100 tokens topped up, put on the record); then Fighters go from
     // level 1 up both levels open at once (250 Alloy, 130 Crystal, 5 Alloy Plates and 2 tokens for the 30 s of research).
     [Fact]
     public void QuickLevelUp()
@@ -134,7 +134,7 @@ public class TechTests
         ServerHolds("1750 870 0 98 plates 5 tech 1:3,2:1 research  strengthened ");
     }
 
-    // Job 7: strengthening opens at level 10; at level 10 Cruisers (not researched) cannot be strengthened, the
+    // Strengthening opens at level 10; at level 10 Cruisers (not researched) cannot be strengthened, the
     // Fighters' attack is strengthened twice (100 then 200 Alloy, 2 Alloy Plates each), the second click after the
     // one-second wait the screen asks for; their defence, kept at 9, goes to the top level 10 (1000 Alloy, 2 Alloy
     // Plates), where the next click is refused.

@@ -1,9 +1,9 @@
 using Xunit;
 
-/// <summary>The world boss's job (issue 11, job 8), played through the start against the stand-in servers.</summary>
+/// <summary>The world boss's job, played through the start against the stand-in servers.</summary>
 public class WorldBossTests
 {
-    // Job 8: the boss (deploy 109, DeployType WORLDBOSS) is in the Reach; its popup sails there and the arrival opens
+    // The boss (deploy 109, DeployType WORLDBOSS) is in the Reach; its popup sails there and the arrival opens
     // WorldBossUI (open all day, one attack: ActivityOpen row 1). Attack fights it (WorldBossBattleCmd,
     // BT_WORLDBOSS); the won fight ends on WorldBossEndUI with the damage done, and the server counts the attack and
     // the score (GCWorldBoss eUpdateScore). Leaving reopens WorldBossUI: 1/1 attacks, the score, and the best score of

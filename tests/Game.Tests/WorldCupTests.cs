@@ -2,10 +2,10 @@ using System;
 using StandInServer;
 using Xunit;
 
-/// <summary>The world cup (issue 11, job 7) through the start, with the shared fixture Play.</summary>
+/// <summary>The world cup through the start, with the shared fixture Play.</summary>
 public class WorldCupTests
 {
-    // Job 7, the entry, renting and the sign-up: the Cup Ensign's handbook (Stronger guide, Equipment, Technology) links
+    // The entry, renting and the sign-up: the Cup Ensign's handbook (Stronger guide, Equipment, Technology) links
     // to the world cup (GoTo 3); the server's data opens WorldCupRentUI, whose shop lists the PvpWorldCupTroops rows. Sign
     // up opens WorldCupDisposeUI against the sparring fleet (GameConfig 170, MapDeploy 951). While the cup runs
     // (ActivityOpen row 13, 23:00-24:00 on the server's clock, which the test moves) its Sign up is refused. At noon the
@@ -56,7 +56,7 @@ public class WorldCupTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 7, the group stage: the cup's Groups tab lists the other signed-up players (GC_WORLDCUPALLENEMY_DATA_SUCC). While
+    // The group stage: the cup's Groups tab lists the other signed-up players (GC_WORLDCUPALLENEMY_DATA_SUCC). While
     // the last sixteen play (ActivityOpen row 15, 23:20-23:30) the group stage (row 14, 23:00-23:20) is over and a fight is
     // refused; in it, Fight opens WorldCupDisposeUI against the rival's world cup team (its value reckoned from its
     // slots), and its Fight runs the real fight (WorldCupBattle, BT_LOGCI_WORLDCUP): the result handler
@@ -91,7 +91,7 @@ public class WorldCupTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 7, the knockout rounds and ready: with two in the cup the two meet in the final (ActivityOpen row 18,
+    // The knockout rounds and ready: with two in the cup the two meet in the final (ActivityOpen row 18,
     // 23:50-24:00), the earlier rounds byes. The rival opens the Finals tab, the final's Fight (CG_WORLDCUP32ENEMYONT_DATA)
     // and gets ready; leaving then asks first and cancels the ready state; after a tab switch the Fight still has one
     // handler. Ready again, the rival leaves the game. The player sees the rival ready (CG_WORLDCUPBAT_ENEMYREADY), gets
@@ -109,7 +109,7 @@ public class WorldCupTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 7, the videos: the Finals tab's Videos, once it is opened again after the final, (WorldCupVideoUI) list the matches both sides were ready for: none in the
+    // The videos: the Finals tab's Videos, once it is opened again after the final, (WorldCupVideoUI) list the matches both sides were ready for: none in the
     // last sixteen (byes), the final in its tab. Its Watch (CG_WORLDCUPBAT_VIDEO) replays it through BattleVideoManager
     // (WorldCupVideoBattle, BT_REPLAY) with the two names, and ends back in the videos.
     [Fact]
@@ -131,7 +131,7 @@ public class WorldCupTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 
-    // Job 7, the rewards: the champion's row of WorldCupRewardUI (table WorldCupReward) can be claimed while the cup runs
+    // The rewards: the champion's row of WorldCupRewardUI (table WorldCupReward) can be claimed while the cup runs
     // only: at noon it is refused; at 23:55 it adds its items (the Champion's Case among them) and tokens, which the server
     // keeps, and shows as claimed; claiming again gives nothing. The case, opened in the bag, gives the Cup Ensign.
     [Fact]
