@@ -19,7 +19,7 @@ public class BCRetAccountModify : Message
 	byte		mRetType;
 	byte		mRetTypeInfo;
 
-	public BCRetAccountModify() : base(1000)
+	public BCRetAccountModify() : base((ushort)MsgDef.BCRetAccountModify)
 	{
 	}
 	

@@ -11,7 +11,7 @@ public class BCRetAccountReg : Message
 
 	byte		mRetType;
 
-	public BCRetAccountReg() : base(998)
+	public BCRetAccountReg() : base((ushort)MsgDef.BCRetAccountReg)
 	{
 	}
 	

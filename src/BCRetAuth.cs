@@ -20,7 +20,7 @@ public class BCRetAuth : Message
 	ulong		mAccountID = 0;
 	byte		mEntry;
 
-	public BCRetAuth() : base(3)
+	public BCRetAuth() : base((ushort)MsgDef.BCRetAuth)
 	{
 	}
 	

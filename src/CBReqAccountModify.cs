@@ -19,7 +19,7 @@ public class CBReqAccountModify : Message
 	
 	string      mEmail;   //可不填
 	
-	public CBReqAccountModify()	 : base(999)
+	public CBReqAccountModify()	 : base((ushort)MsgDef.CBReqAccountModify)
 	{
 	}
 	

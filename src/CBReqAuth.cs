@@ -22,7 +22,7 @@ public class CBReqAuth : Message
 	byte[]      mSessionID;          //小米sessionid
 	byte[]      mDeviceID;
 
-	public CBReqAuth() : base(2)
+	public CBReqAuth() : base((ushort)MsgDef.CBReqAuth)
 	{
 	}
 	

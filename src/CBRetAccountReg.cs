@@ -7,7 +7,7 @@ public class CBRetAccountReg : Message
 	string      mEmail;
 	
     
-	public CBRetAccountReg() : base(997)
+	public CBRetAccountReg() : base((ushort)MsgDef.CBReqAccountReg)
 	{
 	}
 	

@@ -3,7 +3,7 @@ public class CGAchievementAward : Message
 {
 	int mAchievementID;
 	
-	public CGAchievementAward()	 : base(152)
+	public CGAchievementAward()	 : base((ushort)MsgDef.CGAchievementAward)
 	{
 	}
 	

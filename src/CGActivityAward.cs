@@ -4,7 +4,7 @@ public class CGActivityAward : Message
 	uint mActivityID;
 	uint mTime;
 	
-	public CGActivityAward()	 : base(118)
+	public CGActivityAward()	 : base((ushort)MsgDef.CGActivityAward)
 	{
 	}
 	

@@ -33,7 +33,7 @@ public class CGAlliance : Message
 
 	string		mGroupMail = string.Empty;
 	
-	public CGAlliance()	 : base(99)
+	public CGAlliance()	 : base((ushort)MsgDef.CGAlliance)
 	{
 	}
 	public static byte muStaricTypeMsg = 0;

@@ -3,7 +3,7 @@ public class CGAllianceBattle : Message
 {
 	CGAllianceBattleMsg		mAllianceMsg = new CGAllianceBattleMsg();
 	
-	public CGAllianceBattle()	 : base(122)
+	public CGAllianceBattle()	 : base((ushort)MsgDef.CGAllianceBattle)
 	{
 	}
 	

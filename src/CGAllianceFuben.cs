@@ -24,7 +24,7 @@ public class CGAllianceFuben : Message
 	}
 	#endregion
 	
-	public CGAllianceFuben() : base(145)
+	public CGAllianceFuben() : base((ushort)MsgDef.CGAllianceFuben)
 	{
 	}
 	public override void	ToBuffer(Session s)

@@ -20,7 +20,7 @@ public class CGBlackMarket : Message
 
 	ushort		mToken;
 	
-	public CGBlackMarket()	 : base(80)
+	public CGBlackMarket()	 : base((ushort)MsgDef.CGBlackMarket)
 	{
 	}
 	

@@ -4,7 +4,7 @@ public class CGCRC : Message
 	ushort 		muGameID;
 	uint		muCRCValue;
 	
-	public CGCRC()	 : base(96)
+	public CGCRC()	 : base((ushort)MsgDef.CGCRC)
 	{
 	}
 	

@@ -5,7 +5,7 @@ public class CGChat : Message
 	byte	mbyChannelType;
 	string	mstrContent = string.Empty;
 	
-	public CGChat() : base(58)
+	public CGChat() : base((ushort)MsgDef.CGChat)
 	{
 	}
 	

@@ -4,7 +4,7 @@ public class CGCheckDay : Message
 {
 	byte mType;
 	
-	public CGCheckDay()	 : base(66)
+	public CGCheckDay()	 : base((ushort)MsgDef.CGCheckDay)
 	{
 	}
 	

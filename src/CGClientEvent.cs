@@ -9,7 +9,7 @@ public class CGClientEvent : Message
 
 	byte	mType;
 	
-	public CGClientEvent()	 : base(68)
+	public CGClientEvent()	 : base((ushort)MsgDef.CGClientEvent)
 	{
 	}
 	

@@ -8,7 +8,7 @@ public class CGCurrency : Message
 	uint		mClientTime;
 	uint		mParam2;
 	
-	public CGCurrency()	 : base(25)
+	public CGCurrency()	 : base((ushort)MsgDef.CGCurrency)
 	{
 	}
 	

@@ -1,7 +1,7 @@
 
 public class CGDailySignin : Message
 {	
-	public CGDailySignin()	 : base(91)
+	public CGDailySignin()	 : base((ushort)MsgDef.CGDailySignin)
 	{
 	}
 	

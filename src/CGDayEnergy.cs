@@ -3,7 +3,7 @@ public class CGDayEnergy : Message
 {
 	uint mClientTime;
 	
-	public CGDayEnergy()	 : base(166)
+	public CGDayEnergy()	 : base((ushort)MsgDef.CGDayEnergy)
 	{
 	}
 	

@@ -12,7 +12,7 @@ public class CGEndlessMarch : Message
 	byte		mbyRqType;
 	uint		muParam1;
 	
-	public CGEndlessMarch()	 : base(124)
+	public CGEndlessMarch()	 : base((ushort)MsgDef.CGEndlessMarch)
 	{
 	}
 	

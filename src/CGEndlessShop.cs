@@ -13,7 +13,7 @@ public class CGEndlessShop : Message
 	byte	mOperType;
 	uint	mClientTime;
 	
-	public CGEndlessShop()	 : base(137)
+	public CGEndlessShop()	 : base((ushort)MsgDef.CGEndlessShop)
 	{
 		
 	}

@@ -11,7 +11,7 @@ public class CGEquipInlay : Message
 	long		mEquipGUID;
 	uint[]		mInlaylist = new uint[5];
 	
-	public CGEquipInlay()	 : base(148)
+	public CGEquipInlay()	 : base((ushort)MsgDef.CGEquipInlay)
 	{
 	}
 

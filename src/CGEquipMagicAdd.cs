@@ -5,7 +5,7 @@ public class CGEquipMagicAdd : Message
 	uint										mMagicAddID;   // 秘法物品id（BY/PK）
 	uint                                        mOtherPlayerID;  //为其他玩家添加秘法属性
     uint                                        mSendTime;   //客户端发送时间  
-	public CGEquipMagicAdd()	 : base(48)
+	public CGEquipMagicAdd()	 : base((ushort)MsgDef.CSEquipMagicAdd)
 	{
 	}
 

@@ -4,7 +4,7 @@ public class CGEquipMagicLvDown : Message
 	uint       mMagicAddID;   // 秘法物品id（BY/PK）
 	uint       mSendTime;   //客户端发送时间
 	byte       mLvUpNum;   // 客户端请求升级次数
-	public CGEquipMagicLvDown()	 : base(115)
+	public CGEquipMagicLvDown()	 : base((ushort)MsgDef.CGMagicAddLvDown)
 	{ 
 	}
 	

@@ -4,7 +4,7 @@ public class CGEquipMagicLvUp : Message
 	uint       mMagicAddID;   // 秘法物品id（BY/PK）
 	uint       mSendTime;   //客户端发送时间
 	byte       mLvUpNum;   // 客户端请求升级次数
-	public CGEquipMagicLvUp()	 : base(49)
+	public CGEquipMagicLvUp()	 : base((ushort)MsgDef.CSEquipMaigcLvUp)
 	{ 
 	}
 

@@ -26,7 +26,7 @@ public class CGEveryDayLottery : Message
         GC_EDL_RANK_REWARDMAIL_SUCC = 17,
     }
 
-	public CGEveryDayLottery() : base((ushort)167)
+	public CGEveryDayLottery() : base((ushort)MsgDef.CGEveryDayLottery)
 	{
 	}
 	

@@ -5,7 +5,7 @@ public class CGExchangeEquip : Message
 {
 	private uint mEquipTabID;
 	
-	public CGExchangeEquip() : base((ushort)90)	{}
+	public CGExchangeEquip() : base((ushort)MsgDef.CGExchangeEquip)	{}
 	
 	public override void ToBuffer(Session s)
 	{

@@ -7,7 +7,7 @@ public class CGExpShop : Message
 	private uint mShopID;
 	private ushort mShopNum;
 	
-	public CGExpShop() : base((ushort)156)	{}
+	public CGExpShop() : base((ushort)MsgDef.CGExpShop)	{}
 	public override void ToBuffer(Session s)
 	{
 		s.PushSendBuffer( mClientTime );

@@ -6,7 +6,7 @@ public class CGGemCompose : Message
 	private uint mGemID;
 	private ushort mCount;
 	
-	public CGGemCompose() : base(147)	{}
+	public CGGemCompose() : base((ushort)MsgDef.CGGemCompose)	{}
 	
 	public override void ToBuffer(Session s)
 	{

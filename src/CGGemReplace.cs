@@ -9,7 +9,7 @@ public class CGGemReplace : Message
     private List<uint> mGemIDList = new List<uint>();
 	
 	
-	public CGGemReplace() : base(158)	{ }
+	public CGGemReplace() : base((ushort)MsgDef.CGReqGemReplace)	{ }
 	
 	public override void ToBuffer(Session s)
 	{

@@ -14,7 +14,7 @@ public class CGGrowUpFund : Message
     private byte mTabID;
 
     public CGGrowUpFund()
-        : base(133)
+        : base((ushort)MsgDef.CGGrowUpFund)
 	{
 	}
 	

@@ -9,7 +9,7 @@ public class CGHang : Message
     private uint mClientTime = 0;
     private uint mItemID = 0;
 
-    public CGHang() : base(149) 
+    public CGHang() : base((ushort)MsgDef.CGHang) 
     {
     }
 

@@ -3,7 +3,7 @@
 /// </summary>
 public class CGHeartbeat : Message
 {
-	public CGHeartbeat():base(82)
+	public CGHeartbeat():base((ushort)MsgDef.CGHeartbeat)
 	{
 	}
 	

@@ -47,7 +47,7 @@ public class CGHomeMsg : Message
    
     private CGHomeMsgMove mMove = new CGHomeMsgMove();
     
-	public CGHomeMsg() : base(11)
+	public CGHomeMsg() : base((ushort)MsgDef.ReqHome)
 	{
 	}
 	

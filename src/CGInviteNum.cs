@@ -13,7 +13,7 @@ public class CGInviteNum : Message
     private UInt32 muGUID = 0;
     private string mStrTips = string.Empty;
 
-    public CGInviteNum() : base(84)
+    public CGInviteNum() : base((ushort)MsgDef.CGInviteNum)
     {
     }
 

@@ -8,7 +8,7 @@ public class CGLotter : Message
     private byte mType = 0;
     private UInt32 mClientTime = 0;
 
-    public CGLotter() : base(126)
+    public CGLotter() : base((ushort)MsgDef.CGLotter)
 	{
 	}
 

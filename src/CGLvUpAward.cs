@@ -5,7 +5,7 @@ public class CGLvUpAward : Message
 {
     private byte mLevel;
 
-    public CGLvUpAward() : base(139)
+    public CGLvUpAward() : base((ushort)MsgDef.CGLvUpAward)
 	{
 	}
 

@@ -19,7 +19,7 @@ public class CGMission : Message
     /// </summary>
     private int mPoinID = -1;
 	
-	public CGMission(): base(63) {}
+	public CGMission(): base((ushort)MsgDef.CGMission) {}
 	public override void ToBuffer(Session s)
     {
         s.PushSendBuffer( mType );

@@ -6,7 +6,7 @@ public class CGNewServerAward : Message
     public byte mIdx=0;
     public uint mTime = 0;
     public CGNewServerAward()
-        : base(140)
+        : base((ushort)MsgDef.CGNewServerAward)
 	{
 	}
 

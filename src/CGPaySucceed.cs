@@ -19,7 +19,7 @@ public class CGPaySucceed : Message
     private byte mType;
     private byte[] mIAPData;
 
-    public CGPaySucceed() : base(86)
+    public CGPaySucceed() : base((ushort)MsgDef.CGPaySucceed)
     {
 
     }

@@ -5,7 +5,7 @@ public class CGPushToggles : Message
 {
     private ushort muToggles = 0;
 	
-	public CGPushToggles() : base(78)	{}
+	public CGPushToggles() : base((ushort)MsgDef.CGPushToggles)	{}
 	
 	public override void ToBuffer(Session s)
 	{

@@ -54,7 +54,7 @@ public class CGPvpWorldCup : Message
     public CGPvpWorldCup_GetAward mGetAward = new CGPvpWorldCup_GetAward();
 
     public CGPvpWorldCup()
-        : base(150)
+        : base((ushort)MsgDef.CGPvpWorldCup)
     {
     }
 

@@ -17,7 +17,7 @@ public class CGReqBtRecord : Message
     private UInt32[] mCrc = new UInt32[MAX_COUNT];
 
     public CGReqBtRecord()
-        : base(120)
+        : base((ushort)MsgDef.CGReqBtRecord)
     {
         for (int i = 0; i < MAX_COUNT; ++i)
         {

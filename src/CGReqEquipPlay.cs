@@ -19,7 +19,7 @@ public class CGReqEquipPlay : Message
     private Int64 mEquipGuid = 0;
 	private Int64 mInheritEquipGUID = 0; // 传承时使用的装备GUID
 
-    public CGReqEquipPlay() : base(116) {}
+    public CGReqEquipPlay() : base((ushort)MsgDef.CGReqEquipPlay) {}
 
     public override void ToBuffer(Session s)
     {

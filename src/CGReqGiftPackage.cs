@@ -7,7 +7,7 @@ public class CGReqGiftPackage : Message
 {
     private UInt64 muCDK = 0;
 	
-	public CGReqGiftPackage() : base(106)	{}
+	public CGReqGiftPackage() : base((ushort)MsgDef.CGReqGiftPackage)	{}
 	
 	public override void ToBuffer(Session s)
     {

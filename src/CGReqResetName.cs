@@ -5,7 +5,7 @@ public class CGReqResetName : Message
 {
     private string mszName = string.Empty;
 
-    public CGReqResetName() : base(170) { }
+    public CGReqResetName() : base((ushort)MsgDef.CGReqResetName) { }
 
     public override void ToBuffer(Session s)
     {

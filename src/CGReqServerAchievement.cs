@@ -6,7 +6,7 @@ public class CGReqServerAchievement : Message
     private byte mPage = 0;
 
     public CGReqServerAchievement()
-        : base(153)
+        : base((ushort)MsgDef.CGReqServerAchievement)
 	{
 	}
 

@@ -11,7 +11,7 @@ public class CGRequestCreateRole : Message
     private byte mHeadID;
     private byte[] mUID;
 
-    public CGRequestCreateRole() : base(6) {}
+    public CGRequestCreateRole() : base((ushort)MsgDef.CGRequestCreateRole) {}
 
     public override void ToBuffer(Session s)
     {

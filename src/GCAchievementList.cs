@@ -4,7 +4,7 @@ public class GCAchievementList : Message
     private byte mCount=0;
     private List<ServerAchievement> mList=new List<ServerAchievement>();
 	public GCAchievementList():
-        base(154)
+        base((ushort)MsgDef.GCAchievementList)
 	{
 	}
 	

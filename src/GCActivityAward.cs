@@ -2,7 +2,7 @@ using UnityEngine;
 public class GCActivityAward : Message
 {
     private byte mResult;
-	public GCActivityAward():base(119)
+	public GCActivityAward():base((ushort)MsgDef.GCActivityAward)
 	{
 	}
 	

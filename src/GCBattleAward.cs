@@ -6,7 +6,7 @@ public class GCBattleAward : Message
 {
     private BattleAward mAward = new BattleAward();
     public GCBattleAward()
-        : base(18)
+        : base((ushort)MsgDef.GCBattleAward)
     { }
 
     public override Message CreateMessage()

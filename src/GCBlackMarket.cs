@@ -4,7 +4,7 @@
 public class GCBlackMarket : Message
 {
     public GCBlackMarket()
-        : base(81)
+        : base((ushort)MsgDef.GCBlackMarket)
     {
     }
 

@@ -4,7 +4,7 @@
 public class GCCRC : Message
 {
     public GCCRC()
-        : base(97)
+        : base((ushort)MsgDef.GCCRC)
     {
     }
 

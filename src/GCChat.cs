@@ -10,7 +10,7 @@ public class GCChat : Message
 
 
     public GCChat()
-        : base(59)
+        : base((ushort)MsgDef.GCChat)
     {
         
     }

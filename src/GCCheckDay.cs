@@ -4,7 +4,7 @@ public class GCCheckDay : Message
 {
     private byte mType;
 
-    public GCCheckDay() : base(67){ }
+    public GCCheckDay() : base((ushort)MsgDef.GCCheckDay){ }
 
     public override Message CreateMessage()
     {

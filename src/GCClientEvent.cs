@@ -7,7 +7,7 @@ public class GCClientEvent : Message
 {
     private byte mType;
 
-    public GCClientEvent(): base(69) { }
+    public GCClientEvent(): base((ushort)MsgDef.GCClientEvent) { }
 
     public override Message CreateMessage() { return new GCClientEvent(); }
 

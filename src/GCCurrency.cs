@@ -9,7 +9,7 @@ public class GCCurrency : Message
     };
 
     public GCCurrency()
-        : base(26)
+        : base((ushort)MsgDef.GCCurrency)
     {
 
     }

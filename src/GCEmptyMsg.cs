@@ -4,7 +4,7 @@
 public class GCEmptyMsg : Message
 {
     public GCEmptyMsg()
-        : base(89)
+        : base((ushort)MsgDef.GCEmptyMsg)
     {
     }
 

@@ -17,7 +17,7 @@ public class GCEndlessMarch : Message
     private EndlessArchive mBigInfo = new EndlessArchive(); 
 
     
-    public GCEndlessMarch() : base(125){}
+    public GCEndlessMarch() : base((ushort)MsgDef.GCEndlessMarch){}
 
     public override Message CreateMessage() { return new GCEndlessMarch();}
 

@@ -12,7 +12,7 @@ public class GCEveryDayLottery : Message
     /// </summary>
     private EDLRankData[] m_RankData = new EDLRankData[10];
 
-    public GCEveryDayLottery() : base(168) { }
+    public GCEveryDayLottery() : base((ushort)MsgDef.GCEveryDayLottery) { }
 
     public override Message CreateMessage()
     {

@@ -3,7 +3,7 @@ public class GCFinishAchievement : Message
 {
     private int mAchievementID;
 
-    public GCFinishAchievement() : base(155){ }
+    public GCFinishAchievement() : base((ushort)MsgDef.GCFinishAchievement){ }
 
     public override Message CreateMessage() { return new GCFinishAchievement(); }
 

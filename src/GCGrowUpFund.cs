@@ -3,7 +3,7 @@
 /// </summary>
 public class GCGrowUpFund : Message
 {
-    public GCGrowUpFund() : base(134) { }
+    public GCGrowUpFund() : base((ushort)MsgDef.GCGrowUpFund) { }
 
     public override Message CreateMessage() { return new GCGrowUpFund(); }
 

@@ -11,7 +11,7 @@ public class GCSpacePVP : Message
 	public GCSpacePVPMsgBody mData = new GCSpacePVPMsgBody();
 
 	public GCSpacePVP()
-		: base(132)
+		: base((ushort)MsgDef.GCSpacePVP)
 	{
 	}
 

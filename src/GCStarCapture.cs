@@ -36,7 +36,7 @@ public class GCStarCapture : Message
 	private MiningPoint mCurPt = new MiningPoint();
 
 	public GCStarCapture()
-		: base(62)
+		: base((ushort)MsgDef.GCStarCapture)
 	{
 	}
 

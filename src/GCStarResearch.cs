@@ -15,7 +15,7 @@ public class GCStarResearch : Message
 	
 	byte mType = 0;
 	public GCStarResearch()
-		: base(41)
+		: base((ushort)MsgDef.SCStarResearch)
 	{
 	}
 	

@@ -155,7 +155,7 @@ public class GCTimeShop : Message
 	private GCTimeShopMsg mPacket = new GCTimeShopMsg();
 
 	public GCTimeShop()
-		: base(164)
+		: base((ushort)MsgDef.GCTimeShop)
 	{
 	}
 	

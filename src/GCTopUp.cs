@@ -9,7 +9,7 @@ public class GCTopUp : Message
 	TopUpMsgSC mPacket = new TopUpMsgSC();
 	
 	public GCTopUp()
-		: base(161)
+		: base((ushort)MsgDef.GCTopUp)
 	{
 	}
 
