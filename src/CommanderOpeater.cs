@@ -82,7 +82,7 @@ public class CommanderOpeater
             // The roll is compared with a running sum using >=, so the first entry whose
             // cumulative rate reaches the roll wins. If mAllRate is larger than the sum of the
             // rates, a roll can match nothing and the try is wasted.
-            int randRate = RandomPro.GetRand(0, 0, kCommanderDelField.mAllRate);
+            int randRate = RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, kCommanderDelField.mAllRate);
             foreach (CommanderDelField.ComReturnItem kItem in kCommanderDelField.mComReturnList)
             {
                 rate += kItem.mRate;
@@ -490,24 +490,24 @@ public class CommanderOpeater
         pCommander.muCommanderType = (uint)pkCommanderField.mID;
         pCommander.muLevel = pkCommanderField.mLevel;
         //属性值
-        uint rand = (uint)RandomPro.GetRand((uint)0, (int)pkCommanderField.mAttackMin, (int)pkCommanderField.mAttackMax);
-        pCommander.mAttack = (uint)rand;
-        rand = (uint)RandomPro.GetRand((uint)0, (int)pkCommanderField.mDefMin, (int)pkCommanderField.mDefMax);
+        uint rand = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, pkCommanderField.mAttackMin, pkCommanderField.mAttackMax);
+        pCommander.mAttack = rand;
+        rand = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, pkCommanderField.mDefMin, pkCommanderField.mDefMax);
         pCommander.mDefence = rand;
-        rand = (uint)RandomPro.GetRand((uint)0, (int)pkCommanderField.mShieldMin, (int)pkCommanderField.mShieldMax);
+        rand = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, pkCommanderField.mShieldMin, pkCommanderField.mShieldMax);
         pCommander.mShield = rand;
-        rand = (uint)RandomPro.GetRand((uint)0, (int)pkCommanderField.mCommandMin, (int)pkCommanderField.mCommandMax);
+        rand = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, pkCommanderField.mCommandMin, pkCommanderField.mCommandMax);
         pCommander.mCommand = rand;
         //成长值
         CommanderGroupField kGroup = Table<CommanderGroupField>.GetField(pkCommanderField.mGrowthGroup);
         // Growth is stored as a byte, so table ranges above 255 wrap around.
-        byte uGrowth = (byte)RandomPro.GetRand((uint)0, (int)kGroup.mAttackMin, (int)kGroup.mAttackMax);
+        byte uGrowth = (byte)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, kGroup.mAttackMin, kGroup.mAttackMax);
         pCommander.mAttackGrowth = uGrowth;
-        uGrowth = (byte)RandomPro.GetRand((uint)0, (int)kGroup.mDefMin, (int)kGroup.mDefMax);
+        uGrowth = (byte)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, kGroup.mDefMin, kGroup.mDefMax);
         pCommander.mDefGrowth = uGrowth;
-        uGrowth = (byte)RandomPro.GetRand((uint)0, (int)kGroup.mShieldMin, (int)kGroup.mShieldMax);
+        uGrowth = (byte)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, kGroup.mShieldMin, kGroup.mShieldMax);
         pCommander.mShieldGrowth = uGrowth;
-        uGrowth = (byte)RandomPro.GetRand((uint)0, (int)kGroup.mCommandMin, (int)kGroup.mCommandMax);
+        uGrowth = (byte)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, kGroup.mCommandMin, kGroup.mCommandMax);
         pCommander.mCommandGrowth = uGrowth;
         return true;
     }
@@ -789,10 +789,10 @@ public class CommanderOpeater
         bool bIsActiveByEye = bTmpActive;
         if (bIsActive && bIsActiveByEye)
         {
-            return (byte)1;
+            return 1;
         }
         else
-        return (byte)0;
+        return 0;
     }
     /// <summary>
     /// 技能战指是否激活

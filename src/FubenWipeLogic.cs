@@ -163,7 +163,7 @@ public class FubenWipeDelegate
         }
         else
         {
-            rand = RandomPro.GetRand(0, 0, rate);
+            rand = RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, rate);
         }
         foreach (MonsterPoolField i in list)
         {

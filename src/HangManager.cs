@@ -132,7 +132,7 @@ public class HangManager : Singleton<HangManager>
         {
             wTotalWeight += (uint)pTab.mEquipRandWeight[i];
         }
-        RandomPro.GetRand(0u, 0, (int)wTotalWeight);
+        RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, (int)wTotalWeight);
     }
 
     void RandItem(HangField pTab)
@@ -142,7 +142,7 @@ public class HangManager : Singleton<HangManager>
         {
             wTotalWeight += (uint)pTab.mItemRandWeight[i];
         }
-        RandomPro.GetRand(0u, 0, (int)wTotalWeight);
+        RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, (int)wTotalWeight);
     }
 
     //结算前检查参数是否正确

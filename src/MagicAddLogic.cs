@@ -191,7 +191,7 @@ public class MagicAddLogic
 		// 2.计算升级等级
 		uint uiTimeNow = (uint)Player.GetCurServerTime();
 		byte uiLvRet = 0;
-		int ri = RandomPro.GetRand(0u, 0, 100);
+		int ri = RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, 100);
 		ri -= cField.miLvUp1Rate;
 		if (ri <= 0)
 			uiLvRet = 1;
