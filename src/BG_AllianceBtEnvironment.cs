@@ -131,7 +131,7 @@ public class BG_AllianceBtEnvironment : BG_BtEnvironment
 				default:
 					break;
 			}
-			bodyInfo.m_TeamRespon = (byte) 0;
+			bodyInfo.m_TeamRespon = (int)TeamRespon.TEAMRS_MAINSHIP;
 			bodyInfo.m_pShipMemory = shipMemory;
 
             // This overrides the battle-cache buff cache set above with this environment's

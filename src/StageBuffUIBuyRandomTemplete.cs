@@ -102,7 +102,7 @@ public class StageBuffUIBuyRandomTemplete : MonoBehaviour
         int nBuffIndex = BuffLotterField.GetRandomBuffIndex();
         // 购买buff 
         CSFubenRqOperate msg = new CSFubenRqOperate();
-        msg.OpType = (byte)1;
+        msg.OpType = (byte)CSFubenRqOperate.FubenOpType.eFubenBuff;
         msg.BuffIndex = (byte)nBuffIndex;
         Player.SendMessage(msg, Player.GameSession);
     }

@@ -103,7 +103,7 @@ public class StageBuffUIBuyTemplete : MonoBehaviour
     private void SendByeMsg()
     {
         CSFubenRqOperate msg = new CSFubenRqOperate();
-        msg.OpType = (byte)1;
+        msg.OpType = (byte)CSFubenRqOperate.FubenOpType.eFubenBuff;
         // The server gets the same index shown in this slot.
         msg.BuffIndex = (byte)mBuffIndex;
         Player.SendMessage(msg, Player.GameSession);
