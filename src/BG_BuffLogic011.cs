@@ -19,7 +19,7 @@ public class BG_BuffLogic011 : BG_OnceBuffLogic
     /// </summary>
     public override BG_BuffInstance AddBuff(BG_CharacterBody pBody, BG_BuffCache pBuffCache, BG_BuffDescribe rBuffDesc)
     {
-        pBody.GetSkillList().SetAgain((uint)rBuffDesc.m_SkillID, (byte)1);
+        pBody.GetSkillList().SetAgain((uint)rBuffDesc.m_SkillID, 1);
         return null;
     }
 

@@ -6,7 +6,7 @@ public class BG_FightCharptrList : List<BG_CharacterPtrList>
     {
         // The list always starts with 8 null slots, so callers can index slots 0 to 7 directly
         // instead of calling Add.
-        Capacity = (int)1u << 3;
+        Capacity = 1 << 3;
         Clear();
         for (int nIndex = 0; nIndex < Capacity; nIndex++)
         {

@@ -22,7 +22,7 @@ public class FormationTeamInfoWidget : MonoBehaviour {
         CmdHead.atlas = uiAtlas;
         CmdHead.spriteName = spName;
         // Team size is shown against a fixed maximum of 5.
-        TeamCount.text = curCount.ToString() + "/" + (int)5;
+        TeamCount.text = curCount.ToString() + "/" + 5;
         ForceLabel.text = battleForce.ToString();
         CommanderName.text = LeaderName;
         mGUID = guid;

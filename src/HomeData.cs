@@ -1179,7 +1179,7 @@ public class HomeData : HomeDataSource
 		{
 			return ShipFactoryOperator.GetGainRemainTime(new GUID((long)auBuildGuid), uTime);
 		}
-		return (ulong)0;
+		return 0;
 	}
 
 	static ulong GetRamianBuildFunBusyTime(BuildingArchive build, uint uTime, bool bFinish)
@@ -1202,7 +1202,7 @@ public class HomeData : HomeDataSource
 		{
 			return ShipFactoryOperator.GetGainRemainTime(new GUID((long)build.m_uBuildGUID), uTime);
 		}
-		return (ulong)0;
+		return 0;
 	}
 
 	/// <summary>
@@ -1247,12 +1247,12 @@ public class HomeData : HomeDataSource
 				long lremainTime = (long)lBuild.m_uFinishTime - uTime;
 				if(lremainTime < 0)
 				{
-					return (ulong)0;
+					return 0;
 				}
 				return (ulong)lremainTime;
 			}
 		}
-		return (ulong)0;
+		return 0;
 	}
 
 	public static ulong GetRemainBuildSelfBusyTime(BuildingArchive lBuild, uint uTime)
@@ -1266,12 +1266,12 @@ public class HomeData : HomeDataSource
 				long lremainTime = (long)lBuild.m_uFinishTime - uTime;
 				if(lremainTime < 0)
 				{
-					return (ulong)0;
+					return 0;
 				}
 				return (ulong)lremainTime;
 			}
 		}
-		return (ulong)0;
+		return 0;
 	}
 
 	public static void CanelBuildProduce(ulong auBuildGuid)

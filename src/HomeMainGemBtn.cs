@@ -27,10 +27,10 @@ public class HomeMainGemBtn : MonoBehaviour
 		else
 		{
 			// 1 tells the gem screen the building is busy with its function or its own upgrade.
-			byte bUpdState = (byte)0;
+			byte bUpdState = 0;
 	        if (HomeData.IsBuildFunBusy(arch, 0) || HomeData.IsBuildSelfBusy(arch, 0))
 	        {
-	            bUpdState = (byte)1;
+	            bUpdState = 1;
 	        }
 	        // The screen reads the building GUID from this shared field, so it must be set before
 	        // ShowUI.

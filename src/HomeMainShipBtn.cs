@@ -26,10 +26,10 @@ public class HomeMainShipBtn : MonoBehaviour
 		}
 		else
 		{
-			byte bUpdState = (byte)0;
+			byte bUpdState = 0;
 	        if (HomeData.IsBuildFunBusy(arch, 0) || HomeData.IsBuildSelfBusy(arch, 0))
 	        {
-	            bUpdState = (byte)1;
+	            bUpdState = 1;
 	        }
 	        // Must be set before ShowUI, since the factory screen reads the building GUID from
 	        // this shared field.

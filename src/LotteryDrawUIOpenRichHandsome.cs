@@ -176,7 +176,7 @@ public class LotteryDrawUIOpenRichHandsome : MonoBehaviour
         gameObject.SetActive(true);
         uiOnceResObj.SetActive(true);
 
-        uint nPoolID = (uint)0;            //使用抽奖池，也就是awardfield的ID
+        uint nPoolID = 0;            //使用抽奖池，也就是awardfield的ID
         int nFreeIndex = mInterface.GetFreeIndex();
         //功能点击函数
         int nTotherNum = (int)Player.PlayerBase.GetPlayerMD(GameMD.MD_LOTTER_RICH_TOGATHER);  //第几次了

@@ -48,7 +48,7 @@ public class NavigateMap_SpacePvpMgr : MonoBehaviour {
         foreach (KeyValuePair<uint, SpacePVPSimpleData> current in PlayerDataDic)
         {
             // Keys 0 and uint.MaxValue are skipped and never get a marker.
-            if (current.Key == uint.MaxValue || current.Key == (uint)0)
+            if (current.Key == uint.MaxValue || current.Key == 0)
             {
                 continue;
             }

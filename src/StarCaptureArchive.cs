@@ -23,12 +23,12 @@ public class StarCaptureArchive
 
     public void Clear()
     {
-        mCaptureMining = (uint)0xFFFFFFFF;
+        mCaptureMining = 0xFFFFFFFF;
     }
 
     public void ClearCapture()
     {
-        mCaptureMining = (uint)0xFFFFFFFF;
+        mCaptureMining = 0xFFFFFFFF;
     }
 
     /// <summary>

@@ -347,7 +347,7 @@ public class StarCaptureDlg : MonoBehaviour
     {
         //保护时间，分
         uint nProtectTimeMining = GameConfigField.GetValue(GameConfigKeys.StarCapturePlayerCD);
-        return nProtectTimeMining * (uint)60;
+        return nProtectTimeMining * 60;
     }
 
     /// <summary>
