@@ -19,7 +19,7 @@ public class ArenaBattleCmd : BattleCommond
         Player.SendMessage(new CSReqBattle()
         {
             ClientTime = Player.GetCurServerTime(),
-            Deploy = (UInt32)99,    //竞技场字段废弃 状态用该字段上传
+            Deploy = 99,    //竞技场字段废弃 状态用该字段上传
             LogicType = BattleLogicType.BT_ARENA,
             TeamDirty = true,
             Team = Player.Team.Troop,
