@@ -53,7 +53,7 @@ public class BCRetAccountModify : Message
 					
 					UIMgr.GetInstence().HideUI( PathConfig.AccountModifyUI );
 					
-					CommonTip.PushMsg( Table<StrDicField>.GetField( 159 ).mStrContent );
+					CommonTip.PushMsg( Table<StrDicField>.GetField( (int)STRDIC_TYPE.AccountBindOK ).mStrContent );
 				}
 
 				MissionData.ChangeAccount();
@@ -71,21 +71,21 @@ public class BCRetAccountModify : Message
 					}
 				}
 
-				CommonTip.PushMsg( Table<StrDicField>.GetField( 155 ).mStrContent );
+				CommonTip.PushMsg( Table<StrDicField>.GetField( (int)STRDIC_TYPE.RetAccountExist ).mStrContent );
 			}
 		}
 		else if( mRetType == 2 )
 		{
 			if( mRetTypeInfo == 1){
-				CommonTip.PushMsg( Table<StrDicField>.GetField( 305 ).mStrContent );
+				CommonTip.PushMsg( Table<StrDicField>.GetField( (int)STRDIC_TYPE.ModifyPasswordOK ).mStrContent );
 			}
 			else if( mRetTypeInfo == (byte)RetTypeInfo.RET_ERROR_ACCOUNT )
 			{
-				CommonTip.PushMsg( Table<StrDicField>.GetField( 151 ).mStrContent );
+				CommonTip.PushMsg( Table<StrDicField>.GetField( (int)STRDIC_TYPE.RetAuthNoUser ).mStrContent );
 			}
 			else
 			{
-				CommonTip.PushMsg( Table<StrDicField>.GetField( 149 ).mStrContent );
+				CommonTip.PushMsg( Table<StrDicField>.GetField( (int)STRDIC_TYPE.RetAuthPasswordError ).mStrContent );
 			}
 		}
 	}	

@@ -85,17 +85,17 @@ public class BCRetAuth : Message
 			}
 			else if(mRetType == (byte)RetType.ANONYMOUS_ERROR)
 			{
-				CommonTip.PushMsg( Table<StrDicField>.GetField( 150 ).mStrContent );
+				CommonTip.PushMsg( Table<StrDicField>.GetField( (int)STRDIC_TYPE.RetAuthAnonymousError ).mStrContent );
 			}
 			else if (mRetType == (byte)RetType.RET_NOUSER)
 			{
 				//账户错误
-				CommonTip.PushMsg( Table<StrDicField>.GetField( 151 ).mStrContent );
+				CommonTip.PushMsg( Table<StrDicField>.GetField( (int)STRDIC_TYPE.RetAuthNoUser ).mStrContent );
 			}
 			else if (mRetType == (byte)RetType.ACC_STATUS_CLOSURE)
 			{
 				//账号被封停
-				CommonTip.PushMsg( Table<StrDicField>.GetField( 512 ).mStrContent );
+				CommonTip.PushMsg( Table<StrDicField>.GetField( (int)STRDIC_TYPE.AccStateClosure ).mStrContent );
 			}
 
 			LoginMainUI loginUI = LoginGameState.LoginMainUI.GetComponent<LoginMainUI>();

@@ -47,7 +47,7 @@ public class MoneyShop_ResBuy : MonoBehaviour
 			newItem.SetActive(true);
 			// Currency table rows 0 to 3 are read for token, money, ore and senior ore in that
 			// order.
-			CurrencyField cInfo = Table<CurrencyField>.GetField(0);
+			CurrencyField cInfo = Table<CurrencyField>.GetField((int)CurrencyType.TOKEN);
 			SetResItem(newItem, cInfo.mStrBigAtlasDir, cInfo.mStrBigSpriteName, gift.mTokenNum.ToString() );
 		}
 		if(gift.mMoneyNum > 0)
@@ -55,7 +55,7 @@ public class MoneyShop_ResBuy : MonoBehaviour
 			GameObject newItem = NGUITools.AddChild(resListRoot, resItem);
 			itemList.Add(newItem);
 			newItem.SetActive(true);
-			CurrencyField cInfo = Table<CurrencyField>.GetField(1);
+			CurrencyField cInfo = Table<CurrencyField>.GetField((int)CurrencyType.MONEY);
 			SetResItem(newItem, cInfo.mStrBigAtlasDir, cInfo.mStrBigSpriteName, gift.mMoneyNum.ToString() );
 		}
 		if(gift.mOreNum > 0)
@@ -63,7 +63,7 @@ public class MoneyShop_ResBuy : MonoBehaviour
 			GameObject newItem = NGUITools.AddChild(resListRoot, resItem);
 			itemList.Add(newItem);
 			newItem.SetActive(true);
-			CurrencyField cInfo = Table<CurrencyField>.GetField(2);
+			CurrencyField cInfo = Table<CurrencyField>.GetField((int)CurrencyType.ORE);
 			SetResItem(newItem, cInfo.mStrBigAtlasDir, cInfo.mStrBigSpriteName, gift.mOreNum.ToString() );
 		}
 		if(gift.mSenOreNum > 0)
@@ -71,7 +71,7 @@ public class MoneyShop_ResBuy : MonoBehaviour
 			GameObject newItem = NGUITools.AddChild(resListRoot, resItem);
 			itemList.Add(newItem);
 			newItem.SetActive(true);
-			CurrencyField cInfo = Table<CurrencyField>.GetField(3);
+			CurrencyField cInfo = Table<CurrencyField>.GetField((int)CurrencyType.SENIORORE);
 			SetResItem(newItem, cInfo.mStrBigAtlasDir, cInfo.mStrBigSpriteName, gift.mSenOreNum.ToString() );
 		}
 		for(int i=0; i<gift.mItems.Count; i++)

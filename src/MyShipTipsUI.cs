@@ -374,7 +374,7 @@ public class MyShipTipsUI : MonoBehaviour
                     int iTime = spell.GetSkillCDEx(TalentOperator.TalentData, nShipID);
                     // The cooldown is in milliseconds and shown with one decimal, so 2500 becomes
                     // "2.5". String 174 supplies the format.
-                    mSkill_CD.text = string.Format( Table<StrDicField>.GetField( 174 ).mStrContent , ((float)iTime/1000f).ToString( "f1" ) );
+                    mSkill_CD.text = string.Format( Table<StrDicField>.GetField( (int)STRDIC_TYPE.SkillCD ).mStrContent , ((float)iTime/1000f).ToString( "f1" ) );
                 }
                 else
                 {
@@ -651,7 +651,7 @@ public class MyShipTipsUI : MonoBehaviour
             if (spell.IsShowCD())
             {
                 int iTime = spell.GetSkillCDEx(TalentData, nTabID);
-                mSkill_CD.text = string.Format( Table<StrDicField>.GetField( 174 ).mStrContent , ((float)iTime/1000f).ToString( "f1" ) );
+                mSkill_CD.text = string.Format( Table<StrDicField>.GetField( (int)STRDIC_TYPE.SkillCD ).mStrContent , ((float)iTime/1000f).ToString( "f1" ) );
             }
             else
             {
@@ -955,7 +955,7 @@ public class MyShipTipsUI : MonoBehaviour
                 if (spell.IsShowCD())
                 {
                     int iTime = spell.GetSkillCDEx(TalentOperator.TalentData, nShipID);
-                    mSkill_CD.text = string.Format( Table<StrDicField>.GetField( 174 ).mStrContent , ((float)iTime/1000f).ToString( "f1" ) );
+                    mSkill_CD.text = string.Format( Table<StrDicField>.GetField( (int)STRDIC_TYPE.SkillCD ).mStrContent , ((float)iTime/1000f).ToString( "f1" ) );
                 }
                 else
                 {

@@ -127,7 +127,7 @@ public class TopUpUI_Addon_Bar : TopUpUI_ItemArray_Bar
     {
         get
         {
-            return Table<CurrencyField>.GetField(7).mMoneyName;
+            return Table<CurrencyField>.GetField((int)CurrencyType.CASH).mMoneyName;
         }
     }
 

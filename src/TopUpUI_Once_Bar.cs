@@ -191,7 +191,7 @@ public class TopUpUI_Once_Bar : TopUpUI_ItemArray_Bar
 	}
 	
 	string RMBSTR{
-		get{return Table<CurrencyField>.GetField(7).mMoneyName;}
+		get{return Table<CurrencyField>.GetField((int)CurrencyType.CASH).mMoneyName;}
 	}
 	
 	bool CheckClickTime()

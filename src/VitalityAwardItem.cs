@@ -67,16 +67,16 @@ public class VitalityAwardItem : MonoBehaviour {
 			switch( (CurrencyType)miItemType )
 			{
 			case CurrencyType.TOKEN:
-				strName = Table<StrDicField>.GetField( 52 ).mStrContent;
+				strName = Table<StrDicField>.GetField( (int)STRDIC_TYPE.Token ).mStrContent;
 				break;
 			case CurrencyType.MONEY:
-				strName = Table<StrDicField>.GetField( 49 ).mStrContent;
+				strName = Table<StrDicField>.GetField( (int)STRDIC_TYPE.Money ).mStrContent;
 				break;
 			case CurrencyType.ORE:
-				strName = Table<StrDicField>.GetField( 50 ).mStrContent;
+				strName = Table<StrDicField>.GetField( (int)STRDIC_TYPE.Ore ).mStrContent;
 				break;
 			case CurrencyType.SENIORORE:
-				strName = Table<StrDicField>.GetField( 51 ).mStrContent;
+				strName = Table<StrDicField>.GetField( (int)STRDIC_TYPE.SenOre ).mStrContent;
 				break;
 			default:
 				strName = string.Empty;
