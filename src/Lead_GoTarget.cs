@@ -25,15 +25,13 @@ public class Lead_GoTarget : LeadInfo
 		// Navigation is only available from level 3.
 		if (3 > Player.PlayerBase.muLevel)
 		{
-			string text = string.Format(StrDicField.GetStr(STRDIC_TYPE.NavigateOpenLv), 3);
-			CommonTip.PushMsg(text);
+			CommonTip.PushMsg(string.Format(StrDicField.GetStr(STRDIC_TYPE.NavigateOpenLv), 3));
 			return false;
 		}
 		MapDeployField field = Table<MapDeployField>.GetField(this.miTargetDeployId);
 		if (field.mNeedLevel > Player.PlayerBase.muLevel)
 		{
-			string text2 = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelLowNotOpen).mStrContent, field.mNeedLevel);
-			CommonTip.PushMsg(text2);
+			CommonTip.PushMsg(string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.LevelLowNotOpen).mStrContent, field.mNeedLevel));
 			return false;
 		}
 		if (!this.CheckActivity(true))
@@ -43,44 +41,44 @@ public class Lead_GoTarget : LeadInfo
 		FubenType fubenTypeByMapID = FubenMgr.GetFubenTypeByMapID(this.miTargetMapId);
 		if (fubenTypeByMapID != FubenType.FB_UNKNOW)
 		{
-			FubenConfigField field2 = Table<FubenConfigField>.GetField(this.miTargetMapId);
-			if (field2 != null)
+			FubenConfigField fubenField = Table<FubenConfigField>.GetField(this.miTargetMapId);
+			if (fubenField != null)
 			{
 				// Set when the target dungeon is locked. A tower map above the newest tower map is
 				// locked; a normal dungeon must be open and enterable.
-				bool flag = false;
+				bool isLocked = false;
 				if (fubenTypeByMapID == FubenType.FB_TOWER)
 				{
 					int newestTowerFubenMapID = FubenMgr.GetNewestTowerFubenMapID();
 					if (this.miTargetMapId > newestTowerFubenMapID)
 					{
-						flag = true;
+						isLocked = true;
 					}
 				}
 				else
 				{
 					if (fubenTypeByMapID == FubenType.FB_STORY)
 					{
-						if (!FubenMgr.IsOpen(field2.miFubenID, field2.miFubenStageID) || !FubenMgr.CheckCanEnterFuben(field2.miFubenID, false))
+						if (!FubenMgr.IsOpen(fubenField.miFubenID, fubenField.miFubenStageID) || !FubenMgr.CheckCanEnterFuben(fubenField.miFubenID, false))
 						{
-							flag = true;
+							isLocked = true;
 						}
 					}
 				}
-				if (flag)
+				if (isLocked)
 				{
 					CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.NotOpenFB).mStrContent);
 					return false;
 				}
 			}
 		}
-		bool flag2 = FubenMgr.IsPlayerInFuben();
-		bool flag3 = Singleton<EndlessMarchMgr>.Instance().IsInEndlessMarch();
-		bool flag4 = Singleton<PvpFubenMgr>.Instance().IsInPvpFubenDefend();
-		bool flag5 = Singleton<AllianceFubenMgr>.Instance().IsInAllianceFuben();
+		bool inFuben = FubenMgr.IsPlayerInFuben();
+		bool inEndlessMarch = Singleton<EndlessMarchMgr>.Instance().IsInEndlessMarch();
+		bool inPvpFubenDefend = Singleton<PvpFubenMgr>.Instance().IsInPvpFubenDefend();
+		bool inAllianceFuben = Singleton<AllianceFubenMgr>.Instance().IsInAllianceFuben();
 		// Outside every instance the player travels at once without confirmation. It returns false
 		// even though travel starts.
-		if (!flag2 && !flag3 && !flag4 && !flag5)
+		if (!inFuben && !inEndlessMarch && !inPvpFubenDefend && !inAllianceFuben)
 		{
 			this.AgainCallBack(null);
 			return false;
@@ -99,28 +97,28 @@ public class Lead_GoTarget : LeadInfo
 		else
 		{
 			// A map ID of 0 or less means the target is given by deploy type. When the player is
-			// already inside that kind of map, it counts as the same map. Types 7, 12 and 13 match
-			// endless march, PVP defend and alliance; type 4 compares the dungeon type in mParam2.
+			// already inside that kind of map, it counts as the same map. EndlessMarch, PvpFuben and
+			// AllianceFuben deploys match endless march, PVP defend and alliance; ENTRANCE compares the dungeon type in mParam2.
 			if (this.miTargetMapId <= 0)
 			{
-				bool flag6 = false;
-				if ((field.DeployType == 7 && flag3) || (field.DeployType == 12 && flag4) || (field.DeployType == 13 && flag5))
+				bool inTargetKind = false;
+				if ((field.DeployType == (byte)DEPLOY_TYPE.EndlessMarch && inEndlessMarch) || (field.DeployType == (byte)DEPLOY_TYPE.PvpFuben && inPvpFubenDefend) || (field.DeployType == (byte)DEPLOY_TYPE.AllianceFuben && inAllianceFuben))
 				{
-					flag6 = true;
+					inTargetKind = true;
 				}
 				else
 				{
-					if (field.DeployType == 4)
+					if (field.DeployType == (byte)DEPLOY_TYPE.ENTRANCE)
 					{
 						FubenType fubenType = (FubenType)field.mParam2;
-						FubenType fubenTypeByMapID2 = FubenMgr.GetFubenTypeByMapID(Player.MapID);
-						if (fubenType == fubenTypeByMapID2 && fubenType != FubenType.FB_UNKNOW)
+						FubenType currentFubenType = FubenMgr.GetFubenTypeByMapID(Player.MapID);
+						if (fubenType == currentFubenType && fubenType != FubenType.FB_UNKNOW)
 						{
-							flag6 = true;
+							inTargetKind = true;
 						}
 					}
 				}
-				if (flag6)
+				if (inTargetKind)
 				{
 					if (GameState.Current.GetName() == "Navigate")
 					{
@@ -133,44 +131,44 @@ public class Lead_GoTarget : LeadInfo
 			}
 			// Otherwise the player must confirm leaving the current instance. The message is
 			// picked in this order: seal, endless, PVP defend, alliance, tower, normal.
-			bool flag7 = FubenMgr.GetFubenTypeByMapID(Player.MapID) == FubenType.FB_SEAL;
-			bool flag8 = FubenMgr.GetFubenTypeByMapID(Player.MapID) == FubenType.FB_TOWER;
+			bool inSealFuben = FubenMgr.GetFubenTypeByMapID(Player.MapID) == FubenType.FB_SEAL;
+			bool inTowerFuben = FubenMgr.GetFubenTypeByMapID(Player.MapID) == FubenType.FB_TOWER;
 			string arg = string.Empty;
-			if (flag7)
+			if (inSealFuben)
 			{
 				arg = StrDicField.GetStr(STRDIC_TYPE.Lead_Exit_SealFuben);
 			}
 			else
 			{
-				if (flag3)
+				if (inEndlessMarch)
 				{
 					arg = StrDicField.GetStr(STRDIC_TYPE.Lead_Exit_Endless);
 				}
 				else
 				{
-					if (flag4)
+					if (inPvpFubenDefend)
 					{
 						arg = StrDicField.GetStr(STRDIC_TYPE.Lead_Exit_Time);
 					}
 					else
 					{
-						if (flag5)
+						if (inAllianceFuben)
 						{
 							arg = StrDicField.GetStr(STRDIC_TYPE.Lead_Exit_Alliance);
 						}
 						else
 						{
-							if (flag8)
+							if (inTowerFuben)
 							{
-								FubenConfigField field3 = Table<FubenConfigField>.GetField((int)Player.MapID);
-								arg = string.Format(StrDicField.GetStr(STRDIC_TYPE.Lead_Exit_TowerFuben), field3.mstrStageName);
+								FubenConfigField towerField = Table<FubenConfigField>.GetField((int)Player.MapID);
+								arg = string.Format(StrDicField.GetStr(STRDIC_TYPE.Lead_Exit_TowerFuben), towerField.mstrStageName);
 							}
 							else
 							{
-								if (flag2)
+								if (inFuben)
 								{
-									FubenConfigField field4 = Table<FubenConfigField>.GetField((int)Player.MapID);
-									arg = string.Format(StrDicField.GetStr(STRDIC_TYPE.Lead_Exit_NomalFuben), field4.mstrStageName);
+									FubenConfigField stageField = Table<FubenConfigField>.GetField((int)Player.MapID);
+									arg = string.Format(StrDicField.GetStr(STRDIC_TYPE.Lead_Exit_NomalFuben), stageField.mstrStageName);
 								}
 							}
 						}
