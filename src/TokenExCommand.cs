@@ -48,7 +48,7 @@ public class TokenExCommand
 	public void UseMoney()
 	{
 		this.mCostMoneyDic.Clear();
-		uint num = 0u;
+		uint tokenCost = 0u;
 		// Token costs are only summed here so the balance is reduced once, at the end.
 		foreach (KeyValuePair<CurrencyType, CurrencyCost> current in this.mUnLeak.Cost)
 		{
@@ -56,7 +56,7 @@ public class TokenExCommand
 			switch (key)
 			{
 			case CurrencyType.TOKEN:
-				num += current.Value.Count;
+				tokenCost += current.Value.Count;
 				break;
 			default:
 				switch (key)
@@ -81,23 +81,22 @@ public class TokenExCommand
 		}
 		// A short resource is emptied rather than reduced; its missing part is paid in tokens
 		// below.
-		foreach (KeyValuePair<CurrencyType, CurrencyCost> current2 in this.mLeak.Cost)
+		foreach (KeyValuePair<CurrencyType, CurrencyCost> leakCost in this.mLeak.Cost)
 		{
-			switch (current2.Key)
+			switch (leakCost.Key)
 			{
 			case CurrencyType.MONEY:
 			case CurrencyType.ORE:
 			case CurrencyType.SENIORORE:
-				MonoBehaviour.print(" ================== UseMoney --- leakcost Key=" + current2.Key + ", CostCount" + current2.Value.Count);
-				Player.PlayerBase.SetCurrency(current2.Key, 0u);
+				MonoBehaviour.print(" ================== UseMoney --- leakcost Key=" + leakCost.Key + ", CostCount" + leakCost.Value.Count);
+				Player.PlayerBase.SetCurrency(leakCost.Key, 0u);
 				break;
 			}
 		}
 		uint curServerTime = Player.GetCurServerTime();
-		uint mCurrencyMainShowTime = CurrencyExProxy.mCurrencyMainShowTime;
 		// Seconds the dialog has been open; time-based token prices shrink by this much before
 		// charging.
-		uint num2 = curServerTime - mCurrencyMainShowTime;
+		uint openSeconds = curServerTime - CurrencyExProxy.mCurrencyMainShowTime;
 		// A build upgrade-and-speedup is priced from the build with the least time left, and only
 		// when no build queue is free.
 		if (this.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_BUILD_LVUPANDSPEEDUP)
@@ -107,39 +106,37 @@ public class TokenExCommand
 				BuildingArchive buildingRemainLessTimeBuild = HomeData.GetBuildingRemainLessTimeBuild();
 				if (buildingRemainLessTimeBuild != null)
 				{
-					uint num3 = (uint)HomeData.GetRemainBuildSelfBusyTime(buildingRemainLessTimeBuild, curServerTime);
-					int vIPLevel = Player.GetVIPLevel();
-					VipInfoField field = Table<VipInfoField>.GetField(vIPLevel);
+					uint remainTime = (uint)HomeData.GetRemainBuildSelfBusyTime(buildingRemainLessTimeBuild, curServerTime);
+					VipInfoField field = Table<VipInfoField>.GetField(Player.GetVIPLevel());
 					// VIP rate is a percentage, rounded up: 250 s at rate 80 gives ceil(200.0) =
 					// 200 s to convert.
-					num3 = (uint)Mathf.CeilToInt((long)((ulong)num3) * field.miBuildSpeedCostRate * 1f / 100f);
-					uint num4 = (uint)CurrencyExProxy.GetCurrencyExCount(4u, num3);
-					num += num4;
-					foreach (KeyValuePair<CurrencyType, CurrencyCost> current3 in this.mLeak.Cost)
+					remainTime = (uint)Mathf.CeilToInt((long)((ulong)remainTime) * field.miBuildSpeedCostRate * 1f / 100f);
+					tokenCost += (uint)CurrencyExProxy.GetCurrencyExCount((uint)CurrencyType.TIME, remainTime);
+					foreach (KeyValuePair<CurrencyType, CurrencyCost> leakCost in this.mLeak.Cost)
 					{
-						if (current3.Key == CurrencyType.TIME)
+						if (leakCost.Key == CurrencyType.TIME)
 						{
 							// TIME is skipped because its token cost was already added from the
 							// remaining build time.
 							continue;
 						}
-						num += (uint)current3.Value.GetExToken();
+						tokenCost += (uint)leakCost.Value.GetExToken();
 					}
 				}
 			}
 			else
 			{
-				num += (uint)this.mLeak.GetAllToken(num2);
+				tokenCost += (uint)this.mLeak.GetAllToken(openSeconds);
 			}
 		}
 		else
 		{
-			num += (uint)this.mLeak.GetAllToken(num2);
+			tokenCost += (uint)this.mLeak.GetAllToken(openSeconds);
 		}
-		Player.PlayerBase.ReduceCurrency(CurrencyType.TOKEN, num);
+		Player.PlayerBase.ReduceCurrency(CurrencyType.TOKEN, tokenCost);
 		// Kept so OnCancel can refund exactly what was charged.
-		this.mExedToken = num;
-		this.AddCostTipData(CurrencyType.TOKEN, num);
+		this.mExedToken = tokenCost;
+		this.AddCostTipData(CurrencyType.TOKEN, tokenCost);
 		this.mCurrencyUse.CalcTime = curServerTime;
 		this.mCurrencyUse.OnUseMoney();
 		// Alliance prop purchases get no spending notice.
