@@ -31,8 +31,8 @@ public class LEDRankRewardItemUI : MonoBehaviour
     void OnEDLMsg(EventArgEx arg)
     {
         byte Type = arg.Get<byte>(0);
-        // Only reply types 13 and 17 mark a claim as done; any other lottery message is ignored.
-        if (Type != 13 && Type != 17)
+        // Only the rank reward and reward mail replies mark a claim as done; any other lottery message is ignored.
+        if (Type != (byte)CGEveryDayLottery.CGType.GC_EDL_RANK_REWARD_SUCC && Type != (byte)CGEveryDayLottery.CGType.GC_EDL_RANK_REWARDMAIL_SUCC)
         {
             return;
         }
@@ -65,11 +65,10 @@ public class LEDRankRewardItemUI : MonoBehaviour
 		obj.collider.enabled = false;
 
         //等待服务器检验状态
-        string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent;
-        WaitUpdate.ShowWaitUpdate(str, 0,false, WaitUpdateType.Normal);
+        WaitUpdate.ShowWaitUpdate(Table<StrDicField>.GetField((int)STRDIC_TYPE.RequireData).mStrContent, 0,false, WaitUpdateType.Normal);
         
         CGEveryDayLottery message = new CGEveryDayLottery();
-        message.Type = 4;
+        message.Type = (byte)CGEveryDayLottery.CGType.CG_EDL_RANK_REWARD;
         message.TabID = mTabId;
         message.Times = currentTime;
         Player.SendMessage(message);
