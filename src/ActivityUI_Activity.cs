@@ -39,26 +39,26 @@ public class ActivityUI_Activity : MonoBehaviour
 
 	private void RefreshUI()
 	{
-		int num = 0;
-		foreach (ActivityField current in ActivityMgr.GetActivity())
+		int rowCount = 0;
+		foreach (ActivityField activity in ActivityMgr.GetActivity())
 		{
 			// The ID map keeps a repeated refresh from adding duplicate rows.
-			if (!this.mDymMap.ContainsKey(current.ID))
+			if (!this.mDymMap.ContainsKey(activity.ID))
 			{
-				if (ActivityMgr.Activity_IsCanShow(current))
+				if (ActivityMgr.Activity_IsCanShow(activity))
 				{
-					GameObject gameObject = NGUITools.AddChild(this.panelList, this.panelTemplate);
-					gameObject.transform.localPosition = this.panelTemplate.transform.localPosition;
-					this.mDymMap.Add(current.ID, gameObject);
-					gameObject.SetActive(true);
-					gameObject.GetComponent<ActivityUI_ActivityItem>().SetInfo(current, new ActivityUI_ActivityItem.OnClk(this.ViewDetail));
-					num++;
+					GameObject row = NGUITools.AddChild(this.panelList, this.panelTemplate);
+					row.transform.localPosition = this.panelTemplate.transform.localPosition;
+					this.mDymMap.Add(activity.ID, row);
+					row.SetActive(true);
+					row.GetComponent<ActivityUI_ActivityItem>().SetInfo(activity, new ActivityUI_ActivityItem.OnClk(this.ViewDetail));
+					rowCount++;
 				}
 			}
 		}
 		// Dragging is enabled only when rows exceed maxrow. With the default 3, four events make
 		// the list scrollable.
-		this.panelList.GetComponent<UIDraggablePanel>().enabled = (this.maxrow < num);
+		this.panelList.GetComponent<UIDraggablePanel>().enabled = (this.maxrow < rowCount);
 		this.panelList.GetComponent<UITable>().repositionNow = true;
 		this.LoadRes();
 	}
@@ -80,14 +80,13 @@ public class ActivityUI_Activity : MonoBehaviour
 
 	private void LoadRes()
 	{
-		ActivityUI component = UIMgr.GetInstence().GetUIObject(PathConfig.ActivityUI).GetComponent<ActivityUI>();
-		component.LoadRes();
+		UIMgr.GetInstence().GetUIObject(PathConfig.ActivityUI).GetComponent<ActivityUI>().LoadRes();
 	}
 
 	private bool IsLoadResOk()
 	{
-		ActivityUI component = UIMgr.GetInstence().GetUIObject(PathConfig.ActivityUI).GetComponent<ActivityUI>();
-		return !(component == null) && component.IsLoadResOk();
+		ActivityUI activityUI = UIMgr.GetInstence().GetUIObject(PathConfig.ActivityUI).GetComponent<ActivityUI>();
+		return !(activityUI == null) && activityUI.IsLoadResOk();
 	}
 
 	private void ReturnActivityList()

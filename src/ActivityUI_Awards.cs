@@ -27,11 +27,11 @@ public class ActivityUI_Awards : MonoBehaviour
 	private void InitDymObj()
 	{
 		// Six rows keyed by award type values 0 to 5.
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < (int)ActivityUI_AwardsLogic.AwardTypeEnum.eMax; i++)
 		{
-			GameObject gameObject = NGUITools.AddChild(this.objFather, this.objTemplate);
-			gameObject.transform.localPosition = this.objTemplate.transform.localPosition;
-			this.mDicObj.Add((ActivityUI_AwardsLogic.AwardTypeEnum)i, gameObject.GetComponent<ActivityUI_AwardsItem>());
+			GameObject row = NGUITools.AddChild(this.objFather, this.objTemplate);
+			row.transform.localPosition = this.objTemplate.transform.localPosition;
+			this.mDicObj.Add((ActivityUI_AwardsLogic.AwardTypeEnum)i, row.GetComponent<ActivityUI_AwardsItem>());
 		}
 	}
 
