@@ -34,8 +34,8 @@ public class SigninMain : MonoBehaviour
         UIEventListener.Get(this.ExitBtn1).onClick = new UIEventListener.VoidDelegate(this.OnExitBtnClick);
         // UI argument 0 picks the opening tab; any other present type keeps the default, which is
         // the sign-in tab.
-        PresentType uIArg = (PresentType)UIMgr.GetInstence().GetUIArg<int>(PathConfig.SigninUIPath, 0);
-        switch (uIArg)
+        PresentType presentType = (PresentType)UIMgr.GetInstence().GetUIArg<int>(PathConfig.SigninUIPath, 0);
+        switch (presentType)
         {
             case PresentType.NewServer:
                 this.mCurType = TabType.eNewServer;
@@ -76,8 +76,7 @@ public class SigninMain : MonoBehaviour
 
     private void RefreshTabBtnState()
     {
-        bool flag = !Singleton<NewServerAwardLogic>.Instance().IsClose();
-        this.objTabBtn[1].SetActive(flag);
+        this.objTabBtn[(int)TabType.eNewServer].SetActive(!Singleton<NewServerAwardLogic>.Instance().IsClose());
     }
 
     private void OnClkTabBtn(GameObject obj)
@@ -112,20 +111,20 @@ public class SigninMain : MonoBehaviour
     /// </summary>
     public void RefreshFlag()
     {
-        MDInfo mD_SIGNIN_DATE = GameMD.MD_SIGNIN_DATE;
+        MDInfo signinDate = GameMD.MD_SIGNIN_DATE;
         int dayCount = GameTool.GetDayCount(Player.GetCurServerTime());
-        int playerParam = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DATE.mIndex, mD_SIGNIN_DATE.mStart, mD_SIGNIN_DATE.mLen);
-        int playerParam2 = Player.PlayerBase.GetPlayerParam(GameMD.MD_VIP_REWARD);
+        int lastSignDay = Player.PlayerBase.GetPlayerParam(signinDate.mIndex, signinDate.mStart, signinDate.mLen);
+        int vipReward = Player.PlayerBase.GetPlayerParam(GameMD.MD_VIP_REWARD);
         // A sign-in is pending if none has been made today, or if a doubled premium claim is still
         // outstanding.
-        bool flag = playerParam < dayCount || playerParam2 == 1;
-        bool flag2 = Singleton<NewServerAwardLogic>.Instance().GetAwardNumByType(NewServerAwardLogic.AwardState.eCanGet) > 0;
-        if (flag)
+        bool signPending = lastSignDay < dayCount || vipReward == 1;
+        bool newServerAwardReady = Singleton<NewServerAwardLogic>.Instance().GetAwardNumByType(NewServerAwardLogic.AwardState.eCanGet) > 0;
+        if (signPending)
         {
             this.mCurType = TabType.eSign;
             return;
         }
-        if (flag2)
+        if (newServerAwardReady)
         {
             this.mCurType = TabType.eNewServer;
             return;
