@@ -56,24 +56,23 @@ public class BG_PlayerPropEnvironmentFactor : BG_PropEnvironmentFactor
         {
             return;
         }
-        MapDeployField field = Table<MapDeployField>.GetField(this.m_DeplpoyID);
-        if (field == null)
+        MapDeployField deployField = Table<MapDeployField>.GetField(this.m_DeplpoyID);
+        if (deployField == null)
         {
             return;
         }
-        int mapID = field.MapID;
-        MapConfigField field2 = Table<MapConfigField>.GetField(mapID);
-        if (field2 == null)
+        MapConfigField mapConfig = Table<MapConfigField>.GetField(deployField.MapID);
+        if (mapConfig == null)
         {
             return;
         }
         // The stage buff applies only on maps with deploy type 1, 3, 4 or 5.
-        if (field2.DeployType != 1 && field2.DeployType != 3 && field2.DeployType != 4 && field2.DeployType != 5)
+        if (mapConfig.DeployType != 1 && mapConfig.DeployType != (int)MapType.MT_ENDLESS && mapConfig.DeployType != 4 && mapConfig.DeployType != 5)
         {
             return;
         }
-        BuffField field3 = Table<BuffField>.GetField(this.m_FubenBuff);
-        if (field3 == null)
+        BuffField buff = Table<BuffField>.GetField(this.m_FubenBuff);
+        if (buff == null)
         {
             return;
         }
@@ -81,11 +80,11 @@ public class BG_PlayerPropEnvironmentFactor : BG_PropEnvironmentFactor
         Validatable.Assert(battleManager != null);
         BG_SkillLogicManager skillLogicManager = battleManager.GetSkillLogicManager();
         Validatable.Assert(skillLogicManager != null);
-        BG_BuffLogic bG_BuffLogic = skillLogicManager.GetBuffLogicByID(field3.mBuffLogic);
-        Validatable.Assert(bG_BuffLogic != null);
-        for (int i = 0; i < field3.mEffectCount; i++)
+        BG_BuffLogic buffLogic = skillLogicManager.GetBuffLogicByID(buff.mBuffLogic);
+        Validatable.Assert(buffLogic != null);
+        for (int i = 0; i < buff.mEffectCount; i++)
         {
-            rProperty.SetPropertyRefix((uint)bG_BuffLogic.GetPropType(field3, i), bG_BuffLogic.GetPropValue(field3, i));
+            rProperty.SetPropertyRefix((uint)buffLogic.GetPropType(buff, i), buffLogic.GetPropValue(buff, i));
         }
     }
 
@@ -99,17 +98,17 @@ public class BG_PlayerPropEnvironmentFactor : BG_PropEnvironmentFactor
         {
             if (this.m_nStarID[i] > 0)
             {
-                MapDeployField field = Table<MapDeployField>.GetField(this.m_nStarID[i]);
-                if (field != null)
+                MapDeployField starDeploy = Table<MapDeployField>.GetField(this.m_nStarID[i]);
+                if (starDeploy != null)
                 {
-                    BuffField field2 = Table<BuffField>.GetField(field.mBuffID);
-                    if (field2 != null)
+                    BuffField buff = Table<BuffField>.GetField(starDeploy.mBuffID);
+                    if (buff != null)
                     {
-                        BG_BuffLogic bG_BuffLogic = skillLogicManager.GetBuffLogicByID(field2.mBuffLogic);
-                        Validatable.Assert(bG_BuffLogic != null);
-                        for (int j = 0; j < field2.mEffectCount; j++)
+                        BG_BuffLogic buffLogic = skillLogicManager.GetBuffLogicByID(buff.mBuffLogic);
+                        Validatable.Assert(buffLogic != null);
+                        for (int j = 0; j < buff.mEffectCount; j++)
                         {
-                            rProperty.SetPropertyRefix((uint)bG_BuffLogic.GetPropType(field2, j), bG_BuffLogic.GetPropValue(field2, j));
+                            rProperty.SetPropertyRefix((uint)buffLogic.GetPropType(buff, j), buffLogic.GetPropValue(buff, j));
                         }
                     }
                 }
@@ -130,20 +129,20 @@ public class BG_PlayerPropEnvironmentFactor : BG_PropEnvironmentFactor
             if (this.m_ExpList[i] >= 0u)
             {
                 int id = Singleton<AlliancePropManager>.Ins.ConvertCurLevel(this.m_ExpList[i]);
-                AlliancePropField field = Table<AlliancePropField>.GetField(id);
-                if (field != null)
+                AlliancePropField allianceProp = Table<AlliancePropField>.GetField(id);
+                if (allianceProp != null)
                 {
                     // Slot i picks the i-th buff column of the level row.
-                    if (field.mBuffID[i] > 0)
+                    if (allianceProp.mBuffID[i] > 0)
                     {
-                        BuffField field2 = Table<BuffField>.GetField(field.mBuffID[i]);
-                        if (field2 != null)
+                        BuffField buff = Table<BuffField>.GetField(allianceProp.mBuffID[i]);
+                        if (buff != null)
                         {
-                            BG_BuffLogic bG_BuffLogic = skillLogicManager.GetBuffLogicByID(field2.mBuffLogic);
-                            Validatable.Assert(bG_BuffLogic != null);
-                            for (int j = 0; j < field2.mEffectCount; j++)
+                            BG_BuffLogic buffLogic = skillLogicManager.GetBuffLogicByID(buff.mBuffLogic);
+                            Validatable.Assert(buffLogic != null);
+                            for (int j = 0; j < buff.mEffectCount; j++)
                             {
-                                rProperty.SetPropertyRefix((uint)bG_BuffLogic.GetPropType(field2, j), bG_BuffLogic.GetPropValue(field2, j));
+                                rProperty.SetPropertyRefix((uint)buffLogic.GetPropType(buff, j), buffLogic.GetPropValue(buff, j));
                             }
                         }
                     }

@@ -24,14 +24,14 @@ public class BG_PropEnvironmentFactor : BG_PropertyFactor
         {
             return;
         }
-        int num = (int)(this.m_BodyInfo.m_Pos % 8);
+        int slot = (int)(this.m_BodyInfo.m_Pos % 8);
         // Each lineup slot holds 3 attribute pairs. A zero type or zero value is skipped.
         for (int i = 0; i < 3; i++)
         {
-            int propType = pLineup.m_LinePair[num].m_AttPair[i].m_PropType;
+            int propType = pLineup.m_LinePair[slot].m_AttPair[i].m_PropType;
             if (propType != 0)
             {
-                int propValue = pLineup.m_LinePair[num].m_AttPair[i].m_PropValue;
+                int propValue = pLineup.m_LinePair[slot].m_AttPair[i].m_PropValue;
                 if (propValue != 0)
                 {
                     rProperty.SetPropertyRefix((uint)propType, propValue);
@@ -50,21 +50,21 @@ public class BG_PropEnvironmentFactor : BG_PropertyFactor
         {
             return;
         }
-        MapDeployField field = Table<MapDeployField>.GetField(this.m_DeplpoyID);
-        if (field == null)
+        MapDeployField mapDeploy = Table<MapDeployField>.GetField(this.m_DeplpoyID);
+        if (mapDeploy == null)
         {
             return;
         }
-        MonsterTeamField field2 = Table<MonsterTeamField>.GetField(field.MonsterTeamID);
-        if (field2 == null)
+        MonsterTeamField monsterTeam = Table<MonsterTeamField>.GetField(mapDeploy.MonsterTeamID);
+        if (monsterTeam == null)
         {
             return;
         }
-        DeployField field3 = Table<DeployField>.GetField(field2.LineUpID);
-        if (field3 == null)
+        DeployField lineup = Table<DeployField>.GetField(monsterTeam.LineUpID);
+        if (lineup == null)
         {
             return;
         }
-        this.CalcLinupProp(field3, rProperty);
+        this.CalcLinupProp(lineup, rProperty);
     }
 }
