@@ -40,7 +40,7 @@ public class BitFlag
 		Int32 indend = bit%32;
 		Int32 flag = (mBit[pos]>>indend)&0x01;
 		
-		if ( flag == (int)1)
+		if ( flag == 1)
 			return true;
 		else
 			return false;
@@ -99,7 +99,7 @@ public class BitFlag
 			return;
 		}
 		
-		mBit[nSection] |= (Int32)(nNumber << ( (nIndex*(sizeof(byte))*8)%32));
+		mBit[nSection] |= nNumber << ( (nIndex*(sizeof(byte))*8)%32);
 	}
 
 	/// <summary>
@@ -121,7 +121,7 @@ public class BitFlag
 			if ( IsSetBit(i) == true )//为1
 				flag = 1;
 			
-			nValue |= (Int32)(flag << (nPos%32));
+			nValue |= flag << (nPos%32);
 		}
 		return nValue;
 	}
@@ -141,7 +141,7 @@ public class BitFlag
 		{
 			Int32 flag = 0;
 			Int32 nPos = i-nBeginIndex;
-			flag = (Int32)((Num >> nPos) & 0x01);
+			flag = (Num >> nPos) & 0x01;
 			if ( flag == 0)
 				SetBit( i, false);
 			else
