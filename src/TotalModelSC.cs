@@ -631,7 +631,7 @@ public class SCRetPlayerData : Message
 
                 ushort attachnum = 0;
                 s.PopRecvBuffer(out attachnum);
-                for (ushort i2 = 0; i2 < attachnum; ++i2)
+                for (ushort attachIndex = 0; attachIndex < attachnum; ++attachIndex)
                 {
                     byte type = 0;
                     s.PopRecvBuffer(out type);
@@ -717,9 +717,9 @@ public class SCRetPlayerData : Message
         flag = (uint)PlayerArchType.elArchTroopStrengthen;
         if (0 < (mFlag & flag))
         {
-            UInt16 num = 0;
-            s.PopRecvBuffer(out num);
-            for (ushort i = 0; i < num; ++i)
+            UInt16 strengthencount = 0;
+            s.PopRecvBuffer(out strengthencount);
+            for (ushort i = 0; i < strengthencount; ++i)
             {
                 TroopStrengthenArchive Archive = new TroopStrengthenArchive();
                 Archive.Read(s);
