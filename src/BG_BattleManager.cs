@@ -1889,7 +1889,7 @@ public class BG_BattleManager
 	/// </summary>
 	protected ushort GetShinnyNum(uint randNum)
 	{
-		ushort num = 0;
+		ushort nShinnyNum = 0;
 		int[] mOddsArray = new int[6];
 		for ( int i = 0; i < 6; i++ ) {
 			mOddsArray[i] = (int)Table<GameConfigField>.GetField(i + 23).mValue;
@@ -1900,7 +1900,7 @@ public class BG_BattleManager
 		}
 
 		// The roll is reduced to 0–99 and scaled to the weight total, then rounded up. If the odds
-		// reach the total exactly, no bucket matches and num stays 0.
+		// reach the total exactly, no bucket matches and nShinnyNum stays 0.
 		uint odds = (uint)Mathf.CeilToInt((((float)(randNum % 100)) * 1f / 100f) * totalOdds);
 
 		uint nType = 0;
@@ -1908,11 +1908,11 @@ public class BG_BattleManager
         {
 			nType += (uint)mOddsArray[i];
 			if ( odds < nType ){
-				num = (ushort)i;
+				nShinnyNum = (ushort)i;
                 break;
             }
 		}
-		return num;
+		return nShinnyNum;
 	}
 
 	public BG_SkillLogicManager GetSkillLogicManager()
@@ -1929,7 +1929,7 @@ public class BG_BattleManager
 	public bool CalAwardAddToPlayer(BG_BattleValuate valuate, BattlePlayerData pData)
 	{
 		ushort randNum = (ushort)RandomPro.GetRand(0, 0, 100);
-		ushort num = GetShinnyNum(randNum);//闪亮敌人数量
+		ushort nShinnyNum = GetShinnyNum(randNum);//闪亮敌人数量
 
         bool[] nShinnyArray = new bool[8];
         ushort[] nDistribution = new ushort[8];
@@ -1942,7 +1942,7 @@ public class BG_BattleManager
         // Each pass marks one slot shiny. It takes the largest distribution value that is no
         // larger than the previous pick and is not at the previous index. Ties with the previous
         // value are allowed, so two different slots can have equal rolls.
-        for (int i = 0; i < num; ++i) {
+        for (int i = 0; i < nShinnyNum; ++i) {
             ushort nTagChoice = 0;
             ushort nNormalChoice = 0;
             for (int j = 0; j < 8; j++) {
@@ -2205,7 +2205,7 @@ public class BG_BattleManager
 		MonsterTeamField pMonsTeam = Table<MonsterTeamField>.GetField(aiDeployID);
 		// 随机
 		ushort randNum = (ushort)RandomPro.GetRand(0, 0, 100);
-		ushort num = GetShinnyNum(randNum);
+		ushort nShinnyNum = GetShinnyNum(randNum);
 
 		bool[] nShinnyArray = new bool[8];
 		ushort[] nDistribution = new ushort[8];
@@ -2215,7 +2215,7 @@ public class BG_BattleManager
 
 		ushort nLastTag = 255;
 		ushort nLastIdx = 0;
-		for ( int i = 0; i < num; ++i ) {
+		for ( int i = 0; i < nShinnyNum; ++i ) {
 			ushort nTagChoice = 0;
 			ushort nNormalChoice = 0;
 			for ( int j = 0; j < 8; j++ ) {
