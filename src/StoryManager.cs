@@ -284,16 +284,16 @@ public class StoryManager
     //进入地图的情节
     public static bool ChangeMapStory(int nMapID)
     {
-        foreach (StoryField field1 in Table<StoryField>.GetElemAt())
+        foreach (StoryField story in Table<StoryField>.GetElemAt())
         {
-            if (field1.mMapID != nMapID || field1.mMonsterID != -1 )
+            if (story.mMapID != nMapID || story.mMonsterID != -1 )
             {
                 continue;
             }
-            if (field1.ID > Player.PlayerBase.mnStoryID)
+            if (story.ID > Player.PlayerBase.mnStoryID)
             {
-                PlayStory(field1.ID);
-                return field1.mIsChangeState>0;
+                PlayStory(story.ID);
+                return story.mIsChangeState>0;
             }
         }
         return false;
@@ -302,15 +302,15 @@ public class StoryManager
     //离开副本的情节,只有通过副本才播放,需要客户端验证
     public static void LeaveFubenStory(int nMapID)
     {
-        foreach (StoryField field1 in Table<StoryField>.GetElemAt())
+        foreach (StoryField story in Table<StoryField>.GetElemAt())
         {
-            if (field1.mFinishMapID <= 0 || field1.mFinishMapID != nMapID)
+            if (story.mFinishMapID <= 0 || story.mFinishMapID != nMapID)
             {
                 continue;
             }
-            if (field1.ID > Player.PlayerBase.mnStoryID && FubenMgr.GetStarByFubenMapID(nMapID)>0)
+            if (story.ID > Player.PlayerBase.mnStoryID && FubenMgr.GetStarByFubenMapID(nMapID)>0)
             {
-                PlayStory(field1.ID);
+                PlayStory(story.ID);
                 return;
             }
         }
@@ -319,33 +319,33 @@ public class StoryManager
     //触发建造情节
     public static void BuildLevelStory(uint nBuildID)
     {
-        foreach (StoryField field1 in Table<StoryField>.GetElemAt())
+        foreach (StoryField story in Table<StoryField>.GetElemAt())
         {
-            if (field1.mBuildID == -1 || field1.mBuildID != nBuildID)
+            if (story.mBuildID == -1 || story.mBuildID != nBuildID)
             {
                 continue;
             }
-            BuildingArchive build = HomeData.GetBuildByID(field1.mBuildID);
+            BuildingArchive build = HomeData.GetBuildByID(story.mBuildID);
             if (build == null)
             {
                 Debug.Log("建筑物不存在");
                 return;
             }
-            BulidField bf = Table<BulidField>.GetField(field1.mBuildID);
+            BulidField bf = Table<BulidField>.GetField(story.mBuildID);
             if (bf == null)
             {
                 Debug.Log("建筑表中不存在");
                 return;
             }
-            if (field1.mBuildLevel > bf.mLevel)
+            if (story.mBuildLevel > bf.mLevel)
             {
                 Debug.Log("建筑等级不足");
                 return;
             }
 
-            if (field1.ID > Player.PlayerBase.mnStoryID)
+            if (story.ID > Player.PlayerBase.mnStoryID)
             {
-                PlayStory(field1.ID);
+                PlayStory(story.ID);
                 return;
             }
         }
@@ -362,19 +362,19 @@ public class StoryManager
             return;
         }
 
-        foreach (StoryField field1 in Table<StoryField>.GetElemAt())
+        foreach (StoryField story in Table<StoryField>.GetElemAt())
         {
-            if (field1.mMonsterID != monsterID)
+            if (story.mMonsterID != monsterID)
             {
                 continue;
             }
-            if (field1.mFlag != IsExitFuben)
+            if (story.mFlag != IsExitFuben)
             {
                 continue;
             }
-            if (field1.ID > Player.PlayerBase.mnStoryID)
+            if (story.ID > Player.PlayerBase.mnStoryID)
             {
-                PlayStory(field1.ID);
+                PlayStory(story.ID);
                 return;
             }
         }
@@ -384,27 +384,27 @@ public class StoryManager
     //切换状态的剧情
     public static void ChangeStateStory(string statename)
     {
-        foreach (StoryField field1 in Table<StoryField>.GetElemAt())
+        foreach (StoryField story in Table<StoryField>.GetElemAt())
         {
-            if (field1.mStateID == -1 )
+            if (story.mStateID == -1 )
             {
                 continue;
             }
-            if (statename != mStateName[field1.mStateID])
+            if (statename != mStateName[story.mStateID])
             {
                 continue;
             }
             // An unmet guidance requirement ends the search instead of trying later entries.
-            if (field1.mGuidanceID != -1)
+            if (story.mGuidanceID != -1)
             {
-                if (Player.PlayerBase.mGuidanceID < field1.mGuidanceID)
+                if (Player.PlayerBase.mGuidanceID < story.mGuidanceID)
                 {
                     return;
                 }
             }
-            if (field1.ID > Player.PlayerBase.mnStoryID)
+            if (story.ID > Player.PlayerBase.mnStoryID)
             {
-                PlayStory(field1.ID);
+                PlayStory(story.ID);
                 return;
             }
         }
@@ -413,15 +413,15 @@ public class StoryManager
     //升级剧情
     public static void LevelUpStory()
     {
-        foreach (StoryField field1 in Table<StoryField>.GetElemAt())
+        foreach (StoryField story in Table<StoryField>.GetElemAt())
         {
-            if (field1.mPlayerLevel == -1 || field1.mPlayerLevel > Player.PlayerBase.muLevel)
+            if (story.mPlayerLevel == -1 || story.mPlayerLevel > Player.PlayerBase.muLevel)
             {
                 continue;
             }
-            if (field1.ID > Player.PlayerBase.mnStoryID )
+            if (story.ID > Player.PlayerBase.mnStoryID )
             {
-                PlayStory(field1.ID);
+                PlayStory(story.ID);
                 return;
             }
         }
@@ -431,19 +431,19 @@ public class StoryManager
     //引导结束剧情
     public static void GuidanceOver(int aiGuidanceID)
     {
-        foreach (StoryField field1 in Table<StoryField>.GetElemAt())
+        foreach (StoryField story in Table<StoryField>.GetElemAt())
         {
-            if (field1.mGuidanceID == -1 )
+            if (story.mGuidanceID == -1 )
             {
                 continue;
             }
 
-            if (field1.mGuidanceID != aiGuidanceID)
+            if (story.mGuidanceID != aiGuidanceID)
                 continue;
 
-            if (field1.ID > Player.PlayerBase.mnStoryID)
+            if (story.ID > Player.PlayerBase.mnStoryID)
             {
-                PlayStory(field1.ID);
+                PlayStory(story.ID);
                 return;
             }
         }
@@ -452,16 +452,16 @@ public class StoryManager
     //进入战斗对话
     public static void StoryEnterBattle(int nMapID, int nMonsterIndex)
     {
-        foreach (StoryField field1 in Table<StoryField>.GetElemAt())
+        foreach (StoryField story in Table<StoryField>.GetElemAt())
         {
-            if (field1.mMapID == nMapID && field1.mMonsterID == nMonsterIndex)//#重新加入一个monsterindex的变量来区分多个情节对应
+            if (story.mMapID == nMapID && story.mMonsterID == nMonsterIndex)//#重新加入一个monsterindex的变量来区分多个情节对应
             {
-                if (field1.ID > Player.PlayerBase.mnStoryID)
+                if (story.ID > Player.PlayerBase.mnStoryID)
                 {
                     GameObject objectHolder = new GameObject("BattleDialog");
                     objectHolder.AddComponent<BattleDialogLoad>();
-                    objectHolder.GetComponent<BattleDialogLoad>().StoryID = field1.ID;
-                    objectHolder.GetComponent<BattleDialogLoad>().DealyTime = field1.mDelayTime;
+                    objectHolder.GetComponent<BattleDialogLoad>().StoryID = story.ID;
+                    objectHolder.GetComponent<BattleDialogLoad>().DealyTime = story.mDelayTime;
                     return;
                 }
             }
@@ -471,17 +471,17 @@ public class StoryManager
     //判断是否发生情节
     public static void StoryBattlePosReady(int nMapID, int nMonsterIndex, int nPos)
     {
-        foreach (StoryField field1 in Table<StoryField>.GetElemAt())
+        foreach (StoryField story in Table<StoryField>.GetElemAt())
         {
-            if (field1.mMapID == nMapID && field1.mTriggerPos == nPos && field1.mMonsterID == nMonsterIndex)
+            if (story.mMapID == nMapID && story.mTriggerPos == nPos && story.mMonsterID == nMonsterIndex)
             {
-                if (field1.ID > Player.PlayerBase.mnStoryID)
+                if (story.ID > Player.PlayerBase.mnStoryID)
                 {
-                    if (field1.mDelayType != 0)
+                    if (story.mDelayType != 0)
                     {
                         return;
                     }
-                    PlayStory(field1.ID);
+                    PlayStory(story.ID);
                     return;
                 }
             }
