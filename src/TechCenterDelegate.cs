@@ -805,8 +805,7 @@ public class TechCenterDelegate
             ret.AddMoney((int)CurrencyType.SENIORORE, canLvUpTabs[i].Money3);
             // The research time of each level is turned into a diamond price and added as extra
             // money cost.
-            int num = CurrencyExProxy.GetCurrencyExCount((uint)CurrencyType.TIME, (uint)canLvUpTabs[i].NeedTime);
-            ret.AddMoney((int)CurrencyType.TOKEN, num);
+            ret.AddMoney((int)CurrencyType.TOKEN, CurrencyExProxy.GetCurrencyExCount((uint)CurrencyType.TIME, (uint)canLvUpTabs[i].NeedTime));
         }
         return ret;
     }
