@@ -352,29 +352,29 @@ public class MissionUI : MonoBehaviour
 				listLoopDay.Add(mtab.m_uMissionID);
 			}
 		}
-		List<ushort> list1 = new List<ushort>();
+		List<ushort> listLoop = new List<ushort>();
 
 		foreach (ushort mID in listLoopMonth)
 		{
-			list1.Add(mID);
+			listLoop.Add(mID);
 		}
 		foreach (ushort mID in listLoopWeek)
 		{
-			list1.Add(mID);
+			listLoop.Add(mID);
 		}
 		foreach (ushort mID in listLoopDay)
 		{
-			list1.Add(mID);
+			listLoop.Add(mID);
 		}
-        list1 = SortFinish(list1);
+        listLoop = SortFinish(listLoop);
 
-		CreateChildUI(list1);
+		CreateChildUI(listLoop);
 
 		mLoopCountSp.gameObject.SetActive(nLoopCount > 0 ? true : false);
 		mLoopCountLa.gameObject.SetActive(nLoopCount > 0 ? true : false);
 		mLoopCountLa.text = nLoopCount.ToString();
 
-		mMissionCountLa.text = list1.Count + "/" + 20;
+		mMissionCountLa.text = listLoop.Count + "/" + 20;
 	}
 
 	private void CreateChildUI(List<ushort> mList)
