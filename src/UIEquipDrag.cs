@@ -13,24 +13,24 @@ public class UIEquipDrag : MonoBehaviour
             return;
         }
         UICursor.Clear();
-        UIEquipSlot item0 = go.GetComponent<UIEquipSlot>();
-        if (null == item0)
+        UIEquipSlot slot = go.GetComponent<UIEquipSlot>();
+        if (null == slot)
         {
             return;
         }
-        Int64 uEquipGUID = item0.EquipGUID;
+        Int64 uEquipGUID = slot.EquipGUID;
 
         if (uEquipGUID <= 0)
         {
             return;
         }
 
-        EquipField Field = Table<EquipField>.GetField(item0.EquipTabID);
+        EquipField Field = Table<EquipField>.GetField(slot.EquipTabID);
         if (Field == null)
         {
             return;
         }
-        // The level check runs before any request is sent. String 115 is shown instead.
+        // The level check runs before any request is sent. UseEquipLevelLow is shown instead.
         if (Player.PlayerBase.muLevel < Field.mUseLevel)
         {
             CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.UseEquipLevelLow).mStrContent);
