@@ -36,17 +36,15 @@ public class TopUpField : Field
 			LogicType = (byte)int.Parse(fields[i++]);
 			MoneyShopID = int.Parse(fields[i++]);
 
-			string str = fields[i++];
 			// Each reward cell must hold exactly three '|'-separated numbers; any other shape
 			// leaves that MDInfo at its default instead of failing.
-			string[] cost = str.Split(new char[] { '|' });
+			string[] cost = fields[i++].Split(new char[] { '|' });
 			if (cost.Length == 3)
 			{
 				mMD = new MDInfo(int.Parse(cost[0]), int.Parse(cost[1]), int.Parse(cost[2]));
 			}
 
-			string str2 = fields[i++];
-			string[] cost2 = str2.Split(new char[] { '|' });
+			string[] cost2 = fields[i++].Split(new char[] { '|' });
 			if (cost2.Length == 3)
 			{
 				mMD2 = new MDInfo(int.Parse(cost2[0]), int.Parse(cost2[1]), int.Parse(cost2[2]));
