@@ -2330,8 +2330,8 @@ public class BG_BattleManager
 			if ( null == pChar ) {
 				continue;
 			}
-			int uInt32 = (int)pChar.GetBodyID();
-			if ( !m_DieFlag.IsSetBit(uInt32) ) {
+			int nBodyID = (int)pChar.GetBodyID();
+			if ( !m_DieFlag.IsSetBit(nBodyID) ) {
 				bMyKeepAlive = true;
 				break;
 			}
@@ -2344,8 +2344,8 @@ public class BG_BattleManager
 			if ( null == pChar ) {
 				continue;
 			}
-			int uInt32 = (int)pChar.GetBodyID();
-			if ( !m_DieFlag.IsSetBit(uInt32) ) {
+			int nBodyID = (int)pChar.GetBodyID();
+			if ( !m_DieFlag.IsSetBit(nBodyID) ) {
 				bEnemyKeepAlive = true;
 				break;
 			}
