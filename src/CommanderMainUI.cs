@@ -154,14 +154,14 @@ public class CommanderMainUI : MonoBehaviour
             {
                 continue;
             }
-            if (skill.m_uSkillType == 1)//普通技能
+            if (skill.m_uSkillType == (byte)CommanderSkillType.SKILL_TYPE_BATTLE)//普通技能
             {
                 SpellField cfg = Table<SpellField>.GetField((int)skill.m_uSkillID);
                 SkillName[allIndex].text = cfg.mSpellName;
                 SkillTip[allIndex].text = cfg.mSpellTip;
                 allIndex++;
             }
-            else if (skill.m_uSkillType == 3) //必杀技能
+            else if (skill.m_uSkillType == (byte)CommanderSkillType.SKILL_TYPE_ACTIVE) //必杀技能
             {
                 SpellField SkilCfg = Table<SpellField>.GetField((int)skill.m_uSkillID);
                 // An ultimate skill that is not active in the current team still shows its name,
