@@ -604,9 +604,9 @@ public class BlackMarketUI : MonoBehaviour
 		BlackMarketBuildField marketBuildTab = null;
 		foreach(BulidField field in Table<BulidField>.GetElemAt())
 		{
-			// Type 14 rows are the black-market building levels; the row whose level matches the
+			// BlackMarket rows are the black-market building levels; the row whose level matches the
 			// stored level gives the count table.
-			if(field.mType != 14)
+			if(field.mType != (int)BuildType.BlackMarket)
 				continue;
 			
 			if(field.mLevel == nMDBuildLv)
