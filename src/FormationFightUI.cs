@@ -184,7 +184,7 @@ public class FormationFightUI : MonoBehaviour {
             // Seconds since local midnight in the server's time zone, e.g. 20:15:30 gives 72930.
             int curSecond = curTime.Hour * 3600 + curTime.Minute * 60 + curTime.Second;
             
-            ActivityOpenField fd = Table<ActivityOpenField>.GetField(3);
+            ActivityOpenField fd = Table<ActivityOpenField>.GetField((int)ActivityType.ACTIVITY_ALLBTA);
             // End time is stored in minutes, so it is multiplied by 60; e.g. end 1260 (21:00) at
             // 72930 leaves 2670 s, shown as "44:30". The uint cast means a past end time wraps to
             // a huge value.
