@@ -80,8 +80,7 @@ public class UpdateUI : MonoBehaviour
             }
             catch (System.Exception e)
             {
-                System.Exception exp = e;
-                Debug.LogError("UpdateUI.Start:" + exp);
+                Debug.LogError("UpdateUI.Start:" + e);
             }
         }
 
