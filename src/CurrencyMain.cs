@@ -55,47 +55,47 @@ public class CurrencyMain : MonoBehaviour
 		{
 			currencyExTokenList = this.mCmd.mLeak;
 		}
-		int num = 0;
-		int num2 = 0;
-		foreach (KeyValuePair<CurrencyType, CurrencyCost> current in currencyExTokenList.Cost)
+		int totalToken = 0;
+		int slotIndex = 0;
+		foreach (KeyValuePair<CurrencyType, CurrencyCost> entry in currencyExTokenList.Cost)
 		{
-			CurrencyType key = current.Key;
-			GameObject gameObject = null;
-			GameObject gameObject2 = null;
+			CurrencyType key = entry.Key;
+			GameObject spriteObj = null;
+			GameObject labelObj = null;
 			switch (key)
 			{
 			case CurrencyType.TOKEN:
-				gameObject = this.mTokenSprite.gameObject;
-				gameObject2 = this.mTokenLabel.gameObject;
+				spriteObj = this.mTokenSprite.gameObject;
+				labelObj = this.mTokenLabel.gameObject;
 				break;
 			case CurrencyType.MONEY:
-				gameObject = this.mMoneySprite.gameObject;
-				gameObject2 = this.mMoneyLabel.gameObject;
+				spriteObj = this.mMoneySprite.gameObject;
+				labelObj = this.mMoneyLabel.gameObject;
 				break;
 			case CurrencyType.ORE:
-				gameObject = this.mOreSprite.gameObject;
-				gameObject2 = this.mOreLabel.gameObject;
+				spriteObj = this.mOreSprite.gameObject;
+				labelObj = this.mOreLabel.gameObject;
 				break;
 			case CurrencyType.SENIORORE:
-				gameObject = this.mSenOreSprite.gameObject;
-				gameObject2 = this.mSenOreLabel.gameObject;
+				spriteObj = this.mSenOreSprite.gameObject;
+				labelObj = this.mSenOreLabel.gameObject;
 				break;
 			}
 			// Token equivalent of every listed cost, including types without a row; most tip texts
 			// show this total.
-			num += current.Value.GetExToken();
-			if (null != gameObject && null != gameObject2)
+			totalToken += entry.Value.GetExToken();
+			if (null != spriteObj && null != labelObj)
 			{
-				gameObject.SetActive(true);
-				gameObject2.SetActive(true);
-				gameObject2.GetComponent<UILabel>().text = string.Empty + current.Value.Count;
+				spriteObj.SetActive(true);
+				labelObj.SetActive(true);
+				labelObj.GetComponent<UILabel>().text = string.Empty + entry.Value.Count;
 				// Any shown row hides the fallback panel; branches below may show it again by
 				// setting active back to true.
 				active = false;
 				// Rows fill the slots in iteration order; a fourth visible entry keeps its editor
 				// position because only three slots are recorded.
-				this.SetSpritePos(gameObject, gameObject2, num2);
-				num2++;
+				this.SetSpritePos(spriteObj, labelObj, slotIndex);
+				slotIndex++;
 			}
 		}
 		if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_BATTLECOST)
@@ -120,8 +120,7 @@ public class CurrencyMain : MonoBehaviour
 		{
 			this.mTipsInfo.SetActive(true);
 			this.mTipsInfoex.SetActive(true);
-			string text2 = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.AskBuyPhysical).mStrContent, cmd.mCurrencyUse.GetAllToken());
-			this.mTipsInfo.GetComponent<UILabel>().text = text2;
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.AskBuyPhysical).mStrContent, cmd.mCurrencyUse.GetAllToken());
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 			this.mTipsInfoex.GetComponent<UILabel>().text = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyPhysicalTimeLeft).mStrContent + PhysicalInterface.BuyPhysicalLeftCount;
 		}
@@ -129,47 +128,47 @@ public class CurrencyMain : MonoBehaviour
 		{
 			this.mTipsInfo.SetActive(true);
 			uint currencyCount = Player.PlayerBase.GetCurrencyCount(CurrencyType.TRANSMITCOUNT);
-			string text3 = string.Empty;
+			string tipText = string.Empty;
 			if (currencyCount > 0u)
 			{
 				// While free transmits remain, the tip shows their count; this index assumes
 				// mUnLeak holds a TRANSMITCOUNT entry.
-				text3 = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Sail_Token).mStrContent, cmd.mUnLeak.Cost[CurrencyType.TRANSMITCOUNT].Count);
+				tipText = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Sail_Token).mStrContent, cmd.mUnLeak.Cost[CurrencyType.TRANSMITCOUNT].Count);
 			}
 			else
 			{
-				text3 = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenTransmitConfirm).mStrContent, cmd.mCurrencyUse.GetAllToken());
+				tipText = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenTransmitConfirm).mStrContent, cmd.mCurrencyUse.GetAllToken());
 			}
-			this.mTipsInfo.GetComponent<UILabel>().text = text3;
+			this.mTipsInfo.GetComponent<UILabel>().text = tipText;
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_BUILD_LVUPANDSPEEDUP)
 		{
 			this.mTipsInfo.SetActive(true);
 			currencyExTokenList = this.mCmd.mLeak;
-			bool flag = false;
-			foreach (KeyValuePair<CurrencyType, CurrencyCost> current2 in currencyExTokenList.Cost)
+			bool hasResourceLeak = false;
+			foreach (KeyValuePair<CurrencyType, CurrencyCost> entry in currencyExTokenList.Cost)
 			{
-				CurrencyType key2 = current2.Key;
+				CurrencyType key = entry.Key;
 				// A short money, ore or senior ore selects the tip wording that mentions
 				// converting resources.
-				if (key2 == CurrencyType.MONEY || key2 == CurrencyType.ORE || key2 == CurrencyType.SENIORORE)
+				if (key == CurrencyType.MONEY || key == CurrencyType.ORE || key == CurrencyType.SENIORORE)
 				{
-					flag = true;
+					hasResourceLeak = true;
 					break;
 				}
 			}
-			string text4 = string.Empty;
-			if (flag)
+			string tipText = string.Empty;
+			if (hasResourceLeak)
 			{
-				text4 = StrDicField.GetStr(STRDIC_TYPE.BuildSpeedAndLvUpEx);
+				tipText = StrDicField.GetStr(STRDIC_TYPE.BuildSpeedAndLvUpEx);
 			}
 			else
 			{
-				text4 = StrDicField.GetStr(STRDIC_TYPE.BuildSpeedAndLvUp);
+				tipText = StrDicField.GetStr(STRDIC_TYPE.BuildSpeedAndLvUp);
 			}
-			text4 = string.Format(text4, num);
-			this.mTipsInfo.GetComponent<UILabel>().text = text4;
+			tipText = string.Format(tipText, totalToken);
+			this.mTipsInfo.GetComponent<UILabel>().text = tipText;
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_MONEYSHOP)
@@ -184,71 +183,67 @@ public class CurrencyMain : MonoBehaviour
 			active = true;
 			MoneyShopCurrencyCmd moneyShopCurrencyCmd = (MoneyShopCurrencyCmd)cmd.mCurrencyUse;
 			MoneyShopField field = Table<MoneyShopField>.GetField(moneyShopCurrencyCmd.mGoodID);
-			CurrencyField field2 = Table<CurrencyField>.GetField(field.ConsumeMoneyType);
-			string text5 = string.Empty;
+			CurrencyField currencyField = Table<CurrencyField>.GetField(field.ConsumeMoneyType);
+			string buyLeftText = string.Empty;
 			// Items with a purchase limit also show how many buys are left.
 			if (field.BuyCount > 0)
 			{
 				int curBuyCount = field.CurBuyCount;
-				text5 = "(" + string.Format(StrDicField.GetStr(STRDIC_TYPE.MoneyShop_BuyTimeLeft), field.MaxBuyCount - curBuyCount) + ")";
+				buyLeftText = "(" + string.Format(StrDicField.GetStr(STRDIC_TYPE.MoneyShop_BuyTimeLeft), field.MaxBuyCount - curBuyCount) + ")";
 			}
-			string text6 = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShopBuyTip).mStrContent, moneyShopCurrencyCmd.mCostMoneyCount, field2.mMoneyName) + field.GoodName;
-			this.mTipsInfo.GetComponent<UILabel>().text = text6 + text5;
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.MoneyShopBuyTip).mStrContent, moneyShopCurrencyCmd.mCostMoneyCount, currencyField.mMoneyName) + field.GoodName + buyLeftText;
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_BATTLEEYE)
 		{
 			this.mTipsInfo.SetActive(true);
 			BattleEyeCurrencyCmd battleEyeCurrencyCmd = (BattleEyeCurrencyCmd)cmd.mCurrencyUse;
-			string text7 = string.Empty;
+			string tipText = string.Empty;
 			if (battleEyeCurrencyCmd.mLockCount > 0)
 			{
-				EyeCostField field3 = Table<EyeCostField>.GetField(battleEyeCurrencyCmd.mLockCount);
-				CurrencyField field4 = Table<CurrencyField>.GetField(field3.mCurrencyType);
-				text7 = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEyeLock1).mStrContent;
-				text7 = string.Format(text7, battleEyeCurrencyCmd.mLockCount, field3.mCost) + field4.mMoneyName;
+				EyeCostField eyeCostField = Table<EyeCostField>.GetField(battleEyeCurrencyCmd.mLockCount);
+				CurrencyField currencyField = Table<CurrencyField>.GetField(eyeCostField.mCurrencyType);
+				tipText = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEyeLock1).mStrContent;
+				tipText = string.Format(tipText, battleEyeCurrencyCmd.mLockCount, eyeCostField.mCost) + currencyField.mMoneyName;
 				this.mTipsInfoex.SetActive(true);
 				// When the base currency covers the base cost, the second line shows that cost;
 				// otherwise it shows the token total.
 				if (battleEyeCurrencyCmd.BaseCost <= (long)((ulong)Player.PlayerBase.GetCurrencyCount((CurrencyType)battleEyeCurrencyCmd.BaseCurrencyType)))
 				{
-					string text8 = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEyeLock2).mStrContent;
-					field4 = Table<CurrencyField>.GetField(battleEyeCurrencyCmd.BaseCurrencyType);
-					this.mTipsInfoex.GetComponent<UILabel>().text = string.Format(text8, battleEyeCurrencyCmd.BaseCost) + field4.mMoneyName;
+					string format = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEyeLock2).mStrContent;
+					currencyField = Table<CurrencyField>.GetField(battleEyeCurrencyCmd.BaseCurrencyType);
+					this.mTipsInfoex.GetComponent<UILabel>().text = string.Format(format, battleEyeCurrencyCmd.BaseCost) + currencyField.mMoneyName;
 				}
 				else
 				{
-					string text9 = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEye).mStrContent;
-					this.mTipsInfoex.GetComponent<UILabel>().text = string.Format(text9, num) + field4.mMoneyName;
+					this.mTipsInfoex.GetComponent<UILabel>().text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEye).mStrContent, totalToken) + currencyField.mMoneyName;
 				}
 			}
 			else
 			{
-				text7 = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEye).mStrContent;
-				CurrencyField field4 = Table<CurrencyField>.GetField(0);
-				text7 = string.Format(text7, num) + field4.mMoneyName;
+				tipText = Table<StrDicField>.GetField((int)STRDIC_TYPE.ResetBattleEye).mStrContent;
+				CurrencyField currencyField = Table<CurrencyField>.GetField((int)CurrencyType.TOKEN);
+				tipText = string.Format(tipText, totalToken) + currencyField.mMoneyName;
 			}
-			this.mTipsInfo.GetComponent<UILabel>().text = text7;
+			this.mTipsInfo.GetComponent<UILabel>().text = tipText;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_COMMANDERSKILL)
 		{
 			this.mTipsInfo.SetActive(true);
-			string text10 = Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenConvert).mStrContent;
-			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text10, num);
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenConvert).mStrContent, totalToken);
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_ARENACOUNT)
 		{
 			this.mTipsInfo.SetActive(true);
-			string text11 = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyArenaCount).mStrContent;
-			int num3 = (int)GameConfigField.GetValue(GameConfigKeys.ArenaBuyCountToOnce);
-			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text11, num3, num);
+			string format = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyArenaCount).mStrContent;
+			int buyCountOnce = (int)GameConfigField.GetValue(GameConfigKeys.ArenaBuyCountToOnce);
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(format, buyCountOnce, totalToken);
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.eCULOGIC_BLCAKMARKET_BUY && cmd.mCurrencyUse.mbNormalShow)
 		{
 			this.mTipsInfo.SetActive(true);
-			string text12 = Table<StrDicField>.GetField((int)STRDIC_TYPE.BlackMarketBuy).mStrContent;
-			this.mTipsInfo.GetComponent<UILabel>().text = text12;
+			this.mTipsInfo.GetComponent<UILabel>().text = Table<StrDicField>.GetField((int)STRDIC_TYPE.BlackMarketBuy).mStrContent;
 			active = true;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_FUBEN_WIPE_CLEARCOOL)
@@ -257,34 +252,34 @@ public class CurrencyMain : MonoBehaviour
 			this.mTokenLabel.SetActive(false);
 			this.mTipsInfo.SetActive(true);
 			active = true;
-			string text13 = Table<StrDicField>.GetField((int)STRDIC_TYPE.FlushTips).mStrContent;
+			string format = Table<StrDicField>.GetField((int)STRDIC_TYPE.FlushTips).mStrContent;
 			// If nothing listed has a token cost, fall back to the token value of both lists.
-			if (num <= 0)
+			if (totalToken <= 0)
 			{
-				num = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
+				totalToken = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
 			}
-			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text13, num);
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(format, totalToken);
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_MASSIVE_SPEED_UP)
 		{
 			this.mTipsInfo.SetActive(true);
-			string text14 = string.Empty;
+			string format = string.Empty;
 			MassiveSpeedUpCurrencyCmd.MassiveSpeedUpType speedUpType = ((MassiveSpeedUpCurrencyCmd)cmd.mCurrencyUse).mSpeedUpType;
 			switch (speedUpType)
 			{
 			case MassiveSpeedUpCurrencyCmd.MassiveSpeedUpType.ALL_BUILDINGS:
-				text14 += Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Building_Token).mStrContent;
+				format += Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Building_Token).mStrContent;
 				break;
 			case MassiveSpeedUpCurrencyCmd.MassiveSpeedUpType.ALL_TROOPS:
-				text14 += Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Troop_Token).mStrContent;
+				format += Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Troop_Token).mStrContent;
 				break;
 			case MassiveSpeedUpCurrencyCmd.MassiveSpeedUpType.ALL_TECHS:
-				text14 += Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Tech_Token).mStrContent;
+				format += Table<StrDicField>.GetField((int)STRDIC_TYPE.StateInfo_Tech_Token).mStrContent;
 				break;
 			default:
 				break;
 			}
-			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text14, num);
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(format, totalToken);
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_GROWUPFUND)
 		{
@@ -292,12 +287,12 @@ public class CurrencyMain : MonoBehaviour
 			this.mTokenLabel.SetActive(false);
 			active = true;
 			this.mTipsInfo.SetActive(true);
-			string text15 = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyGrowUpFundNeedToenk).mStrContent;
-			if (num <= 0)
+			string format = Table<StrDicField>.GetField((int)STRDIC_TYPE.BuyGrowUpFundNeedToenk).mStrContent;
+			if (totalToken <= 0)
 			{
-				num = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
+				totalToken = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
 			}
-			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text15, num);
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(format, totalToken);
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_ENDLESSSHOP)
@@ -306,13 +301,13 @@ public class CurrencyMain : MonoBehaviour
 			this.mTokenLabel.SetActive(false);
 			active = true;
 			this.mTipsInfo.SetActive(true);
-			string text16 = Table<StrDicField>.GetField((int)STRDIC_TYPE.EndlessMoneyUse).mStrContent;
-			if (num <= 0)
+			string format = Table<StrDicField>.GetField((int)STRDIC_TYPE.EndlessMoneyUse).mStrContent;
+			if (totalToken <= 0)
 			{
-				num = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
+				totalToken = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
 			}
-			CurrencyField field5 = Table<CurrencyField>.GetField(0);
-			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text16, num, field5.mMoneyName);
+			CurrencyField currencyField = Table<CurrencyField>.GetField((int)CurrencyType.TOKEN);
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(format, totalToken, currencyField.mMoneyName);
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_COMMANDERSHOP)
@@ -321,13 +316,13 @@ public class CurrencyMain : MonoBehaviour
 			this.mTokenLabel.SetActive(false);
 			active = true;
 			this.mTipsInfo.SetActive(true);
-			string text17 = Table<StrDicField>.GetField((int)STRDIC_TYPE.EndlessMoneyUse).mStrContent;
-			if (num <= 0)
+			string format = Table<StrDicField>.GetField((int)STRDIC_TYPE.EndlessMoneyUse).mStrContent;
+			if (totalToken <= 0)
 			{
-				num = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
+				totalToken = (int)(this.mCmd.mUnLeak.GetUnLeakToken() + this.mCmd.mLeak.GetUnLeakToken());
 			}
-			CurrencyField field5 = Table<CurrencyField>.GetField(0);
-			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text17, num, field5.mMoneyName);
+			CurrencyField currencyField = Table<CurrencyField>.GetField((int)CurrencyType.TOKEN);
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(format, totalToken, currencyField.mMoneyName);
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
 		else if (cmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_RESET_TALENT)
@@ -337,7 +332,7 @@ public class CurrencyMain : MonoBehaviour
 			active = true;
 			this.mTipsInfo.SetActive(true);
 			string str = StrDicField.GetStr(STRDIC_TYPE.TalentReset);
-			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(str, num);
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(str, totalToken);
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
 		else
@@ -347,8 +342,7 @@ public class CurrencyMain : MonoBehaviour
 			// No token shortfall: plain token-use tip.
 			if (leakToken <= 0u)
 			{
-				string text18 = Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenConvert).mStrContent;
-				this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text18, num);
+				this.mTipsInfo.GetComponent<UILabel>().text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.TokenConvert).mStrContent, totalToken);
 			}
 			else
 			{
@@ -364,8 +358,7 @@ public class CurrencyMain : MonoBehaviour
 					});
 					return;
 				}
-				string text19 = string.Format(StrDicField.GetStr(STRDIC_TYPE.TokenUseTips), num);
-				this.mTipsInfo.GetComponent<UILabel>().text = string.Format(text19, num);
+				this.mTipsInfo.GetComponent<UILabel>().text = string.Format(string.Format(StrDicField.GetStr(STRDIC_TYPE.TokenUseTips), totalToken), totalToken);
 			}
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
@@ -375,7 +368,7 @@ public class CurrencyMain : MonoBehaviour
 
 	/// <summary>
 	/// The dialog is hidden first whatever the choice; a confirm recomputes the token total at the
-	/// current time and fails if the balance is short.
+	/// entry time and fails if the balance is short.
 	/// </summary>
 	public void SendExChange(bool bSend)
 	{
@@ -384,12 +377,12 @@ public class CurrencyMain : MonoBehaviour
 		{
 			uint curServerTime = Player.GetCurServerTime();
 			uint mCurrencyMainShowTime = CurrencyExProxy.mCurrencyMainShowTime;
-			uint num = curServerTime - mCurrencyMainShowTime;
+			uint elapsed = curServerTime - mCurrencyMainShowTime;
 			// Shortfall tokens are priced for the time elapsed since showing, matching the amount
 			// UseMoney will charge.
-			int num2 = this.mCmd.mLeak.GetAllToken(num);
-			num2 += (int)this.mCmd.mUnLeak.GetUnLeakToken();
-			if (num2 > (long)((ulong)Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN)))
+			int needToken = this.mCmd.mLeak.GetAllToken(elapsed);
+			needToken += (int)this.mCmd.mUnLeak.GetUnLeakToken();
+			if (needToken > (long)((ulong)Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN)))
 			{
 				// Shop purchases get a short message instead of the top-up screen.
 				if (this.mCmd.mCurrencyUse.GetLogicType() == CurrencyLogicType.CULOGIC_MONEYSHOP)
@@ -400,7 +393,7 @@ public class CurrencyMain : MonoBehaviour
 				{
 					UIMgr.GetInstence().ShowUI(PathConfig.MoneyShopTSUI, new object[]
 					{
-						num2
+						needToken
 					});
 				}
 				this.mCmd.OnExFail();
