@@ -299,9 +299,9 @@ public class MagicAddContentAdd : TechUIEventDispatch
 
     void ClearDymObjList(List<GameObject> l)
     {
-        foreach (GameObject gameObject in l)
+        foreach (GameObject obj in l)
         {
-            GameObject.Destroy(gameObject);
+            GameObject.Destroy(obj);
         }
         l.Clear();
     }
@@ -423,7 +423,7 @@ public class MagicAddContentAdd : TechUIEventDispatch
         string tmpStr = string.Empty;
         
         // attrIdx follows the fixed order hit, miss, attack, defence, max hp/shield, speed, which
-        // both Refresh methods use through i1.
+        // both Refresh methods use through attrKind.
         int value = nvalue * 1;
         STRDIC_TYPE type = STRDIC_TYPE.CommonLimitTime;
 
@@ -536,45 +536,45 @@ public class MagicAddContentAdd : TechUIEventDispatch
 
         ClearUpTechAttrInfo();
         int attridx = 0;
-        // i1 moves on for every attribute even when it is skipped, so it always holds the
+        // attrKind moves on for every attribute even when it is skipped, so it always holds the
         // attribute kind, while attridx only counts the label rows that are filled.
-        int i1 = 0;
+        int attrKind = 0;
 
         if (maf.miHit != 0)
         {
-            SetUpTechAttrInfo(attridx++, i1, maf.miHit);
+            SetUpTechAttrInfo(attridx++, attrKind, maf.miHit);
         }
-        i1++;
+        attrKind++;
 
         if (maf.miMiss != 0)
         {
-            SetUpTechAttrInfo(attridx++, i1, maf.miMiss);
+            SetUpTechAttrInfo(attridx++, attrKind, maf.miMiss);
         }
-        i1++;
+        attrKind++;
 
         if (maf.miAttack != 0)
         {
-            SetUpTechAttrInfo(attridx++, i1, maf.miAttack);
+            SetUpTechAttrInfo(attridx++, attrKind, maf.miAttack);
         }
-        i1++;
+        attrKind++;
 
         if (maf.miDefence != 0)
         {
-            SetUpTechAttrInfo(attridx++, i1, maf.miDefence);
+            SetUpTechAttrInfo(attridx++, attrKind, maf.miDefence);
         }
-        i1++;
+        attrKind++;
 
         if (maf.miMaxHp != 0)
         {
-            SetUpTechAttrInfo(attridx++, i1, maf.miMaxHp);
+            SetUpTechAttrInfo(attridx++, attrKind, maf.miMaxHp);
         }
-        i1++;
+        attrKind++;
 
         if (maf.miSpeed != 0)
         {
-            SetUpTechAttrInfo(attridx++, i1, maf.miSpeed);
+            SetUpTechAttrInfo(attridx++, attrKind, maf.miSpeed);
         }
-        i1++;
+        attrKind++;
     }
 
     void RefreshEquipInfo()
@@ -588,93 +588,92 @@ public class MagicAddContentAdd : TechUIEventDispatch
         labelDownEquipLv.text = string.Empty + ef.mUseLevel;
 
         // Slot names are stored at string dictionary id 91 plus the equipment type.
-        string tmpStr = Table<StrDicField>.GetField(91 + ef.mEquipType).mStrContent;
-        labelDownEquipPosName.text = tmpStr;
+        labelDownEquipPosName.text = Table<StrDicField>.GetField(91 + ef.mEquipType).mStrContent;
         
         ClearDownEquipAttrInfo();
         int attridx = 0;
-        int i1 = 0;
+        int attrKind = 0;
 
         if (ua.mShoot + ef.mShoot != 0)
         {
-            SetDownEquipAttrInfo(attridx++, i1, ua.mShoot + ef.mShoot);
+            SetDownEquipAttrInfo(attridx++, attrKind, ua.mShoot + ef.mShoot);
         }
-        i1++;
+        attrKind++;
 
         if (ua.mMiss + ef.mMiss != 0)
         {
-            SetDownEquipAttrInfo(attridx++, i1, ua.mMiss + ef.mMiss);
+            SetDownEquipAttrInfo(attridx++, attrKind, ua.mMiss + ef.mMiss);
         }
-        i1++;
+        attrKind++;
 
         if (ua.mAttack + ef.mAttack != 0)
         {
-            SetDownEquipAttrInfo(attridx++, i1, ua.mAttack + ef.mAttack);
+            SetDownEquipAttrInfo(attridx++, attrKind, ua.mAttack + ef.mAttack);
         }
-        i1++;
+        attrKind++;
 
         if (ua.mDefence + ef.mDefence != 0)
         {
-            SetDownEquipAttrInfo(attridx++, i1, ua.mDefence + ef.mDefence);
+            SetDownEquipAttrInfo(attridx++, attrKind, ua.mDefence + ef.mDefence);
         }
-        i1++;
+        attrKind++;
 
         if (ua.mShield + ef.mShield != 0)
         {
             // Shield takes the max hp place (index 4) in the attribute order.
-            SetDownEquipAttrInfo(attridx++, i1, ua.mShield + ef.mShield);
+            SetDownEquipAttrInfo(attridx++, attrKind, ua.mShield + ef.mShield);
         }
-        i1++;
+        attrKind++;
 
         if (ua.mSpeed + ef.mSpeed != 0)
         {
-            SetDownEquipAttrInfo(attridx++, i1, ua.mSpeed + ef.mSpeed);
+            SetDownEquipAttrInfo(attridx++, attrKind, ua.mSpeed + ef.mSpeed);
         }
-        i1++;
+        attrKind++;
 
         ClearDownTechAttrInfo();
         // mMagicAdd holds the tech id already applied to this equipment; 0 or less means none.
         if (ua.mMagicAdd > 0)
         {
             attridx = 0;
-            i1 = 0;
+            attrKind = 0;
 
             MagicAddField maf = Table<MagicAddField>.GetField(ua.mMagicAdd);
             if (maf.miHit != 0)
             {
-                SetDownTechAttrInfo(attridx++, i1, maf.miHit);
+                SetDownTechAttrInfo(attridx++, attrKind, maf.miHit);
             }
-            i1++;
+            attrKind++;
 
             if (maf.miMiss != 0)
             {
-                SetDownTechAttrInfo(attridx++, i1, maf.miMiss);
+                SetDownTechAttrInfo(attridx++, attrKind, maf.miMiss);
             }
-            i1++;
+            attrKind++;
 
             if (maf.miAttack != 0)
             {
-                SetDownTechAttrInfo(attridx++, i1, maf.miAttack);
+                SetDownTechAttrInfo(attridx++, attrKind, maf.miAttack);
             }
-            i1++;
+            attrKind++;
 
             if (maf.miDefence != 0)
             {
-                SetDownTechAttrInfo(attridx++, i1, maf.miDefence);
+                SetDownTechAttrInfo(attridx++, attrKind, maf.miDefence);
             }
-            i1++;
+            attrKind++;
 
             if (maf.miMaxHp != 0)
             {
-                SetDownTechAttrInfo(attridx++, i1, maf.miMaxHp);
+                SetDownTechAttrInfo(attridx++, attrKind, maf.miMaxHp);
             }
-            i1++;
+            attrKind++;
 
             if (maf.miSpeed != 0)
             {
-                SetDownTechAttrInfo(attridx++, i1, maf.miSpeed);
+                SetDownTechAttrInfo(attridx++, attrKind, maf.miSpeed);
             }
-            i1++;
+            attrKind++;
         }
 
         if (ef.mSkillID > 0)
