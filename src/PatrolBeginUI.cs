@@ -43,50 +43,48 @@ public class PatrolBeginUI : MonoBehaviour
 
 	private void UpdateHangingInfo()
 	{
-		uint num = 0u;
-		uint num2 = 0u;
-        int num3 = 0;
+		uint exp = 0u;
+		uint comExp = 0u;
+        int timeLeft = 0;
 		uint curServerTime = Player.GetCurServerTime();
         // Server time and begin time are both uint. If the clock is behind the begin time, the
         // uint subtraction wraps, and the int cast turns it back into a negative value, which
         // returns early.
-        int num4 = (int)(curServerTime - mHangBeginTime);
-		if (num4 < 0)
+        int elapsed = (int)(curServerTime - mHangBeginTime);
+		if (elapsed < 0)
 		{
 			return;
 		}
-        num3 = (int)(mHangLeftTime - num4);
+        timeLeft = (int)(mHangLeftTime - elapsed);
 		// Past the patrol length, stop ticking and ask the player to end. CancelInvoke runs first
 		// so the prompt is not raised again every second.
-		if (num4 > mHangLeftTime)
+		if (elapsed > mHangLeftTime)
 		{
 			base.CancelInvoke();
-			string str = StrDicField.GetStr(STRDIC_TYPE.Hang_End);
-			AgainToVerify.ShowVerifyInfo(str, OnLineHangEnd, SettingMgr.PlayFlag.PLay_HangEnd);
+			AgainToVerify.ShowVerifyInfo(StrDicField.GetStr(STRDIC_TYPE.Hang_End), OnLineHangEnd, SettingMgr.PlayFlag.PLay_HangEnd);
 			return;
 		}
 		HangField field = Table<HangField>.GetField(mHangItemID);
 		int muLevel = Player.PlayerBase.muLevel;
-		int num5 = field.mExpParam[mHangType];
-		int num6 = field.mComExpParam[mHangType];
+		int expParam = field.mExpParam[mHangType];
+		int comExpParam = field.mComExpParam[mHangType];
         // Only whole minutes count. Example: 150 s is 2 minutes; at level 10 with param 50, that
         // is floor(2*10*10*50/100) = 100 exp.
-        num = (uint)Mathf.Floor(Mathf.FloorToInt(num4 / 60f) * (float)muLevel * (float)muLevel * (float)num5 / 100f);
+        exp = (uint)Mathf.Floor(Mathf.FloorToInt(elapsed / 60f) * (float)muLevel * (float)muLevel * (float)expParam / 100f);
 		// Commander experience is derived from the floored player exp: 100 / param 30 gives 3. A
 		// zero param here would divide by zero.
-		num2 = (uint)Mathf.FloorToInt((float)num / (float)num6);
+		comExp = (uint)Mathf.FloorToInt((float)exp / (float)comExpParam);
 		// On each full minute, float the exp earned for that single minute, using the same formula
 		// with a minute count of 1.
-		if ((float)num4 > 0f && num4 % 60 == 0)
+		if ((float)elapsed > 0f && elapsed % 60 == 0)
 		{
-			uint num7 = (uint)Mathf.Floor((float)muLevel * (float)muLevel * (float)num5 / 100f);
-			uint num8 = (uint)Mathf.FloorToInt((float)num7 / (float)num6);
-			string arg = string.Format(StrDicField.GetStr(STRDIC_TYPE.Hang_Get_Once_Exp_And_ComExp), num7.ToString(), num8.ToString());
-			FloatWords.DoFloat(arg);
+			uint minuteExp = (uint)Mathf.Floor((float)muLevel * (float)muLevel * (float)expParam / 100f);
+			uint minuteComExp = (uint)Mathf.FloorToInt((float)minuteExp / (float)comExpParam);
+			FloatWords.DoFloat(string.Format(StrDicField.GetStr(STRDIC_TYPE.Hang_Get_Once_Exp_And_ComExp), minuteExp.ToString(), minuteComExp.ToString()));
 		}
-		playerExpLabel.text = string.Empty + num;
-		comExpLabel.text = string.Empty + num2;
-		timeLeftLabel.text = string.Empty + GameTool.GetStrTimeBySecond(num3);
+		playerExpLabel.text = string.Empty + exp;
+		comExpLabel.text = string.Empty + comExp;
+		timeLeftLabel.text = string.Empty + GameTool.GetStrTimeBySecond(timeLeft);
 	}
 
 	private void OnDisable()
@@ -101,8 +99,7 @@ public class PatrolBeginUI : MonoBehaviour
 
 	private void OnClick()
 	{
-		string str = StrDicField.GetStr(STRDIC_TYPE.Hang_End_Confirm);
-		AgainToVerify.ShowVerifyInfo(str, EndHang, SettingMgr.PlayFlag.Play_FuBen_Reset);
+		AgainToVerify.ShowVerifyInfo(StrDicField.GetStr(STRDIC_TYPE.Hang_End_Confirm), EndHang, SettingMgr.PlayFlag.Play_FuBen_Reset);
 	}
 
 	/// <summary>
@@ -112,21 +109,20 @@ public class PatrolBeginUI : MonoBehaviour
 	private void EndHang(GameObject go)
 	{
 		AgainToVerify.CloseVerifyUI();
-		uint num = 0u;
-		uint num2 = 0u;
+		uint exp = 0u;
+		uint comExp = 0u;
 		uint curServerTime = Player.GetCurServerTime();
-		int num3 = (int)(curServerTime - mHangBeginTime);
-		if (num3 > mHangLeftTime) num3 = (int)mHangLeftTime;
+		int elapsed = (int)(curServerTime - mHangBeginTime);
+		if (elapsed > mHangLeftTime) elapsed = (int)mHangLeftTime;
 		HangField field = Table<HangField>.GetField(mHangItemID);
 		int muLevel = Player.PlayerBase.muLevel;
-		int num4 = field.mExpParam[mHangType];
-		int num5 = field.mComExpParam[mHangType];
-		num = (uint)Mathf.FloorToInt(Mathf.Floor(num3 / 60f) * (float)muLevel * (float)muLevel * (float)num4 / 100f);
-		num2 = (uint)Mathf.FloorToInt((float)num / (float)num5);
-		if (num > 0)
+		int expParam = field.mExpParam[mHangType];
+		int comExpParam = field.mComExpParam[mHangType];
+		exp = (uint)Mathf.FloorToInt(Mathf.Floor(elapsed / 60f) * (float)muLevel * (float)muLevel * (float)expParam / 100f);
+		comExp = (uint)Mathf.FloorToInt((float)exp / (float)comExpParam);
+		if (exp > 0)
 		{
-			string arg = string.Format(StrDicField.GetStr(STRDIC_TYPE.Hang_Exp_And_ComExp), num.ToString(), num2.ToString());
-			CommonTip.PushMsg(arg);
+			CommonTip.PushMsg(string.Format(StrDicField.GetStr(STRDIC_TYPE.Hang_Exp_And_ComExp), exp.ToString(), comExp.ToString()));
 		}
 		Singleton<HangManager>.Ins.EndHang();
 		UIMgr.GetInstence().HideUI(PathConfig.PatrolUI);
