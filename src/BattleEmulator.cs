@@ -89,8 +89,7 @@ public class BattleEmulator : MonoBehaviour
                 emulatorResult.Calc(bg_BattleBalance.m_Record.Effects);
                 list.Add(emulatorResult);
             }
-            EmulatorResult emulatorResult2 = CalcAverage(list);
-            sb.AppendLine(emulatorResult2.GetStr(longMode));
+            sb.AppendLine(CalcAverage(list).GetStr(longMode));
             outStr = sb.ToString();
         }
         // File name is the data path plus "BattleData_" and month, day, hour, minute and second,
@@ -147,9 +146,9 @@ public class BattleEmulator : MonoBehaviour
             emulatorResult.Calc(bg_BattleBalance.m_Record.Effects);
             list.Add(emulatorResult);
         }
-        EmulatorResult emulatorResult2 = CalcAverage(list);
+        EmulatorResult average = CalcAverage(list);
         var sb = new StringBuilder();
-        sb.AppendLine(emulatorResult2.GetStr(longMode));
+        sb.AppendLine(average.GetStr(longMode));
         outStr = sb.ToString();
     }
 
@@ -174,35 +173,35 @@ public class BattleEmulator : MonoBehaviour
             emulatorResult.isWin += result.isWin;
             for (int j = 0; j < result.Infos.Length; j++)
             {
-                EmulatorBattleShipInfo emulatorBattleShipInfo = result.Infos[j];
-                if (emulatorBattleShipInfo != null)
+                EmulatorBattleShipInfo runInfo = result.Infos[j];
+                if (runInfo != null)
                 {
                     // A slot empty in every run stays null, so it is skipped by the average and by
                     // the report.
                     if (emulatorResult.Infos[j] == null)
                     {
                         emulatorResult.Infos[j] = new EmulatorBattleShipInfo();
-                        emulatorResult.Infos[j].shipID = emulatorBattleShipInfo.shipID;
-                        emulatorResult.Infos[j].shipType = emulatorBattleShipInfo.shipType;
+                        emulatorResult.Infos[j].shipID = runInfo.shipID;
+                        emulatorResult.Infos[j].shipType = runInfo.shipType;
                     }
-                    EmulatorBattleShipInfo emulatorBattleShipInfo2 = emulatorResult.Infos[j];
-                    emulatorBattleShipInfo2.beFuck += emulatorBattleShipInfo.beFuck;
-                    emulatorBattleShipInfo2.die += emulatorBattleShipInfo.die;
-                    emulatorBattleShipInfo2.lost += emulatorBattleShipInfo.lost;
-                    emulatorBattleShipInfo2.missCount += emulatorBattleShipInfo.missCount;
-                    emulatorBattleShipInfo2.totalDamage += emulatorBattleShipInfo.totalDamage;
+                    EmulatorBattleShipInfo sumInfo = emulatorResult.Infos[j];
+                    sumInfo.beFuck += runInfo.beFuck;
+                    sumInfo.die += runInfo.die;
+                    sumInfo.lost += runInfo.lost;
+                    sumInfo.missCount += runInfo.missCount;
+                    sumInfo.totalDamage += runInfo.totalDamage;
                     foreach (
-                        var current in emulatorBattleShipInfo.skills)
+                        var entry in runInfo.skills)
                     {
-                        var emulatorSkillInfo3 = current.Value;
-                        EmulatorSkillInfo skill = emulatorBattleShipInfo2.GetSkill(current.Key);
+                        var runSkill = entry.Value;
+                        EmulatorSkillInfo skill = sumInfo.GetSkill(entry.Key);
                         // Skill entries are made on first use, so a skill seen in any run gets a
                         // row averaged over all runs.
-                        skill.skillID = emulatorSkillInfo3.skillID;
-                        skill.attackCount += emulatorSkillInfo3.attackCount;
-                        skill.critCount += emulatorSkillInfo3.critCount;
-                        skill.hitCount += emulatorSkillInfo3.hitCount;
-                        skill.damage += emulatorSkillInfo3.damage;
+                        skill.skillID = runSkill.skillID;
+                        skill.attackCount += runSkill.attackCount;
+                        skill.critCount += runSkill.critCount;
+                        skill.hitCount += runSkill.hitCount;
+                        skill.damage += runSkill.damage;
                     }
                 }
             }
@@ -211,27 +210,27 @@ public class BattleEmulator : MonoBehaviour
         emulatorResult.battleTime = emulatorResult.battleTime/count/1000;
         for (int k = 0; k < emulatorResult.Infos.Length; k++)
         {
-            EmulatorBattleShipInfo emulatorBattleShipInfo3 = emulatorResult.Infos[k];
-            if (emulatorBattleShipInfo3 == null)
+            EmulatorBattleShipInfo avgInfo = emulatorResult.Infos[k];
+            if (avgInfo == null)
             {
                 continue;
             }
             // beFuck and missCount are ints, so their average is truncated; 7 hits over 2 runs
             // shows 3.
-            emulatorBattleShipInfo3.beFuck /= count;
-            emulatorBattleShipInfo3.die /= count;
-            emulatorBattleShipInfo3.lost /= count;
-            emulatorBattleShipInfo3.missCount /= count;
-            emulatorBattleShipInfo3.totalDamage /= count;
-            foreach (var current in emulatorBattleShipInfo3.skills)
+            avgInfo.beFuck /= count;
+            avgInfo.die /= count;
+            avgInfo.lost /= count;
+            avgInfo.missCount /= count;
+            avgInfo.totalDamage /= count;
+            foreach (var entry in avgInfo.skills)
             {
-                var emulatorSkillInfo4 = current.Value;
-                if (emulatorSkillInfo4 != null)
+                var avgSkill = entry.Value;
+                if (avgSkill != null)
                 {
-                    emulatorSkillInfo4.attackCount /= count;
-                    emulatorSkillInfo4.critCount /= count;
-                    emulatorSkillInfo4.damage /= count;
-                    emulatorSkillInfo4.hitCount /= count;
+                    avgSkill.attackCount /= count;
+                    avgSkill.critCount /= count;
+                    avgSkill.damage /= count;
+                    avgSkill.hitCount /= count;
                 }
             }
         }
@@ -263,8 +262,8 @@ public class EmulatorResult
     {
         for (int i = 0; i < 8; i++)
         {
-            uint num = bpd.m_SelfData.m_PlayerData.mTeamData.Troop[i];
-            if (num == 0u || num == uint.MaxValue)
+            uint troopId = bpd.m_SelfData.m_PlayerData.mTeamData.Troop[i];
+            if (troopId == 0u || troopId == uint.MaxValue)
             {
                 continue;
             }
@@ -277,18 +276,18 @@ public class EmulatorResult
             {
                 Infos[i].shipType = EmulatorShipType.Troop;
             }
-            Infos[i].shipID = (int) num;
+            Infos[i].shipID = (int) troopId;
         }
         for (int j = 0; j < 8; j++)
         {
-            uint num2 = bpd.m_EnemyData.m_EnemyData.mTeamData.Troop[j];
-            if (num2 == 0u || num2 == uint.MaxValue)
+            uint troopId = bpd.m_EnemyData.m_EnemyData.mTeamData.Troop[j];
+            if (troopId == 0u || troopId == uint.MaxValue)
             {
                 continue;
             }
             Infos[j + 8] = new EmulatorBattleShipInfo();
             Infos[j + 8].shipType = EmulatorShipType.Monster;
-            Infos[j + 8].shipID = (int) num2;
+            Infos[j + 8].shipID = (int) troopId;
         }
     }
 
@@ -300,17 +299,17 @@ public class EmulatorResult
     {
         if (effects.Count > 0)
         {
-            BG_SkillEffect bG_SkillEffect = effects[effects.Count - 1];
-            battleTime = (int) bG_SkillEffect.BG_Time;
+            BG_SkillEffect lastEffect = effects[effects.Count - 1];
+            battleTime = (int) lastEffect.BG_Time;
         }
-        foreach (BG_SkillEffect current in effects)
+        foreach (BG_SkillEffect effect in effects)
         {
-            CalcRelease(current);
-            foreach (BG_EffectResult current2 in current.m_Result)
+            CalcRelease(effect);
+            foreach (BG_EffectResult result in effect.m_Result)
             {
-                if (current2 != null)
+                if (result != null)
                 {
-                    CalcResult(current, current2);
+                    CalcResult(effect, result);
                 }
             }
         }
@@ -470,28 +469,27 @@ public class EmulatorBattleShipInfo
     /// </summary>
     public string GetStr(bool longMode)
     {
-        string text = "\n";
+        string sep = "\n";
         if (longMode)
         {
-            text = "\t";
+            sep = "\t";
         }
         else
         {
-            text = "\n";
+            sep = "\n";
         }
-        string text2 = shipType + "\t";
-        text2 = text2 + shipID + "\t" + GetName() + text;
-        text2 = text2 + "受击次数\t" + beFuck + "\t";
-        text2 = text2 + "闪避次数\t" + missCount + "\t";
-        text2 = text2 + "死亡次数\t" + die + "\t";
-        text2 = text2 + "损毁次数\t" + lost + text;
-        text2 = text2 + "总伤害\t" + totalDamage + text;
-        foreach (var current in skills)
+        string text = shipType + "\t";
+        text = text + shipID + "\t" + GetName() + sep;
+        text = text + "受击次数\t" + beFuck + "\t";
+        text = text + "闪避次数\t" + missCount + "\t";
+        text = text + "死亡次数\t" + die + "\t";
+        text = text + "损毁次数\t" + lost + sep;
+        text = text + "总伤害\t" + totalDamage + sep;
+        foreach (var entry in skills)
         {
-            var emulatorSkillInfo = current.Value;
-            text2 = text2 + emulatorSkillInfo.GetStr() + text;
+            text = text + entry.Value.GetStr() + sep;
         }
-        return text2;
+        return text;
     }
 
     /// <summary>
@@ -615,18 +613,18 @@ public class EmulatorInfo
         battleDataPacket.m_SelfData.m_PlayerData.mTroopFactor.mCommander.mUpGradeLv = (byte) eCommander.mUpGradeLv;
         battleDataPacket.m_SelfData.m_PlayerData.mTroopFactor.mCommander.mCommand = (uint) eCommander.mCommand;
         battleDataPacket.m_SelfData.m_PlayerData.mTroopFactor.mCommander.mCommandGrowth = (byte) eCommander.mCommandGrowth;
-        int num;
+        int eyeIndex;
 
         // eyes must hold 8 set entries; a null entry throws here.
-        for (num = 0; num < 8; num++)
+        for (eyeIndex = 0; eyeIndex < 8; eyeIndex++)
         {
-            EmulatorBatEyeInfo emulatorBatEyeInfo = eCommander.eyes[num];
+            EmulatorBatEyeInfo emulatorBatEyeInfo = eCommander.eyes[eyeIndex];
             var attrValue = new AttrValue
             {
                 mAttrID = (ushort) emulatorBatEyeInfo.baseProperty,
                 mValue = (ushort) emulatorBatEyeInfo.value
             };
-            battleDataPacket.m_SelfData.m_PlayerData.mTroopFactor.mCommander.mBattleEyeAttr[num] = attrValue;
+            battleDataPacket.m_SelfData.m_PlayerData.mTroopFactor.mCommander.mBattleEyeAttr[eyeIndex] = attrValue;
         }
 
         // This seed is replaced by ReFillRandList before every simulated round.
