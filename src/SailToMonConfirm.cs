@@ -66,39 +66,38 @@ public class SailToMonConfirm : MonoBehaviour
 			this.sailTime.text = GameTool.GetStrTimeBySecond(arriveTime);
 			// The travel time is refreshed every second until Hide cancels the invoke.
 			base.InvokeRepeating("UpdateArriveTime", 0f, 1f);
-			MonsterTeamField field2 = Table<MonsterTeamField>.GetField((uint)field.MonsterTeamID);
-			if (field2 != null)
+			MonsterTeamField teamField = Table<MonsterTeamField>.GetField((uint)field.MonsterTeamID);
+			if (teamField != null)
 			{
-				// field3 is read without a null check, so a monster deploy needs a BattleCostField
+				// costField is read without a null check, so a monster deploy needs a BattleCostField
 				// row with the same id.
-				BattleCostField field3 = Table<BattleCostField>.GetField(field.ID);
-				int monsterTeamBattleForce = this.GetMonsterTeamBattleForce((int)field.MonsterTeamID);
-				this.battleForce.text = monsterTeamBattleForce.ToString();
-				this.battleCost.text = field3.CostPhysics.ToString();
+				BattleCostField costField = Table<BattleCostField>.GetField(field.ID);
+				this.battleForce.text = this.GetMonsterTeamBattleForce((int)field.MonsterTeamID).ToString();
+				this.battleCost.text = costField.CostPhysics.ToString();
 				this.UpdateArriveTime();
 			}
 			// Equip drops fill the first slots and item drops follow, so dropItem needs at least
 			// as many slots as both lists together.
-			int num = 0;
+			int slotIndex = 0;
 			if (field.mShowEquips != null)
 			{
 				for (int i = 0; i < field.mShowEquips.Length; i++)
 				{
-					this.dropItem[num].GetComponent<ItemSlot>().ShowEquip((int)field.mShowEquips[i], ItemSlot.ItemShowType.Type_Equip);
-					num++;
+					this.dropItem[slotIndex].GetComponent<ItemSlot>().ShowEquip((int)field.mShowEquips[i], ItemSlot.ItemShowType.Type_Equip);
+					slotIndex++;
 				}
 			}
 			if (field.mShowItems != null)
 			{
 				for (int j = 0; j < field.mShowItems.Length; j++)
 				{
-					this.dropItem[num].GetComponent<ItemSlot>().ShowItem((int)field.mShowItems[j], ItemSlot.ItemShowType.Type_Item);
-					num++;
+					this.dropItem[slotIndex].GetComponent<ItemSlot>().ShowItem((int)field.mShowItems[j], ItemSlot.ItemShowType.Type_Item);
+					slotIndex++;
 				}
 			}
 			for (int k = 0; k < this.dropItem.Length; k++)
 			{
-				this.dropItem[k].SetActive(k < num);
+				this.dropItem[k].SetActive(k < slotIndex);
 			}
 		}
 	}
@@ -146,19 +145,19 @@ public class SailToMonConfirm : MonoBehaviour
 	/// </summary>
 	private int GetMonsterTeamBattleForce(int monsterTeamID)
 	{
-		int num = 0;
+		int totalForce = 0;
 		MonsterTeamField field = Table<MonsterTeamField>.GetField((uint)monsterTeamID);
 		int[] monsterIDs = field.MonsterIDs;
 		for (int i = 0; i < monsterIDs.Length; i++)
 		{
-			int num2 = monsterIDs[i];
-			if (0 < num2)
+			int monsterID = monsterIDs[i];
+			if (0 < monsterID)
 			{
-				MonsterField field2 = Table<MonsterField>.GetField(num2);
-				num += field2.battleForce;
+				MonsterField monsterField = Table<MonsterField>.GetField(monsterID);
+				totalForce += monsterField.battleForce;
 			}
 		}
-		return num;
+		return totalForce;
 	}
 
 
