@@ -24,13 +24,12 @@ public class PlayerLevelUp : MonoBehaviour
 	{
 		UpDateNewFunc();
 		levelLabel.text = string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.PlayerLevelUp).mStrContent, Player.PlayerBase.muLevel);
-		int num = (int)GameConfigField.GetValue(GameConfigKeys.eGAMECONFIG_LevelUpPhy_Range);
-		int num2 = (int)GameConfigField.GetValue(GameConfigKeys.eGAMECONFIG_LevelUpPhy_Count);
+		int levelRange = (int)GameConfigField.GetValue(GameConfigKeys.eGAMECONFIG_LevelUpPhy_Range);
+		int phyCount = (int)GameConfigField.GetValue(GameConfigKeys.eGAMECONFIG_LevelUpPhy_Count);
 		int muLevel = Player.PlayerBase.muLevel;
 		// Stamina reward grows in steps. With range 10 and count 5, level 23 gives (2+1)*5 = 15.
-		int num3 = Mathf.FloorToInt((float)muLevel / (float)num) + 1;
-		int num4 = num3 * num2;
-		physicalLabel.text = "+" + num4;
+		int steps = Mathf.FloorToInt((float)muLevel / (float)levelRange) + 1;
+		physicalLabel.text = "+" + steps * phyCount;
 		PlayNormalSound.sui_AudioSource.clip = PlayNormalSound.splayer_Levelup;
 		PlayNormalSound.sui_AudioSource.audio.Play();
 		UIEventListener.Get(objGoHome).onClick += OnClkGoHome;
@@ -59,23 +58,21 @@ public class PlayerLevelUp : MonoBehaviour
 	{
 		int muLevel = Player.PlayerBase.muLevel;
 		NewFuncOpenField field = Table<NewFuncOpenField>.GetField(muLevel);
-		int num = 0;
-		int num2 = 0;
-		var mNewFuncList = field.mNewFuncList;
-		foreach (NewFuncOpenField.FuncData funcData in mNewFuncList)
+		int row = 0;
+		int column = 0;
+		foreach (NewFuncOpenField.FuncData funcData in field.mNewFuncList)
 		{
-			GameObject gameObject = NGUITools.AddChild(UIParentObj, TempLate);
-			gameObject.SetActive(true);
-			Transform transform = gameObject.transform;
+			GameObject slotObj = NGUITools.AddChild(UIParentObj, TempLate);
+			slotObj.SetActive(true);
 			// Slots fill downward in columns of four. After every fourth slot the column index
 			// advances and the row resets. Both offsets add 10.
-			transform.localPosition = new Vector3(num2 * with + 10, -num * hight + 10, TempLate.transform.localPosition.z);
-			gameObject.GetComponent<NewFuncSlot>().Init(funcData.mSpriteAtlas, funcData.mImageName, funcData.mTips);
-			num++;
-			if (num % 4 == 0)
+			slotObj.transform.localPosition = new Vector3(column * with + 10, -row * hight + 10, TempLate.transform.localPosition.z);
+			slotObj.GetComponent<NewFuncSlot>().Init(funcData.mSpriteAtlas, funcData.mImageName, funcData.mTips);
+			row++;
+			if (row % 4 == 0)
 			{
-				num2 = num / 4;
-				num = 0;
+				column = row / 4;
+				row = 0;
 			}
 		}
 		base.gameObject.AddComponent<PanelLoader>();
