@@ -196,21 +196,21 @@ public class CommanderEye : MonoBehaviour
         long uGUID = CommanderMainUI.GetCommanderGUID();
         CommanderArchive cmd = CommanderOpeater.GetCommanderByGUID(uGUID);
         CommanderField field = Table<CommanderField>.GetField(cmd.muCommanderType);
-        BattleEyeCurrencyCmd cmd2 = new BattleEyeCurrencyCmd();
-        cmd2.SetCallBack(ProcResetEyeOK);
-        cmd2.mGUID = uGUID;
+        BattleEyeCurrencyCmd currencyCmd = new BattleEyeCurrencyCmd();
+        currencyCmd.SetCallBack(ProcResetEyeOK);
+        currencyCmd.mGUID = uGUID;
         // The base reset cost is always charged; lock cost is added only when slots are locked.
-        cmd2.AddCost((CurrencyType)field.mResetBattleEyeMonseyID, (uint)field.mBattleEyeCostMoney);
-        cmd2.BaseCost = field.mBattleEyeCostMoney;
-        cmd2.BaseCurrencyType = field.mResetBattleEyeMonseyID;
+        currencyCmd.AddCost((CurrencyType)field.mResetBattleEyeMonseyID, (uint)field.mBattleEyeCostMoney);
+        currencyCmd.BaseCost = field.mBattleEyeCostMoney;
+        currencyCmd.BaseCurrencyType = field.mResetBattleEyeMonseyID;
         int lockNum = cmd.GetLockNum();
         if (lockNum > 0)
         {
-            cmd2.mLockCount = lockNum;
+            currencyCmd.mLockCount = lockNum;
             EyeCostField eyeCostField = Table<EyeCostField>.GetField(lockNum);
-            cmd2.AddCost((CurrencyType)eyeCostField.mCurrencyType, (uint)eyeCostField.mCost);
+            currencyCmd.AddCost((CurrencyType)eyeCostField.mCurrencyType, (uint)eyeCostField.mCost);
         }
-        CurrencyExProxy.UseCurrency(cmd2);
+        CurrencyExProxy.UseCurrency(currencyCmd);
         AgainToVerify.CloseVerifyUI();
     }
 
