@@ -18,21 +18,21 @@ public class StarArrivedMineDialog : MonoBehaviour
 	/// </summary>
 	private void OnEnable()
 	{
-		uint num = (uint)Player.TargetID;
-		MapDeployField field = Table<MapDeployField>.GetField(num);
+		uint targetID = (uint)Player.TargetID;
+		MapDeployField field = Table<MapDeployField>.GetField(targetID);
 		this.uiStarName.text = field.DeployName;
 		this.uiStarTip.text = field.DeployDes;
 		// HoldListener here is paired with RecoverListener in OnDisable, so the two calls must
 		// stay matched.
 		GameInputEx.HoldListener();
-		GameObject deployObject = SpaceFlight.GetDeployObject(num);
+		GameObject deployObject = SpaceFlight.GetDeployObject(targetID);
 		if (deployObject)
 		{
-			SpaceObj component = deployObject.GetComponent<SpaceObj>();
-			if (component && !string.IsNullOrEmpty(component.bundleDir))
+			SpaceObj spaceObj = deployObject.GetComponent<SpaceObj>();
+			if (spaceObj && !string.IsNullOrEmpty(spaceObj.bundleDir))
 			{
 				this.modelScript.gameObject.SetActive(true);
-				this.modelScript.SetUIModelPath(component.bundleDir);
+				this.modelScript.SetUIModelPath(spaceObj.bundleDir);
 			}
 		}
 	}
