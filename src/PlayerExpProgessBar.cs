@@ -29,19 +29,19 @@ public class PlayerExpProgessBar : MonoBehaviour
 			return;
 		}
 		PlayerLevelUpField field = Table<PlayerLevelUpField>.GetField(muLevel);
-		int num = (int)field.muExp;
+		int needExp = (int)field.muExp;
 		// A required exp of zero or less would divide by zero, so the bar shows empty.
-		if (num <= 0)
+		if (needExp <= 0)
 		{
 			mSlider.sliderValue = 0f;
 		}
 		else
 		{
-			mSlider.sliderValue = (float)curExp * 1f / (float)num;
+			mSlider.sliderValue = (float)curExp * 1f / (float)needExp;
 		}
 		if ((bool)mLabel)
 		{
-			mLabel.text = string.Empty + curExp + "/" + num;
+			mLabel.text = string.Empty + curExp + "/" + needExp;
 		}
 	}
 
