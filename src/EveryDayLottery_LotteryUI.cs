@@ -427,12 +427,12 @@ public class EveryDayLottery_LotteryUI : MonoBehaviour
                 mRecordObjList.Add(obj);
             }
         }
-        int num = 0;
+        int recordIndex = 0;
         for(int i=EDLMananger.mEvDayLotteryLocalData.mData.Count-1;i>=0;i--)
         {
-            mRecordObjList[num].SetActive(true);
-            mRecordObjList[num].GetComponent<EveryDayLottery_RecordUI>().Init(EDLMananger.mEvDayLotteryLocalData.mData[i]);
-            num++;
+            mRecordObjList[recordIndex].SetActive(true);
+            mRecordObjList[recordIndex].GetComponent<EveryDayLottery_RecordUI>().Init(EDLMananger.mEvDayLotteryLocalData.mData[i]);
+            recordIndex++;
         }
         GameTool.UITabReposition(mRecordObjList, mRecordWH, Vector2.zero, 1);
 
