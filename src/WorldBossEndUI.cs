@@ -44,12 +44,12 @@ public class WorldBossEndUI : MonoBehaviour
         // Remaining tries are shown as maximum minus used count.
         labelLastCount.text = string.Empty + (WorldBossLogic.GetMaxCount() - WorldBossLogic.GetCount());
 
-        bool flag = ActivityOpenLogic.IsOpen(1);
+        bool isOpen = ActivityOpenLogic.IsOpen((int)ActivityMenuTypeID.eWorldBoss);
         long seconds = 0L;
-        // When activity 1 is closed the timer gets zero seconds and stays still.
-        if (flag)
+        // When the world boss activity is closed the timer gets zero seconds and stays still.
+        if (isOpen)
         {
-            seconds = (long) ActivityOpenLogic.GetRecentlyEndTime(1) - (long) Player.GetCurServerTime();
+            seconds = (long) ActivityOpenLogic.GetRecentlyEndTime((int)ActivityMenuTypeID.eWorldBoss) - (long) Player.GetCurServerTime();
         }
         labelLastTime.GetComponent<TimeLabel>().SetTimer(seconds);
         var batMgr = (BG_BattleManager) BG_GameLogicModuleManager.GetInstance().GetBattleManager();
