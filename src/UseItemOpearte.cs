@@ -748,14 +748,14 @@ public class UseItemOpearte
         int resultNum = 0;//最终返送的宝石袋内的宝石数目
 
         // The roll is drawn in [0, weight1+weight2). A value below weight1 selects range 1.
-        int num = RandomPro.GetRand(7, 0, (int)(tbl.mRandCon1.m_Weight + tbl.mRandCon2.m_Weight));
-        if (num < tbl.mRandCon1.m_Weight)
+        int roll = RandomPro.GetRand((uint)RandomSeedType.eRST_USEITEM, 0, (int)(tbl.mRandCon1.m_Weight + tbl.mRandCon2.m_Weight));
+        if (roll < tbl.mRandCon1.m_Weight)
         {
-            resultNum = RandomPro.GetRand(7, tbl.mRandCon1.m_From, tbl.mRandCon1.m_To);
+            resultNum = RandomPro.GetRand((uint)RandomSeedType.eRST_USEITEM, tbl.mRandCon1.m_From, tbl.mRandCon1.m_To);
         }
         else
         {
-            resultNum = RandomPro.GetRand(7, tbl.mRandCon2.m_From, tbl.mRandCon2.m_To);
+            resultNum = RandomPro.GetRand((uint)RandomSeedType.eRST_USEITEM, tbl.mRandCon2.m_From, tbl.mRandCon2.m_To);
         }
 
         int resultCountPools = 0;//必掉奖励池
