@@ -1128,15 +1128,13 @@ public class ActivityMgr : MonoBehaviour
         System.DateTime now = GameTool.ConvertTime(curTime, Player.GetCurServerTimeZone());
         ActivityOpenField pField = Table<ActivityOpenField>.GetField(nActivityID);
 
-        bool flag = pField.mDayFlag.IsSetBit(now.Day);
-        return flag;
+        return pField.mDayFlag.IsSetBit(now.Day);
     }
 
     static bool ActivityCheckWeek(int nActivityID, uint curTime)
     {
         System.DateTime now = GameTool.ConvertTime(curTime, Player.GetCurServerTimeZone());
-        bool flag = ActivityOpenLogic.IsOpenWeek(nActivityID, (int)now.DayOfWeek);
-        return flag;
+        return ActivityOpenLogic.IsOpenWeek(nActivityID, (int)now.DayOfWeek);
     }
 
     static bool ActivityCheckMonth(int nActivityID, uint curTime)
@@ -1144,8 +1142,7 @@ public class ActivityMgr : MonoBehaviour
         System.DateTime now = GameTool.ConvertTime(curTime, Player.GetCurServerTimeZone());
         ActivityOpenField pField = Table<ActivityOpenField>.GetField(nActivityID);
 
-        bool flag = pField.mMonFlag.IsSetBit(now.Month);
-        return flag;
+        return pField.mMonFlag.IsSetBit(now.Month);
     }
 
    public static bool ActivityCheckTimeSeg(int nActivityID, uint curTime)
