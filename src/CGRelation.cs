@@ -38,8 +38,7 @@ public class CGRelation : Message
         {
             // The count is cast to byte, so more than 255 IDs would wrap it while every ID is
             // still written.
-            byte num = (byte)mRqUpdateFriends.Count;
-            s.PushSendBuffer(num);
+            s.PushSendBuffer((byte)mRqUpdateFriends.Count);
             foreach ( uint id in mRqUpdateFriends )
             {
                 s.PushSendBuffer(id);
