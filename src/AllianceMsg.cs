@@ -98,7 +98,7 @@ public class AllianceMsg
     //建立联盟
     static public void CreateAlliance(string szName)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -125,7 +125,7 @@ public class AllianceMsg
     /// </summary>
     static public void ApplyAllianceMsg(UInt32 uAllID)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -163,7 +163,7 @@ public class AllianceMsg
     /// </summary>
     static public void ApplyAllianceByChatMsg(UInt32 uGUID)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -193,7 +193,7 @@ public class AllianceMsg
     /// </summary>
     static public void CancelApplyAllianceMsg(UInt32 uAllID)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -218,7 +218,7 @@ public class AllianceMsg
     /// </summary>
     static public void AddAllianceMemBerMsg(UInt32 uGUID)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -285,7 +285,7 @@ public class AllianceMsg
     /// </summary>
     static public bool DelAllianceMemberMsg(UInt32 uGUID)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -316,7 +316,7 @@ public class AllianceMsg
     /// </summary>
     static public void AppointAllianceMemberMsg(UInt32 uGUID)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -375,7 +375,7 @@ public class AllianceMsg
     /// </summary>
     static public void LeaderRecall(UInt32 uGUID)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -404,7 +404,7 @@ public class AllianceMsg
     /// </summary>
     static public void ExitAlliance()
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -434,7 +434,7 @@ public class AllianceMsg
     /// </summary>
     static public void DelAlliance()
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -472,7 +472,7 @@ public class AllianceMsg
     /// </summary>
     static public void RejectAdd(UInt32 uGUID)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -503,7 +503,7 @@ public class AllianceMsg
     /// </summary>
     static public bool AllianceDonation(byte uType)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -546,7 +546,7 @@ public class AllianceMsg
     /// </summary>
     static public void AllianceLevelUp()
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -610,7 +610,7 @@ public class AllianceMsg
     /// </summary>
     static public bool AllianceTips(string szTips)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -673,7 +673,7 @@ public class AllianceMsg
     /// <param name="tab"></param>
     static public bool AllianceGiftBox(AllianceGiftBoxField tab)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 
@@ -726,7 +726,7 @@ public class AllianceMsg
     /// <param name="szName"></param>
     static public void AllianceSearch(string szName)
     {
-        if (ActivityOpenLogic.IsOpen(3))
+        if (ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_ALLBTA))
         {
         }
 

@@ -581,7 +581,7 @@ public class FubenMainUI : MonoBehaviour
 		else if(bInAlliance){						
 			// Type 14 starts the alliance defence battle and type 9 is a chest; other types do
 			// nothing here.
-			if (!ActivityOpenLogic.IsOpen(12))//构建本不开放
+			if (!ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_AllianceFuben))//构建本不开放
 			{
 				//试炼副本未开放
 				CommonTip.PushMsg(STRDIC_TYPE.AllianceFubenNotOpen);
