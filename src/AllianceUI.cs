@@ -275,15 +275,13 @@ public class AllianceUI : MonoBehaviour {
 
         if (!Singleton<AlliancePropManager>.Ins.AllianceLvCheck())
         {
-            string str = string.Format(StrDicField.GetStr(STRDIC_TYPE.AllProp_NeedAllLv), GameConfigField.GetValue(GameConfigKeys.AllPropExpOpenAllLv).ToString());
-            CommonTip.PushMsg(str);
+            CommonTip.PushMsg(string.Format(StrDicField.GetStr(STRDIC_TYPE.AllProp_NeedAllLv), GameConfigField.GetValue(GameConfigKeys.AllPropExpOpenAllLv).ToString()));
             return false;
         }
 
         if (!Singleton<AlliancePropManager>.Ins.AllianceBuildingLvCheck())
         {
-            string str = string.Format(StrDicField.GetStr(STRDIC_TYPE.AllProp_NeedAllBdLv), GameConfigField.GetValue(GameConfigKeys.AllPropExpOpenBdLv).ToString());
-            CommonTip.PushMsg(str);
+            CommonTip.PushMsg(string.Format(StrDicField.GetStr(STRDIC_TYPE.AllProp_NeedAllBdLv), GameConfigField.GetValue(GameConfigKeys.AllPropExpOpenBdLv).ToString()));
             return false;
         }
 
@@ -291,8 +289,7 @@ public class AllianceUI : MonoBehaviour {
         int time = Singleton<AlliancePropManager>.Ins.AllianceEnterTimeCheck();
         if (time > 0)
         {
-            string str = string.Format(StrDicField.GetStr(STRDIC_TYPE.AllProp_NeedTime), GameTool.GetStrTimeBySecond(time));
-            CommonTip.PushMsg(str);
+            CommonTip.PushMsg(string.Format(StrDicField.GetStr(STRDIC_TYPE.AllProp_NeedTime), GameTool.GetStrTimeBySecond(time)));
             return false;
         }
 

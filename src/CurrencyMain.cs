@@ -331,8 +331,7 @@ public class CurrencyMain : MonoBehaviour
 			this.mTokenLabel.SetActive(false);
 			active = true;
 			this.mTipsInfo.SetActive(true);
-			string str = StrDicField.GetStr(STRDIC_TYPE.TalentReset);
-			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(str, totalToken);
+			this.mTipsInfo.GetComponent<UILabel>().text = string.Format(StrDicField.GetStr(STRDIC_TYPE.TalentReset), totalToken);
 			this.mTipsInfo.GetComponent<UILabel>().color = Color.white;
 		}
 		else

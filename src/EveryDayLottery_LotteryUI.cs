@@ -111,8 +111,7 @@ public class EveryDayLottery_LotteryUI : MonoBehaviour
         // shows a tip.
         if(curTime < muClickLvBtnTime+1)
         {
-            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.ApmHotHigt).mStrContent;
-            CommonTip.PushMsg(str); 
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.ApmHotHigt).mStrContent); 
             return;
         }
         muClickLvBtnTime = curTime;

@@ -357,8 +357,7 @@ public class FubenMainUI : MonoBehaviour
 		if (FubenMgr.IsPlayerInFuben() && FubenMgr.IsFirstEnterMap(mapID) && FubenMgr.GetDieMonsterCount() == 0)
 		{
 			FubenConfigField field = Table<FubenConfigField>.GetField(mapID);
-			string str = field.mstrTip;
-			UIMgr.GetInstence().ShowUI(PathConfig.FubenTipUI, new object[2] { 1, str });
+			UIMgr.GetInstence().ShowUI(PathConfig.FubenTipUI, new object[2] { 1, field.mstrTip });
 		}
 	}
 	void OnSailEnd(EventArgEx arg)

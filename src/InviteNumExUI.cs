@@ -56,8 +56,7 @@ public class InviteNumExUI : MonoBehaviour
         // A nonzero stored invite code means one was already entered, so only one can be entered.
         if (Player.PlayerBase.GetPlayerParam(GameMD.MD_INVITE_NUM.mIndex, GameMD.MD_INVITE_NUM.mStart, GameMD.MD_INVITE_NUM.mLen) != 0)
         {
-            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteActive).mStrContent;
-            CommonTip.PushMsg(str);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteActive).mStrContent);
             return;
         }
 
@@ -77,8 +76,7 @@ public class InviteNumExUI : MonoBehaviour
         // The player's own GUID cannot be used as an invite code.
         if (nNum < 0 || Player.PlayerBase.muGUID == nNum)
         {
-            string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteNumError).mStrContent;
-            CommonTip.PushMsg(str);
+            CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.InviteNumError).mStrContent);
             return;
         }
         bOnClickOk = true;

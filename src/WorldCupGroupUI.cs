@@ -169,8 +169,7 @@ public class WorldCupGroupUI : MonoBehaviour
         nDay = Mathf.FloorToInt(nSecond / 86400.0f);
         nHour = Mathf.FloorToInt(nSecond % 86400.0f / 3600.0f);
         nMinute = Mathf.FloorToInt(nSecond / 60.0f % 60);
-        string str = string.Format(StrDicField.GetStr(STRDIC_TYPE.WorldCupTimeTip_2), nDay.ToString(), nHour.ToString(), nMinute.ToString());
-        LeftTimeLb.text = str;
+        LeftTimeLb.text = string.Format(StrDicField.GetStr(STRDIC_TYPE.WorldCupTimeTip_2), nDay.ToString(), nHour.ToString(), nMinute.ToString());
     }
     
 }
