@@ -427,16 +427,15 @@ public class CurrencyMain : MonoBehaviour
 		// each time the dialog opens.
 		if (this.mSpritePos.Count <= 0)
 		{
-			Vector3 item = this.mMoneySprite.gameObject.transform.localPosition;
-			this.mSpritePos.Add(item);
-			item = this.mOreSprite.gameObject.transform.localPosition;
-			this.mSpritePos.Add(item);
-			item = this.mSenOreSprite.gameObject.transform.localPosition;
-			this.mSpritePos.Add(item);
+			Vector3 pos = this.mMoneySprite.gameObject.transform.localPosition;
+			this.mSpritePos.Add(pos);
+			pos = this.mOreSprite.gameObject.transform.localPosition;
+			this.mSpritePos.Add(pos);
+			pos = this.mSenOreSprite.gameObject.transform.localPosition;
+			this.mSpritePos.Add(pos);
 		}
 		// The dialog gets its command from the UI manager's argument each time it opens.
-		TokenExCommand uIArg = UIMgr.GetInstence().GetUIArg<TokenExCommand>(PathConfig.CurrencyExPrefab, 0);
-		this.ShowCurrency(uIArg);
+		this.ShowCurrency(UIMgr.GetInstence().GetUIArg<TokenExCommand>(PathConfig.CurrencyExPrefab, 0));
 	}
 
 	private void OnDisable()
