@@ -280,28 +280,28 @@ public class UseItemOpearte
                 // added, but only a space is appended for it.
                 switch (i)
                 {
-                    case 0:
+                    case (int)CurrencyType.TOKEN:
                         strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetRmbTip).mStrContent, currencyAdd);
                         break;
-                    case 5:
+                    case (int)CurrencyType.PHYSICAL:
                         strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetPhysicalTip).mStrContent, currencyAdd);
                         break;
-                    case 1:
+                    case (int)CurrencyType.MONEY:
                         strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetKejingTip).mStrContent, currencyAdd);
                         break;
-                    case 2:
+                    case (int)CurrencyType.ORE:
                         strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetZhongqingTip).mStrContent, currencyAdd);
                         break;
-                    case 3:
+                    case (int)CurrencyType.SENIORORE:
                         strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetAnwuzhiTip).mStrContent, currencyAdd);
                         break;
-                    case 6:
+                    case (int)CurrencyType.TRANSMITCOUNT:
                         strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetTransmitTip).mStrContent, currencyAdd);
                         break;
-                    case 9:
+                    case (int)CurrencyType.BUILDQUEUE:
                         strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetBuildQueueTips).mStrContent, currencyAdd);
                         break;
-                    case 10:
+                    case (int)CurrencyType.WAFER:
                         strValue += string.Format(Table<StrDicField>.GetField((int)STRDIC_TYPE.GetWaferTips).mStrContent, currencyAdd);
                         break;
                 }
@@ -378,11 +378,11 @@ public class UseItemOpearte
                     PoolSelList2.Add(kp);
                 }
 
-                var result = PlayerInterface.AddAwardPool(PoolSelList2, 0, 7, tipDatas);
+                var result = PlayerInterface.AddAwardPool(PoolSelList2, 0, (uint)RandomSeedType.eRST_USEITEM, tipDatas);
                     //奖池使用CSPoolPick，不用CSReqUseItem，所以此处使用本地概率
                 foreach (var v in result)
                 {
-                    if (v.mAwdField.miAwardType == 1)
+                    if (v.mAwdField.miAwardType == (int)AwardInfoField.AwardType.eEquip)
                     {
                         if (equipDic.ContainsKey(v.mAwdField.miType))
                         {
@@ -393,7 +393,7 @@ public class UseItemOpearte
                             equipDic[v.mAwdField.miType] = 1;
                         }
                     }
-                    else if (v.mAwdField.miAwardType == 2)
+                    else if (v.mAwdField.miAwardType == (int)AwardInfoField.AwardType.eItem)
                     {
                         if (itemDic.ContainsKey(v.mAwdField.miType))
                         {
@@ -627,7 +627,7 @@ public class UseItemOpearte
             CostAndGetTipDataList tipDatas = new CostAndGetTipDataList();
             tipDatas.Clear();
 
-            AwardList = PlayerInterface.AddAwardPool(PoolSelList2, 0, 7, tipDatas);
+            AwardList = PlayerInterface.AddAwardPool(PoolSelList2, 0, (uint)RandomSeedType.eRST_USEITEM, tipDatas);
                 //奖池使用CSPoolPick，不用CSReqUseItem，所以此处使用本地概率
 
             if (!ItemOperate.CheckBagSpace())
@@ -707,7 +707,7 @@ public class UseItemOpearte
             CostAndGetTipDataList tipDatas = new CostAndGetTipDataList();
             tipDatas.Clear();
 
-            AwardList = PlayerInterface.AddAwardPool(PoolSelList2, 0, 7, tipDatas);
+            AwardList = PlayerInterface.AddAwardPool(PoolSelList2, 0, (uint)RandomSeedType.eRST_USEITEM, tipDatas);
           
             if (!ItemOperate.CheckBagSpace())
             {
@@ -781,7 +781,7 @@ public class UseItemOpearte
             PoolSelList2.Clear();
             PoolSelList2.Add((uint)kp);
 
-            result = PlayerInterface.AddAwardPool(PoolSelList2, 0, 7, tipDatas);
+            result = PlayerInterface.AddAwardPool(PoolSelList2, 0, (uint)RandomSeedType.eRST_USEITEM, tipDatas);
                     //奖池使用CSPoolPick，不用CSReqUseItem，所以此处使用本地概率
 
             foreach (var v in result)
@@ -790,7 +790,7 @@ public class UseItemOpearte
                 {
                     continue;
                 }
-                if (v.mAwdField.miAwardType == 2)
+                if (v.mAwdField.miAwardType == (int)AwardInfoField.AwardType.eItem)
                 {
                     //道具
                     ItemField itemF = Table<ItemField>.GetField(v.mAwdField.miType);
@@ -824,7 +824,7 @@ public class UseItemOpearte
 
         for (int i = 0; i < resultNum; ++i)
         {
-            result = PlayerInterface.AddAwardPool(listResultPool, 0, 7, tipDatas);
+            result = PlayerInterface.AddAwardPool(listResultPool, 0, (uint)RandomSeedType.eRST_USEITEM, tipDatas);
                     //奖池使用CSPoolPick，不用CSReqUseItem，所以此处使用本地概率
 
             foreach (var v in result)
@@ -833,7 +833,7 @@ public class UseItemOpearte
                 {
                     continue;
                 }
-                if (v.mAwdField.miAwardType == 2)
+                if (v.mAwdField.miAwardType == (int)AwardInfoField.AwardType.eItem)
                 {
                     //道具
                     ItemField itemF = Table<ItemField>.GetField(v.mAwdField.miType);
