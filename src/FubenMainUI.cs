@@ -459,13 +459,13 @@ public class FubenMainUI : MonoBehaviour
 				}
 			}
 		
-			// On arrival the button matching the deploy is shown (type 9 opens a chest, anything
+			// On arrival the button matching the deploy is shown (AwardBox opens a chest, anything
 			// else attacks) and both auto-go flags are cleared so Update does not sail away again.
 			if(mbArrived)
 			{				
 				MapDeployField field=Table<MapDeployField>.GetField(miNextMosnterDeploy);
 				
-				if(field.DeployType == 9)
+				if(field.DeployType == (int)DEPLOY_TYPE.AwardBox)
 				{
 					objBtnOpenBox.SetActive(true);
 				}else{
@@ -578,8 +578,8 @@ public class FubenMainUI : MonoBehaviour
 			return;
 		}	
 		else if(bInAlliance){						
-			// Type 14 starts the alliance defence battle and type 9 is a chest; other types do
-			// nothing here.
+			// AllianceFuben_Monster starts the alliance defence battle and AwardBox is a chest; other
+			// types do nothing here.
 			if (!ActivityOpenLogic.IsOpen((int)ActivityType.ACTIVITY_AllianceFuben))//构建本不开放
 			{
 				//试炼副本未开放
@@ -587,21 +587,21 @@ public class FubenMainUI : MonoBehaviour
 				return;
 			}
 			MapDeployField field = Table<MapDeployField>.GetField(miNextMosnterDeploy);			
-			if(field.DeployType == 14){
+			if(field.DeployType == (int)DEPLOY_TYPE.AllianceFuben_Monster){
 				AllianceFubenBattleCondition bat_cond = new AllianceFubenBattleCondition();
 				BattleDelegate.BattleStart(new AllianceFubenDefendCmd { Condition = bat_cond });	
-			}else if(field.DeployType == 9){
+			}else if(field.DeployType == (int)DEPLOY_TYPE.AwardBox){
 				UIMgr.GetInstence().ShowUI(PathConfig.EndlessRewardUI);
 				PlayNormalSound.sui_AudioSource.clip=PlayNormalSound.sstage_3stars;
 				PlayNormalSound.sui_AudioSource.audio.Play();	
 			}
 		}else if(bInMarch || bPvpDefend){
 			MapDeployField field = Table<MapDeployField>.GetField(miNextMosnterDeploy);
-			// Type 8 hides then re-shows the team info screen so it reopens with the new argument.
-			if(field.DeployType == 8){
+			// Pvp_Monster hides then re-shows the team info screen so it reopens with the new argument.
+			if(field.DeployType == (int)DEPLOY_TYPE.Pvp_Monster){
 				UIMgr.GetInstence().HideUI(PathConfig.PvpTeamInfoUI);
 				UIMgr.GetInstence().ShowUI(PathConfig.PvpTeamInfoUI, new object[1]{103});
-			}else if(field.DeployType == 9){
+			}else if(field.DeployType == (int)DEPLOY_TYPE.AwardBox){
 				UIMgr.GetInstence().ShowUI(PathConfig.EndlessRewardUI);
 				PlayNormalSound.sui_AudioSource.clip = PlayNormalSound.sstage_3stars;
 				PlayNormalSound.sui_AudioSource.audio.Play();	
