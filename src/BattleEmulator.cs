@@ -571,7 +571,7 @@ public class EmulatorInfo
         battleDataPacket.m_DeployID = (uint) monsterDeploy;
         battleDataPacket.m_EnemyData.BattleType = BATTLE_TYPE_CLIENT.PVE;
         battleDataPacket.m_SelfData = new BattleSelfResult();
-        battleDataPacket.m_SelfData.m_BattleType = 1;
+        battleDataPacket.m_SelfData.m_BattleType = (byte)BATTLE_TYPE_CLIENT.PVE;
         battleDataPacket.m_SelfData.m_PlayerData.mShipMemory = new ShipMemory();
         battleDataPacket.m_SelfData.m_PlayerData.mShipMemory.m_Type = (uint) mainShip.ShipType;
 
