@@ -29,19 +29,18 @@ public class GCRetBuildingProduce : Message
             s.PopRecvBuffer(out this.mData.mBuildGuid);
             ushort nType = 0;
             s.PopRecvBuffer(out nType);
-            // The raw ushort is kept in nType because the branches below compare it as a number,
-            // not as the enum.
+            // The raw ushort is kept in nType; the branches below compare it with the enum's values.
             this.mData.SetCtrlType((BuildFunCtrlEnum)nType);
             s.PopRecvBuffer(out this.mData.mFinishTime);
 
-            // Types 1 and 2 share the common data layout, and type 7 uses the resource factory
-            // fields. Any other type sends nothing after the finish time.
-            if (nType == 1 || nType == 2)
+            // TechLvUp and TechOpen share the common data layout, and GatherRes uses the resource
+            // factory fields. Any other type sends nothing after the finish time.
+            if (nType == (int)BuildFunCtrlEnum.TechLvUp || nType == (int)BuildFunCtrlEnum.TechOpen)
             {
                 s.PopRecvBuffer(out this.mData.mCommonData.mDataType);
                 s.PopRecvBuffer(out this.mData.mCommonData.mData);
             }
-            else if (nType == 7)
+            else if (nType == (int)BuildFunCtrlEnum.GatherRes)
             {
                 s.PopRecvBuffer(out this.mData.mResFactory.m_nResCount);
                 s.PopRecvBuffer(out this.mData.mResFactory.m_uAddValue);
