@@ -49,7 +49,7 @@ public class CommonAwardItemInfo : MonoBehaviour
 
 		AwardInfoField aInfo =null;
 
-		aInfo = Table<AwardInfoField>.GetField((int)miAwardID);
+		aInfo = Table<AwardInfoField>.GetField(miAwardID);
 		if( aInfo.miAwardType == (int)AwardInfoField.AwardType.eMoney)
 		{
 			SetAwardMoney(aInfo.miType, aInfo.miNum);

@@ -39,7 +39,7 @@ public class EndlessAwardInfo : MonoBehaviour
 
 		AwardInfoField aInfo =null;
 
-		aInfo = Table<AwardInfoField>.GetField((int)miAwardID);
+		aInfo = Table<AwardInfoField>.GetField(miAwardID);
 		if( aInfo.miAwardType == (int)AwardInfoField.AwardType.eMoney)
 		{
 			SetAwardMoney(aInfo.miType, aInfo.miNum);

@@ -625,7 +625,7 @@ public class PlayerBaseArchive
             case CurrencyType.ENDLESSMONEY:
                 return muEndlessMoney;
             case CurrencyType.CMDEXP:
-                return (uint)mCommanderExp;
+                return mCommanderExp;
             case CurrencyType.FRIENDMONEY:
                 return muFriendMoney;
             case CurrencyType.PHYSICAL:
