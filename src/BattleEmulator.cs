@@ -322,7 +322,7 @@ public class EmulatorResult
     /// </summary>
     private void CalcRelease(BG_SkillEffect skeff)
     {
-        int skillReleaser = (int) skeff.m_ReleaseIndex;
+        int skillReleaser = skeff.m_ReleaseIndex;
         Infos[skillReleaser].CalcRelease(skeff);
     }
 
@@ -333,7 +333,7 @@ public class EmulatorResult
     /// </summary>
     private void CalcResult(BG_SkillEffect skeff, BG_EffectResult skRslt)
     {
-        int skillReleaser = (int) skeff.m_ReleaseIndex;
+        int skillReleaser = skeff.m_ReleaseIndex;
         int index = (int) skRslt.m_SelfIndex;
         Infos[skillReleaser].CalcAttackEffect(skeff, skRslt);
         Infos[index].CalcDamageEffect(skRslt);

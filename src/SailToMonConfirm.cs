@@ -66,7 +66,7 @@ public class SailToMonConfirm : MonoBehaviour
 			this.sailTime.text = GameTool.GetStrTimeBySecond(arriveTime);
 			// The travel time is refreshed every second until Hide cancels the invoke.
 			base.InvokeRepeating("UpdateArriveTime", 0f, 1f);
-			MonsterTeamField teamField = Table<MonsterTeamField>.GetField((uint)field.MonsterTeamID);
+			MonsterTeamField teamField = Table<MonsterTeamField>.GetField(field.MonsterTeamID);
 			if (teamField != null)
 			{
 				// costField is read without a null check, so a monster deploy needs a BattleCostField
@@ -83,7 +83,7 @@ public class SailToMonConfirm : MonoBehaviour
 			{
 				for (int i = 0; i < field.mShowEquips.Length; i++)
 				{
-					this.dropItem[slotIndex].GetComponent<ItemSlot>().ShowEquip((int)field.mShowEquips[i], ItemSlot.ItemShowType.Type_Equip);
+					this.dropItem[slotIndex].GetComponent<ItemSlot>().ShowEquip(field.mShowEquips[i], ItemSlot.ItemShowType.Type_Equip);
 					slotIndex++;
 				}
 			}
@@ -91,7 +91,7 @@ public class SailToMonConfirm : MonoBehaviour
 			{
 				for (int j = 0; j < field.mShowItems.Length; j++)
 				{
-					this.dropItem[slotIndex].GetComponent<ItemSlot>().ShowItem((int)field.mShowItems[j], ItemSlot.ItemShowType.Type_Item);
+					this.dropItem[slotIndex].GetComponent<ItemSlot>().ShowItem(field.mShowItems[j], ItemSlot.ItemShowType.Type_Item);
 					slotIndex++;
 				}
 			}
