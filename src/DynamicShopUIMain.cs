@@ -121,10 +121,10 @@ public class DynamicShopUIMain : MonoBehaviour
         {
             return;
         }
-        uint num = (uint)this.GetFreshCost(this.mShopType);
+        uint cost = (uint)this.GetFreshCost(this.mShopType);
         // When the refresh cost is zero, the refresh is free and needs neither tokens nor a
         // confirmation.
-        if (num <= 0u)
+        if (cost <= 0u)
         {
             uint curServerTime = Player.GetCurServerTime();
             this.OnFresh((uint)this.GetShopRecentyFreeFreshTime(curServerTime, Player.GetCurServerTimeZone(), this.mShopType), curServerTime, true);
@@ -134,13 +134,13 @@ public class DynamicShopUIMain : MonoBehaviour
             uint count = Player.PlayerBase.GetCurrencyCount(CurrencyType.TOKEN);
             // When tokens fall short, the cost request is still sent straight away without asking
             // for confirmation.
-            if (count < num)
+            if (count < cost)
             {
                 this.ProcRefresh(null);
             }
             else
             {
-                string msg = string.Format(StrDicField.GetStr(STRDIC_TYPE.FlushTips), num);
+                string msg = string.Format(StrDicField.GetStr(STRDIC_TYPE.FlushTips), cost);
                 AgainToVerify.ShowVerifyInfo(msg, new UIEventListener.VoidDelegate(this.ProcRefresh), SettingMgr.PlayFlag.Play_EndlessShop_Refresh);
             }
         }
@@ -170,8 +170,7 @@ public class DynamicShopUIMain : MonoBehaviour
         sbyte curServerTimeZone = Player.GetCurServerTimeZone();
         // If a timed refresh has just fired, the paid refresh is cancelled so the player does not
         // pay for a list that already changed.
-        bool flag = this.CheckRefTime(curServerTime, curServerTimeZone);
-        if (flag)
+        if (this.CheckRefTime(curServerTime, curServerTimeZone))
         {
             CurrencyExProxy.CancelUseCurrency();
             return;
@@ -194,22 +193,20 @@ public class DynamicShopUIMain : MonoBehaviour
             gameObject.SetActive(true);
             this.uiSellList.Add(gameObject);
         }
-        int num = 0;
+        int rowIndex = 0;
         using (List<DynamicShopField>.Enumerator enumerator = this.mShowList.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
                 DynamicShopField current = enumerator.Current;
-                GameObject gameObject2 = this.uiSellList[num];
-                DynamicShopUISellTemplete component = gameObject2.GetComponent<DynamicShopUISellTemplete>();
-                component.ShowUI(current, this.mShopType, num);
-                num++;
+                this.uiSellList[rowIndex].GetComponent<DynamicShopUISellTemplete>().ShowUI(current, this.mShopType, rowIndex);
+                rowIndex++;
             }
         }
-        UITable component2 = this.uiSellPanel.GetComponent<UITable>();
-        component2.columns = 2;
-        component2.repositionNow = true;
-        component2.Reposition();
+        UITable table = this.uiSellPanel.GetComponent<UITable>();
+        table.columns = 2;
+        table.repositionNow = true;
+        table.Reposition();
         if (base.GetComponent<PanelLoader>() == null)
         {
             base.gameObject.AddComponent<PanelLoader>();
@@ -241,10 +238,10 @@ public class DynamicShopUIMain : MonoBehaviour
         // every list made from the same seed.
         this.mRand.GetRand(0, 100);
         List<DynamicShopField> list = new List<DynamicShopField>();
-        uint num = GameConfigField.GetValue(GameConfigKeys.EndlessShopMaxSellCount);
-        for (int i = 0; i < num; i++)
+        uint maxSellCount = GameConfigField.GetValue(GameConfigKeys.EndlessShopMaxSellCount);
+        for (int i = 0; i < maxSellCount; i++)
         {
-            int num2 = 0;
+            int totalWeight = 0;
             foreach (DynamicShopField current in Table<DynamicShopField>.GetElemAt())
             {
                 if (current == null)
@@ -253,62 +250,62 @@ public class DynamicShopUIMain : MonoBehaviour
                 }
                 if (current.mShopType != this.mShopType)
                 {
-                    if (num2 > 0)
+                    if (totalWeight > 0)
                     {
                         break;
                     }
                     continue;
                 }
-                bool flag = false;
-                foreach (DynamicShopField current2 in list)
+                bool alreadyPicked = false;
+                foreach (DynamicShopField picked in list)
                 {
-                    if (current2.mShopIndex == current.mShopIndex)
+                    if (picked.mShopIndex == current.mShopIndex)
                     {
-                        flag = true;
+                        alreadyPicked = true;
                         break;
                     }
                 }
-                if (flag)
+                if (alreadyPicked)
                 {
                     continue;
                 }
-                num2 += current.mRandom;
+                totalWeight += current.mRandom;
             }
-            int num3 = 0;
-            int rand = this.mRand.GetRand(0, num2);
-            foreach (DynamicShopField current3 in Table<DynamicShopField>.GetElemAt())
+            int weightSum = 0;
+            int rand = this.mRand.GetRand(0, totalWeight);
+            foreach (DynamicShopField candidate in Table<DynamicShopField>.GetElemAt())
             {
-                if (current3 == null)
+                if (candidate == null)
                 {
                     continue;
                 }
-                if (current3.mShopType != this.mShopType)
+                if (candidate.mShopType != this.mShopType)
                 {
-                    if (num3 > 0)
+                    if (weightSum > 0)
                     {
                         break;
                     }
                     continue;
                 }
-                bool flag2 = false;
-                foreach (DynamicShopField current4 in list)
+                bool alreadyPicked = false;
+                foreach (DynamicShopField picked in list)
                 {
-                    if (current4.mShopIndex == current3.mShopIndex)
+                    if (picked.mShopIndex == candidate.mShopIndex)
                     {
-                        flag2 = true;
+                        alreadyPicked = true;
                         break;
                     }
                 }
-                if (flag2)
+                if (alreadyPicked)
                 {
                     continue;
                 }
-                num3 += current3.mRandom;
+                weightSum += candidate.mRandom;
                 // Walks the running total of weights until it reaches the roll; for example
                 // weights 10, 30 with a roll of 25 pick the second row.
-                if (num3 >= rand)
+                if (weightSum >= rand)
                 {
-                    list.Add(current3);
+                    list.Add(candidate);
                     break;
                 }
             }
@@ -319,14 +316,14 @@ public class DynamicShopUIMain : MonoBehaviour
     private void UpdateTime(uint nCurTime, sbyte nTimeZone)
     {
         int shopLastFreeFreshTime = this.GetShopLastFreeFreshTime(nCurTime, nTimeZone, this.mShopType);
-        int num = (int)nCurTime - shopLastFreeFreshTime;
+        int elapsed = (int)nCurTime - shopLastFreeFreshTime;
         int freshGapsTime = this.GetFreshGapsTime(this.mShopType);
-        int num2 = freshGapsTime - num;
-        if (num2 < 0)
+        int remaining = freshGapsTime - elapsed;
+        if (remaining < 0)
         {
-            num2 = 0;
+            remaining = 0;
         }
-        this.uiFreshTime.text = GameTool.GetStrTimeBySecond(num2);
+        this.uiFreshTime.text = GameTool.GetStrTimeBySecond(remaining);
     }
 
     private bool CheckRefTime(uint nCurTime, sbyte nTimeZome)
@@ -350,19 +347,19 @@ public class DynamicShopUIMain : MonoBehaviour
     private void ShowDefault()
     {
         CurrencyType id = CurrencyType.ENDLESSMONEY;
-        string text = string.Empty;
+        string shopName = string.Empty;
         switch (this.mShopType)
         {
             case ShopType.Endless:
                 id = CurrencyType.ENDLESSMONEY;
-                text = StrDicField.GetStr(STRDIC_TYPE.EndlessShopName);
+                shopName = StrDicField.GetStr(STRDIC_TYPE.EndlessShopName);
                 break;
             case ShopType.CommanderExp:
                 id = CurrencyType.CMDEXP;
-                text = StrDicField.GetStr(STRDIC_TYPE.CmdExpShopName);
+                shopName = StrDicField.GetStr(STRDIC_TYPE.CmdExpShopName);
                 break;
         }
-        this.uiShopName.text = text;
+        this.uiShopName.text = shopName;
         CurrencyField field = Table<CurrencyField>.GetField((int)id);
         this.uiMoneyIcon.gameObject.AddComponent<SpriteLoader>();
         this.uiMoneyIcon.gameObject.GetComponent<SpriteLoader>().atlasPath = field.mStrAtlas;
@@ -374,8 +371,7 @@ public class DynamicShopUIMain : MonoBehaviour
     {
         uint curServerTime = Player.GetCurServerTime();
         sbyte curServerTimeZone = Player.GetCurServerTimeZone();
-        bool flag = this.CheckRefTime(curServerTime, curServerTimeZone);
-        if (!flag)
+        if (!this.CheckRefTime(curServerTime, curServerTimeZone))
         {
             // Not due for a refresh, so the saved seed rebuilds the same list that was shown
             // before.
@@ -409,7 +405,7 @@ public class DynamicShopUIMain : MonoBehaviour
         CGEndlessShop cGEndlessShop = new CGEndlessShop();
         cGEndlessShop.ClientTime = nCurTime;
         cGEndlessShop.ShopType = (byte)this.mShopType;
-        cGEndlessShop.SetOperType(0);
+        cGEndlessShop.SetOperType((byte)CGEndlessShop.EndlessShopMsgType.Refresh);
         Player.SendMessage(cGEndlessShop);
     }
 
@@ -418,38 +414,38 @@ public class DynamicShopUIMain : MonoBehaviour
         CGEndlessShop cGEndlessShop = new CGEndlessShop();
         cGEndlessShop.ClientTime = nCurTime;
         cGEndlessShop.ShopType = (byte)this.mShopType;
-        cGEndlessShop.SetOperType(2);
+        cGEndlessShop.SetOperType((byte)CGEndlessShop.EndlessShopMsgType.FreeFresh);
         Player.SendMessage(cGEndlessShop);
     }
 
     private int GetFreshGapsTime(ShopType etype)
     {
-        int num = 0;
+        int gapSeconds = 0;
         switch (etype)
         {
             case ShopType.Endless:
-                num = (int)GameConfigField.GetValue(GameConfigKeys.EndlessShopTimeFreshGap) * 60;
+                gapSeconds = (int)GameConfigField.GetValue(GameConfigKeys.EndlessShopTimeFreshGap) * 60;
                 break;
             case ShopType.CommanderExp:
-                num = (int)GameConfigField.GetValue(GameConfigKeys.CmdExpShopTimeFreshGap) * 60;
+                gapSeconds = (int)GameConfigField.GetValue(GameConfigKeys.CmdExpShopTimeFreshGap) * 60;
                 break;
         }
-        return num;
+        return gapSeconds;
     }
 
     private int GetFreshCost(ShopType etype)
     {
-        int num = 0;
+        int cost = 0;
         switch (etype)
         {
             case ShopType.Endless:
-                num = (int)GameConfigField.GetValue(GameConfigKeys.EndlessShopFreshCost);
+                cost = (int)GameConfigField.GetValue(GameConfigKeys.EndlessShopFreshCost);
                 break;
             case ShopType.CommanderExp:
-                num = (int)GameConfigField.GetValue(GameConfigKeys.CmdExpShopFreshCost);
+                cost = (int)GameConfigField.GetValue(GameConfigKeys.CmdExpShopFreshCost);
                 break;
         }
-        return num;
+        return cost;
     }
 
     private int GetShopLastFreeFreshTime(uint nCurTime, sbyte nTimeZone, ShopType etype)
@@ -458,16 +454,14 @@ public class DynamicShopUIMain : MonoBehaviour
         uint shopLastFreshTime = PlayerInterface.GetShopLastFreshTime(this.mShopType);
         // Rounds the saved time down to an interval boundary; a gap of 0 (an unknown shop type or
         // an unset config value) would divide by zero.
-        int num = (int)shopLastFreshTime / freshGapsTime;
-        int result = num * freshGapsTime;
-        return result;
+        int intervalCount = (int)shopLastFreshTime / freshGapsTime;
+        return intervalCount * freshGapsTime;
     }
 
     private int GetShopRecentyFreeFreshTime(uint nCurTime, sbyte nTimeZone, ShopType etype)
     {
         int freshGapsTime = this.GetFreshGapsTime(etype);
-        int num = (int)nCurTime / freshGapsTime;
-        int result = num * freshGapsTime;
-        return result;
+        int intervalCount = (int)nCurTime / freshGapsTime;
+        return intervalCount * freshGapsTime;
     }
 }
