@@ -67,7 +67,7 @@ public class BG_TroopPropFactor : BG_PlayerPropFactor
         for (int i = 0; i < 5; i++)
         {
             EquipArchive equipArchive = this.m_pPropData.mEquipList[i];
-            if (equipArchive.mEquipTabID != 4294967295u)
+            if (equipArchive.mEquipTabID != uint.MaxValue)
             {
                 if (equipArchive.mEquipTabID != 0u)
                 {
@@ -76,43 +76,43 @@ public class BG_TroopPropFactor : BG_PlayerPropFactor
                     {
                         // Each stat is the archive's rolled value plus the table base, added as a
                         // refix.
-                        rProperty.SetPropertyRefix(1u, equipArchive.mAttack + field.mAttack);
-                        rProperty.SetPropertyRefix(2u, equipArchive.mDefence + field.mDefence);
-                        rProperty.SetPropertyRefix(5u, equipArchive.mShoot + field.mShoot);
-                        rProperty.SetPropertyRefix(6u, equipArchive.mMiss + field.mMiss);
-                        rProperty.SetPropertyRefix(7u, equipArchive.mShield + field.mShield);
-                        rProperty.SetPropertyRefix(9u, equipArchive.mCrit + field.mCrit);
-                        rProperty.SetPropertyRefix(13u, equipArchive.mCritDamage + field.mCritDamage);
-                        rProperty.SetPropertyRefix(12u, equipArchive.mSpeed + field.mSpeed);
-                        rProperty.SetPropertyRefix(15u, equipArchive.mVampire + field.mVampire);
+                        rProperty.SetPropertyRefix((uint)ProType.ATTACK, equipArchive.mAttack + field.mAttack);
+                        rProperty.SetPropertyRefix((uint)ProType.DEFENCE, equipArchive.mDefence + field.mDefence);
+                        rProperty.SetPropertyRefix((uint)ProType.HIT, equipArchive.mShoot + field.mShoot);
+                        rProperty.SetPropertyRefix((uint)ProType.MISS, equipArchive.mMiss + field.mMiss);
+                        rProperty.SetPropertyRefix((uint)ProType.SHIELD, equipArchive.mShield + field.mShield);
+                        rProperty.SetPropertyRefix((uint)ProType.CRIT, equipArchive.mCrit + field.mCrit);
+                        rProperty.SetPropertyRefix((uint)ProType.CRIT_DAMAGE, equipArchive.mCritDamage + field.mCritDamage);
+                        rProperty.SetPropertyRefix((uint)ProType.MOVE_SPEED, equipArchive.mSpeed + field.mSpeed);
+                        rProperty.SetPropertyRefix((uint)ProType.VAMPIRE, equipArchive.mVampire + field.mVampire);
                         // Magic enchant bonus is stacked on top of the equipment stats.
-                        int num = (int)equipArchive.mMagicAdd;
-                        if (num > 0)
+                        int magicAddID = (int)equipArchive.mMagicAdd;
+                        if (magicAddID > 0)
                         {
-                            MagicAddField field2 = Table<MagicAddField>.GetField(num);
-                            Validatable.Assert(field2 != null);
-                            rProperty.SetPropertyRefix(5u, field2.miHit);
-                            rProperty.SetPropertyRefix(6u, field2.miMiss);
-                            rProperty.SetPropertyRefix(1u, field2.miAttack);
-                            rProperty.SetPropertyRefix(2u, field2.miDefence);
-                            rProperty.SetPropertyRefix(7u, field2.miMaxHp);
-                            rProperty.SetPropertyRefix(9u, field2.miCrit);
-                            rProperty.SetPropertyRefix(13u, field2.miCritDamage);
-                            rProperty.SetPropertyRefix(12u, field2.miSpeed);
-                            rProperty.SetPropertyRefix(15u, field2.miVampire);
+                            MagicAddField magicAddField = Table<MagicAddField>.GetField(magicAddID);
+                            Validatable.Assert(magicAddField != null);
+                            rProperty.SetPropertyRefix((uint)ProType.HIT, magicAddField.miHit);
+                            rProperty.SetPropertyRefix((uint)ProType.MISS, magicAddField.miMiss);
+                            rProperty.SetPropertyRefix((uint)ProType.ATTACK, magicAddField.miAttack);
+                            rProperty.SetPropertyRefix((uint)ProType.DEFENCE, magicAddField.miDefence);
+                            rProperty.SetPropertyRefix((uint)ProType.SHIELD, magicAddField.miMaxHp);
+                            rProperty.SetPropertyRefix((uint)ProType.CRIT, magicAddField.miCrit);
+                            rProperty.SetPropertyRefix((uint)ProType.CRIT_DAMAGE, magicAddField.miCritDamage);
+                            rProperty.SetPropertyRefix((uint)ProType.MOVE_SPEED, magicAddField.miSpeed);
+                            rProperty.SetPropertyRefix((uint)ProType.VAMPIRE, magicAddField.miVampire);
                         }
                         for (int j = 0; j < equipArchive.mGemID.Length; j++)
                         {
                             if (equipArchive.mGemID[j] > 0u)
                             {
-                                GemInfoField field3 = Table<GemInfoField>.GetField(equipArchive.mGemID[j]);
-                                if (field3 != null)
+                                GemInfoField gemField = Table<GemInfoField>.GetField(equipArchive.mGemID[j]);
+                                if (gemField != null)
                                 {
-                                    for (int k = 0; k < field3.mVaildCount; k++)
+                                    for (int k = 0; k < gemField.mVaildCount; k++)
                                     {
                                         // Gem values are stored at ten times scale and
                                         // integer-divided, so 125 adds 12.
-                                        rProperty.SetPropertyRefix((uint)field3.mAttrList[k].mAttrID, (int)(field3.mAttrList[k].mValue / 10u));
+                                        rProperty.SetPropertyRefix((uint)gemField.mAttrList[k].mAttrID, (int)(gemField.mAttrList[k].mValue / 10u));
                                     }
                                 }
                             }
@@ -130,13 +130,13 @@ public class BG_TroopPropFactor : BG_PlayerPropFactor
             return;
         }
         // 0xFFFFFFFF as the commander type means no commander assigned.
-        if (this.m_pPropData.mCommander.muCommanderType == 4294967295u)
+        if (this.m_pPropData.mCommander.muCommanderType == uint.MaxValue)
         {
             return;
         }
-        rProperty.SetPropertyRefix(1u, (int)this.m_pPropData.mCommander.mAttack);
-        rProperty.SetPropertyRefix(2u, (int)this.m_pPropData.mCommander.mDefence);
-        rProperty.SetPropertyRefix(7u, (int)this.m_pPropData.mCommander.mShield);
+        rProperty.SetPropertyRefix((uint)ProType.ATTACK, (int)this.m_pPropData.mCommander.mAttack);
+        rProperty.SetPropertyRefix((uint)ProType.DEFENCE, (int)this.m_pPropData.mCommander.mDefence);
+        rProperty.SetPropertyRefix((uint)ProType.SHIELD, (int)this.m_pPropData.mCommander.mShield);
         // The battle-eye bonus is chosen by slot, taking the position modulo 8, so position 10
         // uses index 2.
         int index = (int)(this.m_BodyInfo.m_Pos % 8);
@@ -166,23 +166,23 @@ public class BG_TroopPropFactor : BG_PlayerPropFactor
                     CommanderSkillField field = Table<CommanderSkillField>.GetField((int)commanderSkill.m_uSkillID);
                     if (field.mLogicID == 4L)
                     {
-                        rProperty.SetPropertyRefix(12u, (int)field.mValue);
+                        rProperty.SetPropertyRefix((uint)ProType.MOVE_SPEED, (int)field.mValue);
                     }
                 }
                 else if (commanderSkill.IsActive)
                 {
-                    SpellField field2 = Table<SpellField>.GetField((int)commanderSkill.m_uSkillID);
-                    Validatable.Assert(field2 != null);
-                    if (field2.m_bPassivity)
+                    SpellField spellField = Table<SpellField>.GetField((int)commanderSkill.m_uSkillID);
+                    Validatable.Assert(spellField != null);
+                    if (spellField.m_bPassivity)
                     {
-                        int param = field2.m_EffectParam.GetParam(0u);
-                        BuffField field3 = Table<BuffField>.GetField(param);
-                        Validatable.Assert(field3 != null);
-                        BG_BuffLogic bG_BuffLogic = skillLogicManager.GetBuffLogicByID(field3.mBuffLogic);
-                        Validatable.Assert(bG_BuffLogic != null);
-                        for (int j = 0; j < field3.mEffectCount; j++)
+                        int param = spellField.m_EffectParam.GetParam(0u);
+                        BuffField buffField = Table<BuffField>.GetField(param);
+                        Validatable.Assert(buffField != null);
+                        BG_BuffLogic buffLogic = skillLogicManager.GetBuffLogicByID(buffField.mBuffLogic);
+                        Validatable.Assert(buffLogic != null);
+                        for (int j = 0; j < buffField.mEffectCount; j++)
                         {
-                            rProperty.SetPropertyRefix((uint)bG_BuffLogic.GetPropType(field3, j), bG_BuffLogic.GetPropValue(field3, j));
+                            rProperty.SetPropertyRefix((uint)buffLogic.GetPropType(buffField, j), buffLogic.GetPropValue(buffField, j));
                         }
                     }
                 }
@@ -205,10 +205,10 @@ public class BG_TroopPropFactor : BG_PlayerPropFactor
         BG_SkillLogicManager skillLogicManager = battleManager.GetSkillLogicManager();
         Validatable.Assert(skillLogicManager != null);
         SpellField field = null;
-        BuffField field2 = null;
-        BG_BuffLogic bG_BuffLogic = null;
+        BuffField buffField = null;
+        BG_BuffLogic buffLogic = null;
         // Troop family is the troop ID divided by 100, the same rule as the body's talent check.
-        int num = (int)(this.m_nTroopID / 100u);
+        int troopFamily = (int)(this.m_nTroopID / 100u);
         for (int i = 0; i < 80; i++)
         {
             int skillID = this.m_pTalentData.GetSkillID(i);
@@ -219,18 +219,18 @@ public class BG_TroopPropFactor : BG_PlayerPropFactor
                 if (field.m_bPassivity)
                 {
                     int param = field.m_EffectParam.GetParam(0u);
-                    field2 = Table<BuffField>.GetField(param);
-                    Validatable.Assert(field2 != null);
-                    bG_BuffLogic = skillLogicManager.GetBuffLogicByID(field2.mBuffLogic);
-                    Validatable.Assert(bG_BuffLogic != null);
-                    for (int j = 0; j < field2.mEffectCount; j++)
+                    buffField = Table<BuffField>.GetField(param);
+                    Validatable.Assert(buffField != null);
+                    buffLogic = skillLogicManager.GetBuffLogicByID(buffField.mBuffLogic);
+                    Validatable.Assert(buffLogic != null);
+                    for (int j = 0; j < buffField.mEffectCount; j++)
                     {
-                        int refixShipType = bG_BuffLogic.GetRefixShipType(field2, j);
+                        int refixShipType = buffLogic.GetRefixShipType(buffField, j);
                         // A refix ship type of 0 or 2 applies to every troop here; the body-side
                         // check uses 1 instead.
-                        if (refixShipType == num || refixShipType == 0 || refixShipType == 2)
+                        if (refixShipType == troopFamily || refixShipType == 0 || refixShipType == 2)
                         {
-                            rProperty.SetPropertyRefix((uint)bG_BuffLogic.GetPropType(field2, j), bG_BuffLogic.GetPropValue(field2, j));
+                            rProperty.SetPropertyRefix((uint)buffLogic.GetPropType(buffField, j), buffLogic.GetPropValue(buffField, j));
                         }
                     }
                 }
@@ -245,20 +245,20 @@ public class BG_TroopPropFactor : BG_PlayerPropFactor
         {
             return;
         }
-        TroopStrengthenField field2 = Table<TroopStrengthenField>.GetField(field.mStrengthenID);
-        if (field2 == null)
+        TroopStrengthenField strengthenField = Table<TroopStrengthenField>.GetField(field.mStrengthenID);
+        if (strengthenField == null)
         {
             return;
         }
         // Each level adds AddValue on top of the base. Example: base 50, AddValue 10, level 3
         // gives 80. Level 0 adds nothing.
-        for (int i = 0; i < field2.mStrengthenInfo.Count; i++)
+        for (int i = 0; i < strengthenField.mStrengthenInfo.Count; i++)
         {
             if (this.m_pStrengthenData.m_uStrengthenLv[i] > 0)
             {
-                TroopStrengthenInfo troopStrengthenInfo = field2.mStrengthenInfo[i];
-                int num = this.m_pStrengthenData.m_uStrengthenLv[i] * troopStrengthenInfo.m_nAddValue;
-                rProperty.SetPropertyRefix((uint)troopStrengthenInfo.m_nAttrID, troopStrengthenInfo.m_nValue + num);
+                TroopStrengthenInfo troopStrengthenInfo = strengthenField.mStrengthenInfo[i];
+                int levelBonus = this.m_pStrengthenData.m_uStrengthenLv[i] * troopStrengthenInfo.m_nAddValue;
+                rProperty.SetPropertyRefix((uint)troopStrengthenInfo.m_nAttrID, troopStrengthenInfo.m_nValue + levelBonus);
             }
         }
     }
@@ -337,13 +337,13 @@ public class BG_TroopPropMemFactor : BG_PlayerPropFactor
                     if (field.m_bPassivity)
                     {
                         int param = field.m_EffectParam.GetParam(0u);
-                        BuffField field2 = Table<BuffField>.GetField(param);
-                        Validatable.Assert(field2 != null);
-                        BG_BuffLogic bG_BuffLogic = skillLogicManager.GetBuffLogicByID(field2.mBuffLogic);
-                        Validatable.Assert(bG_BuffLogic != null);
-                        for (int j = 0; j < field2.mEffectCount; j++)
+                        BuffField buffField = Table<BuffField>.GetField(param);
+                        Validatable.Assert(buffField != null);
+                        BG_BuffLogic buffLogic = skillLogicManager.GetBuffLogicByID(buffField.mBuffLogic);
+                        Validatable.Assert(buffLogic != null);
+                        for (int j = 0; j < buffField.mEffectCount; j++)
                         {
-                            rProperty.SetPropertyRefix((uint)bG_BuffLogic.GetPropType(field2, j), bG_BuffLogic.GetPropValue(field2, j));
+                            rProperty.SetPropertyRefix((uint)buffLogic.GetPropType(buffField, j), buffLogic.GetPropValue(buffField, j));
                         }
                     }
                 }
