@@ -28,18 +28,16 @@ public class SigninSlot : MonoBehaviour
     public void Init(int nDay)
     {
         this.mDayCount = nDay;
-        MDInfo mD_SIGNIN_DAY = GameMD.MD_SIGNIN_DAY;
-        int playerParam = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DAY);
-        MDInfo mD_SIGNIN_DATE = GameMD.MD_SIGNIN_DATE;
-        int playerParam2 = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DATE);
+        int signedDays = Player.PlayerBase.GetPlayerParam(GameMD.MD_SIGNIN_DAY);
+        int lastSignDay = Player.PlayerBase.GetPlayerParam(GameMD.MD_SIGNIN_DATE);
         int dayCount = GameTool.GetDayCount(Player.GetCurServerTime());
         // Highlights today's cell: after signing in today that is the last claimed day (count-1);
         // before signing in it is the next unclaimed day (count).
-        if (playerParam2 == dayCount && this.mDayCount == playerParam - 1)
+        if (lastSignDay == dayCount && this.mDayCount == signedDays - 1)
         {
             this.CurDayBG.SetActive(true);
         }
-        else if (this.mDayCount == playerParam && playerParam2 != dayCount)
+        else if (this.mDayCount == signedDays && lastSignDay != dayCount)
         {
             this.CurDayBG.SetActive(true);
         }
@@ -47,15 +45,14 @@ public class SigninSlot : MonoBehaviour
         {
             this.BackGround.SetActive(true);
         }
-        MDInfo mD_VIP_REWARD = GameMD.MD_VIP_REWARD;
-        int playerParam3 = Player.PlayerBase.GetPlayerParam(mD_VIP_REWARD);
+        int vipRewardPending = Player.PlayerBase.GetPlayerParam(GameMD.MD_VIP_REWARD);
         // When a premium claim is still pending, the last claimed day is shown as not done yet, so
         // it can be tapped again.
-        if (playerParam - 1 == nDay && playerParam3 == 1)
+        if (signedDays - 1 == nDay && vipRewardPending == 1)
         {
             this.mSuccObj.SetActive(false);
         }
-        else if (playerParam > nDay)
+        else if (signedDays > nDay)
         {
             this.mSuccObj.SetActive(true);
         }
@@ -76,8 +73,7 @@ public class SigninSlot : MonoBehaviour
         }
         UIResHelper.SetSpriteImg(this.Icon, field.mAtlasName, field.mImageName);
         this.NumText.text = field.mValue.ToString();
-        string str = StrDicField.GetStr(STRDIC_TYPE.SigninDayCount);
-        this.DayText.text = string.Format(str, nDay + 1);
+        this.DayText.text = string.Format(StrDicField.GetStr(STRDIC_TYPE.SigninDayCount), nDay + 1);
     }
 
     /// <summary>
@@ -88,49 +84,49 @@ public class SigninSlot : MonoBehaviour
     {
         int dayCount = GameTool.GetDayCount(Player.GetCurServerTime());
         MDInfo mD_SIGNIN_DATE = GameMD.MD_SIGNIN_DATE;
-        int playerParam = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DATE.mIndex, mD_SIGNIN_DATE.mStart, mD_SIGNIN_DATE.mLen);
+        int lastSignDay = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DATE.mIndex, mD_SIGNIN_DATE.mStart, mD_SIGNIN_DATE.mLen);
         MDInfo mD_SIGNIN_DAY = GameMD.MD_SIGNIN_DAY;
-        int num = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DAY.mIndex, mD_SIGNIN_DAY.mStart, mD_SIGNIN_DAY.mLen);
+        int signedDays = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DAY.mIndex, mD_SIGNIN_DAY.mStart, mD_SIGNIN_DAY.mLen);
         MDInfo mD_VIP_REWARD = GameMD.MD_VIP_REWARD;
-        int playerParam2 = Player.PlayerBase.GetPlayerParam(mD_VIP_REWARD);
+        int vipRewardPending = Player.PlayerBase.GetPlayerParam(mD_VIP_REWARD);
         CostAndGetTipDataList costAndGetTipDataList = new CostAndGetTipDataList();
         costAndGetTipDataList.Clear();
         // With a premium claim pending, the target moves back to the day already taken today so
         // its bonus can be paid.
-        if (playerParam2 == 1)
+        if (vipRewardPending == 1)
         {
-            num--;
+            signedDays--;
         }
-        if (playerParam2 == 1)
+        if (vipRewardPending == 1)
         {
-            if (this.mDayCount != num)
+            if (this.mDayCount != signedDays)
             {
                 this.ShowTips();
                 return;
             }
         }
-        else if (playerParam >= dayCount || this.mDayCount != num)
+        else if (lastSignDay >= dayCount || this.mDayCount != signedDays)
         {
-            if (playerParam2 != 1)
+            if (vipRewardPending != 1)
             {
                 this.ShowTips();
                 return;
             }
         }
-        DailySignField field = Table<DailySignField>.GetField(num);
+        DailySignField field = Table<DailySignField>.GetField(signedDays);
         if (field.mRewardType == 0)
         {
-            uint num2 = (uint)field.mValue;
+            uint moneyCount = (uint)field.mValue;
             // Doubles when the player's premium level meets the row's level and this is a first
             // claim, for example 50 becomes 100. The pending-claim path pays the plain value.
-            if ((int)Player.GetVIPLevel() >= field.mVipLv && playerParam2 != 1 && field.mVipLv > 0)
+            if ((int)Player.GetVIPLevel() >= field.mVipLv && vipRewardPending != 1 && field.mVipLv > 0)
             {
-                num2 *= 2u;
+                moneyCount *= 2u;
             }
-            Player.PlayerBase.AddCurrency((CurrencyType)field.mType, num2);
-            costAndGetTipDataList.AddMoney((CurrencyType)field.mType, num2);
+            Player.PlayerBase.AddCurrency((CurrencyType)field.mType, moneyCount);
+            costAndGetTipDataList.AddMoney((CurrencyType)field.mType, moneyCount);
             PublicReward.AddBegin();
-            PublicReward.AddItem(TopUpAwardType.eMoney, field.mType, (int)num2);
+            PublicReward.AddItem(TopUpAwardType.eMoney, field.mType, (int)moneyCount);
             PublicReward.AddEnd();
             PublicReward.SetText(StrDicField.GetStr(STRDIC_TYPE.SignRewardTip));
             PublicReward.Show();
@@ -138,10 +134,10 @@ public class SigninSlot : MonoBehaviour
         else if (field.mRewardType == 1 || field.mRewardType == 3 || field.mRewardType == 4)
         {
             int nItemID = field.mType;
-            int num3 = field.mValue;
-            if ((int)Player.GetVIPLevel() >= field.mVipLv && playerParam2 != 1 && field.mVipLv > 0)
+            int itemCount = field.mValue;
+            if ((int)Player.GetVIPLevel() >= field.mVipLv && vipRewardPending != 1 && field.mVipLv > 0)
             {
-                num3 *= 2;
+                itemCount *= 2;
             }
             // Reward types 1, 3 and 4 each check the bag for that type (1, 2 or 3) and need one
             // free slot; a full bag aborts before anything is saved.
@@ -166,52 +162,52 @@ public class SigninSlot : MonoBehaviour
                 CommonTip.PushMsg(STRDIC_TYPE.BagSpaceLess, new object[0]);
                 return;
             }
-            ItemOperate.AddNewItem((uint)nItemID, (uint)num3);
-            costAndGetTipDataList.AddItem(nItemID, (uint)num3);
-            ItemField field2 = Table<ItemField>.GetField(field.mType);
+            ItemOperate.AddNewItem((uint)nItemID, (uint)itemCount);
+            costAndGetTipDataList.AddItem(nItemID, (uint)itemCount);
+            ItemField itemField = Table<ItemField>.GetField(field.mType);
             CommonTip.PushMsg(STRDIC_TYPE.SignRewardTipForItem, new object[]
             {
-                field2.mItemName,
-                num3
+                itemField.mItemName,
+                itemCount
             });
         }
         else if (field.mRewardType == 2)
         {
-            int nItemID2 = field.mType;
-            int num4 = field.mValue;
-            if ((int)Player.GetVIPLevel() >= field.mVipLv && playerParam2 != 1 && field.mVipLv > 0)
+            int nEquipID = field.mType;
+            int equipCount = field.mValue;
+            if ((int)Player.GetVIPLevel() >= field.mVipLv && vipRewardPending != 1 && field.mVipLv > 0)
             {
-                num4 *= 2;
+                equipCount *= 2;
             }
             // Each piece of gear takes its own slot, so all copies must fit; for example 2 pieces
             // need 2 free slots.
-            if (ItemOperate.GetPackageSpace(0) < num4)
+            if (ItemOperate.GetPackageSpace(0) < equipCount)
             {
                 CommonTip.PushMsg(STRDIC_TYPE.BagSpaceLess, new object[0]);
                 return;
             }
             // Adds one piece at a time, so a zero count adds nothing and records no entry.
-            for (int i = 0; i < num4; i++)
+            for (int i = 0; i < equipCount; i++)
             {
-                ItemOperate.AddNewEquip((uint)nItemID2);
+                ItemOperate.AddNewEquip((uint)nEquipID);
             }
-            if (num4 > 0)
+            if (equipCount > 0)
             {
-                costAndGetTipDataList.AddEquip(nItemID2, (uint)num4);
+                costAndGetTipDataList.AddEquip(nEquipID, (uint)equipCount);
             }
-            EquipField field3 = Table<EquipField>.GetField(field.mType);
+            EquipField equipField = Table<EquipField>.GetField(field.mType);
             CommonTip.PushMsg(STRDIC_TYPE.SignRewardTipForItem, new object[]
             {
-                field3.mEquipName,
-                num4
+                equipField.mEquipName,
+                equipCount
             });
         }
         CostAndGetTipLogic.PushCommonTip(CostAndGetTipCommonType.eGet_Signin, costAndGetTipDataList);
         // Stores today's day, the new claimed count and the month. The month is what lets SigninUI
         // reset the count when a new month begins.
-        num++;
+        signedDays++;
         Player.PlayerBase.SetPlayerParam(mD_SIGNIN_DATE.mIndex, mD_SIGNIN_DATE.mStart, mD_SIGNIN_DATE.mLen, (uint)dayCount);
-        Player.PlayerBase.SetPlayerParam(mD_SIGNIN_DAY.mIndex, mD_SIGNIN_DAY.mStart, mD_SIGNIN_DAY.mLen, (uint)num);
+        Player.PlayerBase.SetPlayerParam(mD_SIGNIN_DAY.mIndex, mD_SIGNIN_DAY.mStart, mD_SIGNIN_DAY.mLen, (uint)signedDays);
         DateTime dateTime = GameTool.ConvertTime(Player.GetCurServerTime(), Player.GetCurServerTimeZone());
         MDInfo mD_SIGNIN_MONTH = GameMD.MD_SIGNIN_MONTH;
         Player.PlayerBase.SetPlayerParam(mD_SIGNIN_MONTH.mIndex, mD_SIGNIN_MONTH.mStart, mD_SIGNIN_MONTH.mLen, (uint)dateTime.Month);
@@ -220,7 +216,7 @@ public class SigninSlot : MonoBehaviour
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_DAILYSIGN);
         // Clears the premium flag after the bonus is paid, so the same day cannot be claimed a
         // third time.
-        if (playerParam2 == 1)
+        if (vipRewardPending == 1)
         {
             Player.PlayerBase.SetPlayerParam(mD_VIP_REWARD, 0u);
         }
