@@ -427,8 +427,7 @@ public class RewardMain : MonoBehaviour
     {
         // Called once per second, so the countdown steps down by 1 each call and is not clamped at
         // zero.
-        string str = GameTool.GetStrTimeBySecond(mCurTime);
-        Countdown.text = str;
+        Countdown.text = GameTool.GetStrTimeBySecond(mCurTime);
         mCurTime--;
     }
 
