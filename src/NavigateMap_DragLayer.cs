@@ -177,20 +177,20 @@ public class NavigateMap_DragLayer : MonoBehaviour
 	/// </summary>
 	private void LockInScreen(ref Vector3 tarPos)
 	{
-		int num = (int)(this.mInitHeight * this.mfScale - Game.UIScreen.y) / 2;
-		if (num < 0)
+		int maxY = (int)(this.mInitHeight * this.mfScale - Game.UIScreen.y) / 2;
+		if (maxY < 0)
 		{
-			num = 0;
+			maxY = 0;
 		}
-		int num2 = -num;
-		int num3 = (int)(this.mInitWidth * this.mfScale - Game.UIScreen.x) / 2;
-		if (num3 < 0)
+		int minY = -maxY;
+		int maxX = (int)(this.mInitWidth * this.mfScale - Game.UIScreen.x) / 2;
+		if (maxX < 0)
 		{
-			num3 = 0;
+			maxX = 0;
 		}
-		int num4 = -num3;
-		tarPos.y = Mathf.Clamp(tarPos.y, (float)num2, (float)num);
-		tarPos.x = Mathf.Clamp(tarPos.x, (float)num4, (float)num3);
+		int minX = -maxX;
+		tarPos.y = Mathf.Clamp(tarPos.y, (float)minY, (float)maxY);
+		tarPos.x = Mathf.Clamp(tarPos.x, (float)minX, (float)maxX);
 	}
 
 
