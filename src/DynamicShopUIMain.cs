@@ -402,20 +402,20 @@ public class DynamicShopUIMain : MonoBehaviour
 
     private void SendFreshMsg(ShopType etype, uint nCurTime)
     {
-        CGEndlessShop cGEndlessShop = new CGEndlessShop();
-        cGEndlessShop.ClientTime = nCurTime;
-        cGEndlessShop.ShopType = (byte)this.mShopType;
-        cGEndlessShop.SetOperType((byte)CGEndlessShop.EndlessShopMsgType.Refresh);
-        Player.SendMessage(cGEndlessShop);
+        CGEndlessShop shopMsg = new CGEndlessShop();
+        shopMsg.ClientTime = nCurTime;
+        shopMsg.ShopType = (byte)this.mShopType;
+        shopMsg.SetOperType((byte)CGEndlessShop.EndlessShopMsgType.Refresh);
+        Player.SendMessage(shopMsg);
     }
 
     private void SendFreeFreshMsg(ShopType etype, uint nCurTime)
     {
-        CGEndlessShop cGEndlessShop = new CGEndlessShop();
-        cGEndlessShop.ClientTime = nCurTime;
-        cGEndlessShop.ShopType = (byte)this.mShopType;
-        cGEndlessShop.SetOperType((byte)CGEndlessShop.EndlessShopMsgType.FreeFresh);
-        Player.SendMessage(cGEndlessShop);
+        CGEndlessShop shopMsg = new CGEndlessShop();
+        shopMsg.ClientTime = nCurTime;
+        shopMsg.ShopType = (byte)this.mShopType;
+        shopMsg.SetOperType((byte)CGEndlessShop.EndlessShopMsgType.FreeFresh);
+        Player.SendMessage(shopMsg);
     }
 
     private int GetFreshGapsTime(ShopType etype)

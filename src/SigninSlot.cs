@@ -83,12 +83,12 @@ public class SigninSlot : MonoBehaviour
     private void OnClick()
     {
         int dayCount = GameTool.GetDayCount(Player.GetCurServerTime());
-        MDInfo mD_SIGNIN_DATE = GameMD.MD_SIGNIN_DATE;
-        int lastSignDay = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DATE.mIndex, mD_SIGNIN_DATE.mStart, mD_SIGNIN_DATE.mLen);
-        MDInfo mD_SIGNIN_DAY = GameMD.MD_SIGNIN_DAY;
-        int signedDays = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DAY.mIndex, mD_SIGNIN_DAY.mStart, mD_SIGNIN_DAY.mLen);
-        MDInfo mD_VIP_REWARD = GameMD.MD_VIP_REWARD;
-        int vipRewardPending = Player.PlayerBase.GetPlayerParam(mD_VIP_REWARD);
+        MDInfo signinDate = GameMD.MD_SIGNIN_DATE;
+        int lastSignDay = Player.PlayerBase.GetPlayerParam(signinDate.mIndex, signinDate.mStart, signinDate.mLen);
+        MDInfo signinDay = GameMD.MD_SIGNIN_DAY;
+        int signedDays = Player.PlayerBase.GetPlayerParam(signinDay.mIndex, signinDay.mStart, signinDay.mLen);
+        MDInfo vipReward = GameMD.MD_VIP_REWARD;
+        int vipRewardPending = Player.PlayerBase.GetPlayerParam(vipReward);
         CostAndGetTipDataList costAndGetTipDataList = new CostAndGetTipDataList();
         costAndGetTipDataList.Clear();
         // With a premium claim pending, the target moves back to the day already taken today so
@@ -206,11 +206,11 @@ public class SigninSlot : MonoBehaviour
         // Stores today's day, the new claimed count and the month. The month is what lets SigninUI
         // reset the count when a new month begins.
         signedDays++;
-        Player.PlayerBase.SetPlayerParam(mD_SIGNIN_DATE.mIndex, mD_SIGNIN_DATE.mStart, mD_SIGNIN_DATE.mLen, (uint)dayCount);
-        Player.PlayerBase.SetPlayerParam(mD_SIGNIN_DAY.mIndex, mD_SIGNIN_DAY.mStart, mD_SIGNIN_DAY.mLen, (uint)signedDays);
+        Player.PlayerBase.SetPlayerParam(signinDate.mIndex, signinDate.mStart, signinDate.mLen, (uint)dayCount);
+        Player.PlayerBase.SetPlayerParam(signinDay.mIndex, signinDay.mStart, signinDay.mLen, (uint)signedDays);
         DateTime dateTime = GameTool.ConvertTime(Player.GetCurServerTime(), Player.GetCurServerTimeZone());
-        MDInfo mD_SIGNIN_MONTH = GameMD.MD_SIGNIN_MONTH;
-        Player.PlayerBase.SetPlayerParam(mD_SIGNIN_MONTH.mIndex, mD_SIGNIN_MONTH.mStart, mD_SIGNIN_MONTH.mLen, (uint)dateTime.Month);
+        MDInfo signinMonth = GameMD.MD_SIGNIN_MONTH;
+        Player.PlayerBase.SetPlayerParam(signinMonth.mIndex, signinMonth.mStart, signinMonth.mLen, (uint)dateTime.Month);
         CGDailySignin cMsg = new CGDailySignin();
         Player.SendMessage(cMsg, Player.GameSession);
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_DAILYSIGN);
@@ -218,7 +218,7 @@ public class SigninSlot : MonoBehaviour
         // third time.
         if (vipRewardPending == 1)
         {
-            Player.PlayerBase.SetPlayerParam(mD_VIP_REWARD, 0u);
+            Player.PlayerBase.SetPlayerParam(vipReward, 0u);
         }
         this.mSuccObj.SetActive(true);
         this.MainUI.FlushInfo();
