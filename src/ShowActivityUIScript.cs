@@ -42,10 +42,10 @@ public class ShowActivityUIScript : MonoBehaviour
         // Static flag: once set, no instance's RefreshUI changes the blink again, and nothing
         // shown resets it.
         ShowActivityUIScript.mClick = true;
-        SimpleBlinkBtn component = base.gameObject.GetComponent<SimpleBlinkBtn>();
-        if (component != null)
+        SimpleBlinkBtn blinkBtn = base.gameObject.GetComponent<SimpleBlinkBtn>();
+        if (blinkBtn != null)
         {
-            component.toggle = false;
+            blinkBtn.toggle = false;
         }
         UIMgr.GetInstence().ShowUI(PathConfig.ActivityUI, new object[]
         {
@@ -62,34 +62,34 @@ public class ShowActivityUIScript : MonoBehaviour
     {
         // Count is new notices plus shown-but-unviewed activities plus claimable awards, e.g. 2 +
         // 1 + 0 shows "3".
-        int num = 0;
-        num = ActivityMgr.GetNewNoticeNum();
+        int noticeCount = 0;
+        noticeCount = ActivityMgr.GetNewNoticeNum();
         foreach (ActivityField current in ActivityMgr.GetActivity())
         {
             if (ActivityMgr.Activity_IsCanShow(current))
             {
                 if (ActivityMgr.Activity_IsNotView(current))
                 {
-                    num++;
+                    noticeCount++;
                 }
             }
         }
-        num += Singleton<ActivityUI_AwardsLogic>.Instance().GetCanGetAwardNum();
+        noticeCount += Singleton<ActivityUI_AwardsLogic>.Instance().GetCanGetAwardNum();
         if (!ShowActivityUIScript.mClick)
         {
-            SimpleBlinkBtn component = base.gameObject.GetComponent<SimpleBlinkBtn>();
-            if (component != null)
+            SimpleBlinkBtn blinkBtn = base.gameObject.GetComponent<SimpleBlinkBtn>();
+            if (blinkBtn != null)
             {
-                component.toggle = (num > 0);
+                blinkBtn.toggle = (noticeCount > 0);
             }
         }
-        UILabel componentInChildren = base.gameObject.GetComponentInChildren<UILabel>();
-        if (componentInChildren != null)
+        UILabel countLabel = base.gameObject.GetComponentInChildren<UILabel>();
+        if (countLabel != null)
         {
             // At zero the label is emptied and the red circle hidden.
-            if (num > 0)
+            if (noticeCount > 0)
             {
-                componentInChildren.text = num + string.Empty;
+                countLabel.text = noticeCount + string.Empty;
                 if (this.RedCircle != null)
                 {
                     this.RedCircle.SetActive(true);
@@ -97,7 +97,7 @@ public class ShowActivityUIScript : MonoBehaviour
             }
             else
             {
-                componentInChildren.text = string.Empty;
+                countLabel.text = string.Empty;
                 if (this.RedCircle != null)
                 {
                     this.RedCircle.SetActive(false);
