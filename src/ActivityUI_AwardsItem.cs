@@ -45,31 +45,31 @@ public class ActivityUI_AwardsItem : MonoBehaviour
 		this.mbShow = true;
 		this.labelName.text = Singleton<ActivityUI_AwardsLogic>.Instance().GetAwardTitleStr(this.mType);
 		this.labelTime.SetTimer(awardInfo.GetOverTime());
-		int num = 0;
-		foreach (ActivityUI_AwardsLogic.AwardItem current in awardInfo.GetItemList())
+		int slotIndex = 0;
+		foreach (ActivityUI_AwardsLogic.AwardItem awardItem in awardInfo.GetItemList())
 		{
 			// Only non-empty entries take a slot, so slots stay contiguous.
-			if (current.mTypeEnum != ActivityUI_AwardsLogic.AwardItem.ItemTypeEnum.eNull)
+			if (awardItem.mTypeEnum != ActivityUI_AwardsLogic.AwardItem.ItemTypeEnum.eNull)
 			{
-				switch (current.mTypeEnum)
+				switch (awardItem.mTypeEnum)
 				{
 				case ActivityUI_AwardsLogic.AwardItem.ItemTypeEnum.eMoney:
-					this.mItem[num].SetAwardMoney((int)current.mlItemType, (int)current.mlItemValue);
+					this.mItem[slotIndex].SetAwardMoney((int)awardItem.mlItemType, (int)awardItem.mlItemValue);
 					break;
 				case ActivityUI_AwardsLogic.AwardItem.ItemTypeEnum.eItem:
-					this.mItem[num].SetAwardItem((int)current.mlItemType, (int)current.mlItemValue);
+					this.mItem[slotIndex].SetAwardItem((int)awardItem.mlItemType, (int)awardItem.mlItemValue);
 					break;
 				case ActivityUI_AwardsLogic.AwardItem.ItemTypeEnum.eEquip:
-					this.mItem[num].SetAwardEquip((int)current.mlItemType, (int)current.mlItemValue);
+					this.mItem[slotIndex].SetAwardEquip((int)awardItem.mlItemType, (int)awardItem.mlItemValue);
 					break;
 				case ActivityUI_AwardsLogic.AwardItem.ItemTypeEnum.eAllianceMoney:
-					this.mItem[num].SetAllianceMoney((int)current.mlItemValue);
+					this.mItem[slotIndex].SetAllianceMoney((int)awardItem.mlItemValue);
 					break;
 				}
-				num++;
+				slotIndex++;
 			}
 		}
-		for (int i = num; i < this.mItem.Length; i++)
+		for (int i = slotIndex; i < this.mItem.Length; i++)
 		{
 			this.mItem[i].gameObject.SetActive(false);
 		}
