@@ -13,15 +13,14 @@ public class ServerActOpen
 		{
 			return false;
 		}
-		uint num = (uint)Player.ServerActOpenFlag;
-		int num2 = (int)type;
-		num >>= 32 - num2 - 1;
-		uint num3 = 4294967295u;
+		uint flags = (uint)Player.ServerActOpenFlag;
+		int typeIndex = (int)type;
+		flags >>= 32 - typeIndex - 1;
+		uint mask = uint.MaxValue;
 		// The mask becomes all ones except bit 0, so ~mask keeps only the lowest bit after the
 		// shift.
-		num3 <<= 1;
-		uint num4 = ~num3 & num;
-		return num4 == 1u;
+		mask <<= 1;
+		return (~mask & flags) == 1u;
 	}
 
 	public static bool ActCloseTips(ServerActOpenType type)
