@@ -45,19 +45,17 @@ public class NavigateDeploy : MonoBehaviour
 			MapDeployField field = Table<MapDeployField>.GetField((uint)this.deployID);
 			// Type 11 shows the PvP owner's name and level; type 5 marks the mine the player has
 			// captured; every other type hides the label.
-			if (field.DeployType == 11)
+			if (field.DeployType == (int)DEPLOY_TYPE.SPACE_PVP)
 			{
 				SpacePVPSimpleData simplePlayerByDeployID = SpacePVPMgr.Instance.GetSimplePlayerByDeployID((uint)this.deployID);
 				this.textLabel.text = string.Format(StrDicField.GetStr(STRDIC_TYPE.SpacePvpPlayerLabelFormat), simplePlayerByDeployID.m_szName, simplePlayerByDeployID.m_Level.ToString());
 				this.textLabel.MakePixelPerfect();
 			}
-			else if (field.DeployType == 5)
+			else if (field.DeployType == (int)DEPLOY_TYPE.MINING)
 			{
-				bool flag = this.CheckMining(field);
-				if (flag)
+				if (this.CheckMining(field))
 				{
-					string text = string.Format(StrDicField.GetStr(STRDIC_TYPE.MiningStarInfo), field.DeployName);
-					this.textLabel.text = text;
+					this.textLabel.text = string.Format(StrDicField.GetStr(STRDIC_TYPE.MiningStarInfo), field.DeployName);
 				}
 				else
 				{
@@ -145,8 +143,7 @@ public class NavigateDeploy : MonoBehaviour
 		if (0 < capturedMining)
 		{
 			MiningPointField field = Table<MiningPointField>.GetField((uint)capturedMining);
-			int num = (int)field.mMiningStarID;
-			if (num == mdf.ID)
+			if ((int)field.mMiningStarID == mdf.ID)
 			{
 				return true;
 			}
