@@ -1035,13 +1035,13 @@ public class ItemOperate
                 continue;
             }
 
-            int num = currencynum[i];
-            if (num > 0)
+            int spent = currencynum[i];
+            if (spent > 0)
             {
                 uint Value = GameConfigField.GetValue(GameConfigKeys.EquipLvUpRate);
                 // Upgrade refund is a percentage of spent currency, rounded down in integer math.
                 // Example: 250 spent at rate 40 gives 250*40/100 = 100.
-                Value = (uint)(num * Value / 100);
+                Value = (uint)(spent * Value / 100);
                 monyreturn[i] += (int)Value;
                 costAndgetList.AddMoney((CurrencyType)i, Value);
 
@@ -2063,13 +2063,13 @@ public class ItemOperate
                     continue;
                 }
 
-                int num = currencynum[i];
-                if (num > 0)
+                int spent = currencynum[i];
+                if (spent > 0)
                 {
                     // Same integer percentage as SellEquip; here the payout happens at once for
                     // each currency instead of after removal.
                     uint Value = GameConfigField.GetValue(GameConfigKeys.EquipLvUpRate);
-                    Value = (uint)(num * Value / 100);
+                    Value = (uint)(spent * Value / 100);
                     Player.PlayerBase.AddCurrency((CurrencyType)i, Value);
                     costAndgetList.AddMoney((CurrencyType)i, Value);
                 }
@@ -2153,11 +2153,11 @@ public class ItemOperate
                     continue;
                 }
 
-                int num = currencynum[i];
-                if (num > 0)
+                int spent = currencynum[i];
+                if (spent > 0)
                 {
                     int Value = (int)GameConfigField.GetValue(GameConfigKeys.EquipLvUpRate);
-                    Value = num * Value / 100;
+                    Value = spent * Value / 100;
                     AllCurrency[i] += Value;
                 }
             }
