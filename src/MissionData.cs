@@ -519,10 +519,10 @@ public class MissionData
             }
             else if (tab.mLittleType[i] == 3)
             {
-                int num = ItemOperate.GetItemNumByItemId((uint)tab.mPram[i]);
-                if (num > 0)
+                int itemCount = ItemOperate.GetItemNumByItemId((uint)tab.mPram[i]);
+                if (itemCount > 0)
                 {
-                    pMissionAct.m_Pram[i] += (uint)num;
+                    pMissionAct.m_Pram[i] += (uint)itemCount;
                     if (pMissionAct.m_Pram[i] >= tab.mPramCount[i])
                     {
                         pMissionAct.m_Pram[i] = (uint)tab.mPramCount[i];
@@ -605,8 +605,8 @@ public class MissionData
                 }
                 // Map IDs below 1000 are skipped and leave progress unchanged.
                 if (mapID < 1000) continue;
-                int num = FubenMgr.GetStarByFubenMapID(mapID);
-                if (num != 0)
+                int stars = FubenMgr.GetStarByFubenMapID(mapID);
+                if (stars != 0)
                 {
                     uint pomit = 0;
                     if (tab.mLittleType[i] == 8)
@@ -615,7 +615,7 @@ public class MissionData
                     }
                     else if (tab.mLittleType[i] == 22)
                     {
-                        pomit = (uint)num;
+                        pomit = (uint)stars;
                     }
                     else
                     {
@@ -631,8 +631,7 @@ public class MissionData
             }
             else if (tab.mLittleType[i] == 26)
             {
-                int num = Player.PlayerBase.GetPlayerParam(GameMD.MD_INVITE_NUM);
-                if (num !=0)
+                if (Player.PlayerBase.GetPlayerParam(GameMD.MD_INVITE_NUM) !=0)
                 {
                     pMissionAct.m_Pram[i] = (uint)tab.mPramCount[i];
                 }
