@@ -89,13 +89,13 @@ public class AllianceBuildUI : MonoBehaviour
         SetShowBtn((nLogicDay == nCurDay) ? false : true);
         
         
-        string str0 = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNeedItemTips).mStrContent;
-        string str1 = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNeedTokenTips).mStrContent;
-        string str2 = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNeedMoneyTips).mStrContent;
+        string strNeedItem = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNeedItemTips).mStrContent;
+        string strNeedToken = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNeedTokenTips).mStrContent;
+        string strNeedMoney = Table<StrDicField>.GetField((int)STRDIC_TYPE.AllianceNeedMoneyTips).mStrContent;
 
-        mNeedItemLabel.text = str0 + " x " + GameConfigField.GetValue(GameConfigKeys.AlliancePointItem);
-        mNeedTokenLabel.text = str1 + " x " + GameConfigField.GetValue(GameConfigKeys.AlliancePointToken);
-        mNeedMoneyLable.text = str2 + " x "+ GameConfigField.GetValue(GameConfigKeys.AlliancePointMoney);
+        mNeedItemLabel.text = strNeedItem + " x " + GameConfigField.GetValue(GameConfigKeys.AlliancePointItem);
+        mNeedTokenLabel.text = strNeedToken + " x " + GameConfigField.GetValue(GameConfigKeys.AlliancePointToken);
+        mNeedMoneyLable.text = strNeedMoney + " x "+ GameConfigField.GetValue(GameConfigKeys.AlliancePointMoney);
 
         mItemTips.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.AlliancePointItem).mStrContent;
         mTokenTips.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.AlliancePointToken).mStrContent;
