@@ -186,8 +186,7 @@ public class AlliancePropManager : Singleton<AlliancePropManager>
         // enough personal points".
         if(mMsgData.m_uProp < mNeedCount)
         { 
-            string str0 = StrDicField.GetStr(STRDIC_TYPE.AllPropExpPoolNotEnouth);
-            CommonTip.PushMsg(str0);
+            CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.AllPropExpPoolNotEnouth));
             return;
         }
         uint pointCount = 0;
@@ -201,8 +200,7 @@ public class AlliancePropManager : Singleton<AlliancePropManager>
         }
         if (pointCount < mNeedCount)
         {
-            string str0 = StrDicField.GetStr(STRDIC_TYPE.AllPropSelfExpNotEnough);
-            CommonTip.PushMsg(str0);
+            CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.AllPropSelfExpNotEnough));
             return;
         }
         // Generic failure when neither the pool nor the personal points explain the rejection.
