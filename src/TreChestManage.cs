@@ -336,8 +336,8 @@ public class TreChestManage : MonoBehaviour
 
 		//若果地图上空位置数量小于生成宝箱数量，则从宝箱数据中删除对应数量的宝箱数量
 		if(TabList.Count > dtListTemp.Count) {
-			int num = TabList.Count - dtListTemp.Count;
-			for (int i1 = 0; i1 < num; i1++)
+			int excess = TabList.Count - dtListTemp.Count;
+			for (int i1 = 0; i1 < excess; i1++)
 			{
 				TabList.RemoveAt(TabList.Count - 1);
 			}

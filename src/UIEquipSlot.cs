@@ -145,11 +145,11 @@ public class UIEquipSlot : MonoBehaviour
 
             {
                 // The potential icon comes from the equip's upgrade capability value.
-                int num = ItemOperate.GetEquipLvUpCapable(item);
+                int capable = ItemOperate.GetEquipLvUpCapable(item);
                 string altasname = string.Empty;
                 string spr = string.Empty;
                 string messagebox = string.Empty;
-                ItemOperate.GetEquipCapableAtlas(num, out altasname, out spr, out messagebox);
+                ItemOperate.GetEquipCapableAtlas(capable, out altasname, out spr, out messagebox);
 
                 SpriteLoader loader = potential.GetComponent<SpriteLoader>();
                 if (null == loader)
