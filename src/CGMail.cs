@@ -37,8 +37,7 @@ public class CGMail : Message
                 {
                     // The count is cast to ushort, so more than 65535 entries would wrap and no
                     // longer match the entries that follow.
-                    ushort num = (ushort)mMailDesc.Count;
-                    s.PushSendBuffer(num);
+                    s.PushSendBuffer((ushort)mMailDesc.Count);
 
                     foreach (MailStateDesc oMailState in mMailDesc)
                     {

@@ -44,9 +44,8 @@ public class TechLevelUpField : Field
 			miNeedItemID = int.Parse(fields[6]);
 			miNeedItemCount = int.Parse(fields[7]);
 
-			int flag = int.Parse(fields[8]);
 			// Only the exact value 1 enables auto level-up; any other number means off.
-			mbAutoLvUp = flag == 1;
+			mbAutoLvUp = int.Parse(fields[8]) == 1;
 		}
 		catch (Exception ex)
 		{
