@@ -105,8 +105,7 @@ public class MailListUIMailSysTemplete : MonoBehaviour {
         {
             if (mSysCommonMail.HaveAttach() && mSysCommonMail.GetMailState() != eMailState.Takeed)
             {
-                string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.AskDelAttachMail).mStrContent;
-                AgainToVerify.ShowVerifyInfo(str, CallBackDelCommonSys, SettingMgr.PlayFlag.Play_DelMail);
+                AgainToVerify.ShowVerifyInfo(Table<StrDicField>.GetField((int)STRDIC_TYPE.AskDelAttachMail).mStrContent, CallBackDelCommonSys, SettingMgr.PlayFlag.Play_DelMail);
             }
             else
             {

@@ -409,8 +409,7 @@ public class SpaceFlightMainUI : MonoBehaviour
     {
         if (Player.PlayerBase.muLevel < GameConfigField.GetValue(GameConfigKeys.BattleDisposeOpenLv))
         {
-            string str = string.Format(StrDicField.GetStr(STRDIC_TYPE.LevelOpenFunction), GameConfigField.GetValue(GameConfigKeys.BattleDisposeOpenLv));
-            CommonTip.PushMsg(str);
+            CommonTip.PushMsg(string.Format(StrDicField.GetStr(STRDIC_TYPE.LevelOpenFunction), GameConfigField.GetValue(GameConfigKeys.BattleDisposeOpenLv)));
             return;
         }
         HomeUIDispose dispose = new HomeUIDispose();

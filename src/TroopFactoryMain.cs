@@ -506,8 +506,7 @@ public partial class TroopFactoryMain : MonoBehaviour
             // shown instead.
             if (mCanMakeFragTypeList.Count == 0)
             {
-                string str = Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryNoFrag).mStrContent;
-                CommonTip.PushMsg(str);
+                CommonTip.PushMsg(Table<StrDicField>.GetField((int)STRDIC_TYPE.TroopFactoryNoFrag).mStrContent);
 				
                 return false;
             }
@@ -619,8 +618,7 @@ public partial class TroopFactoryMain : MonoBehaviour
     {
         foreach (GameObject uiObj in mTroopUIList)
         {
-            TroopFactoryTroopListTemplete temp = uiObj.GetComponent<TroopFactoryTroopListTemplete>();
-            temp.CheckImgState();
+            uiObj.GetComponent<TroopFactoryTroopListTemplete>().CheckImgState();
         }
     }
 
