@@ -1928,13 +1928,13 @@ public class BG_BattleManager
 	/// <returns></returns>
 	public bool CalAwardAddToPlayer(BG_BattleValuate valuate, BattlePlayerData pData)
 	{
-		ushort randNum = (ushort)RandomPro.GetRand(0, 0, 100);
+		ushort randNum = (ushort)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, 100);
 		ushort nShinnyNum = GetShinnyNum(randNum);//闪亮敌人数量
 
         bool[] nShinnyArray = new bool[8];
         ushort[] nDistribution = new ushort[8];
         for (int i = 0; i < 8; i++) {
-            nDistribution[i] = (ushort)RandomPro.GetRand(0, 0, 100);
+            nDistribution[i] = (ushort)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, 100);
         }
 
         ushort nLastTag = 255;
@@ -2121,7 +2121,7 @@ public class BG_BattleManager
         if (uMaxDropSum == 0) {
             uRandValue = 0;
         } else {
-            uRandValue = (uint)RandomPro.GetRand(0, 1, (int)uMaxDropSum);
+            uRandValue = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 1, (int)uMaxDropSum);
         }
 
         uint nBigCount = 0;
@@ -2204,13 +2204,13 @@ public class BG_BattleManager
 
 		MonsterTeamField pMonsTeam = Table<MonsterTeamField>.GetField(aiDeployID);
 		// 随机
-		ushort randNum = (ushort)RandomPro.GetRand(0, 0, 100);
+		ushort randNum = (ushort)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, 100);
 		ushort nShinnyNum = GetShinnyNum(randNum);
 
 		bool[] nShinnyArray = new bool[8];
 		ushort[] nDistribution = new ushort[8];
 		for ( int i = 0; i < 8; i++ ) {
-			nDistribution[i] = (ushort)RandomPro.GetRand(0, 0, 100);
+			nDistribution[i] = (ushort)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, 100);
 		}
 
 		ushort nLastTag = 255;

@@ -5,7 +5,7 @@ public class CGGMCommand : Message
 {
 	private string mstrContent = string.Empty;
 	
-	public CGGMCommand() : base( 128 )
+	public CGGMCommand() : base( (ushort)MsgDef.CGGMCommand )
 	{
 	}
 	

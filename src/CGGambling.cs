@@ -17,7 +17,7 @@ public class CGGambling : Message
 	private byte	mbyOpType;
 	private uint	muSendTime;
 
-	public CGGambling() : base( 169 ) { }
+	public CGGambling() : base( (ushort)MsgDef.CGGambling ) { }
 
 	public override void ToBuffer(Session s)
 	{

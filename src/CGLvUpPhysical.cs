@@ -4,7 +4,7 @@ using System;
 /// </summary>
 public class CGLvUpPhysical : Message
 {
-    public CGLvUpPhysical() : base( 113 ){}
+    public CGLvUpPhysical() : base( (ushort)MsgDef.CGLvUpPhysical ){}
     public override void ToBuffer(Session s)
     {
 						s.PushSendBuffer(mTime);

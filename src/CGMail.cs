@@ -17,7 +17,7 @@ public class CGMail : Message
     public MsgMailWrite mMailWrite = new MsgMailWrite();
     public List<MailStateDesc> mMailDesc = new List<MailStateDesc>();
 
-    public CGMail(): base(54)
+    public CGMail(): base((ushort)MsgDef.CGMail)
 	{}
 
     public override void ToBuffer(Session s)

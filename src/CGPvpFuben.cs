@@ -19,7 +19,7 @@ public class CGPvpFuben : Message
 	private uint	muSendTime;
 	private int		miStep;
 
-	public CGPvpFuben() : base( 135 ) { }
+	public CGPvpFuben() : base( (ushort)MsgDef.CGPvpFuben ) { }
 
 	public override void ToBuffer(Session s)
 	{

@@ -29,7 +29,7 @@ public class CGRelation : Message
     /// </summary>
     private HashSet<UInt32> mRqUpdateFriends = new HashSet<UInt32>();
 
-    public CGRelation() : base(42) {}
+    public CGRelation() : base((ushort)MsgDef.CGRelation) {}
 
     public override void ToBuffer(Session s)
     {

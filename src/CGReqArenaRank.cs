@@ -11,7 +11,7 @@ public class CGReqArenaRank : Message
         mbySpeRq = (byte)(abSpe ? 1 : 0);
     }
 
-	public CGReqArenaRank() : base(109)	{}
+	public CGReqArenaRank() : base((ushort)MsgDef.CGReqArenaOldRank)	{}
 
     public override void ToBuffer(Session s)
 	{

@@ -16,7 +16,7 @@ public class CGReqSail : Message
 	private UInt32	mTime;
 	private UInt16	mTargetID;
 
-	public CGReqSail() : base( 29 ) { }
+	public CGReqSail() : base( (ushort)MsgDef.CGReqSail ) { }
 
 	public override void ToBuffer( Session s )
 	{

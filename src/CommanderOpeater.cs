@@ -560,7 +560,7 @@ public class CommanderOpeater
             pkAttr = Table<BattleEyeAttrField>.GetField(nEyeIndex);
             // Uses the same weighted scheme as in DelCommander: the first attribute whose running
             // rate sum reaches the roll is chosen.
-            rand = (uint)RandomPro.GetRand(2, 1, pkAttr.mAllRate);
+            rand = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_REFRSH_BATTLE_EYE, 1, pkAttr.mAllRate);
             sum = 0;
             foreach (EyeAttr eyeAttr in pkAttr.mEyeAttr)
             {
@@ -575,7 +575,7 @@ public class CommanderOpeater
                     // A second weighted roll over 0..100 picks a value band, then the value is
                     // rolled inside that band. If the band rates add up to less than the roll, the
                     // attribute is set but its value is not.
-                    nRandRate = RandomPro.GetRand(2, 0, 100);
+                    nRandRate = RandomPro.GetRand((uint)RandomSeedType.eRST_REFRSH_BATTLE_EYE, 0, 100);
                     nRateSum = 0;
                     for (int j = 0; j < eyeAttr.mValue.Count; ++j)
                     {
@@ -586,7 +586,7 @@ public class CommanderOpeater
                         }
                         else
                         {
-                            pCommander.mBattleEyeAttr[i].mValue = (ushort)RandomPro.GetRand(2, eyeAttr.mValue[j].mMin, eyeAttr.mValue[j].mMax);
+                            pCommander.mBattleEyeAttr[i].mValue = (ushort)RandomPro.GetRand((uint)RandomSeedType.eRST_REFRSH_BATTLE_EYE, eyeAttr.mValue[j].mMin, eyeAttr.mValue[j].mMax);
                             break;
                         }
                     }
@@ -620,7 +620,7 @@ public class CommanderOpeater
         {
             // A roll beyond the sum of the rates leaves that offer empty, so the pool can end up
             // with fewer than three entries.
-            int nRand = RandomPro.GetRand(1, 1, nMaxRate);
+            int nRand = RandomPro.GetRand((uint)RandomSeedType.eRST_REFRSH_COMMANDER, 1, nMaxRate);
             int nSum = 0;
             CommanderArchive btCommander = null;
             foreach (CommanderRecruitField kCommanderRecruitField in Table<CommanderRecruitField>.GetElemAt())
@@ -1232,7 +1232,7 @@ public class CommanderOpeater
         if (ItemOperate.ModifyItemNum((nItemID), (uint)kCmdComposeField.mCost[nIdx]))
         {
             //合成
-            int nRandIdx = RandomPro.GetRand(1, 0, kCmdComposeField.mCommanderIDList[nIdx].mID.Count - 1);
+            int nRandIdx = RandomPro.GetRand((uint)RandomSeedType.eRST_REFRSH_COMMANDER, 0, kCmdComposeField.mCommanderIDList[nIdx].mID.Count - 1);
             int nCommanderID = kCmdComposeField.mCommanderIDList[nIdx].mID[nRandIdx];
             CommanderArchive arch = AddNewCommander((uint)nCommanderID);
 

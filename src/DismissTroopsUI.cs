@@ -192,7 +192,7 @@ public class DismissTroopsUI : MonoBehaviour {
 		if (null != tarch && nCurCount <= tarch.muTroopsNum) {
 			Player.SendMessage (new CGHomeMsg () { Type = (byte)CGHomeType.CG_DismissTroops, TroopsType = tarch.muTroopsType, TroopsCount = (ushort)nCurCount });
 			
-			CommonTip.PushMsg (Table<StrDicField>.GetField (464).mStrContent);
+			CommonTip.PushMsg (Table<StrDicField>.GetField ((int)STRDIC_TYPE.DismissTroopsSucc).mStrContent);
 			
 			//扣除士兵
 			TroopInterface.DecreaseTroop (tarch.muTroopsType, nCurCount);

@@ -4,7 +4,7 @@ using UnityEngine;
 /// </summary>
 public class GCAllianceFuben : Message
 {
-    public GCAllianceFuben() : base(146){}
+    public GCAllianceFuben() : base((ushort)MsgDef.GCAllianceFuben){}
     public override Message CreateMessage() { return new GCAllianceFuben(); }
 
     public override void FromBuffer(Session s)

@@ -28,7 +28,7 @@ public class GCTeamData : Message
 	private uint[] mTroops = new uint[PlayerTeamData.MAX_PLAYER_FIGHTING_NUM];
 
 	public GCTeamData()
-		: base(57)
+		: base((ushort)MsgDef.GCTeamData)
 	{
 	}
 

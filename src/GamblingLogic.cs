@@ -329,7 +329,7 @@ public class GamblingLogic : Singleton<GamblingLogic>
             if (listRet.Count >= liNum) break;
 
             // The index is removed after being chosen, so no pool repeats within one call.
-            int iRanIdx = (int)RandomPro.GetRand(0, 0, listIdx.Count - 1);
+            int iRanIdx = (int)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, listIdx.Count - 1);
 
             int iIdx = listIdx[iRanIdx];
             listIdx.Remove(iIdx);

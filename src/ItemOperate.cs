@@ -664,7 +664,7 @@ public class ItemOperate
     static private uint CalcEquipRandAttr(EquipRandAttr RandAttr)
     {
         int nDeno = (int)GameConfigField.GetValue(GameConfigKeys.EquipRandDenominator);
-		int iPro = RandomPro.GetRand(0, 0,nDeno);
+		int iPro = RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0,nDeno);
         // Probability 0 always means no attribute. Otherwise the attribute appears when the roll
         // in the range up to the configured denominator does not exceed mProbability. Example:
         // with denominator 10000 and probability 2500, about a quarter of rolls pass, depending on
@@ -673,7 +673,7 @@ public class ItemOperate
         {
             return 0;
         }
-        return (uint)RandomPro.GetRand(0, RandAttr.mMinValue, RandAttr.mMaxValue);
+        return (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, RandAttr.mMinValue, RandAttr.mMaxValue);
     }
 
     /// <summary>

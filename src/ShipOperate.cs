@@ -279,12 +279,12 @@ public class ShipOperate
         ShipArchive sp = new ShipArchive();
         sp.muShipGUID.Value = Player.PlayerBase.GetNextGUID();
         sp.muShipType = nTabID;
-        sp.muShoot = (uint)RandomPro.GetRand(0, 0, tabdata.mFloatHit);
-        sp.muMiss = (uint)RandomPro.GetRand(0, 0, tabdata.mFloatMiss);
-        sp.muAttack = (uint)RandomPro.GetRand(0, 0, tabdata.mFloatAttack);
-        sp.muDefence = (uint)RandomPro.GetRand(0, 0, tabdata.mFloatDefence);
-        sp.muShield = (uint)RandomPro.GetRand(0, 0, tabdata.mFloatHp);
-        sp.muSpeed = (uint)RandomPro.GetRand(0, 0, tabdata.mFloatSpeed);
+        sp.muShoot = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, tabdata.mFloatHit);
+        sp.muMiss = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, tabdata.mFloatMiss);
+        sp.muAttack = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, tabdata.mFloatAttack);
+        sp.muDefence = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, tabdata.mFloatDefence);
+        sp.muShield = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, tabdata.mFloatHp);
+        sp.muSpeed = (uint)RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN, 0, tabdata.mFloatSpeed);
         Debug.Log("New Ship: GUID= " + sp.muShipGUID.Value + " shoot=" + sp.muShoot + " miss=" + sp.muMiss + " attack=" + sp.muAttack + " defence=" + sp.muDefence + " hp=" + sp.muShield + " speed" + sp.muSpeed);
         return sp;
     }

@@ -140,7 +140,7 @@ public class SpaceFlight_Pause : MonoBehaviour
 		
 		ibt.UpdateImage ();
 
-		buttonLabel.text = Table<StrDicField>.GetField (213).mStrContent;
+		buttonLabel.text = Table<StrDicField>.GetField ((int)STRDIC_TYPE.MainShipContinue).mStrContent;
 	}
 
 	void SetPauseImage ()
@@ -152,7 +152,7 @@ public class SpaceFlight_Pause : MonoBehaviour
 		
 		ibt.UpdateImage ();
 
-		buttonLabel.text = Table<StrDicField>.GetField (212).mStrContent;
+		buttonLabel.text = Table<StrDicField>.GetField ((int)STRDIC_TYPE.MainShipPause).mStrContent;
 	}	
 
 	void SendSailPauseMsg ()

@@ -111,7 +111,7 @@ public class StageBuffUIBuyRandomTemplete : MonoBehaviour
     {
         // Walks cumulative weights until they reach the roll; returns MaxValue if the roll exceeds
         // them all.
-        int randRate = RandomPro.GetRand(0,1,mRandomLotter.GetAllRandom());
+        int randRate = RandomPro.GetRand((uint)RandomSeedType.eRST_COMMEN,1,mRandomLotter.GetAllRandom());
 
         int rRate = 0;
         uint randBuff = uint.MaxValue;//最大为异常
