@@ -143,125 +143,124 @@ public class MagicTechAddEquipUI : MonoBehaviour
         UIResHelper.SetSpriteImg(this.imgEquipIcon, field.mEquipAltasName, field.mImageName);
         int equipLvUpCapable = ItemOperate.GetEquipLvUpCapable(equipArchive);
         string pathname = string.Empty;
-        string text = string.Empty;
-        string text2 = string.Empty;
-        ItemOperate.GetEquipCapableAtlas(equipLvUpCapable, out pathname, out text, out text2);
-        UIResHelper.SetSpriteImg(this.potential.GetComponent<UISprite>(), pathname, text);
+        string spriteName = string.Empty;
+        string capableValue = string.Empty;
+        ItemOperate.GetEquipCapableAtlas(equipLvUpCapable, out pathname, out spriteName, out capableValue);
+        UIResHelper.SetSpriteImg(this.potential.GetComponent<UISprite>(), pathname, spriteName);
         // Lock shows when the equipment's use level exceeds the player's level.
         this.objUpLock.SetActive(field.mUseLevel > Player.PlayerBase.muLevel);
         this.labelUpEquipGrade.text = field.mEquipGradeLv;
         this.labelEquipName.text = field.mColor + field.mEquipName;
         this.labelEquipLv.text = string.Empty + field.mUseLevel;
         // Slot names rely on consecutive string ids from 91 by equipment type.
-        string mStrContent = Table<StrDicField>.GetField(91 + field.mEquipType).mStrContent;
-        this.labelEquipPosName.text = mStrContent;
+        this.labelEquipPosName.text = Table<StrDicField>.GetField((int)STRDIC_TYPE.EquipPos1 + field.mEquipType).mStrContent;
         this.ClearEquipAttr();
         int idx = 0;
-        int num = 0;
+        int attrIdx = 0;
         // Displayed stats are the archive's own value plus the table base; only non-zero sums take
         // a row. The shield sum is drawn with stat kind 4, the max HP name and colour.
         if (equipArchive.mShoot + field.mShoot != 0)
         {
-            this.SetEquipAttrInfo(idx++, num, equipArchive.mShoot + field.mShoot);
+            this.SetEquipAttrInfo(idx++, attrIdx, equipArchive.mShoot + field.mShoot);
         }
-        num++;
+        attrIdx++;
         if (equipArchive.mMiss + field.mMiss != 0)
         {
-            this.SetEquipAttrInfo(idx++, num, equipArchive.mMiss + field.mMiss);
+            this.SetEquipAttrInfo(idx++, attrIdx, equipArchive.mMiss + field.mMiss);
         }
-        num++;
+        attrIdx++;
         if (equipArchive.mAttack + field.mAttack != 0)
         {
-            this.SetEquipAttrInfo(idx++, num, equipArchive.mAttack + field.mAttack);
+            this.SetEquipAttrInfo(idx++, attrIdx, equipArchive.mAttack + field.mAttack);
         }
-        num++;
+        attrIdx++;
         if (equipArchive.mDefence + field.mDefence != 0)
         {
-            this.SetEquipAttrInfo(idx++, num, equipArchive.mDefence + field.mDefence);
+            this.SetEquipAttrInfo(idx++, attrIdx, equipArchive.mDefence + field.mDefence);
         }
-        num++;
+        attrIdx++;
         if (equipArchive.mShield + field.mShield != 0)
         {
-            this.SetEquipAttrInfo(idx++, num, equipArchive.mShield + field.mShield);
+            this.SetEquipAttrInfo(idx++, attrIdx, equipArchive.mShield + field.mShield);
         }
-        num++;
+        attrIdx++;
         if (equipArchive.mSpeed + field.mSpeed != 0)
         {
-            this.SetEquipAttrInfo(idx++, num, equipArchive.mSpeed + field.mSpeed);
+            this.SetEquipAttrInfo(idx++, attrIdx, equipArchive.mSpeed + field.mSpeed);
         }
-        num++;
+        attrIdx++;
         if (equipArchive.mCrit + field.mCrit != 0)
         {
-            this.SetEquipAttrInfo(idx++, num, equipArchive.mCrit + field.mCrit);
+            this.SetEquipAttrInfo(idx++, attrIdx, equipArchive.mCrit + field.mCrit);
         }
-        num++;
+        attrIdx++;
         if (equipArchive.mCritDamage + field.mCritDamage != 0)
         {
-            this.SetEquipAttrInfo(idx++, num, equipArchive.mCritDamage + field.mCritDamage);
+            this.SetEquipAttrInfo(idx++, attrIdx, equipArchive.mCritDamage + field.mCritDamage);
         }
-        num++;
+        attrIdx++;
         this.ClearEquipTechAttr();
         // 0 means no enchantment; then the tech stat rows stay empty.
         if (equipArchive.mMagicAdd > 0u)
         {
             idx = 0;
-            num = 0;
-            MagicAddField field2 = Table<MagicAddField>.GetField(equipArchive.mMagicAdd);
-            if (field2.miHit != 0)
+            attrIdx = 0;
+            MagicAddField techField = Table<MagicAddField>.GetField(equipArchive.mMagicAdd);
+            if (techField.miHit != 0)
             {
-                this.SetEquipTechAttrInfo(idx++, num, field2.miHit);
+                this.SetEquipTechAttrInfo(idx++, attrIdx, techField.miHit);
             }
-            num++;
-            if (field2.miMiss != 0)
+            attrIdx++;
+            if (techField.miMiss != 0)
             {
-                this.SetEquipTechAttrInfo(idx++, num, field2.miMiss);
+                this.SetEquipTechAttrInfo(idx++, attrIdx, techField.miMiss);
             }
-            num++;
-            if (field2.miAttack != 0)
+            attrIdx++;
+            if (techField.miAttack != 0)
             {
-                this.SetEquipTechAttrInfo(idx++, num, field2.miAttack);
+                this.SetEquipTechAttrInfo(idx++, attrIdx, techField.miAttack);
             }
-            num++;
-            if (field2.miDefence != 0)
+            attrIdx++;
+            if (techField.miDefence != 0)
             {
-                this.SetEquipTechAttrInfo(idx++, num, field2.miDefence);
+                this.SetEquipTechAttrInfo(idx++, attrIdx, techField.miDefence);
             }
-            num++;
-            if (field2.miMaxHp != 0)
+            attrIdx++;
+            if (techField.miMaxHp != 0)
             {
-                this.SetEquipTechAttrInfo(idx++, num, field2.miMaxHp);
+                this.SetEquipTechAttrInfo(idx++, attrIdx, techField.miMaxHp);
             }
-            num++;
-            if (field2.miSpeed != 0)
+            attrIdx++;
+            if (techField.miSpeed != 0)
             {
-                this.SetEquipTechAttrInfo(idx++, num, field2.miSpeed);
+                this.SetEquipTechAttrInfo(idx++, attrIdx, techField.miSpeed);
             }
-            num++;
-            if (field2.miCrit != 0)
+            attrIdx++;
+            if (techField.miCrit != 0)
             {
-                this.SetEquipTechAttrInfo(idx++, num, field2.miCrit);
+                this.SetEquipTechAttrInfo(idx++, attrIdx, techField.miCrit);
             }
-            num++;
-            if (field2.miCritDamage != 0)
+            attrIdx++;
+            if (techField.miCritDamage != 0)
             {
-                this.SetEquipTechAttrInfo(idx++, num, field2.miCritDamage);
+                this.SetEquipTechAttrInfo(idx++, attrIdx, techField.miCritDamage);
             }
-            num++;
-            if (field2.miVampire != 0)
+            attrIdx++;
+            if (techField.miVampire != 0)
             {
-                this.SetEquipTechAttrInfo(idx++, num, field2.miVampire);
+                this.SetEquipTechAttrInfo(idx++, attrIdx, techField.miVampire);
             }
-            num++;
+            attrIdx++;
         }
     }
 
     private void RefreshTechInfo()
     {
-        int num = this.miCurSelTechId % 100;
+        int techLv = this.miCurSelTechId % 100;
         for (int i = 0; i < this.objUpStarArray.Length; i++)
         {
             // Shows as many stars as the level digits, e.g. id 1203 lights stars 0 to 2.
-            if (i <= num - 1)
+            if (i <= techLv - 1)
             {
                 this.objUpStarArray[i].SetActive(true);
             }
@@ -275,52 +274,52 @@ public class MagicTechAddEquipUI : MonoBehaviour
         UIResHelper.SetSpriteImg(this.imgTechIcon, field.mstrImgSet, field.mstrImg);
         this.ClearTechAttrInfo();
         int idx = 0;
-        int num2 = 0;
+        int attrIdx = 0;
         if (field.miHit != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miHit);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miHit);
         }
-        num2++;
+        attrIdx++;
         if (field.miMiss != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miMiss);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miMiss);
         }
-        num2++;
+        attrIdx++;
         if (field.miAttack != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miAttack);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miAttack);
         }
-        num2++;
+        attrIdx++;
         if (field.miDefence != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miDefence);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miDefence);
         }
-        num2++;
+        attrIdx++;
         if (field.miMaxHp != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miMaxHp);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miMaxHp);
         }
-        num2++;
+        attrIdx++;
         if (field.miSpeed != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miSpeed);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miSpeed);
         }
-        num2++;
+        attrIdx++;
         if (field.miCrit != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miCrit);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miCrit);
         }
-        num2++;
+        attrIdx++;
         if (field.miCritDamage != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miCritDamage);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miCritDamage);
         }
-        num2++;
+        attrIdx++;
         if (field.miVampire != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miVampire);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miVampire);
         }
-        num2++;
+        attrIdx++;
     }
 
     private void RefreshCostInfo()
@@ -369,7 +368,7 @@ public class MagicTechAddEquipUI : MonoBehaviour
         }
         EquipArchive equipArchive = this.GetEquipArchive(this.miEquipGuid);
         EquipField field = Table<EquipField>.GetField(equipArchive.mEquipTabID);
-        int num = 0;
+        int techObjIdx = 0;
         foreach (MagicAddOpenField current in Table<MagicAddOpenField>.GetElemAt())
         {
             int miID = current.miID;
@@ -377,12 +376,12 @@ public class MagicTechAddEquipUI : MonoBehaviour
             {
                 // Only owned technologies appear, at their current level, and only those whose row
                 // targets this equipment's slot.
-                int num2 = miID * 100 + (int)HomeDataSource.Technologys[miID].muTechnologyLevel;
-                MagicAddField field2 = Table<MagicAddField>.GetField(num2);
-                if (field2.miEquipPos == field.mEquipType)
+                int techId = miID * 100 + (int)HomeDataSource.Technologys[miID].muTechnologyLevel;
+                MagicAddField techField = Table<MagicAddField>.GetField(techId);
+                if (techField.miEquipPos == field.mEquipType)
                 {
                     GameObject gameObject = null;
-                    if (num >= this.mTechObjList.Count)
+                    if (techObjIdx >= this.mTechObjList.Count)
                     {
                         gameObject = NGUITools.AddChild(this.objPanelFather, this.objPanelTemplate);
                         gameObject.transform.localPosition = this.objPanelTemplate.transform.localPosition;
@@ -390,15 +389,15 @@ public class MagicTechAddEquipUI : MonoBehaviour
                     }
                     else
                     {
-                        gameObject = this.mTechObjList[num];
+                        gameObject = this.mTechObjList[techObjIdx];
                     }
                     MagicAddTAddTech component = gameObject.GetComponent<MagicAddTAddTech>();
-                    component.SetInfo(num2, new MagicAddTAddTech.CallBackFun(this.SetSelTechCallBack), true);
+                    component.SetInfo(techId, new MagicAddTAddTech.CallBackFun(this.SetSelTechCallBack), true);
                     gameObject.SetActive(true);
-                    num++;
+                    techObjIdx++;
                     // Add throws on a duplicate row id, so each open entry must map to a distinct
                     // technology.
-                    this.mTechDic.Add(num2, component);
+                    this.mTechDic.Add(techId, component);
                 }
             }
         }
@@ -416,51 +415,51 @@ public class MagicTechAddEquipUI : MonoBehaviour
         {
             NGUITools.Destroy(componentsInChildren[i].gameObject);
         }
-        long num = 0L;
+        long firstGuid = 0L;
         List<long> list = new List<long>();
         // Worn mode lists the main ship's equipment; owned mode lists the whole inventory. Empty
         // slots with guid 0 are skipped.
         if (this.mbShowWearEquip)
         {
             ShipArchive mainShip = Player.GetMainShip(Player.MainShipGuid);
-            foreach (GUID current in mainShip.mEquipGUID)
+            foreach (GUID slotGuid in mainShip.mEquipGUID)
             {
-                if (current.Value > 0L)
+                if (slotGuid.Value > 0L)
                 {
-                    list.Add(current.Value);
+                    list.Add(slotGuid.Value);
                 }
             }
         }
         else
         {
-            foreach (EquipArchive current2 in ItemOperate.Equips.Values)
+            foreach (EquipArchive equip in ItemOperate.Equips.Values)
             {
-                if (current2.mEquipGUID.Value > 0L)
+                if (equip.mEquipGUID.Value > 0L)
                 {
-                    list.Add(current2.mEquipGUID.Value);
+                    list.Add(equip.mEquipGUID.Value);
                 }
             }
         }
         this.mEquipDic.Clear();
-        foreach (long current3 in list)
+        foreach (long equipGuid in list)
         {
-            if (current3 <= 0L)
+            if (equipGuid <= 0L)
             {
                 continue;
             }
             GameObject gameObject = NGUITools.AddChild(this.objPanelFatherEquip, this.objPanelTemplateEquip);
             gameObject.transform.localPosition = this.objPanelTemplateEquip.transform.localPosition;
             MagicAddTAddEquip component = gameObject.GetComponent<MagicAddTAddEquip>();
-            component.SetInfo(current3, new MagicAddTAddEquip.CallBackFun(this.SetSelEquipCallBack));
+            component.SetInfo(equipGuid, new MagicAddTAddEquip.CallBackFun(this.SetSelEquipCallBack));
             gameObject.SetActive(true);
-            this.mEquipDic.Add(current3, component);
+            this.mEquipDic.Add(equipGuid, component);
             // The first listed equipment becomes the default selection; 0 when the list is empty.
-            if (num == 0L)
+            if (firstGuid == 0L)
             {
-                num = current3;
+                firstGuid = equipGuid;
             }
         }
-        this.SetSelEquip(num);
+        this.SetSelEquip(firstGuid);
         this.objPanelFatherEquip.GetComponent<UIDraggablePanel>().verticalScrollBar.scrollValue = 0f;
         this.objPanelFatherEquip.GetComponent<UITable>().repositionNow = true;
     }
@@ -584,35 +583,35 @@ public class MagicTechAddEquipUI : MonoBehaviour
     /// </summary>
     private void SetAttrInfo(UILabel[] nameLabelArr, UILabel[] valueLabelArr, int idx, int attrIdx, int nvalue)
     {
-        string text = string.Empty;
-        string text2 = string.Empty;
-        float num = (float)nvalue * 1f;
+        string attrName = string.Empty;
+        string unit = string.Empty;
+        float value = (float)nvalue * 1f;
         STRDIC_TYPE stringtype = STRDIC_TYPE.CommonLimitTime;
         BasePropertyType propertytype = BasePropertyType.ePROYERTY_INVALID;
         switch (attrIdx)
         {
             case 0:
-                num = (float)Mathf.CeilToInt(num / 10f);
-                stringtype = (STRDIC_TYPE)(28 + attrIdx);
+                value = (float)Mathf.CeilToInt(value / 10f);
+                stringtype = STRDIC_TYPE.Hit + attrIdx;
                 propertytype = BasePropertyType.ePROYERTY_HIT;
-                text2 = "%";
+                unit = "%";
                 break;
             case 1:
-                num = (float)Mathf.CeilToInt(num / 10f);
-                stringtype = (STRDIC_TYPE)(28 + attrIdx);
+                value = (float)Mathf.CeilToInt(value / 10f);
+                stringtype = STRDIC_TYPE.Hit + attrIdx;
                 propertytype = BasePropertyType.ePROYERTY_MISS;
-                text2 = "%";
+                unit = "%";
                 break;
             case 2:
-                stringtype = (STRDIC_TYPE)(28 + attrIdx);
+                stringtype = STRDIC_TYPE.Hit + attrIdx;
                 propertytype = BasePropertyType.ePROYERTY_ATTACK;
                 break;
             case 3:
-                stringtype = (STRDIC_TYPE)(28 + attrIdx);
+                stringtype = STRDIC_TYPE.Hit + attrIdx;
                 propertytype = BasePropertyType.ePROYERTY_DEFENCE;
                 break;
             case 4:
-                stringtype = (STRDIC_TYPE)(28 + attrIdx);
+                stringtype = STRDIC_TYPE.Hit + attrIdx;
                 propertytype = BasePropertyType.ePROYERTY_MAX_HP;
                 break;
             case 5:
@@ -622,37 +621,37 @@ public class MagicTechAddEquipUI : MonoBehaviour
             case 6:
                 stringtype = STRDIC_TYPE.Critical;
                 propertytype = BasePropertyType.ePROYERTY_CRITICAL;
-                text2 = "%";
+                unit = "%";
                 break;
             case 7:
                 stringtype = STRDIC_TYPE.CritDamage;
                 propertytype = BasePropertyType.ePROYERTY_CRITDAMAGE;
-                text2 = "%";
+                unit = "%";
                 break;
             case 8:
                 stringtype = STRDIC_TYPE.Vampire;
                 propertytype = BasePropertyType.ePROYERTY_VAMPIRE;
-                text2 = "%";
+                unit = "%";
                 break;
         }
-        text = StrDicField.GetStr(STRDIC_TYPE.AllMember) + StrDicField.GetStr(stringtype);
-        if (num > 0f)
+        attrName = StrDicField.GetStr(STRDIC_TYPE.AllMember) + StrDicField.GetStr(stringtype);
+        if (value > 0f)
         {
-            text += " +";
+            attrName += " +";
         }
         else
         {
-            if (num < 0f)
+            if (value < 0f)
             {
-                text += " ";
+                attrName += " ";
             }
         }
         if (idx >= nameLabelArr.Length)
         {
             return;
         }
-        nameLabelArr[idx].text = text;
-        valueLabelArr[idx].text = string.Empty + num + text2;
+        nameLabelArr[idx].text = attrName;
+        valueLabelArr[idx].text = string.Empty + value + unit;
         nameLabelArr[idx].color = PlayerInterface.GetAttrColorByID(propertytype);
         valueLabelArr[idx].color = PlayerInterface.GetAttrColorByID(propertytype);
     }
@@ -716,17 +715,17 @@ public class MagicTechAddEquipUI : MonoBehaviour
     /// </summary>
     private void LoadRes()
     {
-        GameObject uIObject = UIMgr.GetInstence().GetUIObject(PathConfig.EquipGradeUI);
-        if (uIObject == null)
+        GameObject equipGradeUI = UIMgr.GetInstence().GetUIObject(PathConfig.EquipGradeUI);
+        if (equipGradeUI == null)
         {
             return;
         }
-        EquipGradeMainUI component = uIObject.GetComponent<EquipGradeMainUI>();
-        if (component == null)
+        EquipGradeMainUI equipGradeMainUI = equipGradeUI.GetComponent<EquipGradeMainUI>();
+        if (equipGradeMainUI == null)
         {
             return;
         }
-        component.LoadRes();
+        equipGradeMainUI.LoadRes();
     }
 
     /// <summary>
@@ -735,16 +734,16 @@ public class MagicTechAddEquipUI : MonoBehaviour
     /// </summary>
     private bool IsLoadResOk()
     {
-        GameObject uIObject = UIMgr.GetInstence().GetUIObject(PathConfig.EquipGradeUI);
-        if (uIObject == null)
+        GameObject equipGradeUI = UIMgr.GetInstence().GetUIObject(PathConfig.EquipGradeUI);
+        if (equipGradeUI == null)
         {
             return false;
         }
-        EquipGradeMainUI component = uIObject.GetComponent<EquipGradeMainUI>();
-        if (component == null)
+        EquipGradeMainUI equipGradeMainUI = equipGradeUI.GetComponent<EquipGradeMainUI>();
+        if (equipGradeMainUI == null)
         {
             return false;
         }
-        return component.IsLoadResOk();
+        return equipGradeMainUI.IsLoadResOk();
     }
 }
