@@ -81,10 +81,10 @@ public class MagicAddTAddTech : MonoBehaviour
     {
         // Last two digits are the level, e.g. id 1203 gives level 3; level 0 hides both the level
         // label and its image.
-        int num = this.miTechId % 100;
-        if (num > 0)
+        int techLv = this.miTechId % 100;
+        if (techLv > 0)
         {
-            this.labellv.text = string.Empty + num;
+            this.labellv.text = string.Empty + techLv;
             this.labellv.gameObject.SetActive(true);
             this.objImg.SetActive(true);
         }
@@ -96,43 +96,43 @@ public class MagicAddTAddTech : MonoBehaviour
         MagicAddField field = Table<MagicAddField>.GetField(this.miTechId);
         UIResHelper.SetSpriteImg(this.spriteIcon, field.mstrImgSet, field.mstrImg);
         this.ClearTechAttrInfo();
-        // idx is the next free label row and only advances for non-zero stats; num2 is the stat
+        // idx is the next free label row and only advances for non-zero stats; attrIdx is the stat
         // kind and always advances, so each stat keeps its fixed name and colour however many are
         // skipped.
         int idx = 0;
-        int num2 = 0;
+        int attrIdx = 0;
         if (field.miHit != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miHit);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miHit);
         }
-        num2++;
+        attrIdx++;
         if (field.miMiss != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miMiss);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miMiss);
         }
-        num2++;
+        attrIdx++;
         if (field.miAttack != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miAttack);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miAttack);
         }
-        num2++;
+        attrIdx++;
         if (field.miDefence != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miDefence);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miDefence);
         }
-        num2++;
+        attrIdx++;
         if (field.miMaxHp != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miMaxHp);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miMaxHp);
         }
-        num2++;
+        attrIdx++;
         if (field.miSpeed != 0)
         {
-            this.SetTechAttrInfo(idx++, num2, field.miSpeed);
+            this.SetTechAttrInfo(idx++, attrIdx, field.miSpeed);
         }
         // Only the first six stat kinds are shown on a list entry; crit, crit damage and vampire
         // are not listed here.
-        num2++;
+        attrIdx++;
     }
 
     /// <summary>
@@ -159,9 +159,9 @@ public class MagicAddTAddTech : MonoBehaviour
     /// </summary>
     private void SetAttrInfo(UILabel[] nameLabelArr, UILabel[] valueLabelArr, int idx, int attrIdx, int nvalue)
     {
-        string text = string.Empty;
-        string text2 = string.Empty;
-        float num = (float)nvalue * 1f;
+        string attrName = string.Empty;
+        string unit = string.Empty;
+        float value = (float)nvalue * 1f;
         STRDIC_TYPE stringtype = STRDIC_TYPE.CommonLimitTime;
         BasePropertyType propertytype = BasePropertyType.ePROYERTY_INVALID;
         switch (attrIdx)
@@ -169,29 +169,29 @@ public class MagicAddTAddTech : MonoBehaviour
             case 0:
                 // Hit and miss are stored in tenths and shown as percents rounded up, e.g. 25
                 // shows as 3%.
-                num = (float)Mathf.CeilToInt(num / 10f);
+                value = (float)Mathf.CeilToInt(value / 10f);
                 // Cases 0 to 4 rely on the string ids for these five stat names being consecutive
                 // from 28.
-                stringtype = (STRDIC_TYPE)(28 + attrIdx);
+                stringtype = STRDIC_TYPE.Hit + attrIdx;
                 propertytype = BasePropertyType.ePROYERTY_HIT;
-                text2 = "%";
+                unit = "%";
                 break;
             case 1:
-                num = (float)Mathf.CeilToInt(num / 10f);
-                stringtype = (STRDIC_TYPE)(28 + attrIdx);
+                value = (float)Mathf.CeilToInt(value / 10f);
+                stringtype = STRDIC_TYPE.Hit + attrIdx;
                 propertytype = BasePropertyType.ePROYERTY_MISS;
-                text2 = "%";
+                unit = "%";
                 break;
             case 2:
-                stringtype = (STRDIC_TYPE)(28 + attrIdx);
+                stringtype = STRDIC_TYPE.Hit + attrIdx;
                 propertytype = BasePropertyType.ePROYERTY_ATTACK;
                 break;
             case 3:
-                stringtype = (STRDIC_TYPE)(28 + attrIdx);
+                stringtype = STRDIC_TYPE.Hit + attrIdx;
                 propertytype = BasePropertyType.ePROYERTY_DEFENCE;
                 break;
             case 4:
-                stringtype = (STRDIC_TYPE)(28 + attrIdx);
+                stringtype = STRDIC_TYPE.Hit + attrIdx;
                 propertytype = BasePropertyType.ePROYERTY_MAX_HP;
                 break;
             case 5:
@@ -201,31 +201,31 @@ public class MagicAddTAddTech : MonoBehaviour
             case 6:
                 stringtype = STRDIC_TYPE.Critical;
                 propertytype = BasePropertyType.ePROYERTY_CRITICAL;
-                text2 = "%";
+                unit = "%";
                 break;
             case 7:
                 stringtype = STRDIC_TYPE.CritDamage;
                 propertytype = BasePropertyType.ePROYERTY_CRITDAMAGE;
-                text2 = "%";
+                unit = "%";
                 break;
             case 8:
                 stringtype = STRDIC_TYPE.Vampire;
                 propertytype = BasePropertyType.ePROYERTY_VAMPIRE;
-                text2 = "%";
+                unit = "%";
                 break;
         }
-        text = StrDicField.GetStr(STRDIC_TYPE.AllMember) + StrDicField.GetStr(stringtype);
+        attrName = StrDicField.GetStr(STRDIC_TYPE.AllMember) + StrDicField.GetStr(stringtype);
         // Positive values get a "+" appended to the name; zero and negative add nothing, a
         // negative value already carries its own minus sign.
-        if (num > 0f)
+        if (value > 0f)
         {
-            text += "+";
+            attrName += "+";
         }
         else
         {
-            if (num < 0f)
+            if (value < 0f)
             {
-                text += string.Empty;
+                attrName += string.Empty;
             }
         }
         // Stats beyond the number of label rows are silently dropped.
@@ -235,10 +235,10 @@ public class MagicAddTAddTech : MonoBehaviour
         }
         if (this.mbFilterStr)
         {
-            text = text.Substring(StrDicField.GetStr(STRDIC_TYPE.AllMember).Length);
+            attrName = attrName.Substring(StrDicField.GetStr(STRDIC_TYPE.AllMember).Length);
         }
-        nameLabelArr[idx].text = text;
-        valueLabelArr[idx].text = string.Empty + num + text2;
+        nameLabelArr[idx].text = attrName;
+        valueLabelArr[idx].text = string.Empty + value + unit;
         nameLabelArr[idx].color = PlayerInterface.GetAttrColorByID(propertytype);
         valueLabelArr[idx].color = PlayerInterface.GetAttrColorByID(propertytype);
     }
