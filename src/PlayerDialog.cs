@@ -38,13 +38,12 @@ public class PlayerDialog : MonoBehaviour
 	{
 		UIEventListener.Get(CloseBtn).onClick = OnClickCloseBtn;
 		UIEventListener.Get(SailConfirm).onClick = OnSailConfirm;
-		UISprite[] array = shipSprite;
-		foreach (UISprite uISprite in array)
+		foreach (UISprite shipIcon in shipSprite)
 		{
 			// The value stored for each ship icon is its slot index, which is also its index into
 			// the enemy ship id array.
-			objDic.Add(uISprite.gameObject, objDic.Count);
-			UIEventListener.Get(uISprite.gameObject).onClick = OnClickShipIcon;
+			objDic.Add(shipIcon.gameObject, objDic.Count);
+			UIEventListener.Get(shipIcon.gameObject).onClick = OnClickShipIcon;
 		}
 		if (SpaceFlight.IsSpaceScene)
 		{
@@ -71,25 +70,24 @@ public class PlayerDialog : MonoBehaviour
 		if (field != null && currentDetailData != null)
 		{
 			title.text = currentDetailData.mszName;
-			int num = 0;
-			sailTime.text = GameTool.GetStrTimeBySecond(num);
+			sailTime.text = GameTool.GetStrTimeBySecond(0);
 			// Arrival time depends on current position, so it is recalculated every second until
 			// Hide cancels it.
 			InvokeRepeating("UpdateArriveTime", 0f, 1f);
 			battleForce.text = currentDetailData.mBattleValue.ToString();
 			UpdateArriveTime();
-			CommanderField field2 = Table<CommanderField>.GetField(currentDetailData.mPvpBattleData.mBodys.mTroopAttData.mCommander.muCommanderType);
+			CommanderField commanderField = Table<CommanderField>.GetField(currentDetailData.mPvpBattleData.mBodys.mTroopAttData.mCommander.muCommanderType);
 			SpriteLoader spriteLoader = comHead.gameObject.AddComponent<SpriteLoader>();
-			spriteLoader.atlasPath = field2.mBigHeadAltas;
-			spriteLoader.spriteName = field2.mBigHeadImageName;
-			comName.text = field2.mCommanderName;
+			spriteLoader.atlasPath = commanderField.mBigHeadAltas;
+			spriteLoader.spriteName = commanderField.mBigHeadImageName;
+			comName.text = commanderField.mCommanderName;
 			comLevel.text = StrDicField.GetStr(STRDIC_TYPE.LVStringEx) + " " + currentDetailData.mPvpBattleData.mBodys.mTroopAttData.mCommander.muLevel;
-			ComUpGradeLvSpriteFleld field3 = Table<ComUpGradeLvSpriteFleld>.GetField(currentDetailData.mPvpBattleData.mBodys.mTroopAttData.mCommander.mUpGradeLv);
-			if (field3 != null)
+			ComUpGradeLvSpriteFleld gradeField = Table<ComUpGradeLvSpriteFleld>.GetField(currentDetailData.mPvpBattleData.mBodys.mTroopAttData.mCommander.mUpGradeLv);
+			if (gradeField != null)
 			{
-				SpriteLoader spriteLoader2 = ComGrade.gameObject.AddComponent<SpriteLoader>();
-				spriteLoader2.atlasPath = field3.mAltas;
-				spriteLoader2.spriteName = field3.mImageName;
+				SpriteLoader gradeLoader = ComGrade.gameObject.AddComponent<SpriteLoader>();
+				gradeLoader.atlasPath = gradeField.mAltas;
+				gradeLoader.spriteName = gradeField.mImageName;
 			}
 			AttrValue[] mBattleEyeAttr = currentDetailData.mPvpBattleData.mBodys.mTroopAttData.mCommander.mBattleEyeAttr;
 			// Always reads exactly 8 battle-eye attributes, so mBattleEyeAttr and BatEyes must
@@ -101,7 +99,7 @@ public class PlayerDialog : MonoBehaviour
 				// shows as 12%. IDs of 100 and above are shown as a percent as-is.
 				if (attrValue.mAttrID < 100)
 				{
-					if (attrValue.mAttrID == 5 || attrValue.mAttrID == 6)
+					if (attrValue.mAttrID == (int)BasePropertyType.ePROYERTY_HIT || attrValue.mAttrID == (int)BasePropertyType.ePROYERTY_MISS)
 					{
 						BatEyes[i].text = PlayerInterface.GetAttrNameByID((BasePropertyType)attrValue.mAttrID) + ":" + (attrValue.mValue / 10) + "%";
 					}
@@ -121,14 +119,14 @@ public class PlayerDialog : MonoBehaviour
 			for (int j = 0; j < 8; j++)
 			{
 				string spriteRes = string.Empty;
-				string text = string.Empty;
+				string spriteName = string.Empty;
 				// The main ship slot reads the lead-ship table. Other slots read the child-ship
 				// table, and 0 or uint.MaxValue marks an empty slot with no sprite.
 				if (j == m_MainShipIndex)
 				{
-					LeadShipField field4 = Table<LeadShipField>.GetField(m_EnemyDataID[j]);
-					spriteRes = field4.AtlasDir;
-					text = field4.spriteName;
+					LeadShipField leadShipField = Table<LeadShipField>.GetField(m_EnemyDataID[j]);
+					spriteRes = leadShipField.AtlasDir;
+					spriteName = leadShipField.spriteName;
 				}
 				else
 				{
@@ -136,13 +134,13 @@ public class PlayerDialog : MonoBehaviour
 					{
 						continue;
 					}
-					ChildShipField field5 = Table<ChildShipField>.GetField(m_EnemyDataID[j]);
-					spriteRes = field5.AtlasDir;
-					text = field5.spriteName;
+					ChildShipField childShipField = Table<ChildShipField>.GetField(m_EnemyDataID[j]);
+					spriteRes = childShipField.AtlasDir;
+					spriteName = childShipField.spriteName;
 				}
-				SpriteLoader spriteLoader3 = shipSprite[j].gameObject.AddComponent<SpriteLoader>();
-				spriteLoader3.atlasPath = spriteRes;
-				spriteLoader3.spriteName = text;
+				SpriteLoader shipLoader = shipSprite[j].gameObject.AddComponent<SpriteLoader>();
+				shipLoader.atlasPath = spriteRes;
+				shipLoader.spriteName = spriteName;
 			}
 		}
 		else
@@ -154,23 +152,23 @@ public class PlayerDialog : MonoBehaviour
 	private void OnClickShipIcon(GameObject go)
 	{
 		ArenaStruct currentDetailData = SpacePVPMgr.Instance.GetCurrentDetailData();
-		int num = objDic[go];
-		uint num2 = currentDetailData.mPvpBattleData.mBodys.m_EnemyDataID[num];
+		int slot = objDic[go];
+		uint enemyShipId = currentDetailData.mPvpBattleData.mBodys.m_EnemyDataID[slot];
 		// Empty slots use the same markers as above and open no tip.
-		if (num2 == uint.MaxValue || num2 == 0)
+		if (enemyShipId == uint.MaxValue || enemyShipId == 0)
 		{
 			return;
 		}
-		GameObject uIObject = UIMgr.GetInstence().GetUIObject(PathConfig.MyShipTips);
+		GameObject shipTip = UIMgr.GetInstence().GetUIObject(PathConfig.MyShipTips);
 		// Reuses an open ship tip window if there is one; otherwise opens a new one with mode 2,
 		// the slot and the detail data.
-		if (null != uIObject)
+		if (null != shipTip)
 		{
-			uIObject.GetComponent<FormationTip>().ShowTargetShipTip(num, currentDetailData);
+			shipTip.GetComponent<FormationTip>().ShowTargetShipTip(slot, currentDetailData);
 		}
 		else
 		{
-			UIMgr.GetInstence().ShowUI(PathConfig.MyShipTips, 2, num, currentDetailData);
+			UIMgr.GetInstence().ShowUI(PathConfig.MyShipTips, 2, slot, currentDetailData);
 		}
 	}
 
@@ -196,8 +194,7 @@ public class PlayerDialog : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		GameObject uIObject = UIMgr.GetInstence().GetUIObject(PathConfig.MyShipTips);
-		if (uIObject != null)
+		if (UIMgr.GetInstence().GetUIObject(PathConfig.MyShipTips) != null)
 		{
 			UIMgr.GetInstence().HideUI(PathConfig.MyShipTips);
 		}
@@ -210,8 +207,7 @@ public class PlayerDialog : MonoBehaviour
 
 	private void UpdateArriveTime()
 	{
-		int num = SpaceFlight.CalcToTargetTime((int)mTargetID);
-		sailTime.text = GameTool.GetStrTimeBySecond(num);
+		sailTime.text = GameTool.GetStrTimeBySecond(SpaceFlight.CalcToTargetTime((int)mTargetID));
 	}
 
 	private void OnClickCloseBtn(GameObject go)
