@@ -63,9 +63,9 @@ public class ActivityUI_Notice : MonoBehaviour
 
     private void ClearDym()
     {
-        foreach (KeyValuePair<UIImageButton, int> current in this.mDymList)
+        foreach (KeyValuePair<UIImageButton, int> entry in this.mDymList)
         {
-            UnityEngine.Object.Destroy(current.Key.gameObject);
+            UnityEngine.Object.Destroy(entry.Key.gameObject);
         }
         this.mDymList.Clear();
     }
@@ -73,52 +73,51 @@ public class ActivityUI_Notice : MonoBehaviour
     private void RefreshUI()
     {
         this.ClearDym();
-        GameObject gameObject = null;
+        GameObject firstClassObj = null;
         // Every class list must hold at least one entry, since the button's subject and images are
         // read from entry 0.
-        foreach (KeyValuePair<int, List<NoticeField>> current in ActivityMgr.GetNotice())
+        foreach (KeyValuePair<int, List<NoticeField>> noticeClass in ActivityMgr.GetNotice())
         {
             GameObject classObj = NGUITools.AddChild(this.panelClass, this.panelTemplate);
             classObj.transform.localPosition = this.panelTemplate.transform.localPosition;
             classObj.SetActive(true);
-            this.mDymList.Add(classObj.GetComponent<UIImageButton>(), current.Key);
-            UILabel componentInChildren = classObj.GetComponentInChildren<UILabel>();
-            componentInChildren.text = current.Value[0].mStrSubject;
+            this.mDymList.Add(classObj.GetComponent<UIImageButton>(), noticeClass.Key);
+            classObj.GetComponentInChildren<UILabel>().text = noticeClass.Value[0].mStrSubject;
             UIEventListener.Get(classObj).onClick += new UIEventListener.VoidDelegate(this.OnClkClassBtn);
-            UIImageButton component = classObj.GetComponent<UIImageButton>();
+            UIImageButton imageButton = classObj.GetComponent<UIImageButton>();
             // Only the first class built starts with the selected image; the rest get the normal
             // image.
-            if (gameObject == null)
+            if (firstClassObj == null)
             {
-                gameObject = classObj;
-                UIResHelper.SetSpriteImg(component.target, current.Value[0].mstrBtnImgSet, current.Value[0].mstrSelImg, true);
+                firstClassObj = classObj;
+                UIResHelper.SetSpriteImg(imageButton.target, noticeClass.Value[0].mstrBtnImgSet, noticeClass.Value[0].mstrSelImg, true);
             }
             else
             {
-                UIResHelper.SetSpriteImg(component.target, current.Value[0].mstrBtnImgSet, current.Value[0].mstrNormalImg, true);
+                UIResHelper.SetSpriteImg(imageButton.target, noticeClass.Value[0].mstrBtnImgSet, noticeClass.Value[0].mstrNormalImg, true);
             }
             // Hover and pressed reuse the normal image, and the disabled sprite is the selected
             // image, because OnClkClassBtn marks the current class by disabling its button.
-            component.normalSprite = current.Value[0].mstrNormalImg;
-            component.hoverSprite = current.Value[0].mstrNormalImg;
-            component.pressedSprite = current.Value[0].mstrNormalImg;
-            component.disabledSprite = current.Value[0].mstrSelImg;
-            ActivityUI_ClassItem component2 = classObj.GetComponent<ActivityUI_ClassItem>();
-            if (component2 != null && component2.GetNewObj() != null)
+            imageButton.normalSprite = noticeClass.Value[0].mstrNormalImg;
+            imageButton.hoverSprite = noticeClass.Value[0].mstrNormalImg;
+            imageButton.pressedSprite = noticeClass.Value[0].mstrNormalImg;
+            imageButton.disabledSprite = noticeClass.Value[0].mstrSelImg;
+            ActivityUI_ClassItem classItem = classObj.GetComponent<ActivityUI_ClassItem>();
+            if (classItem != null && classItem.GetNewObj() != null)
             {
-                component2.GetNewObj().SetActive(current.Value[0].mbNew);
+                classItem.GetNewObj().SetActive(noticeClass.Value[0].mbNew);
             }
         }
         this.panelClass.GetComponent<UITable>().repositionNow = true;
         // With no notices this is null, OnClkClassBtn returns at once, and the content labels keep
         // their previous text.
-        this.OnClkClassBtn(gameObject);
+        this.OnClkClassBtn(firstClassObj);
         this.OnScrollClassChg(this.scrollClass);
     }
 
     private void RefreshItem(int aClass)
     {
-        string text = string.Empty;
+        string content = string.Empty;
         List<NoticeField> list = null;
         if (!ActivityMgr.GetNotice().ContainsKey(aClass))
         {
@@ -131,15 +130,15 @@ public class ActivityUI_Notice : MonoBehaviour
         // content is empty. Entries are separated by two blank lines.
         for (int i = list.Count - 1; i >= 0; i--)
         {
-            if (text.Length > 0)
+            if (content.Length > 0)
             {
-                text += "\n\n\n";
+                content += "\n\n\n";
             }
             else
             {
                 this.labelSubject.text = list[i].mStrSubject;
             }
-            text += list[i].mStrContent;
+            content += list[i].mStrContent;
         }
         // Only entry 0 is marked seen, and its version is stored under "Notice" plus its ID, e.g.
         // ID 7 gives key "Notice7".
@@ -147,7 +146,7 @@ public class ActivityUI_Notice : MonoBehaviour
         string key = "Notice" + list[0].ID.ToString();
         PlayerPrefs.SetInt(key, list[0].miVer);
         this.labelContent.HasLink = true;
-        this.labelContent.text = this.DealNoticeContent(aClass, text);
+        this.labelContent.text = this.DealNoticeContent(aClass, content);
         // Update picks this up once to resize the link collider and decide whether the content can
         // be dragged.
         this.mbCalcContent = true;
@@ -178,23 +177,23 @@ public class ActivityUI_Notice : MonoBehaviour
         {
             return;
         }
-        UIImageButton component = obj.GetComponent<UIImageButton>();
-        if (!this.mDymList.ContainsKey(component))
+        UIImageButton button = obj.GetComponent<UIImageButton>();
+        if (!this.mDymList.ContainsKey(button))
         {
             return;
         }
-        foreach (KeyValuePair<UIImageButton, int> current in this.mDymList)
+        foreach (KeyValuePair<UIImageButton, int> entry in this.mDymList)
         {
             // Disables only the chosen button, so it shows the selected image and ignores further
             // clicks.
-            current.Key.Enable(component != current.Key);
+            entry.Key.Enable(button != entry.Key);
         }
         ActivityUI_ClassItem classItem = obj.GetComponent<ActivityUI_ClassItem>();
         if (classItem != null && classItem.GetNewObj() != null)
         {
             classItem.GetNewObj().SetActive(false);
         }
-        this.RefreshItem(this.mDymList[component]);
+        this.RefreshItem(this.mDymList[button]);
     }
 
     private void OnScrollClassChg(UIScrollBar sb)
@@ -249,16 +248,16 @@ public class ActivityUI_Notice : MonoBehaviour
         }
         this.mbCalcContent = false;
         Vector2 relativeSize = this.labelContent.relativeSize;
-        BoxCollider component = this.labelContent.GetComponent<BoxCollider>();
-        component.center = new Vector3(relativeSize.x / 2f, -relativeSize.y / 2f, 0f);
+        BoxCollider boxCollider = this.labelContent.GetComponent<BoxCollider>();
+        boxCollider.center = new Vector3(relativeSize.x / 2f, -relativeSize.y / 2f, 0f);
         // The collider follows the measured text size, plus 50 units of height, so clicks on any
         // link reach OnClkUrl.
-        component.size = new Vector3(relativeSize.x, relativeSize.y + 50f, 0f);
+        boxCollider.size = new Vector3(relativeSize.x, relativeSize.y + 50f, 0f);
         Transform parent = this.labelContent.transform.parent;
         // Dragging is enabled only when the scaled text is taller than the panel's clip height.
-        float num = this.labelContent.transform.localScale.y * relativeSize.y;
+        float textHeight = this.labelContent.transform.localScale.y * relativeSize.y;
         float w = parent.GetComponent<UIPanel>().clipRange.w;
-        if (num > w)
+        if (textHeight > w)
         {
             parent.GetComponent<UIDraggablePanel>().enabled = true;
             return;
