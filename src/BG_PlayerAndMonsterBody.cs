@@ -51,22 +51,22 @@ public class BG_PlayerBody : BG_CharacterBody
         // not stop the scan.
         for (int i = 0; i < 10; i++)
         {
-            uint num = pShipMemory.m_Skill[i];
-            if (num != 4294967295u && num != 0u)
+            uint skillID = pShipMemory.m_Skill[i];
+            if (skillID != 4294967295u && skillID != 0u)
             {
-                this.RegistSkill(num);
+                this.RegistSkill(skillID);
             }
         }
         // Unlike ordinary skills, equip skills stop at the first empty slot, so entries after a
         // gap are ignored.
         for (int j = 0; j < 5; j++)
         {
-            uint num2 = (uint)pShipMemory.m_EquipSkill[j];
-            if (num2 == 4294967295u || num2 == 0u)
+            uint equipSkillID = (uint)pShipMemory.m_EquipSkill[j];
+            if (equipSkillID == 4294967295u || equipSkillID == 0u)
             {
                 break;
             }
-            this.RegistEquipSkill(num2);
+            this.RegistEquipSkill(equipSkillID);
         }
         return true;
     }
@@ -159,10 +159,10 @@ public class BG_PlayerBody : BG_CharacterBody
         BG_SkillLogicManager skillLogicManager = battleManager.GetSkillLogicManager();
         Validatable.Assert(skillLogicManager != null);
         SpellField field = null;
-        BuffField field2 = null;
+        BuffField buffField = null;
         BG_BuffLogic bG_BuffLogic = null;
         // Ship family is the data ID divided by 100, so type 1203 gives family 12.
-        int num = (int)this.m_DataID / 100;
+        int shipFamily = (int)this.m_DataID / 100;
         for (int i = 0; i < 80; i++)
         {
             int skillID = pData.GetSkillID(i);
@@ -171,22 +171,22 @@ public class BG_PlayerBody : BG_CharacterBody
                 field = Table<SpellField>.GetField(skillID);
                 Validatable.Assert(field != null);
                 uint param = (uint)field.m_EffectParam.GetParam(0u);
-                field2 = Table<BuffField>.GetField(param);
-                Validatable.Assert(field2 != null);
-                bG_BuffLogic = skillLogicManager.GetBuffLogicByID(field2.mBuffLogic);
+                buffField = Table<BuffField>.GetField(param);
+                Validatable.Assert(buffField != null);
+                bG_BuffLogic = skillLogicManager.GetBuffLogicByID(buffField.mBuffLogic);
                 Validatable.Assert(bG_BuffLogic != null);
                 if (bG_BuffLogic.GetBaseType() == BuffBaseType.BUFF_TIME)
                 {
-                    int refixShipType = bG_BuffLogic.GetRefixShipType(field2, 0);
+                    int refixShipType = bG_BuffLogic.GetRefixShipType(buffField, 0);
                     // A refix ship type of 0 or 1 applies to every ship; otherwise it must match
                     // the family. The troop-side talent check accepts 2 instead of 1.
-                    if (refixShipType == num || refixShipType == 0 || refixShipType == 1)
+                    if (refixShipType == shipFamily || refixShipType == 0 || refixShipType == 1)
                     {
                         BG_BuffDescribe bG_BuffDescribe = new BG_BuffDescribe();
                         bG_BuffDescribe.m_BuffID = param;
                         bG_BuffDescribe.m_pAttacker = this;
                         bG_BuffDescribe.m_pTarget = this;
-                        bG_BuffDescribe.m_pBuffInfo = field2;
+                        bG_BuffDescribe.m_pBuffInfo = buffField;
                         bG_BuffDescribe.m_pLogic = bG_BuffLogic;
                         // 0xFFFFFFFF as the duration keeps the buff for the whole battle.
                         bG_BuffDescribe.m_Time = 4294967295u;
@@ -260,10 +260,10 @@ public class BG_MonsterBody : BG_CharacterBody
         {
             BG_CharSkill bG_CharSkill = new BG_CharSkill();
             bG_CharSkill.Clean();
-            uint num = pInfo.m_Skill[i];
-            if (num != 4294967295u)
+            uint skillID = pInfo.m_Skill[i];
+            if (skillID != 4294967295u)
             {
-                SpellField field = Table<SpellField>.GetField(num);
+                SpellField field = Table<SpellField>.GetField(skillID);
                 if (field == null)
                 {
                     UnityEngine.Debug.LogError(string.Concat(new object[]
@@ -271,7 +271,7 @@ public class BG_MonsterBody : BG_CharacterBody
                         "PlayerBody::Init Error, No Exist Skill. Monster=",
                         pInfo.ID,
                         ", Skill=",
-                        num
+                        skillID
                     }));
                 }
                 bG_CharSkill.Clean();
