@@ -108,9 +108,9 @@ public class GCAlliance : Message
             // uNum is read before the list length and is passed on to SetAllianceBaseData as a
             // separate value.
             s.PopRecvBuffer(out uNum);
-            Byte num;
-            s.PopRecvBuffer(out num);
-            for (int i = 0; i < num; i++)
+            Byte count;
+            s.PopRecvBuffer(out count);
+            for (int i = 0; i < count; i++)
             {
                 AllianceBaseData bdata = new AllianceBaseData();
                 s.PopRecvBuffer(out bdata.m_AllianceID);
@@ -183,9 +183,9 @@ public class GCAlliance : Message
                 s.PopRecvBuffer(out mBaseData.m_szAllianceName);
                 s.PopRecvBuffer(out mBaseData.m_szAllianceTips);
             }
-            Byte num;
-            s.PopRecvBuffer(out num);
-            for (int i = 0; i < num; i++)
+            Byte count;
+            s.PopRecvBuffer(out count);
+            for (int i = 0; i < count; i++)
             {
                 AllianceMemberBaseData mem = new AllianceMemberBaseData();
                 mem.Read(s);
@@ -289,11 +289,11 @@ public class GCAlliance : Message
         }
         else if (mType == (Byte)AllianceMsgType.GC_Alliance_SelfSearchSucess)
         {
-            Byte num;
-            s.PopRecvBuffer(out num);
+            Byte baseFlag;
+            s.PopRecvBuffer(out baseFlag);
             // The base block is present only when the byte is 1. Members, trends and applications
             // are read either way.
-            if (num == 1)
+            if (baseFlag == 1)
             {
                 s.PopRecvBuffer(out mData.m_AllianceBaseData.m_AllianceID);
                 s.PopRecvBuffer(out mData.m_AllianceBaseData.m_uAllianceCount);
@@ -593,10 +593,10 @@ public class GCAlliance : Message
             {
                 nPoint = GameConfigField.GetValue(GameConfigKeys.AlliancePointItemGet);
                 trendsType = AllianceTrendsType.ALLIANCE_DONATION_ITEM;
-                uint num = GameConfigField.GetValue(GameConfigKeys.AlliancePointItem);
+                uint itemCount = GameConfigField.GetValue(GameConfigKeys.AlliancePointItem);
                 uint itemnum = GameConfigField.GetValue(GameConfigKeys.AlliancePointItemID);
                 // Item donations also change the count of the configured item through ItemOperate.
-                ItemOperate.ModifyItemNum(itemnum, num);
+                ItemOperate.ModifyItemNum(itemnum, itemCount);
             }
             else if (muMonType == (UInt32)AllianceDonType.SENIOR)
             {
