@@ -97,16 +97,16 @@ public class ActivityUI_ActivityItem : MonoBehaviour
 		this.labelName.text = this.mField.mstrName;
 		this.RefreshNewFlag(null);
 		this.labelTime.text = ActivityMgr.Activity_FormatTime(this.mField);
-		string text = string.Format(StrDicField.GetStr(STRDIC_TYPE.OpenLv), this.mField.miOpenLv);
-		if ((int)Player.PlayerBase.muLevel < (int)this.mField.miOpenLv)
+		string lvText = string.Format(StrDicField.GetStr(STRDIC_TYPE.OpenLv), this.mField.miOpenLv);
+		if ((int)Player.PlayerBase.muLevel < this.mField.miOpenLv)
 		{
-			text = "[FF4C4C]" + text;
+			lvText = "[FF4C4C]" + lvText;
 		}
 		else
 		{
-			text = "[00FF00]" + text;
+			lvText = "[00FF00]" + lvText;
 		}
-		this.labelLv.text = text;
+		this.labelLv.text = lvText;
 		UIResHelper.SetSpriteImg(this.spriteBg, this.mField.mstrImgSet, this.mField.mstrImg);
 		CommonAwardItemInfo[] array = this.itemScripts;
 		for (int i = 0; i < array.Length; i++)
@@ -115,17 +115,17 @@ public class ActivityUI_ActivityItem : MonoBehaviour
 			commonAwardItemInfo.SetShowAndHideAll(false);
 			commonAwardItemInfo.ShowUI(false);
 		}
-		int num = 0;
+		int slotIdx = 0;
 		for (int j = 0; j < this.mField.marrMoneyType.Length; j++)
 		{
 			if (this.mField.marrMoneyType[j] >= 0)
 			{
-				if ((int)this.mField.marrMoneyNum[j] >= 0)
+				if (this.mField.marrMoneyNum[j] >= 0)
 				{
-					if (num < this.itemScripts.Length)
+					if (slotIdx < this.itemScripts.Length)
 					{
-						this.itemScripts[num].SetAwardMoney((int)this.mField.marrMoneyType[j], (int)this.mField.marrMoneyNum[j]);
-						num++;
+						this.itemScripts[slotIdx].SetAwardMoney(this.mField.marrMoneyType[j], this.mField.marrMoneyNum[j]);
+						slotIdx++;
 					}
 				}
 			}
@@ -134,12 +134,12 @@ public class ActivityUI_ActivityItem : MonoBehaviour
 		{
 			if (this.mField.marrItemType[k] >= 0)
 			{
-				if ((int)this.mField.marrItemNum[k] >= 0)
+				if (this.mField.marrItemNum[k] >= 0)
 				{
-					if (num < this.itemScripts.Length)
+					if (slotIdx < this.itemScripts.Length)
 					{
-						this.itemScripts[num].SetAwardItem((int)this.mField.marrItemType[k], (int)this.mField.marrItemNum[k]);
-						num++;
+						this.itemScripts[slotIdx].SetAwardItem(this.mField.marrItemType[k], this.mField.marrItemNum[k]);
+						slotIdx++;
 					}
 				}
 			}
@@ -148,10 +148,10 @@ public class ActivityUI_ActivityItem : MonoBehaviour
 		{
 			if (this.mField.marrEquipType[l] >= 0)
 			{
-				if (num < this.itemScripts.Length)
+				if (slotIdx < this.itemScripts.Length)
 				{
-					this.itemScripts[num].SetAwardEquip((int)this.mField.marrEquipType[l], 1);
-					num++;
+					this.itemScripts[slotIdx].SetAwardEquip(this.mField.marrEquipType[l], 1);
+					slotIdx++;
 				}
 			}
 		}
