@@ -79,7 +79,7 @@ public class ActivityUI_ActivityDetail : MonoBehaviour
 		this.labelTime.text = ActivityMgr.Activity_FormatTime(this.mField);
 		string s = string.Format(StrDicField.GetStr(STRDIC_TYPE.LvString), this.mField.miOpenLv);
 		// Red level text when the player is below the opening level, green otherwise.
-		if ((int)Player.PlayerBase.muLevel < (int)this.mField.miOpenLv)
+		if ((int)Player.PlayerBase.muLevel < this.mField.miOpenLv)
 		{
 			this.labelOpenLv.text = "[FF4C4C]" + s;
 		}
@@ -95,19 +95,19 @@ public class ActivityUI_ActivityDetail : MonoBehaviour
 			commonAwardItemInfo.SetShowAndHideAll(false);
 			commonAwardItemInfo.ShowUI(false);
 		}
-		int num = 0;
+		int slotIdx = 0;
 		for (int j = 0; j < this.mField.marrMoneyType.Length; j++)
 		{
 			// Negative types or counts are skipped. Rewards beyond the slot count are silently
 			// dropped.
 			if (this.mField.marrMoneyType[j] >= 0)
 			{
-				if ((int)this.mField.marrMoneyNum[j] >= 0)
+				if (this.mField.marrMoneyNum[j] >= 0)
 				{
-					if (num < this.itemScripts.Length)
+					if (slotIdx < this.itemScripts.Length)
 					{
-						this.itemScripts[num].SetAwardMoney((int)this.mField.marrMoneyType[j], (int)this.mField.marrMoneyNum[j]);
-						num++;
+						this.itemScripts[slotIdx].SetAwardMoney(this.mField.marrMoneyType[j], this.mField.marrMoneyNum[j]);
+						slotIdx++;
 					}
 				}
 			}
@@ -116,12 +116,12 @@ public class ActivityUI_ActivityDetail : MonoBehaviour
 		{
 			if (this.mField.marrItemType[k] >= 0)
 			{
-				if ((int)this.mField.marrItemNum[k] >= 0)
+				if (this.mField.marrItemNum[k] >= 0)
 				{
-					if (num < this.itemScripts.Length)
+					if (slotIdx < this.itemScripts.Length)
 					{
-						this.itemScripts[num].SetAwardItem((int)this.mField.marrItemType[k], (int)this.mField.marrItemNum[k]);
-						num++;
+						this.itemScripts[slotIdx].SetAwardItem(this.mField.marrItemType[k], this.mField.marrItemNum[k]);
+						slotIdx++;
 					}
 				}
 			}
@@ -130,11 +130,11 @@ public class ActivityUI_ActivityDetail : MonoBehaviour
 		{
 			if (this.mField.marrEquipType[l] >= 0)
 			{
-				if (num < this.itemScripts.Length)
+				if (slotIdx < this.itemScripts.Length)
 				{
 					// Equipment carries no count array, so each piece is shown as one.
-					this.itemScripts[num].SetAwardEquip((int)this.mField.marrEquipType[l], 1);
-					num++;
+					this.itemScripts[slotIdx].SetAwardEquip(this.mField.marrEquipType[l], 1);
+					slotIdx++;
 				}
 			}
 		}
