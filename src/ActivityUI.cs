@@ -98,22 +98,22 @@ public class ActivityUI : MonoBehaviour
 	/// </summary>
 	private void RefreshNewFlag(EventArgEx arg)
 	{
-		int num = 0;
-		foreach (ActivityField current in ActivityMgr.GetActivity())
+		int newNum = 0;
+		foreach (ActivityField activity in ActivityMgr.GetActivity())
 		{
-			if (ActivityMgr.Activity_IsCanShow(current))
+			if (ActivityMgr.Activity_IsCanShow(activity))
 			{
-				if (ActivityMgr.Activity_IsNotView(current))
+				if (ActivityMgr.Activity_IsNotView(activity))
 				{
-					num++;
+					newNum++;
 				}
 			}
 		}
-		this.objNewFlag.SetActive(num > 0);
-		this.mNewLabel.text = num.ToString();
-		num = Singleton<ActivityUI_AwardsLogic>.Instance().GetCanGetAwardNum();
-		this.objNewFlagEx.SetActive(num > 0);
-		this.mNewLabelEx.text = num.ToString();
+		this.objNewFlag.SetActive(newNum > 0);
+		this.mNewLabel.text = newNum.ToString();
+		newNum = Singleton<ActivityUI_AwardsLogic>.Instance().GetCanGetAwardNum();
+		this.objNewFlagEx.SetActive(newNum > 0);
+		this.mNewLabelEx.text = newNum.ToString();
 	}
 
 	public void OnEnable()
