@@ -215,7 +215,7 @@ public class PvpDefendDelegate
         return lvList;
     }
 
-    public void OnPvpFubenBattleEnd(bool win, bool[] flag, int aiCostTime)
+    public void OnPvpFubenBattleEnd(bool win, bool[] enemyDieFlag, int aiCostTime)
     {
         //sub time
         int liShareTime = GetPvpParam(PVPDEFEND_PARAM_TYPE.eLeftTime);
@@ -265,9 +265,9 @@ public class PvpDefendDelegate
             PvpFubenArchive lvFuben = GetPvpFubenArchive();
             // On a loss, each flagged enemy except the main ship is set to uint.MaxValue in its
             // data ID, which marks it as cleared.
-            for (int i = 0; i < flag.Length; i++ )
+            for (int i = 0; i < enemyDieFlag.Length; i++ )
             {
-                if (!flag[i])
+                if (!enemyDieFlag[i])
                 {
                     continue;
                 }
@@ -450,50 +450,50 @@ public class PvpDefendDelegate
     }
     public void SendRqHighestAward(uint auTime)
     {
-        CGPvpFuben text = new CGPvpFuben();
+        CGPvpFuben msg = new CGPvpFuben();
         // RqType values 0 to 5 map to highest award, data, award, exit, cancel and buy time. Both
         // client and server must agree on these codes.
-        text.RqType = 0;
-        text.SendTime = auTime;
-        Player.SendMessage(text);
+        msg.RqType = (byte)CGPvpFuben.eRqType.PvpFuben_RqType_Defend_GetHightestAward;
+        msg.SendTime = auTime;
+        Player.SendMessage(msg);
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_ACTIVITY_AWARD);
     }
 
     void SendRqData(uint auTime, int aiStep)
     {
-        CGPvpFuben text = new CGPvpFuben();
-        text.RqType = 1;
-        text.SendTime = auTime;
-        text.Step = aiStep;
-        Player.SendMessage(text);
+        CGPvpFuben msg = new CGPvpFuben();
+        msg.RqType = (byte)CGPvpFuben.eRqType.PvpFuben_RqType_Defend_RqData;
+        msg.SendTime = auTime;
+        msg.Step = aiStep;
+        Player.SendMessage(msg);
     }
     
     void SendRqAward(uint auTime, int aiStep)
     {
-        CGPvpFuben text = new CGPvpFuben();
-        text.RqType = 2;
-        text.SendTime = auTime;
-        text.Step = aiStep;
-        Player.SendMessage(text);
+        CGPvpFuben msg = new CGPvpFuben();
+        msg.RqType = (byte)CGPvpFuben.eRqType.PvpFuben_RqType_Defend_RqAward;
+        msg.SendTime = auTime;
+        msg.Step = aiStep;
+        Player.SendMessage(msg);
         CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_ACTIVITY_AWARD);
     }
     void SendRqExit(uint auTime)
     {
-        CGPvpFuben text = new CGPvpFuben();
-        text.RqType = 3;
-        text.SendTime = auTime;
-        Player.SendMessage(text);
+        CGPvpFuben msg = new CGPvpFuben();
+        msg.RqType = (byte)CGPvpFuben.eRqType.PvpFuben_RqType_Defend_RqExit;
+        msg.SendTime = auTime;
+        Player.SendMessage(msg);
     }
     void SendBuyTime()
     {
-        CGPvpFuben text = new CGPvpFuben();
-        text.RqType = 5;
-        Player.SendMessage(text);
+        CGPvpFuben msg = new CGPvpFuben();
+        msg.RqType = (byte)CGPvpFuben.eRqType.PvpFuben_RqType_Defend_BuyTime;
+        Player.SendMessage(msg);
     }
     void SendCannel()
     {
-        CGPvpFuben text = new CGPvpFuben();
-        text.RqType = 4;
-        Player.SendMessage(text);
+        CGPvpFuben msg = new CGPvpFuben();
+        msg.RqType = (byte)CGPvpFuben.eRqType.PvpFuben_RqType_Defend_RqCannel;
+        Player.SendMessage(msg);
     }
 }
