@@ -51,13 +51,13 @@ public class TimeLabel : MonoBehaviour
         {
             return;
         }
-        ulong num = (ulong) ((Int64)TimeUtil.TickCount/1000);
-        if (num > mulTickCout)
+        ulong nowSecond = (ulong) (TimeUtil.TickCount/1000);
+        if (nowSecond > mulTickCout)
         {
             // Subtracts all whole seconds since the last update, so a stalled frame of 3 seconds
             // takes 3 off at once.
-            mlTime -= (long) (num - mulTickCout);
-            mulTickCout = num;
+            mlTime -= (long) (nowSecond - mulTickCout);
+            mulTickCout = nowSecond;
             if (mlTime <= 0L)
             {
                 mlTime = 0L;
@@ -79,26 +79,26 @@ public class TimeLabel : MonoBehaviour
     {
         if (mLabel != null)
         {
-            string text = string.Empty;
+            string timeText = string.Empty;
             if (mstrTemp.Length == 0)
             {
-                text = GameTool.GetStrTimeBySecond((int) mlTime);
+                timeText = GameTool.GetStrTimeBySecond((int) mlTime);
             }
             else
             {
-                text = string.Format(mstrTemp, GameTool.GetStrTimeBySecond((int) mlTime));
+                timeText = string.Format(mstrTemp, GameTool.GetStrTimeBySecond((int) mlTime));
             }
             // Keeps the first two colon-separated fields, so "01:02:03" shows as "01:02"; the text
             // needs at least one colon.
             if (mbNoSecond)
             {
-                string[] array = text.Split(new char[]
+                string[] parts = timeText.Split(new char[]
                 {
                     ':'
                 });
-                text = array[0] + ":" + array[1];
+                timeText = parts[0] + ":" + parts[1];
             }
-            mLabel.text = text;
+            mLabel.text = timeText;
         }
     }
 }
