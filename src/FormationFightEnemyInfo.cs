@@ -96,8 +96,8 @@ public class FormationFightEnemyInfo : MonoBehaviour
             Sprite.spriteName = UpgradeSpriteField.mImageName;
         }
 
-        CommanderField field1 = Table<CommanderField>.GetField((int)Commander.muCommanderType);
-        if (null == field1)
+        CommanderField commanderField = Table<CommanderField>.GetField((int)Commander.muCommanderType);
+        if (null == commanderField)
         {
             gameObject.SetActive(false);
             return;
@@ -105,11 +105,11 @@ public class FormationFightEnemyInfo : MonoBehaviour
 
         if (null != Commander)
         {
-            ComName.text = field1.mCommanderName;
+            ComName.text = commanderField.mCommanderName;
 
             SpriteLoader Sprite = ComHead.gameObject.AddComponent<SpriteLoader>();
-            Sprite.atlasPath = field1.mAltas;
-            Sprite.spriteName = field1.mImageName;
+            Sprite.atlasPath = commanderField.mAltas;
+            Sprite.spriteName = commanderField.mImageName;
         }
 
         int Pos = 0;
@@ -130,8 +130,8 @@ public class FormationFightEnemyInfo : MonoBehaviour
             // hold a percentage.
             if(Attr.mAttrID < 100)
             {
-                if (5 == Attr.mAttrID ||
-                    6 == Attr.mAttrID)
+                if ((int)BasePropertyType.ePROYERTY_HIT == Attr.mAttrID ||
+                    (int)BasePropertyType.ePROYERTY_MISS == Attr.mAttrID)
                 {
                     EyeInfos[Slot].text = PlayerInterface.GetAttrNameByID((BasePropertyType)Attr.mAttrID) + ":" + (Attr.mValue / 10).ToString() + "%";
                 }
