@@ -71,9 +71,9 @@ public class GCAlliance : Message
                 mData.mMemberMap.Add(meb);
             }
             // List lengths are single bytes, so each list holds at most 255 entries per message.
-            Byte l;
-            s.PopRecvBuffer(out l);
-            for (int i = 0; i < l; i++)
+            Byte applyCount;
+            s.PopRecvBuffer(out applyCount);
+            for (int i = 0; i < applyCount; i++)
             {
                 ApplyAlliance app = new ApplyAlliance();
                 s.PopRecvBuffer(out app.m_GUID);
@@ -87,9 +87,9 @@ public class GCAlliance : Message
                 // twice stops decoding partway.
                 mData.mApplyMap.Add(app.m_GUID, app);
             }
-            Byte l1;
-            s.PopRecvBuffer(out l1);
-            for (int i = 0; i < l1; i++)
+            Byte trendsCount;
+            s.PopRecvBuffer(out trendsCount);
+            for (int i = 0; i < trendsCount; i++)
             {
                 AllianceTrends trends = new AllianceTrends();
                 s.PopRecvBuffer(out trends.m_uType);
@@ -236,9 +236,9 @@ public class GCAlliance : Message
             s.PopRecvBuffer(out uNum);
             // From here the layout repeats the GC_Alliance_AllListSucess body: uNum, alliances
             // with their leaders, applied IDs, then the count.
-            Byte l;
-            s.PopRecvBuffer(out l);
-            for (int i = 0; i < l; i++)
+            Byte allianceCount;
+            s.PopRecvBuffer(out allianceCount);
+            for (int i = 0; i < allianceCount; i++)
             {
                 AllianceBaseData bdata = new AllianceBaseData();
                 s.PopRecvBuffer(out bdata.m_AllianceID);
@@ -311,9 +311,9 @@ public class GCAlliance : Message
                 meb.Read(s);
                 mData.mMemberMap.Add(meb);
             }
-            Byte l1;
-            s.PopRecvBuffer(out l1);
-            for (int i = 0; i < l1; i++)
+            Byte trendsCount;
+            s.PopRecvBuffer(out trendsCount);
+            for (int i = 0; i < trendsCount; i++)
             {
                 AllianceTrends trends = new AllianceTrends();
                 s.PopRecvBuffer(out trends.m_uType);
