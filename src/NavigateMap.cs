@@ -64,8 +64,7 @@ public class NavigateMap : MonoBehaviour
 		}
 		else
 		{
-			GameObject gameObject = NavigateMap.mDeployTransDic[dID].gameObject;
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(NavigateMap.mDeployTransDic[dID].gameObject);
 			NavigateMap.mDeployTransDic[dID] = trans;
 		}
 	}
@@ -221,12 +220,12 @@ public class NavigateMap : MonoBehaviour
 
 	private void SendSailMsg()
 	{
-		CGReqSail cGReqSail = new CGReqSail();
-		cGReqSail.SailType = 0;
-		cGReqSail.CurrentTime = Player.GetCurServerTime();
+		CGReqSail sailMsg = new CGReqSail();
+		sailMsg.SailType = (byte)CGReqSail.SailState.MOVE;
+		sailMsg.CurrentTime = Player.GetCurServerTime();
 		// TargetID is cast to ushort, so deploy ids must fit in 16 bits.
-		cGReqSail.TargetID = (ushort)Player.TargetID;
-		Player.SendMessage(cGReqSail, Player.GameSession);
+		sailMsg.TargetID = (ushort)Player.TargetID;
+		Player.SendMessage(sailMsg, Player.GameSession);
 	}
 
 
@@ -366,11 +365,11 @@ public class NavigateMap : MonoBehaviour
 		if (!SpaceFlight.IsSpaceScene)
 		{
 			MapDeployField field = Table<MapDeployField>.GetField(targetID);
-			CSRequestChangeMap cSRequestChangeMap = new CSRequestChangeMap();
-			cSRequestChangeMap.MapID = (short)field.MapID;
-			cSRequestChangeMap.TransferID = (short)field.TransferID;
-			cSRequestChangeMap.TargetID = (uint)Player.TargetID;
-			Player.SendMessage(cSRequestChangeMap);
+			CSRequestChangeMap changeMapMsg = new CSRequestChangeMap();
+			changeMapMsg.MapID = (short)field.MapID;
+			changeMapMsg.TransferID = (short)field.TransferID;
+			changeMapMsg.TargetID = (uint)Player.TargetID;
+			Player.SendMessage(changeMapMsg);
 		}
 	}
 
