@@ -179,8 +179,8 @@ public class NavigateMap : MonoBehaviour
 	private void CheckResearchState()
 	{
 		uint curServerTime = Player.GetCurServerTime();
-		uint num = 3600u - curServerTime % 3600u;
-		base.Invoke("CheckResearchState", (float)num);
+		uint secondsToNextHour = 3600u - curServerTime % 3600u;
+		base.Invoke("CheckResearchState", (float)secondsToNextHour);
 		PlayerInterface.InitSearchStar();
 	}
 
