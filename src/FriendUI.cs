@@ -497,17 +497,17 @@ public class FriendUI : TechUIEventDispatch
     /// </summary>
     private int SortFriend(RelationArchive aData1, RelationArchive aData2)
     {
-        int num1 = RelationMgr.GetPhysicalRecvCountByFriendID(aData1.muPlayerID);
-        int num2 = RelationMgr.GetPhysicalRecvCountByFriendID(aData2.muPlayerID);
+        int recvCount1 = RelationMgr.GetPhysicalRecvCountByFriendID(aData1.muPlayerID);
+        int recvCount2 = RelationMgr.GetPhysicalRecvCountByFriendID(aData2.muPlayerID);
         bool bget1 = RelationMgr.IsGetPhysicalFromFriendID(aData1.muPlayerID);
         bool bget2 = RelationMgr.IsGetPhysicalFromFriendID(aData2.muPlayerID);
 
         int giveCount1 = RelationMgr.GetPhysicalGiveToPlayerCount(aData1.muPlayerID);
         int giveCount2 = RelationMgr.GetPhysicalGiveToPlayerCount(aData2.muPlayerID);
 
-        if (num2 > num1)
+        if (recvCount2 > recvCount1)
             return 1;
-        else if (num2 < num1)
+        else if (recvCount2 < recvCount1)
             return -1;
 
         if (bget2 && giveCount2 == 0 && !(bget1 && giveCount1 == 0))
