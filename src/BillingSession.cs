@@ -8,13 +8,13 @@ public class BillingSession : Session
 	/// </summary>
 	public override void FillSend(Message msg)
 	{
-		int num = 6;
-		this.mSendOffset = num;
+		int headerSize = 6;
+		this.mSendOffset = headerSize;
 		msg.ToBuffer(this);
 		int sendOffset = this.mSendOffset;
 		this.mSendOffset = 0;
 		this.PushSendBuffer(msg.GetMsgType());
-		this.PushSendBuffer(sendOffset - num);
+		this.PushSendBuffer(sendOffset - headerSize);
 		// Restores the end offset so the whole message is sent.
 		this.mSendOffset = sendOffset;
 	}
