@@ -60,12 +60,12 @@ public class RandAwardMgr
         List<int> ret = new List<int>();
 
         AwardPoolField tab = Table<AwardPoolField>.GetField(aiPoolID);
-        int num = tab.mAwardIDs.Count;
+        int awardCount = tab.mAwardIDs.Count;
 
         for (int i = 0; i < aiCount; i++)
         {
             // Picks one index per requested award; the same award may be picked more than once.
-            int rand = NGUITools.RandomRange(0, num-1);            
+            int rand = NGUITools.RandomRange(0, awardCount-1);            
             ret.Add(tab.mAwardIDs[rand].mAwardID);
         }
         return ret;
