@@ -111,8 +111,8 @@ public class MagicAddTemplateLvUp : MonoBehaviour
     /// </summary>
     private void OnMagicAddTechUp(EventArgEx arg)
     {
-        int num = arg.Get<int>(0);
-        if (this.miTechID == num)
+        int techID = arg.Get<int>(0);
+        if (this.miTechID == techID)
         {
             this.RefreshUI();
         }
