@@ -127,8 +127,7 @@ public class CGRqBuildingProduce:Message
 			case BuildFunCtrlEnum.GatherTroops:
 				// The list count is cut to a ushort, so a list longer than 65535 would send a
 				// wrapped count while still writing every item.
-				ushort num = (ushort) mGatherTroops.GatherList.Count;
-				s.PushSendBuffer(num);
+				s.PushSendBuffer((ushort) mGatherTroops.GatherList.Count);
 				foreach(GatherProduce item in mGatherTroops.GatherList)
 				{
 					s.PushSendBuffer(item.mType);

@@ -500,8 +500,7 @@ public class GCSynchData : Message
                 // Ship types use the same base*100 + level scheme; e.g. 412 with max level 20
                 // becomes 420, but only if that row exists in the table.
                 uint nNewType = (itr.muShipType / BASE) * BASE + nMaxLv;
-                LeadShipField field2 = Table<LeadShipField>.GetField(nNewType);
-                if (field2 == null)
+                if (Table<LeadShipField>.GetField(nNewType) == null)
                     continue;
                 itr.muShipType = nNewType;
 			}
