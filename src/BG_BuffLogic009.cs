@@ -61,7 +61,7 @@ public class BG_BuffLogic009 : BG_TimeBuffLogic
     /// </summary>
     public bool CanRemoveByClean(BG_BuffInstance pInstance)
     {
-        if (pInstance.GetParam((byte)eStateIndex.eSTATE_REMOVE_CLEAN) == (int)0)
+        if (pInstance.GetParam((byte)eStateIndex.eSTATE_REMOVE_CLEAN) == 0)
         {
             return false;
         }
@@ -70,7 +70,7 @@ public class BG_BuffLogic009 : BG_TimeBuffLogic
 
     public bool CanRemoveByImmune(BG_BuffInstance pInstance)
     {
-        if (pInstance.GetParam((byte)eStateIndex.eSTATE_REMOVE_IMMUNE) == (int)0)
+        if (pInstance.GetParam((byte)eStateIndex.eSTATE_REMOVE_IMMUNE) == 0)
         {
             return false;
         }
@@ -79,7 +79,7 @@ public class BG_BuffLogic009 : BG_TimeBuffLogic
 
     public bool CanRemoveByShield(BG_BuffInstance pInstance)
     {
-        if (pInstance.GetParam((byte)eStateIndex.eSTATE_REMOVE_SHIELD) == (int)0)
+        if (pInstance.GetParam((byte)eStateIndex.eSTATE_REMOVE_SHIELD) == 0)
         {
             return false;
         }

@@ -108,7 +108,7 @@ public class BattleMainPanel : MonoBehaviour
 				mWorldCupAttName.text = attData.m_szName;
 			if(defData != null)
 				mWorldCupDefName.text = defData.m_szName;
-			PvpWorldCupManager.SetPlayVideoInfo(false,(uint)0,(uint)0);
+			PvpWorldCupManager.SetPlayVideoInfo(false,0,0);
 			mAttName.gameObject.SetActive(false);
 			mDefName.gameObject.SetActive(false);
 		}

@@ -114,7 +114,7 @@ public class MainUI : MonoBehaviour
         if (OnClikcBuildBtnTips(obj, BuildType.Commond))
             return;
             // The argument 1 is passed through unchanged to the recruit screen.
-            UIMgr.GetInstence().ShowUI(PathConfig.CommanderRecruitUI, new object[] { (int)1 });
+            UIMgr.GetInstence().ShowUI(PathConfig.CommanderRecruitUI, new object[] { 1 });
             BlinkTipCollect.ToggleCommander = false;
     }
 
