@@ -116,10 +116,10 @@ public class BG_PlayerBody : BG_CharacterBody
         {
             return;
         }
-        BG_CharSkill bG_CharSkill = new BG_CharSkill();
-        bG_CharSkill.Clean();
-        bG_CharSkill.SetField(field);
-        this.m_SkillList.Add(bG_CharSkill);
+        BG_CharSkill charSkill = new BG_CharSkill();
+        charSkill.Clean();
+        charSkill.SetField(field);
+        this.m_SkillList.Add(charSkill);
     }
 
     /// <summary>
@@ -160,7 +160,7 @@ public class BG_PlayerBody : BG_CharacterBody
         Validatable.Assert(skillLogicManager != null);
         SpellField field = null;
         BuffField buffField = null;
-        BG_BuffLogic bG_BuffLogic = null;
+        BG_BuffLogic buffLogic = null;
         // Ship family is the data ID divided by 100, so type 1203 gives family 12.
         int shipFamily = (int)this.m_DataID / 100;
         for (int i = 0; i < 80; i++)
@@ -173,25 +173,25 @@ public class BG_PlayerBody : BG_CharacterBody
                 uint param = (uint)field.m_EffectParam.GetParam(0u);
                 buffField = Table<BuffField>.GetField(param);
                 Validatable.Assert(buffField != null);
-                bG_BuffLogic = skillLogicManager.GetBuffLogicByID(buffField.mBuffLogic);
-                Validatable.Assert(bG_BuffLogic != null);
-                if (bG_BuffLogic.GetBaseType() == BuffBaseType.BUFF_TIME)
+                buffLogic = skillLogicManager.GetBuffLogicByID(buffField.mBuffLogic);
+                Validatable.Assert(buffLogic != null);
+                if (buffLogic.GetBaseType() == BuffBaseType.BUFF_TIME)
                 {
-                    int refixShipType = bG_BuffLogic.GetRefixShipType(buffField, 0);
+                    int refixShipType = buffLogic.GetRefixShipType(buffField, 0);
                     // A refix ship type of 0 or 1 applies to every ship; otherwise it must match
                     // the family. The troop-side talent check accepts 2 instead of 1.
                     if (refixShipType == shipFamily || refixShipType == 0 || refixShipType == 1)
                     {
-                        BG_BuffDescribe bG_BuffDescribe = new BG_BuffDescribe();
-                        bG_BuffDescribe.m_BuffID = param;
-                        bG_BuffDescribe.m_pAttacker = this;
-                        bG_BuffDescribe.m_pTarget = this;
-                        bG_BuffDescribe.m_pBuffInfo = buffField;
-                        bG_BuffDescribe.m_pLogic = bG_BuffLogic;
+                        BG_BuffDescribe buffDescribe = new BG_BuffDescribe();
+                        buffDescribe.m_BuffID = param;
+                        buffDescribe.m_pAttacker = this;
+                        buffDescribe.m_pTarget = this;
+                        buffDescribe.m_pBuffInfo = buffField;
+                        buffDescribe.m_pLogic = buffLogic;
                         // 0xFFFFFFFF as the duration keeps the buff for the whole battle.
-                        bG_BuffDescribe.m_Time = 4294967295u;
-                        bG_BuffDescribe.m_SkillID = skillID;
-                        this.AddBuff(bG_BuffDescribe);
+                        buffDescribe.m_Time = 4294967295u;
+                        buffDescribe.m_SkillID = skillID;
+                        this.AddBuff(buffDescribe);
                     }
                 }
             }
@@ -258,8 +258,8 @@ public class BG_MonsterBody : BG_CharacterBody
         this.m_SkillList.Clear();
         for (int i = 0; i < pInfo.m_Skill.Count; i++)
         {
-            BG_CharSkill bG_CharSkill = new BG_CharSkill();
-            bG_CharSkill.Clean();
+            BG_CharSkill charSkill = new BG_CharSkill();
+            charSkill.Clean();
             uint skillID = pInfo.m_Skill[i];
             if (skillID != 4294967295u)
             {
@@ -274,9 +274,9 @@ public class BG_MonsterBody : BG_CharacterBody
                         skillID
                     }));
                 }
-                bG_CharSkill.Clean();
-                bG_CharSkill.SetField(field);
-                this.m_SkillList.Add(bG_CharSkill);
+                charSkill.Clean();
+                charSkill.SetField(field);
+                this.m_SkillList.Add(charSkill);
             }
         }
         return true;
