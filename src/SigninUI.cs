@@ -45,18 +45,18 @@ public class SigninUI : MonoBehaviour
         {
             this.mMaxDay = 31;
         }
-        MDInfo mD_SIGNIN_MONTH = GameMD.MD_SIGNIN_MONTH;
-        int playerParam = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_MONTH.mIndex, mD_SIGNIN_MONTH.mStart, mD_SIGNIN_MONTH.mLen);
+        MDInfo signinMonth = GameMD.MD_SIGNIN_MONTH;
+        int storedMonth = Player.PlayerBase.GetPlayerParam(signinMonth.mIndex, signinMonth.mStart, signinMonth.mLen);
         // A stored month that differs from the current month means a new month has started, so the
         // claimed count starts again at 0.
-        if (playerParam != dateTime.Month)
+        if (storedMonth != dateTime.Month)
         {
-            MDInfo mD_SIGNIN_DAY = GameMD.MD_SIGNIN_DAY;
-            Player.PlayerBase.SetPlayerParam(mD_SIGNIN_DAY.mIndex, mD_SIGNIN_DAY.mStart, mD_SIGNIN_DAY.mLen, 0u);
+            MDInfo signinDay = GameMD.MD_SIGNIN_DAY;
+            Player.PlayerBase.SetPlayerParam(signinDay.mIndex, signinDay.mStart, signinDay.mLen, 0u);
         }
-        MDInfo mD_VIP_DATE = GameMD.MD_VIP_DATE;
+        MDInfo vipDate = GameMD.MD_VIP_DATE;
         int dayCount = GameTool.GetDayCount(Player.GetCurServerTime());
-        int playerMD = Player.PlayerBase.GetPlayerMD(mD_VIP_DATE);
+        int playerMD = Player.PlayerBase.GetPlayerMD(vipDate);
         // A premium flag left over from an earlier day is dropped, so a second claim is only
         // possible on the day it was granted.
         if (dayCount != playerMD)
@@ -64,8 +64,7 @@ public class SigninUI : MonoBehaviour
             Player.PlayerBase.SetPlayerMD(GameMD.MD_VIP_REWARD, 0);
         }
         this.CreateObj();
-        string str = StrDicField.GetStr(STRDIC_TYPE.CurSiginMonth);
-        this.SigninMonth.text = string.Format(str, dateTime.Month);
+        this.SigninMonth.text = string.Format(StrDicField.GetStr(STRDIC_TYPE.CurSiginMonth), dateTime.Month);
     }
 
     private void Start()
@@ -96,9 +95,8 @@ public class SigninUI : MonoBehaviour
 
     public void FlushTimes()
     {
-        MDInfo mD_SIGNIN_DAY = GameMD.MD_SIGNIN_DAY;
-        int playerParam = Player.PlayerBase.GetPlayerParam(mD_SIGNIN_DAY.mIndex, mD_SIGNIN_DAY.mStart, mD_SIGNIN_DAY.mLen);
-        string str = StrDicField.GetStr(STRDIC_TYPE.CurSiginCount);
-        this.SigninNum.text = string.Format(str, playerParam);
+        MDInfo signinDay = GameMD.MD_SIGNIN_DAY;
+        int signinCount = Player.PlayerBase.GetPlayerParam(signinDay.mIndex, signinDay.mStart, signinDay.mLen);
+        this.SigninNum.text = string.Format(StrDicField.GetStr(STRDIC_TYPE.CurSiginCount), signinCount);
     }
 }
