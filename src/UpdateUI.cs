@@ -36,8 +36,8 @@ public class UpdateUI : MonoBehaviour
         }
         bool error = false;
 
-        // Retries the version request every frame until it succeeds; only the first failure is
-        // logged, and only while a network is reachable.
+        // Retries the version request every frame until it answers a number; only the first failed
+        // request is logged, and only while a network is reachable.
         bool check = true;
         while (check)/////检测版本
         {
@@ -57,10 +57,9 @@ public class UpdateUI : MonoBehaviour
                 }
                 else
                 {
-                    check = false;
-                    // A non-numeric response throws, is caught and logged, and since check is
-                    // already false the loop does not retry.
+                    // A non-numeric response throws, is caught and logged, and the loop asks again.
                     uint checkVersion = uint.Parse(www.text);
+                    check = false;
 
                     const uint itunesPatch = 10001;
                     // A remote version at or below 10001 goes on to the bundle check; a higher one

@@ -107,6 +107,29 @@ public class StartTests
         }
     }
 
+    // A version file that answers no number (an error page) is asked for again, and once it answers, the start goes on to the login screen.
+    [Fact]
+    public void VersionFileThatIsNoNumberIsAskedAgain()
+    {
+        string www = NewFolder(), version = Path.Combine(GameConfig.VersionCode.ToString(), "Version.txt");
+        Directory.CreateDirectory(Path.Combine(www, GameConfig.VersionCode.ToString()));
+        File.Copy(Path.Combine(new Settings().WwwPath, version), Path.Combine(www, version));
+        File.WriteAllText(Path.Combine(www, "CheckVersion.txt"), "<html>502 Bad Gateway</html>");
+        using (Servers own = new Servers(new Settings { WwwPath = www }))
+        {
+            own.Start();
+            Host.Speed = 4;
+            Host.Reset();
+            Host.Boot(own.Url, NewFolder());
+            Play.Do("run 30");
+            Thread.Sleep(1000);
+            Play.Do("run 30");
+            File.WriteAllText(Path.Combine(www, "CheckVersion.txt"), GameConfig.VersionCode.ToString());
+            Play.Do("waitstate Login 900", "wait LoginMainUI/StartGameBtn 900");
+        }
+        Host.Reset();
+    }
+
     // The version check as UpdateUI runs it (AssetBundleVersion): the client's versions must begin the server's list;
     // more versions after them mean an update, a list that parts from them an error.
     [Theory]
