@@ -58,7 +58,7 @@ public class AllianceGroupMailUI : MonoBehaviour
         string content = StrDicField.GetStr(STRDIC_TYPE.AllianceGroupMailPreFix) + uiMailText.text;
         AllianceMsg.GroupMailMsg(content);
         uiMailText.text = string.Empty;
-        CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_WORLDCUP_BUYBATCOUNT);
+        CRCOperator.SendMsg(GAME_LOGIC_ID.LOGIC_ALLIANCE_GROUP_MAIL);
     }
     void OnMailClose(GameObject obj)
     {
