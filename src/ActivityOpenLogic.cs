@@ -81,7 +81,7 @@ public class ActivityOpenLogic
         // Seconds since local midnight in the server's time zone. Example: 14:30:05 gives 52205.
         int curTime = curSerTimeZone.Hour * 3600 + curSerTimeZone.Minute * 60 + curSerTimeZone.Second;
 
-        if (IsOpenWeek(aiActivityID, (int)curSerTimeZone.DayOfWeek))
+        if (IsOpenWeek(aiActivityID, (int)curSerTimeZone.DayOfWeek) && ActivityMgr.IsInOpenTime(aiActivityID, curSerTime))
         {
             int maxValue = -1;
             // -1 cast to uint is uint.MaxValue, which marks that no later slot was found today.
@@ -115,16 +115,16 @@ public class ActivityOpenLogic
 
         int addDay = 1;
 
-        // If no weekday is flagged, the loop stops at addDay 8 and the result lands eight days
-        // ahead.
-        for (; addDay <= 7; ++addDay)
+        // If no day of the coming year is open, the loop stops at addDay 367 and the result lands
+        // 367 days ahead.
+        for (; addDay <= 366; ++addDay)
         {
             int nextWeek = (int)curSerTimeZone.DayOfWeek + addDay;
             if (nextWeek > 6)
             {
                 nextWeek = nextWeek % 7;
             }
-            if (IsOpenWeek(aiActivityID, nextWeek))
+            if (IsOpenWeek(aiActivityID, nextWeek) && ActivityMgr.IsInOpenTime(aiActivityID, curSerTime + (uint)(3600 * 24 * addDay)))
             {
                 break;
             }

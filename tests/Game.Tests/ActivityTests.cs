@@ -97,4 +97,34 @@ public class ActivityTests
             Assert.Equal(new uint[] { 1, tokens + 100, Player.PlayerBase.muToken }, new uint[] { p.EdlRankReward, p.Token, p.Token });
         }
     }
+
+    // A month-day row (ActivityOpen type 4, every weekday) is shut outside its months and days, and its next start is
+    // the first of them: the world boss's row, made the 1st of next month for the test.
+    [Fact]
+    public void MonthDayActivityShutOutsideItsDays()
+    {
+        Play.NewPlayerAtHome();
+        ActivityOpenField row = Table<ActivityOpenField>.GetField(1);
+        int type = row.mActivityType;
+        BitFlag months = row.mMonFlag, days = row.mDayFlag;
+        uint now = Player.GetCurServerTime();
+        System.DateTime today = GameTool.ConvertTime(now, Player.GetCurServerTimeZone());
+        System.DateTime next = new System.DateTime(today.Year, today.Month, 1).AddMonths(1);
+        try
+        {
+            row.mActivityType = (int)ActivityOpenField.ActivityType.ACT_MON_DAY;
+            row.mMonFlag = new BitFlag(16);
+            row.mMonFlag.SetBit(next.Month, true);
+            row.mDayFlag = new BitFlag(32);
+            row.mDayFlag.SetBit(1, true);
+            Assert.False(ActivityOpenLogic.IsOpen(1));
+            Assert.Equal(now - (uint)today.TimeOfDay.TotalSeconds + (uint)(next - today.Date).TotalSeconds, ActivityOpenLogic.GetRecentlyStartTime(1));
+        }
+        finally
+        {
+            row.mActivityType = type;
+            row.mMonFlag = months;
+            row.mDayFlag = days;
+        }
+    }
 }
