@@ -71,11 +71,11 @@ public class BG_BuffLogic020 : BG_TimeBuffLogic
             nLeaveAttackOUT = 0;
             return;
         }
+        int nBoundTimes = GetBoundLeaveTimes(pInstance);        //剩余反弹次数
         ReduceLeaveTimes(pInstance);
 
-        int nBoundTimes = GetBoundLeaveTimes(pInstance);        //剩余反弹次数
-        // The rebound that brings the count to zero is dropped too. With 3 times, only two hits
-        // rebound.
+        // The count is read before this hit uses it, so with 3 times three hits rebound and the
+        // fourth is dropped.
         if (nBoundTimes <= 0)
         {
             bDropedOUT = true;

@@ -93,6 +93,19 @@ public class BattleTests
     }
 
     [Fact]
+    public void ReboundBuffWithOneTimeReboundsOneHitBelowTheBreakDamageAndDropsTheNext()
+    {
+        BG_PlayerBody attacker = Body(), target = Body();
+        target.AddBuff(Buff(attacker, target, 1000, BuffLogicType.eBUFFLGC_SUPER_REBOUND, 10000, 1, 1, 0, 0, 1000));
+        BG_SkillDescribe hit = new BG_SkillDescribe { m_pAttacker = attacker, m_pTarget = target, m_Time = 1500 };
+
+        Assert.Equal(100, target.OnAttack(hit, new BG_EffectResult(), 100));
+        Assert.Equal(100, target.GetReboundDamage(100));
+        Assert.Equal(0, target.OnAttack(hit, new BG_EffectResult(), 100));
+        Assert.Empty(target.GetBuffList().BuffList);
+    }
+
+    [Fact]
     public void HealingAreaEffectShrinksTowardZeroEachLayerAndStopsPastIt()
     {
         BG_PlayerBody body = Body();
