@@ -958,7 +958,7 @@ public class CommanderOpeater
             return 0;
         }
 
-        byte nIsActive = 0;//是否激活
+        byte nIsActive = 1;//是否激活
         for (int i = 0; i < GameDefine.MAX_COMMANDER_BATTLEEYE_COUNT; ++i)
         {
             if (kSkillActive.EyeParamList[i].mAttrID == -1)
@@ -983,9 +983,9 @@ public class CommanderOpeater
                         ++nReqNum;
                     }
                 }
-                if (nReqNum >= kSkillActive.EyeParamList[i].mNum)
+                if (nReqNum < kSkillActive.EyeParamList[i].mNum)
                 {
-                    nIsActive = 1;
+                    nIsActive = 0;
                     break;
                 }
             }

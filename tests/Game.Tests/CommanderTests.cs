@@ -289,4 +289,26 @@ public class CommanderTests
             "click BattleDisposeTeamInfo/CloseBtn", "waitgone BattleDisposeTeamInfo 30", "click IntroductionBtn",
             "wait BattleDisposeTeamInfo 60", "click BattleDisposeTeamInfo", "waitgone BattleDisposeTeamInfo 30");
     }
+
+    // The alliance battle captain's commander (AlnBatCommanderSkillActive): a skill whose SkillActive row asks for two
+    // battle eyes is active only with both, as SkillIsActiveByEye counts it (the shipped table holds no row).
+    [Fact]
+    public void BattleSkillNeedsEveryBattleEyeOfItsRow()
+    {
+        Table<SkillActiveField>.LoadFormContent("SkillID\r\n9001" + string.Concat(Enumerable.Repeat("\t0", 16)) + "\t1\t1\t2\t1"
+            + string.Concat(Enumerable.Repeat("\t-1\t0", 6)), "SkillActive");
+        try
+        {
+            CommanderArchive c = new CommanderArchive();
+            c.mSkillList[0].m_uSkillID = 9001;
+            c.mSkillList[0].m_uSkillType = (byte)CommanderSkillType.SKILL_TYPE_ACTIVE;
+            c.mBattleEyeAttr[0].mAttrID = 1;
+            CommanderOpeater.AlnBatCommanderSkillActive(c);
+            Assert.Equal(0, c.mSkillList[0].m_IsActive);
+            c.mBattleEyeAttr[1].mAttrID = 2;
+            CommanderOpeater.AlnBatCommanderSkillActive(c);
+            Assert.Equal(1, c.mSkillList[0].m_IsActive);
+        }
+        finally { Table<SkillActiveField>.LoadFormContent("SkillID", "SkillActive"); }
+    }
 }
