@@ -21,15 +21,14 @@ public class LaneLine : MonoBehaviour
 		// LoadOrtho maps x and y to 0..1, so DrawLine divides screen pixels by the screen size
 		// before emitting vertices.
 		GL.LoadOrtho();
+		// The pass must be set before GL.Begin, or the lines draw without this material.
+		mMaterial.SetPass(0);
 		GL.Begin(GL.LINES);
 
 		float fWorldX	=	0;
 		float fWorldZ	=	0;
 		Vector3 vNew	=	new Vector3(0,0,0);
 		Vector3 vOld	=	new Vector3(0,0,0);
-
-		// The pass must be set before vertices are sent, or the lines draw without this material.
-		mMaterial.SetPass(0);
 
 		//列线条
 		for(int j = 0;j <= Home.mHomeScirpt.mRowX;j++)
