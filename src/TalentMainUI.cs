@@ -348,20 +348,20 @@ public class TalentMainUI : MonoBehaviour
             }
         }
 
-        // Layout 0 is always allowed. Layout index N needs a VIP switch count of at least N.
+        // Layout 0 is always allowed. Layout index N needs a VIP switch count above N, as Start greys the rest.
         if (index > 0)
         {
             int viplevel = Player.GetVIPLevel();
             VipInfoField vipinfo = Table<VipInfoField>.GetField(viplevel);
             int iCount = vipinfo.mTalentSwitchCount;
-            if (index > iCount)
+            if (index >= iCount)
             {
                 // 10 is shown when no VIP row gives enough switches. The search assumes the VIP
                 // rows are in ascending order.
                 int viplevelNeed = 10;
                 foreach (VipInfoField item in Table<VipInfoField>.GetElemAt())
                 {
-                    if (item.mTalentSwitchCount >= index)
+                    if (item.mTalentSwitchCount > index)
                     {
                         viplevelNeed = item.miVipLv;
                         break;
@@ -546,8 +546,7 @@ public class TalentMainUI : MonoBehaviour
             int viplevel = Player.GetVIPLevel();
             VipInfoField vipinfo = Table<VipInfoField>.GetField(viplevel);
             int iCount = vipinfo.mTalentSwitchCount;
-            // Warns only players who can use more than one layout, since only they had saved
-            // layouts to lose.
+            // Warns each player whose VIP row gives layouts, since the saved layouts are lost.
             if (iCount > 0)
             {
                 CommonTip.PushMsg(StrDicField.GetStr(STRDIC_TYPE.TalentSwitchErrorReset));

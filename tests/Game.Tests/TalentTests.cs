@@ -4,18 +4,18 @@ using Xunit;
 /// <summary>Talents through the start, with the shared fixture Play.</summary>
 public class TalentTests
 {
-    // At level 20 with 2 talent points, the Talent Hall's screen spends them (the first talent twice: its tip
+    // At level 20 and VIP 1 (VipInfo 1: two layouts) with 2 talent points, the Talent Hall's screen spends them (the first talent twice: its tip
     // shows Gunnery II at 2/3), refuses a third level without points, gives one back on a level down (CGTalentLvDown),
     // and Use saves the layout (CGTalentLvUp op 0). Reset, refused while nothing is learned, asks for and pays 20 tokens and gives back the points
     // of the level ((20 - 20 + 1) * 10, op 1), on the server too.
     // Layout 2 (kept from the screen's opening: no talents, 2 points) is switched to (CGTalentSwitch: its talents, points
-    // and index become the player's, "Talent layout switched."); layout 3 needs a VIP level. The chosen layout's tab
+    // and index become the player's, "Talent layout switched."); layout 3, greyed, needs a VIP level. The chosen layout's tab
     // draws tab_layout_down and the others tab_layout, before the switch, after it and after signing in again.
     [Fact]
     public void LearnSaveResetAndSwitch()
     {
         Play.NewPlayerAtHome();
-        lock (Play.Servers.Sync) { Play.Record.Level = 20; Play.Record.TalentPoint = 2; }
+        lock (Play.Servers.Sync) { Play.Record.Level = 20; Play.Record.TalentPoint = 2; Play.Record.RechargeToken = 10; }
         Play.SignInAgain();
         string tab = "  uiTalentCinfigList\n    Sprite [tab_layout]\n", chosen = "  uiTalentCinfigList (not clickable)\n    Sprite [tab_layout_down]\n";
         Assert.Contains(chosen + tab + tab + tab, Play.Do("click Talent1", "click FunctionBtn", "wait TalentUI 300", "run 10", "show TalentUI"));
