@@ -438,13 +438,13 @@ public class UseItemOpearte
             }
         }
 
-        // When the bag is full, the staged rewards are dropped and nothing is consumed. It still
-        // returns true, so the caller sends the use request and grants experience.
+        // When the bag is full, the staged rewards are dropped and nothing is consumed, so no use
+        // request is sent and no experience granted.
         if (!ItemOperate.CheckBagSpace())
         {
             CommonTip.PushMsg(STRDIC_TYPE.BagSpaceLess);
             ItemOperate.ClearTempBag();
-            return true;
+            return false;
         }
 
         // Staged rewards must move into the bag before the used items are taken away.
@@ -854,13 +854,12 @@ public class UseItemOpearte
             }
         }
 
-        // On a full bag nothing is consumed, but it still returns true, so the use request is
-        // sent.
+        // On a full bag nothing is consumed, so it returns false and no use request is sent.
         if (!ItemOperate.CheckBagSpace())
         {
             CommonTip.PushMsg(STRDIC_TYPE.BagSpaceLess);
             ItemOperate.ClearTempBag();
-            return true;
+            return false;
         }
 
         ItemOperate.TempBagToPlayerBag();

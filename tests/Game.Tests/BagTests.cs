@@ -284,6 +284,25 @@ public class BagTests
         Assert.Equal(kept.Attack, ItemOperate.GetEquipArchiveByGUID(kept.Guid).mAttack);
     }
 
+    // With 48 pieces on the record the Champion's Case cannot give its Cup Ensign: the bag is full, and the case is
+    // kept, on the server too (no use is sent).
+    [Fact]
+    public void AFullBagKeepsTheItemItCannotOpen()
+    {
+        Play.NewPlayerAtHome();
+        PlayerRecord p = Play.Record;
+        lock (Play.Servers.Sync)
+        {
+            while (p.Equips.Count < 48)
+                p.Equips.Add(new EquipRecord { Guid = ((long)p.Guid << 31) | p.GuidSerial++, TabId = 50101, OldTabId = 50101, Slot = 3 });
+            p.Items.Add(new CountRecord { Id = 1005, Num = 1 });
+        }
+        Play.SignInAgain();
+        Play.Do("click PackageBtn", "wait PackageMainUI", "run 60", "click CommonItemButton", "run 30", "click ItemSlotPanel/template(Clone)[4]", "run 30");
+        Assert.Contains("Your bag is full.", Play.Do("click UseButton", "run 30", "show PublicinfoUI"));
+        lock (Play.Servers.Sync) Assert.Contains(p.Items, x => x.Id == 1005 && x.Num == 1);
+    }
+
     // The bag shows all its 48 places. With 48 pieces (the last a Cup Ensign) and 13 items on the record, the
     // 48th piece and the 13th item (Marcus Hale Card) can be tapped and show their tips.
     [Fact]
