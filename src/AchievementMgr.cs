@@ -174,9 +174,9 @@ public class AchievementMgr
                 bool isFinish = true;
                 MDInfo pInfo = pField.mMd1;
                 MDInfo pInfo1 = new MDInfo(0, 0, 0);
-                // The loop runs from mStart while i < mLen, so mLen is used as an end index here
-                // and not as a length. Each position is read as a 1-bit MD flag.
-                for (int i = pInfo.mStart; i < pInfo.mLen; ++i)
+                // The loop runs over the mLen positions from mStart. Each position is read as a
+                // 1-bit MD flag.
+                for (int i = pInfo.mStart; i < pInfo.mStart + pInfo.mLen; ++i)
                 {
                     pInfo1.mIndex = pField.mMd1.mIndex;
                     pInfo1.mStart = i;
