@@ -225,11 +225,11 @@ public class ChallengeTip : MonoBehaviour
 
     public void ShowChallengeTip( ushort nID )
     {
+        gameObject.SetActive(true);
         if (!mLoadFinish)
         {
             return;
         }
-        gameObject.SetActive(true);
         FlushInfo(nID);
     }
 
