@@ -17,7 +17,7 @@ public class StarRsMonsterDlgMain : MonoBehaviour
 	/// </summary>
 	public SimpleArenaStruct mTargetPlayer = new SimpleArenaStruct();
 	/// <summary>
-	/// The monster path leaves the battle value and name labels as they were last set.
+	/// The monster path hides the battle value and name labels that a player encounter shows.
 	/// </summary>
 	public void Show( uint nID , StarRsEnemyType type)
     {
@@ -25,6 +25,8 @@ public class StarRsMonsterDlgMain : MonoBehaviour
         if (type == StarRsEnemyType.Monster)
         {
             uiTip.text = Table<StrDicField>.GetField((uint)STRDIC_TYPE.StarRsMeetMonster).mStrContent;
+            BattleEffect.gameObject.SetActive(false);
+            TargetName.gameObject.SetActive(false);
         }
         else if(type == StarRsEnemyType.Player)
         {
