@@ -56,14 +56,15 @@ public class ItemSlot: MonoBehaviour
 
 
 		ItemField ItemTable = Table<ItemField>.GetField(ItemID);
-		// The sprite is only set when no SpriteLoader exists yet, so reusing a slot for another ID
-		// keeps the first icon.
-		if (null == icon.gameObject.GetComponent <SpriteLoader>())
+		// A SpriteLoader that no PanelLoader has applied yet is reused with this ID's atlas and
+		// sprite.
+		SpriteLoader sl = icon.gameObject.GetComponent <SpriteLoader>();
+		if (null == sl)
 		{
-		    SpriteLoader sl = icon.gameObject.AddComponent <SpriteLoader>();
-		    sl.atlasPath = ItemTable.mItemAltasName;
-		    sl.spriteName = ItemTable.mImageName;
+		    sl = icon.gameObject.AddComponent <SpriteLoader>();
 		}
+		sl.atlasPath = ItemTable.mItemAltasName;
+		sl.spriteName = ItemTable.mImageName;
 
 		GameTool.SetImgGray (icon,bGray);
 	}
@@ -73,12 +74,13 @@ public class ItemSlot: MonoBehaviour
 		mItemTabID = EquipTabID;
 		optype = etype;
 		EquipField EquipTable = Table<EquipField>.GetField(EquipTabID);
-		if (null == icon.gameObject.GetComponent <SpriteLoader>())
+		SpriteLoader sl = icon.gameObject.GetComponent <SpriteLoader>();
+		if (null == sl)
 		{
-		    SpriteLoader sl = icon.gameObject.AddComponent <SpriteLoader>();
-		    sl.atlasPath = EquipTable.mEquipAltasName;
-		    sl.spriteName = EquipTable.mImageName;
+		    sl = icon.gameObject.AddComponent <SpriteLoader>();
 		}
+		sl.atlasPath = EquipTable.mEquipAltasName;
+		sl.spriteName = EquipTable.mImageName;
 	}
 
     public void ShowCommander(int CommanderID, ItemShowType etype)
@@ -86,12 +88,13 @@ public class ItemSlot: MonoBehaviour
         mItemTabID = CommanderID;
         optype = etype;
         CommanderField CommanderTable = Table<CommanderField>.GetField(CommanderID);
-        if (null == icon.gameObject.GetComponent<SpriteLoader>())
+        SpriteLoader sl = icon.gameObject.GetComponent<SpriteLoader>();
+        if (null == sl)
         {
-            SpriteLoader sl = icon.gameObject.AddComponent<SpriteLoader>();
-            sl.atlasPath = CommanderTable.mAltas;
-            sl.spriteName = CommanderTable.mImageName;
+            sl = icon.gameObject.AddComponent<SpriteLoader>();
         }
+        sl.atlasPath = CommanderTable.mAltas;
+        sl.spriteName = CommanderTable.mImageName;
     }
 
 	//装备ID，数量，类型
@@ -100,12 +103,13 @@ public class ItemSlot: MonoBehaviour
 		mItemTabID = EquipTabID;
 		optype = etype;
 		EquipField EquipTable = Table<EquipField>.GetField(EquipTabID);
-		if (null == icon.gameObject.GetComponent <SpriteLoader>())
+		SpriteLoader sl = icon.gameObject.GetComponent <SpriteLoader>();
+		if (null == sl)
 		{
-		    SpriteLoader sl = icon.gameObject.AddComponent <SpriteLoader>();
-		    sl.atlasPath = EquipTable.mEquipAltasName;
-		    sl.spriteName = EquipTable.mImageName;
+		    sl = icon.gameObject.AddComponent <SpriteLoader>();
 		}
+		sl.atlasPath = EquipTable.mEquipAltasName;
+		sl.spriteName = EquipTable.mImageName;
 		// Equipment carries no owned count here, only the passed number.
 		Num.text = nNum.ToString();
 		if (null != NameTxt)
@@ -122,12 +126,13 @@ public class ItemSlot: MonoBehaviour
 		
 		ItemField ItemTable = Table<ItemField>.GetField(ItemTabID);
 
-		if (null == icon.gameObject.GetComponent <SpriteLoader>())
+		SpriteLoader sl = icon.gameObject.GetComponent <SpriteLoader>();
+		if (null == sl)
 		{
-		    SpriteLoader sl = icon.gameObject.AddComponent <SpriteLoader>();
-		    sl.atlasPath = ItemTable.mItemAltasName;
-		    sl.spriteName = ItemTable.mImageName;
+		    sl = icon.gameObject.AddComponent <SpriteLoader>();
 		}
+		sl.atlasPath = ItemTable.mItemAltasName;
+		sl.spriteName = ItemTable.mImageName;
 	}
 
 	//物品ID，数量，类型
@@ -137,12 +142,13 @@ public class ItemSlot: MonoBehaviour
 		optype = etype;
 		
 		ItemField ItemTable = Table<ItemField>.GetField(ItemTabID);
-		if (null == icon.gameObject.GetComponent <SpriteLoader>())
+		SpriteLoader sl = icon.gameObject.GetComponent <SpriteLoader>();
+		if (null == sl)
 		{
-		    SpriteLoader sl = icon.gameObject.AddComponent <SpriteLoader>();
-		    sl.atlasPath = ItemTable.mItemAltasName;
-		    sl.spriteName = ItemTable.mImageName;
+		    sl = icon.gameObject.AddComponent <SpriteLoader>();
 		}
+		sl.atlasPath = ItemTable.mItemAltasName;
+		sl.spriteName = ItemTable.mImageName;
 
 		Num.text = nNum.ToString();
 		if (null != NameTxt)
@@ -162,12 +168,13 @@ public class ItemSlot: MonoBehaviour
 		mCurrencyCount = (int)uCount;
 		
 		CurrencyField item = Table<CurrencyField>.GetField((int)currencyType);
-		if (null == icon.gameObject.GetComponent<SpriteLoader>())
+		SpriteLoader sl = icon.gameObject.GetComponent<SpriteLoader>();
+		if (null == sl)
 		{
-			SpriteLoader sl = icon.gameObject.AddComponent <SpriteLoader>();
-			sl.atlasPath = item.mStrBigAtlasDir;
-			sl.spriteName = item.mStrBigSpriteName;
+			sl = icon.gameObject.AddComponent <SpriteLoader>();
 		}
+		sl.atlasPath = item.mStrBigAtlasDir;
+		sl.spriteName = item.mStrBigSpriteName;
 		
 		Num.text = uCount.ToString();
 		if (null != NameTxt)
@@ -200,12 +207,13 @@ public class ItemSlot: MonoBehaviour
 		}
 		
 		ItemField ItemTable = Table<ItemField>.GetField(ItemTabID);
-		if (null == icon.gameObject.GetComponent <SpriteLoader>())
+		SpriteLoader sl = icon.gameObject.GetComponent <SpriteLoader>();
+		if (null == sl)
 		{
-		    SpriteLoader sl = icon.gameObject.AddComponent <SpriteLoader>();
-		    sl.atlasPath = ItemTable.mItemAltasName;
-		    sl.spriteName = ItemTable.mImageName;
+		    sl = icon.gameObject.AddComponent <SpriteLoader>();
 		}
+		sl.atlasPath = ItemTable.mItemAltasName;
+		sl.spriteName = ItemTable.mImageName;
 
 		GameTool.SetImgGray (icon,bGray);
 	}
@@ -233,8 +241,8 @@ public class ItemSlot: MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Clearing the sprite alone does not remove the SpriteLoader, so a later Show call will not
-	/// replace the icon either.
+	/// Clearing the sprite alone does not remove the SpriteLoader; a later Show call gives it the
+	/// new atlas and sprite.
 	/// </summary>
 	public void Clear()
 	{
@@ -264,12 +272,13 @@ public class ItemSlot: MonoBehaviour
 		optype = etype;
 
 		ItemField ItemTable = Table<ItemField>.GetField(ItemTabID);
-        if (null == icon.gameObject.GetComponent<SpriteLoader>())
+        SpriteLoader sl = icon.gameObject.GetComponent<SpriteLoader>();
+        if (null == sl)
         {
-		    SpriteLoader sl = icon.gameObject.AddComponent <SpriteLoader>();
-		    sl.atlasPath = ItemTable.mItemAltasName;
-		    sl.spriteName = ItemTable.mImageName;
+		    sl = icon.gameObject.AddComponent <SpriteLoader>();
 		}
+        sl.atlasPath = ItemTable.mItemAltasName;
+        sl.spriteName = ItemTable.mImageName;
 		
 		// Gem slots show the level badge; Clear hides it again.
 		if (null != lvobj)
@@ -293,12 +302,13 @@ public class ItemSlot: MonoBehaviour
 		
 		ItemField ItemTable = Table<ItemField>.GetField(ItemTabID);
 
-		if (null == icon.gameObject.GetComponent <SpriteLoader>())
+		SpriteLoader sl = icon.gameObject.GetComponent <SpriteLoader>();
+		if (null == sl)
 		{
-		    SpriteLoader sl = icon.gameObject.AddComponent <SpriteLoader>();
-		    sl.atlasPath = ItemTable.mItemAltasName;
-		    sl.spriteName = ItemTable.mImageName;
+		    sl = icon.gameObject.AddComponent <SpriteLoader>();
         }
+		sl.atlasPath = ItemTable.mItemAltasName;
+		sl.spriteName = ItemTable.mImageName;
 
 		if (null != lvobj)
 		{
