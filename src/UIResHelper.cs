@@ -35,16 +35,15 @@ public class UIResHelper : MonoBehaviour
 	}
 
 	/// <summary>
-	/// If the sprite already has a SpriteLoader this returns early, and none of the new atlas, name
-	/// or visibility are applied.
+	/// A SpriteLoader that no PanelLoader has applied yet is reused with the new atlas, name and
+	/// visibility.
 	/// </summary>
 	public static void SetSpriteImg (UISprite aSprite, string astrImgSet, string astrImg, bool abMakePixel, bool lbShow)
 	{
 		SpriteLoader loader = aSprite.gameObject.GetComponent<SpriteLoader> ();
-		if (loader != null) {
-			return;
+		if (loader == null) {
+			loader = aSprite.gameObject.AddComponent<SpriteLoader> ();
 		}
-		loader = aSprite.gameObject.AddComponent<SpriteLoader> ();
 		loader.atlasPath = astrImgSet;
 		loader.spriteName = astrImg;
 		loader.makePixel = abMakePixel;
