@@ -89,3 +89,18 @@ public class ArenaTests
         finally { StandInServer.Servers.ClockOffset = 0; }
     }
 }
+
+/// <summary>In a process of its own: ChallengeARival's first player is the first on the server.</summary>
+public class ArenaTipTests
+{
+    // A rival's team tapped while the own team's icons are still loading shows the rival commander's rank icon.
+    [Fact]
+    public void ARivalTappedWhileTheOwnTeamLoadsShowsTheRivalsIcons()
+    {
+        Play.NewPlayerAtHome();
+        lock (Play.Servers.Sync) Play.Record.Commanders.Find(c => c.mParam == 1).mUpGradeLv = 1;
+        Play.NewPlayerAtHome();
+        Play.Do("click Sports1", "click FunctionBtn", "wait ArenaUI 300", "run 60", "click UpDatePVPBtn", "wait PvpTeamInfoUI 300", "run 1");
+        Assert.Contains("CommanderStageLv [rank_1]", Play.Do("click TempLate(Clone)[0]", "run 30", "show PvpTeamInfoUI"));
+    }
+}
