@@ -100,13 +100,14 @@ public class ItemToolTip : ToolTip
         //打开道具说明时，要根据道具ID找到对应的图片
         ItemField item = Table<ItemField>.GetField(mItemID);
 
-        if (null == ItemIcon.gameObject.GetComponent<SpriteLoader>())
+        SpriteLoader sl = ItemIcon.gameObject.GetComponent<SpriteLoader>();
+        if (null == sl)
         {
 			ItemIcon.atlas = null;
-            SpriteLoader sl = ItemIcon.gameObject.AddComponent<SpriteLoader>();
-            sl.atlasPath = item.mItemAltasName;
-            sl.spriteName = item.mImageName;
+            sl = ItemIcon.gameObject.AddComponent<SpriteLoader>();
         }
+        sl.atlasPath = item.mItemAltasName;
+        sl.spriteName = item.mImageName;
 		ItemName.text    = item.mItemName;
         ItemPrice.text   = item.mSellPrice.ToString();
         ItemDesc.text	 =item.mItemDesc;
@@ -124,12 +125,13 @@ public class ItemToolTip : ToolTip
 			SellObj.SetActive(true);
 			
 			CurrencyField field = Table<CurrencyField>.GetField (item.mCurrencyType);
-			if (null == MoneySprite.gameObject.GetComponent<SpriteLoader>())
+			sl = MoneySprite.gameObject.GetComponent<SpriteLoader>();
+			if (null == sl)
 			{
-			    SpriteLoader sl = MoneySprite.gameObject.AddComponent <SpriteLoader>();
-			    sl.atlasPath = field.mStrAtlas;
-			    sl.spriteName = field.mStrSpriteName;
+			    sl = MoneySprite.gameObject.AddComponent <SpriteLoader>();
 			}
+			sl.atlasPath = field.mStrAtlas;
+			sl.spriteName = field.mStrSpriteName;
 		}
 		else
 		{
@@ -421,13 +423,14 @@ public class ItemToolTip : ToolTip
         //打开道具说明时，要根据道具ID找到对应的图片
         ItemField item = Table<ItemField>.GetField(mItemID);
 
-        if (null == ItemIcon.gameObject.GetComponent<SpriteLoader>())
+        SpriteLoader sl = ItemIcon.gameObject.GetComponent<SpriteLoader>();
+        if (null == sl)
         {
             ItemIcon.atlas = null;
-            SpriteLoader sl = ItemIcon.gameObject.AddComponent<SpriteLoader>();
-            sl.atlasPath = item.mItemAltasName;
-            sl.spriteName = item.mImageName;
+            sl = ItemIcon.gameObject.AddComponent<SpriteLoader>();
         }
+        sl.atlasPath = item.mItemAltasName;
+        sl.spriteName = item.mImageName;
         ItemName.text = item.mItemName;
         ItemPrice.text = item.mSellPrice.ToString();
         ItemDesc.text = item.mItemDesc;
@@ -556,13 +559,14 @@ public class ItemToolTip : ToolTip
         CurrencyField item = Table<CurrencyField>.GetField(mCurrencyID);
 
 
-        if (null == ItemIcon.gameObject.GetComponent<SpriteLoader>())
+        SpriteLoader sl = ItemIcon.gameObject.GetComponent<SpriteLoader>();
+        if (null == sl)
         {
             ItemIcon.atlas = null;
-            SpriteLoader sl = ItemIcon.gameObject.AddComponent<SpriteLoader>();
-            sl.atlasPath = item.mStrBigAtlasDir;
-            sl.spriteName = item.mStrBigSpriteName;
+            sl = ItemIcon.gameObject.AddComponent<SpriteLoader>();
         }
+        sl.atlasPath = item.mStrBigAtlasDir;
+        sl.spriteName = item.mStrBigSpriteName;
         ItemName.text = item.mMoneyName;
         ItemPrice.text = string.Empty;
 
