@@ -35,6 +35,15 @@ public class BagTests
         Assert.Contains("ItemPrice \"100\"", Play.Do("click ItemSlotPanel/template(Clone)[0]", "run 30", "show ItemTipsUI"));
     }
 
+    // With the item tip open, two more items tapped one after the other show the last one's icon.
+    [Fact]
+    public void QuickTapsShowTheLastItemsIcon()
+    {
+        OpenBag();
+        Play.Do("click CommonItemButton", "run 30", "click ItemSlotPanel/template(Clone)[0]", "run 30");
+        Assert.Contains("ItemIcon [item_beacon]", Play.Do("click ItemSlotPanel/template(Clone)[1]", "click ItemSlotPanel/template(Clone)[2]", "run 30", "show ItemTipsUI"));
+    }
+
     // The Plasma Lance is refused at level 1, from its tip and dragged onto the ship; the Pulse Cannon is worn,
     // taken off, and the Rail Cannon dragged onto the ship.
     [Fact]
