@@ -321,11 +321,12 @@ public class EquipToolTip: ToolTip
 
                     compareGemLvObj[i].SetActive(true);
                     CompareGemSprite[i].gameObject.SetActive(true);
-                    // The SpriteLoader is added only when it is missing, so a loader kept from an
-                    // earlier display keeps its first atlas and sprite.
-                    if (CompareGemSprite[i].GetComponent<SpriteLoader>() == null)
+                    // A SpriteLoader that no PanelLoader has applied yet is reused with this gem's
+                    // atlas and sprite.
                     {
-                        SpriteLoader loader = CompareGemSprite[i].gameObject.AddComponent<SpriteLoader>();
+                        SpriteLoader loader = CompareGemSprite[i].GetComponent<SpriteLoader>();
+                        if (loader == null)
+                            loader = CompareGemSprite[i].gameObject.AddComponent<SpriteLoader>();
                         loader.atlasPath = ItemInfo.mItemAltasName;
                         loader.spriteName = ItemInfo.mImageName;
                     }
@@ -376,9 +377,10 @@ public class EquipToolTip: ToolTip
         string strForeground = string.Empty;
         int EquipPotential = ItemOperate.GetEquipLvUpCapable(curEquip);
         ItemOperate.GetEquipCapableAtlas(EquipPotential, out strAtlas, out strBack, out strForeground);
-        if (null == objComparePotential.GetComponent<SpriteLoader>())
         {
-            SpriteLoader loader = objComparePotential.AddComponent<SpriteLoader>();
+            SpriteLoader loader = objComparePotential.GetComponent<SpriteLoader>();
+            if (null == loader)
+                loader = objComparePotential.AddComponent<SpriteLoader>();
             loader.atlasPath = strAtlas;
             loader.spriteName = strBack;
         }
@@ -394,9 +396,10 @@ public class EquipToolTip: ToolTip
             CompareEquipLevel.text = TempField.mUseLevel.ToString();
         }
         CompareEquipIcon.atlas = null;
-        if (null == CompareEquipIcon.gameObject.GetComponent<SpriteLoader>())
         {
-            SpriteLoader loader = CompareEquipIcon.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader loader = CompareEquipIcon.gameObject.GetComponent<SpriteLoader>();
+            if (null == loader)
+                loader = CompareEquipIcon.gameObject.AddComponent<SpriteLoader>();
             loader.atlasPath = TempField.mEquipAltasName;
             loader.spriteName = TempField.mImageName;
         }
@@ -773,9 +776,10 @@ public class EquipToolTip: ToolTip
                     ItemField ItemInfo = Table<ItemField>.GetField(TempArchive.mGemID[i]);
 
                     GemSprite[i].gameObject.SetActive(true);
-                    if (GemSprite[i].GetComponent<SpriteLoader>() == null)
                     {
-                        SpriteLoader loader = GemSprite[i].gameObject.AddComponent<SpriteLoader>();
+                        SpriteLoader loader = GemSprite[i].GetComponent<SpriteLoader>();
+                        if (loader == null)
+                            loader = GemSprite[i].gameObject.AddComponent<SpriteLoader>();
                         loader.atlasPath = ItemInfo.mItemAltasName;
                         loader.spriteName = ItemInfo.mImageName;
                     }
@@ -822,9 +826,10 @@ public class EquipToolTip: ToolTip
         string strForeground = string.Empty;
         int EquipPotential = ItemOperate.GetEquipLvUpCapable(TempArchive);
         ItemOperate.GetEquipCapableAtlas(EquipPotential, out strAtlas, out strBack, out strForeground);
-        if (null == objPotential.GetComponent<SpriteLoader>())
         {
-            SpriteLoader loader = objPotential.AddComponent<SpriteLoader>();
+            SpriteLoader loader = objPotential.GetComponent<SpriteLoader>();
+            if (null == loader)
+                loader = objPotential.AddComponent<SpriteLoader>();
             loader.atlasPath = strAtlas;
             loader.spriteName = strBack;
         }
@@ -840,9 +845,10 @@ public class EquipToolTip: ToolTip
             EquipUseLevel.text = "[FFFFFF]" + TempFieldInfo.mUseLevel;
         }
 
-        if (null == ItemIcon.gameObject.GetComponent<SpriteLoader>())
         {
-            SpriteLoader loader = ItemIcon.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader loader = ItemIcon.gameObject.GetComponent<SpriteLoader>();
+            if (null == loader)
+                loader = ItemIcon.gameObject.AddComponent<SpriteLoader>();
             loader.atlasPath = TempFieldInfo.mEquipAltasName;
             loader.spriteName = TempFieldInfo.mImageName;
         }
@@ -1575,9 +1581,10 @@ public class EquipToolTip: ToolTip
         {
             EquipUseLevel.text = TempFieldInfo.mUseLevel.ToString();
         }
-        if (ItemIcon.GetComponent<SpriteLoader>() == null)
         {
-            SpriteLoader loader = ItemIcon.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader loader = ItemIcon.GetComponent<SpriteLoader>();
+            if (loader == null)
+                loader = ItemIcon.gameObject.AddComponent<SpriteLoader>();
             loader.atlasPath = TempFieldInfo.mEquipAltasName;
             loader.spriteName = TempFieldInfo.mImageName;
         }
