@@ -35,11 +35,13 @@ public class BagTests
         Assert.Contains("ItemPrice \"100\"", Play.Do("click ItemSlotPanel/template(Clone)[0]", "run 30", "show ItemTipsUI"));
     }
 
-    // With the item tip open, two more items tapped one after the other show the last one's icon.
+    // With the equipment tip or the item tip open, two more tapped one after the other show the last one's icon.
     [Fact]
-    public void QuickTapsShowTheLastItemsIcon()
+    public void QuickTapsShowTheLastOnesIcon()
     {
         OpenBag();
+        Play.Do("click EquipSlotPanel/template(Clone)[0]", "run 30");
+        Assert.Contains("ItemIcon [equip_lance]", Play.Do("click EquipSlotPanel/template(Clone)[1]", "click EquipSlotPanel/template(Clone)[2]", "run 30", "show EquipTipsUI"));
         Play.Do("click CommonItemButton", "run 30", "click ItemSlotPanel/template(Clone)[0]", "run 30");
         Assert.Contains("ItemIcon [item_beacon]", Play.Do("click ItemSlotPanel/template(Clone)[1]", "click ItemSlotPanel/template(Clone)[2]", "run 30", "show ItemTipsUI"));
     }
