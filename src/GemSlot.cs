@@ -32,11 +32,11 @@ public class GemSlot : MonoBehaviour
         mGemId = nGemID;
         ItemField pField = Table<ItemField>.GetField(mGemId);
 
-        // The icon loader is only added the first time; a later Show with another gem id keeps the
-        // first icon.
-        if (null == Icon.GetComponent<SpriteLoader>())
+        // A SpriteLoader that no PanelLoader has applied yet is reused with this gem's icon.
         {
-            SpriteLoader loader = Icon.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader loader = Icon.GetComponent<SpriteLoader>();
+            if (null == loader)
+                loader = Icon.gameObject.AddComponent<SpriteLoader>();
             loader.atlasPath = pField.mItemAltasName;
             loader.spriteName = pField.mImageName;
 
