@@ -52,11 +52,11 @@ public class TroopStrengthenLvUpUI : MonoBehaviour
         ChildShipField field = Table<ChildShipField>.GetField(uTabID);
         TroopName.text = field.mName;
         TroopLv.text = StrDicField.GetStr(STRDIC_TYPE.LVStringEx) + ":" + field.mLv.ToString();
-        // The icon loader is added only once, so a later Show for another troop type keeps the
-        // first icon.
-        if (null == TroopIcon.GetComponent<SpriteLoader>())
+        // A SpriteLoader that no PanelLoader has applied yet is reused with this troop type's icon.
         {
-            SpriteLoader sl = TroopIcon.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader sl = TroopIcon.GetComponent<SpriteLoader>();
+            if (null == sl)
+                sl = TroopIcon.gameObject.AddComponent<SpriteLoader>();
             sl.atlasPath = field.AtlasDir;
             sl.spriteName = field.spriteName;            
         }

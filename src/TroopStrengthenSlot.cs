@@ -48,11 +48,12 @@ public class TroopStrengthenSlot : MonoBehaviour //战车强化界面上的每�
         uint uTroopTabId = TroopInterface.GetTabIDByTroopType(uTroopType);
         ChildShipField pShipField = Table<ChildShipField>.GetField(uTroopTabId);
 
-        // The loader is attached only on the first Show, so a card reused for another troop type
-        // keeps the sprite path it was first given.
-        if (null == TroopsSp.GetComponent<SpriteLoader>())
+        // A SpriteLoader that no PanelLoader has applied yet is reused with this troop type's sprite
+        // path.
         {
-            SpriteLoader pLoader = TroopsSp.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader pLoader = TroopsSp.GetComponent<SpriteLoader>();
+            if (null == pLoader)
+                pLoader = TroopsSp.gameObject.AddComponent<SpriteLoader>();
             pLoader.atlasPath = pShipField.AtlasDir;
             pLoader.spriteName = pShipField.spriteName;
         }
