@@ -93,16 +93,18 @@ public class RecruitComInfo : MonoBehaviour
         Name.text = field.mCommanderName;
         Level.text = commander.muLevel.ToString();
 
-        if (null == Head.GetComponent<SpriteLoader>())
         {
-            SpriteLoader loader = Head.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader loader = Head.GetComponent<SpriteLoader>();
+            if (null == loader)
+                loader = Head.gameObject.AddComponent<SpriteLoader>();
             loader.atlasPath = field.mAltas;
             loader.spriteName = field.mImageName;
         }
 
-        if (null == QualitySp.GetComponent<SpriteLoader>())
         {
-            SpriteLoader loader = QualitySp.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader loader = QualitySp.GetComponent<SpriteLoader>();
+            if (null == loader)
+                loader = QualitySp.gameObject.AddComponent<SpriteLoader>();
             loader.atlasPath = field.mSelectAltas;
             loader.spriteName = field.mSelectImageName;
 
@@ -111,9 +113,10 @@ public class RecruitComInfo : MonoBehaviour
         // 加载显示指挥官星级头像
         ComUpGradeLvSpriteFleld LvField = Table<ComUpGradeLvSpriteFleld>.GetField((int)commander.mUpGradeLv);
 
-        if (null == UpGrade.GetComponent<SpriteLoader>())
         {
-            SpriteLoader uploader = UpGrade.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader uploader = UpGrade.GetComponent<SpriteLoader>();
+            if (null == uploader)
+                uploader = UpGrade.gameObject.AddComponent<SpriteLoader>();
             uploader.atlasPath = LvField.mAltas;
             uploader.spriteName = LvField.mImageName;
         }
