@@ -205,16 +205,17 @@ public class EquipGradeEquip : MonoBehaviour
             ItemOperate.GetEquipCapableAtlas(Capable, out mSpriteAltas, out mSpriteName, out mLocalization);
             LevelupCapable.text = mLocalization;
         }
-        // The loader is added only once, so later calls (such as a preview) do not change the
-        // potential sprite.
-        if (null == potential.GetComponent<SpriteLoader>())
+        // A SpriteLoader that no PanelLoader has applied yet is reused with this piece's potential
+        // sprite.
         {
             int Capable = ItemOperate.GetEquipLvUpCapable(Equip);
             string mSpriteAltas = string.Empty;
             string mSpriteName = string.Empty;
             string mLocalization = string.Empty;
             ItemOperate.GetEquipCapableAtlas(Capable, out mSpriteAltas, out mSpriteName, out mLocalization);
-            SpriteLoader loader = potential.AddComponent<SpriteLoader>();
+            SpriteLoader loader = potential.GetComponent<SpriteLoader>();
+            if (null == loader)
+                loader = potential.AddComponent<SpriteLoader>();
             loader.atlasPath = mSpriteAltas;
             loader.spriteName = mSpriteName;
         }

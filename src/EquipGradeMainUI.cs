@@ -1377,16 +1377,17 @@ public class EquipGradeMainUI : MonoBehaviour
 		EquipSpellField		skillField		= Table<EquipSpellField>.GetField(curSkillID);
 		uiSkillCopyOldEquip.gameObject.SetActive(true);
 		UIResHelper.SetSpriteImg(uiSkillCopyOldEquip, curEquipField.mEquipAltasName, curEquipField.mImageName);
-		// The potential sprite is loaded only once per widget. A later item keeps the first item's
-		// potential icon, and clearing only nulls the atlas.
-		if (null == uiSkillOldpotential.gameObject.GetComponent<SpriteLoader>())
+		// A SpriteLoader that no PanelLoader has applied yet is reused with this item's potential
+		// icon; clearing only nulls the atlas.
 		{
 			int		nEquipLvUpCapable	= ItemOperate.GetEquipLvUpCapable(equip);
 			string atlapath		= string.Empty;
 			string spriteName	= string.Empty;
 			string strColor		= string.Empty;
 			ItemOperate.GetEquipCapableAtlas(nEquipLvUpCapable,out atlapath,out spriteName,out strColor);
-			SpriteLoader g_spriteloader		= uiSkillOldpotential.gameObject.AddComponent<SpriteLoader>();
+			SpriteLoader g_spriteloader		= uiSkillOldpotential.gameObject.GetComponent<SpriteLoader>();
+			if (null == g_spriteloader)
+				g_spriteloader				= uiSkillOldpotential.gameObject.AddComponent<SpriteLoader>();
 			g_spriteloader.atlasPath		= atlapath;
 			g_spriteloader.spriteName		= spriteName;
 		}
@@ -1431,14 +1432,15 @@ public class EquipGradeMainUI : MonoBehaviour
 		EquipSpellField		skillField		= Table<EquipSpellField>.GetField(curSkillID);
 		uiSKillCopyNewEquip.gameObject.SetActive(true);
 		UIResHelper.SetSpriteImg(uiSKillCopyNewEquip, curEquipField.mEquipAltasName, curEquipField.mImageName);
-		if (null == uiSkillNewpotential.gameObject.GetComponent<SpriteLoader>())
 		{
             int nEquipLvUpCapable = ItemOperate.GetEquipLvUpCapable(equip);
             string atlapath = string.Empty;
             string spriteName = string.Empty;
             string strColor = string.Empty;
             ItemOperate.GetEquipCapableAtlas(nEquipLvUpCapable, out atlapath, out spriteName, out strColor);
-            SpriteLoader g_spriteloader = uiSkillNewpotential.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader g_spriteloader = uiSkillNewpotential.gameObject.GetComponent<SpriteLoader>();
+            if (null == g_spriteloader)
+                g_spriteloader = uiSkillNewpotential.gameObject.AddComponent<SpriteLoader>();
 			g_spriteloader.atlasPath		= atlapath;
 			g_spriteloader.spriteName		= spriteName;
 		}
