@@ -210,27 +210,29 @@ public class CommanderMainUI : MonoBehaviour
         }
         Name.text = cfg.mCommanderName;
         Level.text = info.muLevel.ToString ();
-        // A SpriteLoader is added only on the first refresh. Later calls leave the existing loader
-        // as it is, so the portrait, quality and rank sprites keep their first values even if a
-        // different GUID is passed.
-        if (null == Head.GetComponent<SpriteLoader>())
+        // A SpriteLoader that no PanelLoader has applied yet is reused, so the portrait, quality
+        // and rank sprites follow the GUID passed.
         {
-            SpriteLoader spLoader = Head.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader spLoader = Head.GetComponent<SpriteLoader>();
+            if (null == spLoader)
+                spLoader = Head.gameObject.AddComponent<SpriteLoader>();
             spLoader.atlasPath = cfg.mAltas;
             spLoader.spriteName = cfg.mImageName;
         }
-        if (null == QualitySp.GetComponent<SpriteLoader>())
         {
-            SpriteLoader spLoader = QualitySp.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader spLoader = QualitySp.GetComponent<SpriteLoader>();
+            if (null == spLoader)
+                spLoader = QualitySp.gameObject.AddComponent<SpriteLoader>();
             spLoader.atlasPath = cfg.mSelectAltas;
             spLoader.spriteName = cfg.mSelectImageName;
         }
        
        
         ComUpGradeLvSpriteFleld UpGradeCfg = Table<ComUpGradeLvSpriteFleld>.GetField((int)info.mUpGradeLv);
-        if (null == UpGrade.GetComponent<SpriteLoader>())
         {
-            SpriteLoader spLoader = UpGrade.gameObject.AddComponent<SpriteLoader>();
+            SpriteLoader spLoader = UpGrade.GetComponent<SpriteLoader>();
+            if (null == spLoader)
+                spLoader = UpGrade.gameObject.AddComponent<SpriteLoader>();
             spLoader.atlasPath = UpGradeCfg.mAltas;
             spLoader.spriteName = UpGradeCfg.mImageName;
         }
