@@ -486,15 +486,16 @@ public class Session
     public void PushSendBuffer(string data)
     {
         // Encodes UTF-16, two bytes per character, behind a 1-byte byte-count prefix, matching
-        // PopRecvBuffer(out string).
+        // PopRecvBuffer(out string); only the first 127 characters (254 bytes) fit the prefix.
         byte[] str_data = System.Text.Encoding.Unicode.GetBytes(data);
-        byte[] send_data = BitConverter.GetBytes(str_data.Length);
+        int len = Math.Min(str_data.Length, 254);
+        byte[] send_data = BitConverter.GetBytes(len);
         send_data.CopyTo(mSendBuffer, mSendOffset);
         mSendOffset += 1;//写入数据长度.
-        if (str_data.Length > 0)
+        if (len > 0)
         {
-            str_data.CopyTo(mSendBuffer, mSendOffset);
-            mSendOffset += str_data.Length;
+            Array.Copy(str_data, 0, mSendBuffer, mSendOffset, len);
+            mSendOffset += len;
         }
     }
 

@@ -129,6 +129,31 @@ public class AccountTests
         }
     }
 
+    // An account name of 130 characters is more than the string's 1-byte prefix counts: the password after it
+    // is still read, so a wrong one is refused and the right one signs in.
+    [Fact]
+    public void LongAccountNameKeepsItsPassword()
+    {
+        using (var servers = new StandInServer.Servers(new StandInServer.Settings()))
+        {
+            servers.Start();
+            string folder = NewFolder(), name = new string('a', 130);
+            Start(servers, folder);
+            Register(name, "secret1");
+            Start(servers, folder);
+            Run("click SwitchAccountBtn");
+            Run("type EnterAccountInput " + name);
+            Run("type EnterPasswordInput wrongpw");
+            Run("click EnterOkBtn");
+            Run("run 30");
+            Assert.Contains("Wrong password.", Tip());
+            Run("type EnterPasswordInput secret1");
+            Run("click EnterOkBtn");
+            Assert.Contains("state Home", Run("waitstate Home 300"));
+            Host.Reset();
+        }
+    }
+
     // With nothing saved the clear is refused; with a saved account, cancel keeps it and OK clears it.
     [Fact]
     public void ClearSavedAccount()
