@@ -30,6 +30,10 @@ public class ActivityMgr : MonoBehaviour
     private static string mStrServerCloseContent = string.Empty;
     private static bool mbServerCloseRootOk = false;
     private static bool mbCheckVer = false;
+    // Downloaded on the response threads and loaded in Update, on the main thread that reads the lists.
+    private static string mStrUrlListContent = null;
+    private static string mStrNoticeContent = null;
+    private static string mStrActivityContent = null;
     public static void Reset()
     {
         mbCheckVer = false; 
@@ -75,7 +79,8 @@ public class ActivityMgr : MonoBehaviour
     {
         RefreshServerCloseInfo();
 
-        // The three downloading flags are cleared only by their own callbacks or retry exhaustion.
+        // The three downloading flags are cleared only by their own callbacks, by Update once it has
+        // loaded their content, or by retry exhaustion.
         // If a round stalls, for example a non-WebException in a callback, later refreshes are
         // skipped.
         if (mbNoticeDownloading || mbActivityDownlaoding || mbUrlListDownLoading)
@@ -435,6 +440,28 @@ public class ActivityMgr : MonoBehaviour
 
     public static void Update()
     {
+        if (mStrUrlListContent != null)
+        {
+            string content = mStrUrlListContent;
+            mStrUrlListContent = null;
+            LoadUrlListInfo(content);
+            mbUrlListDownLoading = false;
+        }
+        if (mStrNoticeContent != null)
+        {
+            string content = mStrNoticeContent;
+            mStrNoticeContent = null;
+            LoadNoticeInfo(content);
+            mbNoticeDownloading = false;
+        }
+        if (mStrActivityContent != null)
+        {
+            string content = mStrActivityContent;
+            mStrActivityContent = null;
+            LoadActivityInfo(content);
+            mbActivityDownlaoding = false;
+        }
+
         if (mTime > 0)
         {
             ulong ulTime = (ulong)TimeUtil.TickCount;
@@ -842,12 +869,11 @@ public class ActivityMgr : MonoBehaviour
                     return;
                 }
 
-                LoadUrlListInfo(content);
+                mStrUrlListContent = content;
 
                 reader.Close();
                 stream.Close();
                 response.Close();
-                mbUrlListDownLoading = false;
             }
 
         }
@@ -888,12 +914,11 @@ public class ActivityMgr : MonoBehaviour
                     TryDownloadNotice();
                     return;
                 }
-                LoadNoticeInfo(content);
+                mStrNoticeContent = content;
 
                 reader.Close();
                 stream.Close();
                 response.Close();
-                mbNoticeDownloading = false;
             }
 
         }
@@ -998,12 +1023,11 @@ public class ActivityMgr : MonoBehaviour
                     TryDownloadActivity();
                     return;
                 }
-                LoadActivityInfo(content);
+                mStrActivityContent = content;
 
                 reader.Close();
                 stream.Close();
                 response.Close();
-                mbActivityDownlaoding = false;
             }
 
         }

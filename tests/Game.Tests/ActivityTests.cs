@@ -127,4 +127,20 @@ public class ActivityTests
             row.mDayFlag = days;
         }
     }
+
+    // The notices' url list, like the notices and the events, comes over the web on a response thread while the screens
+    // read the lists each frame; what came is loaded by the next frame (ActivityMgr.Update), not while no frame runs. A
+    // new round, as on entering the login screen, reloads the url list.
+    [Fact]
+    public void DownloadedNoticesLoadInAFrame()
+    {
+        Play.NewPlayerAtHome();
+        NoticeUrlListField row = Table<NoticeUrlListField>.GetField(1);
+        ActivityMgr.RefreshInfo();
+        System.Threading.Thread.Sleep(3000);
+        Assert.Same(row, Table<NoticeUrlListField>.GetField(1));
+        Play.Do("run 1");
+        Assert.NotSame(row, Table<NoticeUrlListField>.GetField(1));
+        Assert.Equal(row.mstrNoticeUrl, Table<NoticeUrlListField>.GetField(1).mstrNoticeUrl);
+    }
 }
