@@ -387,9 +387,11 @@ public class CommanderOpeater
     /// <returns></returns>
     public static bool IsHaveCommanderSkill(uint nSkill)
     {
-        // Uses the current commander without a null check, so a missing current commander throws
-        // here.
         CommanderArchive arch = GetCommanderByGUID(Player.CurCommanderGUID);
+        if (null == arch)
+        {
+            return false;
+        }
         foreach (CommanderSkill kSKill in arch.mSkillList)
         {
             if (kSKill.m_uSkillID == nSkill)
