@@ -207,6 +207,7 @@ public class ShipRTT : MonoBehaviour
         go.transform.localScale = new Vector3(param.ShipScale.x, param.ShipScale.y, param.ShipScale.z);
         // eulerAngles sets the world rotation, not the rotation relative to this root.
         go.transform.eulerAngles = new Vector3(param.ShipEulerAngles.x, param.ShipEulerAngles.y, param.ShipEulerAngles.z);
+        go.transform.localPosition = new Vector3(param.ShipPostion.x, param.ShipPostion.y, param.ShipPostion.z);
         //修改层级
         LayerTool.SetLayer(go, gameObject.layer);
         //增加组件
